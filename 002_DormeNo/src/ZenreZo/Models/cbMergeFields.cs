@@ -1,0 +1,9 @@
+namespace ZenreZo.Models
+{
+    /// <summary>
+    /// Declares no members, so an instance carries no state.
+    /// </summary>
+    public class cbMergeFields
+    {
+    }
+}

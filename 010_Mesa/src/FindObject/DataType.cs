@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace FindObject
+{
+    public interface DataType
+    {
+        List<Operator> Operators { get;}
+
+    }
+}

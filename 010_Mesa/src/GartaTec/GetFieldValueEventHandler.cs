@@ -1,0 +1,4 @@
+namespace GartaTec
+{
+	public delegate object GetFieldValueEventHandler(ReportField field);
+}

@@ -1,0 +1,8 @@
+namespace Mesa
+{
+	public enum ChartSortBy
+	{
+		Group = 1,
+		Value = 2
+	}
+}

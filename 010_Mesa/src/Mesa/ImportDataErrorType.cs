@@ -1,0 +1,8 @@
+namespace Mesa
+{
+	public enum ImportDataErrorType
+	{
+		None                  = -1,
+		InvalidDateFormat     = 0,		
+	}
+}

@@ -1,0 +1,8 @@
+namespace Mesa
+{
+	public enum RequiredFieldOptions
+	{
+		AnyFields    = 0,
+		AllFields    = 1
+	}
+}

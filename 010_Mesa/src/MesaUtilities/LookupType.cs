@@ -1,0 +1,22 @@
+using Mesa;
+
+namespace MesaUtilities
+{
+	public enum LookupType
+	{
+		/// <summary>
+		/// Find lookup
+		/// </summary>
+		Find          = 1,
+		
+		/// <summary>
+		/// FindRelated lookup
+		/// </summary>
+		FindRelated   = 2,
+
+		/// <summary>
+		/// RelateObject lookup
+		/// </summary>
+		RelateObjects = 3
+	}
+}

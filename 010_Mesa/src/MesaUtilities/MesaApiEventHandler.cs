@@ -1,0 +1,7 @@
+using System;
+
+namespace MesaUtilities
+{
+	// Delegates
+    public delegate void MesaApiEventHandler(object sender, EventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace MesaUtilities
+{
+  /// <summary>
+  /// The class for the event handler.
+  /// </summary>
+  public delegate void MesaDataEventHandler(MesaWorkEventArgs mesaArgs);
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace MesaUtilities
+{
+	// Delegates
+    public delegate void MesaObjectActionEventHandler(object sender, EventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace PrivaNo
+{
+    public delegate void ExceptionRaisedEventHandler(object sender, ExceptionRaisedEventArgs e);
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Windows.Forms;
+using MesaUtilities;
+using Mesa;
+using Domain;
+using ElneVik;
+
+namespace SolvoTro
+{
+    /// <summary>
+    /// Rebuilds the activity menu on each opening from the selection count, object type, completion
+    /// and active state of the selected row.
+    /// </summary>
+    internal class ActivityContextMenuHandler : ContextMenuHandlerBase, IContextMenuHandler
+    {
+        public ActivityContextMenuHandler(TabularViewBase tabularView)
+        {
+            _tabularView = tabularView;
+            return;
+        }
+
+        public MesaApi.TabularViewType ViewType
+        {
+            get { return (_tabularView.ViewType); }
+        }
+
+        /// <summary>
+        /// Only checks the view and sender; no option is dispatched to the view here.
+        /// </summary>
+        public void OnContextMenuOptionSelected(object sender, EventArgs e)
+        {
+            if (_tabularView == null) return;
+            ToolStripMenuItem mnu = sender as ToolStripMenuItem;
+            if (mnu == null) return;
+        }
+
+        public void OnOpening(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            ContextMenuStrip mnu = sender as ContextMenuStrip;
+            bool singleItem;
+            if (mnu == null) return;
+
+            // Items are captured before Clear so AddMenuItem can re-add them by tag; reversing
+            // these steps would leave nothing to re-add.
+            this.ResetMenuSeparators();
+            this.CreateItemsCollection(mnu);
+            mnu.Items.Clear();
+
+            AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_ADDAPPOINTMENT);
+            AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_ADDTASK);
+
+            // With no selection only the two Add entries appear.
+            if (_tabularView.SelectedRowsCount > 0)
+            {
+                AddMenuSeparator(mnu);
+
+                AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_OPEN);
+                singleItem = false;
+                if (_tabularView.SelectedRowsCount == 1)
+                {
+                    // A single row of object type 2 counts as a single activity; only then are
+                    // Complete and Reopen enabled.
+                    if (_tabularView.GetSelectedRowObjectType() == 2)
+                    {
+                        singleItem = true;
+                    }
+                }
+                if (singleItem)
+                {
+                    SetMenuItemText(ActivityContextMenuBuilder.MNU_OPEN, "Open Activity");
+                }
+                else if (_tabularView.SelectedRowsCount == 1)
+                {
+                    SetMenuItemText(ActivityContextMenuBuilder.MNU_OPEN, "Open");
+                }
+                else
+                {
+                    // With several rows selected the Open entry is relabelled Replace Fields.
+                    SetMenuItemText(ActivityContextMenuBuilder.MNU_OPEN, "Replace Fields");
+                }
+                // Only one of Complete or Reopen is shown, chosen by the selected row's state.
+                if (_tabularView.IsSelectedRowComplete())
+                {
+                    AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_REOPEN);
+                    EnableMenuItem(mnu, ActivityContextMenuBuilder.MNU_REOPEN, singleItem);
+                }
+                else
+                {
+                    AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_COMPLETE);
+                    EnableMenuItem(mnu, ActivityContextMenuBuilder.MNU_COMPLETE, singleItem);
+                }
+                AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_SENDTO);
+
+                if (_tabularView.ViewType == MesaApi.TabularViewType.Relationship)
+                {
+                    AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_REMOVE);
+                }
+                else
+                {
+                    // Batch Delete?
+                    int batchThreshold = _tabularView.GetBatchDeletionThreshold();
+                    // Example: with a threshold of 50, selecting 50 rows shows Delete and 51 shows
+                    // Batch Delete.
+                    AddMenuItem(mnu, ((_tabularView.SelectedRowsCount <= batchThreshold) ? ActivityContextMenuBuilder.MNU_DELETE : ActivityContextMenuBuilder.MNU_BATCHDELETE));
+                }
+                // Multiple rows show both Set Active and Set Inactive since their states may
+                // differ.
+                if (_tabularView.SelectedRowsCount > 1)
+                {
+                    AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_ACTIVE);
+                    AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_INACTIVE);
+                }
+                else
+                {
+                    if (_tabularView.IsSelectedRowActive())
+                    {
+                        AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_ACTIVE);
+                    }
+                    else
+                    {
+                        AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_INACTIVE);
+                    }
+                }
+                AddMenuSeparator(mnu);
+                AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_SECURITY);
+                AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_PROPERTIES);
+                // Properties stays visible but is enabled only for exactly one selected row.
+                EnableMenuItem(mnu, ActivityContextMenuBuilder.MNU_PROPERTIES, (_tabularView.SelectedRowsCount == 1));
+            }
+        }
+    }
+}

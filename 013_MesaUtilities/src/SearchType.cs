@@ -1,0 +1,11 @@
+namespace MesaUtilities
+{
+    /// <summary>
+    /// Starts at 1, unlike SearchTermType where OR is 0 and AND is 1.
+    /// </summary>
+    public enum SearchType
+    {
+        AND = 1, 
+        OR = 2
+    }
+}

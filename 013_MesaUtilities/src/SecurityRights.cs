@@ -1,0 +1,54 @@
+using System;
+
+namespace MesaUtilities
+{
+    /// <summary>
+    /// Describes the security rights for an object
+    /// </summary>
+    [Flags]
+    public enum SecurityRights
+    {
+        /// <summary>
+        /// Each right and its denial take separate bits, so a value can hold both View and DenyView
+        /// at once.
+        /// </summary>
+        None = (int)0x0000,
+        /// <summary>
+        /// The object can be viewed.
+        /// </summary>
+        View = (int)0x0001,
+        /// <summary>
+        /// The object cannot be viewed.
+        /// </summary>
+        DenyView = (int)0x0002,
+        /// <summary>
+        /// The object can be related.
+        /// </summary>
+        Relate = (int)0x0004,
+        /// <summary>
+        /// The object cannot be related.
+        /// </summary>
+        DenyRelate = (int)0x0008,
+        /// <summary>
+        /// The object can be edited.
+        /// </summary>
+        Edit = (int)0x0010,
+        /// <summary>
+        /// The object cannot be edited.
+        /// </summary>
+        DenyEdit = (int)0x0020,
+        /// <summary>
+        /// The object can be deleted.
+        /// </summary>
+        Delete = (int)0x0040,
+        /// <summary>
+        /// The object cannot be deleted.
+        /// </summary>
+        DenyDelete = (int)0x0080,
+
+        /// <summary>
+        /// 0x0055 is View | Relate | Edit | Delete (1 + 4 + 16 + 64), with no Deny bits set.
+        /// </summary>
+        FullRights = (int)0x0055
+    }
+}
