@@ -1,0 +1,157 @@
+// Stand-in for the VSTO runtime (Microsoft.Office.Tools), written from the add-in's calls: the
+// add-in base class and its factory, and the start-up a host drives. No COM, no Office loader.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using Microsoft.Office.Tools.Ribbon;
+
+namespace Microsoft.Office.Tools
+{
+    /// <summary>
+    /// An add-in loaded by its host: Initialize, then its ribbons are made, then Startup; Shutdown on unload.
+    /// </summary>
+    public abstract class AddInBase
+    {
+        private IRibbonExtension[] ribbons = new IRibbonExtension[0];
+
+        protected AddInBase(Microsoft.Office.Tools.Outlook.Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
+        {
+            HostFactory = factory;
+        }
+
+        public event EventHandler Startup;
+        public event EventHandler Shutdown;
+
+        internal Microsoft.Office.Tools.Outlook.Factory HostFactory { get; private set; }
+
+        /// <summary>
+        /// Host driving: loads the add-in as Office does and raises each ribbon's Load.
+        /// </summary>
+        public void Load()
+        {
+            Initialize();
+            ribbons = CreateRibbonObjects();
+            FinishInitialization();
+            foreach (RibbonBase ribbon in ribbons.OfType<RibbonBase>())
+            {
+                ribbon.RaiseLoad();
+            }
+        }
+
+        /// <summary>
+        /// Host driving: the host closes; Shutdown is raised.
+        /// </summary>
+        public void Unload()
+        {
+            OnShutdown();
+        }
+
+        /// <summary>
+        /// The host object of the given type: this stand-in hosts only the Outlook application.
+        /// </summary>
+        protected T GetHostItem<T>(Type type, string primaryCookie)
+        {
+            return (T)(object)HostFactory.Application;
+        }
+
+        protected virtual void Initialize()
+        {
+        }
+
+        protected virtual void FinishInitialization()
+        {
+            OnStartup();
+        }
+
+        /// <summary>
+        /// One instance of each ribbon class of the add-in's assembly that has a public
+        /// parameterless constructor.
+        /// </summary>
+        protected virtual IRibbonExtension[] CreateRibbonObjects()
+        {
+            return GetType().Assembly.GetTypes()
+                .Where(t => typeof(RibbonBase).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                .Select(t => (IRibbonExtension)Activator.CreateInstance(t))
+                .ToArray();
+        }
+
+        protected virtual void OnStartup()
+        {
+            if (Startup != null)
+            {
+                Startup(this, EventArgs.Empty);
+            }
+        }
+
+        protected virtual void OnShutdown()
+        {
+            if (Shutdown != null)
+            {
+                Shutdown(this, EventArgs.Empty);
+            }
+        }
+    }
+}
+
+namespace Microsoft.Office.Tools.Outlook
+{
+    /// <summary>
+    /// Hands the add-in its host application and its ribbon factory.
+    /// </summary>
+    public class Factory
+    {
+        private readonly RibbonFactory ribbonFactory = new RibbonFactory();
+
+        public Factory(Microsoft.Office.Interop.Outlook.Application application)
+        {
+            Application = application;
+        }
+
+        public Microsoft.Office.Interop.Outlook.Application Application { get; private set; }
+
+        public RibbonFactory GetRibbonFactory()
+        {
+            return ribbonFactory;
+        }
+    }
+
+    /// <summary>
+    /// An Outlook add-in; it declares no form regions, so its windows show none.
+    /// </summary>
+    public abstract class OutlookAddInBase : AddInBase
+    {
+        protected OutlookAddInBase(Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
+            : base(factory, serviceProvider, primaryCookie, identifier)
+        {
+        }
+
+        public IList<IFormRegion> GetFormRegions()
+        {
+            return new List<IFormRegion>();
+        }
+
+        /// <summary>
+        /// The form regions shown in one explorer or inspector, as a collection of the given type.
+        /// </summary>
+        public FormRegionCollectionBase GetFormRegions(object windowContext, Type type)
+        {
+            return (FormRegionCollectionBase)Activator.CreateInstance(type, GetFormRegions());
+        }
+    }
+
+    /// <summary>
+    /// A form region shown in an Outlook window.
+    /// </summary>
+    public interface IFormRegion
+    {
+    }
+
+    public class FormRegionCollectionBase : ReadOnlyCollection<IFormRegion>
+    {
+        public FormRegionCollectionBase(IList<IFormRegion> list)
+            : base(list)
+        {
+        }
+    }
+}
