@@ -9,7 +9,7 @@ namespace Torlaro
   [Serializable]
 	public class RequestParameters
 	{
-    private Object[] parms = null;
+    public Object[] parms = null;
 
     public RequestParameters()
 		{

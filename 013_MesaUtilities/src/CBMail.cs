@@ -464,7 +464,7 @@ namespace MesaUtilities
             }
             else if(string.IsNullOrEmpty(name) || name == emailAddress)
             {
-                return new MailboxAddress(emailAddress.Trim());
+                return new MailboxAddress(string.Empty, emailAddress.Trim());
             }
             else
             {

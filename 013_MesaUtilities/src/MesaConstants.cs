@@ -173,7 +173,8 @@ namespace MesaUtilities
 		[Description("Read Only")]ReadOnly	= 1,
 		Private		= 2,
 		Custom	= 3,
-		Invalid	= 4
+		Invalid	= 4,
+		Inherit	= 5
 	}
 
 	public enum AccessRightsLevel
@@ -387,7 +388,9 @@ namespace MesaUtilities
 		Custom = 30,
 		ThisMonthToDate = 31,
 		ThisYearToDate = 32,
-		LastYearToDate = 33
+		LastYearToDate = 33,
+		Last29Days = 34,
+		SpecificDate = 35
 	}
 
 	public enum ActiveObjects
@@ -550,6 +553,8 @@ namespace MesaUtilities
 		MakePrivate = 2
 	}
 
+	// The ASM_* enums also stand in ComClasses.cs beside the interfaces that use them; that copy builds.
+#if DUPLICATE
 	public enum CREATE_ASM_NAME_OBJ_FLAGS
 	{
 		CANOF_PARSE_DISPLAY_NAME = 1,
@@ -623,6 +628,7 @@ namespace MesaUtilities
 		ASM_NAME_MVID,
 		ASM_NAME_MAX_PARAMS
 	}
+#endif
 
 	/// <summary>
 	/// Sequential layout marshals fields in declared order, so reordering a field or changing its

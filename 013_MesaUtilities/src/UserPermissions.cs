@@ -18,6 +18,15 @@ namespace MesaUtilities
         ServerMonitor = 7,
         ReportingPrinting = 8,
         AuditLog = 9,
-        ManageBilling = 10
+        ManageBilling = 10,
+        OpenAnyCase = 11,
+        OpenRestrictedCaseGroup = 12,
+        AddCasesToRestrictedCaseGroup = 13,
+        ModifyRestrictedCaseGroups = 14,
+        ModifyUserGroups = 15,
+        ModifyStatuses = 16,
+        ModifyUserSecurity = 17,
+        PerformWindowsServiceTasks = 18,
+        AlterStatusImportExportDefaultFolders = 19
     }
 }

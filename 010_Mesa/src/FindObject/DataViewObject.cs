@@ -1482,28 +1482,28 @@ namespace FindObject
 					// For "n days" the three values hold the direction, the count and the unit,
 					// e.g. a direction, 7 and days. If the direction or unit does not parse, no
 					// range is built.
-					CustomDateDirection cdd= MesaUtilsBase.ParseEnumerator(_value, CustomDateDirection.Undefined);
+					CustomDateDirection cdd= MesaUtilsBase.ParseEnumerator(_value, CustomDateDirection.Invalid);
 					int cdv= MesaUtilsBase.ParseInteger(_value2, 0);
-					DateUnits cdu= MesaUtilsBase.ParseEnumerator(_value3, DateUnits.Undefined);
-					if(cdd != CustomDateDirection.Undefined && cdu != DateUnits.Undefined)
+					DateUnits cdu= MesaUtilsBase.ParseEnumerator(_value3, DateUnits.None);
+					if(cdd != CustomDateDirection.Invalid && cdu != DateUnits.None)
 					{ 
 						MesaUtilsBase.GetCustomDateRange(cdd, cdv, cdu, DayOfWeek.Sunday, out calcStartTime, out calcEndTime);
 					}
 				}
 				else
 				{
-					DateRange dr= MesaUtilsBase.ParseEnumerator(_value3, DateRange.undefined);
+					DateRange dr= MesaUtilsBase.ParseEnumerator(_value3, DateRange.Invalid);
 					
 					// For backward compatibility!
-					if(dr == DateRange.last_29_days)
-						dr= DateRange.date;
+					if(dr == DateRange.Last29Days)
+						dr= DateRange.DateRange;
 
-					if(dr == DateRange.date)
+					if(dr == DateRange.DateRange)
 					{
 						calcStartTime= MesaUtilsBase.ParseDate(_value);
 						calcEndTime= MesaUtilsBase.ParseDate(_value2);
 					}
-					else if(dr != DateRange.undefined && dr != DateRange.date_between)
+					else if(dr != DateRange.Invalid && dr != DateRange.DateRange)
 					{
 						MesaUtilsBase.GetDateRange(dr, DayOfWeek.Sunday, out calcStartTime, out calcEndTime);
 					}

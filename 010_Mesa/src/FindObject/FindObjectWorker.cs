@@ -281,12 +281,12 @@ namespace FindObject
 
 				case ActiveObjects.Active:
 
-					activeString = string.Format("{0},6,0", (int)ObjectField.ActiveByUser);
+					activeString = string.Format("{0},6,0", (int)ObjectField.Status);
 
 					break;
 
 				case ActiveObjects.Inactive:
-					activeString = string.Format("{0},0,1", (int)ObjectField.ActiveByUser);
+					activeString = string.Format("{0},0,1", (int)ObjectField.Status);
 
 					break;
 
@@ -311,7 +311,7 @@ namespace FindObject
 			{
 				// The class text is trimmed and encoded before it goes into the comma-separated
 				// clause.
-				return string.Format("{0},12,{1}", (int)ObjectField.KeyWord, Condition.EncodeSpecialChars(classFilter.Trim()));
+				return string.Format("{0},12,{1}", (int)ObjectField.Class, Condition.EncodeSpecialChars(classFilter.Trim()));
 			}
 
 			return string.Empty;
@@ -327,7 +327,7 @@ namespace FindObject
 			// Any negative owner, not just -1, means no ownership clause.
 			if (ownerFilter >= 0)
 			{
-				return string.Format("{0},0,{1}", (int)ObjectField.OwnerId, ownerFilter);
+				return string.Format("{0},0,{1}", (int)ObjectField.Owner, ownerFilter);
 			}
 
 			return string.Empty;
@@ -340,7 +340,7 @@ namespace FindObject
 		/// <returns></returns>
 		public static string BuildFilterListCreation(DateRangeFilter creationDate)
 		{
-			return BuildFilterListDateArgs(ObjectField.DateCreated, creationDate);
+			return BuildFilterListDateArgs(ObjectField.Created, creationDate);
 		}
 
 		/// <summary>
@@ -350,7 +350,7 @@ namespace FindObject
 		/// <returns></returns>
 		public static string BuildFilterListModification(DateRangeFilter modificationDate)
 		{
-			return BuildFilterListDateArgs(ObjectField.DateModified, modificationDate);
+			return BuildFilterListDateArgs(ObjectField.Modified, modificationDate);
 		}
 
 		/// <summary>
@@ -368,12 +368,12 @@ namespace FindObject
 			{
 				// A specific date is sent as separate month, day and year values rather than a
 				// formatted date.
-				dateArgs = string.Format("{0},{1},{2},{3},{4}", (int)field, (int)Operator.DateIs, filter.Month, filter.Day, filter.Year);
+				dateArgs = string.Format("{0},{1},{2},{3},{4}", (int)field, (int)DataTypeDate.OpIDs.DateEquals, filter.Month, filter.Day, filter.Year);
 			}
 			else
 			{
 				// AllObjects means no date restriction at all.
-				if (filter.DateRange == DateRange.AllObjects) { dateArgs = string.Empty; }
+				if (filter.DateRange == DateRange.All) { dateArgs = string.Empty; }
 				else
 				{
 					DateTime? startDate = new DateTime?(System.DateTime.MinValue);
@@ -394,7 +394,7 @@ namespace FindObject
 					}
 
                     // Dates are formatted with the current culture's default DateTime format.
-                    dateArgs = string.Format("{0},{1},{2},{3}", (int)field, (int)Operator.DateBetween, startDate, endDate);
+                    dateArgs = string.Format("{0},{1},{2},{3}", (int)field, (int)DataTypeDate.OpIDs.DateRange, startDate, endDate);
 				}
 			}
 
@@ -529,9 +529,9 @@ namespace FindObject
 		private int _month;
 		private int _day;
 		private int _year;
-		private CustomDateDirection _customDateDirection = CustomDateDirection.Unknown;
+		private CustomDateDirection _customDateDirection = CustomDateDirection.Invalid;
 		private int _customDateAmount = 0;
-		private DateUnits _customDateUnit = DateUnits.Unknown;
+		private DateUnits _customDateUnit = DateUnits.None;
 
 		public DateRangeFilter()
 		{
@@ -559,7 +559,7 @@ namespace FindObject
 
 		public DateRangeFilter(CustomDateDirection direction, int amount, DateUnits unit)
 		{
-			_dateRange = DateRange.CustomDate;
+			_dateRange = DateRange.Custom;
 
 			_customDateDirection = direction;
 			_customDateAmount = amount;
@@ -622,7 +622,7 @@ namespace FindObject
 
 		public bool IsCustomDate
 		{
-			get { return _dateRange == DateRange.CustomDate; }
+			get { return _dateRange == DateRange.Custom; }
 		}
 
 

@@ -338,9 +338,9 @@ namespace GartaTec
 			{
 				return;
 			}
-			AddField("City", objecttype,itemtype, (int)FixedFieldDefine.City);
-			AddField("State", objecttype,itemtype, (int)FixedFieldDefine.State);
-			AddField("Zipcode", objecttype,itemtype, (int)FixedFieldDefine.ZipCode);
+			AddField("City", objecttype,itemtype, (int)AddressFields.City);
+			AddField("State", objecttype,itemtype, (int)AddressFields.State);
+			AddField("Zipcode", objecttype,itemtype, (int)AddressFields.Zip);
 		}
 
 		private void AddAddressFields(int objecttype, int itemtype
@@ -354,9 +354,9 @@ namespace GartaTec
 			// Example: objecttype 5, itemtype 7, itemtype2 9 gives "[5],7,9".
 			string treechain = string.Format("[{0}],{1},{2}",objecttype,itemtype,itemtype2);
 
-			AddField("Company City", objecttype2,itemtype2, (int)FixedFieldDefine.City, treechain);
-			AddField("Company State", objecttype2,itemtype2, (int)FixedFieldDefine.State, treechain);
-			AddField("Company Zipcode", objecttype2,itemtype2, (int)FixedFieldDefine.ZipCode, treechain);
+			AddField("Company City", objecttype2,itemtype2, (int)AddressFields.City, treechain);
+			AddField("Company State", objecttype2,itemtype2, (int)AddressFields.State, treechain);
+			AddField("Company Zipcode", objecttype2,itemtype2, (int)AddressFields.Zip, treechain);
 		}
 
 		/// <summary>
@@ -433,17 +433,17 @@ namespace GartaTec
 
 		private string GetCityColumnName(string columName)
 		{
-			return GetAddressColumnName(columName, (int)FixedFieldDefine.City);
+			return GetAddressColumnName(columName, (int)AddressFields.City);
 		}
 
 		private string GetStateColumnName(string columName)
 		{
-			return GetAddressColumnName(columName, (int)FixedFieldDefine.State);
+			return GetAddressColumnName(columName, (int)AddressFields.State);
 		}
 
 		private string GetZipcodeColumnName(string columName)
 		{
-			return GetAddressColumnName(columName, (int)FixedFieldDefine.ZipCode);
+			return GetAddressColumnName(columName, (int)AddressFields.Zip);
 		}
 
 		/// <summary>

@@ -182,7 +182,7 @@ namespace Mesa
 		System.Version _dbVersion = null;
 		string _versionString = string.Empty;
 
-		MesaUtilities.UploadFileType _typeOfImport = MesaUtilities.UploadFileType.Null;
+		MesaUtilities.UploadFileType _typeOfImport = MesaUtilities.UploadFileType.Invalid;
 
 		public ImportTables()
 		{ }

@@ -152,7 +152,7 @@ namespace Mesa
 
 						// For companies, the Name field must be present (AND). Every other mapped
 						// field is an alternative (OR).
-						if( this._objectType == (int)MesaObjectType.Companies && map.FieldType == (int)MesaFieldType.Name )
+						if( this._objectType == (int)SchemaObjectType.Company && map.FieldType == (int)MesaFieldType.Name )
 						{
 							nameMap = map;
 							this.requiredFields.AndFields.Add( field );
@@ -165,7 +165,7 @@ namespace Mesa
 				}
 				
 				// VERY AD-HOC
-				if( this._objectType == (int)MesaObjectType.Companies && nameMap == null )
+				if( this._objectType == (int)SchemaObjectType.Company && nameMap == null )
 				{
 					// Invalid object! Clear all import information, so it doesn't save it
 					this._fieldMappings.Clear();
@@ -248,7 +248,7 @@ namespace Mesa
 		{
 			// Clear sets ObjectNumber to 0, not the -1 a new instance starts with.
 			_objectNumber = 0;
-			_objectType = (int)MesaObjectType.Base;
+			_objectType = (int)SchemaObjectType.Base;
 			_parentFieldType = 0;
 			_columnId = Guid.Empty;
 			_tableName = string.Empty;

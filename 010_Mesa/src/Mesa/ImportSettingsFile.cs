@@ -14,7 +14,7 @@ namespace Mesa
 	{
 		private Guid _id = Guid.Empty;
 
-		private UploadFileType _typeOfImport = UploadFileType.NONE;
+		private UploadFileType _typeOfImport = UploadFileType.Invalid;
 
 		private string _name = string.Empty;
 		private string _description = string.Empty;
@@ -49,7 +49,7 @@ namespace Mesa
 
 				// Converted settings always get the Files import type, whatever the older file
 				// held.
-				this._typeOfImport = UploadFileType.Files;
+				this._typeOfImport = UploadFileType.Attachment;
 
 
 				if (legacyFile.List_ImportObjects != null)

@@ -19,7 +19,7 @@ namespace Mesa
 		#region Properties
 		public Guid FileGuid = Guid.Empty;
 
-		private UploadFileType typeOfImport = UploadFileType.Delimited;
+		private UploadFileType typeOfImport = UploadFileType.CSV;
 		public UploadFileType TypeOfImport
 		{
 			get { return typeOfImport; }

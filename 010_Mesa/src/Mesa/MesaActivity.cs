@@ -30,7 +30,7 @@ namespace Mesa
         /// </summary>
         public bool Inactive = false;
 		public string ActivityStatus = string.Empty;
-		public MesaObjectPriority Priority = MesaObjectPriority.Normal;
+		public MesaObjectPriority Priority = MesaObjectPriority.Medium;
 
         /// <summary>
         /// 00: start & end, 01: end, 10: start, 11: neither
@@ -42,7 +42,7 @@ namespace Mesa
 		
 		public string Subject = string.Empty;
 		public string Description = string.Empty;
-		public AccessLevel AccessLevel = AccessLevel.Read;
+		public AccessLevel AccessLevel = AccessLevel.ReadOnly;
 		public Guid ObjectId
 		{
 			get

@@ -26,7 +26,7 @@ namespace Mesa
         {
             get
             {
-                return (Options & ChartPageOptions.DisplayVertical) > 0;
+                return (Options & ChartPageOptions.DisplayVertically) > 0;
             }
         }
 
@@ -248,7 +248,7 @@ namespace Mesa
         private string _chartXml = string.Empty;
 
         private string _chartName = string.Empty;
-        private ChartType _chartType = ChartType.Column;
+        private ChartType _chartType = ChartType.ColumnChart;
         private int _objectType = 0;
         private int _groupDateInterval = 0;
         private DateUnits _groupDateUnit = DateUnits.None;
@@ -277,7 +277,7 @@ namespace Mesa
         public void Clear()
         {
             _chartName = string.Empty;
-            _chartType = ChartType.Column;
+            _chartType = ChartType.ColumnChart;
             _objectType = 0;
 
             CategoryField = 0;
@@ -329,7 +329,7 @@ namespace Mesa
                                 _showColumnValues = MesaUtilsBase.ParseBoolean(tr.ReadString(), false);
                                 break;
                             case "rep_ChartType":
-                                _chartType = MesaUtilsBase.ParseEnumerator<ChartType>(tr.ReadString(), ChartType.Column);
+                                _chartType = MesaUtilsBase.ParseEnumerator<ChartType>(tr.ReadString(), ChartType.ColumnChart);
                                 break;
                             case "rep_ChartSortBy":
                                 _sortBy = MesaUtilsBase.ParseEnumerator<ChartSortBy>(tr.ReadString(), ChartSortBy.Group);
@@ -395,7 +395,7 @@ namespace Mesa
                     {
                         if (node.InnerText != string.Empty)
                         {
-                            _chartType = MesaUtilsBase.ParseEnumerator<ChartType>(node.InnerText, ChartType.Column);
+                            _chartType = MesaUtilsBase.ParseEnumerator<ChartType>(node.InnerText, ChartType.ColumnChart);
                         }
 
                         break;
@@ -433,12 +433,12 @@ namespace Mesa
         {
             switch (chartType)
             {
-                case ChartType.Pie:
-                case ChartType.Donut:
+                case ChartType.PieChart:
+                case ChartType.DoughnutChart:
                 case ChartType.Radial:
                 case ChartType.Gauge:
                 case ChartType.Speedometer:
-                case ChartType.Funnel:
+                case ChartType.FunnelChart:
                 case ChartType.Tagcloud:
                 case ChartType.Colorscale:
                 case ChartType.Calendar:

@@ -187,10 +187,10 @@ namespace Mesa
         case FieldType.DateTime:
           str = "DateTime";
           break;
-        case FieldType.Currency:
+        case FieldType.Numeric:
           str = "Decimal";
           break;
-        case FieldType.UniqueIdentifier:
+        case FieldType.Lookup:
           str = "Guid";
           break;
       }

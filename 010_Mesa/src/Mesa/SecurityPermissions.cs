@@ -63,7 +63,7 @@ namespace Mesa
 			{
 				case UserPermissions.OpenAnyCase:
 				case UserPermissions.OpenRestrictedCaseGroup:
-				case UserPermissions.RunReports:
+				case UserPermissions.ReportingPrinting:
 					return true;
 
 				case UserPermissions.AddCasesToRestrictedCaseGroup:

@@ -1222,13 +1222,13 @@ namespace MesaUtilities
 		{
 			if (nameTypeChange != null && nameTypeChange.NameType != null)
 			{
-				if (nameTypeChange.HasChanged(NameGuidTypeChanges.Inactive))
+				if (nameTypeChange.HasChanged(NameGuidTypeChanges.InactiveChanged))
 					Update(nameTypeChange.NameType.GuidId, nameTypeChange.NameType.Inactive, ObjectListColumnsSlim.Inactive, acceptChanges);
-				if (nameTypeChange.HasChanged(NameGuidTypeChanges.Name))
+				if (nameTypeChange.HasChanged(NameGuidTypeChanges.NameChanged))
 					Update(nameTypeChange.NameType.GuidId, nameTypeChange.NameType.Name, ObjectListColumnsSlim.NameVal, acceptChanges);
-				if (nameTypeChange.HasChanged(NameGuidTypeChanges.SubType))
+				if (nameTypeChange.HasChanged(NameGuidTypeChanges.SubtypeChanged))
 					Update(nameTypeChange.NameType.GuidId, nameTypeChange.NameType.SubType, ObjectListColumnsSlim.SubType, acceptChanges);
-				if (nameTypeChange.HasChanged(NameGuidTypeChanges.Type))
+				if (nameTypeChange.HasChanged(NameGuidTypeChanges.TypeChanged))
 					Update(nameTypeChange.NameType.GuidId, nameTypeChange.NameType.Type, ObjectListColumnsSlim.Type, acceptChanges);
 			}
 		}

@@ -35,9 +35,9 @@ namespace MesaUtilities
 		public int Day = 0;
 		public int Year = 0;
 
-		private CustomDateDirection _customDateDirection = CustomDateDirection.Undefined;
+		private CustomDateDirection _customDateDirection = CustomDateDirection.Invalid;
 		private int _customDateAmount = 0;
-		private DateUnits _customDateUnit = DateUnits.Undefined;
+		private DateUnits _customDateUnit = DateUnits.None;
 
 		#endregion
 
@@ -282,7 +282,7 @@ namespace MesaUtilities
 			{
 				// Both a direction and a unit are needed. The amount is not checked, so 0 still
 				// counts as a custom date.
-				return _customDateDirection != CustomDateDirection.Undefined && _customDateUnit != DateUnits.Undefined;
+				return _customDateDirection != CustomDateDirection.Invalid && _customDateUnit != DateUnits.None;
 			}
 		}
 

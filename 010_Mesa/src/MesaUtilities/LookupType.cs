@@ -5,6 +5,11 @@ namespace MesaUtilities
 	public enum LookupType
 	{
 		/// <summary>
+		/// No lookup chosen (the state after a reset)
+		/// </summary>
+		Undefined     = 0,
+
+		/// <summary>
 		/// Find lookup
 		/// </summary>
 		Find          = 1,

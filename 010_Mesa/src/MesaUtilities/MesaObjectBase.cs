@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Mesa.Security;
 
 namespace MesaUtilities
 {
@@ -169,7 +168,7 @@ namespace MesaUtilities
         {
             get
             {
-                AccessLevel acc = AccessLevel.NotApplicable;
+                AccessLevel acc = AccessLevel.Invalid;
                 object valueObj = GetPropertyColumn("access");
                 // The column holds a boxed int, which unboxes straight to the enum. DBNull leaves
                 // the result at NotApplicable.
@@ -225,7 +224,7 @@ namespace MesaUtilities
         {
             get
             {
-                MesaObjectPriority priorityVal = MesaObjectPriority.Normal;
+                MesaObjectPriority priorityVal = MesaObjectPriority.Medium;
                 object valueObj = GetPropertyColumn("priority");
                 if (valueObj is int)
                     priorityVal = (MesaObjectPriority)valueObj;
@@ -412,12 +411,12 @@ namespace MesaUtilities
         /// The Old values are the snapshot taken by SetOldValues. HasChanges and
         /// GetNewUpdateResults compare the live properties against them.
         /// </summary>
-        public AccessLevel OldAccess = AccessLevel.NotApplicable;
+        public AccessLevel OldAccess = AccessLevel.Invalid;
         public Guid OldOwnerId = Guid.Empty;
         private string _oldName = string.Empty;
         private int _oldSubType = 0;
         private bool _oldInactive = false;
-        private MesaObjectPriority _oldPriority = MesaObjectPriority.Normal;
+        private MesaObjectPriority _oldPriority = MesaObjectPriority.Medium;
         private Guid objectId = Guid.Empty;
 
         /// <summary>
@@ -582,13 +581,13 @@ namespace MesaUtilities
             ObjectId = Guid.Empty;
             ObjectType = 0;
             SubType = 0;
-            Access = AccessLevel.NotApplicable;
-            Priority = MesaObjectPriority.Normal;
+            Access = AccessLevel.Invalid;
+            Priority = MesaObjectPriority.Medium;
             OldSubType = 0;
-            OldPriority = MesaObjectPriority.Normal;
+            OldPriority = MesaObjectPriority.Medium;
             OldInactive = false;
             _oldName = string.Empty;
-            OldAccess = AccessLevel.NotApplicable;
+            OldAccess = AccessLevel.Invalid;
             OldOwnerId = Guid.Empty;
             securityTable = null;
             // DataSet.Clear removes every row, including the properties row. Afterwards getters
@@ -668,7 +667,7 @@ namespace MesaUtilities
                         // column 0, the "type" column.
                         if (count == 1)
                         {
-                            if (DSMesaObject.Tables["items"].Rows[0][0] is int && ((int)DSMesaObject.Tables["items"].Rows[0][0] == (int)MesaItemType.Name))
+                            if (DSMesaObject.Tables["items"].Rows[0][0] is int && ((int)DSMesaObject.Tables["items"].Rows[0][0] == (int)ObjectField.Name))
                             {
                                 count = 0;
                             }
@@ -1243,7 +1242,7 @@ namespace MesaUtilities
         {
             // NotApplicable leaves the current access and security table untouched, and Guid.Empty
             // leaves the owner untouched.
-            if (access != AccessLevel.NotApplicable)
+            if (access != AccessLevel.Invalid)
             {
                 this.Access = access;
                 // The table is kept by reference and only for Private; any other level drops it.
@@ -1270,7 +1269,7 @@ namespace MesaUtilities
         public int MesaObjSubType = 0;
         public bool MesaObjInactive = false;
         public int MesaObjPriority = 0;
-        public AccessLevel MesaObjAccess = AccessLevel.NotApplicable;
+        public AccessLevel MesaObjAccess = AccessLevel.Invalid;
         public Guid MesaObjOwnerId = Guid.Empty;
 
         //transferred across

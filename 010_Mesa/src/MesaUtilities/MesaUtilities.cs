@@ -4,8 +4,6 @@ using System.Linq;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using Microsoft.Practices.EnterpriseLibrary.Logging;
-using MesaUtilities.TransportService;
-using Microsoft.Practices.EnterpriseLibrary.Logging.Configuration;
 
 
 

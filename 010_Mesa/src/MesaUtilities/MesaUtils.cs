@@ -19,7 +19,6 @@ using Microsoft.Win32;
 
 using MesaUtilities;
 
-using Mesa.Service.V1;
 using System.Collections.Generic;
 using System.Web;
 

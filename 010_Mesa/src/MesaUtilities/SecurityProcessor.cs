@@ -17,28 +17,28 @@ namespace MesaUtilities
         {
             bool rc = false;
             if (rolerights > 0 && !DeniedView(rolerights))
-                rc = (((int)SecurityRights.Read & rolerights) != 0);
+                rc = (((int)SecurityRights.View & rolerights) != 0);
             return rc;
         }
         public static bool DeniedView(int rolerights)
         {
             bool rc = false;
             if (rolerights > 0)
-                rc = (((int)SecurityRights.DenyRead & rolerights) != 0);
+                rc = (((int)SecurityRights.DenyView & rolerights) != 0);
             return rc;
         }
         public static bool AllowedToEdit(int rolerights)
         {
             bool rc = false;
             if (rolerights > 0 && !DeniedEdit(rolerights))
-                rc = (((int)SecurityRights.Write & rolerights) != 0);
+                rc = (((int)SecurityRights.Edit & rolerights) != 0);
             return rc;
         }
         public static bool DeniedEdit(int rolerights)
         {
             bool rc = false;
             if (rolerights > 0)
-                rc = (((int)SecurityRights.DenyWrite & rolerights) != 0);
+                rc = (((int)SecurityRights.DenyEdit & rolerights) != 0);
             return rc;
         }
         public static bool AllowedToDelete(int rolerights)
@@ -60,7 +60,7 @@ namespace MesaUtilities
         {
             bool rc = false;
             if (rolerights > 0 && !DeniedRelate(rolerights))
-                rc = (((int)SecurityRights.MayRelate & rolerights) != 0);
+                rc = (((int)SecurityRights.Relate & rolerights) != 0);
             return rc;
         }
         public static bool DeniedRelate(int rolerights)
@@ -104,7 +104,7 @@ namespace MesaUtilities
 
 		public static bool GetSecurityByAccessLevel(AccessLevel accessLevel, int ownerSqlId, ref DataTable securityTable)
 		{
-			if (accessLevel == AccessLevel.DenyAll || accessLevel == AccessLevel.Inherit)
+			if (accessLevel == AccessLevel.Private || accessLevel == AccessLevel.Inherit)
 				return false;
 
 			bool res = true;
@@ -118,29 +118,29 @@ namespace MesaUtilities
 			newSecurityTable.Columns.Add("rolerights", typeof(int));
 			newSecurityTable.AcceptChanges();
 
-			int fullAccessRights = SecurityProcessor.GetSecurity(SecurityRights.Read, SecurityRights.Write, SecurityRights.MayRelate, SecurityRights.Delete);
-			int readonlyAccessRights = SecurityProcessor.GetSecurity(SecurityRights.Read);
+			int fullAccessRights = SecurityProcessor.GetSecurity(SecurityRights.View, SecurityRights.Edit, SecurityRights.Relate, SecurityRights.Delete);
+			int readonlyAccessRights = SecurityProcessor.GetSecurity(SecurityRights.View);
 
 			if (ownerSqlId >= 0)
 				newSecurityTable.Rows.Add(ownerSqlId, fullAccessRights);
 
-			if (accessLevel == AccessLevel.EveryoneFullAccess)
+			if (accessLevel == AccessLevel.Public)
 				newSecurityTable.Rows.Add(0, fullAccessRights);
-			else if (accessLevel == AccessLevel.EveryoneReadonly) 
+			else if (accessLevel == AccessLevel.ReadOnly) 
 				newSecurityTable.Rows.Add(0, readonlyAccessRights);
 
 			if (oldSecurityTable == null || oldSecurityTable.Rows.Count <= 0) // no rows
 			{
-				if (accessLevel == AccessLevel.Set)
+				if (accessLevel == AccessLevel.Custom)
 					res = false;
 			}
 			else
 			{
                 // Find accesslevel rights
 				int findAccessRights = -1;
-				if (accessLevel == AccessLevel.EveryoneFullAccess)
+				if (accessLevel == AccessLevel.Public)
 					findAccessRights = fullAccessRights;
-				else if (accessLevel == AccessLevel.EveryoneReadonly)
+				else if (accessLevel == AccessLevel.ReadOnly)
 					findAccessRights = readonlyAccessRights;
 
                 DataRow drOld = null;
@@ -164,7 +164,7 @@ namespace MesaUtilities
                     }
 				}
 				if (oldSecurityTable.Rows.Count == newSecurityTable.Rows.Count - 1 && 
-					accessLevel == AccessLevel.Set | found)
+					accessLevel == AccessLevel.Custom | found)
 					res = false;
 
 			} // end else

@@ -3,7 +3,7 @@ using System.Web.UI;
 namespace Mesa
 {
 	/// <summary>
-	/// Numbers run without gaps from 0 to 52, with InValid kept at -1 outside that run. Because
+	/// Numbers run without gaps from 0 to 58, with InValid kept at -1 outside that run. Because
 	/// default(ChartType) is 0, an unset value reads as ColumnChart rather than InValid. Add new
 	/// types after TreeMapChart so any stored numbers keep their meaning.
 	/// </summary>
@@ -62,7 +62,13 @@ namespace Mesa
 		SplineChart3D = 49,
 		SplineAreaChart3D = 50,
 		HistogramChart = 51,
-		TreeMapChart = 52
+		TreeMapChart = 52,
+		Radial = 53,
+		Gauge = 54,
+		Speedometer = 55,
+		Tagcloud = 56,
+		Colorscale = 57,
+		Calendar = 58
 	}
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using MesaUtilities.ObjectSavings.model;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-namespace ZenneRex.PracticePacksModels
+namespace MesaUtilities.PracticePacksModels
 {
 
     #region Object Model Classes

@@ -1,0 +1,11 @@
+namespace Torlaro
+{
+  /// <summary>
+  /// Whether a transport service accepts requests (see ICBRequestResponseSvc.SetServerState).
+  /// </summary>
+  public enum ServiceState
+  {
+    Start,
+    Stop
+  }
+}
