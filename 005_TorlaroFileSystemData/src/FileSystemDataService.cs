@@ -1828,7 +1828,7 @@ namespace Torlaro.FileSystem.Data
         private static readonly TimeSpan _deleteTimeOut = new TimeSpan(0, 5, 0);
         private static object _deleteLock = new object();
 
-        public Torlaro.FileSystem.Data.Models.FileSystemWordSession GetWordSession(Guid sessionId)
+        public FileSystemWordSession GetWordSession(Guid sessionId)
         {
             return this._dbContext.FileSystemWordSessions.FirstOrDefault(item => item.Sessionid == sessionId);
         }

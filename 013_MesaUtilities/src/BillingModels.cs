@@ -17,6 +17,65 @@ namespace MesaUtilities
         public string FieldId { get; set; }
         public int ItemType { get; set; }
         public string GroupLevel { get; set; }
+        public string GridFieldName { get; set; }
+        public string Width { get; set; }
+        public string Hide { get; set; }
+        public string Printable { get; set; }
+        public string LabelAlign { get; set; }
+        public string ValueAlign { get; set; }
+        public bool Linkable { get; set; }
+        public string LinkNameProperty { get; set; }
+        public string LinkTypeProperty { get; set; }
+        public string SortProperty { get; set; }
+        public bool Filterable { get; set; }
+        public bool Required { get; set; }
+        public bool Clickable { get; set; }
+        public bool? IsDetail { get; set; }
+        public bool HideFromGroupRow { get; set; }
+
+        public GridColumn Copy()
+        {
+            return (GridColumn)MemberwiseClone();
+        }
+
+        /// <summary>
+        /// A copy of this column in which every argument that is given (not null) replaces the
+        /// copied value. labelText is the Label, horizontalAlignment the LabelAlign,
+        /// valueAlignment the ValueAlign, and recipeSortOrder the ItemType of a column that has
+        /// no field id.
+        /// </summary>
+        public GridColumn CopyWithAdditions(string fieldId = null, bool? linkable = null, bool? filterable = null,
+            string dataField = null, string dataType = null, string format = null, string groupLevel = null,
+            string printable = null, string labelText = null, string horizontalAlignment = null, string width = null,
+            string valueAlignment = null, bool? required = null, bool? clickable = null, bool? hideFromGroupRow = null,
+            string gridFieldName = null, string hide = null, int? recipeSortOrder = null, string linkNameProperty = null,
+            string linkTypeProperty = null, string sortProperty = null, bool? isDetail = null)
+        {
+            var column = Copy();
+            if (fieldId != null) column.FieldId = fieldId;
+            if (linkable != null) column.Linkable = linkable.Value;
+            if (filterable != null) column.Filterable = filterable.Value;
+            if (dataField != null) column.DataField = dataField;
+            if (dataType != null) column.DataType = dataType;
+            if (format != null) column.Format = format;
+            if (groupLevel != null) column.GroupLevel = groupLevel;
+            if (printable != null) column.Printable = printable;
+            if (labelText != null) column.Label = labelText;
+            if (horizontalAlignment != null) column.LabelAlign = horizontalAlignment;
+            if (width != null) column.Width = width;
+            if (valueAlignment != null) column.ValueAlign = valueAlignment;
+            if (required != null) column.Required = required.Value;
+            if (clickable != null) column.Clickable = clickable.Value;
+            if (hideFromGroupRow != null) column.HideFromGroupRow = hideFromGroupRow.Value;
+            if (gridFieldName != null) column.GridFieldName = gridFieldName;
+            if (hide != null) column.Hide = hide;
+            if (recipeSortOrder != null) column.ItemType = recipeSortOrder.Value;
+            if (linkNameProperty != null) column.LinkNameProperty = linkNameProperty;
+            if (linkTypeProperty != null) column.LinkTypeProperty = linkTypeProperty;
+            if (sortProperty != null) column.SortProperty = sortProperty;
+            if (isDetail != null) column.IsDetail = isDetail;
+            return column;
+        }
     }
 
     /// <summary>

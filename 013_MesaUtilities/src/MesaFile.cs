@@ -22,6 +22,13 @@ namespace MesaUtilities
         public string FileContentsUTF { get; set; } = string.Empty;
         public byte[] FileContents_Bytes { get; set; } = new byte[0];
         public int numberofUncompressedBytes { get; set; }
+        public Guid MesaObjId { get; set; }
+        public Guid MesaParentObjId { get; set; }
+        public string FileName { get; set; } = string.Empty;
+        public DateTime Uploaded { get; set; }
+        public long NextByte { get; set; }
+        public long BytesRead { get; set; }
+        public long BytesRemaining { get; set; }
     }
 
     /// <summary>

@@ -2172,19 +2172,19 @@ namespace MesaUtilities
 					break;
 				case DateRange.FirstQuarter:
 					startDate = new DateTime(cur.Year, 1, 1);
-					endDate = ((DateTime)startDate).AddMonths(3).AddDays(1);
+					endDate = ((DateTime)startDate).AddMonths(3);
 					break;
 				case DateRange.SecondQuarter:
 					startDate = new DateTime(cur.Year, 4, 1);
-					endDate = ((DateTime)startDate).AddMonths(3).AddDays(1);
+					endDate = ((DateTime)startDate).AddMonths(3);
 					break;
 				case DateRange.ThirdQuarter:
 					startDate = new DateTime(cur.Year, 7, 1);
-					endDate = ((DateTime)startDate).AddMonths(3).AddDays(1);
+					endDate = ((DateTime)startDate).AddMonths(3);
 					break;
 				case DateRange.FourthQuarter:
 					startDate = new DateTime(cur.Year, 10, 1);
-					endDate = ((DateTime)startDate).AddMonths(3).AddDays(1);
+					endDate = ((DateTime)startDate).AddMonths(3);
 					break;
 			}
 		}

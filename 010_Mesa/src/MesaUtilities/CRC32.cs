@@ -15,10 +15,9 @@ namespace MesaUtilities
 		/// </summary>
 		public static uint DefaultPolynomial
 		{
-			// This is the normal-form CRC-32 polynomial. The table builder shifts right, which
-			// pairs with the reflected form, so the default table differs from the common
-			// reflected CRC-32 table.
-			get { return 0x04C11DB7; }
+			// The table builder shifts right, so it takes the reflected form of the CRC-32
+			// polynomial.
+			get { return 0xEDB88320; }
 		}
 
 		/// <summary>

@@ -1,3 +1,5 @@
+using System;
+
 namespace MesaUtilities
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace MesaUtilities
     /// </summary>
     public class MesaTypesBase
     {
+        public static readonly Guid SysAdminId = new Guid("a3f13d51-9f5a-4088-bf5e-f701cd31bc59");
     }
 }

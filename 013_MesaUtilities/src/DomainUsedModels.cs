@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+
+namespace MesaUtilities
+{
+    public class CBObjectData
+    {
+        public string ID { get; set; }
+        public string Name { get; set; }
+        public int ObjectType { get; set; }
+    }
+
+    public class FilterResult
+    {
+        public Guid ResultsId { get; set; }
+        public int RowCount { get; set; }
+        public bool WasLimited { get; set; }
+    }
+
+    public class FileSystemNodeCollection
+    {
+    }
+
+    public class ConsolidatedBillFilter
+    {
+    }
+
+    /// <summary>
+    /// The time sheet settings of the billing settings.
+    /// </summary>
+    public class TimeSheetSettings
+    {
+        public int BillingEntryBillableObjectItemType { get; set; }
+    }
+
+    /// <summary>
+    /// The vendor bill settings of the billing settings: the extra field numbers, comma
+    /// separated, and the extra field ids, semicolon separated.
+    /// </summary>
+    public class VendorSettings
+    {
+        public string AdditionalFields { get; set; }
+        public string AdditionalFieldIds { get; set; }
+    }
+
+    public class StoredQueryInfo
+    {
+    }
+
+    public class PluginInfo
+    {
+    }
+
+    public class AllBillingSettings
+    {
+        public bool IncludeAccounting { get; set; }
+        public bool AccountingTurnedOn { get; set; }
+        public bool AllowUnappliedVendorPayment { get; set; }
+        public string ClosingDate { get; set; }
+        public string PaymentVendorLabel { get; set; }
+        public int PaymentClientType { get; set; }
+        public int BillableObjectClientField { get; set; }
+        public int EntryBillableLookup { get; set; }
+        public bool HideRates { get; set; }
+        public InvoiceModels.InvoiceSettings InvoiceSettings { get; set; }
+        public InvoiceModels.LineItemFields LineItemFields { get; set; }
+        public TimeSheetSettings TimeSheetSettings { get; set; }
+        public VendorSettings VendorSettings { get; set; }
+    }
+
+    /// <summary>
+    /// Object type numbers of the billing objects. Where GenericFields holds the same object, its
+    /// number is used.
+    /// </summary>
+    public enum CBObjectType
+    {
+        AddressBook = ContactFields.ObjectType,
+        ContactBilling = ContactFields.ObjectType,
+        BillingPayment = PaymentFields.ObjectType,
+        BillingPaymentDistribution = PaymentDistributionFields.ObjectType,
+        BillingCreditMemo = CreditFields.ObjectType,
+        BillingCreditMemoDistribution = CreditDistributionFields.ObjectType,
+        TrustTransaction = TransactionFields.ObjectType
+    }
+}
+
+namespace MesaUtilities.VendorModels
+{
+    public class APCenterAtAGlanceModel
+    {
+    }
+
+    public class APCenterFilter
+    {
+    }
+
+    public class VendorViewModel
+    {
+    }
+
+    public class VendorBillModel
+    {
+        public Guid VendorId { get; set; }
+        public string VendorName { get; set; }
+        public string BillNumber { get; set; }
+        public string IssueDate { get; set; }
+        public List<BasicField> AdditionalFields { get; set; }
+        public List<InvoiceModels.LineItemModel> LineItems { get; set; }
+        public InvoiceModels.LineItemConfig LineItemConfig { get; set; }
+        public int TotalLineItemCount { get; set; }
+    }
+
+    public class VendorBillPayment
+    {
+        public Guid Id { get; set; }
+        public Guid VendorId { get; set; }
+        public int AccountId { get; set; }
+        public decimal Amount { get; set; }
+        public DateTime DateReceived { get; set; }
+        public string ReferenceNumber { get; set; }
+        public string Notes { get; set; }
+        public string VendorBillPaymentType { get; set; }
+        public string PlaidTransactionId { get; set; }
+        public bool HasBankAccount { get; set; }
+        public bool ToBePrinted { get; set; }
+        public Guid CheckId { get; set; }
+        public List<VendorBillPaymentDistribution> Distributions { get; set; }
+        public List<Guid> ToBeDeleted { get; set; }
+    }
+
+    public class PaymentVendorBill
+    {
+    }
+
+    public class PaymentHistoryByVendorBill
+    {
+    }
+}
+
+namespace MesaUtilities.TimeSheetModels
+{
+    public class TimeSheetMonthData
+    {
+    }
+
+    public class TimeSheetEntryLine
+    {
+    }
+}
+
+namespace MesaUtilities.TrustTransactions
+{
+    public class TrustTransactionFilter
+    {
+    }
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using FindObject;
+using Mesa;
+using MesaUtilities;
+using Xunit;
+
+namespace MesaUtilities.Tests
+{
+    public class FindConditionTests
+    {
+        [Fact]
+        public void FilterListJoinsTheClausesThatApply()
+        {
+            string args = FindObjectWorker.BuildFilterList(ActiveObjects.Active, " VIP ", 3, null, null);
+            Assert.Equal(string.Format("{0},6,0;{1},12,VIP;{2},0,3", (int)ObjectField.Status, (int)ObjectField.Class, (int)ObjectField.Owner), args);
+            Assert.Equal(string.Empty, FindObjectWorker.BuildFilterList(ActiveObjects.Both, null, -1, null, null));
+        }
+
+        [Fact]
+        public void ConditionsAreWrittenInPostfixOrderWithGroups()
+        {
+            // A OR (B AND C)
+            Condition a = Text("a", false), b = Text("b", false), c = Text("c", true);
+            b.OpenedGroups = 1;
+            c.ClosedGroups = 1;
+            string args = FindObjectWorker.BuildArgumentList(4, new List<Condition> { a, b, c });
+            string[] parts = args.Split(';');
+            Assert.Equal("4", parts[0]);
+            Assert.Equal(new[] { "AND", "OR" }, new[] { parts[4], parts[5] });
+            Assert.EndsWith("a%,,", parts[1]);
+            Assert.Equal(string.Empty, FindObjectWorker.BuildArgumentList(4, new List<Condition>()));
+        }
+
+        private static Condition Text(string value, bool narrow)
+        {
+            Field field = new Field(4, 1, typeof(string));
+            return new Condition(field, new Operator((int)DataViewOperators.like, "like", DataTypeString.Singleton), value, string.Empty, string.Empty, narrow);
+        }
+    }
+
+    public class SortCriteriaTests
+    {
+        [Fact]
+        public void SortCriteriaRoundTripThroughArgs()
+        {
+            var criteria = new List<TorlaroSortCriteria>
+            {
+                new TorlaroSortCriteria { SortColumn = "name", SortDirection = SortDirection.Ascending },
+                new TorlaroSortCriteria { SortColumn = "username", SortDirection = SortDirection.Descending },
+            };
+            string args = TorlaroSortCriteria.ToArgs(criteria);
+            Assert.Equal("name:0|username:1", args);
+            List<TorlaroSortCriteria> back = TorlaroSortCriteria.FromArgs<TorlaroSortCriteria>(args + "|broken");
+            Assert.Equal(2, back.Count);
+            Assert.Equal(SortDirection.Descending, back[1].SortDirection);
+            Assert.Null(TorlaroSortCriteria.FromArgs<TorlaroSortCriteria>("nocolon"));
+        }
+    }
+
+    public class UtilsTests
+    {
+        [Fact]
+        public void PhoneNumbersAreCleanedAndFormatted()
+        {
+            string clean = MesaUtilsBase.CleanPhoneNumber("(555) 123-4567 x89");
+            Assert.Equal("5551234567x89", clean);
+            Assert.Equal("(555) 123-4567x89", MesaUtilsBase.FormatPhoneNumber(clean, "(###) ###-####"));
+            Assert.Equal("555-12", MesaUtilsBase.FormatPhoneNumber("55512", "###-####"));
+        }
+
+        [Fact]
+        public void Crc32GivesTheStandardCheckValue()
+        {
+            int crc = 0;
+            Assert.True(new CRC32().ComputeHash(Encoding.ASCII.GetBytes("123456789"), ref crc));
+            // The class leaves out CRC-32's final XOR, so the check value comes back inverted.
+            Assert.Equal(0xCBF43926u, ~unchecked((uint)crc));
+        }
+
+        [Fact]
+        public void QuarterRangesEndWhereTheNextQuarterStarts()
+        {
+            DateTime? start, end;
+            MesaUtilsBase.GetDateRange(DateRange.FirstQuarter, DayOfWeek.Sunday, out start, out end);
+            Assert.Equal(new DateTime(DateTime.Now.Year, 1, 1), start);
+            MesaUtilsBase.GetDateRange(DateRange.SecondQuarter, DayOfWeek.Sunday, out DateTime? next, out _);
+            Assert.Equal(next, end);
+        }
+
+        [Fact]
+        public void EmailSurvivesSerialization()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "mail.xml");
+            var email = new Email { Subject = "Contract", BodyPlainText = "Please sign." };
+            email.Sender = new EmailRecipient("ann@example.com");
+            email.Serialize(path);
+            Email back = Email.Deserialize(path);
+            Assert.Equal("Contract", back.Subject);
+            Assert.Equal("ann@example.com", back.Sender.Address);
+        }
+    }
+
+    public class SecurityProcessorTests
+    {
+        [Fact]
+        public void DeniedRightsOverrideGrantedOnes()
+        {
+            int rights = SecurityProcessor.GetSecurity(SecurityRights.View, SecurityRights.Edit, SecurityRights.View);
+            Assert.Equal((int)SecurityRights.View + (int)SecurityRights.Edit, rights);
+            Assert.True(SecurityProcessor.AllowedToView(rights));
+            Assert.True(SecurityProcessor.AllowedToEdit(rights));
+            Assert.False(SecurityProcessor.AllowedToDelete(rights));
+            Assert.False(SecurityProcessor.AllowedToView(rights | (int)SecurityRights.DenyView));
+        }
+
+        [Fact]
+        public void AccessLevelsBecomeSecurityTables()
+        {
+            var table = SecurityProcessor.GetSecurityByAccessLevel(AccessLevel.ReadOnly);
+            Assert.Equal("0," + (int)SecurityRights.View, SecurityProcessor.ConvertSecurityTableToString(table));
+            Assert.Null(SecurityProcessor.GetSecurityByAccessLevel(AccessLevel.Private));
+        }
+    }
+}
