@@ -1,7 +1,6 @@
 using System;
-using Synetra.PublicService;
 using System.Data;
-using Synetra;
+using Mesa;
 
 namespace Models
 {
@@ -9,7 +8,7 @@ namespace Models
 	{
 		public DataTable ChartDataTable { get; set; }
 		public DataTable ChartRawDataTable { get; set; }
-		public SynetraChartSettingsBase ChartSettings { get; set; }
+		public MesaChartSettingsBase ChartSettings { get; set; }
 	}
 
 	public class CBChartFindResultsResponse

@@ -1,6 +1,5 @@
 using System;
-using Synetra.PublicService;
-using SynetraUtilities;
+using MesaUtilities;
 
 namespace Models
 {
@@ -15,7 +14,7 @@ namespace Models
 		/// </summary>
 		public CBException(string message, int errorCode) : base(message)
 		{
-			_errorCode = SynetraUtilsBase.ParseEnumerator(errorCode, ErrorCodes.GENERIC_CONTROL_ERROR);
+			_errorCode = MesaUtilsBase.ParseEnumerator(errorCode, ErrorCodes.GENERIC_CONTROL_ERROR);
 		}
 
 		public ErrorCodes ErrorCode => _errorCode;

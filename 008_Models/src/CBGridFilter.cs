@@ -1,5 +1,4 @@
-using Synetra.PublicService;
-using SynetraUtilities;
+using MesaUtilities;
 
 namespace Models
 {

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Synetra.PublicService;
-using Synetra;
-using SynetraUtilities;
+using Mesa;
+using MesaUtilities;
 
 namespace Models
 {

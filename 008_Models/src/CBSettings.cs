@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Synetra.PublicService;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
-using Synetra;
-using SynetraUtilities;
+using Mesa;
+using MesaUtilities;
 
 namespace Models
 {
@@ -84,9 +83,9 @@ namespace Models
 		/// </summary>
 		public void SaveToXmlFile(string filePath)
 		{
-			// The file path is passed straight to SynetraUtilsBase.SerializeToFile, which gets
+			// The file path is passed straight to MesaUtilsBase.SerializeToFile, which gets
 			// the shared serializer and this instance.
-			SynetraUtilsBase.SerializeToFile(_cbSettingsSerializer, filePath, this);
+			MesaUtilsBase.SerializeToFile(_cbSettingsSerializer, filePath, this);
 		}
 
 		/// <summary>
@@ -173,7 +172,7 @@ namespace Models
 		public CbGridSettings StatementOfAccountGridSettings { get; set; }
 		public InvoiceSettings()
 		{
-			// This grid gets no empty column list and SetDefaultSettings gives it no defaults.
+			// SetDefaultSettings gives this grid no defaults.
 			InvoiceGridSettings = new CbGridSettings();
 
 			// These three grids start with an empty column list so SetDefaultSettings can test

@@ -7,7 +7,7 @@ using System.Web;
 namespace Models
 {
     /// <summary>
-    /// Calendar filter state. Type defaults to All and user to Me.
+    /// Calendar filter state. Type defaults to Both and user to CurrentUser.
     /// </summary>
     public class CalendarFilterInfo
     {
@@ -58,8 +58,8 @@ namespace Models
         public string ActivityDateRangeStartDate { get; set; }
         public string ActivityDateRangeEndDate { get; set;  }
 
-        private ActivityTypeFilter _typeFilter = ActivityTypeFilter.All;
-        private ActivityUserFilter _userFilter = ActivityUserFilter.Me;
+        private ActivityTypeFilter _typeFilter = ActivityTypeFilter.Both;
+        private ActivityUserFilter _userFilter = ActivityUserFilter.CurrentUser;
         /// <summary>
         /// The option ids do not follow the order of the list, and ids 1 and 6 to 8 are absent, so
         /// match by id and not by position.

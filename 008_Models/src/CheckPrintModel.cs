@@ -84,7 +84,7 @@ namespace Models
                 {
                     // Each skipped amount is parsed from text, and the sum is shown with "N2" and
                     // no currency sign.
-                    var amountSum = ReceiptRows.Skip(rowsToShow).Sum(r => MesaUtilsBase.ParseDecimal(r.Amount));
+                    var amountSum = ReceiptRows.Skip(rowsToShow).Sum(r => MesaUtilsBase.ParseDecimal(r.Amount, 0m));
                     var toOrFrom = "transactions";
                     if (delta == 1) { toOrFrom = "transaction"; }
                     var moreRow = new CheckReceiptRow
@@ -112,7 +112,7 @@ namespace Models
             {
 
                 var delta = ReceiptRows.Count - maxRows;
-                var amountSum = ReceiptRows.Skip(maxRows).Sum(x => MesaUtilsBase.ParseDecimal(x.Amount));
+                var amountSum = ReceiptRows.Skip(maxRows).Sum(x => MesaUtilsBase.ParseDecimal(x.Amount, 0m));
                 var transOrTrans = "transactions";
                 if (delta == 1) { transOrTrans = "transaction"; }
                 var moreRow = new CheckReceiptRow

@@ -1,6 +1,5 @@
 using System;
-using Synetra.PublicService;
-using SynetraUtilities;
+using MesaUtilities;
 
 namespace Models
 {

@@ -43,6 +43,16 @@ namespace MesaUtilities
         public string AdditionalFieldIds { get; set; }
     }
 
+    /// <summary>
+    /// The LawPay keys: the public key of the payment page and the secret keys of each mode.
+    /// </summary>
+    public class LawPayKeys
+    {
+        public string PublicKey { get; set; }
+        public string SecretKeyLive { get; set; }
+        public string SecretKeyTest { get; set; }
+    }
+
     public class StoredQueryInfo
     {
     }

@@ -663,7 +663,8 @@ namespace MesaUtilities
         Query = 3,
         Link = 4,
         Map = 5,
-        TrustAccount = 6
+        TrustAccount = 6,
+        QuickFind = 7
     }
 
     public enum MailImportance

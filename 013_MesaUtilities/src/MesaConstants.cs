@@ -469,6 +469,8 @@ namespace MesaUtilities
 	public enum ErrorCodes
 	{
 		None = 0,   // general errors always greater then 0
+		GENERIC_CONTROL_ERROR = 12,
+		SessionLost = 22,
 		Validation = 32,
 		Security = 42,
 		NotLoggedIn = 52,

@@ -46,22 +46,26 @@ namespace MesaUtilities
     }
 
     /// <summary>
-    /// Enums of the job board settings, held as the numbers the server stores.
+    /// Enums of the job board settings, held as the numbers the server stores. None (0) is the
+    /// value of settings not yet read, which the XML serializer of CBInfo must be able to write.
     /// </summary>
     public static class MesaEnums
     {
         public enum ObjectToCreate
         {
+            None = 0
         }
 
         public enum LineItemObject
         {
+            None = 0
         }
     }
 
     /// <summary>
     /// The LawPay server settings: whether an account is authorized, live or test mode, the
-    /// operating and trust account ids of each mode, and the company shown on the payment page.
+    /// operating and trust account ids of each mode, the company shown on the payment page, and
+    /// the keys.
     /// </summary>
     public class LawPaySettings
     {
@@ -73,6 +77,7 @@ namespace MesaUtilities
         public string TrustAccountLive { get; set; }
         public string CompanyName { get; set; }
         public string CompanyLogo { get; set; }
+        public LawPayKeys Keys { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,9 @@
+namespace Models
+{
+    /// <summary>
+    /// One payment type a deposit can take payments of.
+    /// </summary>
+    public class PaymentType
+    {
+    }
+}
