@@ -147,6 +147,19 @@ namespace Domain
                 return null;
             }
         }
+
+        /// <summary>
+        /// Get every parameter as an array of a specific type
+        /// </summary>
+        /// <returns>null when there are no parameters</returns>
+        public T[] GetArray<T>()
+        {
+            if (this._parms != null && this._parms.Count > 0)
+            {
+                return this._parms.Cast<T>().ToArray();
+            }
+            return null;
+        }
     }
 
     [DataContract(Namespace = "www.Torlaro.com")]

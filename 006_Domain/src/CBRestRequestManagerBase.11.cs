@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using AuthenticationService;
 using Torlaro.FileSystem.Data;
-using TorlaroAPI.Requests;
-using Domain.Interfaces;
-using Domain.Services;
 using MesaUtilities;
-using MesaUtilities.CBS;
 using Newtonsoft.Json;
 using RestSharp;
 using System.Linq;

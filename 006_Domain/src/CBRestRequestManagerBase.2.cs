@@ -3,8 +3,6 @@ namespace Domain
     using MesaUtilities;
     using MesaUtilities.InvoiceModels;
     using Models;
-    using Models.Outlook;
-    using MesaUtilities.ValueListItems;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -29,11 +27,11 @@ namespace Domain
                     {
                         new SearchCondition
                         {
-                            Operator = SearchOperatorType.Equal, 
+                            Operator = SearchOperatorType.Equals, 
                             SearchValue = searchValue,
                             Field = new SearchField
                             {
-                                FieldType = FieldType.LookupData,
+                                FieldType = FieldType.Lookup,
                                 ObjectType = objectType,
                                 ItemType = fieldToSearch,
                                 Chain = new List<SearchChainItem>
@@ -269,8 +267,8 @@ namespace Domain
             }
             else
             {
-                if (filter.TypeFilter == ActivityTypeFilter.Events) classIds = ActivityClasses.Event.ToString();
-                else if (filter.TypeFilter == ActivityTypeFilter.ToDo) classIds = ActivityClasses.ToDo.ToString();
+                if (filter.TypeFilter == ActivityTypeFilter.Appointments) classIds = ActivityClasses.Event.ToString();
+                else if (filter.TypeFilter == ActivityTypeFilter.Tasks) classIds = ActivityClasses.ToDo.ToString();
             }
             bool accountableUserFilter = false;
             StringBuilder sb = new StringBuilder();
@@ -343,8 +341,8 @@ namespace Domain
             }
             else
             {
-                if (filter.TypeFilter == ActivityTypeFilter.Events) classIds = ActivityClasses.Event.ToString();
-                else if (filter.TypeFilter == ActivityTypeFilter.ToDo) classIds = ActivityClasses.ToDo.ToString();
+                if (filter.TypeFilter == ActivityTypeFilter.Appointments) classIds = ActivityClasses.Event.ToString();
+                else if (filter.TypeFilter == ActivityTypeFilter.Tasks) classIds = ActivityClasses.ToDo.ToString();
             }
             bool accountableUserFilter = false;
             StringBuilder sb = new StringBuilder();
@@ -396,8 +394,8 @@ namespace Domain
                 userIds = UserData.UserId.ToString();
 
             string classIds = string.Empty;
-            if (filter.TypeFilter == ActivityTypeFilter.Events) classIds = ActivityClasses.Event.ToString();
-            else if (filter.TypeFilter == ActivityTypeFilter.ToDo) classIds = ActivityClasses.ToDo.ToString();
+            if (filter.TypeFilter == ActivityTypeFilter.Appointments) classIds = ActivityClasses.Event.ToString();
+            else if (filter.TypeFilter == ActivityTypeFilter.Tasks) classIds = ActivityClasses.ToDo.ToString();
 
             request.Add(userIds);
             request.Add(classIds);

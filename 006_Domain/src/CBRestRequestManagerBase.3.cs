@@ -909,7 +909,7 @@ namespace Domain
             return response.GetArray<CBKeyValuePair>(0);
         }
 
-        public CBFieldData[] GetFieldInfo(int objectType, FieldFilter filter = null)
+        public Mesa.CBFieldData[] GetFieldInfo(int objectType, FieldFilter filter = null)
         {
             var request = GetRequest(new RequestMethod
             {
@@ -920,7 +920,7 @@ namespace Domain
             request.Add(filter);
             var response = Request(request);
             HandleResponse(response);
-            return response.GetArray<CBFieldData>(0);
+            return response.GetArray<Mesa.CBFieldData>(0);
         }
 
         public void SaveFieldProperties(string fieldId, CBKeyValuePairCollection changedProperties)

@@ -1221,7 +1221,7 @@ namespace Domain
             return response.GetArray<SearchFilterField>(0);
         }
 
-        public TimeSheetModels.TimeSheetEntryLine[] GetTimeSheetTimeEntries(TimeSheetFilter filter)
+        public MesaUtilities.TimeSheetModels.TimeSheetEntryLine[] GetTimeSheetTimeEntries(TimeSheetFilter filter)
         {
             CBAPIRequest request = this.GetRequest(new RequestMethod()
             {
@@ -1234,7 +1234,7 @@ namespace Domain
             this.HandleResponse(response);
 
             // A null array from the server becomes an empty array, so callers never receive null.
-            return response.GetArray<TimeSheetModels.TimeSheetEntryLine>(0) ?? new TimeSheetModels.TimeSheetEntryLine[0];
+            return response.GetArray<MesaUtilities.TimeSheetModels.TimeSheetEntryLine>(0) ?? new MesaUtilities.TimeSheetModels.TimeSheetEntryLine[0];
         }
 
         #endregion // IRequestManager Members

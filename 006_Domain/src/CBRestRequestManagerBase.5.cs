@@ -1,5 +1,3 @@
-using CBRestInterface.Core;
-using CBRestInterface.GenericCalls.Model;
 using Models;
 using MesaUtilities;
 using MesaUtilities.RateTableModels;
@@ -699,7 +697,7 @@ namespace Domain
         /// <summary>
         /// Returns information about Screen and FormView fields.
         /// </summary>
-        public CBFieldData[] GetFieldInformationByType(CBKeyValuePairCollection fieldTypes)
+        public Mesa.CBFieldData[] GetFieldInformationByType(CBKeyValuePairCollection fieldTypes)
         {
             var request = GetRequest(new RequestMethod
             {
@@ -709,7 +707,7 @@ namespace Domain
 
             var response = Request(request);
             HandleResponse(response);
-            return response.GetArray<CBFieldData>(0);
+            return response.GetArray<Mesa.CBFieldData>(0);
         }
 
         /// <summary>

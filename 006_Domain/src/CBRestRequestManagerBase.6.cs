@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MesaUtilities;
-using MesaUtilities.Dto;
 using MesaUtilities.TrustTransactions;
-using MesaUtilities.Files;
 using MesaUtilities.InvoiceModels;
-using MesaUtilities.Ap;
-using MesaUtilities.ExceptionManagement;
 using MesaUtilities.VendorModels;
+using BillingSettings = MesaUtilities.BillingSettings;
+using Invoice = MesaUtilities.Invoice;
 
 namespace Domain
 {
@@ -389,7 +387,7 @@ namespace Domain
             return MesaUtilsBase.ParseBoolean(response.Get(0), false);
         }
 
-        public void ParseResumeDocument(Guid attachmentId, bool createCandidate, Guid linkedObjectId, ref Guid newCandidateId, ref List<ListItem> existingCandidates, ref bool ParsedResumeIsValid)
+        public void ParseResumeDocument(Guid attachmentId, bool createCandidate, Guid linkedObjectId, ref Guid newCandidateId, ref List<Models.ListItem> existingCandidates, ref bool ParsedResumeIsValid)
         {
             CBAPIRequest request = GetRequest(new RequestMethod { MethodName = "Set_ParseResumeDocument", RequestType = RequestType.Set });
             request.Add(attachmentId);
@@ -400,9 +398,9 @@ namespace Domain
             // new Guid throws when element 0 is null or is not Guid text, even if no candidate was
             // meant to be created.
             newCandidateId = new Guid(response[0].ToString());
-            ListItem[] items = response.GetArray<ListItem>(1);
+            Models.ListItem[] items = response.GetArray<Models.ListItem>(1);
             // A null array becomes an empty list. OfType also drops any null entries.
-            existingCandidates = (items ?? new ListItem[0]).OfType<ListItem>().ToList();
+            existingCandidates = (items ?? new Models.ListItem[0]).OfType<Models.ListItem>().ToList();
             // A direct unboxing cast: element 2 must be a boxed bool, or this throws.
             ParsedResumeIsValid = (bool)response[2];
         }

@@ -1,6 +1,3 @@
-using Domain.Utils.Abstract;
-using Domain.Utils.Concrete;
-using Domain.Utils.Model;
 using MesaUtilities;
 using Stripe;
 using System;

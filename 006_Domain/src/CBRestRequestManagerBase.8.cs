@@ -7,6 +7,7 @@ using Models;
 using System.Data;
 using System.IO;
 using System.Configuration;
+using BillingSettings = MesaUtilities.BillingSettings;
 
 namespace Domain
 {
@@ -215,18 +216,18 @@ namespace Domain
         /// Both filters are always sent, even when null, so the remote side always gets two
         /// arguments in the order vendor, bill payment.
         /// </summary>
-        public List<VendorModels.PaymentVendorBill> GetPaymentVendorBills(Guid? vendorId = null, Guid? billPaymentId = null)
+        public List<MesaUtilities.VendorModels.PaymentVendorBill> GetPaymentVendorBills(Guid? vendorId = null, Guid? billPaymentId = null)
         {
             CBAPIRequest requestParameters = GetRequest("Get_GetPaymentVendorBills");
             requestParameters.Add(vendorId);
             requestParameters.Add(billPaymentId);
             CBAPIResponse responseObject = Request(requestParameters);
             HandleResponse(responseObject);
-            VendorModels.PaymentVendorBill[] allocations = responseObject.GetArray<VendorModels.PaymentVendorBill>(0);
+            MesaUtilities.VendorModels.PaymentVendorBill[] allocations = responseObject.GetArray<MesaUtilities.VendorModels.PaymentVendorBill>(0);
             if (allocations != null)
                 return (allocations).ToList();
             else
-                return new List<VendorModels.PaymentVendorBill>();
+                return new List<MesaUtilities.VendorModels.PaymentVendorBill>();
         }
         public void EnsurePaymentCreditsInBalance(List<Guid> pcObjectIds, string billableFieldIds = null)
         {
@@ -256,7 +257,7 @@ namespace Domain
             HandleResponse(responseObject);
             return responseObject.Get(0).ParseBoolean();
         }
-        public bool ValidateVendorBillAutoAllocations(params VendorModels.VendorBillPaymentDistribution[] distributions)
+        public bool ValidateVendorBillAutoAllocations(params MesaUtilities.VendorBillPaymentDistribution[] distributions)
         {
             // This is the vendor-bill version of the check above. It has the same shape but calls
             // a separate remote method.

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using MesaUtilities;
 using Models;
+using BillingSettings = MesaUtilities.BillingSettings;
 
 namespace Domain
 {

@@ -1,7 +1,5 @@
 using MesaUtilities;
-using MesaUtilities.AutoGen;
 using MesaUtilities.InvoiceModels;
-using MesaUtilities.Stripe;
 using MesaUtilities.VendorModels;
 using System;
 using System.Collections.Generic;
@@ -840,7 +838,7 @@ namespace Domain
             return response.Get(0) as PaymentCredit;
         }
 
-        public PaymentTypes GetPaymentTypes(PaymentTypesFilter filter)
+        public Models.PaymentTypes GetPaymentTypes(PaymentTypesFilter filter)
         {
 
             var request = GetRequest(new RequestMethod
@@ -851,10 +849,10 @@ namespace Domain
 
             var response = Request(request);
             HandleResponse(response);
-            return response.Get(0) as PaymentTypes;
+            return response.Get(0) as Models.PaymentTypes;
         }
 
-        public PaymentTypes GetPaymentTypesDistinct(PaymentTypesFilter filter)
+        public Models.PaymentTypes GetPaymentTypesDistinct(PaymentTypesFilter filter)
         {
             var request = GetRequest(new RequestMethod
             {
@@ -864,7 +862,7 @@ namespace Domain
 
             var response = Request(request);
             HandleResponse(response);
-            return response.Get(0) as PaymentTypes;
+            return response.Get(0) as Models.PaymentTypes;
         }
 
         public PaymentCreditDistribution GetPaymentDistribution(Guid distributionId)

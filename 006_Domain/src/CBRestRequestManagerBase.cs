@@ -1,15 +1,9 @@
-using Composer.Models.Request;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using MesaUtilities;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.VendorModels;
-using Composer.Models.Object;
-using Composer.Constants;
-using Composer.Models;
-using TorlaroAccounting.Constants;
-using Composer.Models.Response;
 
 namespace Domain
 {

@@ -795,7 +795,7 @@ namespace Domain
 
             HandleResponse(response);
 
-            var status = response[0].ParseEnumerator<DeviceVerificationResults>(DeviceVerificationResults.CodeMatchFailed);
+            var status = response[0].ParseEnumerator<DeviceVerificationResults>(DeviceVerificationResults.IncorrectCode);
 
             return status;
         }

@@ -843,7 +843,7 @@ namespace Domain
 		}
 
 		public ProfitLossReport GetAccountingPLReport(DateTime? startDate = null, DateTime? endDate = null, string filteredAccountIds = "",
-													PLComparePeriods pLComparePeriods = PLComparePeriods.NoPeriodComparison, int accountSegValueId = 0)
+													PLComparePeriods pLComparePeriods = PLComparePeriods.None, int accountSegValueId = 0)
 		{
 			CBAPIRequest request = GetRequest("Get_AccountingPLReport", RequestType.Get);
 			// A null date is sent as an empty string rather than skipped, so the positional

@@ -312,7 +312,7 @@ namespace Domain
             if (deleteResult.ActionSuccess())
                 return new FileExplorerResponse();
 
-            return FileExplorerErrorResponse(deleteResult.StatusCode == 403 ? FileSystemHelper.FileExplorerServiceError.AccessDenied : FileSystemHelper.FileExplorerServiceError.InvalidTargetItem);
+            return FileExplorerErrorResponse(deleteResult.StatusCode == 403 ? FileSystemHelper.FileExplorerServiceError.Unauthorized : FileSystemHelper.FileExplorerServiceError.InvalidTargetPath);
         }
 
         private static FileExplorerResponse ProcessDeleteResult(List<FileSystemActionResult> deleteResults)
@@ -323,7 +323,7 @@ namespace Domain
             // A single 403 anywhere in the batch makes the whole result AccessDenied. Otherwise it
             // is InvalidTargetItem.
             var accessDenied = deleteResults.Any(r => r.StatusCode == 403);
-            return FileExplorerErrorResponse(accessDenied ? FileSystemHelper.FileExplorerServiceError.AccessDenied : FileSystemHelper.FileExplorerServiceError.InvalidTargetItem);
+            return FileExplorerErrorResponse(accessDenied ? FileSystemHelper.FileExplorerServiceError.Unauthorized : FileSystemHelper.FileExplorerServiceError.InvalidTargetPath);
         }
 
         public FileExplorerResponse GetClientPortalCopyByOriginalObjectId(Guid objectId)

@@ -38,7 +38,7 @@ namespace Domain
 
             // Data is built only for a mapped chart type with no error text, so an error never
             // reaches the chart with partial data.
-            if ((convertedChart != FlotChartType.None) && (string.IsNullOrEmpty(chartInfo.errorText)))
+            if ((convertedChart != FlotChartType.InValid) && (string.IsNullOrEmpty(chartInfo.errorText)))
             {
                 //Setup Flot data
                 FlotData flotData = new FlotData();
@@ -60,7 +60,7 @@ namespace Domain
                 string xAxisValue2 = "";
 
                 //Prepare data for the chart
-                if (convertedChart == FlotChartType.Line)
+                if (convertedChart == FlotChartType.LineFlotChart)
                 {
                     // A line chart is a single series. Column 0 holds the category and column 1
                     // the value, so the table needs at least two columns.
@@ -126,13 +126,13 @@ namespace Domain
 
                     flotRawDataList.Add(flotRawData);
                 }
-                else if ((convertedChart == FlotChartType.Pie) || (convertedChart == FlotChartType.Donut) || (convertedChart == FlotChartType.PyramidAscending) || (convertedChart == FlotChartType.PyramidDescending))
+                else if ((convertedChart == FlotChartType.PieFlotChart) || (convertedChart == FlotChartType.DonutFlotChart) || (convertedChart == FlotChartType.PyramidFlotChart) || (convertedChart == FlotChartType.FunnelFlotChart))
                 {
                     System.Data.DataTable dataTable = chartInformation.ChartDataTable;
                     System.Data.DataTable rawDataTable = chartInformation.ChartRawDataTable;
 
                     //Order by total value - value axis
-                    if ((convertedChart == FlotChartType.PyramidAscending) || (convertedChart == FlotChartType.PyramidDescending))
+                    if ((convertedChart == FlotChartType.PyramidFlotChart) || (convertedChart == FlotChartType.FunnelFlotChart))
                     {
                         // Pyramids sort both tables by value, largest first, so the data slices
                         // and the raw labels stay in the same order. Sorting changes the view
@@ -188,7 +188,7 @@ namespace Domain
                         count += 1;
                     }
                 }
-                else if (((convertedChart == FlotChartType.ClusteredBar) && (chartInformation.ChartSettings.HasSeries)) || (convertedChart == FlotChartType.StackedArea) || (convertedChart == FlotChartType.StackedBar) || (convertedChart == FlotChartType.StackedLine))
+                else if (((convertedChart == FlotChartType.BarsStackedFlotChart) && (chartInformation.ChartSettings.HasSeries)) || (convertedChart == FlotChartType.LinesStackedFlotChart) || (convertedChart == FlotChartType.BarsNotStackedFlotChart) || (convertedChart == FlotChartType.LinesNotStackedFlotChart))
                 {
                     // rowCount actually counts columns and colCount counts rows. Column 0 supplies
                     // the x-axis ticks, and each later column becomes one series named after its
@@ -304,7 +304,7 @@ namespace Domain
                         rowCount += 1;
                     }
                 }
-                else if (convertedChart == FlotChartType.Bar)
+                else if (convertedChart == FlotChartType.BarFlotChart)
                 {
                     // A plain bar chart makes one series per row, each holding a single point at
                     // its own x position. Because of this, every bar gets its own label and
@@ -369,7 +369,7 @@ namespace Domain
                         flotRawDataList.Add(flotRawData);
                     }
                 }
-                else if ((convertedChart == FlotChartType.ClusteredBar) && (!chartInformation.ChartSettings.HasSeries))
+                else if ((convertedChart == FlotChartType.BarsStackedFlotChart) && (!chartInformation.ChartSettings.HasSeries))
                 {
                     xAxisValue = "";
 
@@ -456,12 +456,12 @@ namespace Domain
 
                 switch (convertedChart)
                 {
-                    case FlotChartType.Bar:
-                    case FlotChartType.ClusteredBar:
-                    case FlotChartType.StackedBar:
+                    case FlotChartType.BarFlotChart:
+                    case FlotChartType.BarsStackedFlotChart:
+                    case FlotChartType.BarsNotStackedFlotChart:
                         // Stacking is on only for ClusteredBar. StackedBar and Bar leave stack
                         // false.
-                        flotOptions.series.stack = (convertedChart == FlotChartType.ClusteredBar);
+                        flotOptions.series.stack = (convertedChart == FlotChartType.BarsStackedFlotChart);
 
                         flotOptions.series.bars.show = true;
                         flotOptions.series.bars.barWidth = 0.8d;
@@ -477,16 +477,16 @@ namespace Domain
                         // taken after the data has been built.
                         flotOptions.SetColors(flotDataList.Count);
                         break;
-                    case FlotChartType.Line:
-                    case FlotChartType.StackedArea:
-                    case FlotChartType.StackedLine:
+                    case FlotChartType.LineFlotChart:
+                    case FlotChartType.LinesStackedFlotChart:
+                    case FlotChartType.LinesNotStackedFlotChart:
                         // Only StackedArea stacks and fills. StackedLine draws overlapping
                         // unstacked lines.
-                        flotOptions.series.stack = (convertedChart == FlotChartType.StackedArea);
+                        flotOptions.series.stack = (convertedChart == FlotChartType.LinesStackedFlotChart);
 
                         flotOptions.series.lines.show = true;
                         flotOptions.series.lines.lineWidth = 3d;
-                        flotOptions.series.lines.fill = (convertedChart == FlotChartType.StackedArea);
+                        flotOptions.series.lines.fill = (convertedChart == FlotChartType.LinesStackedFlotChart);
 
                         flotOptions.xaxis = new FlotXAxis();
                         flotOptions.xaxis.show = true;
@@ -495,22 +495,22 @@ namespace Domain
 
                         flotOptions.SetColors(flotDataList.Count);
                         break;
-                    case FlotChartType.Pie:
-                    case FlotChartType.Donut:
+                    case FlotChartType.PieFlotChart:
+                    case FlotChartType.DonutFlotChart:
                         flotOptions.series.pie.show = true;
                         // An inner radius of 0.3 cuts the centre out of the pie to make a donut,
                         // and 0 gives a solid pie.
-                        flotOptions.series.pie.innerRadius = (convertedChart == FlotChartType.Donut ? 0.3d : 0d);
+                        flotOptions.series.pie.innerRadius = (convertedChart == FlotChartType.DonutFlotChart ? 0.3d : 0d);
 
                         flotOptions.SetColors(flotDataList.Count);
                         break;
-                    case FlotChartType.PyramidAscending:
-                    case FlotChartType.PyramidDescending:
+                    case FlotChartType.PyramidFlotChart:
+                    case FlotChartType.FunnelFlotChart:
                         flotOptions.series.pyramids.show = true;
                         flotOptions.series.pyramids.active = true;
                         // Ascending maps to the "pyramid" mode and descending to the "funnel"
                         // mode.
-                        flotOptions.series.pyramids.mode = (convertedChart == FlotChartType.PyramidAscending ? "pyramid" : "funnel");
+                        flotOptions.series.pyramids.mode = (convertedChart == FlotChartType.PyramidFlotChart ? "pyramid" : "funnel");
                         flotOptions.series.pyramids.label = new
                         {
                             active = true,
@@ -544,17 +544,17 @@ namespace Domain
         /// </summary>
         public FlotChartType ConvertCBChartToFlotChart(Mesa.ChartType chartType, bool hasSeries)
         {
-            FlotChartType converted = FlotChartType.None;
+            FlotChartType converted = FlotChartType.InValid;
 
             switch (chartType)
             {
-                case Mesa.ChartType.Bar:
-                case Mesa.ChartType.Column:
+                case Mesa.ChartType.BarChart:
+                case Mesa.ChartType.ColumnChart:
                 case Mesa.ChartType.StepColumn:
                 case Mesa.ChartType.StepBar:
-                case Mesa.ChartType.CylinderColumn3D:
-                case Mesa.ChartType.CylinderBar3D:
-                    converted = hasSeries ? FlotChartType.ClusteredBar : FlotChartType.Bar;
+                case Mesa.ChartType.CylinderColumnChart3D:
+                case Mesa.ChartType.CylinderBarChart3D:
+                    converted = hasSeries ? FlotChartType.BarsStackedFlotChart : FlotChartType.BarFlotChart;
 
                     break;
                 case Mesa.ChartType.Chevrons:
@@ -563,46 +563,46 @@ namespace Domain
                 case Mesa.ChartType.RadialCylinder3D:
                 case Mesa.ChartType.BoxColumn3D:
                 case Mesa.ChartType.BoxBar3D:
-                    converted = FlotChartType.ClusteredBar;
+                    converted = FlotChartType.BarsStackedFlotChart;
 
                     break;
-                case Mesa.ChartType.Area:
-                case Mesa.ChartType.Line:
-                case Mesa.ChartType.Spline:
+                case Mesa.ChartType.AreaChart:
+                case Mesa.ChartType.LineChart:
+                case Mesa.ChartType.SplineChart:
                 case Mesa.ChartType.SmoothLine:
                 case Mesa.ChartType.SmoothLine3D:
-                case Mesa.ChartType.SplineArea:                
+                case Mesa.ChartType.SplineAreaChart:                
                 case Mesa.ChartType.Surface:
-                case Mesa.ChartType.StepArea:
-                    converted = hasSeries ? FlotChartType.StackedLine : FlotChartType.Line;
+                case Mesa.ChartType.StepAreaChart:
+                    converted = hasSeries ? FlotChartType.LinesNotStackedFlotChart : FlotChartType.LineFlotChart;
 
                     break;
-                case Mesa.ChartType.StackedArea:
+                case Mesa.ChartType.StackAreaChart:
                 case Mesa.ChartType.StackedArea100:
                 case Mesa.ChartType.SplineRangeArea:
-                case Mesa.ChartType.StackedSplineArea:
-                    converted = FlotChartType.StackedArea;
+                case Mesa.ChartType.StackSplineAreaChart:
+                    converted = FlotChartType.LinesStackedFlotChart;
 
                     break;
-                case Mesa.ChartType.Pie:
-                case Mesa.ChartType.Pie3D:
-                    converted = FlotChartType.Pie;
+                case Mesa.ChartType.PieChart:
+                case Mesa.ChartType.PieChart3D:
+                    converted = FlotChartType.PieFlotChart;
 
                     break;
-                case Mesa.ChartType.Doughnut:
-                case Mesa.ChartType.Doughnut3D:
-                    converted = FlotChartType.Donut;
+                case Mesa.ChartType.DoughnutChart:
+                case Mesa.ChartType.DoughnutChart3D:
+                    converted = FlotChartType.DonutFlotChart;
 
                     break;
                 case Mesa.ChartType.StackedFunnel:
                 case Mesa.ChartType.StackedFunnel100:
-                    converted = FlotChartType.PyramidDescending;
+                    converted = FlotChartType.FunnelFlotChart;
 
                     break;
-                case Mesa.ChartType.Pyramid:
-                case Mesa.ChartType.Pyramid3D:
+                case Mesa.ChartType.PyramidChart:
+                case Mesa.ChartType.PyramidChart3D:
                 case Mesa.ChartType.PolarPie:
-                    converted = FlotChartType.PyramidAscending;
+                    converted = FlotChartType.PyramidFlotChart;
 
                     break;
             }

@@ -4,8 +4,8 @@ using Models;
 using MesaUtilities;
 using MesaUtilities.EntityFramework;
 using Mesa;
-using Mesa.Data;
 using System.Data;
+using BillingSettings = MesaUtilities.BillingSettings;
 
 namespace Domain
 {
@@ -227,7 +227,7 @@ namespace Domain
         List<MemorizedModel> GetMemorizedVBForMemorizedCenter(MesaUtilities.DataTableRequestModel requestModel, out int totalRows);
         List<MesaUtilities.VendorModels.VendorViewModel> GetVendorsForAPCenter(MesaUtilities.VendorModels.APCenterFilter filter, DataTableRequestModel requestModel, out int totalRows);
         List<MesaUtilities.VendorModels.APCenterAtAGlanceModel> GetAPCenterAtAGlance();
-        MesaUtilities.VendorModels.VendorBillPaymentDistribution SaveVendorBillPaymentAllocations(MesaUtilities.VendorModels.VendorBillPaymentDistribution distribution);
+        MesaUtilities.VendorBillPaymentDistribution SaveVendorBillPaymentAllocations(MesaUtilities.VendorBillPaymentDistribution distribution);
         BillingCodeMissingAccountModel[] GetBillingCodesMissingAccounts();
         #endregion
 
@@ -533,6 +533,7 @@ namespace Domain
         /// null.
         /// </summary>
         CBObjectData SaveObject(CBObjectInfo objectInfo, CBKeyValuePairCollection fieldChanges, bool checkRequiredFields, int? pausedCalculationId = null, Guid? pausedCalculationResultsId = null);
+        CBObjectData SaveObject(CBObjectInfo objectInfo, CBKeyValuePairCollection fieldChanges);
         void UpdateTimeEntryRatesOnMove(Guid resultsId, Guid billableObjectId, bool preserveRates);
         void UpdateTimeEntryRateSource(Guid entryId, MesaUtilities.InvoiceModels.BillingRateTypes rateType, Guid sourceRateTableId);
 
@@ -1558,7 +1559,7 @@ namespace Domain
         /// params array, so it may be called with no distributions.
         /// </summary>
         bool ValidateAutoAllocations(params PaymentCreditDistribution[] distributions);
-        bool ValidateVendorBillAutoAllocations(params MesaUtilities.VendorModels.VendorBillPaymentDistribution[] distributions);
+        bool ValidateVendorBillAutoAllocations(params MesaUtilities.VendorBillPaymentDistribution[] distributions);
         #endregion
         #region
         Dictionary<Guid, decimal> GetTotalAllocatedByBillingCodeAndUser(Guid billableId);

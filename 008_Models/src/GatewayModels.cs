@@ -68,7 +68,8 @@ namespace Models
         INVALID = 0,
         DATADOTCOM,
         LINKEDIN,
-        CAREERBUILDER
+        CAREERBUILDER,
+        CB_Scrapper_LinkedInAddin
     }
 
     /// <summary>

@@ -17,6 +17,25 @@ namespace MesaUtilities
         public int AccountSubtypeId { get; set; }
         public decimal TotalAmount { get; set; }
         public decimal TotalComparisonAmount { get; set; }
+        public int AccountId { get; set; }
+        public string AccountName { get; set; }
+        public string ParentAccountName { get; set; }
+        public string Account { get; set; }
+        public bool IsUncategorized { get; set; }
+        public decimal Amount { get; set; }
+        public string AmountString { get; set; }
+        public decimal ComparisonAmount { get; set; }
+        public string ComparisonAmountString { get; set; }
+        public decimal ComparisonAmountDiff { get; set; }
+        public decimal TotalComparisonAmountDiff { get; set; }
+        public decimal AllOthersAmount { get; set; }
+        public List<ProfitLossAccountSegments> SegmentTotalPerAccount { get; set; }
+        public List<AccountReportWithSubAccountsLineItem> ChildLines { get; set; }
+        public string TransactionType { get; set; }
+        public string TransactionDate { get; set; }
+        public string Payee { get; set; }
+        public string RefNumber { get; set; }
+        public string TransactionNotes { get; set; }
     }
 
     /// <summary>
@@ -27,6 +46,8 @@ namespace MesaUtilities
     {
         public bool IsIncome { get; set; }
         public int AccSubTypeId { get; set; }
+        public int SegmentValueId { get; set; }
+        public decimal SegmentTotal { get; set; }
     }
 
     /// <summary>
@@ -35,6 +56,12 @@ namespace MesaUtilities
     [Serializable]
     public class AccountOpeningBal
     {
+        public int AccountId { get; set; }
+        public string AccountName { get; set; }
+        public int ParentAccountId { get; set; }
+        public decimal Balance { get; set; }
+        public string BalanceString { get; set; }
+        public List<AccountOpeningBal> ChildItems { get; set; }
     }
 
     /// <summary>
@@ -46,15 +73,18 @@ namespace MesaUtilities
     {
         public int AccountId { get; set; }
         public Interval BudgetInterval { get; set; }
-        public decimal MonthlyActual { get; set; }
-        public decimal MonthlyBudget { get; set; }
-        public decimal MonthlyOverBudget { get; set; }
-        public decimal QuarterlyActual { get; set; }
-        public decimal QuarterlyBudget { get; set; }
-        public decimal QuarterlyOverbud { get; set; }
-        public decimal YearlyActual { get; set; }
-        public decimal YearlyBudget { get; set; }
-        public decimal YearlyOverbud { get; set; }
+        public string MonthlyActual { get; set; }
+        public string MonthlyBudget { get; set; }
+        public string MonthlyOverBudget { get; set; }
+        public string MonthlyPercentOfBudget { get; set; }
+        public string QuarterlyActual { get; set; }
+        public string QuarterlyBudget { get; set; }
+        public string QuarterlyOverbud { get; set; }
+        public string QuarterlyPerOfBud { get; set; }
+        public string YearlyActual { get; set; }
+        public string YearlyBudget { get; set; }
+        public string YearlyOverbud { get; set; }
+        public string YearlyPerOfBud { get; set; }
     }
 
     /// <summary>
@@ -64,15 +94,18 @@ namespace MesaUtilities
     public class GLActualVsBudgetTotals
     {
         public int AccountId { get; set; }
-        public decimal MonthlyActualTotal { get; set; }
-        public decimal MonthlyBudgetTotal { get; set; }
-        public decimal MonthlyOverBudTotal { get; set; }
-        public decimal QuarterlyActualTotal { get; set; }
-        public decimal QuarterlyBudgetTotal { get; set; }
-        public decimal QuarterlyOverBudTotal { get; set; }
-        public decimal YearlyActualTotal { get; set; }
-        public decimal YearlyBudgetTotal { get; set; }
-        public decimal YearlyOverBudTotal { get; set; }
+        public string MonthlyActualTotal { get; set; }
+        public string MonthlyBudgetTotal { get; set; }
+        public string MonthlyOverBudTotal { get; set; }
+        public string MonthlyPerOfBudTotal { get; set; }
+        public string QuarterlyActualTotal { get; set; }
+        public string QuarterlyBudgetTotal { get; set; }
+        public string QuarterlyOverBudTotal { get; set; }
+        public string QuarterlyPerOfBudTotal { get; set; }
+        public string YearlyActualTotal { get; set; }
+        public string YearlyBudgetTotal { get; set; }
+        public string YearlyOverBudTotal { get; set; }
+        public string YearlyPerOfBudTotal { get; set; }
     }
 
     /// <summary>

@@ -84,6 +84,20 @@ namespace MesaUtilities
     [Serializable]
     public class ProductModel
     {
+        public Guid ObjectId { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public int ProductType { get; set; }
+        public bool IsTaxable { get; set; }
+        public decimal Price { get; set; }
+        /// <summary>
+        /// The chosen income and expense accounts; Key holds the account id.
+        /// </summary>
+        public CBKeyValuePair IncomeAccount { get; set; }
+        public CBKeyValuePair ExpenseAccount { get; set; }
+        public int? ExpenseType { get; set; }
+        public int? Category { get; set; }
+        public string LEDESCode { get; set; }
     }
 
     /// <summary>
@@ -158,11 +172,11 @@ namespace MesaUtilities
     }
 
     /// <summary>
-    /// General online payment settings; SelectedOptions holds option bits (4: partial payments).
+    /// The general online payment settings of one object (or the firm's), with the LawPay
+    /// accounts they pay into.
     /// </summary>
-    [Serializable]
-    public class GeneralPaymentObjectSettings
+    public class GeneralPaymentObjectSettings : GeneralPaymentSettings
     {
-        public int SelectedOptions { get; set; }
+        public LawPaySettings LawPaySettings { get; set; }
     }
 }

@@ -29,5 +29,17 @@ namespace MesaUtilities
     [Serializable]
     public class CBKeyValuePairCollection : List<CBKeyValuePair>
     {
+        public void Add(string key, string value)
+        {
+            Add(new CBKeyValuePair(key, value));
+        }
+
+        /// <summary>
+        /// Adds the value of a field named by object type and item type ("objectType:itemType").
+        /// </summary>
+        public void Add(int objectType, int itemType, string value)
+        {
+            Add(MesaUtilsBase.GetFieldId(objectType, itemType), value);
+        }
     }
 }

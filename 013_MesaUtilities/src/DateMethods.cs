@@ -12,5 +12,13 @@ namespace MesaUtilities
         {
             return date.ToString("s", CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// As ToIsoString(DateTime); null for no date.
+        /// </summary>
+        public static string ToIsoString(DateTime? date)
+        {
+            return date.HasValue ? ToIsoString(date.Value) : null;
+        }
     }
 }

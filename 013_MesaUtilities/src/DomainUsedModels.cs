@@ -118,6 +118,7 @@ namespace MesaUtilities.VendorModels
         public List<InvoiceModels.LineItemModel> LineItems { get; set; }
         public InvoiceModels.LineItemConfig LineItemConfig { get; set; }
         public int TotalLineItemCount { get; set; }
+        public CbGridSettings VendorBillGridSettings { get; set; }
     }
 
     public class VendorBillPayment

@@ -166,12 +166,22 @@ namespace MesaUtilities
         ScheduledFor = 22,
         ScheduledUsers = 23,
         EventType = 31,
+        Address = 32,
+        AttachmentCategory = 33,
+        CurrentUsers = 34,
         Originators = 24,
         Count = 25,
         /// <summary>
         /// Evaluates to 1026, which keeps Name well above the other field numbers.
         /// </summary>
         Name = (256 * 4) + 2,
+        /// <summary>
+        /// The product (billing code) fields a product list asks for.
+        /// </summary>
+        Description = ProductFields.Description,
+        Price = ProductFields.Price,
+        Taxable = ProductFields.IsTaxable,
+        ProductType = ProductFields.ProductType,
     }
 
     public enum ProcessState
@@ -461,7 +471,11 @@ namespace MesaUtilities
         [Description("Credit Card Register Transaction")]
         CreditCardRegisterTransaction = 4,
         [Description("Expense")]
-        Expense = 5
+        Expense = 5,
+        [Description("All")]
+        All = 6,
+        [Description("Both")]
+        Both = 7
     }
 
     public enum NameGuidTypeSortField
@@ -574,7 +588,8 @@ namespace MesaUtilities
         CreditCard = 3,
         Check = 4,
         Electronic = 5,
-        TrustAccount = 6
+        TrustAccount = 6,
+        Office = 7
     }
 
     public enum PlaidWebhookType
@@ -724,7 +739,8 @@ namespace MesaUtilities
     {
         Invalid = -1,
         Any,
-        All
+        All,
+        None
     }
 
     /// <summary>
@@ -963,7 +979,8 @@ namespace MesaUtilities
         Invalid = -1,
         View = 0,
         Edit = 1,
-        Design = 2
+        Design = 2,
+        Preview = 3
     }
 
     public enum O365_MessageTypes
@@ -984,14 +1001,17 @@ namespace MesaUtilities
         [Description("Client")]
         Client = 2,
         [Description("Matter")]
-        Matter = 3
+        Matter = 3,
+        [Description("Client Retainer Unallocated")]
+        ClientRetainerUnallocated = 4
     }
 
     public enum PaymentProcessor
     {
         None = -1,
         Stripe = 0,
-        LawPay = 1
+        LawPay = 1,
+        Disabled = 2
     }
 
     /// <summary>

@@ -24,5 +24,12 @@ namespace MesaUtilities
     [Serializable]
     public class DropDownValue
     {
+        public string Value { get; set; } = string.Empty;
+        public string DisplayText { get; set; } = string.Empty;
+
+        public override string ToString()
+        {
+            return DisplayText;
+        }
     }
 }

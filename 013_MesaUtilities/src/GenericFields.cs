@@ -62,6 +62,12 @@ namespace MesaUtilities
 		public const int LinkedinProfile = 3626;
 		public const int LinkedinPicture = 3627;
 		public const int LinkedinSummary = 3636;
+		public const int CompanyId = CompanyLookup;
+		public const int Description = 1211;
+		/// <summary>
+		/// The name (item) field every object shares, 1026 as ObjectField.Name.
+		/// </summary>
+		public const int Item = 1026;
 		/// <summary>
 		/// These IDs equal the ones in CompanyFields, so contact and company share these
 		/// attributes.
@@ -93,6 +99,8 @@ namespace MesaUtilities
 		public const int BillToAddress  = 3641;
 		public const int BillToPhone = 3642;
 		public const int ClientNumber = 3643;
+		public const int AccountName = Name;
+		public const int AccountUrl = URL;
 	}
 
 	/// <summary>
@@ -109,6 +117,8 @@ namespace MesaUtilities
 		public const int Zip = 1032;
 		public const int Country = 1033;
 		public const int County = 1395;
+		public const int Address1 = Line1;
+		public const int ZipCode = Zip;
 	}
 
 	/// <summary>
@@ -127,6 +137,8 @@ namespace MesaUtilities
 		public const int AreaCode = 1396;
 		public const int CountryCode = 5801;
 		public const int PhoneMaskId = 5802;
+		public const int Phone = CleanNumber;
+		public const int FormattedPhone = FormattedNumber;
 	}
 
 	/// <summary>
@@ -350,6 +362,10 @@ namespace MesaUtilities
 		public const int AttachementNames = 1625;
 		public const int isMSG = 1626;
 		public const int BillingEntry = 1632;
+		/// <summary>
+		/// The address of an email address object (EmailAddressFields).
+		/// </summary>
+		public const int Email = EmailAddressFields.EmailAddress;
 	}
 
 	/// <summary>
@@ -487,6 +503,8 @@ namespace MesaUtilities
 		public const int Description = 1211;
 		public const int Price = 3102;
 		public const int IsTaxable = 3103;
+		public const int Taxable = IsTaxable;
+		public const int BillingRate = Price;
 		public const int IncomeAcctId = 3104;
 		public const int ExpenseAcctId = 3105;
 		public const int ProductType = 3106;
@@ -774,6 +792,15 @@ namespace MesaUtilities
 		public const int TrustAccount = 3549;
 		public const int TrustBankTransferFields = 3572;
 		public const int Deposit = 3573; // AR Deposit
+		public const int PostedDate = TransactionDate;
+		public const int TransactionType = Type;
+		public const int TransactionDescription = Notes;
+		public const int PaymentID = Payment;
+		public const int DepositId = Deposit;
+		public const int Matter = 3531;
+		public const int InvoiceUnitId = 3532;
+		public const int RelatedTransactionID = 3542;
+		public const int TrustCheckGUID = 3543;
 
 		public const int Reversal = 4901; // AR Reversal
 	}
@@ -786,6 +813,8 @@ namespace MesaUtilities
 		public const int StartDate = 3703;
 		public const int EndDate = 3704;
 		public const int Description = 3706;
+		public const int CompanyId = Employer;
+		public const int Item = 1026;
 	}
 
 	public class EmployerFields

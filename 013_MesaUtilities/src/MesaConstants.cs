@@ -246,7 +246,9 @@ namespace MesaUtilities
 		ToReview = 1,
 		Matched = 2,
 		Excluded = 3,
-		Archived = 4
+		Archived = 4,
+		All = 5,
+		ImportedPending = 6
 	}
 
 	public enum CBPlaidTransactionNewStatus
@@ -455,7 +457,11 @@ namespace MesaUtilities
 		[Description("All users")]
 		AllUsers = 1,
 		[Description("Custom")]
-		Custom = 2
+		Custom = 2,
+		[Description("Activities assigned to me")]
+		ActivitiesAssignedToMe = 3,
+		[Description("Activities created by me")]
+		ActivitiesCreatedByMe = 4
 	}
 
 	public enum ActivityTypeFilter

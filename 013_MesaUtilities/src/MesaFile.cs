@@ -24,11 +24,14 @@ namespace MesaUtilities
         public int numberofUncompressedBytes { get; set; }
         public Guid MesaObjId { get; set; }
         public Guid MesaParentObjId { get; set; }
+        public Guid OwnerId { get; set; }
         public string FileName { get; set; } = string.Empty;
         public DateTime Uploaded { get; set; }
         public long NextByte { get; set; }
         public long BytesRead { get; set; }
         public long BytesRemaining { get; set; }
+        public bool IsPrivate { get; set; }
+        public bool SaveOnServer { get; set; }
     }
 
     /// <summary>

@@ -590,6 +590,14 @@ namespace MesaUtilities
 			return ParseGuid(val, ref validConversion);
 		}
 
+		/// <summary>
+		/// True for a Guid, or text that parses as one, other than Guid.Empty.
+		/// </summary>
+		public static bool IsGuidValid(object val)
+		{
+			return IsGuidValid(val, true);
+		}
+
 		public static bool IsGuidValid(object val, bool withNonEmptyValue)
 		{
 			bool retVal = false;
@@ -656,7 +664,7 @@ namespace MesaUtilities
 			return retVal;
 		}
 
-		public static int ParseInteger(object obj, int defaultVal)
+		public static int ParseInteger(object obj, int defaultVal = 0)
 		{
 			bool valid = false;
 
@@ -762,7 +770,7 @@ namespace MesaUtilities
 
 
 
-		public static bool ParseBoolean(object obj, bool defaultVal)
+		public static bool ParseBoolean(object obj, bool defaultVal = false)
 		{
 			bool result = defaultVal;
 
@@ -1086,7 +1094,7 @@ namespace MesaUtilities
 			return retVal;
 		}
 
-		public static decimal ParseDecimal(object parseVal, decimal defaultVal)
+		public static decimal ParseDecimal(object parseVal, decimal defaultVal = 0)
 		{
 			bool validConversion = false;
 

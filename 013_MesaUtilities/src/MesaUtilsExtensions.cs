@@ -14,7 +14,7 @@ namespace MesaUtilities
             return MesaUtilsBase.ParseString(obj);
         }
 
-        public static int ParseInteger(this object obj, int defaultVal)
+        public static int ParseInteger(this object obj, int defaultVal = 0)
         {
             return MesaUtilsBase.ParseInteger(obj, defaultVal);
         }
@@ -49,7 +49,7 @@ namespace MesaUtilities
             return MesaUtilsBase.ParseGuid(val);
         }
 
-        public static decimal ParseDecimal(this object parseVal, decimal defaultVal)
+        public static decimal ParseDecimal(this object parseVal, decimal defaultVal = 0)
         {
             return MesaUtilsBase.ParseDecimal(parseVal, defaultVal);
         }
@@ -69,6 +69,21 @@ namespace MesaUtilities
             return MesaUtilsBase.StringsAreEqual(string1, string2);
         }
 
+        public static string EncryptSHA1(this string password)
+        {
+            return MesaUtilsBase.EncryptSHA1(password);
+        }
+
+        public static bool DSHasTableAndRowCount(this System.Data.DataSet ds, string tableName, int minimumColumns)
+        {
+            return MesaUtilsBase.DSHasTableAndRowCount(ds, tableName, minimumColumns);
+        }
+
+        public static string DataSetToXmlWithSchema(this System.Data.DataSet dsSource)
+        {
+            return MesaUtilsBase.DataSetToXmlWithSchema(dsSource);
+        }
+
         public static bool EnumHasSetting<T>(this int settings, T settingToFind) where T : struct, IConvertible
         {
             return MesaUtilsBase.EnumHasSetting<T>(settings, settingToFind);
@@ -77,6 +92,31 @@ namespace MesaUtilities
         public static bool CollectionIsNullOrEmpty<T>(this ICollection<T> collection)
         {
             return MesaUtilsBase.CollectionIsNullOrEmpty<T>(collection);
+        }
+
+        public static bool IsGuidValid(this object val)
+        {
+            return MesaUtilsBase.IsGuidValid(val);
+        }
+
+        public static System.Data.DataSet XmlToDataSet(this string xmlDocumentText)
+        {
+            return MesaUtilsBase.XmlToDataSet(xmlDocumentText);
+        }
+
+        public static T ParseEnumerator<T>(this object parseVal, T defaultVal) where T : struct, IConvertible
+        {
+            return MesaUtilsBase.ParseEnumerator<T>(parseVal, defaultVal);
+        }
+
+        public static string ToIsoString(this DateTime date)
+        {
+            return DateMethods.ToIsoString(date);
+        }
+
+        public static string GetEnumDescription(this Enum value)
+        {
+            return MesaUtilsBase.GetEnumDescription(value);
         }
 
         /// <summary>

@@ -40,6 +40,18 @@ namespace MesaUtilities
             }
         }
 
+        /// <summary>
+        /// A new blank one (no name, no id), each time.
+        /// </summary>
+        public static NameGuidType Empty
+        {
+            get { return new NameGuidType(); }
+        }
+
+        public NameGuidType(string name, Guid guidId, int type) : this(name, guidId, type, 0, false)
+        {
+        }
+
         public NameGuidType(string name, Guid guidId, int type, int subType, bool inactive)
         {
             Name = name;
@@ -77,6 +89,12 @@ namespace MesaUtilities
         {
             NameType = nameType;
             Changes = NameGuidTypeChanges.None;
+        }
+
+        public NameGuidTypeChange(NameGuidType nameType, NameGuidTypeChanges changes)
+        {
+            NameType = nameType;
+            Changes = changes;
         }
 
         public void SetChanged(NameGuidTypeChanges change)

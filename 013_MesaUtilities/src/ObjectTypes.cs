@@ -9,7 +9,14 @@ namespace MesaUtilities
         Contact = ContactFields.ObjectType,
         Folder = 20,
         File = 21,
-        Candidate = 36
+        Candidate = 36,
+        Client = CompanyFields.ObjectType,
+        Matter = MatterFields.ObjectType,
+        Address = AddressFields.ObjectType,
+        Attachment = AttachmentFields.ObjectType,
+        Invoice = InvoiceFields.ObjectType,
+        InvoiceLedger = ProductLineItemFields.ObjectType,
+        Ledger = ProductLineItemFields.ObjectType
     }
 
     /// <summary>
@@ -32,5 +39,45 @@ namespace MesaUtilities
         Refund = RefundFields.ObjectType,
         TrustTransaction = 59,
         Deposit = 60
+    }
+}
+
+namespace MesaUtilities
+{
+    /// <summary>
+    /// Object types the client API and the screens name directly. Numbers the *Fields classes
+    /// (GenericFields.cs) hold are taken from them: a billing code is a product, a time entry a
+    /// product line item.
+    /// </summary>
+    public enum ObjectTypes
+    {
+        None = 0,
+        Company = CompanyFields.ObjectType,
+        Opportunity = OpportunityFields.ObjectType,
+        EntityPhone = PhoneFields.ObjectType,
+        BillingCode = ProductFields.ObjectType,
+        TimeEntry = ProductLineItemFields.ObjectType,
+        Link = 5,
+        History = 8,
+        Chart = 9,
+        Resource = 10,
+        DataHound = 11,
+        DataList = 12,
+        Planner = 13
+    }
+
+    /// <summary>
+    /// Item types of the schema.
+    /// </summary>
+    public static class MesaItemType
+    {
+        /// <summary>
+        /// Reserved item types every object can hold, beside the ObjectField ones: ExtendedData
+        /// is an object's own XML definition (a chart's, for example).
+        /// </summary>
+        public enum Reserved
+        {
+            ExtendedData = 13
+        }
     }
 }

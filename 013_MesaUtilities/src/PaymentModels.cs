@@ -27,9 +27,27 @@ namespace MesaUtilities
     [Serializable]
     public class PaymentUnallocated
     {
-        public Guid Id { get; set; }
+        /// <summary>
+        /// The unallocated record's number; null for one not saved yet.
+        /// </summary>
+        public int? Id { get; set; }
         public decimal Amount { get; set; }
         public bool IsCredit { get; set; }
+        public decimal Balance { get; set; }
+        public Guid PaymentId { get; set; }
+        public DateTime EntryDate { get; set; }
+        public int? AccountId { get; set; }
+        public int? LiabilityAccountId { get; set; }
+        public Guid? ObjectId { get; set; }
+        public Guid? PrevObjectId { get; set; }
+        public string ObjectType { get; set; }
+        public Guid? TrustMatterId { get; set; }
+        public bool IsRefunded { get; set; }
+        public bool IsUnallocationLocked { get; set; }
+        public bool UpdatePrepaidAccountId { get; set; }
+        public bool WasTrustDeposit { get; set; }
+        public bool WasRetainerDeposit { get; set; }
+        public List<PaymentCreditDistribution> Distributions { get; set; } = new List<PaymentCreditDistribution>();
     }
 
     /// <summary>
@@ -38,8 +56,21 @@ namespace MesaUtilities
     [Serializable]
     public class PaymentCreditDistribution
     {
-        public Guid PaymentUnallocatedId { get; set; }
+        public int? PaymentUnallocatedId { get; set; }
         public decimal Amount { get; set; }
+        public Guid Id { get; set; }
+        public Guid PaymentCreditId { get; set; }
+        public Guid InvoiceId { get; set; }
+        public Guid? BillableId { get; set; }
+        public bool IsCredit { get; set; }
+        public bool IsLocked { get; set; }
+        public bool IsManuallyAllocated { get; set; }
+        public bool UpdateAllocations { get; set; }
+        public DateTime DistributionDate { get; set; }
+        public bool PaymentDistributionDateIsLocked { get; set; }
+        public decimal TaxAllocation { get; set; }
+        public decimal InterestAllocation { get; set; }
+        public List<PaymentDistributionAllocation> Allocations { get; set; } = new List<PaymentDistributionAllocation>();
     }
 
     /// <summary>
@@ -80,6 +111,8 @@ namespace MesaUtilities
     [Serializable]
     public class PaymentDistributionAllocation
     {
+        public Guid Id { get; set; }
+        public Guid PaymentDistributionId { get; set; }
         public int AllocationType { get; set; }
         public AllocationCategory AllocationCategory { get; set; }
         public Guid BillingCodeId { get; set; }
@@ -124,5 +157,8 @@ namespace MesaUtilities
     [Serializable]
     public class VendorBillPaymentDistribution
     {
+        public Guid Id { get; set; }
+        public Guid VendorBillId { get; set; }
+        public decimal Amount { get; set; }
     }
 }

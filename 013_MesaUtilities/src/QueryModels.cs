@@ -11,6 +11,7 @@ namespace MesaUtilities
     {
         public List<SearchGroup> ChildGroups { get; set; } = new List<SearchGroup>();
         public List<SearchCondition> Conditions { get; set; } = new List<SearchCondition>();
+        public LogicalOperator LogicalOperator { get; set; }
     }
 
     /// <summary>
@@ -22,6 +23,7 @@ namespace MesaUtilities
         public int ID { get; set; }
         public string Name { get; set; }
         public int ObjectType { get; set; }
+        public ActiveObjects ActiveStatusFilter { get; set; }
     }
 
     [Serializable]
@@ -30,6 +32,8 @@ namespace MesaUtilities
         public int Id { get; set; }
         public SearchField Field { get; set; }
         public string SearchValue { get; set; }
+        public SearchOperatorType Operator { get; set; }
+        public LogicalOperator LogicalOperator { get; set; }
     }
 
     /// <summary>
@@ -42,6 +46,8 @@ namespace MesaUtilities
         public int ObjectType { get; set; }
         public int ItemType { get; set; }
         public List<SearchChainItem> Chain { get; set; } = new List<SearchChainItem>();
+        public FieldType FieldType { get; set; }
+        public int LookupType { get; set; }
     }
 
     /// <summary>

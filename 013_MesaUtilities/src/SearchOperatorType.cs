@@ -46,6 +46,10 @@ namespace MesaUtilities
         // Collection operators
         LookupCollectionContains = 23,
         LookupCollectionDoesNotContain = 24,
-        LookupCollectionExactlyMatches = 25
+        LookupCollectionExactlyMatches = 25,
+
+        // Text operators
+        LikeBeginsWith = 26,
+        EQUALS_ANY_OR_NOTHING = 27
     }
 }

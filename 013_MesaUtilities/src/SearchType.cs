@@ -6,6 +6,8 @@ namespace MesaUtilities
     public enum SearchType
     {
         AND = 1, 
-        OR = 2
+        OR = 2,
+        Exact = 3,
+        StartsWith = 4
     }
 }

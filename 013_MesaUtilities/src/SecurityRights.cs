@@ -49,6 +49,15 @@ namespace MesaUtilities
         /// <summary>
         /// 0x0055 is View | Relate | Edit | Delete (1 + 4 + 16 + 64), with no Deny bits set.
         /// </summary>
-        FullRights = (int)0x0055
+        FullRights = (int)0x0055,
+
+        /// <summary>
+        /// The setting bits of a security check: Allow holds every allow bit, Deny every deny bit;
+        /// AllowOverride and Set are settings of their own.
+        /// </summary>
+        Allow = View | Relate | Edit | Delete,
+        Deny = DenyView | DenyRelate | DenyEdit | DenyDelete,
+        AllowOverride = (int)0x0100,
+        Set = (int)0x0200
     }
 }

@@ -6,6 +6,7 @@ namespace MesaUtilities
     public enum SortDirection
     {
         Ascending,
-        Descending
+        Descending,
+        none = -1
     }
 }

@@ -5,6 +5,7 @@ namespace MesaUtilities
     /// </summary>
     public enum TabularViewType
     {
+        Unknown = -1,
         RelatedTab,
         ItemExplorer,
         CustomView,

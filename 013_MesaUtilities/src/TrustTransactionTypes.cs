@@ -24,6 +24,18 @@ namespace MesaUtilities
         [Description("Reversal of Pay To Account")]
         ToAccountReversal = 6,
         [Description("Reversal of Apply To Invoice")]
-        ToInvoiceReversal = 7
+        ToInvoiceReversal = 7,
+        [Description("Trust Deposit")]
+        TrustDeposit = 8,
+        [Description("Payment Deposit")]
+        PaymentDeposit = 9,
+        [Description("Payment Withdrawal")]
+        PaymentWithdrawal = 10,
+        [Description("Given Back To Client")]
+        GivenBackToClient = 11,
+        [Description("Received From Client")]
+        ReceivedFromClient = 12,
+        [Description("Withdrawal")]
+        Withdrawal = 13
     };
 }

@@ -27,6 +27,10 @@ namespace MesaUtilities
         ModifyStatuses = 16,
         ModifyUserSecurity = 17,
         PerformWindowsServiceTasks = 18,
-        AlterStatusImportExportDefaultFolders = 19
+        AlterStatusImportExportDefaultFolders = 19,
+        Administrator = 20,
+        CanViewSecurity = 21,
+        SetUserPassword = 22,
+        WriteCore = 23
     }
 }

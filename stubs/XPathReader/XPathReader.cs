@@ -14,13 +14,29 @@ namespace GotDotNet.XPath
 		private readonly bool anyDepth;
 		private readonly List<string> open = new List<string>();
 
-		public XPathReader(TextReader textReader, string xpath)
+		public XPathReader(TextReader textReader, string xpath) : this(XmlReader.Create(textReader, ReaderSettings()), xpath)
+		{
+		}
+
+		/// <summary>
+		/// Reads the XML file at the path.
+		/// </summary>
+		public XPathReader(string path, string xpath) : this(XmlReader.Create(path, ReaderSettings()), xpath)
+		{
+		}
+
+		private XPathReader(XmlReader xmlReader, string xpath)
+		{
+			reader = xmlReader;
+			anyDepth = xpath.StartsWith("//");
+			steps = xpath.Trim('/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+		}
+
+		private static XmlReaderSettings ReaderSettings()
 		{
 			XmlReaderSettings settings = new XmlReaderSettings();
 			settings.DtdProcessing = DtdProcessing.Prohibit;
-			reader = XmlReader.Create(textReader, settings);
-			anyDepth = xpath.StartsWith("//");
-			steps = xpath.Trim('/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			return settings;
 		}
 
 		/// <summary>

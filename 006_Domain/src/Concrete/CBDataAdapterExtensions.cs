@@ -75,7 +75,7 @@ namespace Domain.Concrete
             {
                 ObjectId = basicObject.ObjectId,
                 RowItems = basicObject.Fields.Select(f => f.ToCBGridRowItem()).ToList(),
-                ChangeStatus = CBChangeStatuses.NONE
+                ChangeStatus = (int)CBGridChangeStatus.None
             };
         }
 

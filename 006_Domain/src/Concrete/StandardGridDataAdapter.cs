@@ -114,7 +114,7 @@ namespace Domain.Concrete
                 ObjectIds = filterObjectGuids,
                 PropertyFields = new List<ObjectField>
                 {
-                    ObjectField.NAME
+                    ObjectField.Name
                 }
             };
 
@@ -253,7 +253,7 @@ namespace Domain.Concrete
             _requestManager.SortItemList(request.ResultsId,
                                          request.ObjectType,
                                          request.GridState.SortByColumn,
-                                         request.GridState.SortByDirection == "asc" ? SortDirection.ASCENDING : SortDirection.DESCENDING);
+                                         request.GridState.SortByDirection == "asc" ? SortDirection.Ascending : SortDirection.Descending);
 
             if (request.SaveGridState)
             {
@@ -330,8 +330,8 @@ namespace Domain.Concrete
             StoredQuery storedQuery = new StoredQuery
             {
                 ObjectType = objectType,
-                LogicalOperator = LogicalOperator.AND,
-                ActiveStatusFilter = ActiveObjects.ALL,
+                LogicalOperator = LogicalOperator.All,
+                ActiveStatusFilter = ActiveObjects.Both,
                 Conditions = new List<SearchCondition>(),
                 ChildGroups = filters.Select(GetSearchGroup).ToList()
             };
@@ -354,7 +354,7 @@ namespace Domain.Concrete
 
             foreach (SearchCondition searchCondition in filter.Values.Select((string value) => new SearchCondition
             {
-                Operator = string.IsNullOrEmpty(value) ? SearchOperatorType.EQUALS_ANY_OR_NOTHING : SearchOperatorType.IS_EXACTLY,
+                Operator = string.IsNullOrEmpty(value) ? SearchOperatorType.EQUALS_ANY_OR_NOTHING : SearchOperatorType.ExactMatch,
                 SearchValue = value,
                 Field = new SearchField
                 {
@@ -380,7 +380,7 @@ namespace Domain.Concrete
 
             // Values within one filter are OR-ed, while the stored query ANDs the filter groups
             // together, so a row must match one value of every filter.
-            searchGroup.LogicalOperator = LogicalOperator.OR;
+            searchGroup.LogicalOperator = LogicalOperator.Any;
 
             return searchGroup;
         }

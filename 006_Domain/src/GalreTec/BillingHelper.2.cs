@@ -83,7 +83,7 @@ namespace Domain.GalreTec
                 // Only an expense entry with no invoice takes its values from ActualQuantity and
                 // ActualPrice; it also skips field 3295, so CreditQuantity is not sent in this
                 // branch.
-                if (lineItem.Class == BillingEntryTypes.ExpenseEntry.GetHashCode() && !invoiceId.HasValue)
+                if (lineItem.Class == BillingEntryTypes.Expense.GetHashCode() && !invoiceId.HasValue)
                 {
                     // The "#.#####" format keeps at most five decimals and drops trailing zeros,
                     // so 2.50000 becomes "2.5", and a quantity of 0 becomes an empty string.
@@ -504,7 +504,7 @@ namespace Domain.GalreTec
                 AllowUnappliedVendorPayment = _settings.MainSettings.AllowUnappliedVendorPayment,
                 ClosingDate = _settings.MainSettings.ClosingDate,
                 VendorLabel = _settings.MainSettings.PaymentVendorLabel,
-                DefaultAccountId = _requestManager.GetStoredAccountSetting(billableId, DefaultAccountSettings.VendorBillPaymentAccount)
+                DefaultAccountId = _requestManager.GetStoredAccountSetting(billableId, DefaultAccountSettings.BillPaymentAccountId)
             };
         }       
 

@@ -109,7 +109,7 @@ namespace Domain.GalreTec
                 List<TrustAccount> accountList = new List<TrustAccount>();
                 // Only the first returned account is used; an empty list leaves the name blank and
                 // IsRetainerTrustAccount at its default.
-                accountList = _requestManager.GetTrustAccounts(idTrustAccount: transaction.TrustAccountId);
+                accountList = _requestManager.GetTrustAccounts(Guid.Empty, trustId: transaction.TrustAccountId);
                 if (accountList.Count > 0)
                 {
                     transaction.TrustAccountName = accountList.ElementAt(0).Name;

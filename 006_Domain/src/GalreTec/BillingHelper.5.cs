@@ -35,9 +35,9 @@ namespace Domain.GalreTec
             {
                 errorMsg = "Unable to save payment. Torlaro is unable to fully allocate the amount of this payment. Click the edit button on your payment distribution line items to view and correct your allocations.";
             }
-            else if (pcObject.PaymentCreditTypeCategory == PaymentTypeCategories.TrustPayment && _requestManager.GetAccountingEnabled())
+            else if (pcObject.PaymentCreditTypeCategory == PaymentTypeCategories.TrustAccount && _requestManager.GetAccountingEnabled())
             {
-                var trustAccount = _requestManager.GetTrustAccounts(Guid.Empty, defaultTrustAccountId: pcObject.TrustAccountId).First();
+                var trustAccount = _requestManager.GetTrustAccounts(Guid.Empty, trustId: pcObject.TrustAccountId).First();
 
                 // Retainer trust accounts are exempt from needing a bank account. A liability
                 // account is required for both kinds.
@@ -254,7 +254,7 @@ namespace Domain.GalreTec
             {
                 if (!pcObject.IsCredit && !string.IsNullOrEmpty(pcObject.PaymentCreditType))
                 {
-                    if (pcObject.PaymentCreditTypeCategory == PaymentTypeCategories.TrustPayment)
+                    if (pcObject.PaymentCreditTypeCategory == PaymentTypeCategories.TrustAccount)
                     {
                         // A negative amount is money returned to the client, so it goes in the
                         // release-from column as a positive value. For example, -150 gives from

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MesaUtilities;
-using MesaUtilities.Extensions;
 using Models;
 
 namespace Domain.GalreTec
@@ -22,7 +21,7 @@ namespace Domain.GalreTec
             payment.Id = Guid.Empty;
             payment.Amount *= -1;
 
-            if (payment.PaymentCreditTypeCategory == PaymentTypeCategories.Trust)
+            if (payment.PaymentCreditTypeCategory == PaymentTypeCategories.TrustAccount)
             {
                 // A trust payment tied to a trust bank transfer is posted to account -4. This is
                 // the same value SaveTrustBankTransfer writes as the transfer's from-account for
@@ -399,7 +398,7 @@ namespace Domain.GalreTec
             });
             toAccountId = model.AccountId;
 
-            string transferString = TrustBankTransferOperations.OperatingToTrust.GetEnumDescription();
+            string transferString = TrustBankTransferOperations.POT.GetEnumDescription();
             
             // The from-account is a fixed value set by direction: -5 for operating-to-trust and -4
             // otherwise. The real bank account is stored separately in the source-account field.
@@ -419,7 +418,7 @@ namespace Domain.GalreTec
                 Key = MesaUtils.GetFieldId(objectInfo.ObjectType, (int)CBObjectFieldNumbers.TransferLiabilityAccountId),
                 Value = model.LiabilityAccountId.ToString()
             });
-            if(model.Operation == TrustBankTransferOperations.TrustToOperating.ToString() && model.OperatingAccountId != null)
+            if(model.Operation == TrustBankTransferOperations.PTO.ToString() && model.OperatingAccountId != null)
             {
                 templateValues.Add(new CBKeyValuePair
                 {
@@ -487,11 +486,11 @@ namespace Domain.GalreTec
             {
                 //We need an account for the accounting account to use
                 int accountId = 0;
-                if(model.Operation == TrustBankTransferOperations.TrustToOperating.ToString() && model.OperatingAccountId != null)
+                if(model.Operation == TrustBankTransferOperations.PTO.ToString() && model.OperatingAccountId != null)
                 {
                     accountId = (int)model.OperatingAccountId;
                 }
-                if (model.Operation == TrustBankTransferOperations.OperatingToTrust.ToString())
+                if (model.Operation == TrustBankTransferOperations.POT.ToString())
                 {
                     accountId = model.TrustBankAccountId;
                 }

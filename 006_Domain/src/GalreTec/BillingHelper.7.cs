@@ -1,7 +1,6 @@
 using Torlaro.FileSystem.Data;
-using Domain.BusinessLogic;
+using ObjectType = Torlaro.FileSystem.Data.CBConstants.ObjectType;
 using MesaUtilities;
-using MesaUtilities.AmazonSdkWrapper;
 using MesaUtilities.InvoiceModels;
 using MesaUtilities.VendorModels;
 using Models;
@@ -18,15 +17,13 @@ namespace Domain.GalreTec
 {
     public partial class BillingHelper
     {
-        private readonly ICBRequestManager _requestManager;
-
         /// <summary>
         /// Saves each unapplied portion of a payment, turning client and retainer rows into trust
         /// or retainer transactions before the rows themselves are stored.
         /// </summary>
         private void SavePaymentUnallocated(PaymentSettings settings, PaymentCredit pcObject)
         {
-            string unallocatedClientType = MesaUtilsBase.GetEnumDescription(PaymentUnallocatedObjectType.ClientUnallocated);
+            string unallocatedClientType = MesaUtilsBase.GetEnumDescription(PaymentUnallocatedObjectType.Client);
             string unallocatedRetainerType = MesaUtilsBase.GetEnumDescription(PaymentUnallocatedObjectType.ClientRetainerUnallocated);
             foreach (PaymentUnallocated pu in pcObject.PaymentsUnallocated)
             {
@@ -505,11 +502,11 @@ namespace Domain.GalreTec
                     // balance is zeroed for all.
                     if (!MesaUtilsBase.IsGuidValid(li.InvoiceId, true))
                     {
-                        fieldPairs.Add(new CBKeyValuePair(MesaUtilsBase.GetFieldId(ObjectType.InvoicedItem, Torlaro.FileSystem.Data.CBConstants.InvoiceItemField.Amount), "0.00"));//Set Amount
+                        fieldPairs.Add(new CBKeyValuePair(MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, Torlaro.FileSystem.Data.CBConstants.InvoiceItemField.Amount), "0.00"));//Set Amount
                     }
 
-                    fieldPairs.Add(new CBKeyValuePair(MesaUtilsBase.GetFieldId(ObjectType.InvoicedItem, Torlaro.FileSystem.Data.CBConstants.InvoiceItemField.RemainingBalance), "0.00"));//Set Remaining Balance
-                    _requestManager.SaveObject(new Guid(li.ID), ObjectType.InvoicedItem, fieldPairs.ToArray());
+                    fieldPairs.Add(new CBKeyValuePair(MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, Torlaro.FileSystem.Data.CBConstants.InvoiceItemField.RemainingBalance), "0.00"));//Set Remaining Balance
+                    _requestManager.SaveObject(new Guid(li.ID), ProductLineItemFields.ObjectType, fieldPairs.ToArray());
                 }
             }
             if (transactionId != null && transactionId != Guid.Empty)

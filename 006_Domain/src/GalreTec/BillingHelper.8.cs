@@ -7,6 +7,8 @@ using System.Data.SqlTypes;
 using System.Linq;
 using Mesa;
 using Torlaro.FileSystem.Data;
+using BillingSettings = MesaUtilities.BillingSettings;
+using Invoice = MesaUtilities.Invoice;
 
 
 namespace Domain.GalreTec
@@ -50,7 +52,7 @@ namespace Domain.GalreTec
             kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 1211), Value = productModel.Description });
             kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3102), Value = productModel.Price.ToString() });
             kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3103), Value = productModel.IsTaxable.ToString() });
-            string prodType = MesaUtilsBase.GetEnumDescription(ProductTypes.Service);
+            string prodType = MesaUtilsBase.GetEnumDescription(ProductTypes.Time);
 
             // A product type of 2 is stored as Expense. Any other value is stored as Service.
             if (((int) productModel.ProductType) == 2)
@@ -68,10 +70,10 @@ namespace Domain.GalreTec
             kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3106), Value = prodType });
             if (productModel.ExpenseType != null)
             {
-                string expType = MesaUtilsBase.GetEnumDescription(ProductExpenseTypes.Other);
+                string expType = MesaUtilsBase.GetEnumDescription(ProductExpenseTypes.SoftCost);
 
                 if (productModel.ExpenseType == 2)
-                    expType = MesaUtilsBase.GetEnumDescription(ProductExpenseTypes.Direct);
+                    expType = MesaUtilsBase.GetEnumDescription(ProductExpenseTypes.HardCost);
                 if (!isNew & billingCodeInUse)
                     expType = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(productModel.ObjectId, 31, 3107));
                 kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3107), Value = expType });
@@ -395,10 +397,10 @@ namespace Domain.GalreTec
                 ? model.TrustAccounts.Where(x => x.IsRetainer && x.TrustReplenishmentRequired > 0).Count()
                 : 0;
 
-            // With any option other than BalanceDueOnly, the amount comes from the matter's AR
+            // With any option other than CurrentInvoice, the amount comes from the matter's AR
             // balance plus any replenishments, e.g. 200 AR + 50 trust + 30 retainer = 280. With no
             // matter it stays 0.
-            if (model.PaymentProcessor.GeneralSettings.SelectedOptions != PaymentOptions.BalanceDueOnly)
+            if (model.PaymentProcessor.GeneralSettings.SelectedOptions != PaymentOptions.CurrentInvoice)
             {
                 if (model.Case != Guid.Empty)
                 {
@@ -446,7 +448,7 @@ namespace Domain.GalreTec
                     // get the maxamount ar balance for the matter, if any and add the outstanding balance payment option
                     model.BillPaymentOptions.Add(new BillPaymentOption
                     {
-                        Option = PaymentOptions.BalanceDue,
+                        Option = PaymentOptions.Outstanding,
                         Name = name,
                         MaxAmount = maxAmount
                     });
@@ -461,7 +463,7 @@ namespace Domain.GalreTec
                         {
                             model.BillPaymentOptions.Add(new BillPaymentOption
                             {
-                                Option = PaymentOptions.BalanceDueOnly, Name = "Current Charges",
+                                Option = PaymentOptions.CurrentInvoice, Name = "Current Charges",
                                 CurrentBillOnly = true, MaxAmount = model.Balance
                             });
                         }
@@ -481,7 +483,7 @@ namespace Domain.GalreTec
             {
                 model.BillPaymentOptions.Add(new BillPaymentOption
                 {
-                    Option = PaymentOptions.BalanceDue,
+                    Option = PaymentOptions.Outstanding,
                     Name = name,
                     MaxAmount = maxAmount
                 });

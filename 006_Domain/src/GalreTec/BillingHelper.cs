@@ -1,4 +1,3 @@
-using Domain.Helpers;
 using MesaUtilities;
 using MesaUtilities.InvoiceModels;
 using Models;

@@ -5,6 +5,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using BillingSettings = MesaUtilities.BillingSettings;
+using StatementType = MesaUtilities.InvoiceModels.StatementType;
 namespace Domain.GalreTec
 {
     public partial class BillingHelper
@@ -192,18 +194,18 @@ namespace Domain.GalreTec
         {
             model.CaseLabel = _settings.MainSettings.InvoiceSettings.CaseLabel;
             // When the matching grid settings are null, the model keeps its existing columns.
-            if (statementType == StatementType.Transactions && _settings.TransactioHistoryGridSettings != null)
+            if (statementType == StatementType.TransactionHistory && _settings.TransactioHistoryGridSettings != null)
             {
                 model.InvoiceGridSettings.Columns = _settings.TransactioHistoryGridSettings.Columns;
             }
-            else if (statementType == StatementType.OpenItems && _settings.OpenItemsGridSettings != null)
+            else if (statementType == StatementType.OpenItemsWithPayment && _settings.OpenItemsGridSettings != null)
             {
                 model.InvoiceGridSettings.Columns = _settings.OpenItemsGridSettings.Columns;
             }
-            else if (statementType == StatementType.StatementofAccount && _settings.StatementOfAccountGridSettings != null)
+            else if (statementType == StatementType.StatementOfAccount && _settings.StatementOfAccountGridSettings != null)
             {
                 model.InvoiceGridSettings.Columns = _settings.StatementOfAccountGridSettings.Columns;
-            } else if (statementType == StatementType.Invoice && _settings.InvoiceGridSettings != null)
+            } else if (statementType == StatementType.HistoryBill && _settings.InvoiceGridSettings != null)
             {
                 model.InvoiceGridSettings.Columns = _settings.InvoiceGridSettings.Columns;
             }
@@ -418,8 +420,8 @@ namespace Domain.GalreTec
             ClientAndBillableForPayment results = new ClientAndBillableForPayment();
             InvoiceViewModel viewModel = new InvoiceViewModel();
             viewModel.ParentId = invoiceId;
-            viewModel.ParentType = ObjectType.Invoice;
-            viewModel.LineItemType = ObjectType.InvoiceLedger;
+            viewModel.ParentType = (int)ObjectType.Invoice;
+            viewModel.LineItemType = (int)ObjectType.InvoiceLedger;
             InvoiceModel invoiceModel = GetInvoiceModel(viewModel);
 
             if (invoiceModel != null)

@@ -52,7 +52,7 @@ namespace Domain.GalreTec
                     PageSize = pageSize,
                     ObjectType = (int)ObjectType.Attachment,
                     Fields = new List<int> { 1408, 1410, 1414, 1235, 1417, 1111 },
-                    PropertyFields = new List<ObjectField> { ObjectField.AttachmentCategory, ObjectField.CurrentUsers, ObjectField.ActiveStatus }
+                    PropertyFields = new List<ObjectField> { ObjectField.AttachmentCategory, ObjectField.CurrentUsers, ObjectField.Status }
                 };
                 CbGridSettings gridSettings = Settings.DocumentsGridSettings;
                 List<GridColumn> csAssumedColumns = new List<GridColumn>();

@@ -123,9 +123,9 @@ namespace Domain.GalreTec
             EbillProcessor newProcessor;
             switch (ebillSetting.Format)
             {
-                case EBillFormats.LEDES_1998B: newProcessor = new Ledes1998BProcessor(requestManager); break;
-                case EBillFormats.LEDES_98BI: newProcessor = new Ledes98BIProcessor(requestManager); break;
-                case EBillFormats.LSS_4_1_3: newProcessor = new LssProcessor(requestManager); break;
+                case EBillFormats.LEDES1998B: newProcessor = new Ledes1998BProcessor(requestManager); break;
+                case EBillFormats.LEDES1998BI: newProcessor = new Ledes98BIProcessor(requestManager); break;
+                case EBillFormats.LSS: newProcessor = new LssProcessor(requestManager); break;
                 default: return null;
             }
             newProcessor.InitializeSettings(ebillSetting);

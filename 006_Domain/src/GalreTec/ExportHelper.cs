@@ -476,9 +476,9 @@ namespace Domain.GalreTec
             // The comparison period column title ends with (PP) by default, (PY) for previous year
             // and (YTD) for previous year to date.
             string compareFrom0 = "(PP)";
-            if (comparePeriod == PLComparePeriods.Previous_Year)
+            if (comparePeriod == PLComparePeriods.PreviousYear)
                 compareFrom0 = "(PY)";
-            else if (comparePeriod == PLComparePeriods.Previous_Year_to_Date)
+            else if (comparePeriod == PLComparePeriods.YearToDate)
                 compareFrom0 = "(YTD)";
 
             PrepareDownloadDetails(out contentType, out fileExt);
@@ -681,7 +681,7 @@ namespace Domain.GalreTec
         /// <param name="dataRow">The data row to use.</param>
         /// <param name="reportColumns">The preloaded report columns to use.</param>
         /// <param name="hierarchyLevel">The data row's level in the hierarchy.</param>
-        private void PLComparisonReport_AddLineItems(ref IWorksheet worksheet, ref int currRow, string sectionName, AccountReportWithSubAccountsLineItem lineItem, int hierarchyLevel, IFont boldFont = null, PLComparePeriods comparePeriod = PLComparePeriods.Previous_Year, int change = 3)
+        private void PLComparisonReport_AddLineItems(ref IWorksheet worksheet, ref int currRow, string sectionName, AccountReportWithSubAccountsLineItem lineItem, int hierarchyLevel, IFont boldFont = null, PLComparePeriods comparePeriod = PLComparePeriods.PreviousYear, int change = 3)
         {
             int addToSheetIndex = 2;
             List<string> lineValues = new List<string>() { sectionName, lineItem.AccountName, lineItem.ParentAccountName };
@@ -1228,7 +1228,7 @@ namespace Domain.GalreTec
                         amountCell = worksheet.Range[currRow, totalColsForAmounts++];
                         AddAmountCellToRow(ref amountCell, glValues.MonthlyPercentOfBudget, "", null, "P");
                     }
-                    else if (interval == Interval.Quarterly)
+                    else if (interval == Interval.Quaterly)
                     {
                         amountCell = worksheet.Range[currRow, totalColsForAmounts++];
                         AddAmountCellToRow(ref amountCell, glValues.QuarterlyActual);
@@ -1280,7 +1280,7 @@ namespace Domain.GalreTec
 	                        amountCell = worksheet.Range[currRow, totalColsForAmounts++];
 	                        AddAmountCellToRow(ref amountCell, glparentcValues.MonthlyPerOfBudTotal, "", null, "P");
 	                    }
-	                    else if (interval == Interval.Quarterly)
+	                    else if (interval == Interval.Quaterly)
 	                    {
 	                        amountCell = worksheet.Range[currRow, totalColsForAmounts++];
 	                        AddAmountCellToRow(ref amountCell, glparentcValues.QuarterlyActualTotal);
@@ -1339,7 +1339,7 @@ namespace Domain.GalreTec
                         amountCell = worksheet.Range[currRow, totalColsForAmounts++];
                         AddAmountCellToRow(ref amountCell, glValues.MonthlyPerOfBudTotal, "", boldFont, "P");
                     }
-                    else if (interval == Interval.Quarterly)
+                    else if (interval == Interval.Quaterly)
                     {
                         amountCell = worksheet.Range[currRow, totalColsForAmounts++];
                         AddAmountCellToRow(ref amountCell, glValues.QuarterlyActualTotal, "", boldFont);
@@ -1874,7 +1874,7 @@ namespace Domain.GalreTec
             {
                 MatterMetricDetail detail = report.Metrics[0].Details[i];
                 string label01 = "";
-                if (detail.DetailType == MatterMetricDetailType.Hours)
+                if (detail.DetailType == MatterMetricDetailType.BillableHours)
                 {
                     if (detail.SeparatorValue != null) //user budget field
                         label01 = detail.SeparatorValue + " Hours";
@@ -1898,7 +1898,7 @@ namespace Domain.GalreTec
                     hasSpanLabelList.AddRange(new List<string>() { "", label01, "", "" });
                     tableHeadersList.AddRange(new List<string>() { "ACTUAL", "BUDGET", "OVER BUDGET", "% OF BUDGET" });
                 }
-                else if (detail.DetailType == MatterMetricDetailType.Expense)
+                else if (detail.DetailType == MatterMetricDetailType.Expenses)
                 {
                     if (detail.SeparatorType == MatterMetricSeparatorType.Total)
                         label01 = "Total Expenses";
@@ -2007,7 +2007,7 @@ namespace Domain.GalreTec
             decimal percentOfBudget = detail.BudgetValue != 0 ? (detail.ActualValue / detail.BudgetValue) * 100 : 0;
 
             // Add Actual column data.
-            if (detail.DetailType == MatterMetricDetailType.Expense || detail.DetailType == MatterMetricDetailType.Fees)
+            if (detail.DetailType == MatterMetricDetailType.Expenses || detail.DetailType == MatterMetricDetailType.Fees)
             {
                 amountCell = worksheet.Range[currRow, count++];
                 AddAmountCellToRow(ref amountCell, detail.ActualValue);
@@ -2019,7 +2019,7 @@ namespace Domain.GalreTec
             }
 
             // Add Budget column data.            
-            if (detail.DetailType == MatterMetricDetailType.Expense || detail.DetailType == MatterMetricDetailType.Fees)
+            if (detail.DetailType == MatterMetricDetailType.Expenses || detail.DetailType == MatterMetricDetailType.Fees)
             {
                 amountCell = worksheet.Range[currRow, count++];
                 AddAmountCellToRow(ref amountCell, detail.BudgetValue);

@@ -46,7 +46,7 @@ namespace Domain.GalreTec {
 					info = GetTestModel(info.DataType);
 				}
 			} else {
-				info = GetTestModel(CB_datacom_dataType.CB_datacom_contact);
+				info = GetTestModel(CB_datacom_dataType.CONTACT);
 			}
 
 			// SearchCandidate is forced off here, so the candidate match branch in FindItem is
@@ -78,9 +78,9 @@ namespace Domain.GalreTec {
 		/// disabled in both, so test runs never log calls.
 		/// </summary>
 		private AddToPrivaNo GetTestModel(CB_datacom_dataType dataType) {
-			if (dataType == CB_datacom_dataType.CB_datacom_company) {
+			if (dataType == CB_datacom_dataType.COMPANY) {
 				return new AddToPrivaNo() {
-					DataType = CB_datacom_dataType.CB_datacom_company,
+					DataType = CB_datacom_dataType.COMPANY,
 					CompanyName = "My Company",
 					Email = "jane.sample@mail.example",
 					Phone = "+44 123-456-7890",
@@ -102,7 +102,7 @@ namespace Domain.GalreTec {
 			}
 
 			return new AddToPrivaNo() {
-				DataType = CB_datacom_dataType.CB_datacom_contact,
+				DataType = CB_datacom_dataType.CONTACT,
 				CompanyName = "My Company",
 				ContactName = "Jane Sample",
 				ContactTitle = "Solutions Architect",
@@ -136,9 +136,9 @@ namespace Domain.GalreTec {
 
 				if (info.CreateLinkedObject) {
 					Guid companyId = Guid.Empty;
-					if (info.DataType == CB_datacom_dataType.CB_datacom_contact || info.DataType == CB_datacom_dataType.CB_datacom_candidate) {
+					if (info.DataType == CB_datacom_dataType.CONTACT || info.DataType == CB_datacom_dataType.CANDIDATE) {
 						companyId = CreateCompany(info, info.MainObjectId);
-					} else if (info.DataType == CB_datacom_dataType.CB_datacom_company) {
+					} else if (info.DataType == CB_datacom_dataType.COMPANY) {
 						companyId = CreateContact(info, info.MainObjectId);
 					}
 
@@ -151,11 +151,11 @@ namespace Domain.GalreTec {
 
 				if (info.CreateMainObject) {
 					Guid contactId = Guid.Empty;
-					if (info.MainObjectType == CB_datacom_dataType.CB_datacom_contact) {
+					if (info.MainObjectType == CB_datacom_dataType.CONTACT) {
 						contactId = CreateContact(info, info.LinkedObjectId);
-					} else if (info.MainObjectType == CB_datacom_dataType.CB_datacom_company) {
+					} else if (info.MainObjectType == CB_datacom_dataType.COMPANY) {
 						contactId = CreateCompany(info, info.LinkedObjectId);
-					} else if (info.MainObjectType == CB_datacom_dataType.CB_datacom_candidate) {
+					} else if (info.MainObjectType == CB_datacom_dataType.CANDIDATE) {
 						contactId = CreateCandidate(info);
 					}
 
@@ -164,9 +164,9 @@ namespace Domain.GalreTec {
 					}
 				} else {
 					if (info.MainObjectId != Guid.Empty) {
-						if (info.MainObjectType == CB_datacom_dataType.CB_datacom_contact) {
+						if (info.MainObjectType == CB_datacom_dataType.CONTACT) {
 							UpdateContact(info, info.LinkedObjectId);
-						} else if (info.MainObjectType == CB_datacom_dataType.CB_datacom_candidate) {
+						} else if (info.MainObjectType == CB_datacom_dataType.CANDIDATE) {
 							UpdateCandidate(info);
 						}
 					}
@@ -1287,7 +1287,7 @@ namespace Domain.GalreTec {
 			ListFilterResults candidateResults = new ListFilterResults(Guid.Empty, -1);
 			ListFilterResults companyResults = new ListFilterResults(Guid.Empty, -1);
 			ListFilterResults contactResults = new ListFilterResults(Guid.Empty, -1);
-			if (info.DataType == CB_datacom_dataType.CB_datacom_company) {
+			if (info.DataType == CB_datacom_dataType.COMPANY) {
 				if (!string.IsNullOrEmpty(info.Phone) || !string.IsNullOrEmpty(info.PhoneString)) {
 					searchType = (int)EntityType.Phones;
 					// When PhoneString was supplied, every parsed phone is searched by its cleaned
@@ -1335,7 +1335,7 @@ namespace Domain.GalreTec {
 						}
 					}
 				}
-			} else if (info.DataType == CB_datacom_dataType.CB_datacom_contact || info.DataType == CB_datacom_dataType.CB_datacom_candidate) {
+			} else if (info.DataType == CB_datacom_dataType.CONTACT || info.DataType == CB_datacom_dataType.CANDIDATE) {
 
 
 				// Profile URL matching is tried only for the LinkedIn add-in and only when a
@@ -1392,10 +1392,10 @@ namespace Domain.GalreTec {
 							}
 
 							// A name-and-phone match requires both searches to hit.
-							// MergeType.Match combines the two result sets on the server into one
+							// MergeType.AND combines the two result sets on the server into one
 							// contact list.
 							if (nameResults.RowCount > 0 && phoneResults2.RowCount > 0) {
-								contactResults = _requestManager.GetObjectsByMergingResults((int)EntityType.Contacts, new List<Guid> { nameResults.ResultsId.ParseGuid(), phoneResults2.ResultsId.ParseGuid() }, MergeType.Match, true);
+								contactResults = _requestManager.GetObjectsByMergingResults((int)EntityType.Contacts, new List<Guid> { nameResults.ResultsId.ParseGuid(), phoneResults2.ResultsId.ParseGuid() }, MergeType.AND, true);
 							}
 						}
 					}
@@ -1460,7 +1460,7 @@ namespace Domain.GalreTec {
 								}
 
 								if (nameResults.RowCount > 0 && phoneResults2.RowCount > 0) {
-									candidateResults = _requestManager.GetObjectsByMergingResults(_candidateFields.ObjectType, new List<Guid> { nameResults.ResultsId.ParseGuid(), phoneResults2.ResultsId.ParseGuid() }, MergeType.Match, true);
+									candidateResults = _requestManager.GetObjectsByMergingResults(_candidateFields.ObjectType, new List<Guid> { nameResults.ResultsId.ParseGuid(), phoneResults2.ResultsId.ParseGuid() }, MergeType.AND, true);
 								}
 							}
 						}
@@ -1491,18 +1491,18 @@ namespace Domain.GalreTec {
 			info.MatchedCount = 0;
 			if (!string.IsNullOrEmpty(contactResults.ResultsId) && contactResults.RowCount > 0) {
 				info.MatchedCount = contactResults.RowCount;
-				info.MatchedContacts = FillDetails(contactResults, CB_datacom_dataType.CB_datacom_contact);
+				info.MatchedContacts = FillDetails(contactResults, CB_datacom_dataType.CONTACT);
 			}
 			if (!string.IsNullOrEmpty(companyResults.ResultsId) && companyResults.RowCount > 0) {
 				info.MatchedCount += companyResults.RowCount;
-				info.MatchedCompanies = FillDetails(companyResults, CB_datacom_dataType.CB_datacom_company);
+				info.MatchedCompanies = FillDetails(companyResults, CB_datacom_dataType.COMPANY);
 			}
 
 			if (!string.IsNullOrEmpty(candidateResults.ResultsId) && candidateResults.RowCount > 0) {
 				info.MatchedCount += candidateResults.RowCount;
 				// Candidate matches are read as contacts, so FillDetails requests them with the
 				// Contacts object type.
-				info.MatchedCandidates = FillDetails(candidateResults, CB_datacom_dataType.CB_datacom_contact);
+				info.MatchedCandidates = FillDetails(candidateResults, CB_datacom_dataType.CONTACT);
 			}
 		}
 
@@ -1523,13 +1523,13 @@ namespace Domain.GalreTec {
 			// Emails and Phones are requested as linked fields so that a PhoneField appears among
 			// each object's fields. The first one found becomes the displayed phone.
 			linkedFields = new List<int>() { (int)EntityType.Emails, (int)EntityType.Phones };
-			if (resultType == CB_datacom_dataType.CB_datacom_contact) {
+			if (resultType == CB_datacom_dataType.CONTACT) {
 				itemFields = new List<int> { (int)ContactFields.FullName, _phoneSettings.ContactCompanyLookup };
 			}
 
 			ObjectListRequest request = new ObjectListRequest() {
 				ResultsId = MesaUtilsBase.ParseGuid(results.ResultsId),
-				ObjectType = resultType == CB_datacom_dataType.CB_datacom_company ? (int)EntityType.Companies : (int)EntityType.Contacts,
+				ObjectType = resultType == CB_datacom_dataType.COMPANY ? (int)EntityType.Companies : (int)EntityType.Contacts,
 				StartIndex = 1,
 				PageSize = results.RowCount,
 				Fields = itemFields,
@@ -1546,14 +1546,14 @@ namespace Domain.GalreTec {
 				item.ObjectType = obj.ObjectType;
 				item.Inactive = obj.Inactive;
 
-				item.ContactName = resultType == CB_datacom_dataType.CB_datacom_contact ? obj.Name : "";
-				item.CompanyName = resultType == CB_datacom_dataType.CB_datacom_company ? obj.Name : "";
+				item.ContactName = resultType == CB_datacom_dataType.CONTACT ? obj.Name : "";
+				item.CompanyName = resultType == CB_datacom_dataType.COMPANY ? obj.Name : "";
 
-				if (resultType == CB_datacom_dataType.CB_datacom_company) {
+				if (resultType == CB_datacom_dataType.COMPANY) {
 					phoneField = obj.Fields.Find(i => i is PhoneField);
 					item.Phone = phoneField != null ? phoneField.DisplayValue : "";
 					item.CleanPhone = phoneField != null ? MesaUtilsBase.CleanPhoneNumber(phoneField.DisplayValue) : "";
-				} else if (resultType == CB_datacom_dataType.CB_datacom_contact) {
+				} else if (resultType == CB_datacom_dataType.CONTACT) {
 					phoneField = obj.Fields.Find(i => i is PhoneField);
 					item.Phone = phoneField != null ? phoneField.DisplayValue : "";
 					item.CleanPhone = phoneField != null ? MesaUtilsBase.CleanPhoneNumber(phoneField.DisplayValue) : "";
@@ -1577,7 +1577,7 @@ namespace Domain.GalreTec {
 						StartIndex = 1,
 						PageSize = pageSize,
 						Fields = new List<int> { (int)CallRecordFields.ContactName, (int)CallRecordFields.Note },
-						PropertyFields = new List<ObjectField> { ObjectField.DateCreated, ObjectField.ObjectType }
+						PropertyFields = new List<ObjectField> { ObjectField.Created, ObjectField.ObjectType }
 					};
 
 					var callStepResponse = _requestManager.ObjectListRequest(callStepRequest);
@@ -1592,7 +1592,7 @@ namespace Domain.GalreTec {
 							callRecordItem.Note = dataField != null ? dataField.DataValue : "";
 							// DateCreated was requested as a property, so Find is expected to
 							// succeed. Without it, .DataValue would throw.
-							callRecordItem.CreationDate = innerItem.AdditionalProperties.Find(i => i.ItemType == (int)ObjectField.DateCreated).DataValue;
+							callRecordItem.CreationDate = innerItem.AdditionalProperties.Find(i => i.ItemType == (int)ObjectField.Created).DataValue;
 							dataField = innerItem.Fields.Find(i => i.ItemType == (int)CallRecordFields.ContactName);
 							if (dataField != null) {
 								callRecordItem.Name = dataField.DisplayValue;
@@ -1811,11 +1811,11 @@ namespace Domain.GalreTec {
 		/// </summary>
 		private int GetObjectType(CB_datacom_dataType dataType) {
 			switch (dataType) {
-				case CB_datacom_dataType.CB_datacom_contact:
+				case CB_datacom_dataType.CONTACT:
 					return (int)EntityType.Contacts;
-				case CB_datacom_dataType.CB_datacom_company:
+				case CB_datacom_dataType.COMPANY:
 					return (int)EntityType.Companies;
-				case CB_datacom_dataType.CB_datacom_candidate:
+				case CB_datacom_dataType.CANDIDATE:
 					if(_candidateFields != null) {
 						return _candidateFields.ObjectType;
 					}
@@ -1831,11 +1831,11 @@ namespace Domain.GalreTec {
 		/// </summary>
 		private string GetTitle(CB_datacom_dataType dataType) {
 			switch (dataType) {
-				case CB_datacom_dataType.CB_datacom_contact:
+				case CB_datacom_dataType.CONTACT:
 					return "Contact";
-				case CB_datacom_dataType.CB_datacom_company:
+				case CB_datacom_dataType.COMPANY:
 					return "Company";
-				case CB_datacom_dataType.CB_datacom_candidate:
+				case CB_datacom_dataType.CANDIDATE:
 					return "Candidate";
 			}
 			return string.Empty;

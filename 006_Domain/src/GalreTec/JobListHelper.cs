@@ -342,8 +342,8 @@ namespace Domain.GalreTec
                 StoredQuery storedQuery = new StoredQuery()
                 {
                     ObjectType = objectType,
-                    LogicalOperator = MesaUtilities.LogicalOperator.AND,
-                    ActiveStatusFilter = MesaUtilities.ActiveObjects.ActiveOnly,
+                    LogicalOperator = MesaUtilities.LogicalOperator.All,
+                    ActiveStatusFilter = MesaUtilities.ActiveObjects.Active,
                     Conditions = new List<SearchCondition>()
                 };
 
@@ -408,8 +408,8 @@ namespace Domain.GalreTec
                 {
                     searchCondition = new SearchCondition()
                     {
-                        LogicalOperator = MesaUtilities.LogicalOperator.AND,
-                        Operator = SearchOperatorType.Is,
+                        LogicalOperator = MesaUtilities.LogicalOperator.All,
+                        Operator = SearchOperatorType.Equals,
                         SearchValue = basicSearchFilter.SearchValue,
                         Field = new SearchField()
                         {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MesaUtilities.Invoice;
-using MesaUtilities.LineItems;
-using Payload;
 using MesaUtilities;
 using MesaUtilities.InvoiceModels;
 

@@ -87,7 +87,7 @@ new EBillSettingsValueView {Key = "ExpenseCode", FriendlyName = "Expense Code", 
             BuildHeader(ref output, ref result);
             // Fees must come before expenses. Each call writes its own section and appends to the
             // same output and error list.
-            AddLineItems("FEES", BillingEntryTypes.Fee, ref output, ref result);
+            AddLineItems("FEES", BillingEntryTypes.Time, ref output, ref result);
             AddLineItems("EXPENSES", BillingEntryTypes.Expense, ref output, ref result);
 
             var distinctErrorTypes =
@@ -178,7 +178,7 @@ new EBillSettingsValueView {Key = "ExpenseCode", FriendlyName = "Expense Code", 
                     break;
                 case "TotalFees":
                     if (!MesaUtilsBase.CollectionIsNullOrEmpty(InvoiceData.LineItems))
-                        invoiceValue = InvoiceData.LineItems.Where(l => l.Class == (int)BillingEntryTypes.Fee).Sum(l => l.Total).ToString();
+                        invoiceValue = InvoiceData.LineItems.Where(l => l.Class == (int)BillingEntryTypes.Time).Sum(l => l.Total).ToString();
                     break;
                 case "TotalExpenses":
                     if (!MesaUtilsBase.CollectionIsNullOrEmpty(InvoiceData.LineItems))
@@ -239,7 +239,7 @@ new EBillSettingsValueView {Key = "ExpenseCode", FriendlyName = "Expense Code", 
                 case "Initials":
                     // Expense lines have no timekeeper, so they get the fixed initials "XXX". The
                     // field is never left empty for them, and the required check always passes.
-                    if (curLineItem.Class == (int)BillingEntryTypes.Fee)
+                    if (curLineItem.Class == (int)BillingEntryTypes.Time)
                         lineItemValue = curLineItem.GetFieldValue(curSetting.FieldId);
                     else
                         lineItemValue = "XXX";
@@ -284,7 +284,7 @@ new EBillSettingsValueView {Key = "ExpenseCode", FriendlyName = "Expense Code", 
                         taskCode = curLineItem.GetFieldValue(curSetting.FieldId);
                     }
                 }
-                else if (curLineItem.Class == (int)BillingEntryTypes.Fee)
+                else if (curLineItem.Class == (int)BillingEntryTypes.Time)
                 {
                     var curSetting = SettingsModel.SettingsValues["TaskCode"];
                     if (!string.IsNullOrEmpty(curSetting.FieldId))

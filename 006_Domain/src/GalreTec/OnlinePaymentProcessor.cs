@@ -70,7 +70,7 @@ namespace Domain.GalreTec
                 else
                 {
                     ret.IsLive = stripeSettings.IsLive;
-                    ret.AccountType = stripeSettings.UseTrustAccount ? PaymentProcessorAccountType.Trust : PaymentProcessorAccountType.OperatingOnly;
+                    ret.AccountType = stripeSettings.UseTrustAccount ? PaymentProcessorAccountType.Trust : PaymentProcessorAccountType.Operating;
                     if (stripeSettings.ValidateZipCode)
                     {
                         ret.RequiredFields = new string[] { "postal_code" };
@@ -100,7 +100,7 @@ namespace Domain.GalreTec
                         }
                         if (!string.IsNullOrEmpty(ret.GeneralSettings.LawPaySettings.OperatingAccountLive))
                         {
-                            ret.AccountType = ret.AccountType | PaymentProcessorAccountType.OperatingOnly;
+                            ret.AccountType = ret.AccountType | PaymentProcessorAccountType.Operating;
                         }
                         // Passing false skips the call to the merchant endpoint. ValidatePayment
                         // does this while charging.
@@ -117,7 +117,7 @@ namespace Domain.GalreTec
                         }
                         if (!string.IsNullOrEmpty(ret.GeneralSettings.LawPaySettings.OperatingAccountTest))
                         {
-                            ret.AccountType = ret.AccountType | PaymentProcessorAccountType.OperatingOnly;
+                            ret.AccountType = ret.AccountType | PaymentProcessorAccountType.Operating;
                         }
                         if (includeRequiredFields)
                         {
@@ -270,7 +270,7 @@ namespace Domain.GalreTec
         private async Task<PaymentProccessingDetails> ValidatePayment(PaymentToProcess payment)
         {
             var ret = new PaymentProccessingDetails();
-            bool usePrebills = _requestManager.GetServerSettingBool(MesaSysSettingsKeys.UsePrebills);
+            bool usePrebills = _requestManager.GetServerSettingBool(MesaSysSettingsKeys.UsePrebills, false);
 
             if (payment == null)
             {
@@ -416,7 +416,7 @@ namespace Domain.GalreTec
                     ret.AmountToOperating = ret.TotalRetainerReplenishmentRequired;
                     ret.AmountToDepositToTrust = ret.TotalChargeAmount - ret.AmountToOperating < 0 ? 0 : ret.TotalChargeAmount - ret.AmountToOperating;
                 }
-                else if (ret.Settings.AccountType == PaymentProcessorAccountType.TrustWithOperatingFlag)
+                else if (ret.Settings.AccountType == PaymentProcessorAccountType.Both)
                 {
                     ret.AmountToOperating = ret.TotalRetainerReplenishmentRequired;
                     ret.AmountToDepositToTrust = ret.TrustChargeAmount - ret.AmountToOperating < 0 ? 0 : ret.TrustChargeAmount - ret.AmountToOperating;
@@ -435,7 +435,7 @@ namespace Domain.GalreTec
                 {
                     ret.AmountToOperating = ret.TotalChargeAmount;
                 }
-                else if (ret.TrustAccount != null && ret.TrustAccount.IsRetainer && ret.Settings.AccountType == PaymentProcessorAccountType.TrustWithOperatingFlag)
+                else if (ret.TrustAccount != null && ret.TrustAccount.IsRetainer && ret.Settings.AccountType == PaymentProcessorAccountType.Both)
                 {
                     ret.AmountToOperating = ret.TrustChargeAmount;
                 }
@@ -443,7 +443,7 @@ namespace Domain.GalreTec
                 {
                     ret.AmountToDepositToTrust = ret.TotalChargeAmount;
                 }
-                else if (ret.Settings.AccountType == PaymentProcessorAccountType.TrustWithOperatingFlag)
+                else if (ret.Settings.AccountType == PaymentProcessorAccountType.Both)
                 {
                     ret.AmountToDepositToTrust = ret.TrustChargeAmount;
                 }
@@ -454,7 +454,7 @@ namespace Domain.GalreTec
             // trust deposit there.
             if (ret.TrustChargeAmount > 0 || ret.AmountToDepositToTrust > 0 || ret.AmountToOperating > 0)
             {
-                if (!ret.Settings.AccountType.EnumHasSetting(PaymentProcessorAccountType.Trust))
+                if (!((int)ret.Settings.AccountType).EnumHasSetting(PaymentProcessorAccountType.Trust))
                 {
                     throw new ValidationException("This merchant is not setup to accept Trust payments.  Please contact them if you wish to replenish your trust account.");
                 }
@@ -492,12 +492,12 @@ namespace Domain.GalreTec
         /// </summary>
         private OnlinePaymentReceipt SendToStripe(PaymentProccessingDetails details, PaymentToProcess payment)
         {
-            var serviceSettings = new StripeChargeCreateOptions
+            var serviceSettings = new ChargeCreateOptions
             {
                 Amount = (int)(details.TotalChargeAmount * 100),
                 Currency = "usd",
                 Description = details.ChargeDescription,
-                SourceTokenOrExistingSourceId = payment.Token,
+                Source = payment.Token,
             };
 
             string connectedUserId = _requestManager.GetServerSetting("Stripe_UserId");
@@ -507,16 +507,16 @@ namespace Domain.GalreTec
                 stripeKey = STRIPE_TEST_KEY;
             }
 
-            var _requestOptions = new StripeRequestOptions
+            var _requestOptions = new RequestOptions
             {
                 ApiKey = stripeKey,
-                StripeConnectAccountId = connectedUserId
+                StripeAccount = connectedUserId
             };
-            var serviceCharge = new StripeChargeService();
+            var serviceCharge = new ChargeService();
             // This ORs TLS 1.2 into the process-wide setting without dropping protocols already
             // enabled.
             ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
-            StripeCharge charge = serviceCharge.Create(serviceSettings, _requestOptions);
+            Charge charge = serviceCharge.Create(serviceSettings, _requestOptions);
             if (!string.IsNullOrEmpty(charge.FailureMessage))
             {
                 throw new Exception(charge.FailureMessage);
@@ -529,8 +529,8 @@ namespace Domain.GalreTec
                 ProcessedBy = PaymentProcessor.None,
                 Date = charge.Created,
                 BillDescription = details.ChargeDescription,
-                LastFourOfCardNumber = charge.Source?.Card?.Last4,
-                PaymentMethod = charge.Source?.Card?.Brand,
+                LastFourOfCardNumber = charge.PaymentMethodDetails?.Card?.Last4,
+                PaymentMethod = charge.PaymentMethodDetails?.Card?.Brand,
                 CurrentBillId = details.CurrentBillId,
                 Lines = GetLines(details)
             };
@@ -544,7 +544,7 @@ namespace Domain.GalreTec
         private List<OnlinePaymentReceiptLine> GetLines(PaymentProccessingDetails details)
         {
             List<OnlinePaymentReceiptLine> lines = new List<OnlinePaymentReceiptLine>();
-            if (details.TrustChargeAmount > 0 && details.OperatingChargeAmount > 0 && details.Settings.AccountType != PaymentProcessorAccountType.TrustWithOperatingFlag)
+            if (details.TrustChargeAmount > 0 && details.OperatingChargeAmount > 0 && details.Settings.AccountType != PaymentProcessorAccountType.Both)
             {
                 lines.Add(new OnlinePaymentReceiptLine()
                 {
@@ -633,7 +633,7 @@ namespace Domain.GalreTec
             // The operating and trust charges each need a token. Token2 pays the trust charge.
             if (!string.IsNullOrEmpty(account2) && !string.IsNullOrEmpty(account3))
             {
-                if (details.Settings.AccountType != PaymentProcessorAccountType.TrustWithOperatingFlag)
+                if (details.Settings.AccountType != PaymentProcessorAccountType.Both)
                 {
                     throw new Exception("This merchant is not properly configured to process credit card transactions.");
                 }
@@ -714,7 +714,7 @@ namespace Domain.GalreTec
                 {
                     throw new Exception("This merchant is not properly configured to process credit card transactions.");
                 }
-                else if (!useTrustAccount && details.Settings.AccountType != PaymentProcessorAccountType.OperatingOnly)
+                else if (!useTrustAccount && details.Settings.AccountType != PaymentProcessorAccountType.Operating)
                 {
                     throw new Exception("This merchant is not properly configured to process credit card transactions.");
                 }
@@ -990,7 +990,7 @@ namespace Domain.GalreTec
                 {
                     dist.DistributionDate = payment.DateReceived;
                 }
-                if (details.Settings.AccountType == PaymentProcessorAccountType.OperatingOnly || details.Settings.AccountType == PaymentProcessorAccountType.TrustWithOperatingFlag)
+                if (details.Settings.AccountType == PaymentProcessorAccountType.Operating || details.Settings.AccountType == PaymentProcessorAccountType.Both)
                 {
                     payment.PaymentCreditType = "Credit Card";
                     int accountId = -1;
@@ -1025,7 +1025,7 @@ namespace Domain.GalreTec
                 // swallowed so they cannot fail a payment already charged and saved.
                 if (string.IsNullOrEmpty(resultMessage))
                 {
-                    if (_requestManager.GetServerSettingBool("QuickBooks_AutoPaymentToQuickBooks"))
+                    if (_requestManager.GetServerSettingBool("QuickBooks_AutoPaymentToQuickBooks", false))
                     {
                         try
                         {
@@ -1086,8 +1086,8 @@ namespace Domain.GalreTec
             {
                 decimal amountToApplyToWip = Math.Min(arBalance, paymentAmount);
 
-                bool payNewToOld = _requestManager.GetServerSettingBool("PaymentProcessor_PayNewToOld");
-                bool usePrebills = _requestManager.GetServerSettingBool(MesaSysSettingsKeys.UsePrebills);
+                bool payNewToOld = _requestManager.GetServerSettingBool("PaymentProcessor_PayNewToOld", false);
+                bool usePrebills = _requestManager.GetServerSettingBool(MesaSysSettingsKeys.UsePrebills, false);
                 var newPayment = _requestManager.GetNewPayment(billableId, false);
                 if (!newPayment.Invoices.CollectionIsNullOrEmpty())
                 {

@@ -3,7 +3,6 @@ using Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Models.IJobModels;
 
 namespace Domain.GalreTec
 {
@@ -44,7 +43,7 @@ namespace Domain.GalreTec
             ListFilterResults mergedResults = _requestManager.GetObjectsByMergingResults( objectType, new List<Guid>
                     {
                         resultsId, finalResultsId
-                    }, MergeType.NoDuplicates, false );
+                    }, MergeType.OR, false );
 
             //3. if there are any new results, clear the filter result set and assign merged results id
             Guid newResultsId = new Guid( mergedResults.ResultsId );
@@ -84,8 +83,8 @@ namespace Domain.GalreTec
             StoredQuery storedQuery = new StoredQuery
             {
                 ObjectType = objectType,
-                LogicalOperator = LogicalOperator.And,
-                ActiveStatusFilter = ActiveObjects.ActiveOnly,
+                LogicalOperator = LogicalOperator.All,
+                ActiveStatusFilter = ActiveObjects.Active,
                 Conditions = new List<SearchCondition>(),
             };
 
@@ -119,7 +118,7 @@ namespace Domain.GalreTec
                         SearchCondition newCondition = new SearchCondition
                         {
                             LogicalOperator = LogicalOperator.None,
-                            Operator = string.IsNullOrEmpty( fieldValue ) ? SearchOperatorType.FieldIsNullOrEmpty : SearchOperatorType.LikeBeginsWith,
+                            Operator = string.IsNullOrEmpty( fieldValue ) ? SearchOperatorType.IsEmpty : SearchOperatorType.LikeBeginsWith,
                             SearchValue = fieldValue,
 
                             Field = new SearchField
@@ -155,7 +154,7 @@ namespace Domain.GalreTec
                         SearchCondition newCondition = new SearchCondition
                         {
                             LogicalOperator = LogicalOperator.None,
-                            Operator = string.IsNullOrEmpty( fieldValue ) ? SearchOperatorType.FieldIsNullOrEmpty : SearchOperatorType.LikeBeginsWith,
+                            Operator = string.IsNullOrEmpty( fieldValue ) ? SearchOperatorType.IsEmpty : SearchOperatorType.LikeBeginsWith,
                             SearchValue = fieldValue,
 
                             Field = new SearchField
@@ -191,7 +190,7 @@ namespace Domain.GalreTec
                         SearchCondition newCondition = new SearchCondition
                         {
                             LogicalOperator = LogicalOperator.None,
-                            Operator = string.IsNullOrEmpty( fieldValue ) ? SearchOperatorType.FieldIsNullOrEmpty : SearchOperatorType.LikeBeginsWith,
+                            Operator = string.IsNullOrEmpty( fieldValue ) ? SearchOperatorType.IsEmpty : SearchOperatorType.LikeBeginsWith,
                             SearchValue = fieldValue,
 
                             Field = new SearchField

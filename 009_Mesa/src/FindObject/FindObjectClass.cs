@@ -10,6 +10,25 @@ namespace FindObject
     /// </summary>
     public class FindObject
     {
+        /// <summary>
+        /// Operation codes of the generic find operation (first argument of FindOperation).
+        /// </summary>
+        public enum Operation
+        {
+            GetAutoCompleteSugestions,
+            GetScrollHint,
+            GetResultsCount,
+            CloneResults
+        }
+
+        /// <summary>
+        /// Operation codes of the generic data view operation (first argument of DataViewOperation).
+        /// </summary>
+        public enum DataViewOperation
+        {
+            DataViewClear
+        }
+
         private bool _isDefaultDataView;
 
         private Mesa.MesaApi _mesaApi;

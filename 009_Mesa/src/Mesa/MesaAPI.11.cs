@@ -13,6 +13,7 @@ using System.Timers;
 
 using MesaUtilities;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using Domain;
 
 namespace Mesa
@@ -41,7 +42,7 @@ namespace Mesa
             formulaCalculationHandle = Guid.Empty;
             // The last argument equals the number of parameters set below (eight), as in the other
             // requests in this file. Keep the two in step.
-            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Write, RequestResponseParameters.RequestMethodId.DataViewQuerySave, 8);
+            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_DataViewQuerySave, 8);
 
             // Serialize the conditions
             StringBuilder sb = new StringBuilder();
@@ -56,13 +57,13 @@ namespace Mesa
                     sb.Append(con.ToStoredQueryArgs());
                 }
 
-            request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.QueryId, queryid);
+            request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.QueryID, queryid);
             request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.ObjectType, objecttype);
             request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.Description, description);
             request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.Status, status);
             request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.Classes, classes);
             request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.Public, bPublic);
-            request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.Conditions, sb.ToString());
+            request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.Arguments, sb.ToString());
             request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewQuerySave.ReportFormulaProgress, reportFormulaProgress);
 
             CBResponse response = null;
@@ -88,7 +89,7 @@ namespace Mesa
             // A delete is sent as a save with object type -1, empty description and classes, no
             // conditions and not public. queryid is passed by value here, so the id the server
             // returns is discarded.
-            StoredQuerySave(ref queryid, -1, String.Empty, ActiveObjects.ShowActiveOnly, String.Empty, false, null, reportFormulaProgress, out formulaCalculationHandle);
+            StoredQuerySave(ref queryid, -1, String.Empty, ActiveObjects.Active, String.Empty, false, null, reportFormulaProgress, out formulaCalculationHandle);
         }
 
         /// <summary>
@@ -120,7 +121,7 @@ namespace Mesa
         {
             // Outputs get defaults first, so a failed read leaves active-only status, no classes
             // and an empty list rather than nulls.
-            status = ActiveObjects.ShowActiveOnly;
+            status = ActiveObjects.Active;
             classes = String.Empty;
             conditions = new List<FindObject.Condition>();
             string errorMessage = String.Empty;
@@ -128,14 +129,14 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Read, RequestResponseParameters.RequestMethodId.DataViewQueryRead, 1);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParms_DataViewQueryRead.QueryId, queryid);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_DataViewQueryRead, 1);
+                request.SetRequestParam(0, queryid);
                 // A false result leaves the defaults in place and still returns an empty string,
                 // so an empty message alone does not prove the view was read.
                 if(Request(request, 3, out response))
                 {
                     DataSet ds = response.GetRequestParam((int)RequestResponseParameters.ResposeParms_DataViewQueryRead.Query) as DataSet;
-                    status = MesaUtilsBase.ParseEnumerator(response.GetRequestParam((int)RequestResponseParameters.ResposeParms_DataViewQueryRead.Status), ActiveObjects.ShowActiveOnly);
+                    status = MesaUtilsBase.ParseEnumerator(response.GetRequestParam((int)RequestResponseParameters.ResposeParms_DataViewQueryRead.Status), ActiveObjects.Active);
                     classes = MesaUtilsBase.ParseString(response.GetRequestParam((int)RequestResponseParameters.ResposeParms_DataViewQueryRead.Classes));
                     conditions = FindObject.FindObjectWorker.GetConditionsList(this.Schema, findFieldList, ds);
                 }
@@ -167,9 +168,9 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Read, RequestResponseParameters.RequestMethodId.DataViewQueryList, 2);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParms_DataViewQueryList.ObjectType, objecttype);
-                request.SetRequestParam((int)RequestResponseParameters.RequestParms_DataViewQueryList.GetPublicQueries, getPublicQueries);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_DataViewQueryList, 2);
+                request.SetRequestParam(0, objecttype);
+                request.SetRequestParam(1, getPublicQueries);
                 if(Request(request, 1, out response))
                     queries = response.GetRequestParam((int)RequestResponseParameters.ResposeParms_DataViewQueryList.Queries) as DataSet;
             }
@@ -192,9 +193,9 @@ namespace Mesa
             CBRequest request = null;
             CBResponse response = null;
 
-            BuildRequest(ref request, RequestResponseParameters.RequestType.Write, RequestResponseParameters.RequestMethodId.FindRemoveLinkedItems, 2);
-            request.SetRequestParam((int)RequestResponseParameters.RequestParms_FindRemoveLinkedItems.ResultSetId, resultSetId);
-            request.SetRequestParam((int)RequestResponseParameters.RequestParms_FindRemoveLinkedItems.ParentItems, parentItems);
+            BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_FindRemoveLinkedItems, 2);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_FindRemoveLinkedItems.ResultSetId, resultSetId);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_FindRemoveLinkedItems.ParentItemList, parentItems);
 
             // The response is not inspected, and nothing is returned to the caller.
             Request(request, out response);
@@ -210,9 +211,9 @@ namespace Mesa
             CBRequest request = null;
             CBResponse response = null;
 
-            BuildRequest(ref request, RequestResponseParameters.RequestType.Write, RequestResponseParameters.RequestMethodId.FindRemoveItems, 2);
-            request.SetRequestParam((int)RequestResponseParameters.RequestParms_FindRemoveItems.ResultSetId, resultSetId);
-            request.SetRequestParam((int)RequestResponseParameters.RequestParms_FindRemoveItems.ItemList, itemList);
+            BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_FindRemoveItems, 2);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_FindRemoveItems.ResultSetId, resultSetId);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_FindRemoveItems.ItemList, itemList);
 
             Request(request, out response);
             ReportingPackResults(resultSetId, out _); //Re-pack the results after removing the items.  It is not critical that this succeed.
@@ -231,7 +232,7 @@ namespace Mesa
 
             try
             {
-                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Read, RequestResponseParameters.RequestMethodId.NotifyGetContactsWithNoEmail, 1);
+                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_NotifyGetConctactsWithNoEmail, 1);
                 request.SetRequestParam(RequestResponseParameters.RequestParms_NotifyGetContactsWithNoEmail.ActivityId, activityid);
 
                 CBResponse response = null;
@@ -281,6 +282,7 @@ namespace Mesa
 			Large = 1
 		}
 
+#if DUPLICATE // MesaUtilities.TabularViewType (the fuller copy) builds
 		public enum TabularViewType
 		{
 			RelatedTab = 0,
@@ -291,6 +293,7 @@ namespace Mesa
 			DuplicatesWorkbench = 5,
 			Lookup = 6
 		}
+#endif
 
 		/// <summary>
 		/// Numbering starts at 1, so an unset field of this type holds 0, which matches no member.

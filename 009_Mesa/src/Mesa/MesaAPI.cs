@@ -4,15 +4,12 @@ using System.Data;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using AppConfig;
 using Torlaro;
-using TorlaroUtilities;
-using CBRequestResponse;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using Domain;
 using Mesa.Config;
 using MesaUtilities;
 using Models;
-using TorlaroClient;
 
 namespace Mesa
 {
@@ -59,7 +56,7 @@ namespace Mesa
             CBResponse response;
             Request(request, 1, out response);
 
-            return response.GetRequestParam<List<SchemaItem>>((int)RequestResponseParameters.ResponseParms_Get_GetFieldsWithDropDownValues.ItemList);
+            return response.GetRequestParam<List<SchemaItem>>((int)RequestResponseParameters.ResponseParms_Get_GetFieldsWithDropDownValues.DropDownFields);
         }
 
         /// <summary>
@@ -77,7 +74,7 @@ namespace Mesa
             CBResponse response;
             Request(request, 1, out response);
 
-            return response.GetRequestParam<List<SchemaItemValue>>((int) RequestResponseParameters.ResponseParms_Get_GetDropDownValues.DropDownValueList);
+            return response.GetRequestParam<List<SchemaItemValue>>((int) RequestResponseParameters.ResponseParms_Get_GetDropDownValues.DropDownValues);
         }
 
         /// <summary>
@@ -121,7 +118,7 @@ namespace Mesa
             CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_SaveDropDownValues, 3);
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_SaveDropDownValues.ObjectType, objectType);
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_SaveDropDownValues.ItemType, itemType);
-            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_SaveDropDownValues.DropDownValueList, values);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_SaveDropDownValues.Values, values);
 
             Request(request);
         }
@@ -177,7 +174,7 @@ namespace Mesa
                 // Four response parameters are expected: the table, name, chart XML and edit flag.
                 Request(request, 4, out response);
 
-                dt = response.GetRequestParam<DataTable>((int)RequestResponseParameters.ResponseParms_Get_GetChartDataById.DataTable);
+                dt = response.GetRequestParam<DataTable>((int)RequestResponseParameters.ResponseParms_Get_GetChartDataById.ChartDataTable);
             }
             catch (System.Exception ex)
             {
@@ -192,7 +189,7 @@ namespace Mesa
                 // defaults only when no response or an empty one came back.
                 if (response != null && response.Count > 0)
                 {
-                    chartName = response.GetRequestParamString((int)RequestResponseParameters.ResponseParms_Get_GetChartDataById.Name);
+                    chartName = response.GetRequestParamString((int)RequestResponseParameters.ResponseParms_Get_GetChartDataById.ChartName);
                     chartXml = response.GetRequestParamString((int)RequestResponseParameters.ResponseParms_Get_GetChartDataById.ChartXml);
                     // Defaults to false when the server leaves the flag out, so a user is never
                     // granted edit rights by a missing value.
@@ -211,7 +208,7 @@ namespace Mesa
             CBResponse response;
             Request(request, 1, out response);
 
-            return response.GetRequestParam<DataTable>((int)RequestResponseParameters.ResponseParms_Get_GetChartData.DataTable);
+            return response.GetRequestParam<DataTable>((int)RequestResponseParameters.ResponseParms_Get_GetChartData.ChartDataTable);
         }
 
         /// <summary>
@@ -225,7 +222,7 @@ namespace Mesa
             // the value returned is whatever that call leaves in newChartId.
             Guid newChartId = Guid.NewGuid();
 
-            MesaObjectInsertUpdate((int)MesaObject.ObjectType.Chart, chartName, ref newChartId, 0);
+            MesaObjectInsertUpdate((int)ObjectTypes.Chart, chartName, ref newChartId, 0);
 
             return newChartId;
         }
@@ -241,8 +238,8 @@ namespace Mesa
             // The name is set first and the chart XML is then stored as the chart's ExtendedData
             // item; these are two separate calls, so a failure in the second leaves the new name
             // saved without the XML.
-            MesaObjectSetName(chartId, (int) MesaObject.ObjectType.Chart, chartName);
-            ItemAddUpdate((int)MesaItemType.Reserved.ExtendedData, chartXml, chartId, (int) MesaObject.ObjectType.Chart);
+            MesaObjectSetName(chartId, (int)ObjectTypes.Chart, chartName);
+            ItemAddUpdate((int)MesaItemType.Reserved.ExtendedData, chartXml, chartId, (int)ObjectTypes.Chart);
         }
 
         public Guid GetChartFindResults(MesaChartSettings settings, object categoryValue, object seriesValue)
@@ -274,7 +271,7 @@ namespace Mesa
         /// <returns>Returns the id of the new page</returns>
         public int AddChartPage(ChartPageType pageType)
         {
-            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ChartPages, 2);
+            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ChartPageCRUD, 2);
 
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_ChartPages.CrudOperation, MesaUtilities.CRUD_Operation.Create);
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_ChartPages.ChartPageType, pageType);
@@ -302,7 +299,7 @@ namespace Mesa
 
             // Reads go through the same Set_ChartPages method as create, update and delete; the
             // CRUD operation parameter is what selects a read.
-            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ChartPages, 2);
+            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ChartPageCRUD, 2);
 
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_ChartPages.CrudOperation, MesaUtilities.CRUD_Operation.Read);
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_ChartPages.ChartPageType, pageType);
@@ -322,7 +319,7 @@ namespace Mesa
                 throw new SecurityException("You do not have rights to save the specified chart page");
             }
 
-            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ChartPages, 4);
+            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ChartPageCRUD, 4);
 
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_ChartPages.CrudOperation, MesaUtilities.CRUD_Operation.Update);
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_ChartPages.ChartPage, page);
@@ -339,7 +336,7 @@ namespace Mesa
                 throw new SecurityException("You do not have rights to delete the specified chart page");
             }
 
-            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ChartPages, 2);
+            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ChartPageCRUD, 2);
 
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_ChartPages.CrudOperation, MesaUtilities.CRUD_Operation.Delete);
             request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_ChartPages.ChartPageId, page.ID);
@@ -350,11 +347,11 @@ namespace Mesa
         public Queue<Guid> GetChartPageContents(int pageid)
         {
             CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_GetChartPageContents, 1);
-            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Get_GetChartPageContents.ChartPageId, pageid);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Get_GetChartPageContents.PageId, pageid);
             
             CBResponse response;
             Request(request, 1, out response);
-            List<Guid> chartIdList = response.GetRequestParam<List<Guid>>((int) RequestResponseParameters.ResponseParms_Get_GetChartPageContents.ChartIdList);
+            List<Guid> chartIdList = response.GetRequestParam<List<Guid>>((int) RequestResponseParameters.ResponseParms_Get_GetChartPageContents.ChartsList);
 
             //
             // Convert the result to a queue so the chart ids can be taken off one at a time.
@@ -370,7 +367,7 @@ namespace Mesa
         public void SaveChartPageSettings(List<ChartPage> pages)
         {
             CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_SaveChartPageSettings, 1);
-            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_SaveChartPageSettings.PageList, pages);
+            request.SetRequestParam((int)RequestResponseParameters.RequestParams_Set_SaveChartPageSettings.PageSettings, pages);
 
             Request(request);
         }
@@ -450,7 +447,7 @@ namespace Mesa
         {
             DataSet ds = null;
 
-            return this.CopyMapOperation((int)CopyMapOperations.Create, targetObjectType, sourceObjectType,
+            return this.CopyMapOperation((int)CopyMapOp.Create, targetObjectType, sourceObjectType,
                                          autoLink, target, source, ref ds);
         }
 
@@ -458,13 +455,13 @@ namespace Mesa
         {
             // A source object type of -1 reads maps for the target object type without naming one
             // source.
-            return this.CopyMapOperation((int)CopyMapOperations.Read, targetObjectType, -1,
+            return this.CopyMapOperation((int)CopyMapOp.Read, targetObjectType, -1,
                                          false, string.Empty, string.Empty, ref dataSet);
         }
 
         public string CopyMapRead(int targetObjectType, int sourceObjectType, ref DataSet dataSet)
         {
-            return this.CopyMapOperation((int)CopyMapOperations.Read, targetObjectType, sourceObjectType,
+            return this.CopyMapOperation((int)CopyMapOp.Read, targetObjectType, sourceObjectType,
                                          false, string.Empty, string.Empty, ref dataSet);
         }
 
@@ -472,7 +469,7 @@ namespace Mesa
         {
             DataSet ds = null;
 
-            return this.CopyMapOperation((int)CopyMapOperations.Update, targetobjecttype, sourceobjecttype,
+            return this.CopyMapOperation((int)CopyMapOp.Update, targetobjecttype, sourceobjecttype,
                                          autoLink, target, source, ref ds);
         }
 
@@ -480,7 +477,7 @@ namespace Mesa
         {
             DataSet ds = null;
 
-            return this.CopyMapOperation((int)CopyMapOperations.Delete, targetObjectType, sourceObjectType,
+            return this.CopyMapOperation((int)CopyMapOp.Delete, targetObjectType, sourceObjectType,
                                          false, string.Empty, string.Empty, ref ds);
         }
 
@@ -501,7 +498,7 @@ namespace Mesa
 
                 // The parameters are written by position 0 to 5, so this order must match what the
                 // server expects for Get_CopyMaps.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_CopyMaps, 6);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_CopyMapOperation, 6);
                 request.SetRequestParam(0, operation);
                 request.SetRequestParam(1, targetobjecttype);
                 request.SetRequestParam(2, sourceobjecttype);
@@ -542,7 +539,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response_cb = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_DuplicatesFind, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_DuplicatesFind_Go, 2);
                 request.SetRequestParam(0, importID);
                 request.SetRequestParam(1, args);
                 if (this.Request(request, 1, out response_cb))
@@ -603,7 +600,7 @@ namespace Mesa
 
                 // Sends through a Set request and expects two response parameters: position 0 is
                 // read as an integer and position 1 as a Guid.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_Duplicates, 4);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_DuplicatesFind_Action, 4);
                 request.SetRequestParam(0, resultsetID);
                 request.SetRequestParam(1, (int)action);
                 request.SetRequestParam(2, objectList);
@@ -685,7 +682,7 @@ namespace Mesa
             CBResponse response;
             if (Request(request, 1, out response))
             {
-                return response.GetRequestParam<List<SchemaObject>>((int)RequestResponseParameters.ResponseParms_Get_GetObjectsWithFormulas.SchemaObjectList);
+                return response.GetRequestParam<List<SchemaObject>>((int)RequestResponseParameters.ResponseParms_Get_GetObjectsWithFormulas.ObjectList);
             }
 
             return null;
@@ -703,7 +700,7 @@ namespace Mesa
             if (Request(request, 2, out response))
             {
                 isComplete = response.GetRequestParamBool((int) RequestResponseParameters.ResponseParms_Get_GetLatestMessages.IsComplete, false);
-                return response.GetRequestParam<List<StatusMessage>>((int) RequestResponseParameters.ResponseParms_Get_GetLatestMessages.StatusMsgs);
+                return response.GetRequestParam<List<StatusMessage>>((int) RequestResponseParameters.ResponseParms_Get_GetLatestMessages.Messages);
             }
 
             return null;
@@ -721,7 +718,7 @@ namespace Mesa
             // not started.
             if (Request(request, 1, out response))
             {
-                return response.GetRequestParamGuid((int)RequestResponseParameters.ResponseParms_Run_ProcessFormula.ResultsetId);
+                return response.GetRequestParamGuid((int)RequestResponseParameters.ResponseParms_Run_ProcessFormula.ConversationHandle);
             }
 
             return Guid.Empty;
@@ -751,7 +748,7 @@ namespace Mesa
         public int FormulaSave(FormulaModel formula, out Guid processingHandle)
         {
             CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_FormulaSave, 1);
-            request.SetRequestParam((int) RequestResponseParameters.RequestParams_Set_FormulaSave.Formula, formula);
+            request.SetRequestParam((int) RequestResponseParameters.RequestParams_Set_FormulaSave.FormulaModel, formula);
 
             CBResponse response;
             // The result of Request is not checked, so the processing handle and id are read from
@@ -827,19 +824,19 @@ namespace Mesa
             CBResponse response;
             Request(request, 1, out response);
 
-            return response.GetRequestParamGuid((int) RequestResponseParameters.ResponseParms_Run_RecalculateImportFormulasNoWait.ResultsetId);
+            return response.GetRequestParamGuid((int) RequestResponseParameters.ResponseParms_Run_RecalculateImportFormulasNoWait.ConversationHandle);
         }
 
         public Guid RecalculateMergeFormulasNoWait(Guid resultSetId, bool reportProgress)
         {
             CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_RecalculateMergeFormulasNoWait, 2);
-            request.SetRequestParam((int) RequestResponseParameters.RequestParams_Run_RecalculateMergeFormulasNoWait.ResultSetId, resultSetId);
+            request.SetRequestParam((int) RequestResponseParameters.RequestParams_Run_RecalculateMergeFormulasNoWait.MergeResultsId, resultSetId);
             request.SetRequestParam((int) RequestResponseParameters.RequestParams_Run_RecalculateMergeFormulasNoWait.ReportProgress, reportProgress);
 
             CBResponse response;
             Request(request, 1, out response);
 
-            return response.GetRequestParamGuid((int) RequestResponseParameters.ResponseParms_Run_RecalculateMergeFormulasNoWait.ResultsetId);
+            return response.GetRequestParamGuid((int) RequestResponseParameters.ResponseParms_Run_RecalculateMergeFormulasNoWait.ConversationHandle);
         }
 
         public DataSet LookupGetHierarchyRootPath(Guid objectID, int itemType)
@@ -848,14 +845,14 @@ namespace Mesa
 
             try
             {
-                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_LookupHierarchyRootPath, 2);
+                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_LookupGetHierarchyRootPath, 2);
                 request.SetRequestParam(0, objectID);
                 request.SetRequestParam(1, itemType);
 
                 CBResponse response_cb = null;
                 if (this.Request(request, 1, out response_cb))
                 {
-                    ds = response_cb.GetRequestParam<DataSet>((int) RequestResponseParameters.ResponseParms_Get_LookupHierarchyRootPath.ResultSet);
+                    ds = response_cb.GetRequestParam<DataSet>((int) RequestResponseParameters.ResponseParms_Get_LookupHierarchyRootPath.PathDataSet);
                 }
             }
             catch (System.Exception ex)
@@ -872,7 +869,7 @@ namespace Mesa
 
             try
             {
-                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_LookupHierarchyChildren, 2);
+                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_LookupGetHierarchyChildren, 2);
 
                 request.SetRequestParam(0, parentID);
                 request.SetRequestParam(1, itemType);
@@ -880,7 +877,7 @@ namespace Mesa
                 CBResponse response_cb = null;
                 if (this.Request(request, 1, out response_cb))
                 {
-                    ds = response_cb.GetRequestParam<DataSet>((int) RequestResponseParameters.ResponseParms_Get_LookupHierarchyChildren.ResultSet);
+                    ds = response_cb.GetRequestParam<DataSet>((int) RequestResponseParameters.ResponseParms_Get_LookupHierarchyChildren.ChildrenDataSet);
                 }
             }
             catch (System.Exception ex)

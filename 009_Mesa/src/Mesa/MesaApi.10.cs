@@ -1,5 +1,5 @@
 using Torlaro;
-using CustomException;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using Domain;
 using FindObject;
 using Models;
@@ -128,7 +128,7 @@ namespace Mesa
             try
             {
                 CBResponse response = null;
-                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.RunMethod, RequestResponseParameters.RequestMethodId.AuditLogFilterLog, 6);
+                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_AuditLogFilterLog, 6);
 
                 // All dates passed to the server need to be in UTC
                 // because they are converted from UTC in the stored procedure before being used.
@@ -176,7 +176,7 @@ namespace Mesa
             try
             {
                 CBResponse response = null;
-                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.RunMethod, RequestResponseParameters.RequestMethodId.AuditLogFilterDeleteLog, 6);
+                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_AuditLogFilterDeleteLog, 6);
 
                 // All dates passed to the server need to be in UTC
                 // because they are converted from UTC in the stored procedure before being used.
@@ -222,7 +222,7 @@ namespace Mesa
             try
             {
                 CBResponse response = null;
-                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.GetData, RequestResponseParameters.RequestMethodId.AuditLogGetLogPage, 3);
+                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_AuditLogGetLogPage, 3);
 
                 request.SetRequestParam(RequestResponseParameters.RequestParams_Get_AuditLogGetLogPage.ResultSetId, resultSetId);
                 request.SetRequestParam(RequestResponseParameters.RequestParams_Get_AuditLogGetLogPage.MinRow, minRow);
@@ -230,7 +230,7 @@ namespace Mesa
 
                 if (this.Request(request, 1, out response))
                 {
-                    return response.GetRequestParam<DataTable>(RequestResponseParameters.ResponseParms_Get_AuditLogGetLogPage.PagedResults);
+                    return response.GetRequestParam<DataTable>(RequestResponseParameters.ResponseParms_Get_AuditLogGetLogPage.DataPage);
                 }
             }
             catch (Exception ex)
@@ -256,7 +256,7 @@ namespace Mesa
             try
             {
                 CBResponse response = null;
-                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.GetData, RequestResponseParameters.RequestMethodId.AuditLogGetDeleteLogPage, 3);
+                CBRequest request = this.BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_AuditLogGetDeleteLogPage, 3);
 
                 request.SetRequestParam(RequestResponseParameters.RequestParams_Get_AuditLogGetLogPage.ResultSetId, resultSetId);
                 request.SetRequestParam(RequestResponseParameters.RequestParams_Get_AuditLogGetLogPage.MinRow, minRow);
@@ -264,7 +264,7 @@ namespace Mesa
 
                 if (this.Request(request, 1, out response))
                 {
-                    return response.GetRequestParam<DataTable>(RequestResponseParameters.ResponseParms_Get_AuditLogGetLogPage.PagedResults);
+                    return response.GetRequestParam<DataTable>(RequestResponseParameters.ResponseParms_Get_AuditLogGetLogPage.DataPage);
                 }
             }
             catch (Exception ex)
@@ -553,26 +553,26 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                this.BuildRequest(ref request, RequestResponseParameters.RequestType.GetData, RequestResponseParameters.RequestMethodId.DataViewOperation, 13);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.Operation, operation);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.ArgInt1, argint1);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.ArgInt2, argint2);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.ArgGuid1, argguid1);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.ArgGuid2, argguid2);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.ArgDate1, argdate1);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.ArgDate2, argdate2);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.ArgVarchar1, argvarchar1);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewOperation.ArgVarchar2, argvarchar2);
+                this.BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_DataViewOperation, 13);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.Operation, operation);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.ArgInt1, argint1);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.ArgInt2, argint2);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.ArgGuid1, argguid1);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.ArgGuid2, argguid2);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.ArgDateTime1, argdate1);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.ArgDateTime2, argdate2);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.ArgVarChar1, argvarchar1);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewOperation.ArgVarChar2, argvarchar2);
                 if (this.Request(request, 5, out response))
                 {
-                    dsResults = response.GetRequestParam(RequestResponseParameters.ResponseParms_Run_DataViewOperation.DataSet) as DataSet;
+                    dsResults = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.DataSet) as DataSet;
                     // Out values that are missing or do not parse fall back to their defaults: -1
                     // for the integer, and whatever the parse helpers yield for the others. When
                     // the request fails, all ref arguments keep their input values.
-                    outint = response.GetRequestParam(RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutInt).ParseInteger(-1);
-                    outguid = response.GetRequestParam(RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutGuid).ParseGuid();
-                    outdatetime = response.GetRequestParam(RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutDate).ParseDate();
-                    outvarchar = response.GetRequestParam(RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutVarchar).ParseString();
+                    outint = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutInt).ParseInteger(-1);
+                    outguid = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutGuid).ParseGuid();
+                    outdatetime = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutDate).ParseDate();
+                    outvarchar = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutVarchar).ParseString();
                 }
             }
             catch (Exception ex)
@@ -590,18 +590,18 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                this.BuildRequest(ref request, RequestResponseParameters.RequestType.GetData, RequestResponseParameters.RequestMethodId.FindGetPage, 3);
+                this.BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_FindGetPage, 3);
                 // A non-null DataSet is supplied up front, but it is replaced by the response
                 // value when the request succeeds. That value is null if the response holds no
                 // DataSet.
                 if (dsPage == null) { dsPage = new DataSet(); }
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_FindGetPage.SearchId, searchid);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_FindGetPage.PageSize, nPageSize);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_FindGetPage.PageNbr, nPageNbr);
+                request.SetRequestParam(0, searchid);
+                request.SetRequestParam(1, nPageSize);
+                request.SetRequestParam(2, nPageNbr);
 
                 if (this.Request(request, 1, out response))
                 {
-                    dsPage = response.GetRequestParam(RequestResponseParameters.ResponseParms_Run_FindGetPage.PagedResults) as DataSet;
+                    dsPage = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_FindGetPage.PagedResults) as DataSet;
                 }
             }
             catch (Exception ex)
@@ -730,7 +730,7 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                this.BuildRequest(ref request, RequestResponseParameters.RequestType.SetData, RequestResponseParameters.RequestMethodId.UserLoggedOut, 0);
+                this.BuildRequest(ref request, RequestResponseParameters.RequestType.Logout, RequestResponseParameters.RequestMethodId.Logout_Logout, 0);
                 this.Request(request, out response);
             }
             catch (Exception ex)
@@ -764,12 +764,12 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                this.BuildRequest(ref request, RequestResponseParameters.RequestType.GetData, RequestResponseParameters.RequestMethodId.DataViewGetQuickFields, 1);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewGetQuickFields.ObjectType, objecttype);
+                this.BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_FindGetCommonFields, 1);
+                request.SetRequestParam(0, objecttype);
                 if (this.Request(request, 1, out response))
                 {
                     DataSet dsData = new DataSet();
-                    dsData = response.GetRequestParam(RequestResponseParameters.ResponseParms_Run_DataViewGetQuickFields.DataView) as DataSet;
+                    dsData = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewGetQuickFields.DataView) as DataSet;
                     // Anything other than exactly one table is treated as "no fields" and returns
                     // an empty message, leaving the list as it was. A null response value would
                     // instead throw and be reported through the catch.
@@ -801,14 +801,14 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                this.BuildRequest(ref request, RequestResponseParameters.RequestType.GetData, RequestResponseParameters.RequestMethodId.DataViewGetObjectFields, 3);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewGetObjectFields.ObjectType, objecttype);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewGetObjectFields.NodeObjectType, nodeobjecttype);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewGetObjectFields.TreeChain, treechain);
+                this.BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_DataViewGetObjectFields, 3);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewGetObjectFields.ObjectType, objecttype);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewGetObjectFields.NodeObjectType, nodeobjecttype);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewGetObjectFields.TreeChain, treechain);
                 if (this.Request(request, 1, out response))
                 {
                     DataSet dsData = new DataSet();
-                    dsData = response.GetRequestParam(RequestResponseParameters.ResponseParms_Run_DataViewGetObjectFields.ObjectFields) as DataSet;
+                    dsData = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewGetObjectFields.ObjectFields) as DataSet;
                     // The same single-table rule applies here. With zero or several tables, the
                     // list is returned unsorted and with no new fields.
                     if (dsData.Tables.Count != 1) { return string.Empty; }
@@ -837,7 +837,7 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                this.BuildRequest(ref request, RequestResponseParameters.RequestType.SetData, RequestResponseParameters.RequestMethodId.DataViewSetQuickFields, 2);
+                this.BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_DataViewCommonFields, 2);
                 StringBuilder sbFFIDs = new StringBuilder();
                 foreach (FindObject.Field field in fields)
                 {
@@ -848,8 +848,8 @@ namespace Mesa
                 // empty string.
                 Regex r = new Regex(";$");
                 string fullfieldids = r.Replace(sbFFIDs.ToString(), "");
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewSetQuickFields.ObjectType, objecttype);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewSetQuickFields.FullFieldIDs, fullfieldids);
+                request.SetRequestParam(0, objecttype);
+                request.SetRequestParam(1, fullfieldids);
                 this.Request(request, out response);
             }
             catch (Exception ex)
@@ -873,7 +873,7 @@ namespace Mesa
             {
                 CBRequest request = null;
                 CBResponse response = null;
-                this.BuildRequest(ref request, RequestResponseParameters.RequestType.SetData, RequestResponseParameters.RequestMethodId.DataViewSave, 2);
+                this.BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_DataViewSelectedFields, 2);
                 string data = string.Empty;
                 // When fields is null, an empty data view string is sent for the object type.
                 if (fields != null)
@@ -886,8 +886,8 @@ namespace Mesa
                     Regex r = new Regex(";$");
                     data = r.Replace(sbFFIDs.ToString(), "");
                 }
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewSave.ObjectType, objecttype);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_DataViewSave.DataView, data);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewSetSelectedFields.ObjectType, objecttype);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_DataViewSetSelectedFields.Args, data);
                 this.Request(request, out response);
             }
             catch (Exception ex)
@@ -1004,7 +1004,7 @@ namespace Mesa
             // An unresolved chain counts as false.
             if (field != null)
             {
-                if (field.CtrlType == (Int32)Global.ControlType.Address)
+                if (field.CtrlType == (Int32)ItemCtrlType.Address)
                 {
                     return true;
                 }

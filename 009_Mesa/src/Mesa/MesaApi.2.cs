@@ -3,9 +3,10 @@ namespace Mesa
 using System;
 using System.Data;
 
-using MesaSystem;
+using Mesa;
 using MesaUtilities;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 
 
     public partial class MesaApi : IDataDictionaryModel, IChartModel, IChartPagesModel, IFormulaProcessorModel
@@ -25,9 +26,9 @@ using Torlaro;
                 // caller's object keeps the UTC values afterwards.
                 templateInfo.ConvertDates(DateTimeKind.Utc);
                 
-                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.MailMerge_SaveTemplate, 1);
+                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_MailMergeSaveTemplate, 1);
 
-                request.SetRequestParam(RequestResponseParameters.RequestParams_MailMerge_SaveTemplate.mpSaveTemplateData, templateInfo);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Set_MailMergeSaveTemplate.MergeTemplateInfo, templateInfo);
 
                 CBResponse response = null;
                 if (Request(request, 1, out response))
@@ -58,25 +59,25 @@ using Torlaro;
             {
                 // The request is sized at 10 to fit the shared RunBatchMailMerge layout. This call
                 // fills all ten e-mail slots.
-                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_BatchJobMailMerge, 10);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpBatchType, BatchJobType.BJT_MailMerge);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpBatchDescription, batchDesc);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpMergeDestination, MergeDestination.MD_email);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpResultSetId, resultSetId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpTemplateId, templateId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpRecipientAddrField, recipientAddressField);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpRecipientNameField, recipientNameField);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpSenderEmailAddress, senderAddress);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpSenderName, senderName);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpSubject, subject);
+                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_BatchStart, 10);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_BatchStart.BatchJobType, BatchJobType.MailMerge);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_BatchStart.BatchDescription, batchDesc);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMerge.Destination, MergeDestination.Email);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMerge.ResultsId, resultSetId);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMerge.TemplateId, templateId);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMerge.RecipientAddressField, recipientAddressField);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMerge.RecipientNameField, recipientNameField);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMerge.SenderAddress, senderAddress);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMerge.SenderName, senderName);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMerge.Subject, subject);
 
                 CBResponse response = null;
                 if (Request(request, 2, out response))
                 {
                     // The merge id identifies the job for GetMailMergeStatus and
                     // MailMergeDownloadFile. batchId identifies the batch job itself.
-                    returnValue = response.GetRequestParamInt(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.mpMergeId, -1);
-                    batchId = response.GetRequestParamGuid(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.mpBatchId);
+                    returnValue = response.GetRequestParamInt(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.MailMergeId, -1);
+                    batchId = response.GetRequestParamGuid(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.BatchJobId);
                 }
             }
             catch (Exception e)
@@ -100,18 +101,18 @@ using Torlaro;
 
             try
             {
-                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_BatchJobMailMerge, 10);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpBatchType, BatchJobType.BJT_MailMerge);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpBatchDescription, batchDesc);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpMergeDestination, MergeDestination.MD_file);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpResultSetId, resultSetId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Run_RunBatchMailMerge.mpTemplateInfoTemplate, template);
+                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_BatchStart, 10);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_BatchStart.BatchJobType, BatchJobType.MailMerge);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_BatchStart.BatchDescription, batchDesc);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMergeFile.Destination, MergeDestination.File);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMergeFile.ResultsId, resultSetId);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Run_RunBatchMailMergeFile.Template, template);
 
                 CBResponse response = null;
                 if (Request(request, 2, out response))
                 {
-                    returnValue = response.GetRequestParamInt(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.mpMergeId, -1);
-                    batchId = response.GetRequestParamGuid(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.mpBatchId);
+                    returnValue = response.GetRequestParamInt(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.MailMergeId, -1);
+                    batchId = response.GetRequestParamGuid(RequestResponseParameters.ResponseParms_Run_RunBatchMailMerge.BatchJobId);
                 }
             }
             catch (Exception e)
@@ -142,14 +143,14 @@ using Torlaro;
 
             try
             {
-                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_MailMergeStatus, 2);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeStatus.mpMergeId, mailMergeId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeStatus.mpStatusId, lastStatusRowId);
+                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_GetMailMergeStatus, 2);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_GetMailMergeStatus.MailMergeId, mailMergeId);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_GetMailMergeStatus.LastStatusRow, lastStatusRowId);
 
                 CBResponse response = null;
                 if (Request(request, 1, out response))
                 {
-                    returnValue = response.GetRequestParam((int)RequestResponseParameters.ResponseParams_Get_MailMergeStatus.mpStatusResult) as DataSet;
+                    returnValue = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Get_GetMailMergeStatus.MergeStatusDataSet) as DataSet;
                 }
             }
             catch (Exception e)
@@ -170,9 +171,9 @@ using Torlaro;
 
             try
             {
-                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_MailMergeResultsFile, 2);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeResultsFile.mpMailMergeId, mailMergeId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeResultsFile.mpNextByteToRead, nextByteToRead);
+                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_MailMergeDownloadFile, 2);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeDownloadFile.MailMergeId, mailMergeId);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeDownloadFile.NextByteToRead, nextByteToRead);
 
                 CBResponse response = null;
                 if (Request(request, 1, out response))
@@ -200,18 +201,18 @@ using Torlaro;
 
             try
             {
-                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_MailMergeImageInfo, (int)RequestResponseParameters.RequestParams_Get_MailMergeImageInfo.RequestParamsMax);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeImageInfo.mpTemplateId, templateId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeImageInfo.mpImageId, imageId);
+                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_MailMergeImageInfo, (int)RequestResponseParameters.RequestParams_Get_MailMergeImageInfo.Count);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeImageInfo.TemplateId, templateId);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_MailMergeImageInfo.ImageId, imageId);
 
                 CBResponse response = null;
-                if (Request(request, (int)RequestResponseParameters.ResponseParams_Get_MailMergeImageInfo.ResponseParamsMax, out response))
+                if (Request(request, (int)RequestResponseParameters.ResponseParms_Get_MailMergeImageInfo.Count, out response))
                 {
-                    imageName = response.GetRequestParamString(RequestResponseParameters.ResponseParams_Get_MailMergeImageInfo.mpImageFilename);
+                    imageName = response.GetRequestParamString(RequestResponseParameters.ResponseParms_Get_MailMergeImageInfo.ImangeName);
                     // The (long) unboxing cast needs the server to send a boxed long. An int value
                     // would throw here, and the error would go to the handler.
-                    imageSize = (long)response.GetRequestParam((int)RequestResponseParameters.ResponseParams_Get_MailMergeImageInfo.mpFileSize);
-                    returnValue = response.GetRequestParam((int)RequestResponseParameters.ResponseParams_Get_MailMergeImageInfo.mpImageFile) as byte[];
+                    imageSize = (long)response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Get_MailMergeImageInfo.ImageSize);
+                    returnValue = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Get_MailMergeImageInfo.ImagePtr) as byte[];
                 }
             }
             catch (Exception e)

@@ -4,9 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using MesaSystem;
+using Mesa;
 using MesaUtilities;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 
 
     public partial class MesaApi : IDataDictionaryModel, IChartModel, IChartPagesModel, IFormulaProcessorModel
@@ -24,7 +25,7 @@ using Torlaro;
             // The permission check sits outside the try block, so a missing right always reaches
             // the caller as an exception. Failures inside the try go to CustomExceptionHandler
             // instead.
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to import data.");
             }
@@ -34,12 +35,12 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_Prepare, (int)RequestResponseParameters.RequestParams_Import_Prepare.RequestParamsMax);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_Import_Prepare, (int)RequestResponseParameters.RequestParms_Set_ImportPrepare.Count);
                 // Only the upload file Guid goes on the wire here, not the ImportUploadResults
                 // object that Import_UploadFileToSQL returns.
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_Prepare.mpUploadFileId, importFileId);     // Guid (not ImportUploadResults)
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_Prepare.mpMappingObject, mappingObject);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_Prepare.mpDatabaseName, databaseName); 
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Set_ImportPrepare.ImportFileId, importFileId);     // Guid (not ImportUploadResults)
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Set_ImportPrepare.MappingObject, mappingObject);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Set_ImportPrepare.DatabaseName, databaseName); 
 
                 // The expected response size comes from the ResponseParamsMax enum value. If
                 // response fields are added to that enum, this count changes with it.
@@ -68,7 +69,7 @@ using Torlaro;
         {
             addedFields = null;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to import data.");
             }
@@ -78,11 +79,11 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_Run, (int)RequestResponseParameters.RequestParams_Import_Run.RequestParamsMax);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_Import_Commit, (int)RequestResponseParameters.RequestParms_Set_ImportCommit.Count);
 
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_Run.mpUploadFileId, importFileId);         // Guid (not ImportUploadResults)
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_Run.mpMappingObject, mappingObject);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_Run.mpPreImportId, importId);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Set_ImportCommit.ImportFileId, importFileId);         // Guid (not ImportUploadResults)
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Set_ImportCommit.MappingObject, mappingObject);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_Set_ImportCommit.ImportId, importId);
                 // Only one response parameter is expected here, even though the request side uses
                 // the RequestParamsMax enum.
                 if (Request(request, 1, out response))
@@ -106,8 +107,8 @@ using Torlaro;
 			CBResponse rsp = null;
 			try
 			{
-				BuildRequest(ref req, RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_Rollback, (int)RequestResponseParameters.RequestParams_Import_Rollback.RequestParamsMax);
-				req.SetRequestParam(RequestResponseParameters.RequestParams_Import_Rollback.guidImportId, importId);
+				BuildRequest(ref req, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ImportDeleteData, (int)RequestResponseParameters.RequestParams_Set_ImportDeleteData.Count);
+				req.SetRequestParam(RequestResponseParameters.RequestParams_Set_ImportDeleteData.ImportId, importId);
 				Request(req, out rsp);
 			}
 			catch (Exception e)
@@ -123,7 +124,7 @@ using Torlaro;
         {
             DataTable returnValue = null;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to import data.");
             }
@@ -133,7 +134,7 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_GetServerDataFileList, 1);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_Import_ServerDataFiles, 1);
                 // This uses a positional parameter: index 0 is the only request slot, as sized in
                 // BuildRequest.
                 request.SetRequestParam(0, typeOfImport);
@@ -170,7 +171,7 @@ using Torlaro;
         /// </summary>
         public void Import_DeleteTables(List<Guid> importFiles, bool deleteFiles)
         {
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to remove an import settings file.");
             }
@@ -180,9 +181,9 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_DeleteUploadedTables, (int)RequestResponseParameters.RequestParams_Import_DeleteUploadedTables.RequestParamsMax);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_DeleteUploadedTables.mpUploadFileIds, importFiles);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_DeleteUploadedTables.mpDeleteFiles, deleteFiles);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_Import_DeleteTable, (int)RequestResponseParameters.RequestParams_Set_Import_DeleteTable.Count);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_DeleteTable.ImportFiles, importFiles);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_DeleteTable.DeleteFile, deleteFiles);
                 Request(request, out response);
             }
             catch (Exception e)
@@ -193,7 +194,7 @@ using Torlaro;
 
         public void SettingsFile_Remove(Guid guid)
         {
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to remove an import settings file.");
             }
@@ -203,7 +204,7 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_RemoveSettingsFile, 1);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_Import_DeleteSettingsFile, 1);
                 request.SetRequestParam(0, guid);
                 Request(request, out response);
             }
@@ -219,7 +220,7 @@ using Torlaro;
         /// </summary>
         public Guid ImportSaveSettings(ImportSettingsFile settingsFile)
         {
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to save an import settings file.");
             }
@@ -230,7 +231,7 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_SaveSettings, 1);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ImportSaveSettings, 1);
                 request.SetRequestParam(0, settingsFile);
                 if (Request(request, 1, out response))
                 {
@@ -254,7 +255,7 @@ using Torlaro;
         /// </summary>
         public ImportSettingsFile ImportLoadSettings(Guid settingsFileId, Guid dataFileId, string databaseName)
         {
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to load an import settings file.");
             }
@@ -267,13 +268,13 @@ using Torlaro;
 			{
 				// The request is sized at 3 to match the three LoadSettings parameters set below.
 				// Adding a parameter means raising this count.
-				BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_LoadSettings, 3);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_LoadSettings.mpSettingsFileId, settingsFileId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_LoadSettings.mpDataFileId, dataFileId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_LoadSettings.mpDatabaseName, databaseName);
-				if (Request(request, (int)RequestResponseParameters.ResponseParms_Import_LoadSettings.ResponseParamsMax, out response))
+				BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_ImportLoadSettings, 3);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_ImportLoadSettings.SettingsFileId, settingsFileId);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_ImportLoadSettings.DataFileId, dataFileId);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_ImportLoadSettings.DatabaseName, databaseName);
+				if (Request(request, (int)RequestResponseParameters.ResponseParams_Get_ImportLoadSettings.Count, out response))
 				{
-					returnValue = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Import_LoadSettings.mpImportSettings) as ImportSettingsFile;
+					returnValue = response.GetRequestParam((int)RequestResponseParameters.ResponseParams_Get_ImportLoadSettings.ImportSettingsFile) as ImportSettingsFile;
 				}
 			}
 			catch (Exception e)
@@ -286,7 +287,7 @@ using Torlaro;
 
         public DataTable Import_GetServerSettingsFiles(UploadFileType typeOfImport)
         {
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to view import settings files.");
             }
@@ -298,7 +299,7 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_GetSettingsFiles, 1);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_Import_ServerSettingsFiles, 1);
                 request.SetRequestParam(0, typeOfImport);
                 if (Request(request, 1, out response))
                 {
@@ -323,7 +324,7 @@ using Torlaro;
             Guid returnValue = Guid.Empty;
             nextByte = 0;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to check if an import file exists.");
             }
@@ -333,18 +334,18 @@ using Torlaro;
 
             // Unlike most methods here, this has no try/catch. Transport errors, and an
             // InvalidCastException from the unboxing casts below, go straight to the caller.
-            BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_FileExists, 3);
+            BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_ImportFileExists, 3);
             request.SetRequestParam(0, filePath);
             request.SetRequestParam(1, fileSize);
             request.SetRequestParam(2, typeOfImport);
-            if (Request(request, (int)RequestResponseParameters.ResponseParms_Import_FileExists.ResponseParamsMax, out response))
+            if (Request(request, (int)RequestResponseParameters.ResponseParms_Get_ImportFileExists.Count, out response))
             {
                 // The direct (Guid) and (int) casts require the server to send exactly these boxed
                 // types. A null or different type throws here.
-                returnValue = (Guid)response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Import_FileExists.mpId);
+                returnValue = (Guid)response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Get_ImportFileExists.Id);
                 if (returnValue != Guid.Empty)
                 {
-                    nextByte = (int)response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Import_FileExists.mpLastChunkByte);
+                    nextByte = (int)response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Get_ImportFileExists.NextByte);
                 }
             }
 
@@ -358,7 +359,7 @@ using Torlaro;
         {
             DataTable returnValue = null;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to view import data.");
             }
@@ -370,7 +371,7 @@ using Torlaro;
             {
                 // Request slots are positional: 0 is the database, 1 the table, 2 the first record
                 // and 3 the page size. The server must read them in that same order.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_GetDataTable, 4);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_Import_GetDataPage, 4);
                 request.SetRequestParam(0, database);
                 request.SetRequestParam(1, dataTable);
                 request.SetRequestParam(2, firstRecord);
@@ -395,7 +396,7 @@ using Torlaro;
         {
             DataTable returnValue = null;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to view import data.");
             }
@@ -407,7 +408,7 @@ using Torlaro;
             {
                 // This takes no first-record offset, unlike Import_GetDataPage. Slot 2 carries the
                 // page size and slot 3 the sort columns.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_GetDataSortedTable, 4);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_Import_GetSortedDataPage, 4);
                 request.SetRequestParam(0, database);
                 request.SetRequestParam(1, dataTable);
                 request.SetRequestParam(2, pageSize);
@@ -432,14 +433,14 @@ using Torlaro;
         public ImportUploadResults Import_UploadFileToSQL(Guid importFileId, UploadFileType typeOfImport, string userName, string password, bool saveLogin)
         {
             // The exception text mentions settings files, but the check guards the upload itself.
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to remove an import settings file.");
             }
 
             // There is no try/catch, so request errors reach the caller. If the request fails and
             // response is left null, the GetRequestParam call below throws.
-            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_UploadFileToSQL, 5);
+            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_Import_UploadFileToSQL, 5);
 
             string encUserName = string.Empty;
             // Null or empty credentials are sent as string.Empty rather than encrypted. An empty
@@ -455,11 +456,11 @@ using Torlaro;
                 encPassword = MesaSecurity.EncryptionHelper.GetEncryptedDPAPIString(password, "ADMIN_DB_KEY_PLACEHOLDER");
             }
 
-            request.SetRequestParam(RequestResponseParameters.RequestParams_UploadFileToSQL.mpImportFileId, importFileId);
-            request.SetRequestParam(RequestResponseParameters.RequestParams_UploadFileToSQL.mpTypeOfImport, typeOfImport);
-            request.SetRequestParam(RequestResponseParameters.RequestParams_UploadFileToSQL.mpUserName, encUserName);
-            request.SetRequestParam(RequestResponseParameters.RequestParams_UploadFileToSQL.mpPassword, encPassword);
-            request.SetRequestParam(RequestResponseParameters.RequestParams_UploadFileToSQL.mpSaveLogin, saveLogin);
+            request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_UploadFileToSQL.ImportFileId, importFileId);
+            request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_UploadFileToSQL.TypeOfImport, typeOfImport);
+            request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_UploadFileToSQL.EncryptedUserName, encUserName);
+            request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_UploadFileToSQL.EncryptedPassword, encPassword);
+            request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_UploadFileToSQL.SaveLogin, saveLogin);
             CBResponse response;
             // The bool result of Request is ignored. The return value relies on response being
             // populated.
@@ -475,7 +476,7 @@ using Torlaro;
         {
             tableList = null;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to remove an import settings file.");
             }
@@ -485,15 +486,15 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_PrepareDatabase, 3);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_PrepareDatabase.mpImportFileId, importFileId);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_PrepareDatabase.mpTypeOfImport, typeOfImport);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_PrepareDatabase.mpDatabaseName, databaseName);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_Import_PrepareDatabase, 3);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_PrepareDatabase.ImportFileId, importFileId);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_PrepareDatabase.TypeOfImport, typeOfImport);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Set_Import_PrepareDatabase.DatabaseName, databaseName);
                 // Two response values are expected: the table list and the database name.
                 if (Request(request, 2, out response))
                 {
-                    tableList = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Import_PrepareDatabase.mpImportTables) as ImportTables;
-                    databaseName = MesaUtilsBase.ParseString(response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Import_PrepareDatabase.mpDatabaseName));
+                    tableList = response.GetRequestParam((int)RequestResponseParameters.ResponseParams_Set_Import_PrepareDatabase.TableList) as ImportTables;
+                    databaseName = MesaUtilsBase.ParseString(response.GetRequestParam((int)RequestResponseParameters.ResponseParams_Set_Import_PrepareDatabase.DatabaseName));
                 }
             }
             catch (Exception e)
@@ -507,7 +508,7 @@ using Torlaro;
         /// </summary>
         public List<FieldExpression> Import_GetCsvFileSchema(Guid importFileId, out int rowCount)
         {
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 // This throws SecurityException, while the other methods throw a plain Exception.
                 // Callers catching a specific type need to handle both.
@@ -516,7 +517,7 @@ using Torlaro;
 
             // There is no try/catch. A failed request leaves response null and the next line
             // throws.
-            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_GetCsvFileSchema, 1);
+            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_Import_SchemaFromCsvServerFile, 1);
             request.SetRequestParam(0, importFileId);
             CBResponse response = null;
             Request(request, out response);
@@ -533,7 +534,7 @@ using Torlaro;
             columnList = null;
             rowCount = 0;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to import data.");
             }
@@ -543,7 +544,7 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_GetDbfFileSchema, 1);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_Import_SchemaFromDbfServerFile, 1);
                 request.SetRequestParam(0, importFileId);
                 // The response holds two slots: the column list at 0 and the row count at 1. A
                 // missing or unparsable count falls back to 0.
@@ -567,7 +568,7 @@ using Torlaro;
             columnList = null;
             rowCount = 0;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to import data.");
             }
@@ -579,14 +580,14 @@ using Torlaro;
             {
                 // tableList is the ImportTables produced by Import_PrepareDatabase. The server
                 // resolves tableName within it.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_GetDataTableSchema, 3);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_GetDataTableSchema.mpDatabaseName, database);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_GetDataTableSchema.mpImportTables, tableList);
-                request.SetRequestParam(RequestResponseParameters.RequestParams_Import_GetDataTableSchema.mpTableName, tableName);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_Import_GetDataTableSchema, 3);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_Import_GetDataTableSchema.DatabaseName, database);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_Import_GetDataTableSchema.TableList, tableList);
+                request.SetRequestParam(RequestResponseParameters.RequestParams_Get_Import_GetDataTableSchema.ImportDataTable, tableName);
                 if (Request(request, 2, out response))
                 {
-                    columnList = response.GetRequestParam((int)RequestResponseParameters.ResponseParam_Import_GetDataTableSchema.mpColumnList) as List<FieldExpression>;
-                    rowCount = MesaUtilsBase.ParseInteger(response.GetRequestParam((int)RequestResponseParameters.ResponseParam_Import_GetDataTableSchema.mpRowCount), 0);
+                    columnList = response.GetRequestParam((int)RequestResponseParameters.ResponseParams_Get_Import_GetDataTableSchema.ColumnList) as List<FieldExpression>;
+                    rowCount = MesaUtilsBase.ParseInteger(response.GetRequestParam((int)RequestResponseParameters.ResponseParams_Get_Import_GetDataTableSchema.RowCount), 0);
                 }
             }
             catch (Exception e)
@@ -602,7 +603,7 @@ using Torlaro;
         {
             List<string> returnValue = null;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to import data.");
             }
@@ -612,7 +613,7 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_GetLinkedFieldValues, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_ImportGetGroupByFieldValues, 2);
                 request.SetRequestParam(0, database);
                 request.SetRequestParam(1, link);
                 if (Request(request, 1, out response))
@@ -640,7 +641,7 @@ using Torlaro;
         {
             bool returnValue = false;
 
-            if (!HasSecurityRights(UserPermissions.Msv_Data_Import))
+            if (!HasSecurityRights(UserPermissions.Import))
             {
                 throw new Exception("You do not have rights to import data.");
             }
@@ -650,7 +651,7 @@ using Torlaro;
 
             try
             {
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Import_CanServerRestoreActData, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_ImportServerCanRestoreActData, 2);
 
                 string encUserName = string.Empty;
                 if ((userName != null) && (userName.Length > 0))
@@ -686,7 +687,7 @@ using Torlaro;
             try
             {
                 // The request is sized at 0 because this call sends no parameters.
-                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Setting, RequestResponseParameters.RequestMethodId.Import_FixDuplicateLinkedFields, 0);
+                CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_FixDuplicateLinkedFields, 0);
                 Request(request);
             }
             catch (NotSupportedException)
@@ -704,9 +705,9 @@ using Torlaro;
         /// </summary>
         public List<ImportDataError> ValidateImportData(MappingObject map, Guid progressId)
         {
-            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Import_ValidateImport, 2);
-            request.SetRequestParam(RequestResponseParameters.RequestParams_Run_ValidateImport.mpMappingObject, map);
-            request.SetRequestParam(RequestResponseParameters.RequestParams_Run_ValidateImport.mpProgressGuid, progressId);
+            CBRequest request = BuildRequest(RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_ValidateImport, 2);
+            request.SetRequestParam(RequestResponseParameters.RequestParams_Run_ValidateImport.MappingObject, map);
+            request.SetRequestParam(RequestResponseParameters.RequestParams_Run_ValidateImport.ProgressReportingId, progressId);
 
             CBResponse response;
             Request(request, out response);

@@ -1,5 +1,6 @@
 using Torlaro;
 using Torlaro.RequestResponseParameters;
+using RequestType = Torlaro.RequestResponseParameters.RequestType;
 using Domain;
 using MesaUtilities;
 using System;
@@ -27,14 +28,14 @@ namespace Mesa
 			try
 			{
 				CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.Get_MailMergeDownloadImage, 3);
-				request.SetRequestParam(RequestParams_Get_MailMergeDownloadImage.ImagePointer, imagePtr);
+				request.SetRequestParam(RequestParams_Get_MailMergeDownloadImage.ImagePtr, imagePtr);
 				request.SetRequestParam(RequestParams_Get_MailMergeDownloadImage.NextByteToRead, nextByteToRead);
 				request.SetRequestParam(RequestParams_Get_MailMergeDownloadImage.BytesToRead, bytesToRead);
 
 				CBResponse response = null;
 				if (Request(request, 1, out response))
 				{
-					file = response.GetRequestParam<MesaFile>(ResponseParms_Get_MailMergeDownloadImage.CBFile);
+					file = response.GetRequestParam<MesaFile>(ResponseParms_Get_MailMergeDownloadImage.MesaFile);
 				}
 			}
 			catch (Exception ex)
@@ -122,12 +123,12 @@ namespace Mesa
 			try
 			{
 				CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.Get_MailMergeGetTemplateSections, 1);
-				request.SetRequestParam(RequestParams_Get_MailMergeGetTemplateSections.OBJ_TYPE, objectType);
+				request.SetRequestParam(RequestParams_Get_MailMergeGetTemplateSections.ObjectType, objectType);
 
 				CBResponse response = null;
 				if (Request(request, 1, out response))
 				{
-					return response.GetRequestParam<List<string>>(ResponseParms_Get_MailMergeGetTemplateSections.SECTIONS);
+					return response.GetRequestParam<List<string>>(ResponseParms_Get_MailMergeGetTemplateSections.SectionsList);
 				}
 			}
 			catch (Exception ex)
@@ -282,7 +283,7 @@ namespace Mesa
 			{
 				CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.Set_MailMergeUploadImage, 3);
 				request.SetRequestParam(RequestParams_Set_MailMergeUploadImage.ImagePointer, imagePointer);
-				request.SetRequestParam(RequestParams_Set_MailMergeUploadImage.BytesToWrite, imageBuffer);
+				request.SetRequestParam(RequestParams_Set_MailMergeUploadImage.DataBuffer, imageBuffer);
 				request.SetRequestParam(RequestParams_Set_MailMergeUploadImage.NextByte, nextByte);
 
 				CBResponse response = null;
@@ -310,7 +311,7 @@ namespace Mesa
 				// shorter than what the server returned, and it is empty on failure.
 				if (Request(request, 1, out response))
 				{
-					List<int> objList = response.GetRequestParam<List<int>>(ResponseParms_Get_MailMergeGetObjectTypes.OBJTypes);
+					List<int> objList = response.GetRequestParam<List<int>>(ResponseParms_Get_MailMergeGetObjectTypes.ObjectTypeList);
 					if (objList != null && objList.Count > 0)
 					{
 						SchemaObject schemaObj = null;
@@ -350,7 +351,7 @@ namespace Mesa
 				if (Request(request, 2, out response))
 				{
 					enabled = response.GetRequestParamBool(ResponseParms_Get_AutoNamingGetText.Enabled, false);
-					return response.GetRequestParamString(ResponseParms_Get_AutoNamingGetText.Text);
+					return response.GetRequestParamString(ResponseParms_Get_AutoNamingGetText.AutoNameText);
 				}
 			}
 			catch (Exception ex)
@@ -387,7 +388,7 @@ namespace Mesa
 				CBRequest request = null;
 				CBResponse response = null;
 
-				BuildRequest(ref request, RequestType.Get, RequestMethodId.Get_MobileSettingsRead, 2);
+				BuildRequest(ref request, RequestType.Get, RequestMethodId.Crm_GetMobileSettings, 2);
 				request.SetRequestParam(0, objectType);
 				request.SetRequestParam(1, key);
 
@@ -414,7 +415,7 @@ namespace Mesa
 		/// </summary>
 		public void MobileSettingsSave(int objectType, string key, string value)
 		{
-			CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.Set_MobileSettingsSave, 3);
+			CBRequest request = BuildRequest(RequestType.Set, RequestMethodId.Crm_SetMobileSettings, 3);
 			request.SetRequestParam(0, objectType);
 			request.SetRequestParam(1, key);
 			request.SetRequestParam(2, value);
@@ -441,7 +442,7 @@ namespace Mesa
 
 			// Only quick forms get the required fields added, so that each form can capture every
 			// required value.
-			if (type == QuickFormType.QuickForm)
+			if (type == QuickFormType.QuickNew)
 			{
 				VerifyRequiredFields(ref dSet);
 			}
@@ -520,7 +521,7 @@ namespace Mesa
 				CBResponse response = null;
 				if (Request(request, 1, out response))
 				{
-					DataSet dSet = response.GetRequestParam<DataSet>(ResponseParms_Get_RelatedTabsRead.TabList);
+					DataSet dSet = response.GetRequestParam<DataSet>(ResponseParms_Get_RelatedTabsRead.RelatedTabsDataSet);
 					if (dSet != null)
 					{
 						ItemTypeOptionAdapter adapter = new ItemTypeOptionAdapter();
@@ -594,7 +595,7 @@ namespace Mesa
 
 		public ObjectListResult ObjectListRequest(ObjectListRequest listRequest)
 		{
-			CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.Get_CustomerList, 1);
+			CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.Get_ObjectListRequest, 1);
 			request.SetRequestParam(0, listRequest);
 
 			CBResponse response;
@@ -607,7 +608,7 @@ namespace Mesa
 
 		public CBKeyValuePair[] GetBillableObject(bool plural)
 		{
-			CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.Get_BillableObject, 1);
+			CBRequest request = BuildRequest(RequestType.Get, RequestMethodId.Get_GetBillableObject, 1);
 			request.SetRequestParam(0, plural);
 
 			CBResponse response;
@@ -625,7 +626,7 @@ namespace Mesa
 			CBRequest request = null;
 			CBResponse response = null;
 
-			BuildRequest(ref request, RequestType.Get, RequestMethodId.Get_ObjectFieldValue, 3);
+			BuildRequest(ref request, RequestType.Get, RequestMethodId.Get_FieldValue, 3);
 			request.SetRequestParam(0, objectId);
 			request.SetRequestParam(1, objectType);
 			request.SetRequestParam(2, itemType);
@@ -648,11 +649,11 @@ namespace Mesa
 			System.Data.DataSet data = null;
 			DateTime? start;
 			DateTime? end;
-			MesaUtilsBase.GetDateRange(DateRange.AllDates, DayOfWeek.Sunday, out start, out end);
+			MesaUtilsBase.GetDateRange(DateRange.All, DayOfWeek.Sunday, out start, out end);
 
 			// GetDateRange with AllDates is expected to fill both start and end. Reading .Value
 			// throws if either one is null.
-			string retVal = ReportingGetRecordset(ref recordsetID, Guid.Empty, objectType, itemList, startRow, pageSize, ref data, ref rowCount, Guid.Empty, string.Empty, string.Empty, Guid.Empty, Guid.Empty, start.Value, end.Value, ActiveObjects.All, string.Empty, string.Empty, -1);
+			string retVal = ReportingGetRecordset(ref recordsetID, Guid.Empty, objectType, itemList, startRow, pageSize, ref data, ref rowCount, Guid.Empty, string.Empty, string.Empty, Guid.Empty, Guid.Empty, start.Value, end.Value, ActiveObjects.Both, string.Empty, string.Empty, -1);
 			if (!string.IsNullOrEmpty(retVal))
 			{
 				throw new Exception(retVal);
@@ -709,7 +710,7 @@ namespace Mesa
 
 			// Every reporting method checks the RunReports right first and returns the message
 			// without contacting the server.
-			if (!HasSecurityRights(UserPermissions.RunReports))
+			if (!HasSecurityRights(UserPermissions.ReportingPrinting))
 				return "You do not have rights to run reports";
 
 			string retVal = string.Empty;
@@ -750,7 +751,7 @@ namespace Mesa
 		/// </summary>
 		public string ReportingGetReportInfo(int reportID, ref DataSet dsReports)
 		{
-			if (!HasSecurityRights(UserPermissions.RunReports))
+			if (!HasSecurityRights(UserPermissions.ReportingPrinting))
 				return "You do not have rights to run reports";
 
 			string retVal = string.Empty;
@@ -778,7 +779,7 @@ namespace Mesa
 
 		public string ReportingGetSubreportInfo(int reportID, ref DataSet dsReportInfo, bool bMaster)
 		{
-			if (!HasSecurityRights(UserPermissions.RunReports))
+			if (!HasSecurityRights(UserPermissions.ReportingPrinting))
 				return "You do not have rights to run reports";
 
 			string retVal = string.Empty;
@@ -786,7 +787,7 @@ namespace Mesa
 			{
 				CBRequest request = null;
 				CBResponse response = null;
-				BuildRequest(ref request, RequestType.Get, RequestMethodId.Get_ReportSubreportInfo, 2);
+				BuildRequest(ref request, RequestType.Get, RequestMethodId.Get_SubReportInfo, 2);
 				request.SetRequestParam(0, reportID);
 				request.SetRequestParam(1, bMaster);
 
@@ -812,7 +813,7 @@ namespace Mesa
 		public string ReportingGetCriteria(int reportid, bool subreport, bool getDefault, FindObject.FindObject findobject, out List<FindObject.Condition> conditions)
 		{
 			conditions = new List<FindObject.Condition>();
-			if (!HasSecurityRights(UserPermissions.RunReports))
+			if (!HasSecurityRights(UserPermissions.ReportingPrinting))
 				return "You do not have rights to run reports";
 
 			string retVal = string.Empty;
@@ -853,7 +854,7 @@ namespace Mesa
 		/// </summary>
 		public string ReportingSaveCriteria(int reportid, bool subreport, List<FindObject.Condition> conditions)
 		{
-			if (!HasSecurityRights(UserPermissions.RunReports))
+			if (!HasSecurityRights(UserPermissions.ReportingPrinting))
 				return "You do not have rights to run reports";
 
 			string retVal = string.Empty;
@@ -875,7 +876,7 @@ namespace Mesa
 					conditionData.Append(condition.ToStoredQueryArgs());
 				}
 
-				BuildRequest(ref request, RequestType.Set, RequestMethodId.Set_ReportCriteria, 3);
+				BuildRequest(ref request, RequestType.Set, RequestMethodId.Set_ReportSaveCriteria, 3);
 				request.SetRequestParam(0, reportid);
 				request.SetRequestParam(1, subreport);
 				request.SetRequestParam(2, conditionData.ToString());
@@ -898,7 +899,7 @@ namespace Mesa
 		public string ReportingSave(ref int reportid, int objecttype, string name, string section, string description, int previewid, bool canned, bool ispublic, bool isprotected, string xml, out bool result)
 		{
 			result = false;
-			if (!HasSecurityRights(UserPermissions.RunReports))
+			if (!HasSecurityRights(UserPermissions.ReportingPrinting))
 				return "You do not have rights to run reports";
 
 			string retVal = string.Empty;
@@ -907,7 +908,7 @@ namespace Mesa
 				CBRequest request = null;
 				CBResponse response = null;
 
-				BuildRequest(ref request, RequestType.Set, RequestMethodId.Set_ReportInfo, 10);
+				BuildRequest(ref request, RequestType.Set, RequestMethodId.Set_ReportSave, 10);
 				request.SetRequestParam(0, reportid);
 				request.SetRequestParam(1, objecttype);
 				request.SetRequestParam(2, name);

@@ -4,6 +4,7 @@ using System.Data;
 using System.Text;
 
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using MesaUtilities;
 
 
@@ -75,7 +76,7 @@ namespace Mesa
         {
             // The rights check returns before any request is built, so nothing is sent without
             // RunReports permission.
-            if (!HasSecurityRights((UserPermissions)UserPermissions.RunReports))
+            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -90,7 +91,7 @@ namespace Mesa
                 CBResponse response = null;
 
                 // The count of 15 must match the parameter slots 0 to 14 filled below.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReportingSaveSource, 15);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportSaveSource, 15);
 
                 // Only DateTime values are converted to universal time. Values of other types,
                 // such as day counts, pass through unchanged.
@@ -146,7 +147,7 @@ namespace Mesa
             // bResult is set before the rights check, so it is false on every early return or
             // failure.
             bResult = false;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.RunReports))
+            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -158,7 +159,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReportingDelete, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportDelete, 2);
 
                 // The flag goes in slot 0 and the report id in slot 1, which is the reverse of
                 // this method's argument order.
@@ -221,7 +222,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_UploadResults, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportUploadResults, 2);
 
                 // The current resultsID goes in slot 0. Guid.Empty asks for a new set, and any
                 // other value appends to that set.
@@ -321,7 +322,7 @@ namespace Mesa
 
                 // Nine parameters, slots 0 to 8. The dates are sent as given, with no UTC
                 // conversion here.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_RunActivities, 9);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportRunActivityCriteria, 9);
 
                 request.SetRequestParam(0, findInactive);
                 request.SetRequestParam(1, findCompleted);
@@ -375,7 +376,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_ActivitiesPostFilter, 5);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportPostGetActivitiesFilter, 5);
 
                 request.SetRequestParam(0, resultsID);
                 // The original local strings and the UTC strings are both sent, in that order, at
@@ -454,7 +455,7 @@ namespace Mesa
         public string ReportingSaveDesignerConfig(string xml)
         {
             // The designer configuration calls are gated by RunReports, like report saving.
-            if (!HasSecurityRights((UserPermissions)UserPermissions.RunReports))
+            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -466,7 +467,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_SaveConfig, 1);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportDesignerConfig, 1);
 
                 request.SetRequestParam(0, xml);
                 Request(request, out response);
@@ -489,7 +490,7 @@ namespace Mesa
         {
             // xml is empty on a rights failure, an exception, or an unsuccessful request.
             xml = string.Empty;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.RunReports))
+            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -502,7 +503,7 @@ namespace Mesa
                 CBResponse response = null;
 
                 // This is sent as a Query with no parameters.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Query, RequestResponseParameters.RequestMethodId.ccspReporting_LoadConfig, 0);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_ReportDesignerConfig, 0);
                 if (Request(request, 1, out response))
                 {
                     xml = MesaUtilsBase.ParseString(response.GetRequestParam(0));
@@ -530,7 +531,7 @@ namespace Mesa
         /// <returns>user presentable error, empty string for no error</returns>		
         public string ReportingUpdateReportInfo(int reportId, string name, string section, string description, bool bPublic, bool bProtected)
         {
-            if (!HasSecurityRights((UserPermissions)UserPermissions.RunReports))
+            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -544,7 +545,7 @@ namespace Mesa
 
                 // Six parameters, slots 0 to 5. Per the parameter notes above, a reportId of -1
                 // stands for a new report.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_UpdateReportInfo, 6);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportUpdateRepInfo, 6);
 
                 request.SetRequestParam(0, reportId);
                 request.SetRequestParam(1, name);
@@ -606,7 +607,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_DeleteFromResults, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportDeleteFromResults, 2);
 
                 request.SetRequestParam(0, recordsetID);
                 request.SetRequestParam(1, removeList);
@@ -639,7 +640,7 @@ namespace Mesa
                 CBResponse response = null;
 
                 // This takes only the result set id.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_PackResults, 1);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportPackResults, 1);
 
                 request.SetRequestParam(0, recordsetID);
 
@@ -669,7 +670,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_SearchResults, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportSearchResults, 2);
 
                 request.SetRequestParam(0, recordsetID);
                 request.SetRequestParam(1, guidList);
@@ -701,7 +702,7 @@ namespace Mesa
         {
             // reportName stays empty on a rights failure or an unsuccessful request.
             reportName = string.Empty;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.RunReports))
+            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -713,7 +714,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.Query, RequestResponseParameters.RequestMethodId.ccspReporting_GetUniqueName, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_ReportUniqueName, 2);
 
                 request.SetRequestParam(0, prefix);
                 request.SetRequestParam(1, section);
@@ -747,7 +748,7 @@ namespace Mesa
         {
             // result is false and subreportid is unchanged on any early return or exception.
             result = false;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.RunReports))
+            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -759,7 +760,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_SaveSubreport, 5);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportSaveSubreport, 5);
 
                 request.SetRequestParam(0, reportid);
                 request.SetRequestParam(1, subreportid);
@@ -795,7 +796,7 @@ namespace Mesa
         {
             // result starts at 0 and is only replaced when the request succeeds.
             result = 0;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.RunReports))
+            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -807,7 +808,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspReporting_DeleteSubreports, 2);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_ReportDeleteSubreports, 2);
 
                 request.SetRequestParam(0, reportid);
                 request.SetRequestParam(1, timestamp);
@@ -838,7 +839,7 @@ namespace Mesa
 
                 // This builds the same 17-slot request as the other TabularView update calls. Slot
                 // 16 selects the operation.
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspTabularViewUpdate, 17);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_TabularViewUpdate, 17);
 
                 // The slots are filled out of numeric order. Only the index matters, so viewtype
                 // goes in slot 2 and objecttype in slot 1, unlike the argument order.
@@ -886,7 +887,7 @@ namespace Mesa
         {
             CBRequest request = null;
 
-            BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspTabularViewUpdate, 17);
+            BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_TabularViewUpdate, 17);
             // Slot 16 is set to -1 here, so every caller must set its own operation code.
             request.SetRequestParam(16, -1);
             request.SetRequestParam(0, -1);
@@ -924,7 +925,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspTabularViewUpdate, 17);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_TabularViewUpdate, 17);
 
                 // Only the id, view size, detail and operation code 2 carry real values. The
                 // remaining slots get the same placeholders as CreateTabularViewUpdateRequest.
@@ -1001,7 +1002,7 @@ namespace Mesa
                 CBRequest request = null;
                 CBResponse response = null;
 
-                BuildRequest(ref request, RequestResponseParameters.RequestType.MethodCall, RequestResponseParameters.RequestMethodId.ccspTabularViewDelete, 1);
+                BuildRequest(ref request, RequestResponseParameters.RequestType.Set, RequestResponseParameters.RequestMethodId.Set_TabularViewDelete, 1);
                 request.SetRequestParam(0, tabularviewID);
                 // No response values are read, so the expected count is 0.
                 Request(request, 0, out response);

@@ -10,9 +10,10 @@ namespace Mesa
     using System.Text;
 
     using MesaUtilities;
-    using MesaSystem;
-    using CBRequestResponse;
+    using Mesa;
     using Torlaro;
+    using RequestResponseParameters = Torlaro.RequestResponseParameters;
+    using CBError = Torlaro.CBError;
     using System.Reflection;
     using Domain;
     using Mesa.Config;
@@ -256,7 +257,7 @@ namespace Mesa
         // Added to protect dates in the Sql database.  stored as date min 1753.  (sql doesn;t do dates less than that.
         private readonly DateTime SqlMinimumDate = new DateTime(1753, 1, 1, 0, 0, 0);
 
-        protected TransportMode transportMode = TransportMode.REMOTING;
+        protected TransportMode transportMode = TransportMode.RemoteHttpErrorSink;
         private AppSettings userSettings = new AppSettings();
         private ServerRegistry registry = new ServerRegistry();
         protected Guid currentUserId = Guid.Empty;
@@ -289,7 +290,7 @@ namespace Mesa
             try
             {
                 CBRequest cbReq = null; CBResponse cbResponse = null;
-                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Retrieve, RequestResponseParameters.RequestMethodId.GetSlimLinkedRecordset, 3);
+                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_SlimLinkedRecordset, 3);
                 // REquest Details
                 //param 0:  Guid that contains related-to item
                 //param 1:  filter chain
@@ -370,7 +371,7 @@ namespace Mesa
                     {
                         // An end-session request is never retried; a lapsed session there just
                         // falls through to the error throw.
-                        if (cbRequest.RequestType != RequestResponseParameters.RequestType.EndSessionRequest)
+                        if (cbRequest.RequestType != RequestResponseParameters.RequestType.Logout)
                         {
                             this._mainForm.DoReconnect();
                             SplashManager.Splash_Stop();
@@ -726,7 +727,7 @@ namespace Mesa
 
             // Get the object type.
             int objectType = 0;
-            objectType = MesaUtilities.MesaUtilsBase.ParseInteger(dsMesaObj.Tables[0].Rows[0]["type"], (int)Enums.ObjectType.None);
+            objectType = MesaUtilities.MesaUtilsBase.ParseInteger(dsMesaObj.Tables[0].Rows[0]["type"], (int)ObjectTypes.None);
 
             // Make sure all tables have correct names.
             for (int tblIndx = 0; tblIndx < dsMesaObj.Tables.Count; tblIndx++)
@@ -928,7 +929,7 @@ namespace Mesa
 
             switch (TransportMode)
             {
-                case TransportMode.HTTP:
+                case TransportMode.RemoteHttp:
                     {
                         txMode = "HTTP";
                         if (this.cbTransport != null)
@@ -971,7 +972,7 @@ namespace Mesa
                 {
                     info.Server = this.cbTransport.RemoteServer;
                     info.Instance = this.cbTransport.InstanceName;
-                    if (this.TransportMode == TransportMode.HTTP)
+                    if (this.TransportMode == TransportMode.RemoteHttp)
                     {
                         if (this.cbTransport.IsSSLEnabled() == true)
                         {
@@ -1043,7 +1044,7 @@ namespace Mesa
             {
                 if (this.IsUserAdmin() == false)
                 {
-                    modeEnabled = ((MesaUtilities.HideModes.HideModeAdmin & (MesaUtilities.HideModes)hideMode) != 0 ? true : false);
+                    modeEnabled = ((MesaUtilities.HideModes.AdminOnly & (MesaUtilities.HideModes)hideMode) != 0 ? true : false);
                 }
             }
 
@@ -1424,7 +1425,7 @@ namespace Mesa
             string err = string.Empty;
 
             // Only try and create the object if allowed.
-            if (_requestManager.AllowedToCreate((int)Enums.ObjectType.History) == false)
+            if (_requestManager.AllowedToCreate((int)ObjectTypes.History) == false)
             {
                 return "ERROR:  Insufficient rights to create the history item.";
             }
@@ -1434,7 +1435,7 @@ namespace Mesa
             {
                 // A new history always gets created here with subtype 0; failure returns at once
                 // with the message.
-                this.MesaObjectInsertUpdate((int)Enums.ObjectType.History, newMesaObjName, ref objIdNew, 0);
+                this.MesaObjectInsertUpdate((int)ObjectTypes.History, newMesaObjName, ref objIdNew, 0);
             }
             catch (Exception exDebug)
             {

@@ -3,20 +3,21 @@ using System.Data;
 using System.Windows.Forms;
 using MesaUtilities;
 using Torlaro;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using Mesa.Config;
 using System.Globalization;
 using Domain;
 using System.Runtime.CompilerServices;
-using MesaUtilitiesBase;
 
 #if !OUTLOOK && !SERVICE && !WORD && !MDAGENT && !UWPAPP && !MESASYNC && !MDB && !WEBAPI
-using MesaSys;
 #endif
 
 namespace Mesa
 {
     public partial class MesaApi: IDataDictionaryModel, IChartModel, IChartPagesModel, IFormulaProcessorModel
     {
+// Duplicate of the members built from MesaApi.6.cs / MesaAPI.cs (the fuller copies).
+#if DUPLICATE
         #region *** Property Declaration ***
 
         private int maxToList;
@@ -93,6 +94,7 @@ namespace Mesa
         #endregion //***ShowInactiveObjects
 
         public bool LoggedIn { get; }
+#endif
 
 
         #region *** MesaObjectSave ***
@@ -122,7 +124,7 @@ namespace Mesa
 
                     CBRequest cbReq = null;
                     CBResponse cbRet = null;
-                    BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Update, (RequestResponseParameters.RequestMethodId) 6022, 1);
+                    BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Set, (RequestResponseParameters.RequestMethodId) 6022, 1);
                     
                     cbReq.SetRequestParam(0, mouResults);
                     if (Request(cbReq, 1, out cbRet))
@@ -147,17 +149,17 @@ namespace Mesa
                         
                         if (mouResults.NameChanged)
                         {
-                            ngtc.SetChanged(NameGuidTypeChanges.Name);
+                            ngtc.SetChanged(NameGuidTypeChanges.NameChanged);
                         }
 
                         if (mouResults.SubTypeChanged)
                         {
-                            ngtc.SetChanged(NameGuidTypeChanges.SubType);      
+                            ngtc.SetChanged(NameGuidTypeChanges.SubtypeChanged);      
                         }
 
                         if (mouResults.InactiveChanged)
                         {
-                            ngtc.SetChanged(NameGuidTypeChanges.Inactive);
+                            ngtc.SetChanged(NameGuidTypeChanges.InactiveChanged);
                         }
 
                         if (ngtc.Changes > 0)
@@ -280,7 +282,7 @@ namespace Mesa
             {
                 if (ValidApiWorkEvent())
                 {
-                    MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.ObjectModified, mesaObjId);
+                    MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.Modified, mesaObjId);
                     MesaApiWork(this, we);
                 }
             }
@@ -294,7 +296,7 @@ namespace Mesa
                 {
                     if (nameTypeChange != null)
                     {
-                        MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.ObjectUpdated, nameTypeChange);
+                        MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.Updated, nameTypeChange);
                         MesaApiWork(this, we);
                     }
                 }
@@ -309,7 +311,7 @@ namespace Mesa
                 if (ValidApiWorkEvent())
                 {
 
-                    NameGuidTypeChange newChange = new NameGuidTypeChange(new NameGuidType() { Inactive = isInactive,  GuidId = mesaObjId }, NameGuidTypeChanges.Inactive);
+                    NameGuidTypeChange newChange = new NameGuidTypeChange(new NameGuidType() { Inactive = isInactive,  GuidId = mesaObjId }, NameGuidTypeChanges.InactiveChanged);
                     FireObjectUpdated(newChange);
                 }
             }
@@ -322,9 +324,9 @@ namespace Mesa
             {
                 if (ValidApiWorkEvent())
                 {
-                    NameGuidTypeChange newChange = new NameGuidTypeChange(new NameGuidType() { GuidId = mesaObjId, Name = objectName, Type = objectType, }, NameGuidTypeChanges.Name);
+                    NameGuidTypeChange newChange = new NameGuidTypeChange(new NameGuidType() { GuidId = mesaObjId, Name = objectName, Type = objectType, }, NameGuidTypeChanges.NameChanged);
 
-                    MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.ObjectAdded, newChange);
+                    MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.Added, newChange);
                     MesaApiWork(this, we);
                 }
             }
@@ -336,7 +338,7 @@ namespace Mesa
             {
                 if (ValidApiWorkEvent())
                 {
-                    MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.ObjectDeleted, mesaObjId);
+                    MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.Deleted, mesaObjId);
                     MesaApiWork(this, we);
                 }
             }
@@ -348,7 +350,7 @@ namespace Mesa
             {
                 if (ValidApiWorkEvent())
                 {
-                    MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.ObjectDeleted, ngt);
+                    MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.Deleted, ngt);
                     MesaApiWork(this, we);
                 }
             }
@@ -362,7 +364,7 @@ namespace Mesa
                 if (ValidApiWorkEvent())
                 {
 
-                    NameGuidTypeChange newChange = new NameGuidTypeChange(new NameGuidType() { SubType = subType, GuidId = mesaObjId }, NameGuidTypeChanges.SubType);
+                    NameGuidTypeChange newChange = new NameGuidTypeChange(new NameGuidType() { SubType = subType, GuidId = mesaObjId }, NameGuidTypeChanges.SubtypeChanged);
                     FireObjectUpdated(newChange);
                 }
             }
@@ -382,7 +384,7 @@ namespace Mesa
 
         public void FireCalendarUpdateMoreInfo()
         {
-            MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.CalendarUpdate, null);
+            MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.CalendarChanged, null);
             this.MesaApiWork(this, we);
         }
 
@@ -401,7 +403,7 @@ namespace Mesa
 
         public void FirePackResults(int objectType)
         {
-            MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.PackResultsReceived, objectType);
+            MesaWorkEventArgs we = new MesaWorkEventArgs(MesaWorkType.PackResults, objectType);
             this.MesaApiWork(this, we);
         }
 
@@ -414,7 +416,7 @@ namespace Mesa
             {
                 CBRequest cbReq = null;
                 CBResponse cbRet = null;
-                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Update, (RequestResponseParameters.RequestMethodId) 6104,3);
+                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Set, (RequestResponseParameters.RequestMethodId) 6104,3);
 
                 cbReq.SetRequestParam(0, objectType);
                 cbReq.SetRequestParam(1, resultID);
@@ -440,7 +442,7 @@ namespace Mesa
                 {
                     if (ValidApiWorkEvent())
                     {
-                        NameGuidTypeChange ngtc = new NameGuidTypeChange(new NameGuidType { GuidId = objectId, Type = objectType, Name = newName }, NameGuidTypeChanges.Name);
+                        NameGuidTypeChange ngtc = new NameGuidTypeChange(new NameGuidType { GuidId = objectId, Type = objectType, Name = newName }, NameGuidTypeChanges.NameChanged);
                         FireObjectUpdated(ngtc);
                     }
                 }
@@ -734,7 +736,9 @@ namespace Mesa
 
         #region ********** Server Settings ************
 
+#if DUPLICATE // built from MesaApi.6.cs
         private int _pagingSize = -1;
+#endif
         public int GetPagingSize()
         {
             if (_pagingSize != -1) return _pagingSize;
@@ -742,7 +746,9 @@ namespace Mesa
             return _pagingSize;
         }
 
+#if DUPLICATE // built from MesaAPI.11.cs
         private static CBRestRequestManager _requestManager;
+#endif
         public string GetServerSetting(string settingKey)
         {
             return _requestManager.GetServerSetting(settingKey);
@@ -759,13 +765,13 @@ namespace Mesa
                 CBResponse cbRet = null;
 
                 CBRequest cbReq = BuildRequest(RequestResponseParameters.RequestType.Get, (RequestResponseParameters.RequestMethodId)4010, 1);
-                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Get_GetServerSetting.ServerSettingKey, settingKey);
+                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Get_GetServerSetting.SettingsKey, settingKey);
 
                 if (Request(cbReq, 3, out cbRet))
                 {
-                    errMsg = cbRet.GetRequestParamString(RequestResponseParameters.ResponseParms_Get_GetServerSetting.ServerSettingValue);
-                    parm1 = cbRet.GetRequestParamString(RequestResponseParameters.ResponseParms_Get_GetServerSetting.ServerSettingValue_Parm1);
-                    parm2 = cbRet.GetRequestParamString(RequestResponseParameters.ResponseParms_Get_GetServerSetting.ServerSettingValue_Parm2);
+                    errMsg = cbRet.GetRequestParamString(RequestResponseParameters.ResponseParms_Get_GetServerSetting.Value);
+                    parm1 = cbRet.GetRequestParamString(RequestResponseParameters.ResponseParms_Get_GetServerSetting.Parm1);
+                    parm2 = cbRet.GetRequestParamString(RequestResponseParameters.ResponseParms_Get_GetServerSetting.Parm2);
                 }
             }
             catch (Exception ex)
@@ -789,11 +795,11 @@ namespace Mesa
 
             try
             {
-                CBRequest cbReq = BuildRequest(RequestResponseParameters.RequestType.Update, (RequestResponseParameters.RequestMethodId) 6120, 4);
-                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Set_SetServerSetting.ServerSettingKey, settingKey);
-                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Set_SetServerSetting.ServerSettingValue, settingValue);
-                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Set_SetServerSetting.ServerSettingValue_Parm1, parm1);
-                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Set_SetServerSetting.ServerSettingValue_Parm2, parm2);
+                CBRequest cbReq = BuildRequest(RequestResponseParameters.RequestType.Set, (RequestResponseParameters.RequestMethodId) 6120, 4);
+                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Set_SetServerSetting.SettingsKey, settingKey);
+                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Set_SetServerSetting.Value, settingValue);
+                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Set_SetServerSetting.Parm1, parm1);
+                cbReq.SetRequestParam(RequestResponseParameters.RequestParms_Set_SetServerSetting.Parm2, parm2);
 
                 Request(cbReq);
             }
@@ -848,7 +854,7 @@ namespace Mesa
                     encryptedNewPassword = newPassword.EncryptSHA1().EncryptSHA1();
                 }
 
-                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Update, (RequestResponseParameters.RequestMethodId) 6003, 4);
+                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Set, (RequestResponseParameters.RequestMethodId) 6003, 4);
 
                 cbReq.SetRequestParam(0, userId);
                 cbReq.SetRequestParam(1, encryptedOldPassword);
@@ -873,7 +879,7 @@ namespace Mesa
             {
                 CBRequest cbReq = null;
                 CBResponse cbRet = null;
-                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Update, (RequestResponseParameters.RequestMethodId) 6044, 1);
+                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Set, (RequestResponseParameters.RequestMethodId) 6044, 1);
                 cbReq.SetRequestParam(0, show);
                 Request(cbReq, out cbRet);
             }
@@ -920,7 +926,7 @@ namespace Mesa
                 CBRequest cbReq = null;
                 CBResponse cbRet = null;
 
-                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Update, (RequestResponseParameters.RequestMethodId) 6032,2);
+                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Set, (RequestResponseParameters.RequestMethodId) 6032,2);
 
                 cbReq.SetRequestParam(0, settingsType);
                 cbReq.SetRequestParam(1, settings);
@@ -947,7 +953,7 @@ namespace Mesa
             string errMsg = string.Empty;
             try
             {
-                dsObjects = _requestManager.LookupGetObjectsOutlook(ref lookupId, objecttype, startrow, pagesize, search, bAsc, bGetLastRow, out rowCount);
+                dsObjects = _requestManager.LookupGetObjectsOutlook(ref lookupId, objecttype, startrow, pagesize, search, bAsc, bGetLastRow, ref rowCount);
             }
             catch (Exception ex)
             {
@@ -967,7 +973,7 @@ namespace Mesa
             {
                 CBRequest cbReq = null;
                 CBResponse cbRet = null;
-                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Update, (RequestResponseParameters.RequestMethodId) 6066, 1);
+                BuildRequest(ref cbReq, RequestResponseParameters.RequestType.Set, (RequestResponseParameters.RequestMethodId) 6066, 1);
                 cbReq.SetRequestParam(0, lookupId);
                 Request(cbReq, out cbRet);
             }

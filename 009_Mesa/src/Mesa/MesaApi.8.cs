@@ -5,15 +5,16 @@ namespace Mesa
     using System.Data;
     using System.Windows.Forms;
     using Torlaro;
+    using RequestResponseParameters = Torlaro.RequestResponseParameters;
     using Domain;
-    using MesaSystem;
+    using Mesa;
     using MesaUtilities;
 
     /// <summary>
     /// Class to provide the functionality of the MESA system
     /// </summary>
-    public partial class MesaApi : MesaSystem.IDataDictionaryModel, MesaSystem.IChartModel,
-        MesaSystem.IChartPagesModel, MesaSystem.IFormulaProcessorModel
+    public partial class MesaApi : Mesa.IDataDictionaryModel, Mesa.IChartModel,
+        Mesa.IChartPagesModel, Mesa.IFormulaProcessorModel
     {
         #region **********  Dictionary Functions  **********
 
@@ -45,8 +46,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Search,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SearchMesaObjectIsRelatedToObject,
+                    Torlaro.RequestResponseParameters.RequestType.Get,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Get_MesaObjectsAreRelated,
                     2);
 
                 request.SetRequestParam(0, mesaObjId1);
@@ -101,8 +102,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Update,
-                    Torlaro.RequestResponseParameters.RequestMethodId.DeleteMesaObject,
+                    Torlaro.RequestResponseParameters.RequestType.Set,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Set_MesaObjectDelete,
                     1);
 
                 request.SetRequestParam(0, mesaObjId);
@@ -148,8 +149,8 @@ namespace Mesa
 
                     this.BuildRequest(
                         ref request,
-                        Torlaro.RequestResponseParameters.RequestType.Update,
-                        Torlaro.RequestResponseParameters.RequestMethodId.UnrelateMesaObjectFromType,
+                        Torlaro.RequestResponseParameters.RequestType.Set,
+                        Torlaro.RequestResponseParameters.RequestMethodId.Set_MesaObjectUnrelateFromType,
                         3);
 
                     request.SetRequestParam(0, mesaObjId);
@@ -198,8 +199,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Insert,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SendEmail,
+                    Torlaro.RequestResponseParameters.RequestType.Run,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Run_SendEmailMessage,
                     8);
 
                 request.SetRequestParam(0, subject);
@@ -244,8 +245,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Search,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SearchUserSettings,
+                    Torlaro.RequestResponseParameters.RequestType.Get,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Get_GetUserSettings,
                     1);
 
                 request.SetRequestParam(0, settingsType);
@@ -304,8 +305,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Search,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SearchPermissionsByUserId,
+                    Torlaro.RequestResponseParameters.RequestType.Get,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Get_GetUserPermissions,
                     1);
 
                 request.SetRequestParam(0, userId);
@@ -338,8 +339,8 @@ namespace Mesa
 
             this.BuildRequest(
                 ref request,
-                Torlaro.RequestResponseParameters.RequestType.Search,
-                Torlaro.RequestResponseParameters.RequestMethodId.SearchVerifyUserPermission,
+                Torlaro.RequestResponseParameters.RequestType.Get,
+                Torlaro.RequestResponseParameters.RequestMethodId.Get_VerifyUserPermission,
                 1);
 
             request.SetRequestParam(0, userPermission);
@@ -373,8 +374,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Search,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SearchVerifyObjectOwnership,
+                    Torlaro.RequestResponseParameters.RequestType.Get,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Get_VerifyObjectOwnership,
                     1);
 
                 request.SetRequestParam(0, objectId);
@@ -402,8 +403,8 @@ namespace Mesa
             // Build the full plugin request through the base
             this.BuildRequest(
                 ref request,
-                Torlaro.RequestResponseParameters.RequestType.Search,
-                Torlaro.RequestResponseParameters.RequestMethodId.SearchObject,
+                Torlaro.RequestResponseParameters.RequestType.Get,
+                Torlaro.RequestResponseParameters.RequestMethodId.Get_GetFullObjectWithSecurity,
                 1);
 
             // Set the specific parameters for this search
@@ -438,8 +439,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Update,
-                    Torlaro.RequestResponseParameters.RequestMethodId.DeleteMesaObjectsMultiple,
+                    Torlaro.RequestResponseParameters.RequestType.Set,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Set_MesaObjectDeleteMultiple,
                     1);
 
                 request.SetRequestParam(0, mesaObjIds);
@@ -472,8 +473,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Update,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SetInactiveMultiple,
+                    Torlaro.RequestResponseParameters.RequestType.Set,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Set_MesaObjectSetMultipleInactive,
                     2);
 
                 request.SetRequestParam(0, mesaObjIds);
@@ -700,8 +701,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Update,
-                    Torlaro.RequestResponseParameters.RequestMethodId.RelateManyToMany,
+                    Torlaro.RequestResponseParameters.RequestType.Set,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Set_MesaObjectRelateManyToMany,
                     3);
 
                 request.SetRequestParam(0, sourceids);
@@ -747,8 +748,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Search,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SearchObjectsByUser,
+                    Torlaro.RequestResponseParameters.RequestType.Get,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Get_ReportObjectsByUser,
                     7);
 
                 // Convert the dates to universal before sending them
@@ -809,8 +810,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Update,
-                    Torlaro.RequestResponseParameters.RequestMethodId.UpdateMesaObjectItem,
+                    Torlaro.RequestResponseParameters.RequestType.Set,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Set_ItemAddUpdate,
                     4);
 
                 // Date values for item types that carry a time are converted before sending.
@@ -856,8 +857,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Update,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SetModifiedTime,
+                    Torlaro.RequestResponseParameters.RequestType.Set,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Set_MesaObjectSetModifiedTime,
                     2);
 
                 // DateTime.MinValue is sent unchanged; any other value is converted to UTC before
@@ -925,8 +926,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Update,
-                    Torlaro.RequestResponseParameters.RequestMethodId.UpdateMesaObject,
+                    Torlaro.RequestResponseParameters.RequestType.Set,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Set_MesaObjectInsertUpdate,
                     8);
 
                 // Created and modified dates are sent as UTC unless they are DateTime.MinValue.
@@ -1143,8 +1144,8 @@ namespace Mesa
 
             this.BuildRequest(
                 ref request,
-                Torlaro.RequestResponseParameters.RequestType.Update,
-                Torlaro.RequestResponseParameters.RequestMethodId.UpdateMesaObjectName,
+                Torlaro.RequestResponseParameters.RequestType.Set,
+                Torlaro.RequestResponseParameters.RequestMethodId.Set_MesaObjectSetName,
                 2);
 
             request.SetRequestParam(0, mesaObjId);
@@ -1181,8 +1182,8 @@ namespace Mesa
 
                     this.BuildRequest(
                         ref request,
-                        Torlaro.RequestResponseParameters.RequestType.Search,
-                        Torlaro.RequestResponseParameters.RequestMethodId.SearchObjectNameType,
+                        Torlaro.RequestResponseParameters.RequestType.Get,
+                        Torlaro.RequestResponseParameters.RequestMethodId.Get_MesaObjectGetNameType,
                         1);
 
                     request.SetRequestParam(0, mesaObjId);
@@ -1243,8 +1244,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Search,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SearchObjectNameTypes,
+                    Torlaro.RequestResponseParameters.RequestType.Get,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Get_MesaObjectGetNameTypesMultiple,
                     1);
 
                 request.SetRequestParam(0, objectids);
@@ -1298,8 +1299,8 @@ namespace Mesa
 
                 this.BuildRequest(
                     ref request,
-                    Torlaro.RequestResponseParameters.RequestType.Search,
-                    Torlaro.RequestResponseParameters.RequestMethodId.SearchObjectNameTypes,
+                    Torlaro.RequestResponseParameters.RequestType.Get,
+                    Torlaro.RequestResponseParameters.RequestMethodId.Get_MesaObjectGetNameTypesMultiple,
                     1);
 
                 request.SetRequestParam(0, objectids);

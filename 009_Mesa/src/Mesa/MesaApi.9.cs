@@ -8,10 +8,8 @@ using System.Windows.Forms;
 
 using MesaUtilities;
 using Torlaro;
-using TorlaRoWin;
-using TorlaRoWin.ClientSupport;
+using RequestResponseParameters = Torlaro.RequestResponseParameters;
 using Mesa.Config;
-using CBAppInterface;
 using Domain;
 using MesaApi;
 
@@ -37,7 +35,7 @@ namespace Mesa
 				CBRequest cbRequest = null;
 				CBResponse cbResponse = null;
 
-				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.DataRetrieval, RequestResponseParameters.RequestMethodId.ObjectGetByName, 2);
+				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_MesaObjectGetByName, 2);
 				cbRequest.SetRequestParam(0, mesaObjType);
 				cbRequest.SetRequestParam(1, mesaObjName);
 
@@ -71,8 +69,8 @@ namespace Mesa
 				CBRequest cbRequest = null;
 				CBResponse cbResponse = null;
 
-				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.DataRetrieval,
-					RequestResponseParameters.RequestMethodId.APIObjectGetIdByOtherKey, 2);
+				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Get,
+					RequestResponseParameters.RequestMethodId.Get_MesaObjectGetIdByOtherKey, 2);
 				cbRequest.SetRequestParam(0, otherKey);
 				cbRequest.SetRequestParam(1, objectType);
 				if (Request(cbRequest, 1, out cbResponse))
@@ -111,8 +109,8 @@ namespace Mesa
                 CBRequest cbRequest = null;
                 CBResponse cbResponse = null;
 
-                BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.DataRetrieval,
-                    RequestResponseParameters.RequestMethodId.ObjectGetRelated, 3);
+                BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Get,
+                    RequestResponseParameters.RequestMethodId.Get_GetAllRelatedObjects, 3);
                 cbRequest.SetRequestParam(0, mesaObjId);
                 cbRequest.SetRequestParam(1, mesaObjType);
                 cbRequest.SetRequestParam(2, replaceUsers);
@@ -146,7 +144,7 @@ namespace Mesa
             try
             {
                 CBResponse cbResponse = null;
-                CBRequest cbRequest = BuildRequest(RequestResponseParameters.RequestType.DataRetrieval, RequestResponseParameters.RequestMethodId.APIEmailDownload, 1);
+                CBRequest cbRequest = BuildRequest(RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_EmailDownload, 1);
                 cbRequest.SetRequestParam(0, emailId);
                 if (Request(cbRequest, 1, out cbResponse))
                 {
@@ -157,7 +155,7 @@ namespace Mesa
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
             }
             return null;
 		}
@@ -196,7 +194,7 @@ namespace Mesa
 				
 				CBRequest cbRequest = null;
 				CBResponse cbResponse = null;
-				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.DataInsertion, RequestResponseParameters.RequestMethodId.MaintenanceAddItem, 5);
+				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Run, RequestResponseParameters.RequestMethodId.Run_AddMaintenanceAction, 5);
 
 				// Date values are converted prior to processing as an additional special case
 				if (parm1 is DateTime)
@@ -320,7 +318,7 @@ namespace Mesa
         public string Login(string loginName, string loginPwd, CbServerInfo serverToConnectTo)
 		{
             // Update Splash Text
-            TorlaRoWin.StyleManager.SplashManager.Splash_DisplayText("Loading System Files");
+            Mesa.SplashManager.Splash_DisplayText("Loading System Files");
 
             if (buildExpirationDate != DateTime.MinValue && DateTime.Now >= buildExpirationDate)
             {
@@ -334,7 +332,7 @@ namespace Mesa
             // Reset the schema so that any new entity types added since an application was last run will be loaded.
             Schema.Clear();
 
-            TorlaRoWin.StyleManager.SplashManager.Splash_DisplayText("Connecting to server...");
+            Mesa.SplashManager.Splash_DisplayText("Connecting to server...");
 
             DateTime requestedUTCtime = DateTime.MinValue;
 
@@ -358,7 +356,7 @@ namespace Mesa
                             }
 
                             CBRequest cbRequest = null;
-                            BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.APIInitialize, RequestResponseParameters.RequestMethodId.DatabaseLogin, 5);
+                            BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Login, RequestResponseParameters.RequestMethodId.Login_Login, 5);
                             cbRequest.SetRequestParam(0, loginName);
                             cbRequest.SetRequestParam(1, secondPasswordObscured);
                             cbRequest.SetRequestParam(2, GetHostApplicationName());
@@ -375,7 +373,7 @@ namespace Mesa
                         {
                             if (!ex.Message.ToLower().StartsWith("invalid user name or password"))
                             {
-                                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex);
+                                Mesa.CustomExceptionHandler.HandleException(ex);
                             }
                             retVal = ex.Message;
                         }
@@ -405,7 +403,7 @@ namespace Mesa
                         }
 
                         // Update Splash Text
-                        TorlaRoWin.StyleManager.SplashManager.Splash_DisplayText("Loading user interface...");
+                        Mesa.SplashManager.Splash_DisplayText("Loading user interface...");
                     }
                 }
             
@@ -482,8 +480,7 @@ namespace Mesa
         {
             switch (requestType)
             {
-                case RequestResponseParameters.RequestType.APIInitialize:
-                case RequestResponseParameters.RequestType.APIRestData:
+                case RequestResponseParameters.RequestType.Login:
                     {
                         break;
                     }
@@ -500,7 +497,7 @@ namespace Mesa
                 throw new Exception("Invalid API instance.");
             }
 
-            if (requestType != RequestResponseParameters.RequestType.APIInitialize && sessionId == Guid.Empty)
+            if (requestType != RequestResponseParameters.RequestType.Login && sessionId == Guid.Empty)
             {
                 throw new Exception("User not logged in.");
             }
@@ -528,8 +525,8 @@ namespace Mesa
 			{
 				CBRequest cbRequest = null;
 				CBResponse cbResponse = null;
-				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.DataUpdating, 
-					RequestResponseParameters.RequestMethodId.LinkDeleteUnrelatedLinkedObjects, 2);
+				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Set, 
+					RequestResponseParameters.RequestMethodId.Set_DeleteIfUnrelated, 2);
 
 				cbRequest.SetRequestParam(0, parentObjectId);
 				cbRequest.SetRequestParam(1, objectId);
@@ -538,7 +535,7 @@ namespace Mesa
 			}
 			catch (Exception ex)
 			{
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex);
+                Mesa.CustomExceptionHandler.HandleException(ex);
 				retVal = ex.Message;
 			}
 			return retVal;
@@ -553,8 +550,8 @@ namespace Mesa
             {
                 CBRequest cbRequest = null;
                 CBResponse cbResponse = null;
-                BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.DataUpdating,
-                    RequestResponseParameters.RequestMethodId.EntityDeleteRows, 2);
+                BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Set,
+                    RequestResponseParameters.RequestMethodId.Set_EntityDeleteRows, 2);
 
                 cbRequest.SetRequestParam(0, objectType);
                 cbRequest.SetRequestParam(1, objectIdentifiers);
@@ -563,7 +560,7 @@ namespace Mesa
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex);
+                Mesa.CustomExceptionHandler.HandleException(ex);
                 retVal = ex.Message;
             }
             return retVal;
@@ -741,8 +738,8 @@ namespace Mesa
             CBResponse cbResponse = null;
             try
             {
-                BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.DataRetrieval,
-                    RequestResponseParameters.RequestMethodId.DefaultObjectValuesGetFromTypeAsDataSet, 2);
+                BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Get,
+                    RequestResponseParameters.RequestMethodId.Get_GetDefaultValues, 2);
                 cbRequest.SetRequestParam(0, userId);
                 cbRequest.SetRequestParam(1, objectType);
                 if (Request(cbRequest, 1, out cbResponse))
@@ -752,7 +749,7 @@ namespace Mesa
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
             }
             return dsRet;
         }
@@ -849,7 +846,7 @@ namespace Mesa
 			}
 			catch(Exception ex)
 			{
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
 			}
             return null;
 		}
@@ -925,8 +922,8 @@ namespace Mesa
             {
                 try
                 {
-                    BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.DataUpdating,
-                        RequestResponseParameters.RequestMethodId.DefaultObjectValuesSetAsDataSet, 2);
+                    BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Set,
+                        RequestResponseParameters.RequestMethodId.Set_SetDefaultValues, 2);
                     cbRequest.SetRequestParam(0, userId);
                     cbRequest.SetRequestParam(1, changes);
 
@@ -934,7 +931,7 @@ namespace Mesa
                 }
                 catch (Exception ex)
                 {
-                    TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                    Mesa.CustomExceptionHandler.HandleException(ex, true);
                 }
             }
         }
@@ -1046,11 +1043,11 @@ namespace Mesa
 
             try
             {
-                retVal = _requestManager.GetObjectData(objectid, ref canEdit);
+                retVal = _requestManager.GetObjectData(objectid, out canEdit);
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
             }
             return retVal;
         }
@@ -1069,7 +1066,7 @@ namespace Mesa
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
             }
             return retVal;
         }
@@ -1101,7 +1098,7 @@ namespace Mesa
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
             }
         }
 
@@ -1130,7 +1127,7 @@ namespace Mesa
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
             }
         }
 
@@ -1210,7 +1207,7 @@ namespace Mesa
                 }
                 catch (Exception ex)
                 {
-                    TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                    Mesa.CustomExceptionHandler.HandleException(ex, true);
                 }
             }
             return emailAddresses;
@@ -1238,7 +1235,7 @@ namespace Mesa
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
                 retVal = ex.Message;
             }
             return retVal;
@@ -1276,7 +1273,7 @@ namespace Mesa
             }
             catch (Exception ex)
             {
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
             }
             return retVal;
         }
@@ -1295,7 +1292,7 @@ namespace Mesa
 				if (serverInfo != null)
 					ConnectToServer(serverInfo);
 
-				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.APIInitialize, RequestResponseParameters.RequestMethodId.TorlaroVersionGetServerVersion, 0);
+				BuildRequest(ref cbRequest, RequestResponseParameters.RequestType.Login, RequestResponseParameters.RequestMethodId.Login_GetServerVersion, 0);
 				if (Request(cbRequest, 1, out cbResponse))
 				{
 					retVal = MesaUtilsBase.ParseString(cbResponse.GetRequestParam(0));
@@ -1303,7 +1300,7 @@ namespace Mesa
 			}
 			catch(Exception ex)
 			{
-                TorlaRoWin.ClientSupport.CustomExceptionHandler.HandleException(ex, true);
+                Mesa.CustomExceptionHandler.HandleException(ex, true);
 			}
 			return retVal;
 		}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Http;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting;
 using System.Text;
@@ -31,7 +32,7 @@ namespace Torlaro
         private string instanceName = string.Empty;
         private int port = 80;
         private string url = string.Empty;
-        private TransportMode mode = TransportMode.Remoting;
+        private TransportMode mode = TransportMode.RemoteHttpErrorSink;
         private TransportMode modeUsed;
         private ICBRequestResponseSvc torlaroServer;
         /// <summary>
@@ -177,7 +178,7 @@ namespace Torlaro
 
                 // The server is only told to stop when a server object exists and the mode
                 // actually used was Http.
-                if (this.torlaroServer != null && this.modeUsed == TransportMode.Http)
+                if (this.torlaroServer != null && this.modeUsed == TransportMode.RemoteHttp)
                 {
                     this.SetServerState(ServiceState.Stop);
                 }
@@ -248,6 +249,32 @@ namespace Torlaro
         }
 
         /// <summary>
+        /// Registers the client HTTP channel once per process (binary formatter, then the error
+        /// sink) and gets the server object at URL.
+        /// </summary>
+        private void Connect()
+        {
+            lock (ChannelLock)
+            {
+                if (!channelRegistered)
+                {
+                    IClientChannelSinkProvider sinkProvider = new BinaryClientFormatterSinkProvider();
+                    sinkProvider.Next = new HttpErrorMessageSinkProvider();
+                    Hashtable properties = new Hashtable();
+                    properties["name"] = "CBTransportHttp";
+                    ChannelServices.RegisterChannel(new HttpClientChannel(properties, sinkProvider), false);
+                    channelRegistered = true;
+                }
+            }
+
+            this.torlaroServer = (ICBRequestResponseSvc)Activator.GetObject(typeof(ICBRequestResponseSvc), this.URL);
+            this.modeUsed = this.mode;
+        }
+
+        private static readonly object ChannelLock = new object();
+        private static bool channelRegistered;
+
+        /// <summary>
         /// True when the exception, or its direct inner exception, is a WebException with a
         /// TrustFailure status. Only one level of nesting is examined.
         /// </summary>
@@ -269,8 +296,8 @@ namespace Torlaro
 
         private RequestType GetRequestType(CBRequest cbRequest)
         {
-            // A null request or a failing getter gives Undefined, which Request rejects.
-            RequestType rqType = RequestType.Undefined;
+            // A null request or a failing getter gives InvalidMin, which Request rejects.
+            RequestType rqType = RequestType.InvalidMin;
             try
             {
                 if (cbRequest != null)
@@ -334,9 +361,9 @@ namespace Torlaro
 
                 RequestType rqstType = this.GetRequestType(cbRequest);
 
-                // Rejected early, before any network work, so the Undefined/Invalid case in the
+                // Rejected early, before any network work, so the InvalidMin/InvalidMax case in the
                 // switch below is not reached from here.
-                if (rqstType == RequestType.Undefined || rqstType == RequestType.Invalid)
+                if (rqstType == RequestType.InvalidMin || rqstType == RequestType.InvalidMax)
                 {
                     return false;
                 }
@@ -351,19 +378,24 @@ namespace Torlaro
                     return retVal;
                 }
 
+                if (this.torlaroServer == null)
+                {
+                    this.Connect();
+                }
+
                 // Request types not listed here leave retVal false and cbResponse unchanged.
                 switch (rqstType)
                 {
-                    case RequestType.Configuration:
-                    case RequestType.ContactManagement:
-                    case RequestType.EntityService:
-                    case RequestType.ListProcessing:
-                    case RequestType.Reporting:
-                    case RequestType.UserService:
+                    case RequestType.Login:
+                    case RequestType.Get:
+                    case RequestType.Set:
+                    case RequestType.Run:
+                    case RequestType.Admin:
+                    case RequestType.Logout:
                         retVal = this.torlaroServer.Request(cbRequest, ref cbResponse);
                         break;
-                    case RequestType.Undefined:
-                    case RequestType.Invalid:
+                    case RequestType.InvalidMin:
+                    case RequestType.InvalidMax:
                         cbResponse = new CBResponse(112233, "Invalid request type specified.");
                         break;
                 }

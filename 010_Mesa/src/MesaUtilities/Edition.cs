@@ -4,7 +4,9 @@ namespace MesaUtilities
 {
 	public enum Edition
 	{
+		None         = -1,
 		Professional = 0,
-		Enterprise   = 1
+		Enterprise   = 1,
+		Mail         = 2
 	}
 }

@@ -49,7 +49,7 @@ namespace MesaUtilities
         ShowProperties
     }
     
-    public enum SettingsType { MesaConfiguration, EmailExcludeList, MesaTraySettings, MesaCalendarSettings, MesaTaskListSettings, ActivityLocationMru, FindMru, MesaMruList, MailServerSettings, CustomFinds, SecuritySettings, EmailAlertSenderName, EmailAlertSenderEmail, EmailAlertTemplate, EmailAlertSubject, FormDesignerCacheEnabled }
+    public enum SettingsType { MesaConfiguration, EmailExcludeList, MesaTraySettings, MesaCalendarSettings, MesaTaskListSettings, ActivityLocationMru, FindMru, MesaMruList, MailServerSettings, CustomFinds, SecuritySettings, EmailAlertSenderName, EmailAlertSenderEmail, EmailAlertTemplate, EmailAlertSubject, FormDesignerCacheEnabled, UserSettings }
 
     //---- emailing
     public delegate void ShowErrorMsgCallback(string err);
@@ -100,7 +100,7 @@ namespace MesaUtilities
     /// Values are distinct bits and can be combined, e.g. Owner | Creator gives 6.
     /// </summary>
     [Flags]
-    public enum QuickListOptions { AllItems = 1, Owner = 2, Creator = 4 }  // bitflags
+    public enum QuickListOptions { AllItems = 1, Owner = 2, Creator = 4, IncludeNoSearchObjects = 8 }  // bitflags
     public enum SelectUserMode { AllUsers = 0, CurrentUser, SelectUsersNow }
 
     /// <summary>

@@ -68,7 +68,23 @@ namespace Mesa
 		Speedometer = 55,
 		Tagcloud = 56,
 		Colorscale = 57,
-		Calendar = 58
+		Calendar = 58,
+		StepColumn = 59,
+		StepBar = 60,
+		Chevrons = 61,
+		ScatteredBalls = 62,
+		RadialBars = 63,
+		RadialCylinder3D = 64,
+		BoxColumn3D = 65,
+		BoxBar3D = 66,
+		SmoothLine = 67,
+		SmoothLine3D = 68,
+		Surface = 69,
+		StackedArea100 = 70,
+		SplineRangeArea = 71,
+		StackedFunnel = 72,
+		StackedFunnel100 = 73,
+		PolarPie = 74
 	}
 
 	/// <summary>

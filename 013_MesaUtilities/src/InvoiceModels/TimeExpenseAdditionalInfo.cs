@@ -1,6 +1,6 @@
 using System;
 
-namespace Mesa
+namespace MesaUtilities.InvoiceModels
 {
 
     /// <summary>
