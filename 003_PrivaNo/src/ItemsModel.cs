@@ -23,7 +23,7 @@ namespace PrivaNo
         bool _canEdit = false;
         bool _isPlaceHolder;
         BackgroundWorker _getDataWorker;
-        protected MesaApi _mesaApi;
+        protected Mesa.MesaApi _mesaApi;
         Domain.CBRestRequestManager _requestManager = MesaApi.OutlookRequestManager.Instance;
         DataSet _objectData;
         Guid _idToLoad = Guid.Empty;
@@ -56,14 +56,14 @@ namespace PrivaNo
         #region Properties
         public Guid ObjectId
         {
-            get { return MesaUtilsBase.ParseGuid(GetProperty(ObjectField.Id)); }
+            get { return MesaUtilsBase.ParseGuid(GetProperty(ObjectField.ObjectID)); }
             // The Id and Type setters ignore values on purpose; Id is set through SetValue in New
             // or NewAndLink, and Type comes from the loaded data.
             set { } // Can't set the ObjectId this way
         }
         public int ObjectType
         {
-            get { return MesaUtilsBase.ParseInteger(GetProperty(ObjectField.Type), 0); }
+            get { return MesaUtilsBase.ParseInteger(GetProperty(ObjectField.ObjectType), 0); }
             set { } // Can't set the Object Type this way
         }
         public string Name
@@ -73,18 +73,18 @@ namespace PrivaNo
         }
         public int SubType
         {
-            get { return MesaUtilsBase.ParseInteger(GetProperty(ObjectField.SubType), 0); }
-            set { SetValue((int)ObjectField.SubType, value); }
+            get { return MesaUtilsBase.ParseInteger(GetProperty(ObjectField.Class), 0); }
+            set { SetValue((int)ObjectField.Class, value); }
         }
         public bool Inactive
         {
-            get { return MesaUtilsBase.ParseBoolean(GetProperty(ObjectField.Inactive), false); }
-            set { SetValue((int)ObjectField.Inactive, value); }
+            get { return MesaUtilsBase.ParseBoolean(GetProperty(ObjectField.Status), false); }
+            set { SetValue((int)ObjectField.Status, value); }
         }
         /// <summary>
         /// Falls back to DefaultAccessLevel when there is no data or the access column is empty.
         /// </summary>
-        public int AccessLevel { get { return MesaUtilsBase.ParseInteger(GetProperty(ObjectField.Access), DefaultAccessLevel); } }
+        public int AccessLevel { get { return MesaUtilsBase.ParseInteger(GetProperty(ObjectField.AccessLevel), DefaultAccessLevel); } }
         public bool CanEdit
         {
             get { return _canEdit; }
@@ -98,7 +98,7 @@ namespace PrivaNo
         #region Initialize
         public void Initialize(object mesaApi)
         {
-            _mesaApi = mesaApi as MesaApi;
+            _mesaApi = mesaApi as Mesa.MesaApi;
         }
         #endregion
 
@@ -114,7 +114,7 @@ namespace PrivaNo
             {
                 if (objectId != Guid.Empty)
                 {
-                    _objectData = _mesaApi.GetObjectData(objectId, ref _canEdit);
+                    _objectData = _mesaApi.GetObjectData(objectId, out _canEdit);
                     // The dates are converted to local time before AcceptChanges, so the converted
                     // values become the baseline and Save converts only rows the user changed back
                     // to UTC.
@@ -170,7 +170,7 @@ namespace PrivaNo
             {
                 // This runs on the worker thread and writes _canEdit through ref while the UI
                 // thread may read CanEdit, so CanEdit can change before DataRetrieved runs.
-                dsResults = _mesaApi.GetObjectData(objectId, ref _canEdit);
+                dsResults = _mesaApi.GetObjectData(objectId, out _canEdit);
                 ConvertObjectDates(ref dsResults, true);
             }
             e.Result = dsResults;
@@ -452,11 +452,11 @@ namespace PrivaNo
                     // emails are keyed by "itemtype".
                     switch (_requestManager.ItemCtrlTypeGet(objectType, itemType))
                     {
-                        case (int)ItemCtrlType.Textbox:
+                        case (int)ItemCtrlType.Memo:
                             tableName = "BulkFields";
                             columnName = "valtext";
                             break;
-                        case (int)ItemCtrlType.NameGuid:
+                        case (int)ItemCtrlType.Lookup:
                             tableName = "Lookups";
                             columnName = "objectid";
                             primaryColumn = "itemtype";
@@ -493,11 +493,11 @@ namespace PrivaNo
         {
             switch (itemType)
             {
-                case (int)ObjectField.SubType:
+                case (int)ObjectField.Class:
                     return "subtype";
-                case (int)ObjectField.Id:
+                case (int)ObjectField.ObjectID:
                     return "objectid";
-                case (int)ObjectField.Type:
+                case (int)ObjectField.ObjectType:
                     return "type";
                 case (int)ObjectField.Created:
                     return "created";
@@ -507,11 +507,11 @@ namespace PrivaNo
                     return "ownerid";
                 case (int)ObjectField.Creator:
                     return "creatorid";
-                case (int)ObjectField.Inactive:
+                case (int)ObjectField.Status:
                     return "inactive";
                 case (int)ObjectField.ImportId:
                     return "importid";
-                case (int)ObjectField.Access:
+                case (int)ObjectField.AccessLevel:
                     return "access";
                 case (int)ObjectField.OtherKey:
                     return "otherkey";
@@ -570,7 +570,7 @@ namespace PrivaNo
                 // The object type is read from the DataSet being converted, because during a
                 // background load _objectData still holds the previous record; if that value is
                 // missing, the current model's type is used.
-                objectType = MesaUtilsBase.ParseInteger(GetProperty(dsResults, (int)ObjectField.Type), 0);
+                objectType = MesaUtilsBase.ParseInteger(GetProperty(dsResults, (int)ObjectField.ObjectType), 0);
                 if (objectType <= 0)
                 {
                     objectType = this.ObjectType;
@@ -742,7 +742,7 @@ namespace PrivaNo
             _mesaApi.MesaObjectInsertUpdate(objectType, objectName, ref objectId, subType);
             // objectId is filled in by the insert through ref; writing it into the properties
             // gives later saves and links the new server id.
-            SetValue((int)ObjectField.Id, objectId);
+            SetValue((int)ObjectField.ObjectID, objectId);
             _isPlaceHolder = false;
         }
         /// <summary>
@@ -753,7 +753,7 @@ namespace PrivaNo
             NameGuidType ngt = _mesaApi.CreateNewRelated(objectType, objectName, typeToLinkTo, objectToLinkTo);
             if (ngt != null)
             {
-                SetValue((int)ObjectField.Id, ngt.GuidId);
+                SetValue((int)ObjectField.ObjectID, ngt.GuidId);
             }
             // The placeholder flag is cleared even when CreateNewRelated returns null, and then
             // the Id is left unchanged.
@@ -800,13 +800,13 @@ namespace PrivaNo
                     // through the string fieldId overload.
                     switch (_requestManager.ItemCtrlTypeGet(ObjectType, itemType))
                     {
-                        case (int)ItemCtrlType.Textbox:
+                        case (int)ItemCtrlType.Memo:
                             SaveBulkFieldValue(itemType, newValue, dataRow);
                             break;
-                        case (int)ItemCtrlType.NameGuid:
+                        case (int)ItemCtrlType.Lookup:
                             SaveLookupValue(itemType, newValue, dataRow);
                             break;
-                        case (int)ItemCtrlType.Standard:
+                        case (int)ItemCtrlType.Generic:
                             SaveFieldValue(itemType, newValue, dataRow);
                             break;
                         default:
@@ -898,13 +898,13 @@ namespace PrivaNo
                     ctrlType = (ItemCtrlType)_requestManager.ItemCtrlTypeGet(objectType, itemType);
                     switch (ctrlType)
                     {
-                        case ItemCtrlType.Textbox:                        
+                        case ItemCtrlType.Memo:                        
                             SaveBulkFieldValue(itemType, newValue, dr);
                             break;
-                        case ItemCtrlType.NameGuid:
+                        case ItemCtrlType.Lookup:
                             SaveLookupValue(itemType, newValue, dr);
                             break;
-                        case ItemCtrlType.Standard:
+                        case ItemCtrlType.Generic:
                             SaveFieldValue(itemType, newValue, dr);
                             break;
                     }
@@ -961,7 +961,7 @@ namespace PrivaNo
         private bool ValueChanged(int objectType, int itemType, object oldValue, object newValue)
         {
             // Need to convert certain types to their real c# value
-            if (itemType == (int)ObjectField.SubType)
+            if (itemType == (int)ObjectField.Class)
             {
                 oldValue = MesaUtilsBase.ParseInteger(oldValue, 0);
                 newValue = MesaUtilsBase.ParseInteger(newValue, 0);
@@ -1317,7 +1317,7 @@ namespace PrivaNo
             if (!String.IsNullOrEmpty(name) || !string.IsNullOrEmpty(regarding))
             {
                 Guid newId = Guid.Empty;
-                _mesaApi.MesaObjectCreateHistory(name, regarding, ObjectId, out newId);
+                _mesaApi.MesaObjectCreateHistory(name, regarding, ObjectId, ref newId);
             }
         }
         #endregion

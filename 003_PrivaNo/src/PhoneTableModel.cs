@@ -5,6 +5,7 @@ using MesaApi;
 using MesaUtilities;
 using Mesa;
 using Domain;
+using ItemTypes = MesaUtilities.SchemaItem.ItemTypes;
 
 namespace PrivaNo
 {

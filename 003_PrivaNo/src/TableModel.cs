@@ -7,6 +7,7 @@ using MesaApi;
 using MesaUtilities;
 using Mesa;
 using Domain;
+using ItemTypes = MesaUtilities.SchemaItem.ItemTypes;
 
 namespace PrivaNo
 {
@@ -70,7 +71,7 @@ namespace PrivaNo
 
 		public int AccessLevel
 		{
-			get { return (int)SecurityRights.Read; }
+			get { return (int)SecurityRights.View; }
 		}
 
 		public bool CanEdit
@@ -400,15 +401,15 @@ namespace PrivaNo
 			ItemCtrlType ctrlType = (ItemCtrlType)(_requestManager.ItemCtrlTypeGet(objectType, itemType));
 			switch (ctrlType)
 			{
-				case ItemCtrlType.OneToMany:
+				case ItemCtrlType.Lookup:
 					tableName = "Lookups";
 					columnName = "objectid";
 					break;
-				case ItemCtrlType.PhoneNumber:
+				case ItemCtrlType.Phone:
 					tableName = "PhoneNumbers";
 					columnName = "phonevalue";
 					break;
-				case ItemCtrlType.EmailAddress:
+				case ItemCtrlType.Email:
 					tableName = "EmailAddresses";
 					columnName = "address";
 					break;
@@ -439,7 +440,7 @@ namespace PrivaNo
 			if (string.IsNullOrEmpty(name) == false || string.IsNullOrEmpty(regarding) == false)
 			{
 				Guid historyId = Guid.Empty;
-				_mesaApi.MesaObjectCreateHistory(name, regarding, ObjectId, out historyId);
+				_mesaApi.MesaObjectCreateHistory(name, regarding, ObjectId, ref historyId);
 			}
 		}
 
@@ -455,7 +456,7 @@ namespace PrivaNo
 		private bool ValueChanged(int objectType, int itemType, object oldValue, object newValue)
 		{
 			// Check for Integer values first
-			if (itemType == (int)ItemCtrlType.DropDown)
+			if (itemType == (int)ObjectField.Class)
 			{
 				oldValue = MesaUtilsBase.ParseInteger(oldValue, 0);
 				newValue = MesaUtilsBase.ParseInteger(newValue, 0);

@@ -172,7 +172,7 @@ namespace ElneVik
                     for (int i = 0; i < curRow.Table.Columns.Count; i++)
                     {
                         columnName = curRow.Table.Columns[i].ColumnName;
-                        if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(columnName, ref opportunityType, ref fieldType, ref reportingId)
+                        if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(columnName, out opportunityType, out fieldType, out reportingId)
                             && AllowFieldEditing(opportunityType, fieldType))
                         {
                             reportingId = Mesa.MesaSchema.Instance.BuildFieldId(opportunityType, fieldType);
@@ -353,7 +353,7 @@ namespace ElneVik
                 for (int i = 0; i < _linkedOpportunities.Columns.Count; i++)
                 {
                     columnName = _linkedOpportunities.Columns[i].ColumnName;
-                    if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(columnName, ref objectType, ref fieldType, ref searchtype))
+                    if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(columnName, out objectType, out fieldType, out searchtype))
                     {
                         if (fieldType == (int)Mesa.OpportunityField.Probability)
                             probField = columnName;
@@ -484,11 +484,11 @@ namespace ElneVik
 
         public bool AuthorizedToEdit(Guid objectId, int objectType)
         {
-            return _forecastModel.IsAuthorized(objectId, objectType, SecurityRights.Upd);
+            return _forecastModel.IsAuthorized(objectId, objectType, SecurityRights.Edit);
         }
         public bool AuthorizedToLink (Guid objectId, int objectType)
         {
-            return _forecastModel.IsAuthorized(objectId, objectType, SecurityRights.Link);
+            return _forecastModel.IsAuthorized(objectId, objectType, SecurityRights.Relate);
         }
 
         public int GetColumnIndex(int itemType)
@@ -506,7 +506,7 @@ namespace ElneVik
             int objectType = 0;
             int fieldType = 0;
             string searchtype = string.Empty;
-            if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(fieldId, ref objectType, ref fieldType, ref searchtype))
+            if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(fieldId, out objectType, out fieldType, out searchtype))
             {
                 switch (fieldType)
                 {

@@ -78,7 +78,7 @@ namespace ElneVik
                 // its own name handling, then only the Name control is reloaded.
                 _model.SaveName(value);
                 // Reloading just this field keeps the rest of the form's unsaved edits on screen.
-                _view.LoadControls((int)MesaBaseEnums.FieldType.Name);
+                _view.LoadControls((int)ObjectField.Name);
             }
         }
 
@@ -91,7 +91,7 @@ namespace ElneVik
             set
             {
                 _model.SubType = value;
-                _view.LoadControls((int)MesaBaseEnums.FieldType.SubType);
+                _view.LoadControls((int)ObjectField.Class);
             }
         }
 
@@ -378,15 +378,15 @@ namespace ElneVik
                 if (this.ObjectId == changeDetails.NameType.GuidId)
                 {
                     // the current object is the one being updated - so change this loaded object's details
-                    if (changeDetails.HasChanged(NameGuidTypeChanges.Name))
+                    if (changeDetails.HasChanged(NameGuidTypeChanges.NameChanged))
                     {
                         Name = changeDetails.NameType.Name;
                     }
-                    if (changeDetails.HasChanged(NameGuidTypeChanges.SubType))
+                    if (changeDetails.HasChanged(NameGuidTypeChanges.SubtypeChanged))
                     {
                         SubType = changeDetails.NameType.SubType;
                     }
-                    if (changeDetails.HasChanged(NameGuidTypeChanges.Inactive))
+                    if (changeDetails.HasChanged(NameGuidTypeChanges.InactiveChanged))
                     {
                         Inactive = changeDetails.NameType.Inactive;
                     }
@@ -580,7 +580,7 @@ namespace ElneVik
         public void New(int objectType, int subType)
         {
             // get the current item's name, or use "New Item" if no name is given
-            string name = MesaUtilsBase.ParseString(this._view.GetValue((int)MesaBaseEnums.FieldType.Name));
+            string name = MesaUtilsBase.ParseString(this._view.GetValue((int)ObjectField.Name));
             // Name falls back from the form, to the model, to the literal "New Item", so a new
             // item is never created with an empty name.
             if (String.IsNullOrEmpty(name))
@@ -684,12 +684,12 @@ namespace ElneVik
                     _isValidating = true;
                     switch (itemType)
                     {
-                        case (int)MesaBaseEnums.FieldType.Name:
+                        case (int)ObjectField.Name:
                             newText = MesaUtilsBase.ParseString(value);
                             Model.SaveName(newText);
                             return true;
 
-                        case (int)MesaBaseEnums.FieldType.SubType:
+                        case (int)ObjectField.Class:
                             intValue = MesaUtilsBase.ParseInteger(value, 0);
                             Model.SaveSubType(intValue);
                             return true;

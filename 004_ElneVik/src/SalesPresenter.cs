@@ -57,12 +57,12 @@ namespace ElneVik
             switch (View.DesignedForObjectType)
             {
                 case (int)Mesa.ObjectType.Opportunity:
-                    _acceptAction = CustomActions.acceptopp;
-                    _closeAction = CustomActions.closeopp;
+                    _acceptAction = CustomActions.AcceptOpportunity;
+                    _closeAction = CustomActions.CloseOpportunity;
                     break;
                 case (int)Mesa.ObjectType.IncidentForm:
-                    _acceptAction = CustomActions.reassign;
-                    _closeAction = CustomActions.close;
+                    _acceptAction = CustomActions.AcceptCase;
+                    _closeAction = CustomActions.CloseCase;
                     break;
             }
         }

@@ -37,8 +37,8 @@ namespace Domain
                 EndpointAddress endpointAddr = new EndpointAddress(remoteAddress);
                 CBRestClientProxy proxy = new CBRestClientProxy(binding, endpointAddr);
                 // WebHttpBinding needs WebHttpBehavior on the endpoint to map operations onto
-                // web-style HTTP requests.
-                proxy.Endpoint.Behaviors.Add(new WebHttpBehavior());
+                // web-style HTTP requests; CBRestJsonBehavior also carries the known types.
+                proxy.Endpoint.Behaviors.Add(new CBRestJsonBehavior());
                 return proxy;
             }
             

@@ -11,6 +11,7 @@ namespace Domain         {
     public enum RequestType { Get, Set, Run, Login, Logout }
 
     [ServiceContract]
+    [ServiceKnownType("GetKnownTypes", typeof(CBAPIKnownTypes))]
     public interface ICBService    {
         #region Public
         /// <summary>

@@ -53,12 +53,39 @@ namespace MesaUtilities
         public string SecretKeyTest { get; set; }
     }
 
+    /// <summary>
+    /// A stored query (data view query) of an object type, as listed in the query pickers; it
+    /// shows as its name.
+    /// </summary>
     public class StoredQueryInfo
     {
+        public int QueryID { get; set; } = -1;
+        public string Name { get; set; } = string.Empty;
+
+        public StoredQueryInfo() { }
+
+        public StoredQueryInfo(int queryId, string name)
+        {
+            QueryID = queryId;
+            Name = name;
+        }
+
+        /// <summary>
+        /// Reads a row of the data view query list (columns id and name).
+        /// </summary>
+        public StoredQueryInfo(System.Data.DataRow row)
+            : this(MesaUtilsBase.ParseInteger(row["id"], -1), MesaUtilsBase.ParseString(row["name"])) { }
+
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 
     public class PluginInfo
     {
+        /// <summary>The object type's colour (the org chart draws its boxes in it).</summary>
+        public System.Drawing.Color Color1 { get; set; }
     }
 
     public class AllBillingSettings

@@ -839,7 +839,11 @@ namespace MesaUtilities
         LinkNewMenu = 0x02,
         LinkedItemList = 0x04,
         Search = 0x08,
-        AdminOnly = 0x10
+        AdminOnly = 0x10,
+        /// <summary>Types shown on the web (mobile) client, types users added, and types not hidden anywhere.</summary>
+        WEB = 0x20,
+        UserDefined = 0x40,
+        Object_NotHidden = 0x80
     }
 
     /// <summary>

@@ -40,6 +40,15 @@ namespace MesaUtilities
     [Serializable]
     public class SchemaItemValue
     {
+        public string Label { get; set; } = string.Empty;
+
+        /// <summary>
+        /// The key of a field's list in the drop-down values of an object type.
+        /// </summary>
+        public static string GetDropDownKey(int objectType, int itemType)
+        {
+            return string.Format("{0}:{1}", objectType, itemType);
+        }
     }
 
     /// <summary>
@@ -48,6 +57,7 @@ namespace MesaUtilities
     [Serializable]
     public class SchemaMask
     {
+        public int Id { get; set; }
         public string Mask { get; set; } = string.Empty;
         public string CountryCode { get; set; } = string.Empty;
     }

@@ -16,7 +16,16 @@ namespace MesaUtilities
         Attachment = AttachmentFields.ObjectType,
         Invoice = InvoiceFields.ObjectType,
         InvoiceLedger = ProductLineItemFields.ObjectType,
-        Ledger = ProductLineItemFields.ObjectType
+        Ledger = ProductLineItemFields.ObjectType,
+        Activity = ActivityFields.ObjectType,
+        /// <summary>Notes are type 14 (TorlaroNote creates them).</summary>
+        Note = 14,
+        Phone = PhoneFields.ObjectType,
+        Product = ProductFields.ObjectType,
+        /// <summary>
+        /// The object whose name is a person's name, shown first-name first (LookupCtrl): a contact.
+        /// </summary>
+        Attribute = ContactFields.ObjectType
     }
 
     /// <summary>
@@ -25,7 +34,12 @@ namespace MesaUtilities
     /// </summary>
     public enum ItemType
     {
-        ExpandableAddress = AddressFields.ObjectType
+        ExpandableAddress = AddressFields.ObjectType,
+        /// <summary>
+        /// Item types below this one are the system properties every object has (ObjectField);
+        /// the objects' own fields start at 1000 (CompanyFields.IsClient is 1003).
+        /// </summary>
+        SystemRefreshDate = 1000
     }
 
     /// <summary>

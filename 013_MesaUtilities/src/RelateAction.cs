@@ -19,6 +19,14 @@ namespace MesaUtilities
         /// <summary>
         /// All contacts will be related if found
         /// </summary>
-        RelateRecipients = 2
+        RelateRecipients = 2,
+        /// <summary>
+        /// A sent e-mail is logged as a task (the default of a new message)
+        /// </summary>
+        Task = 4,
+        /// <summary>
+        /// A sent e-mail is attached to, or related with, the objects to relate, with a notification
+        /// </summary>
+        AttachOrRelateWithNotification = 8
     };
 }

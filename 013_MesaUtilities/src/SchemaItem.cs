@@ -18,6 +18,35 @@ namespace MesaUtilities
         /// Label, so changing it affects every user.
         /// </summary>
         public static readonly SchemaItem Empty = new SchemaItem(0, 0, string.Empty, 0);
+
+        /// <summary>
+        /// Item types code names directly. The link and handle types are the low item types the
+        /// field pickers never offer (HTMLEditorFields leaves out the same 1, 2, 4, 5, 6);
+        /// ObjectName_Field members are that object's fields.
+        /// </summary>
+        public enum ItemTypes
+        {
+            QueryLink = 1,
+            DocHandle = 2,
+            Attachment = 4,
+            Image = 5,
+            TextureHandle = 6,
+            Account_Owner = ObjectField.Owner,
+            Account_RecordManager = ObjectField.Creator,
+            EntityPhone_Phone = PhoneFields.FormattedNumber,
+            EntityPhone_Number = PhoneFields.CleanNumber,
+            EntityPhone_Extension = PhoneFields.Extension,
+            EntityPhone_MaskID = PhoneFields.PhoneMaskId
+        }
+
+        /// <summary>
+        /// Control types (CtrlType) of lookup and address items, and the address item that holds
+        /// the state.
+        /// </summary>
+        public const int MESA_CTRL_TYPE_LOOKUP = (int)ItemCtrlType.Lookup;
+        public const int MESA_CTRL_TYPE_ADDRESS = (int)ItemCtrlType.Address;
+        public const int MESA_INT_TYPE_ADDRESS_STATE = AddressFields.State;
+
         int _itemtype;
         int _objectType;
         int _lookupOptions;

@@ -185,12 +185,13 @@ namespace Domain
     }
 
     /// <summary>
-    /// The same object types as BillingObjectType, under the names the settings reader uses.
+    /// The object types whose fields the e-bill settings reader requests with the invoice: the invoice
+    /// itself and its billing entries (line items).
     /// </summary>
     public static class BasicObjectTypes
     {
         public const short INVOICE = BillingObjectType.Invoice;
-        public const short BILLING_ENTRY = 1004;
+        public const short BILLING_ENTRY = ProductLineItemFields.ObjectType;
     }
 
     /// <summary>

@@ -64,7 +64,9 @@ namespace MesaUtilities
         ActivityCompleted, ActivityReOpened, AfterOpenObject, ChangePassword, SecurityChanged,
         BeforeRefresh, Refresh, DataViewChanged, QuickFieldsChanged, QueryBuilderRun, ShowInTreeView,
         ExpandCollapsePanel, MenuCommand, ShowObject, UpdateMoreInfo, ObjectTypeAdded, CalendarChanged, Disconnected,
-        TaskListBatchDelete, ViewEnter
+        TaskListBatchDelete, ViewEnter,
+        NotifyOfValueChange, ReLoadFromObject, LoadingFormDataDone, SaveCurrentMesaObject, PossibleRelationFound,
+        OpenGuidId, OpenMesaObject, NewMesaObjectDetail, BroadCastCurrentObject, ActivityFilterApply, OpenObjectType, Report
     }
 
     //---- SysSubTypeField comes from ServerSideSchema.SysSubtypeField          
@@ -106,7 +108,7 @@ namespace MesaUtilities
     /// <summary>
     /// Save is 0 because Invalid takes -1, so an unset SaveType means Save, not Invalid.
     /// </summary>
-    public enum SaveType { Invalid = -1, Save, SaveAs, EditProperties }
+    public enum SaveType { Invalid = -1, Save, SaveAs, EditProperties, SaveAppend }
     /// <summary>
     /// Id starts at 0 because Invalid is -1, so ColumnCount equals 10, the number of property
     /// columns.

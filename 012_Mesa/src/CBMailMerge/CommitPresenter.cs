@@ -7,7 +7,6 @@ using MesaUtilities;
 using Domain;
 using FindObject;
 using Infragistics.Win.UltraWinGrid;
-using Constants = ElneVik.Constants;
 
 
 // Summary:

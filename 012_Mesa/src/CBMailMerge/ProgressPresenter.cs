@@ -5,7 +5,6 @@ using System.Timers;
 using Mesa;
 using MesaUtilities;
 using Domain;
-using Constants = ElneVik.Constants;
 using System.IO;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Domain;
 using Mesa;
-using Constants = ElneVik.Constants;
 using MesaUtilities;
 using FindObject;
 
@@ -193,7 +192,7 @@ namespace CBMailMerge
         {
             ObjectTypeInfo objectInfo = new ObjectTypeInfo();
             objectInfo.Name = obj.Name;
-            objectInfo.Image = _mesaApiUi.ImageManager.GetImage(obj.Id, ImageSize.BMP_16x15);
+            objectInfo.Image = _mesaApiUi.ImageManager.GetImage(obj.Id, ImageSize.Sixteen);
             objectInfo.ObjectType = obj.Id;
 
             return objectInfo;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mesa;
-using Constants = ElneVik.Constants;
 using MesaUtilities;
 using FindObject;
 

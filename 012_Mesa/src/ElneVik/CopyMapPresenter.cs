@@ -207,7 +207,7 @@ namespace ElneVik
         /// </summary>
         public BindingList<CBFieldInfo> GetTargetFields(CBFieldInfo fieldInfo)
         {
-            if (fieldInfo.FieldType == FieldType.LookupMenu)
+            if (fieldInfo.FieldType == FieldType.Lookup)
             {
                 if (_lookupFields.ContainsKey(fieldInfo.LookupType))
                 {
@@ -253,7 +253,7 @@ namespace ElneVik
             {
                 // Lookup menus are grouped by lookup type in their own dictionary, so they get no
                 // entry here.
-                if (ft == FieldType.LookupMenu)
+                if (ft == FieldType.Lookup)
                 {
                     continue;
                 }
@@ -284,9 +284,8 @@ namespace ElneVik
             }
             // widen the target lists so that compatible field types
             // can also be mapped to each other
-            CopyFields(FieldType.Text, FieldType.Number);
-            CopyFields(FieldType.Text, FieldType.Email);
-            CopyFields(FieldType.Text, FieldType.Currency);
+            CopyFields(FieldType.Text, FieldType.Numeric);
+            CopyFields(FieldType.Text, FieldType.EmailAddress);
             CopyFields(FieldType.Date, FieldType.Text);
 
             // insert an empty entry in each field type group
@@ -314,7 +313,7 @@ namespace ElneVik
             {
                 _fields[fieldInfo.FieldType].Add(fieldInfo);
             }
-            else if (fieldInfo.FieldType == FieldType.LookupMenu)
+            else if (fieldInfo.FieldType == FieldType.Lookup)
             {
                 if (!_lookupFields.ContainsKey(fieldInfo.LookupType))
                 {
@@ -345,7 +344,7 @@ namespace ElneVik
         {
             ObjectTypeInfo object_ = new ObjectTypeInfo();
             object_.Name = obj.Name;
-            object_.Image = _mesaApiUi.ImageManager.GetImage(obj.Id, MesaUtilities.ImageSize.Small);
+            object_.Image = _mesaApiUi.ImageManager.GetImage(obj.Id, MesaUtilities.ImageSize.Sixteen);
             object_.ObjectType = obj.Id;
 
             return object_;

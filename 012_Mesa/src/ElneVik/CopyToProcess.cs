@@ -84,7 +84,7 @@ namespace ElneVik
             }
             foreach (FieldIDPair pair in _copyMapObj.CopyMap)
             {
-                _requestManager.ParseFieldId(pair.SourceFieldID, ref objType, ref itemID, ref itemParent);
+                _requestManager.ParseFieldId(pair.SourceFieldID, out objType, out itemID, out itemParent);
                 // Item id 0 means the source field is the record itself, so the target gets the
                 // source object.
                 if (itemID == 0)
@@ -97,7 +97,7 @@ namespace ElneVik
                 // parent taken from the target id.
                 if (_requestManager.FieldTypeGet(objType, itemID) == FieldType.Address)
                 {
-                    _requestManager.ParseFieldId(pair.TargetFieldID, ref itemType, ref itemParent, ref itemType);
+                    _requestManager.ParseFieldId(pair.TargetFieldID, out itemType, out itemParent, out itemType);
                     CBFieldInfo cbFieldInfo;
                     for (int i = 0; i < _copyMapObj.AddressFields.Count; i++)
                     {

@@ -8,7 +8,6 @@ using System.Reflection;
 using Domain;
 using MesaUtilities;
 using MesaApi;
-using MesaSystem;
 
 namespace Mesa
 {
@@ -198,7 +197,7 @@ namespace Mesa
 			set { this.chkAutoName.Checked = value; }
 		}
 
-		private readonly Domain.CBRestRequestManager _requestManager = MesaApi.OutlookRequestManager.Instance;
+		private readonly Domain.CBRestRequestManager _requestManager = global::MesaApi.OutlookRequestManager.Instance;
 
 		/// <summary>
 		/// Gets the related CBRestRequestManager
@@ -296,23 +295,23 @@ namespace Mesa
 					case (int)MesaUtilities.ObjectTypes.Link:
 					case (int)MesaUtilities.ObjectTypes.Resource:
 						// New and Copy to are not offered for these object types.
-						if (sm == ShowModes.New || sm == ShowModes.CopyTo) return string.Empty;
+						if (sm == ShowModes.AllowNew || sm == ShowModes.AllowNewRelated) return string.Empty;
 						break;
 
 					case (int)MesaUtilities.ObjectTypes.DataHound:
 					case (int)MesaUtilities.ObjectTypes.DataList:
 					case (int)MesaUtilities.ObjectTypes.Planner:
-						if (sm == ShowModes.New || sm == ShowModes.CopyTo) return string.Empty;
+						if (sm == ShowModes.AllowNew || sm == ShowModes.AllowNewRelated) return string.Empty;
 						break;
 				}
 
 				switch (sm)
 				{
-					case ShowModes.New:
+					case ShowModes.AllowNew:
 						retVal = "New Menu";
 						break;
 
-					case ShowModes.CopyTo:
+					case ShowModes.AllowNewRelated:
 						retVal = "Copy to";
 						break;
 				}
@@ -325,17 +324,17 @@ namespace Mesa
 					case (int)MesaUtilities.ObjectTypes.DataList:
 					case (int)MesaUtilities.ObjectTypes.Planner:
 						// Search is not offered for these object types.
-						if (hm == HideModes.ItemsFind) return string.Empty;
+						if (hm == HideModes.FindWindow) return string.Empty;
 						break;
 				}
 
 				switch (hm)
 				{
-					case HideModes.ItemsFind:
+					case HideModes.FindWindow:
 						retVal = "Search";
 						break;
 
-					case HideModes.LinkedItems:
+					case HideModes.RelatedList:
 						retVal = "Linked Items";
 						break;
 				}

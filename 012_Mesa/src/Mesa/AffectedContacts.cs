@@ -304,7 +304,7 @@ namespace Mesa
             //get the object type for the company and the object type we are talking about here and 
             //build the header string
             //1st, get the "object" name
-            SchemaObject[] storageTypes = _requestManager.GetObjectTypeList(true, new int[] { (int)Enums.ObjectTypes.Company });
+            SchemaObject[] storageTypes = _requestManager.GetObjectTypeList(true, new int[] { CompanyFields.ObjectType });
 
             string singularCompany = storageTypes[0].Name.ToLower();
 

@@ -111,7 +111,7 @@ namespace Mesa
 
         protected void ParseFieldId()
         {
-            _requestManager.ParseFieldId(_fieldId, ref _objectType, ref _itemType, ref _parentItemType);
+            _requestManager.ParseFieldId(_fieldId, out _objectType, out _itemType, out _parentItemType);
         }
 
         public virtual void KeyChange(object sender, KeyEventArgs e) { }

@@ -27,7 +27,7 @@ namespace Mesa
         [Description("Raised when the control's value has changed.")]
         public event EventHandler ValueChanged = null;
 
-        private Domain.CBRestRequestManager _requestManager = MesaApi.OutlookRequestManager.Instance;
+        private Domain.CBRestRequestManager _requestManager = global::MesaApi.OutlookRequestManager.Instance;
         private bool _alwaysReadOnly = false;
         private MesaUtilities.FieldType _controlType = MesaUtilities.FieldType.Text;
         private CBDateFormatValue _dateFormat = CBDateFormatValue.Default;
@@ -326,7 +326,7 @@ namespace Mesa
                     case MesaUtilities.FieldType.URL:
                         val = this.txtEditor.Value;
                         break;
-                    case MesaUtilities.FieldType.Boolean:
+                    case MesaUtilities.FieldType.YesNo:
                         val = this.yesNoBox.Value;
                         break;
                 }
@@ -364,12 +364,11 @@ namespace Mesa
                     case MesaUtilities.FieldType.Memo:
                         this.memoControl.Value = str;
                         break;                        
-                    case MesaUtilities.FieldType.Counter:
                     case MesaUtilities.FieldType.URL:
                     case MesaUtilities.FieldType.Text:
                         this.txtEditor.Value = str;
                         break;
-                    case MesaUtilities.FieldType.Boolean:
+                    case MesaUtilities.FieldType.YesNo:
                         // The yes/no box receives the raw value, not the string form.
                         this.yesNoBox.Value = val;
                         break;
@@ -445,7 +444,7 @@ namespace Mesa
             if (ctrl == null)
             {
                 string typeString = String.Empty;
-                // Types with no case here, such as Counter, leave the string empty. When no
+                // Types with no case here, such as Label, leave the string empty. When no
                 // component exists yet, null is returned.
                 switch (this._controlType)
                 {
@@ -458,10 +457,10 @@ namespace Mesa
                     case MesaUtilities.FieldType.Lookup:
                         typeString = "TorlaroFormDesigner.Lookup";
                         break;
-                    case MesaUtilities.FieldType.Phone:
+                    case MesaUtilities.FieldType.PhoneNumber:
                         typeString = "TorlaroFormDesigner.PhoneEditor";
                         break;
-                    case MesaUtilities.FieldType.Email:
+                    case MesaUtilities.FieldType.EmailAddress:
                         typeString = "TorlaroFormDesigner.EmailEditor";
                         break;
                     case MesaUtilities.FieldType.Text:
@@ -476,7 +475,7 @@ namespace Mesa
                     case MesaUtilities.FieldType.Numeric:
                         typeString = "TorlaroFormDesigner.Numeric";
                         break;
-                    case MesaUtilities.FieldType.Boolean:
+                    case MesaUtilities.FieldType.YesNo:
                         typeString = "TorlaroFormDesigner.CheckBox";
                         break;
                 }
@@ -528,7 +527,7 @@ namespace Mesa
                         fld = new CBFieldControl(MesaUtilities.FieldType.Numeric);
                         break;
                     case "TorlaroFormDesigner.CheckBox":
-                        fld = new CBFieldControl(MesaUtilities.FieldType.Boolean);
+                        fld = new CBFieldControl(MesaUtilities.FieldType.YesNo);
                         break;
                 }
                 // When no case matched, fld is null. The copy then does nothing and null is
@@ -694,12 +693,11 @@ namespace Mesa
                     }
                     ctrl = memoControl;
                     break;
-                case MesaUtilities.FieldType.Counter:
                 case MesaUtilities.FieldType.URL:
                 case MesaUtilities.FieldType.Text:
                     ctrl = txtEditor;
                     break;
-                case MesaUtilities.FieldType.Boolean:
+                case MesaUtilities.FieldType.YesNo:
                     ctrl = yesNoBox;
                     break;
             }
@@ -732,7 +730,7 @@ namespace Mesa
             }
             if (item != null)
             {
-                if (MesaUtilsBase.EnumHasSetting<MesaItemValueValidation>(item.Validations, MesaItemValueValidation.IsPercent))
+                if (MesaUtilsBase.EnumHasSetting<MesaItemValueValidation>(item.Validations, MesaItemValueValidation.Percent))
                 {
                     // Percent validation switches the number editor to percent display. This
                     // applies whatever the field type.
@@ -740,8 +738,6 @@ namespace Mesa
                     numControl.Format = CBNumberControl.NumericFormat.Percent;
                 }
             }
-            // Counter fields are never editable, whatever their schema says.
-            if (_controlType == MesaUtilities.FieldType.Counter) AlwaysReadOnly = true;
             // Without a schema item the control is disabled, except for item type 1026.
             // Design-time initialization passes no schema, so it disables the control unless the
             // item type is 1026.

@@ -15,7 +15,7 @@ namespace Mesa
         #region Members
 
         private ElneVik.IFormView _view;
-        private Domain.CBRestRequestManager _requestManager = MesaApi.OutlookRequestManager.Instance;
+        private Domain.CBRestRequestManager _requestManager = global::MesaApi.OutlookRequestManager.Instance;
         /// <summary>
         /// Zero is the default date format.
         /// </summary>
@@ -58,8 +58,8 @@ namespace Mesa
             {
                 switch (PropertyField)
                 {
-                    case ObjectField.CreatedDate:
-                    case ObjectField.ModifiedDate:
+                    case ObjectField.Created:
+                    case ObjectField.Modified:
                         return true;
                 }
                 return false;
@@ -103,8 +103,8 @@ namespace Mesa
             string text = string.Empty;
             switch (PropertyField)
             {
-                case ObjectField.CreatedDate:
-                case ObjectField.ModifiedDate:
+                case ObjectField.Created:
+                case ObjectField.Modified:
                     if (val is DateTime)
                     {
                         DateTime date = (DateTime)val;
@@ -117,12 +117,12 @@ namespace Mesa
                             text = date.ToShortDateString();
                     }
                     break;
-                case ObjectField.UserCreated:
-                case ObjectField.UserModified:
+                case ObjectField.Creator:
+                case ObjectField.Owner:
                     if (val is NameGuidType)
                         text = ((NameGuidType)val).Name;
                     break;
-                case ObjectField.Inactive:
+                case ObjectField.Status:
                     if (MesaUtilsBase.ParseBoolean(val, false))
                         text = "Inactive";
                     else

@@ -13,7 +13,7 @@ namespace Mesa
 
         #region Members
         TextBox _textBox;
-        private Domain.CBRestRequestManager _requestManager = MesaApi.OutlookRequestManager.Instance;
+        private Domain.CBRestRequestManager _requestManager = global::MesaApi.OutlookRequestManager.Instance;
         #endregion
 
         #region Initializers
@@ -85,7 +85,7 @@ namespace Mesa
                 int subType = MesaUtilsBase.ParseInteger(val, 0);
                 base.Value = _requestManager.SubTypeNameGet(_objectType, subType);
             }
-            else if (_itemType == (int)ObjectField.Inactive)
+            else if (_itemType == (int)ObjectField.Status)
             {
                 bool subType = MesaUtilsBase.ParseBoolean(val, false);
                 if (subType)

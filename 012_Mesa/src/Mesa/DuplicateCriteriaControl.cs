@@ -10,8 +10,6 @@ using Mesa;
 
 #region MesaModules using statements
 
-using MesaApi.Exceptions;
-using MesaSystem;
 using MesaUtilities;
 
 #endregion
@@ -175,25 +173,25 @@ namespace Mesa
         /// Specifies the merge settings from the control
         /// </summary>
         [Description("Specifies the merge settings from the control")]
-        [DefaultValue(MergeSettings.Oldest)]
+        [DefaultValue(MergeSettings.MergeToOldestCreateDate)]
         public MergeSettings MergeSettings
         {
             get
             {
                 // Newest is tested first; with neither button ticked, the result is Undefined.
                 if (rdoMergeToNewest.Checked)
-                    return MergeSettings.Newest;
+                    return MergeSettings.MergeToNewestModifiedDate;
                 else if (rdoMergeToOldest.Checked)
-                    return MergeSettings.Oldest;
+                    return MergeSettings.MergeToOldestCreateDate;
 
-                return MergeSettings.Undefined;
+                return MergeSettings.None;
             }
             set
             {
                 // Undefined unticks both buttons, and the getter then returns Undefined. Each
                 // change raises CheckedChanged, which fires ChangeMade.
-                rdoMergeToOldest.Checked = value == MergeSettings.Oldest;
-                rdoMergeToNewest.Checked = value == MergeSettings.Newest;
+                rdoMergeToOldest.Checked = value == MergeSettings.MergeToOldestCreateDate;
+                rdoMergeToNewest.Checked = value == MergeSettings.MergeToNewestModifiedDate;
             }
         }
 
@@ -201,7 +199,7 @@ namespace Mesa
         /// Specifies the import merge settings from the control
         /// </summary>
         [Description("Specifies the import merge settings from the control")]
-        [DefaultValue(ImportMergeSettings.InsertOnly)]
+        [DefaultValue(ImportMergeSettings.SkipExisting)]
         public ImportMergeSettings ImportMergeSettings
         {
             get
@@ -211,11 +209,11 @@ namespace Mesa
                 // passed as the fallback.
                 if (chkFindDuplicates.Checked || !this.ShowConfirmCheckBox)
                 {
-                    return cboImportOptions.Value.ParseEnumerator<ImportMergeSettings>(ImportMergeSettings.Undefined);
+                    return cboImportOptions.Value.ParseEnumerator<ImportMergeSettings>(ImportMergeSettings.None);
                 }
                 else
                 {
-                    return ImportMergeSettings.Undefined;
+                    return ImportMergeSettings.None;
                 }
             }
             set
@@ -230,7 +228,7 @@ namespace Mesa
         /// <summary>
         /// backing variable for import merge settings
         /// </summary>
-        private ImportMergeSettings importMergeSettings = ImportMergeSettings.InsertOnly;
+        private ImportMergeSettings importMergeSettings = ImportMergeSettings.SkipExisting;
 
         /// <summary>
         /// Specifies whether blank fields should be imported
@@ -535,7 +533,7 @@ namespace Mesa
                 // defined. The item type was already taken from ObjectType, so the args below are
                 // applied without re-reading it. Null settings pass an empty string, which unticks
                 // every field.
-                chkFindDuplicates.Checked = duplicateSettings.MergeExistingSettings != MergeSettings.Undefined || duplicateSettings.ImportMergeSettings != ImportMergeSettings.Undefined;
+                chkFindDuplicates.Checked = duplicateSettings.MergeExistingSettings != MergeSettings.None || duplicateSettings.ImportMergeSettings != ImportMergeSettings.None;
 
                 hash = duplicateSettings.DuplicateFieldArgs;
             }
@@ -625,7 +623,7 @@ namespace Mesa
                 ImportMergeSettings mergeSettings = ImportMergeSettings;
                 // Blank fields can only be chosen when inserting, with or without updating. While
                 // the settings are disabled, this check box keeps its last enabled state.
-                chkDupesAllowBlanks.Enabled = (mergeSettings == ImportMergeSettings.InsertOnly || mergeSettings == ImportMergeSettings.InsertOrUpdate);
+                chkDupesAllowBlanks.Enabled = (mergeSettings == ImportMergeSettings.SkipExisting || mergeSettings == ImportMergeSettings.ModifyExisting);
             }
 
         }

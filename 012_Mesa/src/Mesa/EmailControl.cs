@@ -15,7 +15,6 @@ using Infragistics.Win.UltraWinTabs;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 
-using Infralution.Controls.VirtualTree;
 
 namespace Mesa
 {

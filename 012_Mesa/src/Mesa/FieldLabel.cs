@@ -94,7 +94,7 @@ namespace Mesa
 
 			if (!string.IsNullOrEmpty(_fieldId))
 			{
-				_requestManager.ParseFieldId(_fieldId, ref type, ref itemType, ref parentItemType);
+				_requestManager.ParseFieldId(_fieldId, out type, out itemType, out parentItemType);
 
 				_objectType = type;
 				_itemType = itemType;

@@ -1,5 +1,4 @@
 using MesaApi;
-using MesaDesignerLibrary;
 
 namespace Mesa {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Data;
 using FindObject;
 
-using HTMLEditor;
 using Infragistics.Win.UltraWinListView;
 using SolvoTro;
 

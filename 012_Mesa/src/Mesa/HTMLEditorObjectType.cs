@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Domain;
 using FindObject;
-using HTMLEditor;
 
 using SolvoTro;
 
-using HtmlEditorDll;
 using Infragistics.Win.UltraWinListView;
 using MesaApi;
 using System.Linq;
@@ -58,11 +56,11 @@ namespace Mesa
     private void LoadObjectTypes()
     {
       // get the object types from the api
-      List<SchemaObject> objectTypes = _requestManager.GetObjectTypeList(ObjectVisibility.Designable, true).ToList();
+      List<SchemaObject> objectTypes = _requestManager.GetObjectTypeList(ObjectVisibility.All, true).ToList();
 
       // sort the types, so that they are shown correctly
       objectTypes.Sort();
-      ultraListView.ViewSettingsList.ImageList = _mesaApiUi.ImageManager.GetImageList(ImageSize.Small);
+      ultraListView.ViewSettingsList.ImageList = _mesaApiUi.ImageManager.GetImageList(ImageSize.Sixteen);
       SchemaObject objectType = null;
       for (int cnt = 0; cnt < objectTypes.Count; cnt++)
       {
@@ -72,7 +70,7 @@ namespace Mesa
           // The item key is the id as a string. SetObjectType parses it back, so the key format
           // must stay numeric.
           UltraListViewItem item = this.ultraListView.Items.Add(objectType.Id.ParseString(), objectType.ToString());
-          int imageIndex = _mesaApiUi.ImageManager.GetImageIndex(objectType.Id, ImageSize.Small);
+          int imageIndex = _mesaApiUi.ImageManager.GetImageIndex(objectType.Id, ImageSize.Sixteen);
           item.Appearance.Image = imageIndex;
           // Type 4 is preselected and activated so Return works at once. If type 4 is not listed,
           // nothing is selected.

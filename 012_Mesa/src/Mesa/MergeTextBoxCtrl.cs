@@ -98,7 +98,7 @@ namespace Mesa
       set
       {
         // A value that is not a MesaApiUi is stored as null.
-        _mergeTextBox.MesaApiUi = value as MesaApi.MesaApiUi;
+        _mergeTextBox.MesaApiUi = value as MesaApiUi;
       }
     }
 

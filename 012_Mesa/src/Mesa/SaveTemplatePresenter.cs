@@ -25,7 +25,7 @@ namespace Mesa
     {
       _view = view;
       // A value that is not a MesaApiUi becomes null here and is then rejected by ValidAPI.
-      _mesaApiUI = api as MesaApi.MesaApiUi;
+      _mesaApiUI = api as MesaApiUi;
       if (!MesaApi.ValidAPI(_mesaApiUI)) throw new ArgumentNullException("api", "Invalid API provided for saving template.");
       if (template == null) throw new ArgumentNullException("template", "Invalid template provided for saving.");
       _template = template;
@@ -100,12 +100,24 @@ namespace Mesa
       _worker.WorkerSupportsCancellation = true;
       _worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(_worker_RunWorkerCompleted);
       _worker.ProgressChanged += new ProgressChangedEventHandler(_worker_ProgressChanged);
+      _worker.DoWork += new DoWorkEventHandler(_worker_DoWork);
 
       // View values are copied into the template on the UI thread before the worker starts, so the
       // background work never touches controls.
       UpdateTemplateFromView();
 
       _worker.RunWorkerAsync(_template);
+    }
+
+    // Saves the template on the server; the result is the template with the id it was saved under.
+    void _worker_DoWork(object sender, DoWorkEventArgs e)
+    {
+      MergeTemplateInfo template = e.Argument as MergeTemplateInfo;
+      _worker.ReportProgress(0, "Saving template");
+      int templateId = _mesaApiUI.MailMergeSaveTemplate(template);
+      if (templateId < 0) throw new InvalidOperationException("The template could not be saved.");
+      template.TemplateID = templateId;
+      e.Result = template;
     }
 
     void _worker_ProgressChanged(object sender, ProgressChangedEventArgs e)

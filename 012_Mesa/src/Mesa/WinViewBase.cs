@@ -166,7 +166,7 @@ namespace Mesa
 			// The masks are adjusted only when the setting exists. Passing empty mask and country
 			// code with forceMask false changes only editors that are still empty.
 			if( MesaApiUi.GetUserSetting( "HideCountryCode", ref hideCode ) )
-				UpdateMaskEditors( this, MesaUtilsBase.ParseBoolean( hideCode ), string.Empty, string.Empty, false );
+				UpdateMaskEditors( this, MesaUtilsBase.ParseBoolean( hideCode, false ), string.Empty, string.Empty, false );
 
 			Initialize();
 			Controller.AfterViewInitialized();
@@ -193,7 +193,7 @@ namespace Mesa
 			string hideCode = string.Empty;
 
 			if( MesaApiUi.GetUserSetting( "HideCountryCode", ref hideCode ) )
-				UpdateMaskEditors( this, MesaUtilsBase.ParseBoolean( hideCode ), string.Empty, string.Empty, false );
+				UpdateMaskEditors( this, MesaUtilsBase.ParseBoolean( hideCode, false ), string.Empty, string.Empty, false );
 
 			Initialize();
 			loadingForm = false; 
@@ -865,6 +865,11 @@ namespace Mesa
 			set{ pagerControl = value;}
 		}
 
+		/// <summary>
+		/// Set by the designer on views that were laid out as design-time controls.
+		/// </summary>
+		public bool DesignTimeControl { get; set; }
+
 		public int PrimarySubType
 		{
 			get {return primarySubType; }
@@ -1470,7 +1475,7 @@ namespace Mesa
 								string body = "Subject: " + f.EmailSubject;
 								string title = "External EMail - " + body;
 
-								error = MesaApiUi.MesaObjectCreateHistory( title, body, this.Controller.ObjectId, out historyId );
+								error = MesaApiUi.MesaObjectCreateHistory( title, body, this.Controller.ObjectId, ref historyId );
 								if( error.Length > 0 )
 									MesaApiUi.ShowErrMsg( error );
 							}

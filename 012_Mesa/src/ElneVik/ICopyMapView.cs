@@ -1,0 +1,9 @@
+namespace ElneVik
+{
+    /// <summary>
+    /// The window that edits a copy map; CopyMapPresenter holds it and asks nothing of it yet.
+    /// </summary>
+    public interface ICopyMapView
+    {
+    }
+}

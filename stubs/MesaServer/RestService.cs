@@ -1,0 +1,143 @@
+// Stand-in for the product's server (stubs/MesaServer): the JSON API the client's
+// CBRestRequestManager posts to ".../crm/api/json/request" (one CBAPIRequest in, one CBAPIResponse
+// out, serialized with DataContractJsonSerializer and the client's own known types), answering the
+// request methods the client sends from the shared in-memory ServerData.
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Json;
+using Domain;
+using MesaUtilities;
+using Torlaro;
+
+namespace MesaServer
+{
+    public static partial class Program
+    {
+        static partial void CreateJsonHandler(ServerData data, ref Func<byte[], byte[]> handler)
+        {
+            handler = new RestService(data).Handle;
+        }
+    }
+
+    public class RestService
+    {
+        private readonly ServerData _data;
+        private readonly DataContractJsonSerializer _requestSerializer;
+        private readonly DataContractJsonSerializer _responseSerializer;
+
+        public RestService(ServerData data)
+        {
+            _data = data;
+            var knownTypes = CBAPIKnownTypes.GetKnownTypes(null).ToList();
+            _requestSerializer = new DataContractJsonSerializer(typeof(CBAPIRequest), knownTypes);
+            _responseSerializer = new DataContractJsonSerializer(typeof(CBAPIResponse), knownTypes);
+        }
+
+        public byte[] Handle(byte[] body)
+        {
+            CBAPIResponse response;
+            string method = "(unreadable)";
+            try
+            {
+                CBAPIRequest request = (CBAPIRequest)_requestSerializer.ReadObject(new MemoryStream(body));
+                method = request.RequestMethod;
+                response = Process(request);
+            }
+            catch (Exception ex)
+            {
+                response = Error(ErrorCodes.GENERIC_CONTROL_ERROR, ex.Message);
+            }
+
+            Console.WriteLine("json {0}: {1}", method, string.IsNullOrEmpty(response.ErrorText) ? "ok" : response.ErrorText);
+            MemoryStream reply = new MemoryStream();
+            _responseSerializer.WriteObject(reply, response);
+            return reply.ToArray();
+        }
+
+        private static CBAPIResponse Error(ErrorCodes code, string text)
+        {
+            return Error((int)code, text);
+        }
+
+        private static CBAPIResponse Error(int code, string text)
+        {
+            return new CBAPIResponse { ErrorCode = code, ErrorText = text };
+        }
+
+        /// <summary>An array answered in one slot is passed cast to object.</summary>
+        private static CBAPIResponse Reply(params object[] values)
+        {
+            CBAPIResponse response = new CBAPIResponse { ErrorText = string.Empty };
+            foreach (object value in values)
+                response.Add(value);
+            return response;
+        }
+
+        private CBAPIResponse Process(CBAPIRequest request)
+        {
+            if (request.RequestMethod == "Crm_Login")
+                return Login(request);
+
+            ServerSession session = _data.GetSession(request.SessionId);
+            if (session == null)
+                return Error(ErrorCodes.SessionLost, "Your session has ended. Please log in again.");
+
+            switch (request.RequestMethod)
+            {
+                case "Logout_Logout":
+                    _data.Logout(request.SessionId);
+                    return Reply();
+
+                case "Crm_GetRegistryKeyValue":
+                    // key alone: every subkey/value pair; key, subkey, user id: one value.
+                    if (request.Count == 1)
+                        return Reply((object)_data.GetRegistryValues(request[0].ParseString()).ToArray());
+                    if (request.Count == 3)
+                        return Reply(_data.GetRegistryValue(request[2].ParseString(), request[0].ParseString(), request[1].ParseString()));
+                    break;
+
+                case "Get_GetAppRegistry":
+                    return Reply(MesaUtilsBase.DataSetToXmlWithSchema(_data.GetAppRegistry()));
+
+                case "Set_UsersCreateContacts":
+                    _data.CreateUserContacts();
+                    return Reply();
+
+                case "Get_UsersGetRoles":
+                    // type, name search, find inactive, full details (every role here is active).
+                    return Reply(MesaUtilsBase.DataSetToXmlWithSchema(
+                        _data.GetRoles(session.User, request[0].ParseInteger(0), request[1].ParseString())));
+
+                case "Get_GetObjectTypeList":
+                    // visibility, sort by plural, and optionally the types wanted.
+                    object[] specific = request[2] as object[];
+                    return Reply((object)_data.GetObjectTypes(request[0].ParseInteger(-1), request[1].ParseBoolean(false),
+                        specific == null ? null : specific.Select(t => t.ParseInteger(-1)).ToArray()).ToArray());
+
+                case "Get_GetFieldInformation":
+                    // object type, filter out formulas (the stand-in's schema holds no formulas).
+                    return Reply(MesaUtilsBase.DataSetToXmlWithSchema(_data.GetFieldInformation(request[0].ParseInteger(-1))));
+            }
+
+            return Error(CBResponse.ErrorCodeNotSupported,
+                string.Format("The server does not support the request method {0} with {1} parameter(s).", request.RequestMethod, request.Count));
+        }
+
+        /// <summary>
+        /// Parameters: user name, SHA1 of the password, app key, app label, version, device id.
+        /// Answers session id, user id, display name and e-mail address.
+        /// </summary>
+        private CBAPIResponse Login(CBAPIRequest request)
+        {
+            string passwordHash = request[1].ParseString();
+            ServerSession session = _data.Login(request[0].ParseString(),
+                string.IsNullOrEmpty(passwordHash) ? string.Empty : MesaUtilsBase.EncryptSHA1(passwordHash),
+                request[3].ParseString());
+            if (session == null)
+                return Error(ErrorCodes.InvalidLogin, Program.InvalidLoginMessage);
+
+            return Reply(session.SessionId, session.User.Id, session.User.DisplayName, session.User.Email);
+        }
+    }
+}

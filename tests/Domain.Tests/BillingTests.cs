@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using Domain.GalreTec;
+using MesaUtilities.InvoiceModels;
+using Xunit;
+
+namespace Domain.Tests
+{
+    public class BillingTests
+    {
+        [Fact]
+        public void InvoiceTotalsTaxTheTaxableEntriesAndTakeOffTheDiscount()
+        {
+            var invoice = new InvoiceModel { TaxRate = 0.0825m, DiscountRate = 0.1m, DiscountableTotal = 300m };
+            invoice.LineItems = new List<LineItemModel>
+            {
+                new LineItemModel { Class = 1, Quantity = 1.5m, Price = 200m, IsTaxable = true },
+                new LineItemModel { Class = 2, Quantity = 10m, Price = 0.25m, IsTaxable = true },
+                new LineItemModel { Class = 1, Quantity = 1m, Price = 100m, IsNonBillable = true },
+            };
+
+            Assert.Equal(302.50m, invoice.SubTotal);
+            Assert.Equal(24.96m, invoice.Tax);
+            Assert.Equal(30m, invoice.DiscountTotal);
+            Assert.Equal(297.46m, invoice.InvoiceTotal);
+            // With no rate, the fixed discount amount applies.
+            invoice.DiscountRate = 0m;
+            invoice.DiscountAmount = 12.5m;
+            Assert.Equal(314.96m, invoice.InvoiceTotal);
+        }
+
+        [Fact]
+        public void CheckAmountsAreWrittenOutInWords()
+        {
+            var helper = new BillingHelper(new ServerReplies(), null);
+
+            Assert.Equal("One thousand two hundred thirty four and 50/100", helper.OutputCurrencySentence("$1,234.5"));
+            Assert.Equal("Two million five thousand and 07/100", helper.OutputCurrencySentence("2,005,000.07"));
+            Assert.Equal("Zero and 25/100", helper.OutputCurrencySentence("0.25"));
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Domain.GalreTec;
+using MesaUtilities;
+using MesaUtilities.EntityFramework;
+using Xunit;
+
+namespace Domain.Tests
+{
+    public class PaymentTests
+    {
+        [Fact]
+        public async Task ACardChargeIsRefusedWhenNoProcessorAccountIsConnected()
+        {
+            ServerReplies server = ServerWithBill(balance: "500");
+            var payment = new PaymentToProcess { MainInvoiceId = Guid.NewGuid().ToString(), AmountInDollars = 100m, Token = "tok_visa" };
+
+            Exception refused = await Assert.ThrowsAsync<Exception>(() => new OnlinePaymentProcessor(server).ChargeCard(payment));
+
+            Assert.Equal("This merchant has not authorized credit card transactions.", refused.Message);
+            var log = (PaymentProcessorLogItem)server.SentRequest("Set_SaveEntity")[0];
+            Assert.False(log.ChargeWasSuccessful);
+            Assert.False(log.TorlaroUpdated);
+            Assert.Equal(refused.Message, log.Messages);
+            Assert.Equal(100m, log.OperatingAmount);
+        }
+
+        [Fact]
+        public async Task APaymentAboveTheBillsBalanceIsRefusedBeforeAnyCharge()
+        {
+            ServerReplies server = ServerWithBill(balance: "50");
+            var payment = new PaymentToProcess { MainInvoiceId = Guid.NewGuid().ToString(), AmountInDollars = 100m, Token = "tok_visa" };
+
+            var refused = await Assert.ThrowsAnyAsync<ValidationException>(() => new OnlinePaymentProcessor(server).ChargeCard(payment));
+
+            Assert.StartsWith("Unable to process your payment.  The payment amount exceeds the invoice's current balance of ", refused.Message);
+            Assert.Null(((PaymentProcessorLogItem)server.SentRequest("Set_SaveEntity")[0]).OperatingAmount);
+        }
+
+        /// <summary>The server knows one posted invoice with the given balance, no billable or trust account.</summary>
+        private static ServerReplies ServerWithBill(string balance)
+        {
+            var server = new ServerReplies();
+            server.Answer("Get_GetObjectTypeList", (object)new object[] { new SchemaObject { Name = "Invoices", SingularName = "Invoice" } });
+            var bill = new BasicObject { Name = "Invoice #12" };
+            bill.Fields.Add(new BasicField { ItemType = 3053, DataValue = balance });
+            bill.Fields.Add(new BasicField { ItemType = 3009, DataValue = "true" });
+            server.Answer("Crm_ObjectListRequest", new ObjectListResult { Objects = new List<BasicObject> { bill } });
+            // Stripe is the processor, but no Stripe account is connected.
+            server.Answer("Get_GetObjectSettings", new PaymentProcessorSettings());
+            server.Answer("Get_GetServerSettings", new StripeSettings());
+            return server;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization.Json;
+using System.Threading.Tasks;
+using MesaUtilities;
+using Models;
+using Xunit;
+
+namespace Domain.Tests
+{
+    public class RestClientTests
+    {
+        [Fact]
+        public void ALoginTheServerRejectsIsReportedWithTheServersMessageAndCode()
+        {
+            var requestSerializer = new DataContractJsonSerializer(typeof(CBAPIRequest), CBAPIKnownTypes.GetKnownTypes(null));
+            var responseSerializer = new DataContractJsonSerializer(typeof(CBAPIResponse), CBAPIKnownTypes.GetKnownTypes(null));
+            string address = $"http://127.0.0.1:{FreePort()}/crm/api";
+            CBAPIRequest received = null;
+            using (var listener = new HttpListener())
+            {
+                // The server's JSON endpoint: it reads one request and rejects the login.
+                listener.Prefixes.Add(address + "/");
+                listener.Start();
+                Task serving = Task.Run(() =>
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    received = (CBAPIRequest)requestSerializer.ReadObject(context.Request.InputStream);
+                    context.Response.ContentType = "application/json";
+                    responseSerializer.WriteObject(context.Response.OutputStream,
+                        new CBAPIResponse { ErrorText = "Invalid user name or password.", ErrorCode = (int)ErrorCodes.InvalidLogin });
+                    context.Response.Close();
+                });
+
+                var client = new CBRestRequestManager(null) { ServerAddress = address };
+                CBException error = Assert.Throws<CBException>(() => client.Login("jdoe", "secret", "Firefox", false, out Guid userId));
+
+                Assert.True(serving.Wait(5000));
+                Assert.Equal("Invalid user name or password.", error.Message);
+                Assert.Equal(ErrorCodes.InvalidLogin, error.ErrorCode);
+                Assert.Equal("Crm_Login", received.RequestMethod);
+                Assert.Equal("Login", received.RequestType);
+                // The password travels as its SHA1 hash, never as typed.
+                Assert.Equal(new object[] { "jdoe", MesaUtilsBase.EncryptSHA1("secret"), "WebApp", "Torlaro for Web - Firefox", "1.0" },
+                    received.RequestParameters.parms.Take(5));
+            }
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+    }
+}
