@@ -365,6 +365,10 @@ namespace Mesa
                             {
                                 cbRequest.SetRequestParam(3, requestedUTCtime);
                             }
+                            CBResponse cbResponse = null;
+                            Request(cbRequest, out cbResponse);
+                            dsUserCfg = cbResponse.GetRequestParam<DataSet>(RequestResponseParameters.ResponseParms_Login_Login.UserConfiguration);
+                            isUserAdmin = cbResponse.GetRequestParamBool(RequestResponseParameters.ResponseParms_Login_Login.UserIsAdmin, false);
                             sessionId = OutlookRequestManager.Instance.UserData.SessionId;
                             currentUserId = OutlookRequestManager.Instance.UserData.UserId;
                          

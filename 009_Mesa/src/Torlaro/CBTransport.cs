@@ -249,8 +249,8 @@ namespace Torlaro
         }
 
         /// <summary>
-        /// Registers the client HTTP channel once per process (binary formatter, then the error
-        /// sink) and gets the server object at URL.
+        /// Registers the client HTTP channel once per process (binary formatter, the error sink,
+        /// then the sink that closes each reply) and gets the server object at URL.
         /// </summary>
         private void Connect()
         {
@@ -260,6 +260,7 @@ namespace Torlaro
                 {
                     IClientChannelSinkProvider sinkProvider = new BinaryClientFormatterSinkProvider();
                     sinkProvider.Next = new HttpErrorMessageSinkProvider();
+                    sinkProvider.Next.Next = new ResponseClosingSinkProvider();
                     Hashtable properties = new Hashtable();
                     properties["name"] = "CBTransportHttp";
                     ChannelServices.RegisterChannel(new HttpClientChannel(properties, sinkProvider), false);
