@@ -253,4 +253,21 @@ namespace Infragistics.Win
         internal Rectangle Rect { get; }
         public virtual UIElement ElementFromPoint(Point point) => Rect.Contains(point) ? this : null;
     }
+
+    /// <summary>A popup (menu or drop-down) that opens against a source control.</summary>
+    public interface IPopupItem
+    {
+        bool IsDisplayed { get; }
+        void Show(PopupInfo info);
+        void Close();
+        Control SourceControl { get; }
+        event EventHandler Closed;
+    }
+
+    /// <summary>Where a popup opens: the control it drops from.</summary>
+    public class PopupInfo
+    {
+        public PopupInfo(Control sourceControl) { SourceControl = sourceControl; }
+        public Control SourceControl { get; }
+    }
 }

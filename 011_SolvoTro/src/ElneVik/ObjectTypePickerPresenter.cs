@@ -43,7 +43,7 @@ namespace ElneVik
             ObjectTypeInfo info = new ObjectTypeInfo();
 
             info.Name = obj.Name;
-            info.Image = _mesaApiUi.ImageManager.GetImage(obj.Id, ImageSize.SmallIcon);
+            info.Image = _mesaApiUi.ImageManager.GetImage(obj.Id, ImageSize.Sixteen);
             info.ObjectType = obj.Id;
             
             return info;
@@ -63,8 +63,8 @@ namespace ElneVik
             // back.
             int[] allowedObjectTypes = { (int)ExtendedObject.Contact,
             (int)ExtendedObject.Client, (int)ExtendedObject.CoworkerNote, (int)ExtendedObject.Matter,
-            (int)ExtendedObject.Project, (int)MesaObject.Company, (int)MesaObject.Issue,
-            (int)MesaObject.Opportunity };
+            (int)ExtendedObject.Project, (int)ExtendedObject.Company, (int)ExtendedObject.Issue,
+            (int)ExtendedObject.Opportunity };
 
 
             schemasObj = _requestManager.GetObjectTypeList(ObjectVisibility.UserDefined, true, allowedObjectTypes).ToList();       
@@ -79,13 +79,13 @@ namespace ElneVik
                     info = GetObjectInfo(obj);
 
                     //skip types we don't want to allow 
-                    if( (info.ObjectType == (int)MesaObject.EmailMessage ||
+                    if( (info.ObjectType == (int)ExtendedObject.EmailMessage ||
                         info.ObjectType == (int)ExtendedObject.MailMessage ||
                         info.ObjectType == (int)ExtendedObject.LibraryMailMessage ) )
                     {
                         continue;
                     }
-                    if (info.ObjectType == (int)MesaObject.People)
+                    if (info.ObjectType == (int)ExtendedObject.People)
                     {
                         // Ignore the "All People," which really means Contacts
                         continue;

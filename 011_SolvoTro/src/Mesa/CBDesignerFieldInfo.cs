@@ -1,5 +1,4 @@
 using System;
-using MesaSystem;
 using MesaUtilities;
 using Domain;
 using MesaApi;
@@ -7,7 +6,6 @@ using System.Data;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using MesaModels;
 
 
 namespace Mesa
@@ -149,16 +147,16 @@ namespace Mesa
 			{
 				switch (_fieldType)
 				{
-					case MesaUtilities.FieldType.MesaButton:
+					case MesaUtilities.FieldType.Button:
 						_label = control.Text;
 						// A button whose text is "..." gets a readable name instead.
 						if (_label == "...")
 							_label = "Browse button";
 						break;
-					case MesaUtilities.FieldType.MesaLabel:
+					case MesaUtilities.FieldType.Label:
 						_label = control.Text;
 						break;
-					case MesaUtilities.FieldType.MesaTabPage:
+					case MesaUtilities.FieldType.PlugIn:
 						_label = ((WinViewBase) control).DesignerName;
 						break;
 					default:
@@ -302,7 +300,7 @@ namespace Mesa
 
                 switch (_fieldType)
                 {
-                    case MesaUtilities.FieldType.MesaCheckBox:
+                    case MesaUtilities.FieldType.YesNo:
                         // Check boxes are square; every other type is 201 wide. All are 21 high.
                         _mainCtrl.Size = new Size(21, 21);
                         break;

@@ -1,13 +1,8 @@
-using Mesa.Presenter;
-using MesaApiUi;
-using MesaSystem;
 using MesaUtilities;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using MesaModels;
 using Models;
-using Mesa.CBMenus;
 using ElneVik;
 using Infragistics.Win.UltraWinToolbars;
 

@@ -1,10 +1,8 @@
-using Mesa.Presenter;
 using MesaApi;
 using MesaUtilities;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Mesa.Presenter.Base;
 
 namespace Mesa
 {
@@ -27,6 +25,46 @@ namespace Mesa
             View = view;
             ChartModel = chartModel;
             PageModel = pageModel;
+            _backgroundWorker = new BackgroundWorker();
+            _backgroundWorker.DoWork += OnLoadCharts;
+            _backgroundWorker.RunWorkerCompleted += OnChartsLoaded;
+        }
+
+        /// <summary>
+        /// Reads each chart's name, definition and data from the chart model off the UI thread.
+        /// </summary>
+        void OnLoadCharts(object sender, DoWorkEventArgs e)
+        {
+            List<IChartView> chartList = (List<IChartView>)e.Argument;
+            List<object[]> results = new List<object[]>();
+            foreach (IChartView chart in chartList)
+            {
+                string chartName, chartXml;
+                bool canEdit;
+                System.Data.DataTable data = ChartModel.GetChartDataById(chart.ChartId, out chartName, out chartXml, out canEdit);
+                results.Add(new object[] { chart, data, chartName, chartXml, canEdit });
+            }
+            e.Result = results;
+        }
+
+        void OnChartsLoaded(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null)
+            {
+                CustomExceptionHandler.HandleException(e.Error);
+                return;
+            }
+            foreach (object[] result in (List<object[]>)e.Result)
+            {
+                IChartView chart = (IChartView)result[0];
+                chart.ChartName = (string)result[2];
+                chart.ChartXml = (string)result[3];
+                chart.CanEdit = (bool)result[4];
+                ChartView view = chart as ChartView;
+                if (view != null)
+                    view.SetData((System.Data.DataTable)result[1]);
+                chart.SetLoading(false);
+            }
         }
         
         public void ReloadCharts()

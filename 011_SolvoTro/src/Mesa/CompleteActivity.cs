@@ -35,6 +35,7 @@ namespace Mesa
 
         public CompleteActivity()
         {
+            InitializeComponent();
         }
 
         /// <summary>
@@ -101,7 +102,7 @@ namespace Mesa
             {
                 nameGuidType = ld[n];
                 Guid id = nameGuidType.GuidId;
-                if ((int)LookupDataTypes.user == nameGuidType.Type)
+                if ((int)SchemaObjectType.User == nameGuidType.Type)
                 {
                     // Retrieve the contact for this user
                     id = mesaApiUi.UserObjects.GetContactIdFromUser(nameGuidType.GuidId);

@@ -256,8 +256,8 @@ namespace Mesa
 			this.activity = nameTypeActivity;
 			this.mesaApiUI = mesaApiUI;
 
-			ImageList imageListSmall = mesaApiUI.ImageManager.GetImageList(ImageSize.Small);
-			Image iconScheduled = mesaApiUI.ImageManager.GetImage((int)ObjectType.Contact, ImageSize.Small);
+			ImageList imageListSmall = mesaApiUI.ImageManager.GetImageList(ImageSize.Sixteen);
+			Image iconScheduled = mesaApiUI.ImageManager.GetImage((int)ObjectType.Contact, ImageSize.Sixteen);
 
 			// The contact icon is appended here; GetIconIndex depends on it being the last image
 			// in the list.
@@ -400,7 +400,7 @@ namespace Mesa
 				// contact gets the contact icon.
 				if(ngt.Type == (int)ObjectType.User && mesaApiUI.UserObjects.GetContactIdFromUser(ngt.GuidId) == Guid.Empty)
 				{
-					index = mesaApiUI.ImageManager.GetImageIndex(1, ImageSize.Small);
+					index = mesaApiUI.ImageManager.GetImageIndex(1, ImageSize.Sixteen);
 				}
 				else
 				{
@@ -412,7 +412,7 @@ namespace Mesa
 			}
 			else
 			{
-				index= mesaApiUI.ImageManager.GetImageIndex(ngt.Type, ImageSize.Small);				
+				index= mesaApiUI.ImageManager.GetImageIndex(ngt.Type, ImageSize.Sixteen);				
 			}
 			return index;
 		}

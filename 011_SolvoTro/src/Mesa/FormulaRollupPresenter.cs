@@ -200,7 +200,7 @@ namespace Mesa
 		{
 			SchemaObject[] curObject = _requestManager.GetObjectTypeList(true, _objectType);
 			string name = curObject[0].SingularName;
-			Image image = _mesaApiUi.ImageManager.GetImage(_objectType, ImageSize.LARGE);
+			Image image = _mesaApiUi.ImageManager.GetImage(_objectType, ImageSize.ThirtyTwo);
 			View.SetParentObjectType(name, image);
 		}
 
@@ -255,7 +255,7 @@ namespace Mesa
 		private void EnableAggregateTypes(List<Field> fields)
 		{
 			FormulaAggregate[] aggregates = new FormulaAggregate[] {
-				FormulaAggregate.AVERAGE, FormulaAggregate.MAX, FormulaAggregate.MIN, FormulaAggregate.SUM 
+				FormulaAggregate.Average, FormulaAggregate.Maximum, FormulaAggregate.Minimum, FormulaAggregate.Sum 
 			};
 			// A null or empty field list leaves only COUNT usable. Only the view is switched to
 			// COUNT; _aggregate is not changed here.

@@ -7,7 +7,6 @@ using FindObject;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
 using MesaUtilities;
-using MesaApiUi;
 
 namespace Mesa
 {
@@ -242,9 +241,9 @@ namespace Mesa
                     return radioAverage;
                 case FormulaAggregate.Count:
                     return radioCount;
-                case FormulaAggregate.Min:
+                case FormulaAggregate.Minimum:
                     return radioMin;
-                case FormulaAggregate.Max:
+                case FormulaAggregate.Maximum:
                     return radioMax;
                 case FormulaAggregate.Sum:
                     return radioSum;

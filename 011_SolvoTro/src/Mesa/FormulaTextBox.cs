@@ -67,7 +67,7 @@ namespace Mesa
 		public void Load()
 		{
 			_fields.Clear();
-			FormulaArgumentModel argument = Presenter.GetFirstArgument();
+			MesaUtilities.FormulaArgumentModel argument = Presenter.GetFirstArgument();
 			while (argument != null)
 			{
 				_fields.Add(new FormulaField()

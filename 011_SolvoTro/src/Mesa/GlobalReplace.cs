@@ -193,7 +193,7 @@ namespace Mesa
         {
             SchemaItem item = _requestManager.ItemGet(objectType, itemType);
             // An item the schema does not know counts as not tagged.
-            bool ret = item != null ? (item.TaggingType > TaggingType.NotTagged) : false;
+            bool ret = item != null ? (item.TaggingType > (int)ObjectTaggingTypes.None) : false;
             return ret;
         }
 
@@ -233,9 +233,9 @@ namespace Mesa
                 if (_parentItemType > 0)
                 {
                     ItemCtrlType ctrlType = (ItemCtrlType)_requestManager.ItemCtrlTypeGet(_objectType, _parentItemType);
-                    if (ctrlType == ItemCtrlType.TagPicker)
+                    if (ctrlType == ItemCtrlType.Phone)
                         _itemType = 1035;
-                    else if (ctrlType == ItemCtrlType.SegmentPicker)
+                    else if (ctrlType == ItemCtrlType.Email)
                         _itemType = 1259;
                 }
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using GartaTec;
 using MesaUtilities;
-using MesaApiUi;
 using MesaApi;
 
 using Infragistics.Win.UltraWinTree;

@@ -12,6 +12,7 @@ using System.Linq;
 
 namespace Mesa
     {
+#if DUPLICATE // Mesa.ActivityDialogResult in SolvoTroContracts.cs (the fuller copy) builds
     public enum ActivityDialogResult
         {
         None,
@@ -19,6 +20,7 @@ namespace Mesa
         SendToAttendees,
         SendToUsers
         }
+#endif
 
     public class MesaActivityBaseForm : Form
         {
@@ -216,7 +218,7 @@ namespace Mesa
                     {
                     // A new object carries the form's subType, which sets the default task type
                     // for new items.
-                    mesaObj = new MesaObject(Guid.Empty, "", (int)MesaUtilities.MesaObjectType.Activity, subType);
+                    mesaObj = new MesaObject(Guid.Empty, "", MesaUtilities.ActivityFields.ObjectType, subType);
                     activity.mesaObj = mesaObj;
                     }
                 }
@@ -259,7 +261,7 @@ namespace Mesa
 
                 // Each item's data value is the SchemaItemValue itself, but ShowActivity and
                 // UpdateActivity match and store the status by its display text.
-                List<SchemaItemValue> statuses = ((MesaApi)mesaApiUi).GetDropDownValues((int)DomainProcedureType.Activity, (int)TasksColumns.TaskStatus);
+                List<SchemaItemValue> statuses = ((MesaApi)mesaApiUi).GetDropDownValues(ActivityFields.ObjectType, GenericFields.Status);
                 if (statuses != null && statuses.Count > 0)
                     {
                     SchemaItemValue status = null;
@@ -474,7 +476,7 @@ namespace Mesa
                     contactSchedulerCtrl.SetInitialScheduledFor(((MesaApi)mesaApiUi).MyInformation.UserId);
                     }
 
-                string task_status = MesaUtilsBase.ParseString(((MesaApi)mesaApiUi).GetDefaultValue((int)DomainProcedureType.Activity, (int)TasksColumns.TaskStatus));
+                string task_status = MesaUtilsBase.ParseString(((MesaApi)mesaApiUi).GetDefaultValue(ActivityFields.ObjectType, GenericFields.Status));
                 // If no default status is configured, use "In Progress", which is the same value
                 // InitStatusList prefers.
                 if (string.IsNullOrEmpty(task_status))
@@ -758,7 +760,7 @@ namespace Mesa
 
         private void UpdateRibbonSecurity()
             {
-            AccessLevel access = AccessLevel.Default;
+            AccessLevel access = AccessLevel.Invalid;
             Guid ownerId = Guid.Empty;
             if (ValidActivity)
                 {
@@ -813,7 +815,7 @@ namespace Mesa
                     case AccessLevel.Custom:
                         btnSecCustom.Checked = true;
                         break;
-                    case AccessLevel.Default:
+                    case AccessLevel.Invalid:
                         btnSecPublic.Checked = false;
                         btnSecPrivate.Checked = false;
                         btnSecReadOnly.Checked = false;
@@ -1015,9 +1017,9 @@ namespace Mesa
                     }
                 else
                     {
-                    if (CurrentActivity.AccessLevel == AccessLevel.Default)
+                    if (CurrentActivity.AccessLevel == AccessLevel.Invalid)
                         {
-                        securityData = ((MesaApi)mesaApiUi).GetDefaultSecurityByType((int)MesaObjectType.Activity);
+                        securityData = ((MesaApi)mesaApiUi).GetDefaultSecurityByType(ActivityFields.ObjectType);
                         // At least two tables are needed, because the second one supplies the
                         // access table, and the first table must have a row to read access and
                         // owner from.

@@ -1,6 +1,5 @@
 using CBMailMerge;
 using MesaApi;
-using MesaApiUi;
 using MesaUtilities;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Mesa;
+using SolvoTro;
 
 namespace Mesa
 {

@@ -48,11 +48,11 @@ namespace Mesa
             this.dateSelector.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.dateSelector.BackColor = System.Drawing.Color.Transparent;
-            this.dateSelector.CurrentDateRange = MesaUtilities.DateRange.NONE;
+            this.dateSelector.CurrentDateRange = MesaUtilities.DateRange.Invalid;
             this.dateSelector.Day = 0;
             this.dateSelector.EndDate = new System.DateTime(9999, 12, 31, 23, 59, 59, 999);
             this.dateSelector.FirstDayOfWeek = System.DayOfWeek.Sunday;
-            this.dateSelector.InitialDateRange = MesaUtilities.DateRange.NONE;
+            this.dateSelector.InitialDateRange = MesaUtilities.DateRange.Invalid;
             this.dateSelector.IsDateWildcard = false;
             this.dateSelector.Location = new System.Drawing.Point(0, 0);
             this.dateSelector.Month = 0;

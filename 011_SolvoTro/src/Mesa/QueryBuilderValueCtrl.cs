@@ -192,7 +192,7 @@ namespace Mesa
 
             comboValue.Items.Clear();
             comboValue.Items.Add(ActiveObjects.Active, "Active");
-            comboValue.Items.Add(ActiveObjects.NotActive, "Inactive");
+            comboValue.Items.Add(ActiveObjects.Inactive, "Inactive");
             comboValue.Items.Add(ActiveObjects.Both, "Both");
 
 
@@ -502,7 +502,7 @@ namespace Mesa
         public DateRange DateRange
         {
             // This is NONE outside date mode, whatever the picker holds.
-            get { return (_bDateSelector ? this.dateSelector.CurrentDateRange : DateRange.NONE); }
+            get { return (_bDateSelector ? this.dateSelector.CurrentDateRange : DateRange.Invalid); }
         }
 
         public DateTime StartDate
@@ -545,7 +545,7 @@ namespace Mesa
         {
             // THISDAY turns the wildcard on before the picker applies the range. Other ranges
             // leave the wildcard as it was.
-            if (dateRange == DateRange.THISDAY)
+            if (dateRange == DateRange.ThisDay)
             {
                 this.dateSelector.IsDateWildcard = true;
             }

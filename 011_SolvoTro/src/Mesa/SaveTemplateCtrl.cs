@@ -249,7 +249,7 @@ namespace Mesa
 
         private MergeTemplateInfo _templateInfo = null;
         private bool _success;
-        private SaveType _type = SaveType.NONE;
+        private SaveType _type = SaveType.Invalid;
     }
 
 

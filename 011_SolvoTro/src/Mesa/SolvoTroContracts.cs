@@ -349,7 +349,7 @@ namespace SolvoTro
 
     internal interface IAuditLogFilterView
     {
-        void LoadUsersList(List<Role> users);
+        void LoadUsersList(List<Mesa.Role> users);
         void LoadFilter(AuditLogFilter filter);
         /// <summary>
         /// Limits the filter to a single user id, for callers that may only see their own entries.
@@ -430,7 +430,7 @@ namespace SolvoTro
 
     internal interface IContextMenuHandler
     {
-        global::Mesa.MesaApi.TabularViewType ViewType { get; }
+        MesaUtilities.TabularViewType ViewType { get; }
         void OnContextMenuOptionSelected(object sender, EventArgs e);
         void OnOpening(object sender, CancelEventArgs e);
     }

@@ -1,6 +1,5 @@
 using System;
 using MesaUtilities;
-using MesaApiUi;
 
 namespace Mesa
 {

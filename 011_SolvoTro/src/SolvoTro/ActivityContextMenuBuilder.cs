@@ -108,7 +108,7 @@ namespace SolvoTro
 
             // Relationship views get Remove instead of Delete and Batch Delete, so a related
             // record is unlinked rather than deleted.
-            bool tabularViewTypeIsRelationship = (_handler.ViewType == MesaApi.TabularViewType.Relationship);
+            bool tabularViewTypeIsRelationship = (_handler.ViewType == MesaUtilities.TabularViewType.RelatedTab);
             if (tabularViewTypeIsRelationship)
             {
                 // Remove Menu

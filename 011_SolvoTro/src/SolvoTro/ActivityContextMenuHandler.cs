@@ -19,7 +19,7 @@ namespace SolvoTro
             return;
         }
 
-        public MesaApi.TabularViewType ViewType
+        public MesaUtilities.TabularViewType ViewType
         {
             get { return (_tabularView.ViewType); }
         }
@@ -91,7 +91,7 @@ namespace SolvoTro
                 }
                 AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_SENDTO);
 
-                if (_tabularView.ViewType == MesaApi.TabularViewType.Relationship)
+                if (_tabularView.ViewType == MesaUtilities.TabularViewType.RelatedTab)
                 {
                     AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_REMOVE);
                 }

@@ -19,9 +19,9 @@ namespace SolvoTro
         private string _subtypeFilter;
         private string _priorityFilter;
         private MesaUtilities.DateRange _dateRange;
-        private MesaUtilities.CustomDateDirection _customDateDirection = MesaUtilities.CustomDateDirection.NotSet;
+        private MesaUtilities.CustomDateDirection _customDateDirection = MesaUtilities.CustomDateDirection.Invalid;
         private int _customDateAmount = 0;
-        private MesaUtilities.DateUnits _customDateUnits = MesaUtilities.DateUnits.NotSet;
+        private MesaUtilities.DateUnits _customDateUnits = MesaUtilities.DateUnits.None;
         private GartaTec.ReportActivitiesScheduledFor _scheduledFor = GartaTec.ReportActivitiesScheduledFor.EndDate;
         private DateTime? _startDateTime;
         private DateTime? _endDateTime;
@@ -44,7 +44,7 @@ namespace SolvoTro
             _userIDs = string.Empty;
             _subtypeFilter = string.Empty;
             _priorityFilter = string.Empty;
-            _dateRange = MesaUtilities.DateRange.AllEntries;
+            _dateRange = MesaUtilities.DateRange.All;
             MesaUtilities.MesaUtilsBase.GetDateRange(_dateRange, System.DayOfWeek.Sunday, out _startDateTime, out _endDateTime);
         }
 
@@ -163,14 +163,14 @@ namespace SolvoTro
                     int nDateRange = (int)_dateRange;
                     xmlWriter.WriteElementString("daterangeselected", nDateRange.ToString());
 
-                    if (_dateRange == MesaUtilities.DateRange.CustomDateRange)
+                    if (_dateRange == MesaUtilities.DateRange.DateRange)
                     {
                         // Uses the current culture's date format, and a null date writes an empty
                         // element.
                         xmlWriter.WriteElementString("daterangestartdate", _startDateTime.ToString());
                         xmlWriter.WriteElementString("daterangeenddate", _endDateTime.ToString());
                     }
-                    else if (_dateRange == MesaUtilities.DateRange.CustomDateRelativeRange)
+                    else if (_dateRange == MesaUtilities.DateRange.Custom)
                     {
                         int nCustomDateDirection = (int)_customDateDirection;
                         int nCustomDateUnit = (int)_customDateUnits;
@@ -334,7 +334,7 @@ namespace SolvoTro
         /// </summary>
         private void Clear()
         {
-            _dateRange = MesaUtilities.DateRange.AllEntries;
+            _dateRange = MesaUtilities.DateRange.All;
             _startDateTime = DateTime.MinValue;
             _endDateTime = DateTime.MinValue;
 
@@ -342,9 +342,9 @@ namespace SolvoTro
             _month = 0;
             _year = 0;
 
-            _customDateDirection = MesaUtilities.CustomDateDirection.NotSet;
+            _customDateDirection = MesaUtilities.CustomDateDirection.Invalid;
             _customDateAmount = 0;
-            _customDateUnits = MesaUtilities.DateUnits.NotSet;
+            _customDateUnits = MesaUtilities.DateUnits.None;
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace SolvoTro
         public void SetDateRange(DateTime start, DateTime end)
         {
             Clear();
-            _dateRange = MesaUtilities.DateRange.CustomDateRange;
+            _dateRange = MesaUtilities.DateRange.DateRange;
             _startDateTime = start;
             _endDateTime = end;
         }
@@ -370,7 +370,7 @@ namespace SolvoTro
         public void SetDateRange(MesaUtilities.CustomDateDirection direction, int amount, MesaUtilities.DateUnits unit)
         {
             Clear();
-            _dateRange = MesaUtilities.DateRange.CustomDateRelativeRange;
+            _dateRange = MesaUtilities.DateRange.Custom;
             _customDateDirection = direction;
             _customDateAmount = amount;
             _customDateUnits = unit;
@@ -385,13 +385,13 @@ namespace SolvoTro
             if ((_dateRange == MesaUtilities.DateRange.Wildcard) && (!dateSelector.AllowWildcard))
             {
                 // not allowed for activities
-                _dateRange = MesaUtilities.DateRange.AllEntries;
+                _dateRange = MesaUtilities.DateRange.All;
             }
 
             dateSelector.InitialDateRange = _dateRange;
             switch (_dateRange)
             {
-                case MesaUtilities.DateRange.CustomDateRange:
+                case MesaUtilities.DateRange.DateRange:
                     dateSelector.StartDate = _startDateTime;
                     dateSelector.EndDate = _endDateTime;
                     break;
@@ -401,7 +401,7 @@ namespace SolvoTro
                     dateSelector.Year = _year;
                     dateSelector.IsDateWildcard = true;
                     break;
-                case MesaUtilities.DateRange.CustomDateRelativeRange:
+                case MesaUtilities.DateRange.Custom:
                     dateSelector.CustomDateDirection = _customDateDirection;
                     dateSelector.CustomDateAmount = _customDateAmount;
                     dateSelector.CustomDateUnit = _customDateUnits;
@@ -421,7 +421,7 @@ namespace SolvoTro
             _dateRange = dateSelector.CurrentDateRange;
             switch (_dateRange)
             {
-                case MesaUtilities.DateRange.CustomDateRange:
+                case MesaUtilities.DateRange.DateRange:
                     // Throws if the selector's start or end date is null while a custom range is
                     // selected.
                     SetDateRange((DateTime)dateSelector.StartDate, (DateTime)dateSelector.EndDate);
@@ -430,7 +430,7 @@ namespace SolvoTro
                     // The selector's day, month and year go in the order the overload takes them.
                     this.SetDateRange(dateSelector.Day, dateSelector.Month, dateSelector.Year);
                     break;
-                case MesaUtilities.DateRange.CustomDateRelativeRange:
+                case MesaUtilities.DateRange.Custom:
                     SetDateRange(dateSelector.CustomDateDirection, dateSelector.CustomDateAmount, dateSelector.CustomDateUnit);
                     break;
             }
@@ -450,16 +450,16 @@ namespace SolvoTro
 
             switch (_dateRange)
             {
-                case MesaUtilities.DateRange.CustomDateRange:
+                case MesaUtilities.DateRange.DateRange:
                     startDate = _startDateTime;
                     endDate = _endDateTime;
                     break;
 
                 case MesaUtilities.DateRange.Wildcard:
-                    MesaUtilities.MesaUtilsBase.GetDateRange(MesaUtilities.DateRange.AllEntries, DayOfWeek.Sunday, out startDate, out endDate);
+                    MesaUtilities.MesaUtilsBase.GetDateRange(MesaUtilities.DateRange.All, DayOfWeek.Sunday, out startDate, out endDate);
                     break;
 
-                case MesaUtilities.DateRange.CustomDateRelativeRange:
+                case MesaUtilities.DateRange.Custom:
                     MesaUtilities.MesaUtilsBase.GetCustomDateRange(_customDateDirection, _customDateAmount, _customDateUnits, DayOfWeek.Sunday, out startDate, out endDate);
                     break;
 

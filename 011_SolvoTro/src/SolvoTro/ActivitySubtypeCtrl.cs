@@ -59,11 +59,11 @@ namespace SolvoTro
         {
             MesaUtilities.CBKeyValuePair[] retVal = null;
 
-            int activitySubType = (int)MesaUtilities.ActivitySubType.Task;
+            int activitySubType = MesaUtilities.ActivityFields.ClassTask;
 
             if (IsAppointment(mesaApiUi, subtype))
             {
-                activitySubType = (int)MesaUtilities.ActivitySubType.Appointment;
+                activitySubType = MesaUtilities.ActivityFields.ClassAppointment;
             }
 
             retVal = _requestManager.GetSubTypesForObjectType((int)MesaUtilities.ObjectType.Activity, activitySubType, true);
@@ -72,7 +72,7 @@ namespace SolvoTro
             {
 
                 // A key that does not parse as an integer becomes -1.
-                MesaUtilities.SchemaSubType subType = new MesaUtilities.SchemaSubType(MesaUtilities.MesaUtilsBase.ParseInteger(s.Key, -1), (int)MesaUtilities.ObjectType.Activity, s.Value, (int)MesaUtilities.ProcessState.CompletedOK);
+                MesaUtilities.SchemaSubType subType = new MesaUtilities.SchemaSubType(MesaUtilities.MesaUtilsBase.ParseInteger(s.Key, -1), (int)MesaUtilities.ObjectType.Activity, s.Value, (int)MesaUtilities.ProcessState.Complete);
 
                 comboBox.Items.Add(subType);
             }

@@ -40,7 +40,7 @@ namespace SolvoTro
             {
                 args.AppendFormat(",{0},{1},{2}", (int)this.CustomDateUnit, this.CustomDateAmount, (int)this.CustomDateDirection);
             }
-            else if (this.DateRange == DateRange.Range)
+            else if (this.DateRange == DateRange.DateRange)
             {
                 // For Range, the StartDate and EndDate getters return the stored dates, so the
                 // values written here are the ones the user set.
@@ -65,7 +65,7 @@ namespace SolvoTro
                 this.User = MesaUtilsBase.ParseGuid( args[0] );
                 this.DateRange = MesaUtilsBase.ParseEnumerator<DateRange>( args[ 1 ], DateRange.All );
             }
-            if (this.DateRange == DateRange.Range)
+            if (this.DateRange == DateRange.DateRange)
             {
                 if (args.Length == 4)
                 {
@@ -80,7 +80,7 @@ namespace SolvoTro
                     this.CustomDateUnit = MesaUtilsBase.ParseEnumerator(args[2], DateUnits.None);
                     // An amount that cannot be parsed becomes -1.
                     this.CustomDateAmount = MesaUtilsBase.ParseInteger(args[3], -1);
-                    this.CustomDateDirection = MesaUtilsBase.ParseEnumerator(args[4], CustomDateDirection.Back);
+                    this.CustomDateDirection = MesaUtilsBase.ParseEnumerator(args[4], CustomDateDirection.Last);
                 }
             }
         }
@@ -146,9 +146,9 @@ namespace SolvoTro
             startDate = DateTime.MinValue;
             endDate = DateTime.MinValue;
 
-            if((this.DateRange != DateRange.All) && (this.DateRange != DateRange.None))
+            if((this.DateRange != DateRange.All) && (this.DateRange != DateRange.Invalid))
             {
-                if (this.DateRange == DateRange.Range)
+                if (this.DateRange == DateRange.DateRange)
                 {
                     startDate = this._startDate;
                     endDate = this._endDate;

@@ -78,14 +78,14 @@ namespace SolvoTro
 
             //set date range
             filter.DateRange = dateRange.CurrentDateRange;
-            // Only the fields for the chosen range kind are copied. CustomDraw expects both dates
+            // Only the fields for the chosen range kind are copied. DateRange expects both dates
             // to be set on the control.
-            if (filter.DateRange == DateRange.CustomDraw)
+            if (filter.DateRange == DateRange.DateRange)
             {
                 filter.StartDate = dateRange.StartDate.Value;
                 filter.EndDate = dateRange.EndDate.Value;
             }
-            else if (filter.DateRange == DateRange.CustomDateRange)
+            else if (filter.DateRange == DateRange.Custom)
             {
                 filter.CustomDateDirection = dateRange.CustomDateDirection;
                 filter.CustomDateUnit = dateRange.CustomDateUnit;
@@ -125,12 +125,12 @@ namespace SolvoTro
         public void LoadFilter(AuditLogFilter filter)
         {
             dateRange.CurrentDateRange = filter.DateRange;
-            if (filter.DateRange == DateRange.CustomDraw)
+            if (filter.DateRange == DateRange.DateRange)
             {
                 dateRange.StartDate = filter.StartDate;
                 dateRange.EndDate = filter.EndDate;
             }
-            else if (filter.DateRange == DateRange.CustomDateRange)
+            else if (filter.DateRange == DateRange.Custom)
             {
                 dateRange.CustomDateDirection = filter.CustomDateDirection;
                 dateRange.CustomDateAmount = filter.CustomDateAmount;

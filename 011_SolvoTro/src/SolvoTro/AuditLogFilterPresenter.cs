@@ -62,7 +62,7 @@ namespace SolvoTro
                     user = allUsers[i];
 
                     //only accept valid users
-                    if (user.RoleId != Guid.Empty && user.RoleType == RoleType.Person)
+                    if (user.RoleId != Guid.Empty && user.RoleType == RoleType.User)
                     {
                         _users.Add(user);
                     }
@@ -85,7 +85,7 @@ namespace SolvoTro
 
             // Without the right to view the auditing log, the user filter is pinned to the current
             // user's ID.
-            if(!_mesaApiUi.HasSecurityRights(UserPermissions.ViewAuditingLog))
+            if(!_mesaApiUi.HasSecurityRights(UserPermissions.AuditLog))
             {
                 _view.RestrictUserFilter(_mesaApiUi.MyInformation.UserId);
             }
@@ -108,7 +108,7 @@ namespace SolvoTro
         {
             get
             {
-                return _mesaApiUi.ImageManager.GetImage((int)MesaObject.Person, ImageSize.SmallIcon);
+                return _mesaApiUi.ImageManager.GetImage(ContactFields.ObjectType, ImageSize.Sixteen);
             }
         }
 

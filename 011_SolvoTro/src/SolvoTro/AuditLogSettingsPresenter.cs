@@ -36,7 +36,7 @@ namespace SolvoTro
             string amount = _mesaApiUi.GetServerSetting("AuditLogTrackTimeSpan", out string units, out string _);
 
             _view.Amount = MesaUtilsBase.ParseInteger(amount, 0);
-            _view.Units = MesaUtilsBase.ParseEnumerator<DateUnits>(units, DateUnits.Unknown);
+            _view.Units = MesaUtilsBase.ParseEnumerator<DateUnits>(units, DateUnits.None);
             // An amount of 0, an empty value or an unparsable value all mean unlimited.
             _view.UnlimitedTime = (_view.Amount == 0);
 

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.ComponentModel;
 using MesaUtilities;
 using ElneVik;
-using PrivaNo.Data;
 using Domain;
 
 namespace SolvoTro
@@ -209,7 +208,7 @@ namespace SolvoTro
                             CtrlType = item.CtrlType;
                         }
                     
-                        bool isMulti = MesaUtilsBase.FieldTypeGet(ctrl.ItemType, (ItemCtrlType)CtrlType, CTSType, Validations) == FieldType.MultipleCode;
+                        bool isMulti = MesaUtilsBase.FieldTypeGet(ctrl.ItemType, (ItemCtrlType)CtrlType, CTSType, Validations) == FieldType.LookupCollection;
                         if (isMulti)
                         {
                             extraHeight += TableRow.DEFAULT_HEIGHT;//assume it adds 1
@@ -316,7 +315,7 @@ namespace SolvoTro
             {
                 // Class items get a class selector that has its FieldId set here and is returned
                 // at once, skipping the checks below.
-                if (item.ItemType == (int)SchemaItemType.Class)
+                if (item.ItemType == (int)ObjectField.Class)
                 {
                     Mesa.MesaClassSelector cs = new Mesa.MesaClassSelector();
                     cs.FieldId = fieldID;
@@ -332,7 +331,7 @@ namespace SolvoTro
                     ctrl = label;
                 }
                 else
-                    if (item.ObjectType == (int)ObjectType.Telephone && item.ItemType == (int)ItemType.Number)
+                    if (item.ObjectType == PhoneFields.ObjectType && item.ItemType == PhoneFields.FormattedNumber)
                 {
                     Mesa.PhoneControl phone = new Mesa.PhoneControl();
                     ctrl = phone;
@@ -352,7 +351,7 @@ namespace SolvoTro
                             Mesa.PhoneControl phone = new Mesa.PhoneControl();
                             ctrl = phone;
                             break;
-                        case (int)ItemCtrlType.EmailAddress:
+                        case (int)ItemCtrlType.Email:
                             Mesa.EmailControl email = new Mesa.EmailControl();
                             ctrl = email;
                             break;                       
@@ -447,7 +446,7 @@ namespace SolvoTro
                 if(row.Cells.Count > 1 && row.Cells[1] != null && row.Cells[1].Control is Mesa.CBFieldControl)
                 {
                     Mesa.CBFieldControl ctrl = (Mesa.CBFieldControl)row.Cells[1].Control;
-                    if (ctrl.ControlType == FieldType.MultipleCode)
+                    if (ctrl.ControlType == FieldType.LookupCollection)
                     {
                         row.Size = new System.Drawing.Size(Width - 2, TableRow.DEFAULT_HEIGHT * 2);
                     }

@@ -71,7 +71,7 @@ namespace SolvoTro
             // Draw sort icon
             if (Column.Active && Tree.SortColumn == Column)
             {
-                Icon icon = (Column.SortDirection != SortDirection.Ascending) ? Tree.SortDescendingIcon :
+                Icon icon = (Column.SortDirection != System.ComponentModel.ListSortDirection.Ascending) ? Tree.SortDescendingIcon :
                              Tree.SortAscendingIcon;
 
                 Rectangle iconRect = new Rectangle(rect.X, rect.Y, icon.Width, icon.Height);

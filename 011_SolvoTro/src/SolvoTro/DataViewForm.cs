@@ -161,7 +161,7 @@ namespace SolvoTro
                 Rectangle r = new Rectangle(e.Bounds.X, e.Bounds.Y, 16, e.Bounds.Height);
 
                 //Draw an icon
-                Bitmap bitmap = _mesaApiUi.ImageManager.GetImage(nodeInfo.NodeObjectType, ImageSize.Small) as Bitmap;
+                Bitmap bitmap = _mesaApiUi.ImageManager.GetImage(nodeInfo.NodeObjectType, ImageSize.Sixteen) as Bitmap;
                 Icon iconForFile = Icon.FromHandle(bitmap.GetHicon());
 
                 using (Brush b = new SolidBrush(e.Node.BackColor))
@@ -213,11 +213,11 @@ namespace SolvoTro
         {
             switch (state)
             {
-                case Field.EditingState.Added:
+                case Field.EditingState.Create:
                     return _lightGreen;
-                case Field.EditingState.Modified:
+                case Field.EditingState.Update:
                     return _lightYellow;
-                case Field.EditingState.Deleted:
+                case Field.EditingState.Delete:
                     return _lightRed;
                 default:
                     return Color.White;
@@ -503,21 +503,21 @@ namespace SolvoTro
                 // Does this field exist?
                 if (f == null)
                 {
-                    field.EditorState = Field.EditingState.Added;
+                    field.EditorState = Field.EditingState.Create;
                     _previewFields.Add(field);
                 }
                 else
                 {
                     // Re-checking a field that was marked Deleted returns it to None, or to
                     // Modified if its display text differs from the original.
-                    f.EditorState = Field.EditingState.None;
+                    f.EditorState = Field.EditingState.UnChanged;
 
                     // Check display as
                     f.DisplayAs = field.DisplayAs;
 
                     if (field.DisplayAs != field.GetOrgDisplayAs())
                     {
-                        f.EditorState = Field.EditingState.Modified;
+                        f.EditorState = Field.EditingState.Update;
                     }
                 }
             }
@@ -525,13 +525,13 @@ namespace SolvoTro
             {
                 if (f != null)
                 {
-                    if (f.EditorState == Field.EditingState.Added)
+                    if (f.EditorState == Field.EditingState.Create)
                     {
                         _previewFields.Remove(field);
                     }
                     else
                     {
-                        f.EditorState = Field.EditingState.Deleted;
+                        f.EditorState = Field.EditingState.Delete;
                     }
                 }
             }
@@ -622,7 +622,7 @@ namespace SolvoTro
 
             if (field.CtrlType == SchemaItem.MESA_CTRL_TYPE_ADDRESS)
             {
-                Bitmap bitmap = _mesaApiUi.ImageManager.GetImage(53, ImageSize.Small) as Bitmap;
+                Bitmap bitmap = _mesaApiUi.ImageManager.GetImage(53, ImageSize.Sixteen) as Bitmap;
                 Icon iconForFile = Icon.FromHandle(bitmap.GetHicon());
                 e.RowData.Icon = iconForFile;
             }
@@ -646,7 +646,7 @@ namespace SolvoTro
             while (i < list.Count)
             {
                 int index = _previewFields.IndexOf(list[i]);
-                if ((index != -1) && (_previewFields[index].EditorState != Field.EditingState.Deleted))
+                if ((index != -1) && (_previewFields[index].EditorState != Field.EditingState.Delete))
                 {
                     list[i].Selected = true;
                 }
@@ -751,7 +751,7 @@ namespace SolvoTro
                 }
                 else
                 {
-                    n.ImageIndex = _mesaApiUi.ImageManager.GetImageIndex(info.NodeObjectType, ImageSize.Small);
+                    n.ImageIndex = _mesaApiUi.ImageManager.GetImageIndex(info.NodeObjectType, ImageSize.Sixteen);
                     n.SelectedImageIndex = n.ImageIndex;
                 }               
               
@@ -776,7 +776,7 @@ namespace SolvoTro
             List<Field> fields = new List<Field>();
             foreach (Field field in _previewFields)
             {
-                if (field.EditorState != Field.EditingState.None)
+                if (field.EditorState != Field.EditingState.UnChanged)
                 {
 
                     fields.Add(field);
@@ -885,7 +885,7 @@ namespace SolvoTro
             int i = 0;
             while (i < _previewFields.Count)
             {
-                if (_previewFields[i].EditorState != Field.EditingState.None)
+                if (_previewFields[i].EditorState != Field.EditingState.UnChanged)
                     return true;
                 i++;
             }
@@ -929,7 +929,7 @@ namespace SolvoTro
                 if (!TreeNodeExists(tvwTree.SelectedNode, info))
                 {
                     TreeNode treeNode = tvwTree.SelectedNode.Nodes.Add(string.Format("[{0}]", info.ToString()));
-                    treeNode.SelectedImageIndex = treeNode.ImageIndex = _mesaApiUi.ImageManager.GetImageIndex(info.NodeObjectType, ImageSize.Small);
+                    treeNode.SelectedImageIndex = treeNode.ImageIndex = _mesaApiUi.ImageManager.GetImageIndex(info.NodeObjectType, ImageSize.Sixteen);
                     treeNode.Tag = info;
 
                     treeNode.Parent.Expand();
@@ -953,7 +953,7 @@ namespace SolvoTro
             }
             else
             {
-                if (!_mesaApiUi.VerifyUserPermission(UserPermissions.Admin))
+                if (!_mesaApiUi.VerifyUserPermission(UserPermissions.Administrator))
                 {
                     error = "You do not have rights to edit the search data views.";
                 }
@@ -976,7 +976,7 @@ namespace SolvoTro
         private void LoadDropDownRelatedObjTypes()
         {
             if (_mesaApiUi != null && _mesaApiUi.LoggedIn)
-                _mesaApiUi.FillObjectTypeList(ref cbxRelatedObjType, false, HideModes.NonsearchableTypes, ShowModes.None);
+                _mesaApiUi.FillObjectTypeList(ref cbxRelatedObjType, false, HideModes.FindWindow, ShowModes.All);
 
             // Remove types...
             for (int i = cbxRelatedObjType.Items.Count - 1; i >= 0; i--)
@@ -999,7 +999,7 @@ namespace SolvoTro
         private void LoadDropDownObjTypes()
         {
             if (_mesaApiUi != null && _mesaApiUi.LoggedIn)
-                _mesaApiUi.FillObjectTypeList(ref cbxObjType, false, HideModes.NonsearchableTypes, ShowModes.None);
+                _mesaApiUi.FillObjectTypeList(ref cbxObjType, false, HideModes.FindWindow, ShowModes.All);
 
             // Set to case...
             cbxObjType.Value = 4;
@@ -1126,7 +1126,7 @@ namespace SolvoTro
                 return;
 
             // Create an image list
-            tvwTree.ImageList = _mesaApiUi.ImageManager.GetImageList(ImageSize.Small);
+            tvwTree.ImageList = _mesaApiUi.ImageManager.GetImageList(ImageSize.Sixteen);
             System.Drawing.Image lookupImage = Resources.LookupT;
             tvwTree.ImageList.Images.Add(lookupImage);
             
@@ -1134,7 +1134,7 @@ namespace SolvoTro
             // Build a root node from the type
             tvwTree.BeginUpdate();
             TreeNode treeNode = tvwTree.Nodes.Add(_treeNodeList.Root.ToString());
-            treeNode.SelectedImageIndex = treeNode.ImageIndex = _mesaApiUi.ImageManager.GetImageIndex(_treeNodeList.Root.NodeObjectType, ImageSize.Small);
+            treeNode.SelectedImageIndex = treeNode.ImageIndex = _mesaApiUi.ImageManager.GetImageIndex(_treeNodeList.Root.NodeObjectType, ImageSize.Sixteen);
             
             treeNode.Tag = _treeNodeList.Root;
             AddChildren(treeNode);

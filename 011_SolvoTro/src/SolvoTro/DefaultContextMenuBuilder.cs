@@ -38,7 +38,7 @@ namespace SolvoTro
         /// Returns only fields of the given type; an empty list when the table is null or has no
         /// rows.
         /// </summary>
-        public List<CBFieldInfo> GetFieldsByFieldType(MesaApi mesaApi, int objectType, FieldType fieldType)
+        public List<CBFieldInfo> GetFieldsByFieldType(Mesa.MesaApi mesaApi, int objectType, FieldType fieldType)
         {
             List<CBFieldInfo> fields = new List<CBFieldInfo>();
             DataTable table = mesaApi.GetFieldInformation(objectType);
@@ -82,26 +82,26 @@ namespace SolvoTro
             tsmi.Text = "New...";
             tsmi.Tag = MNU_NEW;
             tsmi.Click += OnOptionSelected;
-            tsmi.Image = mesaApi.ImageManager.GetImage(objectType, ImageSize.Size16x16);
+            tsmi.Image = mesaApi.ImageManager.GetImage(objectType, ImageSize.Sixteen);
             contextMenu.Items.Add(tsmi);
 
             // Set As
-            FieldType fieldType = FieldType.Unspecified;
+            FieldType fieldType = FieldType.Invalid;
             // Only these object types offer Set As; any other leaves the type Unspecified and
             // skips the submenu.
             switch (_objectType)
             {
                 case 7:
-                    fieldType = FieldType.CTGRY;
+                    fieldType = FieldType.EmailAddress;
                     break;
                 case 53:
-                    fieldType = FieldType.ListReference;
+                    fieldType = FieldType.Address;
                     break;
                 case 58:
-                    fieldType = FieldType.Industry;
+                    fieldType = FieldType.PhoneNumber;
                     break;
             }
-            bool mayChange = (fieldType != FieldType.Unspecified);
+            bool mayChange = (fieldType != FieldType.Invalid);
             if (mayChange)
             {
                 // Fields are read for the related type, not the listed object type.

@@ -20,7 +20,7 @@ namespace SolvoTro
             return;
         }
 
-        public MesaApi.TabularViewType ViewType
+        public MesaUtilities.TabularViewType ViewType
         {
             get { return (_tabularView.ViewType); }
         }

@@ -5,7 +5,7 @@ namespace SolvoTro
 {
     class DeleteLogPageRetriever : VirtualGridPageRetriever
     {
-        public DeleteLogPageRetriever(IVirtualGridView view, MesaApi mesaApi, Guid resultsID, int count) : base(view, mesaApi, resultsID, count)
+        public DeleteLogPageRetriever(IVirtualGridView view, Mesa.MesaApi mesaApi, Guid resultsID, int count) : base(view, mesaApi, resultsID, count)
         {}
         protected override void GetDataPage()
         {

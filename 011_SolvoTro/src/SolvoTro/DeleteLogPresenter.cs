@@ -31,9 +31,9 @@ namespace SolvoTro
         {
             base.CreateRecordset();
             List<Mesa.AuditLogSortCriteria> sortCriteria = GetSortCriteria<Mesa.AuditLogSortCriteria>();
-            // _count is passed by ref and filled by the query. It and _resultsID are then given to
+            // _count is an out value filled by the query. It and _resultsID are then given to
             // the recordset for paging.
-            _resultsID = _mesaApi.AuditLogFilterDeleteLog(_filter.User, -1, _filter.StartDate, _filter.EndDate, sortCriteria, ref _count);
+            _resultsID = _mesaApi.AuditLogFilterDeleteLog(_filter.User, -1, _filter.StartDate, _filter.EndDate, sortCriteria, out _count);
 
             _recordset = new DeleteLogRecordset(_view, _mesaApi, _resultsID, _count);
             _recordset.Initialize();

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing;
-using Mesa.Views;
-using Mesa.MesaApi;
 
 namespace SolvoTro
 {

@@ -15,11 +15,11 @@ namespace SolvoTro
             _dupsWorkbench = dupsWorkbench;
         }
 
-        public Mesa.MesaApi.TabularViewType ViewType
+        public MesaUtilities.TabularViewType ViewType
         {
             get
             {
-                return Mesa.MesaApi.TabularViewType.DuplicatesWorkbenchView;
+                return MesaUtilities.TabularViewType.DuplicatesWorkbench;
             }
         }
 

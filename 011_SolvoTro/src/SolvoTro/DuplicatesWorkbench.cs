@@ -228,14 +228,14 @@ namespace SolvoTro
             Guid newItem = Guid.Empty;
             // Ungroup passes the import ID, while grouping passes Guid.Empty. The affected-row
             // count and new item returned through ref are ignored.
-            this._mesaApiUi.DuplicatesAction(this._resultsetID, MesaApi.DuplicatesActionID.Ungroup, this._selectedItems, this._importID, ref affectedRows, ref newItem);
+            this._mesaApiUi.DuplicatesAction(this._resultsetID, Mesa.MesaApi.DuplicatesActionID.Ungroup, this._selectedItems, this._importID, out affectedRows, out newItem);
         }
 
         private void PerformGrouping(object sender, DoWorkEventArgs e)
         {
             int affectedRows = 0;
             Guid newItem = Guid.Empty;
-            this._mesaApiUi.DuplicatesAction(this._resultsetID, MesaApi.DuplicatesActionID.Group, this._selectedItems, Guid.Empty, ref affectedRows, ref newItem);
+            this._mesaApiUi.DuplicatesAction(this._resultsetID, Mesa.MesaApi.DuplicatesActionID.Group, this._selectedItems, Guid.Empty, out affectedRows, out newItem);
         }
 
         #endregion
@@ -262,7 +262,7 @@ namespace SolvoTro
                     // The new result set ID comes back through the ref into _resultsetID on the
                     // worker thread. OnDuplicateCheckingCompleted copies it into the settings and
                     // the grid on the UI thread.
-                    string errorText = _mesaApiUi.DuplicatesFind(_importID, fieldArgs, ref _resultsetID);
+                    string errorText = _mesaApiUi.DuplicatesFind(_importID, fieldArgs, out _resultsetID);
                     if (!string.IsNullOrEmpty(errorText))
                     {
                         // BackgroundWorker catches this and passes it to RunWorkerCompleted as
@@ -332,7 +332,7 @@ namespace SolvoTro
                             itemName = MesaUtilsBase.ParseString(dataRow["name"]);
                         }
                         itemGuid = MesaUtilsBase.ParseGuid(dataRow["objectid"]);
-                        items.Add(itemGuid, itemObjType, string.Empty);
+                        items.Add(itemGuid, itemObjType, itemName, 0);
                     }
                     dataRow = iter.GetNext();
                 } while (dataRow != null);
@@ -427,7 +427,7 @@ namespace SolvoTro
             Guid dummy = Guid.Empty;
             // The merged item takes the place of the old IDs in the result set. A hard refresh
             // then reloads the grid to show it.
-            _mesaApiUi.DuplicatesAction(_resultsetID, MesaApi.DuplicatesActionID.ReplaceWithMerged, itemList, newItem, ref affectedRows, ref dummy);
+            _mesaApiUi.DuplicatesAction(_resultsetID, Mesa.MesaApi.DuplicatesActionID.ReplaceWithMerged, itemList, newItem, out affectedRows, out dummy);
             _tabularViewBase.HardRefresh();
         }
         public void MergeSelectedItems()

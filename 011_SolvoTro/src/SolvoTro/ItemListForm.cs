@@ -59,7 +59,7 @@ namespace SolvoTro
 		private int _totalPages;
 		private UltraToolbarsManager _toolbarsManager;
 		private MesaObjectActionEventHandler _actionEventHandler;
-		private Mesa.MesaApi.TabularViewType _viewType;
+		private MesaUtilities.TabularViewType _viewType;
 		private Mesa.MesaApi.TabularViewSize _viewSize;
 		private bool _searchSection;
 		private bool _historySection;
@@ -83,7 +83,7 @@ namespace SolvoTro
 
 		#region Constructor
 
-		public ItemListForm(Mesa.MesaApi.TabularViewType viewType, Mesa.MesaApi.TabularViewSize viewSize, Mesa.MesaApiUi mesaApiUi, UltraToolbarsManager toolbarsManager, MesaObjectActionEventHandler mesaObjectAction)
+		public ItemListForm(MesaUtilities.TabularViewType viewType, Mesa.MesaApi.TabularViewSize viewSize, Mesa.MesaApiUi mesaApiUi, UltraToolbarsManager toolbarsManager, MesaObjectActionEventHandler mesaObjectAction)
 		{
 			this.InitializeComponent();
 			_mesaApiUi = mesaApiUi;
@@ -98,7 +98,7 @@ namespace SolvoTro
 		public ItemListForm(Mesa.MesaApiUi mesaApiUi, int objectType, Mesa.MesaApi.TabularViewSize viewSize, TabularViewInfo tabularViewInfo, Dictionary<string, TabularViewColumnDetail> columnDetail, Form mainForm, UltraToolbarsManager toolbarsManager, MesaObjectActionEventHandler mesaObjectAction,  Position initialPosition)
 		{
 			this.InitializeComponent();
-			this._viewType = (Mesa.MesaApi.TabularViewType)Enum.ToObject(typeof(Mesa.MesaApi.TabularViewType), tabularViewInfo.ViewType);
+			this._viewType = (MesaUtilities.TabularViewType)Enum.ToObject(typeof(MesaUtilities.TabularViewType), tabularViewInfo.ViewType);
 			this._viewSize = viewSize;
 			this._mesaApiUi = mesaApiUi;
 			_objectType = objectType;
@@ -136,7 +136,7 @@ namespace SolvoTro
 				// A placeholder type counts as a placeholder only until its view exists. Any other
 				// type counts as one while its view has no resultset. With no view and a
 				// non-placeholder type this returns false.
-				if (this._viewType == Mesa.MesaApi.TabularViewType.PlaceHolder)
+				if (this._viewType == MesaUtilities.TabularViewType.CustomView)
 				{
 					return (this._tabularView == null);
 				}
@@ -199,7 +199,7 @@ namespace SolvoTro
 		}
 		
 
-		public Mesa.MesaApi.TabularViewType ViewType
+		public MesaUtilities.TabularViewType ViewType
 		{
 			get 
 			{
@@ -382,7 +382,7 @@ namespace SolvoTro
 		{
 			try
 			{
-				this._tabularView = new TabularView( this._mesaApiUi, (Mesa.MesaApi.TabularViewType)tabularViewInfo.ViewType , _objectType, null,
+				this._tabularView = new TabularView( this._mesaApiUi, (MesaUtilities.TabularViewType)tabularViewInfo.ViewType , _objectType, null,
 					string.Empty, toolbarsManager, _actionEventHandler);
 				if (_historySection)
 				{
@@ -426,14 +426,14 @@ namespace SolvoTro
 			}
 		}
 
-		public void CreateTabularView( Mesa.MesaApi.TabularViewType tabularViewType, int objectType, Form mainForm, UltraToolbarsManager toolbarsManager)
+		public void CreateTabularView( MesaUtilities.TabularViewType tabularViewType, int objectType, Form mainForm, UltraToolbarsManager toolbarsManager)
 		{
 			_objectType = objectType;
 			_mainForm = mainForm;
 			Dictionary<string, TabularViewColumnDetail> colDetail = new Dictionary<string, TabularViewColumnDetail>();
 			List<ReportField> availFields = new List<ReportField>();
 			TabularViewInfo tabularViewInfo;
-			TabularViewInfo.ReadTabularViewInfo(_mesaApiUi, objectType, Mesa.MesaApi.TabularViewType.Search, this.ViewSize, out tabularViewInfo, availFields);
+			TabularViewInfo.ReadTabularViewInfo(_mesaApiUi, objectType, MesaUtilities.TabularViewType.ItemExplorer, this.ViewSize, out tabularViewInfo, availFields);
 			// Without view info the current view is left in place.
 			if (tabularViewInfo == null)
 			{
@@ -559,14 +559,14 @@ namespace SolvoTro
 					return;
 				}
 
-				bool hasSecurityEditRights = _mesaApiUi.HasSecurityRights(UserPermissions.Edit);
+				bool hasSecurityEditRights = _mesaApiUi.HasSecurityRights(UserPermissions.Export);
 				this.toolStripLabelRowCount.Visible = true;
 				this.tbsFontIncrease.Visible = true;
 				this.tbsFontDecrease.Visible = true;
 
 				switch (this._tabularView.TabularViewType)
 				{
-					case Mesa.MesaApi.TabularViewType.Search:
+					case MesaUtilities.TabularViewType.ItemExplorer:
 						if (this._searchSection)
 						{
 							// The plain search button shows until conditions exist. After that,
@@ -585,7 +585,7 @@ namespace SolvoTro
 						this.tsbRefresh.Visible = true;
 						this.tsbCustomizeCols.Visible = true;
 						break;
-					case Mesa.MesaApi.TabularViewType.PlaceHolder:
+					case MesaUtilities.TabularViewType.CustomView:
 						this.tsbSaveAs.Visible = true;
 						this.tsbDelete.Visible = true;
 						this.tsbRefresh.Visible = true;
@@ -859,11 +859,11 @@ namespace SolvoTro
 
 					//This is needed else the search thread will get the same conditions as the last search and not bring in the latest objects that have been added in the database
 					List<Condition> backConditions = new List<Condition>();
-					// A copy is passed because DoSearch clears _conditions for ResultActions.New
+					// A copy is passed because DoSearch clears _conditions for ResultActions.Replace
 					// before appending the given list. Passing _conditions itself would empty it
 					// and rerun the search with no conditions.
 					this.CopyConditions(backConditions, this._conditions);
-					this.DoSearch(this._objectType, backConditions, ResultActions.New);
+					this.DoSearch(this._objectType, backConditions, ResultActions.Replace);
 				}
 				else
 				{
@@ -956,7 +956,7 @@ namespace SolvoTro
 					// The rebuilt view keeps the size last set on the old one.
 					this._viewSize = this._tabularView.ViewSize;
 				}
-				this.CreateTabularView(Mesa.MesaApi.TabularViewType.Search, objectType, this._mainForm, this._toolbarsManager);
+				this.CreateTabularView(MesaUtilities.TabularViewType.ItemExplorer, objectType, this._mainForm, this._toolbarsManager);
 
 				if (this._backConditions != null && this._backConditions.Count > 0)
 				{
@@ -970,7 +970,7 @@ namespace SolvoTro
 				this._tabularView.ShowLoadingIndicator(true);
 				// A new search drops every earlier condition, and searchConditions is then
 				// appended unchanged.
-				if (refinement == ResultActions.New)
+				if (refinement == ResultActions.Replace)
 				{
 					this._conditions.Clear();
 				}
@@ -988,7 +988,7 @@ namespace SolvoTro
 					{
 						// Only the first condition carries NarrowResults. It is true for Refine
 						// and false for any other action that is not New.
-						searchConditions[0].NarrowResults = (refinement == ResultActions.Refine ? true : false);
+						searchConditions[0].NarrowResults = (refinement == ResultActions.Narrow ? true : false);
 					}
 				}
 

@@ -456,7 +456,7 @@ namespace SolvoTro
       {
         parentName = parent.Name;
         // Attribute names are parsed before being shown in the prompt.
-        if (parent.Type == (int)ObjectType.Attribute)
+        if (parent.Type == (int)MesaUtilities.ObjectType.Attribute)
         {
           parentName = MesaUtilsBase.ParseName(parent.Name, false);
         }
@@ -671,7 +671,7 @@ namespace SolvoTro
       if (_view != null && _value != null)
       {
         // Attachments open through their own path; every other type opens as an object.
-        if (_value.Type == (int)ObjectType.Attachment)
+        if (_value.Type == (int)MesaUtilities.ObjectType.Attachment)
         {
           _view.OpenAttachment(_value.GuidId);
         }

@@ -23,14 +23,14 @@ namespace SolvoTro
             bool selectedRow = Row.Selected && Tree.SelectedRows.Count == 1;
 
             // if celll selection is enabled, ensure that the cell is selected
-            if (Tree.SelectionMode == SelectionMode.Cell && Column.Selectable)
+            if (Tree.SelectionMode == Infralution.Controls.VirtualTree.SelectionMode.Cell && Column.Selectable)
                 selectedRow &= (Tree.SelectedColumn == Column);
 
             // let the row widget handle it now
             RowWidget.OnLeftMouseDown(e, Tree.EnableDragSelect);
 
             // update the selected column 
-            if (Tree.SelectionMode == SelectionMode.Cell)
+            if (Tree.SelectionMode == Infralution.Controls.VirtualTree.SelectionMode.Cell)
                 Tree.SelectedColumn = Selectable ? Column : null;
         } // OnLeftMouseDown
     } // NameCellWidget

@@ -18,7 +18,7 @@ namespace SolvoTro
             return;
         }
 
-        public MesaApi.TabularViewType ViewType
+        public MesaUtilities.TabularViewType ViewType
         {
             get { return (_tabularView.ViewType); }
         }

@@ -33,7 +33,7 @@ namespace SolvoTro
             _objectColor = plugin.Color1;
 
             _presenter.Initialize(mesaApiUi, objectID, itemType);
-            orgChartCtrl.Image = _mesaApiUi.ImageManager.GetImage(_objectType,MesaUtilities.ImageSize.Large);
+            orgChartCtrl.Image = _mesaApiUi.ImageManager.GetImage(_objectType,MesaUtilities.ImageSize.ThirtyTwo);
             orgChartCtrl.ObjectColor = _objectColor;
             orgChartCtrl.CurObjectID = _objectID;
 

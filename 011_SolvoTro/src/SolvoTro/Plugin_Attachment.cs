@@ -164,7 +164,7 @@ namespace SolvoTro
             this.propModifiedDate.Border = true;
             this.propModifiedDate.Location = new System.Drawing.Point(582, 10);
             this.propModifiedDate.Name = "propModifiedDate";
-            this.propModifiedDate.PropertyField = MesaUtilities.ObjectField.MODIFY_DATE;
+            this.propModifiedDate.PropertyField = MesaUtilities.ObjectField.Modified;
             this.propModifiedDate.Size = new System.Drawing.Size(88, 21);
             this.propModifiedDate.TabIndex = 5;
             this.propModifiedDate.TabStop = false;
@@ -176,7 +176,7 @@ namespace SolvoTro
             this.propCreateDate.Border = true;
             this.propCreateDate.Location = new System.Drawing.Point(392, 10);
             this.propCreateDate.Name = "propCreateDate";
-            this.propCreateDate.PropertyField = MesaUtilities.ObjectField.CREATE_DATE;
+            this.propCreateDate.PropertyField = MesaUtilities.ObjectField.Created;
             this.propCreateDate.Size = new System.Drawing.Size(88, 21);
             this.propCreateDate.TabIndex = 3;
             this.propCreateDate.TabStop = false;
@@ -188,7 +188,7 @@ namespace SolvoTro
             this.propOwner.Border = true;
             this.propOwner.Location = new System.Drawing.Point(151, 10);
             this.propOwner.Name = "propOwner";
-            this.propOwner.PropertyField = MesaUtilities.ObjectField.OWNER;
+            this.propOwner.PropertyField = MesaUtilities.ObjectField.Owner;
             this.propOwner.Size = new System.Drawing.Size(139, 21);
             this.propOwner.TabIndex = 1;
             this.propOwner.TabStop = false;

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using MesaApiUi;
 
 namespace SolvoTro
 {
@@ -563,7 +562,7 @@ namespace SolvoTro
                 int type = MesaUtilities.MesaUtilsBase.ParseInteger(e.Row.Cells["ObjectType"].Value, 0);
                 if (type > 0)
                 {
-                    e.Row.RowSelectorAppearance.Image = MesaApiUi.ImageManager.GetImage(type, MesaUtilities.ImageSize.Small);
+                    e.Row.RowSelectorAppearance.Image = MesaApiUi.ImageManager.GetImage(type, MesaUtilities.ImageSize.Sixteen);
                 }
             }
         }

@@ -10,6 +10,11 @@ namespace SolvoTro
 		private Mesa.ChartView torlaroChart = null;
 		private Mesa.ChartPageHelper _processor;
 
+		public Plugin_Chart()
+		{
+			InitializeComponent();
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			base.Dispose( disposing );
@@ -18,6 +23,9 @@ namespace SolvoTro
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
+			this.torlaroChart = new Mesa.ChartView();
+			this.torlaroChart.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.Controls.Add(this.torlaroChart);
 			this.SuspendLayout();
 			// 
 			// Plugin_Chart

@@ -72,7 +72,7 @@ namespace SolvoTro
             // 
             // txtDesc
             // 
-            this.txtDesc.ControlType = MesaUtilities.FieldType.Paragraph;
+            this.txtDesc.ControlType = MesaUtilities.FieldType.Memo;
             this.txtDesc.Enabled = false;
             this.txtDesc.Location = new System.Drawing.Point(121, 91);
             this.txtDesc.Name = "txtDesc";

@@ -86,7 +86,7 @@ namespace SolvoTro
             // 
             // ultraTxtDataLense
             // 
-            this.ultraTxtDataLense.ControlType = MesaUtilities.FieldType.Paragraph;
+            this.ultraTxtDataLense.ControlType = MesaUtilities.FieldType.Memo;
             this.ultraTxtDataLense.Enabled = false;
             this.ultraTxtDataLense.Location = new System.Drawing.Point(131, 171);
             this.ultraTxtDataLense.Name = "ultraTxtDataLense";
@@ -95,7 +95,7 @@ namespace SolvoTro
             // 
             // ultraTxtDesc
             // 
-            this.ultraTxtDesc.ControlType = MesaUtilities.FieldType.Paragraph;
+            this.ultraTxtDesc.ControlType = MesaUtilities.FieldType.Memo;
             this.ultraTxtDesc.Enabled = false;
             this.ultraTxtDesc.Location = new System.Drawing.Point(131, 75);
             this.ultraTxtDesc.Name = "ultraTxtDesc";

@@ -162,7 +162,7 @@ namespace SolvoTro
             // 
             // ultraTxtDesc
             // 
-            this.ultraTxtDesc.ControlType = MesaUtilities.FieldType.TextBoxML;
+            this.ultraTxtDesc.ControlType = MesaUtilities.FieldType.Memo;
             this.ultraTxtDesc.Location = new System.Drawing.Point(121, 143);
             this.ultraTxtDesc.Name = "ultraTxtDesc";
             this.ultraTxtDesc.Size = new System.Drawing.Size(300, 90);
@@ -175,7 +175,7 @@ namespace SolvoTro
             this.propModifiedDate.ItemType = 4;
             this.propModifiedDate.Location = new System.Drawing.Point(525, 10);
             this.propModifiedDate.Name = "propModifiedDate";
-            this.propModifiedDate.PropertyField = MesaUtilities.ObjectField.ModifiedDate;
+            this.propModifiedDate.PropertyField = MesaUtilities.ObjectField.Modified;
             this.propModifiedDate.Size = new System.Drawing.Size(96, 21);
             this.propModifiedDate.TabIndex = 5;
             this.propModifiedDate.View = null;
@@ -187,7 +187,7 @@ namespace SolvoTro
             this.propCreateDate.ItemType = 3;
             this.propCreateDate.Location = new System.Drawing.Point(333, 10);
             this.propCreateDate.Name = "propCreateDate";
-            this.propCreateDate.PropertyField = MesaUtilities.ObjectField.CreateDate;
+            this.propCreateDate.PropertyField = MesaUtilities.ObjectField.Created;
             this.propCreateDate.Size = new System.Drawing.Size(88, 21);
             this.propCreateDate.TabIndex = 3;
             this.propCreateDate.View = null;

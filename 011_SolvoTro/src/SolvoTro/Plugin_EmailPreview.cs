@@ -347,7 +347,7 @@ namespace SolvoTro
             // txtEMailDate
             // 
             this.txtEMailDate.ControlType = MesaUtilities.FieldType.Date;
-            this.txtEMailDate.DateFormat = Mesa.CBDateFormatValue.DateTimeWSec;
+            this.txtEMailDate.DateFormat = Mesa.CBDateFormatValue.FullDateTime;
             this.txtEMailDate.Enabled = false;
             this.txtEMailDate.Location = new System.Drawing.Point(474, 46);
             this.txtEMailDate.Name = "txtEMailDate";
@@ -730,8 +730,8 @@ namespace SolvoTro
             if (_emailInformation != null)
             {
                 txtEMailTo.Text = _emailInformation.Recipients.GetRecipientString(RecipientType.To);
-                txtEMailCc.Text = _emailInformation.Recipients.GetRecipientString(RecipientType.CC);
-                txtEMailBcc.Text = _emailInformation.Recipients.GetRecipientString(RecipientType.BCC);
+                txtEMailCc.Text = _emailInformation.Recipients.GetRecipientString(RecipientType.Cc);
+                txtEMailBcc.Text = _emailInformation.Recipients.GetRecipientString(RecipientType.Bcc);
             }
         }
         #endregion 

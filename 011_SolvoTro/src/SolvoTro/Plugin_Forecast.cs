@@ -246,9 +246,9 @@ namespace SolvoTro
 
 			// Object type 6 matches WatchingObjectType and the type passed to the edit-rights
 			// check.
-			iconIndex = this.MesaApiUi.ImageManager.GetImage(6, ImageSize.Size16);
+			iconIndex = this.MesaApiUi.ImageManager.GetImage(6, ImageSize.Sixteen);
 
-			ultraGridForecast.ImageList = this.MesaApiUi.ImageManager.GetImageList(ImageSize.Size16);
+			ultraGridForecast.ImageList = this.MesaApiUi.ImageManager.GetImageList(ImageSize.Sixteen);
 			
 			_lblDealCount = new Label();
 			_lblDealCount.Location = new Point(5,0);
@@ -301,7 +301,7 @@ namespace SolvoTro
 				string sLocation = string.Empty;
 				// The setting is keyed by the designed object type, so every view built for the
 				// same object type shares one stored splitter position.
-				if (this.MesaApiUi.RegistryGetKeyValue("Plugin_Forecast_SplitterLocation", this.DesignedForObjectType.ToString(), out sLocation))
+				if (this.MesaApiUi.RegistryGetKeyValue("Plugin_Forecast_SplitterLocation", this.DesignedForObjectType.ToString(), ref sLocation))
 					iSplitterPosition = MesaUtilsBase.ParseInteger(sLocation, -1);
 			}
 
@@ -530,7 +530,7 @@ namespace SolvoTro
                 bool bParsed = false;
                 // The row tag caches the edit right; until a value is stored there, parsing fails
                 // and the presenter is asked once, and the answer is written back to the tag.
-                bool bAuthorized = MesaUtilsBase.ParseBoolean(e.Cell.Row.Tag, out bParsed);
+                bool bAuthorized = MesaUtilsBase.ParseBoolean(e.Cell.Row.Tag, ref bParsed);
                 if (!bParsed)
                 {
                     Guid g = MesaUtilsBase.ParseGuid(e.Cell.Row.Cells["objectid"].Value);

@@ -5,9 +5,7 @@ namespace SolvoTro
     using Infragistics.Win.Misc;
     using System.Windows.Forms;
     using System.Drawing;
-    using MesaAPI;
-    using MesaSystem;
-    using MesaUtilitiesBase;
+    using MesaApi;
     using Mesa;
 
     /// <summary>

@@ -106,7 +106,7 @@ namespace SolvoTro
             // 
             // txtDesc
             // 
-            this.txtDesc.ControlType = MesaUtilities.FieldType.TextBoxML;
+            this.txtDesc.ControlType = MesaUtilities.FieldType.Memo;
             this.txtDesc.Enabled = false;
             this.txtDesc.Location = new System.Drawing.Point(121, 91);
             this.txtDesc.Name = "txtDesc";
@@ -178,7 +178,7 @@ namespace SolvoTro
             this.propModifiedDate.ItemType = 4;
             this.propModifiedDate.Location = new System.Drawing.Point(453, 64);
             this.propModifiedDate.Name = "propModifiedDate";
-            this.propModifiedDate.PropertyField = MesaUtilities.ObjectField.ModifiedDate;
+            this.propModifiedDate.PropertyField = MesaUtilities.ObjectField.Modified;
             this.propModifiedDate.Size = new System.Drawing.Size(178, 21);
             this.propModifiedDate.TabIndex = 9;
             this.propModifiedDate.TabStop = false;
@@ -191,7 +191,7 @@ namespace SolvoTro
             this.propCreateDate.ItemType = 3;
             this.propCreateDate.Location = new System.Drawing.Point(453, 37);
             this.propCreateDate.Name = "propCreateDate";
-            this.propCreateDate.PropertyField = MesaUtilities.ObjectField.CreateDate;
+            this.propCreateDate.PropertyField = MesaUtilities.ObjectField.Created;
             this.propCreateDate.Size = new System.Drawing.Size(178, 21);
             this.propCreateDate.TabIndex = 7;
             this.propCreateDate.TabStop = false;

@@ -51,7 +51,7 @@ namespace SolvoTro
             // mesaLabel1
             // 
             this.mesaLabel1.Anchor = ((System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right));
-            this.mesaLabel1.ItemType = (int)MesaUtilities.ObjectField.WebPhoneExtension;
+            this.mesaLabel1.ItemType = MesaUtilities.PhoneFields.Extension;
             this.mesaLabel1.Location = new System.Drawing.Point(222, 0);
             this.mesaLabel1.Name = "mesaLabel1";
             this.mesaLabel1.Size = new System.Drawing.Size(25, 21);
@@ -78,7 +78,7 @@ namespace SolvoTro
             // 
             // ultraLblClass
             // 
-            this.ultraLblClass.ItemType = (int)MesaUtilities.ObjectField.Number;
+            this.ultraLblClass.ItemType = MesaUtilities.PhoneFields.FormattedNumber;
             this.ultraLblClass.Location = new System.Drawing.Point(0, 0);
             this.ultraLblClass.Name = "ultraLblClass";
             this.ultraLblClass.Size = new System.Drawing.Size(90, 21);

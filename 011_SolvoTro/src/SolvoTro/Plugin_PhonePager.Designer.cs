@@ -222,7 +222,7 @@ namespace SolvoTro
             this.propModifiedDate.Border = true;
             this.propModifiedDate.Location = new System.Drawing.Point(521, 10);
             this.propModifiedDate.Name = "propModifiedDate";
-            this.propModifiedDate.PropertyField = MesaUtilities.ObjectField.modifyDate;
+            this.propModifiedDate.PropertyField = MesaUtilities.ObjectField.Modified;
             this.propModifiedDate.Size = new System.Drawing.Size(96, 21);
             this.propModifiedDate.TabIndex = 5;
             this.propModifiedDate.TabStop = false;
@@ -234,7 +234,7 @@ namespace SolvoTro
             this.propCreateDate.Border = true;
             this.propCreateDate.Location = new System.Drawing.Point(331, 10);
             this.propCreateDate.Name = "propCreateDate";
-            this.propCreateDate.PropertyField = MesaUtilities.ObjectField.createDate;
+            this.propCreateDate.PropertyField = MesaUtilities.ObjectField.Created;
             this.propCreateDate.Size = new System.Drawing.Size(88, 21);
             this.propCreateDate.TabIndex = 3;
             this.propCreateDate.TabStop = false;
@@ -246,7 +246,7 @@ namespace SolvoTro
             this.propOwner.Border = true;
             this.propOwner.Location = new System.Drawing.Point(121, 10);
             this.propOwner.Name = "propOwner";
-            this.propOwner.PropertyField = MesaUtilities.ObjectField.userOfRecord;
+            this.propOwner.PropertyField = MesaUtilities.ObjectField.Owner;
             this.propOwner.Size = new System.Drawing.Size(108, 21);
             this.propOwner.TabIndex = 1;
             this.propOwner.TabStop = false;

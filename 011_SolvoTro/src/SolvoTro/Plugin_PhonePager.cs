@@ -50,7 +50,7 @@ namespace SolvoTro
                 var maskForm = new MaskEditForm();
                 maskForm.SetApi(this.MesaApiUi);
                 // An empty stored country leaves the dialog's own default selection in place.
-                var country = MesaUtilsBase.ParseString(Controller.GetValue((int)ObjectField.CountryCode));
+                var country = MesaUtilsBase.ParseString(Controller.GetValue(PhoneFields.CountryCode));
                 if (!string.IsNullOrEmpty(country))
                 {
                     maskForm.SelectedCountry = country;
@@ -60,8 +60,8 @@ namespace SolvoTro
                 if (maskForm.ShowDialog(this) == DialogResult.OK)
                 {
                     // Both values go to the controller before LoadControls refreshes the fields.
-                    Controller.SetValue((int)ObjectField.Number, maskForm.PhoneNumber);
-                    Controller.SetValue((int)ObjectField.CountryCode, maskForm.SelectedCountry);
+                    Controller.SetValue(PhoneFields.FormattedNumber, maskForm.PhoneNumber);
+                    Controller.SetValue(PhoneFields.CountryCode, maskForm.SelectedCountry);
                     txtNumber.InputMask = string.Empty;
                     LoadControls();
                 }

@@ -118,7 +118,7 @@ namespace SolvoTro
             this.ultraMaskPotentialRevenue.Enabled = false;
             this.ultraMaskPotentialRevenue.Location = new System.Drawing.Point(141, 91);
             this.ultraMaskPotentialRevenue.Name = "ultraMaskPotentialRevenue";
-            this.ultraMaskPotentialRevenue.NumberFormat = Mesa.CBNumberControl.NumericFormat.RealNumber;
+            this.ultraMaskPotentialRevenue.NumberFormat = Mesa.CBNumberControl.NumericFormat.Number;
             this.ultraMaskPotentialRevenue.Size = new System.Drawing.Size(200, 21);
             this.ultraMaskPotentialRevenue.TabIndex = 7;
             // 
@@ -135,7 +135,7 @@ namespace SolvoTro
             this.ultraMaskExpectedRevenue.Enabled = false;
             this.ultraMaskExpectedRevenue.Location = new System.Drawing.Point(141, 118);
             this.ultraMaskExpectedRevenue.Name = "ultraMaskExpectedRevenue";
-            this.ultraMaskExpectedRevenue.NumberFormat = Mesa.CBNumberControl.NumericFormat.RealNumber;
+            this.ultraMaskExpectedRevenue.NumberFormat = Mesa.CBNumberControl.NumericFormat.Number;
             this.ultraMaskExpectedRevenue.Size = new System.Drawing.Size(200, 21);
             this.ultraMaskExpectedRevenue.TabIndex = 9;
             // 

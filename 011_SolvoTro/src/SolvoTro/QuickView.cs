@@ -197,7 +197,7 @@ namespace SolvoTro {
         /// </summary>
         private void BuildTableLayout() {
             if (_mesaApiUi == null) { return; }
-            DataSet fields = _mesaApiUi.QuickViewGetFields(_objectType, QuickFormType.Secondary);
+            DataSet fields = _mesaApiUi.QuickViewGetFields(_objectType, QuickFormType.QuickView);
             if (fields == null) { return; }
             if (fields.Tables.Count != 1) { return; }
             this.tableCtrl.CellPadding = 0;
@@ -279,7 +279,7 @@ namespace SolvoTro {
         /// </summary>
         private void OnChooseFields(object sender, EventArgs e) {
             _disableAutoClose = true;
-            using (QuickColumns qc = new QuickColumns(_mesaApiUi, _objectType, QuickFormType.Secondary)) {
+            using (QuickColumns qc = new QuickColumns(_mesaApiUi, _objectType, QuickFormType.QuickView)) {
                 if (qc.ShowDialog() == DialogResult.OK) {
                     ReloadTableLayout();
                 }

@@ -10,7 +10,7 @@ namespace SolvoTro
     /// field" tip, and switches to the validation image with Text as the tip once the field is
     /// found empty.
     /// </summary>
-    public class RequiredFieldValidator : System.Windows.Forms.UserControl, IFieldValidator
+    public class RequiredFieldValidator : System.Windows.Forms.UserControl, Mesa.IFieldValidator
     {
         #region .: Private Vars :.
         private Mesa.CBControlBase _controlToValidate = null;

@@ -66,15 +66,15 @@ namespace SolvoTro {
         /// </summary>
         public string SortBy {
             get {
-                GartaTec.ReportField field = cbxColumn.SelectedItem as GartaTec.ReportField;
-                if (field == null) {
+                GartaTec.ReportField @field = cbxColumn.SelectedItem as GartaTec.ReportField;
+                if (@field == null) {
                     return string.Empty;
                 }
                 else if (_objectType == 2) {
-                    return field.ActivityColumnName;
+                    return @field.ActivityColumnName;
                 }
 
-                return field.ToReportingArgs();
+                return @field.ToReportingArgs();
             }
         }
 

@@ -52,7 +52,7 @@ namespace SolvoTro
         public event TabularVirtualTree.ProcessItemEventHandler ProcessItem = null;
 		public event ProgressChangedEventHandler ExportProgressChanged = null;
 
-		public TabularView(MesaApiUi mesaApiUi, MesaApi.TabularViewType viewType, int objectType, NameGuidType relatedTo, string excludeObjects,
+		public TabularView(MesaApiUi mesaApiUi, MesaUtilities.TabularViewType viewType, int objectType, NameGuidType relatedTo, string excludeObjects,
             UltraToolbarsManager toolbarsManager, MesaObjectActionEventHandler mesaObjectAction)
 		{
 			_mesaApiUi = mesaApiUi;
@@ -127,7 +127,7 @@ namespace SolvoTro
 			tabularViewBase.ToolbarManager = toolbarsManager;
 
 			// Only Normal views and activity lists get the related-items context menu.
-			if (viewType == MesaApi.TabularViewType.Normal ||
+			if (viewType == MesaUtilities.TabularViewType.RelatedTab ||
 				_objectType == ActivityDefinition.ObjClass)
 			{
 				CreateRelatedTabContextMenu();
@@ -157,13 +157,13 @@ namespace SolvoTro
 			tabularViewBase.ScheduleHardRefresh();
 		}
 
-		public MesaApi.TabularViewSize ViewSize
+		public Mesa.MesaApi.TabularViewSize ViewSize
 		{
 			get { return tabularViewBase.ViewSize; }
 			set { tabularViewBase.ViewSize = value; }
 		}
 
-		public MesaApi.TabularViewType ViewType
+		public MesaUtilities.TabularViewType ViewType
 		{
 			get { return tabularViewBase.ViewType; }
 			set { tabularViewBase.ViewType = value; }
@@ -370,7 +370,7 @@ namespace SolvoTro
 			this.tabularViewBase.ChooseColumns();
 		}
 
-		public MesaApi.TabularViewType TabularViewType
+		public MesaUtilities.TabularViewType TabularViewType
 		{
 			get{ return tabularViewBase.ViewType;}
 		}
@@ -556,7 +556,7 @@ namespace SolvoTro
 					DataRow tvRow = dsQ.Tables[0].Rows[0];
 					// The show-from-linked setting is read only for the Normal view type. Other
 					// view types keep whatever ShowFromLinked was set to.
-					if (tabularViewBase.ViewType == MesaApi.TabularViewType.Normal)
+					if (tabularViewBase.ViewType == MesaUtilities.TabularViewType.RelatedTab)
 					{
 						_showFromLinked = MesaUtilsBase.ParseBoolean(tvRow["showfromlinked"],false);
 						if (_showFromLinked)

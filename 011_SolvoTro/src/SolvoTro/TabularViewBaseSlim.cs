@@ -28,10 +28,10 @@ namespace SolvoTro
 	{
 		// the actual grid control which displays the data
 		TabularVirtualTree _tabularVirtualTree = null;
-		MesaApiUi _mesaApiUi = null;
+		protected MesaApiUi _mesaApiUi = null;
 
 		// type of data we are looking at
-		int _objectType;
+		protected int _objectType;
 
 		// result set ID, all data viewed through this control pertains to the same result set
 		Guid _resultsetID;
@@ -45,15 +45,15 @@ namespace SolvoTro
 		bool _enableSort = true;
 
 		// Type of view, grid, calendar, spin
-		MesaApi.TabularViewType _viewType = MesaApi.TabularViewType.DupSearch;
+		MesaUtilities.TabularViewType _viewType = MesaUtilities.TabularViewType.DuplicatesWorkbench;
 		// Size of view, large, condensed
-		MesaApi.TabularViewSize _viewSize = MesaApi.TabularViewSize.Large;
+		Mesa.MesaApi.TabularViewSize _viewSize = Mesa.MesaApi.TabularViewSize.Large;
 		// Specifies if the CTRL +A selects all rows
 		bool _enableSelectAll = true;
 		// Specifies whether or not to show check boxes
 		bool _checkBoxes = false;
 		// Information about the view type
-		TabularViewInfo _tabularViewInfo = new TabularViewInfo();
+		protected TabularViewInfo _tabularViewInfo = new TabularViewInfo();
 		private bool _allowMultiSelect = true;
 		private bool _showScrollHint = false;
 
@@ -232,9 +232,9 @@ namespace SolvoTro
 		/// <summary>
 		///  Gets/Sets the way the Tabular Data will be viewed
 		/// </summary>
-		[DefaultValue(MesaApi.TabularViewType.DupSearch)]
+		[DefaultValue(MesaUtilities.TabularViewType.DuplicatesWorkbench)]
 		[Description("Specifies the type of view we are working with")]
-		public MesaApi.TabularViewType ViewType
+		public MesaUtilities.TabularViewType ViewType
 		{
 			get { return _viewType; }
 			set { _viewType = value; }
@@ -243,9 +243,9 @@ namespace SolvoTro
 		/// <summary>
 		/// Gets/Sets the size in which the data will be viewed
 		/// </summary>
-		[DefaultValue(MesaApi.TabularViewSize.Large)]
+		[DefaultValue(Mesa.MesaApi.TabularViewSize.Large)]
 		[Description("Specifies the size of the view we are working with")]
-		public MesaApi.TabularViewSize ViewSize
+		public Mesa.MesaApi.TabularViewSize ViewSize
 		{
 			get { return _viewSize; }
 			set { _viewSize = value; }
@@ -552,20 +552,18 @@ namespace SolvoTro
 			switch (_viewType)
 			{
 					//Convert the enumeration into a string for the registry
-				case MesaApi.TabularViewType.RelatedTabs:
+				case MesaUtilities.TabularViewType.RelatedTab:
 					return "RelatedTabs";
-				case MesaApi.TabularViewType.ItemList:
-					if( _viewSize == MesaApi.TabularViewSize.Large)
+				case MesaUtilities.TabularViewType.ItemExplorer:
+					if( _viewSize == Mesa.MesaApi.TabularViewSize.Large)
 						return "ItemListLarge";
 					else
 						return "ItemListCondensed";
-				case MesaApi.TabularViewType.Relationship:
-					return "";                    
-				case MesaApi.TabularViewType.TaskList:
+				case MesaUtilities.TabularViewType.TaskList:
 					return "TaskList";
-				case MesaApi.TabularViewType.Filter:
+				case MesaUtilities.TabularViewType.Lookup:
 					return "";
-				case MesaApi.TabularViewType.DupSearch:
+				case MesaUtilities.TabularViewType.DuplicatesWorkbench:
 					return "DupWorkbench";
 				default:
 					return "";
@@ -821,7 +819,7 @@ namespace SolvoTro
 			}
 		}
 
-		private void Save()
+		protected void Save()
 		{
 			if(_mesaApiUi == null)
 				return;

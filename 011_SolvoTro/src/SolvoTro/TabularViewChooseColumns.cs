@@ -25,7 +25,7 @@ namespace SolvoTro
         /// </summary>
         private Dictionary<ListViewItem, string> _widthToSave = new Dictionary<ListViewItem, string>();
 
-        private Mesa.MesaApi.TabularViewType _viewType = Mesa.MesaApi.TabularViewType.ItemList;
+        private MesaUtilities.TabularViewType _viewType = MesaUtilities.TabularViewType.ItemExplorer;
         private MesaApiUi _mesaApiUi = null;
         private bool _showViewSize = true;
         private bool _showfromlinked = false;
@@ -92,7 +92,7 @@ namespace SolvoTro
         }
 
 
-        public Mesa.MesaApi.TabularViewType ViewType
+        public MesaUtilities.TabularViewType ViewType
         {
             get
             {
@@ -236,13 +236,13 @@ namespace SolvoTro
 
                 // Only the title depends on type and size. Sizes other than these two keep the
                 // designer title.
-                if (_viewType == Mesa.MesaApi.TabularViewType.RelatedTabs)
+                if (_viewType == MesaUtilities.TabularViewType.RelatedTab)
                     Text = "Choose Columns";
                 else if (_showViewSize)
                 {
                     switch (_viewSize)
                     {
-                        case Mesa.MesaApi.TabularViewSize.Condensed:
+                        case Mesa.MesaApi.TabularViewSize.Small:
                             Text = "Choose Columns - Condensed View";
                            
                             break;
@@ -569,7 +569,7 @@ namespace SolvoTro
                     cboFormat = cbxDateFormat;
 
                 // Columns with no stored format show the default for their field type.
-                if (dateFormat == null || dateFormat.Value == CBDateFormatValue.None)
+                if (dateFormat == null || dateFormat.Value == CBDateFormatValue.Default)
                 {
                     dateFormat = ((CBRestRequestManagerBase)_requestManager).GetDefaultDateFormat(lookupTable, detail.ItemType);
                 }
@@ -622,19 +622,16 @@ namespace SolvoTro
             // Searches, condensed item lists and any other type share the "ItemListCondensed" key.
             switch (_viewType)
             {
-                case Mesa.MesaApi.TabularViewType.RelatedTabs:
+                case MesaUtilities.TabularViewType.RelatedTab:
                     key = "RelatedTabs";
                     break;
 
-                case Mesa.MesaApi.TabularViewType.ItemList:
+                case MesaUtilities.TabularViewType.ItemExplorer:
                     if (_viewSize == Mesa.MesaApi.TabularViewSize.Large)
                         key = "ItemListLarge";
                     break;
 
-                case Mesa.MesaApi.TabularViewType.Searches:
-                    break;
-
-                case Mesa.MesaApi.TabularViewType.TaskList:
+                case MesaUtilities.TabularViewType.TaskList:
                     key = "TaskList";
                     break;
             }

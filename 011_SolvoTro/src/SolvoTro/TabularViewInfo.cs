@@ -191,7 +191,7 @@ namespace SolvoTro
 		/// Starts a view of the given type with no id or query. SortBy, SortOrder, FilterOptions
 		/// and Description stay null here, unlike in the parameterless constructor.
 		/// </summary>
-		public TabularViewInfo( Mesa.MesaApi.TabularViewType viewType, int objectType )
+		public TabularViewInfo( MesaUtilities.TabularViewType viewType, int objectType )
 		{
 			this._ID = -1;
 			this._viewType = ( int )viewType;
@@ -205,7 +205,7 @@ namespace SolvoTro
 		/// viewType. Any exception goes to the handler and leaves tabularViewInfo null. The method
 		/// returns true even then, so callers must check the out value for null.
 		/// </summary>
-		public static bool ReadTabularViewInfo( Mesa.MesaApiUi mesaApiUi, int objectType, Mesa.MesaApi.TabularViewType viewType, Mesa.MesaApi.TabularViewSize viewSize, out TabularViewInfo tabularViewInfo, List<GartaTec.ReportField> fields )
+		public static bool ReadTabularViewInfo( Mesa.MesaApiUi mesaApiUi, int objectType, MesaUtilities.TabularViewType viewType, Mesa.MesaApi.TabularViewSize viewSize, out TabularViewInfo tabularViewInfo, List<GartaTec.ReportField> fields )
 		{
 			tabularViewInfo = null;
 			DataSet ds;

@@ -46,7 +46,8 @@ namespace SolvoTro
                 newName,
                 ref newObjectID,
                 parentObjectType,
-                parentObjectID
+                parentObjectID,
+                0
                 );
 
             bool fHasError = sRetVal.Length > 0;

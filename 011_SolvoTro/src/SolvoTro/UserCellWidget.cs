@@ -21,17 +21,17 @@ namespace SolvoTro
         /// Returns null for a missing role or any other role type, so the cell shows the name with
         /// no icon.
         /// </summary>
-        private Icon GetIcon(Mesa.MesaApiUi mesaApiUi, Role curRole)
+        private Icon GetIcon(Mesa.MesaApiUi mesaApiUi, Mesa.Role curRole)
         {
             if (curRole != null)
             {
                 switch (curRole.RoleType)
                 {
-                    case RoleType.Human:
-                        return mesaApiUi.ImageManager.GetIcon(Mesa.Image.User, ImageSize.Size16);
+                    case RoleType.User:
+                        return mesaApiUi.ImageManager.GetIcon(RoleType.User, ImageSize.Sixteen);
 
                     case RoleType.Group:
-                        return mesaApiUi.ImageManager.GetIcon(Mesa.Image.UserGroup, ImageSize.Size16);
+                        return mesaApiUi.ImageManager.GetIcon(RoleType.Group, ImageSize.Sixteen);
                 }
             }
 
@@ -60,7 +60,7 @@ namespace SolvoTro
 
             if (objId.HasValue)
             {
-                Role curRole = ttree.MesaApiUi.UserObjects.GetRoleInfoWithRoleId(objId.Value);
+                Mesa.Role curRole = ttree.MesaApiUi.UserObjects.GetRoleInfoWithRoleId(objId.Value);
                 if (curRole != null)
                 {
                     curString = curRole.Name;

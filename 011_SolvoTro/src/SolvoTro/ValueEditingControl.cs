@@ -1,6 +1,5 @@
 namespace SolvoTro
 {
-    using CBQueryBuilder;
     using FindObject;
     using Infragistics.Win.UltraWinDataSource;
     using Mesa;
@@ -61,16 +60,16 @@ namespace SolvoTro
                         Month = qbv.Month;
                         Day = qbv.Day;
                         Year = qbv.Year;
-                        CurrentDateRange = DateRange.DateWildcard;
-                        UpdateDate (DateRange.DateWildcard);
+                        CurrentDateRange = MesaUtilities.DateRange.Wildcard;
+                        UpdateDate (MesaUtilities.DateRange.Wildcard);
                     }
                     else if (qbv.IsCustomDate) 
                     {
                         CustomDateDirection = qbv.CustomDateDirection;
                         CustomDateAmount = qbv.CustomDateAmount;
                         CustomDateUnit = qbv.CustomDateUnit;
-                        CurrentDateRange = DateRange.CustomDateRange;
-                        UpdateDate (DateRange.CustomDateRange);
+                        CurrentDateRange = MesaUtilities.DateRange.Custom;
+                        UpdateDate (MesaUtilities.DateRange.Custom);
                     }
                     else
                     {

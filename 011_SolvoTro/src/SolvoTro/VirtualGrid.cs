@@ -7,8 +7,6 @@ using System.Data;
 using Infralution.Controls.VirtualTree;
 using Mesa;
 using MesaUtilities;
-using MesaUtilitiesBase;
-using Mesa.Core;
 
 namespace SolvoTro
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.ComponentModel;
-using Mesa.Exceptions;
-using MesaSystem;
 
 namespace SolvoTro
 {

@@ -86,7 +86,7 @@ namespace SolvoTro
     /// </example>
     public virtual void Initialize(object mesaApi, string gridID)
     {
-      _mesaApi = mesaApi as MesaApi;
+      _mesaApi = mesaApi as Mesa.MesaApi;
       _gridID = gridID;
 
       Reload();
@@ -412,7 +412,7 @@ namespace SolvoTro
     protected string _formName = "VirtualGrid";
     protected List<VirtualGridColumn> _columnList = new List<VirtualGridColumn>();
     protected List<TorlaroSortCriteria> _sortCriteria = new List<TorlaroSortCriteria>();
-    protected MesaApi _mesaApi;
+    protected Mesa.MesaApi _mesaApi;
     protected string _gridID;
     protected IVirtualGridView _view;
     protected VirtualGridRecordset _recordset;

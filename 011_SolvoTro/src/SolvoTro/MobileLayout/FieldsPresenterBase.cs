@@ -7,8 +7,7 @@ using System.Windows.Forms;
 
 using Domain;
 using Mesa;
-using MesaAPI;
-using MesaModels;
+using MesaApi;
 using MesaUtilities;
 
 
@@ -45,7 +44,7 @@ namespace SolvoTro.MobileLayout
 
         protected IFormFieldsView _view;
 
-        protected MesaApi _mesaApi;
+        protected Mesa.MesaApi _mesaApi;
         protected MobileSettings _mobileSettings;
         protected int _objectType = -1;
 
@@ -103,7 +102,7 @@ namespace SolvoTro.MobileLayout
 
         public virtual void Initialize( object mesaApi, int objectType )
         {
-            _mesaApi = mesaApi as MesaApi;
+            _mesaApi = mesaApi as Mesa.MesaApi;
             _objectType = objectType;
 
             _mobileSettings = new MobileSettings(_mesaApi);            
@@ -265,7 +264,7 @@ namespace SolvoTro.MobileLayout
             List<FindObject.Field> fields = new List<FindObject.Field>();
             // Fields reached through a lookup are tagged with the parent's object type and item
             // type. Grid fields are removed so grids cannot be nested.
-            _mesaApi.DataViewGetObjectFields(_objectType, field.LookupType, BuildLookupChain(field), out fields);
+            _mesaApi.DataViewGetObjectFields(_objectType, field.LookupType, BuildLookupChain(field), ref fields);
             
             List<FindObject.Field> gridFields = new List<FindObject.Field>();
             for (int i = 0; i < fields.Count; i++)

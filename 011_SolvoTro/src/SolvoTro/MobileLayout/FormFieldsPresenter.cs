@@ -1,7 +1,7 @@
 using System;
 
 using Mesa;
-using MesaAPI;
+using MesaApi;
 using MesaUtilities;
 
 
@@ -27,7 +27,7 @@ namespace SolvoTro.MobileLayout
             CBFieldCollection mobileFields = new CBFieldCollection();
             // Guid.Empty is passed for both read and update, so these calls always use the same
             // key.
-            _mesaApi.MobileFormRead(Guid.Empty, _objectType, out mobileFields);
+            _mesaApi.MobileFormRead(Guid.Empty, _objectType, ref mobileFields);
 
             return mobileFields;
         }

@@ -81,7 +81,7 @@ namespace SolvoTro.MobileLayout
             foreach (SchemaObject schemaObject in objectList)
             {
                 var item = cbxObjectType.Items.Add(schemaObject.Id, schemaObject.Name);
-                item.Appearance.Image = _mesaApi.ImageManager.GetImage(schemaObject.Id, ImageSize.Size16x16);
+                item.Appearance.Image = _mesaApi.ImageManager.GetImage(schemaObject.Id, ImageSize.Sixteen);
             }
         }
 

@@ -7,9 +7,9 @@ namespace SolvoTro.MobileLayout
 {
     public class MobileSettings
     {
-		private MesaApi _mesaApi;
+		private Mesa.MesaApi _mesaApi;
 
-		public MobileSettings(MesaApi mesaApi)
+		public MobileSettings(Mesa.MesaApi mesaApi)
 		{
 			_mesaApi = mesaApi;
 		}

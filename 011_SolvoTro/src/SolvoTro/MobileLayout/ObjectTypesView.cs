@@ -69,17 +69,17 @@ namespace SolvoTro.MobileLayout
             // reporting those loaded states to the presenter as user edits.
             _loading = true;
             listView.Items.Clear();
-            listView.SmallImageList = _mesaApi.ImageManager.GetImageList(ImageSize.Small);
+            listView.SmallImageList = _mesaApi.ImageManager.GetImageList(ImageSize.Sixteen);
             foreach (MobileSchemaObject typeObj in list)
             {
-                SchemaObject schemaObj = typeObj;
+                SchemaObject schemaObj = (SchemaObject)typeObj;
                 // Key and text are the same trimmed name, so item.Name is the identifier that
                 // OnItemChecked passes on.
                 ListViewItem item = listView.Items.Add(schemaObj.Name.Trim(), schemaObj.Name.Trim(), -1);
                 item.Checked = typeObj.Selected;
                 // Tag records the loaded check state as 1 or 0.
                 typeObj.Tag = item.Checked ? 1 : 0;
-                item.ImageIndex = _mesaApi.ImageManager.GetImageIndex(schemaObj.Id, ImageSize.Small);
+                item.ImageIndex = _mesaApi.ImageManager.GetImageIndex(schemaObj.Id, ImageSize.Sixteen);
                 item.Tag = typeObj;
             }
             _loading = false;

@@ -20,7 +20,7 @@ namespace SolvoTro.MobileLayout
             // pending edits.
             if (_objectType != objectType)
             {
-                _mobileSettings = new MobileSettings(mesaApi as MesaApi);
+                _mobileSettings = new MobileSettings(mesaApi as Mesa.MesaApi);
                 _view.Title = "Sort order:";
                 _view.ShowAscDesc(true);
                 _view.ShowHideShowButtons(false);

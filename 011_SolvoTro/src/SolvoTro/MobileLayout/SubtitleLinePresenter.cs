@@ -17,7 +17,7 @@ namespace SolvoTro.MobileLayout
             // of the same type.
             if (_objectType != objectType)
             {
-                _mobileSettings = new MobileSettings(mesaApi as MesaApi);
+                _mobileSettings = new MobileSettings(mesaApi as Mesa.MesaApi);
                 _view.Title = "Subtitle line:";
                 _view.ShowHideShowButtons(false);
                 base.Initialize(mesaApi, objectType);
