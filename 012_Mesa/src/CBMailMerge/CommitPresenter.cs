@@ -111,6 +111,21 @@ namespace CBMailMerge
             _backgndWorker.RunWorkerAsync();
         }
 
+        /// <summary>
+        /// Starts the merge on the server over the result set that RunStoredQueryNoWait or
+        /// UploadResultsNoWait left in FindResultsID. Returns the merge id, -1 on failure.
+        /// </summary>
+        public int StartMerge()
+        {
+            MergeTemplateInfo template = _wizardPresenter.TemplatesPresenter.SelectedTemplateInfo;
+            if (_targetPresenter.Target == Target.Email)
+                _mailMergeID = _mesaApiUi.RunBatchMailMergeEmail(template.Name, _sourcePresenter.FindResultsID, template.TemplateID, _targetPresenter.Subject,
+                    _targetPresenter.SenderName, _targetPresenter.SenderEmail, _targetPresenter.FieldIdMail, _targetPresenter.FieldIdName, out _batchId);
+            else
+                _mailMergeID = _mesaApiUi.RunBatchMailMergeFile(template.Name, _sourcePresenter.FindResultsID, template, out _batchId);
+            return _mailMergeID;
+        }
+
         private void DoRunStoredQuery(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             // Cleared first so an early return below leaves no id from a previous run. The

@@ -174,6 +174,30 @@ namespace CBMailMerge
             return true;
 		}
 
+		/// <summary>
+		/// Gathers the items into a result set on a background thread, then has the server start
+		/// the merge and polls its status.
+		/// </summary>
+		public void Start()
+		{
+			_mergeRunning = true;
+			_wizardPresenter.MergeRunning();
+			_view.ShowBusyIndicator(true, "Starting the merge");
+			RunWorkerCompletedEventHandler started = delegate(object sender, RunWorkerCompletedEventArgs e)
+			{
+				if (e.Error != null)
+					SetErrorText(e.Error.Message);
+				else if (_commitPresenter.StartMerge() < 0)
+					SetErrorText("The merge could not be started");
+				else
+					SetupTimer();
+			};
+			if (_wizardPresenter.SourcePresenter.IsSourceFixed())
+				_commitPresenter.UploadResultsNoWait(started);
+			else
+				_commitPresenter.RunStoredQueryNoWait(started);
+		}
+
 		private void SetupTimer()
 		{
 			timer.Interval = 500.0;
@@ -248,6 +272,7 @@ namespace CBMailMerge
 		private void MergeFinished(bool success)
 		{
             timer.Stop();
+            _mergeRunning = false;
             bool downloadingFile = false;
 
             if (success)

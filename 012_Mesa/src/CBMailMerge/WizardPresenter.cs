@@ -84,6 +84,78 @@ namespace CBMailMerge
             UpdateButtons();
         }
 
+        /// <summary>
+        /// Initializes the page presenters and opens the first page: the templates page when the
+        /// source is fixed (the object types are then not listed), otherwise the source page.
+        /// </summary>
+        public void Start(Mesa.MesaApiUi mesaApiUi)
+        {
+            _mesaApiUi = mesaApiUi;
+            _sourcePresenter.Initialize(_mesaApiUi, false, !_sourcePresenter.IsSourceFixed());
+            _templatesPresenter.Initialize(_mesaApiUi, _sourcePresenter);
+            _targetPresenter.Initialize(_mesaApiUi, this);
+            _commitPresenter.Initialize(_mesaApiUi, this);
+            _progressPresenter.Initialize(_mesaApiUi, this);
+
+            _currentPage = _sourcePresenter.IsSourceFixed() ? PAGE_TEMPLATE : PAGE_SOURCE;
+            _view.MoveWizard(_currentPage);
+            UpdateButtons();
+        }
+
+        /// <summary>
+        /// Leaves the current page only when its presenter validates it. The commit page's Run
+        /// moves to the progress page and starts the merge.
+        /// </summary>
+        public void MoveNext()
+        {
+            string nextPage;
+            switch (_currentPage)
+            {
+                case PAGE_SOURCE:
+                    if (!_sourcePresenter.Validate())
+                        return;
+                    nextPage = PAGE_TEMPLATE;
+                    break;
+
+                case PAGE_TEMPLATE:
+                    if (!_templatesPresenter.Validate())
+                        return;
+                    nextPage = PAGE_TARGET;
+                    break;
+
+                case PAGE_TARGET:
+                    _targetPresenter.Leaving();
+                    if (!_targetPresenter.Validate())
+                        return;
+                    nextPage = PAGE_COMMIT;
+                    break;
+
+                case PAGE_COMMIT:
+                    nextPage = PAGE_PROGRESS;
+                    break;
+
+                default:
+                    return;
+            }
+            if (_view.MoveWizard(nextPage))
+            {
+                _currentPage = nextPage;
+                if (nextPage == PAGE_TARGET)
+                    _targetPresenter.Loaded();
+                else if (nextPage == PAGE_COMMIT)
+                    _commitPresenter.Loaded();
+            }
+
+            UpdateButtons();
+            if (_currentPage == PAGE_PROGRESS)
+                _progressPresenter.Start();
+        }
+
+        public void OnSourceChanged()
+        {
+            UpdateButtons();
+        }
+
         public void TargetChanged(Target target)
         {
             _targetPresenter.TargetChanged(target);

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using CBMailMerge;
+using Mesa;
+using MesaUtilities;
+using Xunit;
+
+// Mono's WinForms keeps one UI thread: forms from test classes run in parallel crash it.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Desktop.Tests
+{
+    // A10 and A11 through the product's own forms, shown under xvfb, with an API that is not
+    // logged in (nothing here needs the server).
+    public class ViewTests
+    {
+        // A11: the wizard for selected items opens on the templates page, goes on to the target
+        // page once a template is picked, validates the sender, then on to the summary and back.
+        [Fact]
+        public void A11_MailMergeWizard_MovesForwardAndBack()
+        {
+            using (var wizard = new MailMergeWizard(new MesaApiUi(), 4, new List<Guid> { Guid.NewGuid() }))
+            {
+                wizard.Show();
+                Application.DoEvents();
+                Assert.True(Find<Panel>(wizard, "Templates").Visible);
+                Assert.False(Find<Button>(wizard, "btnNext").Enabled);
+                Assert.False(Find<Button>(wizard, "btnBack").Enabled);
+
+                wizard.ShowNoTemplatesMessage(false, string.Empty);
+                wizard.LoadTemplatesInfo("Letters", new List<MergeTemplateInfo>
+                {
+                    new MergeTemplateInfo { TemplateID = 7, Name = "Welcome", Subject = "Hello", EmailAddress = "sales@example.com", SenderName = "Sales" }
+                });
+                All<ListBox>(wizard).Single().SelectedIndex = 0;
+                Assert.True(Find<Button>(wizard, "btnNext").Enabled);
+
+                Find<Button>(wizard, "btnNext").PerformClick();
+                Assert.True(Find<Panel>(wizard, "Target").Visible);
+                Assert.Equal("Hello", wizard.Subject);
+                Assert.Equal("4,-1,1259", wizard.FieldIdMail);
+                Assert.True(Find<Button>(wizard, "btnNext").Enabled);
+                TextBox senderEmail = All<TextBox>(wizard).Single(t => t.Text == "sales@example.com");
+                senderEmail.Text = "not-an-address";
+                Assert.False(Find<Button>(wizard, "btnNext").Enabled);
+                Find<Button>(wizard, "btnNext").PerformClick();
+                Assert.True(Find<Panel>(wizard, "Target").Visible);
+
+                senderEmail.Text = "sales@example.com";
+                Find<Button>(wizard, "btnNext").PerformClick();
+                Assert.True(Find<Panel>(wizard, "Commit").Visible);
+                Assert.Equal("Run", Find<Button>(wizard, "btnNext").Text);
+                Assert.Contains(All<ListView>(wizard).First().Items.Cast<ListViewItem>(),
+                    i => i.Text == "Sender e-mail:" && i.SubItems[1].Text == "sales@example.com");
+
+                Find<Button>(wizard, "btnBack").PerformClick();
+                Assert.True(Find<Panel>(wizard, "Target").Visible);
+                Assert.Equal("Next", Find<Button>(wizard, "btnNext").Text);
+            }
+        }
+
+        // A10: a new formula's text and fields reach the presenter's model through the editor
+        // form, and the form reports the arithmetic as valid or broken.
+        [Fact]
+        public void A10_FormulaEditor_FillsModelAndValidates()
+        {
+            var presenter = new FormulaEditorPresenter(null, 5, 0);
+            using (var view = new FormulaEditorView(presenter))
+            {
+                view.Show();
+                Application.DoEvents();
+                var box = Find<FormulaTextBox>(view, "txtFormula");
+                Type(box, () => box.InsertField("5:12", "Amount"));
+                Type(box, () => box.InsertOperator(new FormulaOperator { Symbol = "*" }));
+                Type(box, () => box.InsertField(FormulaEditorPresenter.SUM, "7:3,5:1", "SUM(Order.Total)", -1));
+
+                FormulaModel model = presenter.FormulaModel;
+                Assert.Equal("[A0]* [A1]", model.Formula);
+                Assert.Equal("5:12", FormulaEditorPresenter.GetFieldId(presenter.GetFirstArgument()));
+                Assert.Equal(FormulaEditorPresenter.SUM, presenter.GetNextArgument().Aggregate);
+                Assert.True(view.ValidateFormula());
+
+                Type(box, () => box.InsertOperator(new FormulaOperator { Symbol = "/" }));
+                Assert.False(view.ValidateFormula());
+            }
+        }
+
+        // FormulaTextBox locks repainting through user32, which Mono lacks: the text is already
+        // changed when the lock fails, as the program's thread-exception handler would log.
+        private static void Type(FormulaTextBox box, Action edit)
+        {
+            try { edit(); }
+            catch (DllNotFoundException) { }
+            catch (EntryPointNotFoundException) { }
+            box.SelectionStart = box.Text.Length;
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        private static IEnumerable<T> All<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T)
+                    yield return (T)child;
+                foreach (T inner in All<T>(child))
+                    yield return inner;
+            }
+        }
+    }
+}
