@@ -64,8 +64,8 @@ namespace Domain
             if (_parms == null)
                 this._parms = new List<object>();
 
-            // Values are normalised before they are stored. Enums are stored as int and dates as
-            // ISO strings, so both cross the wire in a plain form.
+            // Values are normalised before they are stored. Enums are stored as int, lists as arrays and dates as
+            // ISO strings, so they cross the wire in a plain form.
             if (parameter is Enum)
             {
                 _parms.Add((int)parameter);
@@ -85,6 +85,14 @@ namespace Domain
                 {
                     _parms.Add(null);
                 }
+            }
+            else if (parameter is System.Collections.IList && parameter.GetType().IsGenericType)
+            {
+                // A list travels as an array of its items, the form the JSON known types hold.
+                System.Collections.IList list = (System.Collections.IList)parameter;
+                Array array = Array.CreateInstance(parameter.GetType().GetGenericArguments()[0], list.Count);
+                list.CopyTo(array, 0);
+                _parms.Add(array);
             }
             else
             {

@@ -1,5 +1,6 @@
 // Stand-in for the product's server (stubs/MesaServer): the in-memory data both transports share:
-// users, groups, sessions, server registry and schema, loaded from Data/schema.xml at start.
+// users, groups, sessions, server registry and schema, loaded from Data/schema.xml at start, and
+// the e-mails the Outlook add-in files.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -44,6 +45,17 @@ namespace MesaServer
         public bool Required;
     }
 
+    /// <summary>A filed e-mail: the client's Email, its CRC id, the files uploaded to it and the items it is linked to.</summary>
+    public class ServerEmail
+    {
+        public Guid Id;
+        public int CrcId;
+        public Email Message;
+        public DateTime Created;
+        public Dictionary<UploadFileType, System.IO.MemoryStream> Files = new Dictionary<UploadFileType, System.IO.MemoryStream>();
+        public List<Guid> Links = new List<Guid>();
+    }
+
     public class ServerSession
     {
         public Guid SessionId;
@@ -65,6 +77,11 @@ namespace MesaServer
         public List<ServerGroup> Groups = new List<ServerGroup>();
         public List<SchemaObject> ObjectTypes = new List<SchemaObject>();
         public List<ServerField> Fields = new List<ServerField>();
+        public List<ServerEmail> Emails = new List<ServerEmail>();
+        /// <summary>The object types marked billable="true" (time and expense entries are made on them).</summary>
+        public List<int> BillableTypes = new List<int>();
+        /// <summary>Largest mail the add-in may file, in bytes; 0 sets no limit.</summary>
+        public long EmailSizeLimit;
         /// <summary>Server registry: key (prefixed "userid|" for a user's own values) -> subkey -> value.</summary>
         public Dictionary<string, Dictionary<string, string>> Registry =
             new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
@@ -82,6 +99,7 @@ namespace MesaServer
             data.Edition = MesaUtilsBase.ParseEnumerator((string)root.Attribute("edition"), Edition.Enterprise);
             data.MailConfigured = MesaUtilsBase.ParseBoolean((string)root.Attribute("mailConfigured"), false);
             data.ExpirationDate = MesaUtilsBase.ParseDate((string)root.Attribute("expirationDate"));
+            data.EmailSizeLimit = MesaUtilsBase.ParseLong((string)root.Attribute("emailSizeLimit"), 0);
 
             int roleId = 1;
             foreach (XElement u in root.Elements("Users").Elements("User"))
@@ -135,6 +153,8 @@ namespace MesaServer
                     TrackDeletion = MesaUtilsBase.ParseBoolean((string)o.Attribute("trackDeletion"), false)
                 };
                 data.ObjectTypes.Add(type);
+                if (MesaUtilsBase.ParseBoolean((string)o.Attribute("billable"), false))
+                    data.BillableTypes.Add(type.Id);
                 foreach (XElement f in o.Elements("Field"))
                 {
                     data.Fields.Add(new ServerField
@@ -393,6 +413,78 @@ namespace MesaServer
             DataSet ds = new DataSet("FieldInformation");
             ds.Tables.Add(table);
             return ds;
+        }
+            /// <summary>The user whose contact holds the address (the stand-in's only contacts are the users'), or null.</summary>
+        public ServerUser FindUserByEmail(string address)
+        {
+            return Users.FirstOrDefault(u => !string.IsNullOrEmpty(address) && string.Equals(u.Email, address, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>The addresses of the users (or users' contacts) with the given ids, as the "emailaddress" table.</summary>
+        public DataSet GetEmailAddresses(IEnumerable<Guid> ids)
+        {
+            DataTable table = new DataTable("emailaddress");
+            table.Columns.Add("emailid", typeof(int));
+            table.Columns.Add("emailaddress", typeof(string));
+            table.Columns.Add("relatedid", typeof(Guid));
+            table.Columns.Add("relatedname", typeof(string));
+            table.Columns.Add("relatedtype", typeof(int));
+            foreach (ServerUser user in Users.Where(u => ids.Contains(u.Id) || (u.ContactId != Guid.Empty && ids.Contains(u.ContactId))))
+                table.Rows.Add(table.Rows.Count + 1, user.Email, user.ContactId, user.DisplayName, 4);
+            DataSet ds = new DataSet("EmailAddresses");
+            ds.Tables.Add(table);
+            return ds;
+        }
+
+        public ServerEmail AddEmail(Email message, int crcId, DateTime created)
+        {
+            ServerEmail email = new ServerEmail { Id = Guid.NewGuid(), CrcId = crcId, Message = message, Created = created };
+            lock (_sync)
+                Emails.Add(email);
+            return email;
+        }
+
+        public ServerEmail FindEmail(Func<ServerEmail, bool> match)
+        {
+            lock (_sync)
+                return Emails.FirstOrDefault(match);
+        }
+
+        /// <summary>Appends one uploaded chunk to the e-mail's file of that type; false when no e-mail has that id.</summary>
+        public bool AppendFile(Guid emailId, UploadFileType fileType, byte[] data, int count)
+        {
+            lock (_sync)
+            {
+                ServerEmail email = Emails.FirstOrDefault(e => e.Id == emailId);
+                if (email == null)
+                    return false;
+                System.IO.MemoryStream file;
+                if (!email.Files.TryGetValue(fileType, out file))
+                    email.Files[fileType] = file = new System.IO.MemoryStream();
+                file.Write(data, 0, Math.Min(count, data.Length));
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Links the e-mail to the contact of each address known here and gives the linked names,
+        /// separated by "; " (empty when none matched).
+        /// </summary>
+        public string LinkEmail(Guid emailId, IEnumerable<string> addresses)
+        {
+            CreateUserContacts();
+            List<string> names = new List<string>();
+            lock (_sync)
+            {
+                ServerEmail email = Emails.FirstOrDefault(e => e.Id == emailId);
+                foreach (ServerUser user in addresses.Select(FindUserByEmail).Where(u => u != null).Distinct())
+                {
+                    if (email != null && !email.Links.Contains(user.ContactId))
+                        email.Links.Add(user.ContactId);
+                    names.Add(user.DisplayName);
+                }
+            }
+            return string.Join("; ", names);
         }
     }
 }

@@ -63,6 +63,9 @@ namespace MesaServer
             ServerSession session = _data.GetSession(request.SessionId);
             if (session == null)
                 return new CBResponse(CBResponse.ErrorCodeDisconnected, CBResponse.Disconnected.ErrorText);
+            CBResponse recordResponse;
+            if (RecordService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {

@@ -108,7 +108,7 @@ namespace DormeNo
 				// sessions are opened against the same machine name.
 				OutlookRequestManager.Instance.ServerAddress = OutlookRequestManager.GetEndpointAddress(bindingAddress);
 
-				OutlookRequestManager.Instance.Login(_loginName, _loginPwd, "WinOutlook", "Microsoft Outlook Add-in", ref vietualWorkspaceId); 
+				OutlookRequestManager.Instance.Login(_loginName, _loginPwd, "WinOutlook", "Microsoft Outlook Add-in", out vietualWorkspaceId); 
 
 				// _loginName and _server are passed by ref, so the API login may overwrite the
 				// values entered by the user.
@@ -176,7 +176,7 @@ namespace DormeNo
 			string excludeList = string.Empty;
 			DateTime modifiedDate = DateTime.MinValue;
 
-			string error = OutlookRequestManager.Instance.GetUserSettings((int)SettingsType.CRD_EMAIL, ref excludeList, ref modifiedDate);
+			string error = OutlookRequestManager.Instance.GetUserSettings((int)SettingsType.EmailExcludeList, ref excludeList, ref modifiedDate);
 			if (!string.IsNullOrEmpty(error))
 			{
 				throw new System.Exception(error);
@@ -189,7 +189,7 @@ namespace DormeNo
 		{
 			Mesa.MesaApi.ValidAPI(_mesaApiUi, false, true);
 
-			string error = _mesaApiUi.SaveUserSettings(SettingsType.CRD_EMAIL, settings);
+			string error = _mesaApiUi.SaveUserSettings(SettingsType.EmailExcludeList, settings);
 			if (!string.IsNullOrEmpty(error))
 			{
 				throw new System.Exception(error);
@@ -306,7 +306,7 @@ namespace DormeNo
 					theFile.Modified = DateTime.Now;
 					theFile.OwnerId = OutlookRequestManager.Instance.UserData.UserId;
 
-					Guid msgId = _mesaApiUi.UploadFile(theFile, MesaUtilities.UploadFileType.SEND_TO_MESA_V1);
+					Guid msgId = _mesaApiUi.UploadFile(theFile, MesaUtilities.UploadFileType.MSG);
 					if (msgId == Guid.Empty)
 					{
 						if (ClientConfig.Instance.Logging)
@@ -353,7 +353,7 @@ namespace DormeNo
 					theFile.Modified = DateTime.Now;
 					theFile.OwnerId = OutlookRequestManager.Instance.UserData.UserId;
 
-					_mesaApiUi.UploadFile(theFile, UploadFileType.OUTLOOK_EMAIL_ATTACHMENT);
+					_mesaApiUi.UploadFile(theFile, UploadFileType.MailAttachment);
 				}
 				else
 				{
@@ -536,14 +536,14 @@ namespace DormeNo
 				retVal.Sender = new EmailRecipient(senderEmailAddress, email.SenderName);
 				retVal.SenderEMailType = email.SenderEmailType;
 
-				retVal.BodyFormat = MesaUtilsBase.ParseEnumerator<MailBodyFormat>((int)email.BodyFormat, MailBodyFormat.neither);
-				retVal.Importance = MesaUtilsBase.ParseEnumerator<MailImportance>((int)email.Importance, MailImportance.normal);
-				retVal.Sensitivity = MesaUtilsBase.ParseEnumerator<MailSensitivity>((int)email.Sensitivity, MailSensitivity.not_sensative);
+				retVal.BodyFormat = MesaUtilsBase.ParseEnumerator<MailBodyFormat>((int)email.BodyFormat, MailBodyFormat.Unspecified);
+				retVal.Importance = MesaUtilsBase.ParseEnumerator<MailImportance>((int)email.Importance, MailImportance.Normal);
+				retVal.Sensitivity = MesaUtilsBase.ParseEnumerator<MailSensitivity>((int)email.Sensitivity, MailSensitivity.Normal);
 
-				RecipientType recipientType = RecipientType.unknown;
+				RecipientType recipientType = RecipientType.From;
 				foreach (Outlook.Recipient recipient in email.Recipients)
 				{
-					recipientType = MesaUtilsBase.ParseEnumerator<RecipientType>(recipient.Type, RecipientType.unknown);
+					recipientType = MesaUtilsBase.ParseEnumerator<RecipientType>(recipient.Type, RecipientType.From);
 					retVal.Recipients.Add(recipient.Address, recipient.Name, recipientType);
 				}
 

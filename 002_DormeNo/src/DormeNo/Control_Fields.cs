@@ -1,4 +1,3 @@
-using MesaInterfaces;
 using MesaUtilities;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Microsoft.Office.Tools.Ribbon;
 using Mesa;
 using System;
 using System.Windows.Forms;
-using MesaSystem;
 using MesaApi;
 using MesaUtilities;
 
@@ -141,13 +140,13 @@ namespace DormeNo
                 // Any value other than NoUpload, including Upload or another state, toggles to
                 // NoUpload; only an explicit NoUpload toggles back to Upload.
                 BulkItemProcessing procVal = myPlugin.CurrentConfiguration.GetEmailProcessing(currentMessageItem);
-                if (BulkItemProcessing.NoUpload == procVal)
+                if (BulkItemProcessing.AvoidUpload == procVal)
                 {
-                    procVal = BulkItemProcessing.Upload;
+                    procVal = BulkItemProcessing.Normal;
                 }
                 else
                 {
-                    procVal = BulkItemProcessing.NoUpload;
+                    procVal = BulkItemProcessing.AvoidUpload;
                 }
                 myPlugin.CurrentConfiguration.SetEmailProcessing(ref currentMessageItem, procVal);
 
@@ -185,13 +184,13 @@ namespace DormeNo
 
                 // Any setting other than Open, including DoNotOpen or a default, becomes Open, so
                 // the first click on an unset message turns the dialog on.
-                if (BillingProcessing.Open != currentSetting)
+                if (BillingProcessing.DoBilling != currentSetting)
                 {
-                    currentSetting = BillingProcessing.Open;
+                    currentSetting = BillingProcessing.DoBilling;
                 }
                 else
                 {
-                    currentSetting = BillingProcessing.DoNotOpen;
+                    currentSetting = BillingProcessing.Normal;
                 }
                 myPlugin.CurrentConfiguration.SetBillingProcessing(ref currentMessageItem, currentSetting);
 

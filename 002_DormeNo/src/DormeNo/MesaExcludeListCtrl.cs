@@ -68,13 +68,13 @@ namespace DormeNo
 
         private void CRMExcludeListForm_Load( object sender, EventArgs e )
         {
-            lvExclude.Columns.Add( "Name", 100, HorizontalAlignment.Left );
+            lvExclude.Columns.Add( "Name", 100, System.Windows.Forms.HorizontalAlignment.Left );
             // Both Email columns take their width from lvNotExcluded. At the designed width of 219
             // this gives 114.
-            lvExclude.Columns.Add( "Email", lvNotExcluded.Width - 105, HorizontalAlignment.Left );
+            lvExclude.Columns.Add( "Email", lvNotExcluded.Width - 105, System.Windows.Forms.HorizontalAlignment.Left );
 
-            lvNotExcluded.Columns.Add( "Name", 100, HorizontalAlignment.Left );
-            lvNotExcluded.Columns.Add( "Email", lvNotExcluded.Width - 105, HorizontalAlignment.Left );
+            lvNotExcluded.Columns.Add( "Name", 100, System.Windows.Forms.HorizontalAlignment.Left );
+            lvNotExcluded.Columns.Add( "Email", lvNotExcluded.Width - 105, System.Windows.Forms.HorizontalAlignment.Left );
         }
 
         /// <summary>

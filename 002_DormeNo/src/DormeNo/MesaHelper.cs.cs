@@ -675,7 +675,7 @@ namespace DormeNo
 
                 var emailProcesing = currentConfiguration.GetEmailProcessing(mailItem.MailItem);
 
-                if (BulkItemProcessing.Exclude == emailProcesing) continue;
+                if (BulkItemProcessing.AvoidUpload == emailProcesing) continue;
 
                 var senderEmailAddress = GetSenderEmailAddress(mailItem.MailItem, mailItem.MailDirection);
 
@@ -759,15 +759,15 @@ namespace DormeNo
         {
             if (mailDirection == EMailDirection.Incoming)
             {
-                if (recipType == RecipientType.CC)
+                if (recipType == RecipientType.Cc)
                     return currentConfiguration.AutoAttachIncomingCC;
             }
             else if (mailDirection == EMailDirection.Outgoing)
             {
                 if (recipType == RecipientType.To) return true;
-                if (recipType == RecipientType.CC)
+                if (recipType == RecipientType.Cc)
                     return currentConfiguration.AutoAttachOutgoingCC;
-                if (recipType == RecipientType.BCC)
+                if (recipType == RecipientType.Bcc)
                     return currentConfiguration.AutoAttachOutgoingBCC;
             }
             return false;
@@ -861,7 +861,8 @@ namespace DormeNo
                                 mailItem.UserProperties.Add(OutlookUtils.GetPropertyKey(OutlookUtils.CBUserProperties.BilledDate),
                                       OlUserPropertyType.olText, this.omissing, this.omissing);
                                 mailItem.Save();
-                                Marshal.ReleaseComObject(mailItem);
+                                if (Marshal.IsComObject(mailItem))
+                                    Marshal.ReleaseComObject(mailItem);
                                 break;
                             }
                         }
@@ -879,7 +880,7 @@ namespace DormeNo
         /// <summary>
         /// Uploads a single queued file whose name is the mail's CRC id. Returns the server object
         /// id, or Guid.Empty when the upload is skipped or fails. A file name that does not parse
-        /// as a positive integer throws.
+        /// as a non-zero integer throws (CRC ids may be negative).
         /// </summary>
         [MethodImpl(MethodImplOptions.Synchronized)]
         public Guid UploadCrmMessage(string xmlEmailFile, bool forceUpload, NameGuidType linkToEmail,
@@ -903,7 +904,7 @@ namespace DormeNo
             MailItem mailItem = null;
             int crmEmailUniqueId =
                 MesaUtilsBase.ParseInteger(Path.GetFileNameWithoutExtension(xmlEmailFile), 0);
-            if (crmEmailUniqueId <= 0)
+            if (crmEmailUniqueId == 0)
                 throw new Exception(String.Format("{0} is not a valid CRC value.", xmlEmailFile));
 
             // A queued upload supersedes any pending delete marker for the same id.
@@ -953,7 +954,8 @@ namespace DormeNo
                             {
                                 SetFlag(ref mailItem, crmEmailUniqueId);
                                 SetContactName(ref mailItem, false, "(excluded)");
-                                Marshal.ReleaseComObject(mailItem);
+                                if (Marshal.IsComObject(mailItem))
+                                    Marshal.ReleaseComObject(mailItem);
                             }
                             if (ClientConfig.Instance.Logging)
                                 CustomExceptionHandler.HandleException("Email Appears to be deleted already. NOT GOOD ");
@@ -972,7 +974,7 @@ namespace DormeNo
                         if (!_worker.EmailAddressExists(emailAddresses))
                         {
                             SetContactName(ref mailItem, true, "(not found)");
-                            if (mailItem != null)
+                            if (mailItem != null && Marshal.IsComObject(mailItem))
                                 Marshal.ReleaseComObject(mailItem);
                             RemoveMessageFileWithId(crmEmailUniqueId, true);
                             RemoveMessageFileWithId(crmEmailUniqueId, false);
@@ -1059,10 +1061,11 @@ namespace DormeNo
                     if(mailItem != null)
                     {
                         mailItem.Save();
-                        // Releases every COM reference count on the item, and the forced
-                        // collection frees RCWs still held elsewhere, so Outlook lets go of the
-                        // item.
-                        while (Marshal.ReleaseComObject(mailItem) != 0) { }
+                        // Releases every COM reference count on the item (when it is a COM
+                        // object), and the forced collection frees RCWs still held elsewhere, so
+                        // Outlook lets go of the item.
+                        if (Marshal.IsComObject(mailItem))
+                            while (Marshal.ReleaseComObject(mailItem) != 0) { }
                     }
                     mailItem = null;
                     GC.Collect();
@@ -1271,7 +1274,7 @@ namespace DormeNo
                             if (this.GetMesaFlag(mailItem, ref mesaFlag)) {
                                 uniqueId = MesaUtilsBase.ParseInteger(mesaFlag, 0);
                             }
-                            if (uniqueId > 0)
+                            if (uniqueId != 0)
                             {
                                 numberOfEmailsWorkedOn++;
                                 // online is always true at this point, because offline returns
@@ -1481,7 +1484,7 @@ namespace DormeNo
 
                 BulkItemProcessing processing = currentConfiguration.GetEmailProcessing(mailItem);
 
-                if (BulkItemProcessing.Exclude == processing) return;
+                if (BulkItemProcessing.AvoidUpload == processing) return;
 
 
                 bool online = this.VerifyOnline();
@@ -1748,7 +1751,7 @@ namespace DormeNo
         {
             Guid prodId = MesaUtilsBase.ParseGuid(productID);
 
-            string displayValue = _requestManager.GetFieldValue(prodId, 31, 3102);
+            string displayValue = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(prodId, 31, 3102));
 
             return MesaUtilsBase.ParseDecimal(displayValue, decimal.Zero);
 

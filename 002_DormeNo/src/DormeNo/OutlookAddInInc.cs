@@ -216,7 +216,7 @@ namespace DormeNo
 
                     if (!string.IsNullOrEmpty(doBillingSettings) && doBillingSettings.ToLower() == "true")
                     {
-                        currentConfiguration.SetBillingProcessing(ref myItem, BillingProcessing.bpBill);
+                        currentConfiguration.SetBillingProcessing(ref myItem, BillingProcessing.DoBilling);
                         this.SetBillingButtonStates(myItem);
                     }
 
@@ -403,8 +403,8 @@ namespace DormeNo
             }
             catch (Exception e)
             {
-                // A failure here is handled with exitOnError set to true.
-                Mesa.CustomExceptionHandler.HandleException(e, false, exitOnError: true);
+                // A failure here is handled with showError set to true.
+                Mesa.CustomExceptionHandler.HandleException(e, false, showError: true);
             }
         }
         // show error message
@@ -447,7 +447,7 @@ namespace DormeNo
                 if (!currentConfiguration.TryGetBillingProcessing(item, out b))
                 {
                     string doBillingSettings = _requestManager.GetServerRegistryValue("OLAddin", "DoBillingAfterSend", "");
-                    b = (!string.IsNullOrEmpty(doBillingSettings) && doBillingSettings.ToLower() == "true") ? BillingProcessing.bpBill : BillingProcessing.bpNothing;
+                    b = (!string.IsNullOrEmpty(doBillingSettings) && doBillingSettings.ToLower() == "true") ? BillingProcessing.DoBilling : BillingProcessing.Normal;
                 }
 
                 // currentConfiguration is already dereferenced above, so this null test cannot
@@ -455,26 +455,26 @@ namespace DormeNo
                 // requested.
                 if (currentConfiguration == null || !currentConfiguration.EnabledAddIn || !currentConfiguration.AutoAttachOutgoing || outlookSentItemsFolder == null || currentConfiguration.CrmHelp == null)
                 {
-                    if (b == BillingProcessing.bpBill) OpenBilling(item);
+                    if (b == BillingProcessing.DoBilling) OpenBilling(item);
                     return;
                 }
 
                 if (currentConfiguration.AutoAttachDisabled)
                 {
-                    if (b == BillingProcessing.bpBill) OpenBilling(item);
+                    if (b == BillingProcessing.DoBilling) OpenBilling(item);
                     return;
                 }
 
                 // Upload happens during ItemSend, before the item leaves the outbox. Guid.Empty is
                 // passed as the target id.
-                currentConfiguration.CrmHelp.QueueMessageForUpload(item, EMailDirection.edOutgoing, Guid.Empty);
+                currentConfiguration.CrmHelp.QueueMessageForUpload(item, EMailDirection.Outgoing, Guid.Empty);
                 currentConfiguration.CrmHelp.UploadQueuedMessages(Guid.Empty);
                 // A failed login after the upload attempt disables later automatic uploads.
                 if (!currentConfiguration.CrmHelp.LoggedIn())
                 {
                     currentConfiguration.AutoAttachDisabled = true;
                 }
-                if (b == BillingProcessing.bpBill)
+                if (b == BillingProcessing.DoBilling)
                 {
                     OpenBilling(item);
                 }
@@ -561,7 +561,7 @@ namespace DormeNo
                             item = (Outlook.MailItem)outlookApp.Application.Session.GetItemFromID(messageIDs[cnter].ToString(), folderName);
                             if (item != null)
                             {
-                                currentConfiguration.CrmHelp.QueueMessageForUpload(item, EMailDirection.edIncoming, Guid.Empty);
+                                currentConfiguration.CrmHelp.QueueMessageForUpload(item, EMailDirection.Incoming, Guid.Empty);
                             }
                             // On a lost login the loop stops early. Messages already queued are
                             // still sent by the upload call after the loop.
@@ -601,13 +601,13 @@ namespace DormeNo
 
                     // This toggles between no-upload and normal. A private item becomes no-upload,
                     // not normal.
-                    if (MesaUtilities.BulkItemProcessing.bipNoUpload == emailProcessing)
+                    if (MesaUtilities.BulkItemProcessing.AvoidUpload == emailProcessing)
                     {
-                        emailProcessing = MesaUtilities.BulkItemProcessing.bipNormal;
+                        emailProcessing = MesaUtilities.BulkItemProcessing.Normal;
                     }
                     else
                     {
-                        emailProcessing = MesaUtilities.BulkItemProcessing.bipNoUpload;
+                        emailProcessing = MesaUtilities.BulkItemProcessing.AvoidUpload;
                     }
 
                     this.currentConfiguration.SetEmailProcessing(ref myMailItem, emailProcessing);
@@ -687,11 +687,11 @@ namespace DormeNo
                     MesaUtilities.BulkItemProcessing emailProcessing = this.currentConfiguration.GetEmailProcessing(myMailItem);
                     // Any state other than private becomes private, including no-upload. Private
                     // goes back to normal.
-                    if (MesaUtilities.BulkItemProcessing.bipPrivate != emailProcessing)
+                    if (MesaUtilities.BulkItemProcessing.MakePrivate != emailProcessing)
                     {
-                        emailProcessing = MesaUtilities.BulkItemProcessing.bipPrivate;
+                        emailProcessing = MesaUtilities.BulkItemProcessing.MakePrivate;
                     }
-                    else { emailProcessing = MesaUtilities.BulkItemProcessing.bipNormal; }
+                    else { emailProcessing = MesaUtilities.BulkItemProcessing.Normal; }
                     this.currentConfiguration.SetEmailProcessing(ref myMailItem, emailProcessing);
                     this.SetProcessingButtonStates(myMailItem);
                 }
@@ -714,13 +714,13 @@ namespace DormeNo
                 // This toggles between bill and nothing.
                 BillingProcessing emailProcessing = this.currentConfiguration.GetBillingProcessing(myMailItem);
 
-                if (BillingProcessing.bpBill != emailProcessing)
+                if (BillingProcessing.DoBilling != emailProcessing)
                 {
-                    emailProcessing = BillingProcessing.bpBill;
+                    emailProcessing = BillingProcessing.DoBilling;
                 }
                 else
                 {
-                    emailProcessing = BillingProcessing.bpNothing;
+                    emailProcessing = BillingProcessing.Normal;
                 }
                 this.currentConfiguration.SetBillingProcessing(ref myMailItem, emailProcessing);
                 SetBillingButtonStates(myMailItem);
@@ -747,15 +747,15 @@ namespace DormeNo
             {
                 switch (this.currentConfiguration.GetEmailProcessing(mailItem))
                 {
-                    case BulkItemProcessing.bipNoUpload:
+                    case BulkItemProcessing.AvoidUpload:
                         this.cmdBarBtnNoUpload.FaceId = 220;
                         this.cmdBarBtnPrivate.FaceId = 174;
                         break;
-                    case BulkItemProcessing.bipPrivate:
+                    case BulkItemProcessing.MakePrivate:
                         this.cmdBarBtnNoUpload.FaceId = 174;
                         this.cmdBarBtnPrivate.FaceId = 220;
                         break;
-                    case BulkItemProcessing.bipNormal:
+                    case BulkItemProcessing.Normal:
                         this.cmdBarBtnNoUpload.FaceId = 174;
                         this.cmdBarBtnPrivate.FaceId = 174;
                         break;
@@ -776,10 +776,10 @@ namespace DormeNo
 
                 switch (state)
                 {
-                    case BillingProcessing.bpNothing:
+                    case BillingProcessing.Normal:
                         this.cmdBarBtnDoBilling.FaceId = 174;
                         break;
-                    case BillingProcessing.bpBill:
+                    case BillingProcessing.DoBilling:
                         this.cmdBarBtnDoBilling.FaceId = 220;
                         break;
                 }
@@ -809,7 +809,7 @@ namespace DormeNo
             }
 
             // The billing form always treats the mail as outgoing.
-            var mailItems = new[] { new cbMailItem(mailItem, EMailDirection.edOutgoing) };
+            var mailItems = new[] { new cbMailItem(mailItem, EMailDirection.Outgoing) };
             BillingForm form = new BillingForm(outlookApp, CurrentConfiguration, mailItems, true);
             form.ShowDialog();
         }

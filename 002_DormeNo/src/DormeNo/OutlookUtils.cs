@@ -9,7 +9,7 @@ using Models;
 
 namespace DormeNo
 {
-    internal class OutlookUtils
+    internal static class OutlookUtils
     {
         /// <summary>
         /// Custom properties stamped on mail items; each maps to a fixed storage key in
@@ -74,7 +74,7 @@ namespace DormeNo
         /// Creates the property when it is missing, otherwise overwrites its value in place. A null
         /// item or unmapped key is ignored silently.
         /// </summary>
-        internal static void SetUserProperty(MailItem mailItem, CBUserProperties userProperty, object val)
+        internal static void SetUserProperty(this MailItem mailItem, CBUserProperties userProperty, object val)
         {
             if (mailItem != null)
             {
@@ -98,7 +98,7 @@ namespace DormeNo
         /// True only when the property exists and its value is non-empty as a string; a property
         /// holding an empty value counts as absent.
         /// </summary>
-        internal static bool UserPropertyExists(MailItem mailItem, CBUserProperties userProperty)
+        internal static bool UserPropertyExists(this MailItem mailItem, CBUserProperties userProperty)
         {
             bool rc = false;
             if (mailItem != null)
@@ -115,7 +115,7 @@ namespace DormeNo
             }
             return rc;
         }
-        internal static string GetUserPropertyString(MailItem mailItem, CBUserProperties userProperty)
+        internal static string GetUserPropertyString(this MailItem mailItem, CBUserProperties userProperty)
         {
             return MesaUtilsBase.ParseString(GetUserProperty(mailItem, userProperty));
         }
@@ -123,7 +123,7 @@ namespace DormeNo
         /// Missing or non-numeric values read as 0, so a stored 0 and an absent property look the
         /// same here; use TryGetUserPropertyInt to tell them apart.
         /// </summary>
-        internal static int GetUserPropertyInt(MailItem mailItem, CBUserProperties userProperty)
+        internal static int GetUserPropertyInt(this MailItem mailItem, CBUserProperties userProperty)
         {
             return MesaUtilsBase.ParseInteger(GetUserProperty(mailItem, userProperty),0);
         }
@@ -131,7 +131,7 @@ namespace DormeNo
         /// The result reports presence (non-empty value); intValue is still 0 when the value is
         /// absent or unparsable.
         /// </summary>
-        internal static bool TryGetUserPropertyInt(MailItem mailItem, CBUserProperties userProperty, out int intValue)
+        internal static bool TryGetUserPropertyInt(this MailItem mailItem, CBUserProperties userProperty, out int intValue)
         {
             object valObj = null;
             bool rc = TryGetUserProperty(mailItem, userProperty, out valObj);

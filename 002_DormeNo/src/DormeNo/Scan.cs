@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using MesaInterfaces;
 using Mesa;
     using MesaUtilities;
 
@@ -157,7 +156,7 @@ namespace DormeNo
 									pbTotal.Refresh();
 
 									// Skip items whose email processing is set to not upload
-									if (BulkItemProcessing.DoNotUpload == currentConfiguration.GetEmailProcessing(mailItem))
+									if (BulkItemProcessing.AvoidUpload == currentConfiguration.GetEmailProcessing(mailItem))
 										continue;
 
 									//If the email item already has a MesaFlag, it's already been uploaded.

@@ -75,7 +75,7 @@ namespace ZenreZo
                 fieldCollection.Add(new MesaUtilities.CBKeyValuePair { Key = MesaUtilities.MesaUtilsBase.GetFieldId((int)MesaUtilities.ObjectTypes.TimeEntry, MesaUtilities.MesaUtilsBase.ParseInteger(_staffCategoryFieldId)), Value= TimeExpenseEntry.StaffCategory });
 
             //prepare object to save
-            Models.CBObjectInfo objinfo = new Models.CBObjectInfo
+            global::Models.CBObjectInfo objinfo = new global::Models.CBObjectInfo
             {
                 ObjectId = MesaUtilities.MesaUtilsBase.ParseString(TimeExpenseEntry.ID),
                 ObjectType = (int)MesaUtilities.ObjectTypes.TimeEntry,
@@ -227,8 +227,35 @@ namespace ZenreZo
         public bool CanShowRate()
         {
             bool bHideRates = MesaUtilities.MesaUtilsBase.ParseBoolean(_requestManager.GetServerSetting("HideRates"));
-            bool bHasPermissions = _requestManager.HasPermissions(MesaUtilities.UserPermissions.Admin);
+            bool bHasPermissions = _requestManager.HasPermissions(MesaUtilities.UserPermissions.Administrator);
             return bHasPermissions || (!bHasPermissions && !bHideRates);
+        }
+        /// <summary>
+        /// Rate and staff category for a new entry by this user on this billable object: the
+        /// object's own rate first, then the user's, then the firm's; RateType tells which one
+        /// applied, NONE with a rate of 0 when none is set.
+        /// </summary>
+        public MesaUtilities.InvoiceModels.TimeExpenseAdditionalInfo GetTimeExpenseAdditionalInfo(string UserId, string ObjectId, string ObjectType)
+        {
+            var info = new MesaUtilities.InvoiceModels.TimeExpenseAdditionalInfo { StaffCategory = GetStaffCategory(UserId), RateType = MesaUtilities.InvoiceModels.BillingRateTypes.MatterTimekeeper };
+            decimal rate = GetBillingRate(UserId, ObjectId, ObjectType);
+            if (rate <= 0)
+            {
+                rate = GetBillingRate(UserId);
+                info.RateType = MesaUtilities.InvoiceModels.BillingRateTypes.DefaultTimekeeperRate;
+            }
+            if (rate < 0)
+            {
+                rate = GetBillingRate();
+                info.RateType = MesaUtilities.InvoiceModels.BillingRateTypes.SystemTimekeeper;
+            }
+            if (rate < 0)
+            {
+                rate = decimal.Zero;
+                info.RateType = MesaUtilities.InvoiceModels.BillingRateTypes.None;
+            }
+            info.BillingRate = rate;
+            return info;
         }
         /// <summary>
         /// Resolves a rate only when ObjectType equals the positive key of the first billable

@@ -1,0 +1,84 @@
+// Plays Outlook for the add-in (002, DormeNo): the host stand-in (stubs/Office) loads ThisAddIn the
+// way Office does, a mail arrives and a mail is sent, and the add-in files both on the server.
+// Usage (with stubs/MesaServer running): mono OutlookExample.exe PORT [USER PASSWORD]
+using System;
+using System.IO;
+using DormeNo;
+using Mesa.Config;
+using Microsoft.Office.Interop.Outlook;
+using Microsoft.Office.Tools.Outlook;
+
+namespace OutlookExample
+{
+    public static class Program
+    {
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8085;
+            string user = args.Length > 1 ? args[1] : "admin";
+            string password = args.Length > 2 ? args[2] : "admin";
+
+            // What the add-in's Properties and login dialog store: the Outlook server with its
+            // saved login (client configuration) and the per-user add-in settings.
+            ClientConfig.UpdateConfiguration(string.Format("127.0.0.1:{0}/Torlaro", port), user, password, true);
+            ClientConfig.Instance.Save();
+            OutlookConfig settings = OutlookConfig.Load();
+            settings.EnabledAddIn = true;
+            settings.AutoLogin = true;
+            settings.WorkOffline = false;
+            settings.AutoAttachIncoming = true;
+            settings.AutoAttachOutgoing = true;
+            settings.Save();
+
+            // The host: Outlook starts and loads the add-in (Initialize, ribbons, Startup).
+            Application outlook = new Application();
+            outlook.Session.CurrentUser = new Recipient("Ada Admin", "admin@localhost", (int)OlMailRecipientType.olOriginator);
+            ThisAddIn addIn = new ThisAddIn(new Factory(outlook), null);
+            addIn.Load();
+            Console.WriteLine("Add-in loaded; logged in: {0}", addIn.CurrentConfiguration.CrmHelp.LoggedIn());
+
+            // A mail arrives (NewMailEx) from an address the CRM knows (the server stand-in's
+            // other user) ...
+            MailItem received = (MailItem)outlook.CreateItem(OlItemType.olMailItem);
+            received.SenderName = "Demo User";
+            received.SenderEmailAddress = "user@localhost";
+            received.To = "Ada Admin <admin@localhost>";
+            received.Subject = "Question about my case";
+            received.Body = "Hello, could you call me back?";
+            outlook.DeliverNewMail(received);
+
+            // ... and the user sends one (ItemSend).
+            MailItem sent = (MailItem)outlook.CreateItem(OlItemType.olMailItem);
+            sent.To = "Demo User <user@localhost>; Bob Stranger <bob@example.com>";
+            sent.Subject = "RE: Question about my case";
+            sent.Body = "Sure, tomorrow at ten.";
+            sent.Send();
+
+            // The add-in files the queued mail on a background thread: wait until its queue is empty.
+            string queue = addIn.CurrentConfiguration.OfflineMailPath;
+            for (int i = 0; i < 300 && Directory.GetFiles(queue, "*.m16_offline", SearchOption.AllDirectories).Length > 0; i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+
+            Print("Received", received);
+            Print("Sent", sent);
+            Console.WriteLine("Files left in the queue: {0}", Directory.GetFiles(queue, "*", SearchOption.AllDirectories).Length);
+
+            // Outlook closes: Shutdown logs out.
+            addIn.Unload();
+            Console.WriteLine("Add-in unloaded; logged in: {0}", addIn.CurrentConfiguration.CrmHelp.LoggedIn());
+            return 0;
+        }
+
+        private static void Print(string title, MailItem mail)
+        {
+            Console.WriteLine("{0} \"{1}\" in {2}:", title, mail.Subject, ((MAPIFolder)mail.Parent).Name);
+            foreach (UserProperty property in mail.UserProperties)
+            {
+                Console.WriteLine("  {0} = {1}", property.Name, property.Value);
+            }
+        }
+    }
+}

@@ -1,0 +1,596 @@
+// Stand-in for the product's server (stubs/MesaServer): the records (items of every object type)
+// kept in memory, with the requests the desktop client sends to list, find, open, create and save
+// them, on either transport. Seed records come from the <Records> section of the data file.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Domain;
+using MesaUtilities;
+using Torlaro;
+using Torlaro.RequestResponseParameters;
+
+namespace MesaServer
+{
+    public static partial class Program
+    {
+        /// <summary>The data file the server was started with.</summary>
+        internal static string DataFile
+        {
+            get
+            {
+                string file = GetSetting(Environment.GetCommandLineArgs(), "data", "DataFile") ?? "Data/schema.xml";
+                return System.IO.Path.IsPathRooted(file) ? file : System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file);
+            }
+        }
+    }
+
+    /// <summary>One item: its properties, its field values by item type and the items it is related to.</summary>
+    public class ServerRecord
+    {
+        public Guid Id;
+        public int ObjectType;
+        public string Name = string.Empty;
+        public int SubType;
+        public bool Inactive;
+        public Guid OwnerId;
+        public DateTime Created = DateTime.UtcNow;
+        public DateTime Modified = DateTime.UtcNow;
+        public Dictionary<int, string> Values = new Dictionary<int, string>();
+        public HashSet<Guid> Related = new HashSet<Guid>();
+    }
+
+    public class RecordService
+    {
+        private const int NameItem = 1026;
+        private static readonly object NoValue = new object();
+        private static readonly ConditionalWeakTable<ServerData, RecordService> _services = new ConditionalWeakTable<ServerData, RecordService>();
+
+        private readonly ServerData _data;
+        private readonly object _sync = new object();
+        private readonly Dictionary<Guid, ServerRecord> _records = new Dictionary<Guid, ServerRecord>();
+        private readonly Dictionary<Guid, List<Guid>> _resultSets = new Dictionary<Guid, List<Guid>>();
+
+        /// <summary>The one record store of a ServerData, shared by both transports.</summary>
+        public static RecordService For(ServerData data)
+        {
+            return _services.GetValue(data, d => new RecordService(d, Program.DataFile));
+        }
+
+        private RecordService(ServerData data, string fileName)
+        {
+            _data = data;
+            if (!System.IO.File.Exists(fileName))
+                return;
+            foreach (XElement r in XDocument.Load(fileName).Root.Elements("Records").Elements("Record"))
+            {
+                ServerRecord record = new ServerRecord
+                {
+                    Id = MesaUtilsBase.ParseGuid((string)r.Attribute("id")),
+                    ObjectType = MesaUtilsBase.ParseInteger((string)r.Attribute("type"), -1),
+                    Name = (string)r.Attribute("name") ?? string.Empty,
+                    SubType = MesaUtilsBase.ParseInteger((string)r.Attribute("subtype"), 0),
+                    Inactive = MesaUtilsBase.ParseBoolean((string)r.Attribute("inactive"), false)
+                };
+                foreach (XElement v in r.Elements("Value"))
+                    record.Values[MesaUtilsBase.ParseInteger((string)v.Attribute("item"), -1)] = (string)v.Attribute("value") ?? string.Empty;
+                _records[record.Id] = record;
+            }
+            // A lookup value relates the two items both ways.
+            foreach (ServerRecord record in _records.Values.ToList())
+                foreach (ServerField lookup in LookupFields(record.ObjectType))
+                    Relate(record.Id, MesaUtilsBase.ParseGuid(GetValue(record, lookup.ItemType)), true);
+        }
+
+        private IEnumerable<ServerField> LookupFields(int objectType)
+        {
+            return _data.Fields.Where(f => f.ObjectType == objectType && f.CtrlType == (int)ItemCtrlType.Lookup);
+        }
+
+        private ServerField Field(int objectType, int itemType)
+        {
+            return _data.Fields.FirstOrDefault(f => f.ObjectType == objectType && f.ItemType == itemType);
+        }
+
+        private ServerRecord Find(Guid id)
+        {
+            lock (_sync)
+            {
+                ServerRecord record;
+                return _records.TryGetValue(id, out record) ? record : null;
+            }
+        }
+
+        private ServerRecord Get(Guid id)
+        {
+            ServerRecord record = Find(id);
+            if (record == null)
+                throw new InvalidOperationException("The item does not exist.");
+            return record;
+        }
+
+        private static string GetValue(ServerRecord record, int itemType)
+        {
+            if (itemType == NameItem) return record.Name;
+            if (itemType == (int)ObjectField.Status) return record.Inactive.ToString();
+            if (itemType == (int)ObjectField.Class) return record.SubType.ToString();
+            if (itemType == (int)ObjectField.ObjectID) return record.Id.ToString();
+            if (itemType == (int)ObjectField.Modified) return record.Modified.ToString("s");
+            string value;
+            return record.Values.TryGetValue(itemType, out value) ? value : string.Empty;
+        }
+
+        private void Relate(Guid id1, Guid id2, bool relate)
+        {
+            ServerRecord one = Find(id1), two = Find(id2);
+            if (one == null || two == null || one == two)
+                return;
+            lock (_sync)
+            {
+                if (relate) { one.Related.Add(id2); two.Related.Add(id1); }
+                else { one.Related.Remove(id2); two.Related.Remove(id1); }
+            }
+        }
+
+        public ServerRecord InsertUpdate(int objectType, string name, Guid ownerId, Guid id, int subType)
+        {
+            if (!_data.ObjectTypes.Any(t => t.Id == objectType))
+                throw new InvalidOperationException(string.Format("The object type {0} does not exist.", objectType));
+            lock (_sync)
+            {
+                ServerRecord record = Find(id);
+                if (record == null)
+                    _records[id] = record = new ServerRecord { Id = id, ObjectType = objectType, OwnerId = ownerId };
+                record.Name = name ?? string.Empty;
+                record.SubType = subType;
+                record.Modified = DateTime.UtcNow;
+                return record;
+            }
+        }
+
+        #region Object data (the DataSet ItemsModel reads and sends back)
+
+        /// <summary>
+        /// Properties (one row), Fields, BulkFields, Lookups, PhoneNumbers and EmailAddresses, each
+        /// field row keyed by its item type; an empty id gives the blank structure with one row.
+        /// </summary>
+        public DataSet GetObjectData(Guid id)
+        {
+            DataSet ds = new DataSet("ObjectData");
+            DataTable props = ds.Tables.Add("Properties");
+            props.Columns.Add("objectid", typeof(Guid));
+            props.Columns.Add("type", typeof(int));
+            props.Columns.Add("subtype", typeof(int));
+            props.Columns.Add("name", typeof(string));
+            props.Columns.Add("created", typeof(DateTime));
+            props.Columns.Add("modified", typeof(DateTime));
+            props.Columns.Add("ownerid", typeof(Guid));
+            props.Columns.Add("creatorid", typeof(Guid));
+            props.Columns.Add("inactive", typeof(bool));
+            props.Columns.Add("importid", typeof(string));
+            props.Columns.Add("access", typeof(int));
+            props.Columns.Add("otherkey", typeof(string));
+            AddTable(ds, "Fields", "objectid", typeof(Guid), "type", typeof(int), "val", typeof(string));
+            AddTable(ds, "BulkFields", "objectid", typeof(Guid), "type", typeof(int), "valtext", typeof(string));
+            AddTable(ds, "Lookups", "itemtype", typeof(int), "objectid", typeof(Guid), "objecttype", typeof(int), "name", typeof(string));
+            AddTable(ds, "PhoneNumbers", "itemtype", typeof(int), "phonevalue", typeof(string));
+            AddTable(ds, "EmailAddresses", "itemtype", typeof(int), "address", typeof(string));
+
+            ServerRecord record = id == Guid.Empty ? new ServerRecord() : Get(id);
+            props.Rows.Add(record.Id, record.ObjectType, record.SubType, record.Name, record.Created, record.Modified,
+                record.OwnerId, record.OwnerId, record.Inactive, string.Empty, (int)SecurityRights.Edit, string.Empty);
+            lock (_sync)
+            {
+                foreach (KeyValuePair<int, string> value in record.Values)
+                {
+                    ServerField field = Field(record.ObjectType, value.Key);
+                    switch (field == null ? (int)ItemCtrlType.Generic : field.CtrlType)
+                    {
+                        case (int)ItemCtrlType.Memo:
+                            ds.Tables["BulkFields"].Rows.Add(record.Id, value.Key, value.Value);
+                            break;
+                        case (int)ItemCtrlType.Lookup:
+                            ServerRecord target = Find(MesaUtilsBase.ParseGuid(value.Value));
+                            if (target != null)
+                                ds.Tables["Lookups"].Rows.Add(value.Key, target.Id, target.ObjectType, target.Name);
+                            break;
+                        case (int)ItemCtrlType.Phone:
+                            ds.Tables["PhoneNumbers"].Rows.Add(value.Key, value.Value);
+                            break;
+                        case (int)ItemCtrlType.Email:
+                            ds.Tables["EmailAddresses"].Rows.Add(value.Key, value.Value);
+                            break;
+                        default:
+                            ds.Tables["Fields"].Rows.Add(record.Id, value.Key, value.Value);
+                            break;
+                    }
+                }
+            }
+            return ds;
+        }
+
+        private static void AddTable(DataSet ds, string name, params object[] columns)
+        {
+            DataTable table = ds.Tables.Add(name);
+            for (int i = 0; i < columns.Length; i += 2)
+                table.Columns.Add((string)columns[i], (Type)columns[i + 1]);
+        }
+
+        /// <summary>Writes the changed rows into the item; gives the new name when the name changed.</summary>
+        public string SaveObject(Guid id, string changesXml)
+        {
+            ServerRecord record = Get(id);
+            DataSet changes = string.IsNullOrEmpty(changesXml) ? new DataSet() : changesXml.XmlToDataSet();
+            string newName = string.Empty;
+            lock (_sync)
+            {
+                foreach (DataTable table in changes.Tables)
+                {
+                    foreach (DataRow row in table.Rows)
+                    {
+                        Func<string, string> col = c => table.Columns.Contains(c) ? MesaUtilsBase.ParseString(row[c]) : null;
+                        switch (table.TableName)
+                        {
+                            case "Properties":
+                                if (col("name") != null && col("name") != record.Name)
+                                    record.Name = newName = col("name");
+                                if (col("subtype") != null) record.SubType = MesaUtilsBase.ParseInteger(col("subtype"), record.SubType);
+                                if (col("inactive") != null) record.Inactive = MesaUtilsBase.ParseBoolean(col("inactive"), record.Inactive);
+                                break;
+                            case "Fields":
+                                record.Values[MesaUtilsBase.ParseInteger(col("type"), -1)] = col("val") ?? string.Empty;
+                                break;
+                            case "BulkFields":
+                                record.Values[MesaUtilsBase.ParseInteger(col("type"), -1)] = col("valtext") ?? string.Empty;
+                                break;
+                            case "Lookups":
+                                record.Values[MesaUtilsBase.ParseInteger(col("itemtype"), -1)] = col("objectid") ?? string.Empty;
+                                Relate(record.Id, MesaUtilsBase.ParseGuid(col("objectid")), true);
+                                break;
+                            case "PhoneNumbers":
+                                record.Values[MesaUtilsBase.ParseInteger(col("itemtype"), -1)] = col("phonevalue") ?? string.Empty;
+                                break;
+                            case "EmailAddresses":
+                                record.Values[MesaUtilsBase.ParseInteger(col("itemtype"), -1)] = col("address") ?? string.Empty;
+                                break;
+                        }
+                    }
+                }
+                record.Modified = DateTime.UtcNow;
+            }
+            return newName;
+        }
+
+        #endregion
+
+        #region Find, result sets and pages (ItemListForm, VirtualRecordset)
+
+        /// <summary>
+        /// args: "objecttype;condition;condition;And|Or..." in postfix order, each condition
+        /// "chain,fieldid,operator,value1,value2,value3" (FindObjectWorker.BuildArgumentList).
+        /// </summary>
+        public Guid Find(string args, out int count)
+        {
+            string[] tokens = (args ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            int objectType = tokens.Length > 0 ? MesaUtilsBase.ParseInteger(tokens[0], -1) : -1;
+            List<Guid> found = new List<Guid>();
+            lock (_sync)
+            {
+                foreach (ServerRecord record in _records.Values.Where(r => r.ObjectType == objectType))
+                {
+                    Stack<bool> stack = new Stack<bool>();
+                    foreach (string token in tokens.Skip(1))
+                    {
+                        if (token == "And" || token == "Or")
+                        {
+                            bool b = stack.Count > 0 && stack.Pop(), a = stack.Count > 0 && stack.Pop();
+                            stack.Push(token == "And" ? a && b : a || b);
+                        }
+                        else if (token != "OpenParenthesis")
+                            stack.Push(Matches(record, token));
+                    }
+                    if (stack.Count == 0 || stack.Pop())
+                        found.Add(record.Id);
+                }
+            }
+            count = found.Count;
+            return NewResultSet(found.OrderBy(id => Find(id).Name, StringComparer.CurrentCultureIgnoreCase));
+        }
+
+        private static bool Matches(ServerRecord record, string condition)
+        {
+            string[] parts = condition.Split(',').Select(p => Uri.UnescapeDataString(p)).ToArray();
+            if (parts.Length < 4)
+                return true;
+            string[] fieldId = parts[1].Split(',', ':', '[', ']').Where(p => p.Length > 0).ToArray();
+            int itemType = fieldId.Length == 0 ? -1 : MesaUtilsBase.ParseInteger(fieldId[fieldId.Length - 1], -1);
+            string value = GetValue(record, itemType);
+            int op = MesaUtilsBase.ParseInteger(parts[2], 0);
+            int compare = string.Compare(value, parts[3], StringComparison.CurrentCultureIgnoreCase);
+            switch (op)
+            {
+                case 0: return compare == 0;
+                case 1: return compare != 0;
+                case 2: return compare > 0;
+                case 3: return compare < 0;
+                case 4: return compare >= 0;
+                case 5: return compare <= 0;
+                case 6: return value.Length == 0;
+                case 7: return value.Length > 0;
+                case 13: return Like(value, parts[3]);
+                case 14: return !Like(value, parts[3]);
+                default: return true;
+            }
+        }
+
+        /// <summary>SQL LIKE: % any text, _ one character, [x] the character x.</summary>
+        private static bool Like(string value, string pattern)
+        {
+            string regex = Regex.Replace(pattern, @"\[(.)\]|%|_|[^\[%_]+",
+                m => m.Groups[1].Success ? Regex.Escape(m.Groups[1].Value) : m.Value == "%" ? ".*" : m.Value == "_" ? "." : Regex.Escape(m.Value));
+            return Regex.IsMatch(value, "^" + regex + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        }
+
+        private Guid NewResultSet(IEnumerable<Guid> ids)
+        {
+            Guid id = Guid.NewGuid();
+            lock (_sync)
+                _resultSets[id] = ids.ToList();
+            return id;
+        }
+
+        public void ClearResultSet(Guid id)
+        {
+            lock (_sync)
+                _resultSets.Remove(id);
+        }
+
+        /// <summary>sortFieldId "objecttype,parentitem,itemtype[;...]": the first item sorts; -1 or none sorts by name.</summary>
+        public void SortResultSet(Guid id, string sortFieldId, SortDirection direction)
+        {
+            string[] parts = (sortFieldId ?? string.Empty).Split(';')[0].Split(',');
+            int itemType = parts.Length > 2 ? MesaUtilsBase.ParseInteger(parts[2], -1) : -1;
+            if (itemType <= 0)
+                itemType = NameItem;
+            lock (_sync)
+            {
+                List<Guid> ids;
+                if (!_resultSets.TryGetValue(id, out ids))
+                    throw new InvalidOperationException("The result set does not exist.");
+                IEnumerable<Guid> sorted = direction == SortDirection.Descending
+                    ? ids.OrderByDescending(i => GetValue(_records[i], itemType), StringComparer.CurrentCultureIgnoreCase)
+                    : ids.OrderBy(i => GetValue(_records[i], itemType), StringComparer.CurrentCultureIgnoreCase);
+                _resultSets[id] = sorted.ToList();
+            }
+        }
+
+        /// <summary>
+        /// One page of a result set (made here from every item of the type, or those related to
+        /// relatedTo, when none is given): objectid, objecttype, name, inactive and one column
+        /// "f_type_item" (or "f_type_parent_item") a requested item of itemList.
+        /// </summary>
+        public DataSet GetRecordset(ref Guid recordsetId, Guid objectId, int objectType, string itemList, int startRow, int pageSize,
+            Guid relatedTo, ActiveObjects status, out int rowCount)
+        {
+            List<Guid> ids;
+            lock (_sync)
+            {
+                if (objectId != Guid.Empty)
+                    ids = _records.ContainsKey(objectId) ? new List<Guid> { objectId } : new List<Guid>();
+                else if (recordsetId == Guid.Empty || !_resultSets.TryGetValue(recordsetId, out ids))
+                {
+                    IEnumerable<ServerRecord> records = _records.Values.Where(r => r.ObjectType == objectType);
+                    ServerRecord related = relatedTo == Guid.Empty ? null : Find(relatedTo);
+                    if (related != null)
+                        records = records.Where(r => related.Related.Contains(r.Id));
+                    recordsetId = NewResultSet(records.OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id));
+                    ids = _resultSets[recordsetId];
+                }
+                ids = ids.Where(i => _records.ContainsKey(i) && (status == ActiveObjects.Both || _records[i].Inactive == (status == ActiveObjects.Inactive))).ToList();
+            }
+
+            DataTable table = new DataTable("Recordset");
+            table.Columns.Add("objectid", typeof(Guid));
+            table.Columns.Add("objecttype", typeof(int));
+            table.Columns.Add("name", typeof(string));
+            table.Columns.Add("inactive", typeof(bool));
+            List<KeyValuePair<string, int>> columns = new List<KeyValuePair<string, int>>();
+            foreach (string item in (itemList ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] p = item.Split(',');
+                if (p.Length < 3)
+                    continue;
+                string name = p[1] == "-1" ? string.Format("f_{0}_{1}", p[0], p[2]) : string.Format("f_{0}_{1}_{2}", p[0], p[1], p[2]);
+                if (!table.Columns.Contains(name))
+                {
+                    table.Columns.Add(name, typeof(string));
+                    columns.Add(new KeyValuePair<string, int>(name, MesaUtilsBase.ParseInteger(p[2], -1)));
+                }
+            }
+            foreach (Guid id in ids.Skip(Math.Max(0, startRow)).Take(pageSize > 0 ? pageSize : int.MaxValue))
+            {
+                ServerRecord record = Find(id);
+                DataRow row = table.Rows.Add(record.Id, record.ObjectType, record.Name, record.Inactive);
+                foreach (KeyValuePair<string, int> column in columns)
+                    row[column.Key] = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
+            }
+            rowCount = ids.Count;
+            DataSet ds = new DataSet("Recordset");
+            ds.Tables.Add(table);
+            return ds;
+        }
+
+        #endregion
+
+        #region Requests
+
+        /// <summary>The JSON requests of the record jobs; false for any other method.</summary>
+        public bool TryHandle(ServerSession session, CBAPIRequest request, out CBAPIResponse response)
+        {
+            object result;
+            int objectType = request.Count > 0 ? request[0].ParseInteger(-1) : -1;
+            int itemType = request.Count > 1 ? request[1].ParseInteger(-1) : -1;
+            ServerField field = Field(objectType, itemType);
+            SchemaObject type = _data.ObjectTypes.FirstOrDefault(t => t.Id == objectType);
+            switch (request.RequestMethod)
+            {
+                case "Get_RunStoredQueryForOutlook":
+                    int count;
+                    Guid resultSet = Find(request[0].ParseString(), out count);
+                    response = JsonReply(resultSet.ToString(), count);
+                    return true;
+                case "Crm_ReportingSortResults":
+                    SortResultSet(request[0].ParseGuid(), request[2].ParseString(), (SortDirection)request[3].ParseInteger(-1));
+                    result = NoValue;
+                    break;
+                case "Get_Recordset":
+                    Guid recordsetId = request[3].ParseGuid();
+                    int rowCount;
+                    DataSet page = GetRecordset(ref recordsetId, request[0].ParseGuid(), request[1].ParseInteger(-1), request[2].ParseString(),
+                        request[4].ParseInteger(0), request[5].ParseInteger(0), request[6].ParseGuid(), (ActiveObjects)request[13].ParseInteger(2), out rowCount);
+                    response = JsonReply(recordsetId, MesaUtilsBase.DataSetToXmlWithSchema(page), rowCount);
+                    return true;
+                case "Set_FindClearResults":
+                    ClearResultSet(request[0].ParseGuid());
+                    result = NoValue;
+                    break;
+                case "Get_GetObjectData":
+                    response = JsonReply(MesaUtilsBase.DataSetToXmlWithSchema(GetObjectData(request[0].ParseGuid())), true);
+                    return true;
+                case "Set_SaveObjectForOutlook":
+                    result = SaveObject(request[0].ParseGuid(), request[2].ParseString());
+                    break;
+                case "Set_MesaObjectInsertUpdate":
+                    // type, name, owner, id, subtype
+                    result = InsertUpdate(objectType, request[1].ParseString(), request[2].ParseGuid(), request[3].ParseGuid(), request[4].ParseInteger(0)).Id;
+                    break;
+                case "Set_MesaObjectRelate":
+                    Relate(request[0].ParseGuid(), request[1].ParseGuid(), request[2].ParseBoolean(true));
+                    result = NoValue;
+                    break;
+                case "Set_MesaObjectSetInactive":
+                    Get(request[0].ParseGuid()).Inactive = request[1].ParseBoolean(false);
+                    result = NoValue;
+                    break;
+                case "Set_MesaObjectSetSubType":
+                    Get(request[0].ParseGuid()).SubType = request[1].ParseInteger(0);
+                    result = NoValue;
+                    break;
+                case "Get_AllowedToCreate":
+                    result = type != null && (type.ShowMode & (int)ShowModes.AllowNew) != 0;
+                    break;
+                case "Get_IsValidSubType":
+                    // The stand-in's schema defines no classes: only 0 (none) is valid.
+                    result = type != null && itemType == 0;
+                    break;
+                case "Get_ObjectGetTAbleName":
+                    // Only the types kept in tables of their own (the hidden detail types) answer a table.
+                    result = type != null && (type.HideMode & (int)HideModes.FindWindow) != 0 ? type.TableName : string.Empty;
+                    break;
+                case "Get_GetSchemaObject":
+                    result = type;
+                    break;
+                case "Get_ItemGetTableInformation":
+                    // Fields of the generic items live in the object's field tables, not in a table of their own.
+                    response = JsonReply(string.Empty, string.Empty);
+                    return true;
+                case "Get_ItemCtrlTypeGet":
+                    result = field == null ? (MesaUtilsBase.IsObjectProperty(itemType) ? (int)ItemCtrlType.Property : (int)ItemCtrlType.Invalid) : field.CtrlType;
+                    break;
+                case "Get_ItemLabelGet":
+                    result = field == null ? string.Empty : field.Name;
+                    break;
+                case "Get_ItemGet":
+                    result = ToSchemaItem(field);
+                    break;
+                case "Get_ParseFieldId":
+                case "Get_ItemGetFromFieldId":
+                    // "[objecttype],itemtype" or "[objecttype],parentitem,itemtype"
+                    int[] ids = request[0].ParseString().Split('[', ']', ',').Where(p => p.Length > 0).Select(p => MesaUtilsBase.ParseInteger(p, -1)).ToArray();
+                    if (ids.Length < 2)
+                        throw new InvalidOperationException("Invalid field id.");
+                    response = request.RequestMethod == "Get_ItemGetFromFieldId" ? JsonReply(ToSchemaItem(Field(ids[0], ids[ids.Length - 1])))
+                        : JsonReply(ids[0], ids[ids.Length - 1], ids.Length > 2 ? ids[1] : -1);
+                    return true;
+                case "Get_IsDateWithTime":
+                    result = itemType == (int)ObjectField.Created || itemType == (int)ObjectField.Modified;
+                    break;
+                case "Get_ItemsGetByCtsType":
+                    // The date items of the type.
+                    result = _data.Fields.Where(f => f.ObjectType == objectType && f.CtsDataType == "System.DateTime").Select(f => f.ItemType).ToArray();
+                    break;
+                case "Get_ReadFormulas":
+                    result = new FormulaModel[0];
+                    break;
+                case "Get_ItemValuesGet":
+                    result = new SchemaItemDropDownValues { dropdownvalues = new Dictionary<string, List<SchemaItemValue>>() };
+                    break;
+                case "Get_GetDefaultValues":
+                    // user, type, all fields: no defaults are set here.
+                    DataSet defaults = new DataSet("DefaultValues");
+                    AddTable(defaults, "defaults", "itemtype", typeof(int), "value", typeof(string), "valuetype", typeof(int), "valuename", typeof(string));
+                    result = MesaUtilsBase.DataSetToXmlWithSchema(defaults);
+                    break;
+                default:
+                    response = null;
+                    return false;
+            }
+            response = result == NoValue ? JsonReply() : JsonReply(new[] { result });
+            return true;
+        }
+
+        private static SchemaItem ToSchemaItem(ServerField f)
+        {
+            return f == null ? null : new SchemaItem(f.ItemType, f.ObjectType, f.Name, -1, f.LookupType, f.CtrlType, f.CtsDataType, false,
+                string.Empty, string.Empty, string.Empty, -1, -1, f.Required, false, string.Empty, string.Empty);
+        }
+
+        private static CBAPIResponse JsonReply(params object[] values)
+        {
+            CBAPIResponse response = new CBAPIResponse { ErrorText = string.Empty };
+            foreach (object value in values)
+                response.Add(value is Array && !(value is byte[]) ? (object)((Array)value).Cast<object>().ToArray() : value);
+            return response;
+        }
+
+        /// <summary>The remoting requests of the record jobs; false for any other method.</summary>
+        public bool TryHandle(ServerSession session, CBRequest request, out CBResponse response)
+        {
+            response = new CBResponse();
+            switch (request.RequestMethodId)
+            {
+                case RequestMethodId.Get_MesaObjectGetNameType:
+                    // name, object type, subtype, inactive; type 0 when the item does not exist.
+                    ServerRecord record = Find(request.GetRequestParamGuid(0));
+                    response.InitRequestParams(4);
+                    response.SetRequestParam(0, record == null ? string.Empty : record.Name);
+                    response.SetRequestParam(1, record == null ? 0 : record.ObjectType);
+                    response.SetRequestParam(2, record == null ? 0 : record.SubType);
+                    response.SetRequestParam(3, record != null && record.Inactive);
+                    return true;
+                case RequestMethodId.Set_MesaObjectSetName:
+                    Get(request.GetRequestParamGuid(0)).Name = request.GetRequestParamString(1) ?? string.Empty;
+                    return true;
+                case RequestMethodId.Set_MesaObjectSetModifiedTime:
+                    DateTime modified = MesaUtilsBase.ParseDate(request.GetRequestParam(1));
+                    Get(request.GetRequestParamGuid(0)).Modified = modified == DateTime.MinValue ? DateTime.UtcNow : modified;
+                    return true;
+                case RequestMethodId.Set_MesaObjectUnrelateFromType:
+                    ServerRecord item = Get(request.GetRequestParamGuid(0));
+                    int unrelateType = request.GetRequestParamInt(1, -1);
+                    foreach (Guid other in item.Related.ToList())
+                        if (Find(other) != null && (unrelateType == 0 || Find(other).ObjectType == unrelateType))
+                            Relate(item.Id, other, false);
+                    return true;
+                default:
+                    response = null;
+                    return false;
+            }
+        }
+
+        #endregion
+    }
+}
