@@ -1,0 +1,478 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinToolbars;
+using Mesa;
+using Mesa.Config;
+using MesaApi;
+using MesaUtilities;
+
+namespace SolvoTro
+{
+    /// <summary>
+    /// The main window of the desktop client: an MDI container with a menu of the client's
+    /// screens, the object types of the schema on the left and the session in the status bar.
+    /// It logs in through the login dialog and serves the IMainForm calls of the screens.
+    /// </summary>
+    public class MainForm : Form, IMainForm
+    {
+        private readonly MesaApiUi _mesaApiUi;
+        private readonly UltraToolbarsManager _toolbarsManager = new UltraToolbarsManager();
+        private readonly List<Form> _nonModalForms = new List<Form>();
+        private readonly MenuStrip menuStrip = new MenuStrip();
+        private readonly StatusStrip statusStrip = new StatusStrip();
+        private readonly ToolStripStatusLabel lblSession = new ToolStripStatusLabel();
+        private readonly ListBox lstObjectTypes = new ListBox();
+        private readonly ToolStripMenuItem mnuLists = new ToolStripMenuItem("&Lists");
+        private readonly ToolStripMenuItem mnuCharts = new ToolStripMenuItem("&Charts");
+        private string _userName = string.Empty;
+        private string _userPassword;
+        private string _server = string.Empty;
+
+        public MainForm(MesaApiUi mesaApiUi)
+        {
+            _mesaApiUi = mesaApiUi;
+            _mesaApiUi.MainForm = this;
+            Text = "Torlaro";
+            IsMdiContainer = true;
+            WindowState = FormWindowState.Maximized;
+            ClientSize = new Size(1000, 700);
+
+            ToolStripMenuItem mnuFile = new ToolStripMenuItem("&File");
+            mnuFile.DropDownItems.Add("Change &Password...", null, OnChangePassword);
+            mnuFile.DropDownItems.Add("&Log Out", null, delegate { LogMeOut(); });
+            mnuFile.DropDownItems.Add(new ToolStripSeparator());
+            mnuFile.DropDownItems.Add("E&xit", null, delegate { Exit(); });
+
+            ToolStripMenuItem mnuItem = new ToolStripMenuItem("&Item");
+            mnuItem.DropDownItems.Add("&New...", null, delegate { NewItem(SelectedObjectType()); });
+            mnuItem.DropDownItems.Add("New &List View...", null, OnNewListView);
+            mnuItem.DropDownItems.Add("&E-mail...", null, delegate { SendEmail(new List<Guid>(), null, string.Empty); });
+
+            ToolStripMenuItem mnuTools = new ToolStripMenuItem("&Tools");
+            mnuTools.DropDownItems.Add("&Data Views...", null, delegate { ShowNonModal(new DataViewForm(_mesaApiUi)); });
+            mnuTools.DropDownItems.Add("&Audit Log...", null, OnAuditLog);
+            mnuTools.DropDownItems.Add("Audit Log &Settings...", null, OnAuditLogSettings);
+            mnuTools.DropDownItems.Add("D&uplicates Workbench...", null, OnDuplicatesWorkbench);
+            mnuTools.DropDownItems.Add("&Global Replace...", null, OnGlobalReplace);
+            mnuTools.DropDownItems.Add("&Rollup Formula...", null, OnFormulaRollup);
+            mnuTools.DropDownItems.Add(new ToolStripSeparator());
+            mnuTools.DropDownItems.Add("Mail Merge &Templates...", null, delegate { ShowNonModal(new OpenTemplateView(_mesaApiUi)); });
+            mnuTools.DropDownItems.Add("&HTML Template Editor...", null, delegate { ShowNonModal(new HtmlEditor()); });
+            mnuTools.DropDownItems.Add(new ToolStripSeparator());
+            mnuTools.DropDownItems.Add("&Mobile Layout Options...", null, delegate { ShowNonModal(new MobileLayout.OptionsView()); });
+            mnuTools.DropDownItems.Add("Add &Object Type...", null, OnAddObjectType);
+
+            ToolStripMenuItem mnuWindow = new ToolStripMenuItem("&Window");
+            menuStrip.MdiWindowListItem = mnuWindow;
+            menuStrip.Items.AddRange(new ToolStripItem[] { mnuFile, mnuItem, mnuLists, mnuCharts, mnuTools, mnuWindow });
+            MainMenuStrip = menuStrip;
+
+            statusStrip.Items.Add(lblSession);
+            lstObjectTypes.Dock = DockStyle.Left;
+            lstObjectTypes.Width = 180;
+            lstObjectTypes.IntegralHeight = false;
+            lstObjectTypes.DoubleClick += delegate { OpenList(SelectedObjectType()); };
+
+            Controls.Add(lstObjectTypes);
+            Controls.Add(menuStrip);
+            Controls.Add(statusStrip);
+        }
+
+        /// <summary>
+        /// Shows the login dialog until a login succeeds (true) or the user cancels (false). A
+        /// failed login shows its error and the dialog again; a server address typed in for the
+        /// attempt is taken out of the settings again.
+        /// </summary>
+        public bool PromptLogin(bool reconnect)
+        {
+            Assembly assembly = Assembly.GetExecutingAssembly();
+            while (true)
+            {
+                SplashManager.Splash_Stop();
+                using (LoginForm frmLogin = new LoginForm())
+                {
+                    frmLogin.ListAvailableServers();
+                    frmLogin.AvailableServer = _server;
+                    frmLogin.VersionInfo = String.Format("{0} - {1}", assembly.GetName().Version.ToString(), File.GetLastWriteTime(assembly.Location));
+                    frmLogin.ShowReConnectMsg = reconnect;
+                    if (!string.IsNullOrEmpty(_userName))
+                        frmLogin.UserName = _userName;
+                    if (_userPassword != null)
+                        frmLogin.UserPassword = _userPassword;
+                    if (frmLogin.ShowDialog() != DialogResult.OK)
+                        return false;
+
+                    _userName = frmLogin.UserName;
+                    _userPassword = frmLogin.UserPassword;
+                    CbServerInfo newServerConfig = ClientConfig.UpdateConfiguration(frmLogin.AvailableServer, _userName, _userPassword, frmLogin.SavePassword);
+                    // The settings name the server as ClientConfig recorded it, which may differ
+                    // from the text typed into the dialog.
+                    _server = ClientConfig.Instance.LastOutlookServer;
+
+                    Program.ShowSplash();
+                    string loginMessage = Login(_userPassword);
+                    SplashManager.Splash_Stop();
+                    if (string.IsNullOrEmpty(loginMessage))
+                    {
+                        ClientConfig.Instance.Save();
+                        _userPassword = null;
+                        LoadObjectTypes();
+                        return true;
+                    }
+                    if (newServerConfig != null)
+                        ClientConfig.RemoveServerFromConfiguration(newServerConfig);
+                    MesaUtils.ShowErrMsg(loginMessage);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Opens both sessions against the same machine, the way the Outlook add-in does: the REST
+        /// session of the request manager first, then the API's own login.
+        /// </summary>
+        private string Login(string password)
+        {
+            try
+            {
+                _mesaApiUi.Logout();
+                bool shouldPromptForLogin = false;
+                Guid virtualWorkspaceId;
+                string bindingAddress = _mesaApiUi.GetMachineName(_server);
+                OutlookRequestManager.Instance.ServerAddress = OutlookRequestManager.GetEndpointAddress(bindingAddress);
+                OutlookRequestManager.Instance.Login(_userName, password, "WinClient", "Torlaro Client", out virtualWorkspaceId);
+                return _mesaApiUi.Login(ref _userName, password, ref _server, "All", false, ref shouldPromptForLogin);
+            }
+            catch (Exception ex)
+            {
+                CustomExceptionHandler.HandleException(ex);
+                return ex.Message;
+            }
+        }
+
+        private void LoadObjectTypes()
+        {
+            lblSession.Text = String.Format("{0} on {1}", _userName, _server);
+            lstObjectTypes.Items.Clear();
+            mnuLists.DropDownItems.Clear();
+            foreach (SchemaObject type in OutlookRequestManager.Instance.GetObjectTypeList(true))
+            {
+                lstObjectTypes.Items.Add(type);
+                int objectType = type.Id;
+                mnuLists.DropDownItems.Add(type.Name, null, delegate { OpenList(objectType); });
+            }
+            mnuCharts.DropDownItems.Clear();
+            try
+            {
+                foreach (ChartPageType pageType in new[] { ChartPageType.Homepage, ChartPageType.Dashboard })
+                {
+                    foreach (ChartPage page in _mesaApiUi.GetChartPages(pageType))
+                    {
+                        ChartPage chartPage = page;
+                        mnuCharts.DropDownItems.Add(page.Name, null, delegate { OpenChartPage(chartPage); });
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                // Without its chart pages the window still opens; the failure is logged.
+                CustomExceptionHandler.HandleException(ex);
+            }
+        }
+
+        private int SelectedObjectType()
+        {
+            SchemaObject type = lstObjectTypes.SelectedItem as SchemaObject;
+            return type != null ? type.Id : -1;
+        }
+
+        private ItemListForm ActiveList()
+        {
+            return ActiveMdiChild as ItemListForm;
+        }
+
+        #region Screens
+
+        private ItemListForm CreateList(int objectType)
+        {
+            ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, _mesaApiUi, _toolbarsManager, OnMesaObjectAction);
+            list.CreateTabularView(TabularViewType.ItemExplorer, objectType, this, _toolbarsManager);
+            list.ProcessItem += OnProcessItem;
+            list.MdiParent = this;
+            return list;
+        }
+
+        private void OpenList(int objectType)
+        {
+            if (objectType <= 0)
+                return;
+            CreateList(objectType).Show();
+        }
+
+        private void OnNewListView(object sender, EventArgs e)
+        {
+            ItemListForm list = ItemListForm.CreateNew(this, Mesa.MesaApi.TabularViewSize.Large, _toolbarsManager, OnMesaObjectAction, _mesaApiUi, SelectedObjectType());
+            if (list == null)
+                return;
+            list.ProcessItem += OnProcessItem;
+            list.MdiParent = this;
+            list.Show();
+        }
+
+        private void OnMesaObjectAction(object sender, EventArgs e)
+        {
+            MesaWorkEventArgs mesaArgs = e as MesaWorkEventArgs;
+            if (mesaArgs != null && mesaArgs.WorkType == MesaWorkType.OpenObject && mesaArgs.Data is NameGuidType)
+                OpenItem((NameGuidType)mesaArgs.Data);
+        }
+
+        private void OnProcessItem(object sender, ProcessItemEventArgs e)
+        {
+            if (e.EventType != ProcessItemEventType.DoubleClick || e.DataRow == null)
+                return;
+            Guid id = MesaUtilsBase.ParseGuid(e.DataRow[(int)ObjectListColumns.Id]);
+            NameGuidType item = _mesaApiUi.MesaObjectGetNameType(id);
+            if (item != null)
+                OpenItem(item);
+        }
+
+        private void NewItem(int objectType)
+        {
+            if (objectType <= 0)
+                return;
+            NameGuidType created = LinkNewItem(objectType, null);
+            if (created != null)
+                OpenItem(created);
+        }
+
+        private void OnAuditLog(object sender, EventArgs e)
+        {
+            AuditLogForm form = new AuditLogForm();
+            form.Initialize(_mesaApiUi);
+            ShowNonModal(form);
+        }
+
+        private void OnAuditLogSettings(object sender, EventArgs e)
+        {
+            using (AuditLogSettingsForm form = new AuditLogSettingsForm())
+            {
+                form.Initialize(_mesaApiUi);
+                form.ShowDialog(this);
+            }
+        }
+
+        private void OnDuplicatesWorkbench(object sender, EventArgs e)
+        {
+            int objectType = SelectedObjectType();
+            if (objectType > 0)
+                ShowNonModal(new DuplicatesWorkbench(_mesaApiUi, objectType, Guid.Empty, Guid.Empty));
+        }
+
+        /// <summary>Replaces a field's value on the rows selected in the active list.</summary>
+        private void OnGlobalReplace(object sender, EventArgs e)
+        {
+            ItemListForm list = ActiveList();
+            if (list == null || list.TabularVirtualTree == null || list.TabularVirtualTree.SelectedRows.Count == 0)
+                return;
+            DataTable selected = null;
+            for (int i = 0; i < list.TabularVirtualTree.SelectedRows.Count; i++)
+            {
+                DataRow dataRow = list.TabularVirtualTree.SelectedRows[i].Item as DataRow;
+                if (dataRow == null)
+                    continue;
+                if (selected == null)
+                    selected = dataRow.Table.Clone();
+                selected.ImportRow(dataRow);
+            }
+            if (selected == null)
+                return;
+            using (GlobalReplace form = new GlobalReplace(_mesaApiUi))
+            {
+                form.ObjectType = list.ObjectType;
+                form.SelectedObjects = new LookupData(selected);
+                form.ShowDialog(this);
+            }
+            list.SoftRefresh();
+        }
+
+        private void OnFormulaRollup(object sender, EventArgs e)
+        {
+            int objectType = SelectedObjectType();
+            if (objectType <= 0)
+                return;
+            using (FormulaRollupView form = new FormulaRollupView(new FormulaRollupPresenter(objectType, 0, _mesaApiUi)))
+                form.ShowDialog(this);
+        }
+
+        private void OnAddObjectType(object sender, EventArgs e)
+        {
+            using (AddObjectForm form = new AddObjectForm(true, _mesaApiUi))
+            {
+                if (form.ShowDialog(this) == DialogResult.OK)
+                    LoadObjectTypes();
+            }
+        }
+
+        private void OnChangePassword(object sender, EventArgs e)
+        {
+            using (ChangePasswordForm form = new ChangePasswordForm())
+            {
+                if (form.ShowDialog(this) != DialogResult.OK)
+                    return;
+                try
+                {
+                    _mesaApiUi.ChangePassword(form.OldPassword, form.NewPassword);
+                }
+                catch (Exception ex)
+                {
+                    MesaUtils.ShowErrMsg(ex.Message);
+                }
+            }
+        }
+
+        /// <summary>A chart page: its charts, loaded through the chart page presenter.</summary>
+        private void OpenChartPage(ChartPage page)
+        {
+            Form window = new Form { Text = page.Name, MdiParent = this };
+            FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true };
+            window.Controls.Add(panel);
+            ChartPageHelper helper = new ChartPageHelper(_mesaApiUi, this, window, false, true);
+            foreach (Guid chartId in _mesaApiUi.GetChartPageContents(page.ID))
+            {
+                ChartView chart = new ChartView { ChartId = chartId, Size = new Size(400, 300) };
+                panel.Controls.Add(chart);
+                helper.AddChart(chart);
+            }
+            window.Show();
+            helper.ReloadCharts();
+        }
+
+        private void ShowNonModal(Form form)
+        {
+            NonModalFormOpened(form);
+            form.Show(this);
+        }
+
+        #endregion
+
+        #region IMainForm
+
+        public void LogMeOut()
+        {
+            CloseAllWindows();
+            _mesaApiUi.Logout();
+            lblSession.Text = string.Empty;
+            lstObjectTypes.Items.Clear();
+            Hide();
+            if (PromptLogin(false))
+                Show();
+            else
+                Exit();
+        }
+
+        /// <summary>
+        /// Called by the API when the server no longer knows the session: the login dialog, with
+        /// its reconnect message, opens a new one. A refused or cancelled dialog leaves the API
+        /// logged out, and the API then calls Exit.
+        /// </summary>
+        public void DoReconnect()
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new MethodInvoker(DoReconnect));
+                return;
+            }
+            PromptLogin(true);
+        }
+
+        public void Exit()
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new MethodInvoker(Exit));
+                return;
+            }
+            Close();
+        }
+
+        public void OpenItem(NameGuidType itemToOpen)
+        {
+            if (itemToOpen == null || itemToOpen.GuidId == Guid.Empty)
+                return;
+            foreach (Form child in MdiChildren)
+            {
+                ISolvoTroForm open = child as ISolvoTroForm;
+                if (open != null && open.ShowingNameType != null && open.ShowingNameType.GuidId == itemToOpen.GuidId)
+                {
+                    child.Activate();
+                    return;
+                }
+            }
+            RecordForm form = new RecordForm(_mesaApiUi, this, itemToOpen);
+            form.MdiParent = this;
+            form.Show();
+        }
+
+        public NameGuidType LinkNewItem(int objectType, NameGuidType objectToLinkTo)
+        {
+            using (QuickNew form = new QuickNew(objectType, objectToLinkTo))
+            {
+                form.Initialize(_mesaApiUi);
+                if (form.ShowDialog(this) == DialogResult.OK)
+                    return form.CreatedItem;
+            }
+            return null;
+        }
+
+        public void SendEmail(List<Guid> relations, EmailRecipient recipient, string subject)
+        {
+            if (_mesaApiUi.ShowMailNotConfiguredError())
+                return;
+            EMailForm2 form = new EMailForm2(_mesaApiUi);
+            if (recipient != null)
+                form.AddRecipient(recipient);
+            form.Subject = subject;
+            if (relations != null)
+                form.ObjectsToRelate.AddRange(relations);
+            ShowNonModal(form);
+        }
+
+        public void NonModalFormOpened(Form openedForm)
+        {
+            if (openedForm == null || _nonModalForms.Contains(openedForm))
+                return;
+            _nonModalForms.Add(openedForm);
+            openedForm.FormClosed += delegate { _nonModalForms.Remove(openedForm); };
+        }
+
+        public void ShowFindResults(int objectType, Guid resultSetId)
+        {
+            ItemListForm list = CreateList(objectType);
+            list.Show();
+            list.LoadFromResultsID(resultSetId, false);
+        }
+
+        #endregion
+
+        private void CloseAllWindows()
+        {
+            foreach (Form form in _nonModalForms.ToArray())
+                form.Close();
+            foreach (Form child in MdiChildren)
+                child.Close();
+        }
+
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            base.OnFormClosing(e);
+            if (e.Cancel)
+                return;
+            CloseAllWindows();
+            _mesaApiUi.Logout();
+        }
+    }
+}
