@@ -60,7 +60,9 @@ namespace SolvoTro
             mnuTools.DropDownItems.Add("D&uplicates Workbench...", null, OnDuplicatesWorkbench);
             mnuTools.DropDownItems.Add("&Global Replace...", null, OnGlobalReplace);
             mnuTools.DropDownItems.Add("&Rollup Formula...", null, OnFormulaRollup);
+            mnuTools.DropDownItems.Add("&Formula...", null, OnFormula);
             mnuTools.DropDownItems.Add(new ToolStripSeparator());
+            mnuTools.DropDownItems.Add("Mail &Merge...", null, delegate { ShowNonModal(new MailMergeWizard(_mesaApiUi)); });
             mnuTools.DropDownItems.Add("Mail Merge &Templates...", null, delegate { ShowNonModal(new OpenTemplateView(_mesaApiUi)); });
             mnuTools.DropDownItems.Add("&HTML Template Editor...", null, delegate { ShowNonModal(new HtmlEditor()); });
             mnuTools.DropDownItems.Add(new ToolStripSeparator());
@@ -305,6 +307,15 @@ namespace SolvoTro
             if (objectType <= 0)
                 return;
             using (FormulaRollupView form = new FormulaRollupView(new FormulaRollupPresenter(objectType, 0, _mesaApiUi)))
+                form.ShowDialog(this);
+        }
+
+        private void OnFormula(object sender, EventArgs e)
+        {
+            int objectType = SelectedObjectType();
+            if (objectType <= 0)
+                return;
+            using (FormulaEditorView form = new FormulaEditorView(new FormulaEditorPresenter(_mesaApiUi, objectType, 0)))
                 form.ShowDialog(this);
         }
 

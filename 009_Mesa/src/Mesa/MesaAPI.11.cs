@@ -351,6 +351,7 @@ namespace Mesa
             // The interval is in milliseconds, so 10000 is ten seconds.
             timer = new System.Timers.Timer();
             timer.Interval = 10000;
+            timer.Elapsed += timer_Elapsed;
             timer.Start();
 
             Thread t = new Thread(new ThreadStart(StartThread));

@@ -25,6 +25,8 @@ namespace SolvoTro.MobileLayout
 
         public OptionsView()
         {
+            _presenter = new OptionsPresenter(this);
+            this.InitializeComponent();
         }
 
         #region events
