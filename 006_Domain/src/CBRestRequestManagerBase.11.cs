@@ -1011,7 +1011,7 @@ namespace Domain
 			CBAPIRequest request = GetRequest(
 				new RequestMethod()
 				{
-					MethodName = RequestID.Get_EmailAttachmentDownload
+					MethodName = RequestID.Get_GetNameGuidType
 				} );
 			request.Add(objectid);
 

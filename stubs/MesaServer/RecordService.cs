@@ -160,19 +160,9 @@ namespace MesaServer
         public DataSet GetObjectData(Guid id)
         {
             DataSet ds = new DataSet("ObjectData");
-            DataTable props = ds.Tables.Add("Properties");
-            props.Columns.Add("objectid", typeof(Guid));
-            props.Columns.Add("type", typeof(int));
-            props.Columns.Add("subtype", typeof(int));
-            props.Columns.Add("name", typeof(string));
-            props.Columns.Add("created", typeof(DateTime));
-            props.Columns.Add("modified", typeof(DateTime));
-            props.Columns.Add("ownerid", typeof(Guid));
-            props.Columns.Add("creatorid", typeof(Guid));
-            props.Columns.Add("inactive", typeof(bool));
-            props.Columns.Add("importid", typeof(string));
-            props.Columns.Add("access", typeof(int));
-            props.Columns.Add("otherkey", typeof(string));
+            DataTable props = AddTable(ds, "Properties", "objectid", typeof(Guid), "type", typeof(int), "subtype", typeof(int), "name", typeof(string),
+                "created", typeof(DateTime), "modified", typeof(DateTime), "ownerid", typeof(Guid), "creatorid", typeof(Guid), "inactive", typeof(bool),
+                "importid", typeof(string), "access", typeof(int), "otherkey", typeof(string));
             AddTable(ds, "Fields", "objectid", typeof(Guid), "type", typeof(int), "val", typeof(string));
             AddTable(ds, "BulkFields", "objectid", typeof(Guid), "type", typeof(int), "valtext", typeof(string));
             AddTable(ds, "Lookups", "itemtype", typeof(int), "objectid", typeof(Guid), "objecttype", typeof(int), "name", typeof(string));
@@ -212,11 +202,12 @@ namespace MesaServer
             return ds;
         }
 
-        private static void AddTable(DataSet ds, string name, params object[] columns)
+        private static DataTable AddTable(DataSet ds, string name, params object[] columns)
         {
             DataTable table = ds.Tables.Add(name);
             for (int i = 0; i < columns.Length; i += 2)
                 table.Columns.Add((string)columns[i], (Type)columns[i + 1]);
+            return table;
         }
 
         /// <summary>Writes the changed rows into the item; gives the new name when the name changed.</summary>
@@ -235,7 +226,8 @@ namespace MesaServer
                         switch (table.TableName)
                         {
                             case "Properties":
-                                if (col("name") != null && col("name") != record.Name)
+                                // An item always has a name: a row without one leaves it as it is.
+                                if (!string.IsNullOrEmpty(col("name")) && col("name") != record.Name)
                                     record.Name = newName = col("name");
                                 if (col("subtype") != null) record.SubType = MesaUtilsBase.ParseInteger(col("subtype"), record.SubType);
                                 if (col("inactive") != null) record.Inactive = MesaUtilsBase.ParseBoolean(col("inactive"), record.Inactive);
@@ -392,11 +384,8 @@ namespace MesaServer
                 ids = ids.Where(i => _records.ContainsKey(i) && (status == ActiveObjects.Both || _records[i].Inactive == (status == ActiveObjects.Inactive))).ToList();
             }
 
-            DataTable table = new DataTable("Recordset");
-            table.Columns.Add("objectid", typeof(Guid));
-            table.Columns.Add("objecttype", typeof(int));
-            table.Columns.Add("name", typeof(string));
-            table.Columns.Add("inactive", typeof(bool));
+            DataSet ds = new DataSet("Recordset");
+            DataTable table = AddTable(ds, "Recordset", "objectid", typeof(Guid), "objecttype", typeof(int), "name", typeof(string), "inactive", typeof(bool));
             List<KeyValuePair<string, int>> columns = new List<KeyValuePair<string, int>>();
             foreach (string item in (itemList ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -418,8 +407,6 @@ namespace MesaServer
                     row[column.Key] = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
             }
             rowCount = ids.Count;
-            DataSet ds = new DataSet("Recordset");
-            ds.Tables.Add(table);
             return ds;
         }
 
@@ -430,7 +417,7 @@ namespace MesaServer
         /// <summary>The JSON requests of the record jobs; false for any other method.</summary>
         public bool TryHandle(ServerSession session, CBAPIRequest request, out CBAPIResponse response)
         {
-            object result;
+            object result = NoValue;
             int objectType = request.Count > 0 ? request[0].ParseInteger(-1) : -1;
             int itemType = request.Count > 1 ? request[1].ParseInteger(-1) : -1;
             ServerField field = Field(objectType, itemType);
@@ -444,7 +431,6 @@ namespace MesaServer
                     return true;
                 case "Crm_ReportingSortResults":
                     SortResultSet(request[0].ParseGuid(), request[2].ParseString(), (SortDirection)request[3].ParseInteger(-1));
-                    result = NoValue;
                     break;
                 case "Get_Recordset":
                     Guid recordsetId = request[3].ParseGuid();
@@ -455,8 +441,11 @@ namespace MesaServer
                     return true;
                 case "Set_FindClearResults":
                     ClearResultSet(request[0].ParseGuid());
-                    result = NoValue;
                     break;
+                case "Get_GetNameGuidType":
+                    ServerRecord named = Find(request[0].ParseGuid());
+                    response = JsonReply(named == null ? null : new NameGuidType(named.Name, named.Id, named.ObjectType, named.SubType, named.Inactive));
+                    return true;
                 case "Get_GetObjectData":
                     response = JsonReply(MesaUtilsBase.DataSetToXmlWithSchema(GetObjectData(request[0].ParseGuid())), true);
                     return true;
@@ -469,15 +458,12 @@ namespace MesaServer
                     break;
                 case "Set_MesaObjectRelate":
                     Relate(request[0].ParseGuid(), request[1].ParseGuid(), request[2].ParseBoolean(true));
-                    result = NoValue;
                     break;
                 case "Set_MesaObjectSetInactive":
                     Get(request[0].ParseGuid()).Inactive = request[1].ParseBoolean(false);
-                    result = NoValue;
                     break;
                 case "Set_MesaObjectSetSubType":
                     Get(request[0].ParseGuid()).SubType = request[1].ParseInteger(0);
-                    result = NoValue;
                     break;
                 case "Get_AllowedToCreate":
                     result = type != null && (type.ShowMode & (int)ShowModes.AllowNew) != 0;

@@ -63,7 +63,7 @@ namespace MesaApi.Tests
             Assert.False(api.LoggedIn);
         }
 
-        private static string Login(MesaApiUi api, string user, string password, string server)
+        internal static string Login(MesaApiUi api, string user, string password, string server)
         {
             global::MesaApi.OutlookRequestManager.Instance.ServerAddress =
                 global::MesaApi.OutlookRequestManager.GetEndpointAddress(api.GetMachineName(server));
@@ -73,14 +73,14 @@ namespace MesaApi.Tests
             return api.Login(ref user, password, ref server, "All", true, ref shouldPrompt);
         }
 
-        private static string AddServer(int port)
+        internal static string AddServer(int port)
         {
             CbServerInfo server = ClientConfig.CreateServerInfo(string.Format("127.0.0.1:{0}/Torlaro", port), "admin");
             ClientConfig.Instance.ServerList.Add(server);
             return server.FriendlyName;
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -29,6 +29,7 @@ namespace Domain
         public const string Get_GetEmailSizeLimit = "Get_GetEmailSizeLimit";
         public const string Get_GetFeeArrangements = "Get_GetFeeArrangements";
         public const string Get_GetMatterIdandName = "Get_GetMatterIdandName";
+        public const string Get_GetNameGuidType = "Get_GetNameGuidType";
         public const string Get_GetNotificationSettings = "Get_GetNotificationSettings";
         public const string Get_GetObjectFindBulk = "Get_GetObjectFindBulk";
         public const string Get_GetObjectFindItems = "Get_GetObjectFindItems";

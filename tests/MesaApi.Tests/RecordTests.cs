@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using GartaTec;
+using Mesa;
+using MesaUtilities;
+using PrivaNo;
+using Xunit;
+
+// The client's request manager and settings are process-wide singletons: one server at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MesaApi.Tests
+{
+    /// <summary>
+    /// A new record made the way a record form does it (PresenterBase.New over ItemsModel:
+    /// placeholder, insert, save of the form's values), then found in the list of its type the way
+    /// TabularVirtualTree pages it (VirtualRecordset) and opened again.
+    /// </summary>
+    public class RecordTests : IDisposable
+    {
+        private const int ContactType = 4;
+        private readonly Process _server;
+        private readonly string _serverName;
+
+        public RecordTests()
+        {
+            int port = LoginTests.FreePort();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
+            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            _server.StandardOutput.ReadLine();
+            _serverName = LoginTests.AddServer(port);
+        }
+
+        public void Dispose()
+        {
+            _server.Kill();
+            _server.WaitForExit();
+        }
+
+        [Fact]
+        public void NewContactIsSavedListedAndReadBack()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+
+            ItemsModel model = new ItemsModel();
+            Exception error = null;
+            model.ErrorRaised += (s, e) => error = e.Exception;
+            model.Initialize(api);
+            model.NewPlaceholder(ContactType);
+            model.New(ContactType, "Zed Young", 0);
+            Assert.NotEqual(Guid.Empty, model.ObjectId);
+            Assert.True(model.Save(new Dictionary<string, object> { { "[4],1026", "Zed Young" }, { "[4],1079", "Young" }, { "[4],1046", "Engineer" } }));
+            Assert.Null(error);
+
+            VirtualRecordset list = new VirtualRecordset(api, ContactType, new List<ReportField>(), -1, null, Guid.Empty, Guid.Empty, Guid.Empty,
+                string.Empty, string.Empty, Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MaxValue, ActiveObjects.Active, string.Empty, string.Empty);
+            list.Initialize();
+            List<string> names = new List<string>();
+            for (int i = 0; i < list.Count; i++)
+                names.Add(MesaUtilsBase.ParseString(((DataRow)list[i])["name"]));
+            list.Close();
+            Assert.Contains("Zed Young", names);
+            Assert.Equal(4, names.Count);
+
+            ItemsModel opened = new ItemsModel();
+            opened.Initialize(api);
+            opened.GetDataWait(model.ObjectId);
+            Assert.Equal("Zed Young", opened.Name);
+            Assert.Equal("Young", opened.GetValue(1079));
+            Assert.Equal("Engineer", opened.GetValue(1046));
+            api.Logout();
+        }
+    }
+}
