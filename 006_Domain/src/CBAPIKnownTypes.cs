@@ -11,7 +11,7 @@ namespace Domain
     /// The types that may travel inside CBAPIRequest/CBAPIResponse parameters (declared object),
     /// for DataContractJsonSerializer: every public data contract, serializable or plain class and
     /// enum of the assemblies holding the DTOs (this one, Models, MesaUtilities), each class also
-    /// as an array, plus arrays of the primitives. Collection classes are left out: their contract
+    /// as an array, plus arrays of the primitives and DataSet. Collection classes are left out: their contract
     /// names clash with the arrays of their items, and both travel as JSON arrays.
     /// </summary>
     public static class CBAPIKnownTypes
@@ -26,7 +26,7 @@ namespace Domain
         private static List<Type> Build()
         {
             List<Type> knownTypes = new List<Type> { typeof(int[]), typeof(long[]), typeof(string[]), typeof(Guid[]),
-                typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(object[]) };
+                typeof(bool[]), typeof(double[]), typeof(decimal[]), typeof(DateTime[]), typeof(object[]), typeof(System.Data.DataSet) };
             XsdDataContractExporter exporter = new XsdDataContractExporter();
             Assembly[] assemblies = { typeof(CBAPIRequest).Assembly, typeof(Models.UserData).Assembly, typeof(MesaUtilities.CBKeyValuePair).Assembly };
 
