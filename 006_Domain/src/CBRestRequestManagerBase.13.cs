@@ -342,7 +342,7 @@ namespace Domain
             request.Add(searchTerm);
             CBAPIResponse response = Request(request);
             HandleResponse(response);
-            return response[0] as DataSet;
+            return (response[0] == null ? null : MesaUtilsBase.XmlToDataSet(response[0].ToString()));
         }
 
         public void Get_DataView(int objectType, ref DataSet dsDataView, ref bool isDefault)
@@ -353,7 +353,7 @@ namespace Domain
             request.Add(isDefault);
             CBAPIResponse response = Request(request);
             HandleResponse(response);
-            dsDataView = response[0] as DataSet;
+            dsDataView = (response[0] == null ? null : MesaUtilsBase.XmlToDataSet(response[0].ToString()));
             isDefault = MesaUtilsBase.ParseBoolean(response[1], false);
         }
 
@@ -373,7 +373,7 @@ namespace Domain
             request.Add(resolution);
             CBAPIResponse response = Request(request);
             HandleResponse(response);
-            return response[0] as DataSet;
+            return (response[0] == null ? null : MesaUtilsBase.XmlToDataSet(response[0].ToString()));
         }
 
         public DataSet Get_TabularViewDetail(int tablularViewID, int objectType, int viewType, int viewSize)
@@ -385,7 +385,7 @@ namespace Domain
             request.Add(viewSize);
             CBAPIResponse response = Request(request);
             HandleResponse(response);
-            return response[0] as DataSet;
+            return (response[0] == null ? null : MesaUtilsBase.XmlToDataSet(response[0].ToString()));
         }
 
         public DataSet Get_TabularViews(int objectType, TabularViewType viewType)
@@ -395,7 +395,7 @@ namespace Domain
             request.Add(viewType);
             CBAPIResponse response = Request(request);
             HandleResponse(response);
-            return response[0] as DataSet;
+            return (response[0] == null ? null : MesaUtilsBase.XmlToDataSet(response[0].ToString()));
         }
 
         public AccountSummaryInfo Get_TrustAccountSummary(Guid SearchId)

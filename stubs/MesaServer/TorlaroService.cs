@@ -66,6 +66,8 @@ namespace MesaServer
             CBResponse recordResponse;
             if (RecordService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (ViewService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {
