@@ -6,6 +6,8 @@ using System.Net;
 using System.Net.Sockets;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Addin.Tests
 {
     /// <summary>

@@ -3,6 +3,8 @@ using Domain.GalreTec;
 using MesaUtilities.InvoiceModels;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Domain.Tests
 {
     public class BillingTests

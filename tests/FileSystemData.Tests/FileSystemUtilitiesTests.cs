@@ -2,6 +2,8 @@ using MesaUtilities;
 using Torlaro.FileSystem.Data;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace FileSystemData.Tests
 {
     public class FileSystemUtilitiesTests

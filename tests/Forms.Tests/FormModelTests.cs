@@ -5,6 +5,8 @@ using MesaUtilities;
 using PrivaNo;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Forms.Tests
 {
     /// <summary>

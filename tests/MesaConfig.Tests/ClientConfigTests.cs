@@ -2,6 +2,8 @@ using System.IO;
 using Mesa.Config;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MesaConfig.Tests
 {
     public class ClientConfigTests

@@ -7,6 +7,8 @@ using Mesa;
 using MesaUtilities;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MesaUtilities.Tests
 {
     public class FindConditionTests
