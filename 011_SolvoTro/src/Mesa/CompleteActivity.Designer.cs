@@ -56,6 +56,7 @@ namespace Mesa
             this.btnOK.TabIndex = 12;
             this.btnOK.Text = "OK";
             this.btnOK.UseVisualStyleBackColor = true;
+            this.btnOK.Click += new System.EventHandler(this.OnOK);
             // 
             // btnCancel
             // 

@@ -38,6 +38,18 @@ namespace Mesa
             InitializeComponent();
         }
 
+        public CompleteActivity(MesaApiUi mesaApiUi, MesaActivity activity)
+            : this()
+        {
+            _mesaApiUi = mesaApiUi;
+            _activity = activity;
+            _objectId = activity.ObjectId;
+            lblType.Text = MesaActivityWorker.ActivitySubTypeIsAppointmentType(mesaApiUi, activity.TaskType) ? "Appointment" : "Task";
+            tbxSubject.Text = activity.Subject;
+            contactSchedulerCtrl.InitControl(activity.GetNameGuidType(), mesaApiUi);
+            InitStatusList();
+        }
+
         /// <summary>
         /// The first status is selected unless a later label reads "Completed" or "Complete". If
         /// several match, the last one wins. A null or empty list leaves the combo empty.
@@ -183,6 +195,28 @@ namespace Mesa
             }
 
             return true; // Successfully updated the activity.
+        }
+
+        /// <summary>
+        /// Stamps the activity completed now with the chosen status, saves it, and makes the
+        /// history entries when asked. The form stays open if the activity cannot be saved.
+        /// </summary>
+        private void OnOK(object sender, EventArgs e)
+        {
+            _completionDate = DateTime.Now;
+            _activity.CompletionDateTime = _completionDate;
+            _activity.ActivityStatus = cbxStatus.Text;
+            if (!UpdateActivityItems())
+            {
+                MesaUtils.ShowErrMsg("Unable to save the completed activity.");
+                return;
+            }
+            if (cbxCreateHistory.Checked && !CreateHistoryEntries(_mesaApiUi, tbxSubject.Text, tbxNotes.Text, contactSchedulerCtrl))
+            {
+                MesaUtils.ShowErrMsg("Unable to create the history entries.");
+            }
+            this.DialogResult = DialogResult.OK;
+            this.Close();
         }
 
         private void OnCancel(object sender, EventArgs e)

@@ -99,6 +99,7 @@ namespace Mesa
         private MesaActivityBaseForm()
             {
             InitializeComponent();
+            ultraToolbarsManager1.ToolClick += OnToolClick;
             }
         public MesaActivityBaseForm
             (
@@ -171,6 +172,30 @@ namespace Mesa
                 {
                 toolBase.SharedProps.Visible = _cancelVisible;
                 }
+            }
+
+        /// <summary>
+        /// Checking Complete opens the completion dialog; once it is done the form closes as
+        /// Completed, and if it is cancelled the button is unchecked again.
+        /// </summary>
+        private void OnToolClick(object sender, ToolClickEventArgs e)
+            {
+            StateButtonTool checkTool = e.Tool as StateButtonTool;
+            if (loading || e.Tool.Key != "ultraChkComplete" || checkTool == null || !checkTool.Checked || !ValidActivity)
+                {
+                return;
+                }
+            using (CompleteActivity completeActivity = new CompleteActivity(mesaApiUi, CurrentActivity))
+                {
+                if (completeActivity.ShowDialog(this) != DialogResult.OK)
+                    {
+                    checkTool.Checked = false;
+                    return;
+                    }
+                }
+            ActivityDialogResult = ActivityDialogResult.Completed;
+            DialogResult = DialogResult.OK;
+            Close();
             }
 
         #endregion
