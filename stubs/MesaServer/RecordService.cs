@@ -123,7 +123,7 @@ namespace MesaServer
             return record.Values.TryGetValue(itemType, out value) ? value : string.Empty;
         }
 
-        private void Relate(Guid id1, Guid id2, bool relate)
+        internal void Relate(Guid id1, Guid id2, bool relate)
         {
             ServerRecord one = Find(id1), two = Find(id2);
             if (one == null || two == null || one == two)
@@ -408,6 +408,35 @@ namespace MesaServer
             }
             rowCount = ids.Count;
             return ds;
+        }
+
+        #endregion
+
+        #region Store access (WorkbenchService)
+
+        internal List<ServerRecord> Records(int objectType)
+        {
+            lock (_sync)
+                return _records.Values.Where(r => r.ObjectType == objectType).ToList();
+        }
+
+        internal ServerRecord Record(Guid id)
+        {
+            return Get(id);
+        }
+
+        internal void SetResultSet(Guid id, IEnumerable<Guid> ids)
+        {
+            lock (_sync)
+                _resultSets[id] = ids.ToList();
+        }
+
+        internal void Remove(Guid id)
+        {
+            foreach (Guid other in Get(id).Related.ToList())
+                Relate(id, other, false);
+            lock (_sync)
+                _records.Remove(id);
         }
 
         #endregion

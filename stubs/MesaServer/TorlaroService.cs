@@ -68,6 +68,8 @@ namespace MesaServer
                 return recordResponse;
             if (ViewService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (WorkbenchService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {
