@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 
@@ -182,7 +183,47 @@ namespace Mesa
 
 		public void Populate(MesaObject mesaObj)
 		{
-			
+			this.mesaObj = mesaObj;
+			Subject = mesaObj.Name;
+			TaskType = mesaObj.SubType;
+			Priority = mesaObj.Priority;
+			OwnerId = mesaObj.OwnerId;
+			AccessLevel = mesaObj.Access;
+			Inactive = mesaObj.Inactive;
+			Description = mesaObj.GetDataRowVal(GenericFields.Description).ParseString();
+			ActivityStatus = mesaObj.GetDataRowVal(GenericFields.Status).ParseString();
+			Location = mesaObj.GetDataRowVal(ActivityFields.Location).ParseString();
+			// A date the object does not hold reads as null, the missing date of TimeLessState.
+			StartDateTime = mesaObj.GetDataRowVal(ActivityFields.StartDate) as DateTime?;
+			EndDateTime = mesaObj.GetDataRowVal(ActivityFields.EndDate) as DateTime?;
+			CompletionDateTime = mesaObj.GetDataRowVal(ActivityFields.CompletionDate) ?? DBNull.Value;
+			AllDayEvent = mesaObj.GetDataRowVal(ActivityFields.AllDayEvent).ParseBoolean();
+			RollOver = mesaObj.GetDataRowVal(ActivityFields.RollForward).ParseBoolean();
+			ActivityColor = mesaObj.GetDataRowVal(ActivityFields.Color).ParseInteger(DEFAULTCOLOR);
+			PopupEnabled = mesaObj.GetDataRowVal(ActivityFields.ReminderEnabled).ParseBoolean();
+			EmailEnabled = mesaObj.GetDataRowVal(ActivityFields.EmailReminderEnabled).ParseBoolean();
+			EmailOptions = mesaObj.GetDataRowVal(ActivityFields.EmailReminderOptions).ParseInteger();
+			ReminderDateTime = mesaObj.GetDataRowVal(ActivityFields.ReminderDateTime).ParseDate();
+			PercentComplete = mesaObj.GetDataRowVal(ActivityFields.PercentComplete).ParseInteger();
+			RemindScheduledFor = mesaObj.GetDataRowVal(ActivityFields.RemindScheduledFor).ParseBoolean(true);
+		}
+
+		/// <summary>
+		/// The values the activity keeps in its object's items table, by item type.
+		/// </summary>
+		private Dictionary<int, object> ItemValues()
+		{
+			return new Dictionary<int, object>
+			{
+				{ GenericFields.Description, Description }, { GenericFields.Status, ActivityStatus },
+				{ ActivityFields.Location, Location }, { ActivityFields.StartDate, StartDateTime as DateTime? },
+				{ ActivityFields.EndDate, EndDateTime as DateTime? }, { ActivityFields.CompletionDate, CompletionDateTime },
+				{ ActivityFields.AllDayEvent, AllDayEvent }, { ActivityFields.RollForward, RollOver },
+				{ ActivityFields.Color, ActivityColor }, { ActivityFields.ReminderEnabled, PopupEnabled },
+				{ ActivityFields.EmailReminderEnabled, EmailEnabled }, { ActivityFields.EmailReminderOptions, EmailOptions },
+				{ ActivityFields.ReminderDateTime, ReminderDateTime }, { ActivityFields.PercentComplete, PercentComplete },
+				{ ActivityFields.RemindScheduledFor, RemindScheduledFor }
+			};
 		}
 
         /// <summary>
@@ -198,16 +239,56 @@ namespace Mesa
             return emptyDate;
 		}
 
+		/// <summary>
+		/// Copies the activity into mesaObj; the caller saves the object. Only differing values
+		/// are written, so an unchanged object keeps no pending changes.
+		/// </summary>
 		public string SaveActivityChangesToObject()
 		{
             string saveStatus = string.Empty;
+            try
+            {
+                mesaObj.Name = Subject;
+                mesaObj.SubType = TaskType;
+                mesaObj.Priority = Priority;
+                mesaObj.Inactive = Inactive;
+                mesaObj.SetSecurity(AccessLevel, OwnerId, SecurityTable);
+                foreach (KeyValuePair<int, object> item in ItemValues())
+                {
+                    object val = item.Value ?? DBNull.Value;
+                    DataRow dr = mesaObj.GetDataRow(item.Key);
+                    if (dr == null)
+                        mesaObj.DSMesaObject.Tables["items"].Rows.Add(item.Key, val);
+                    else if (!dr[1].Equals(val))
+                        dr[1] = val;
+                }
+            }
+            catch (Exception ex)
+            {
+                saveStatus = ex.Message;
+            }
 
             return saveStatus;
 		}
 
+        /// <summary>
+        /// True when a value differs from the one mesaObj holds, which is what Populate loaded
+        /// or SaveActivityChangesToObject last copied in.
+        /// </summary>
         public bool Changed()
         {
-            return false;
+            if (mesaObj == null)
+                return true;
+            MesaActivity loaded = new MesaActivity();
+            loaded.Populate(mesaObj);
+            Dictionary<int, object> loadedItems = loaded.ItemValues();
+            foreach (KeyValuePair<int, object> item in ItemValues())
+            {
+                if (!object.Equals(item.Value, loadedItems[item.Key]))
+                    return true;
+            }
+            return Subject != loaded.Subject || TaskType != loaded.TaskType || Priority != loaded.Priority
+                || Inactive != loaded.Inactive || OwnerId != loaded.OwnerId || AccessLevel != loaded.AccessLevel;
         }
 
 		public string VerifyAppointment(bool createRecurrence)
