@@ -392,7 +392,8 @@ namespace MesaUtilities
 		ThisYearToDate = 32,
 		LastYearToDate = 33,
 		Last29Days = 34,
-		SpecificDate = 35
+		SpecificDate = 35,
+		AllDates = 36
 	}
 
 	public enum ActiveObjects

@@ -2162,6 +2162,10 @@ namespace MesaUtilities
 					startDate = null;
 					endDate = null;
 					break;
+				case DateRange.AllDates:
+					startDate = DateTime.MinValue;
+					endDate = DateTime.MaxValue;
+					break;
 				case DateRange.Past:
 					startDate = null;
 					endDate = cur.Date;

@@ -53,6 +53,8 @@ namespace MesaServer
         private readonly object _sync = new object();
         private readonly Dictionary<Guid, ServerRecord> _records = new Dictionary<Guid, ServerRecord>();
         private readonly Dictionary<Guid, List<Guid>> _resultSets = new Dictionary<Guid, List<Guid>>();
+        /// <summary>The group of each item of a duplicates result set (WorkbenchService), by result set.</summary>
+        private readonly Dictionary<Guid, Dictionary<Guid, int>> _groups = new Dictionary<Guid, Dictionary<Guid, int>>();
 
         /// <summary>The one record store of a ServerData, shared by both transports.</summary>
         public static RecordService For(ServerData data)
@@ -169,7 +171,7 @@ namespace MesaServer
             AddTable(ds, "PhoneNumbers", "itemtype", typeof(int), "phonevalue", typeof(string));
             AddTable(ds, "EmailAddresses", "itemtype", typeof(int), "address", typeof(string));
 
-            ServerRecord record = id == Guid.Empty ? new ServerRecord() : Get(id);
+            ServerRecord record = id == Guid.Empty ? new ServerRecord() : UserRecord(id) ?? Get(id);
             props.Rows.Add(record.Id, record.ObjectType, record.SubType, record.Name, record.Created, record.Modified,
                 record.OwnerId, record.OwnerId, record.Inactive, string.Empty, (int)SecurityRights.Edit, string.Empty);
             lock (_sync)
@@ -201,6 +203,16 @@ namespace MesaServer
             }
             return ds;
         }
+
+        /// <summary>A user as an item of the user object type: its display name and user id; null for no user.</summary>
+        private ServerRecord UserRecord(Guid id)
+        {
+            ServerUser user = _data.Users.Find(u => u.Id == id);
+            return user == null ? null : new ServerRecord { Id = user.Id, ObjectType = UserObjectType, Name = user.DisplayName };
+        }
+
+        /// <summary>The user object type, as the client's SchemaObjectType names it.</summary>
+        private const int UserObjectType = 1;
 
         private static DataTable AddTable(DataSet ds, string name, params object[] columns)
         {
@@ -337,7 +349,10 @@ namespace MesaServer
         public void ClearResultSet(Guid id)
         {
             lock (_sync)
+            {
                 _resultSets.Remove(id);
+                _groups.Remove(id);
+            }
         }
 
         /// <summary>sortFieldId "objecttype,parentitem,itemtype[;...]": the first item sorts; -1 or none sorts by name.</summary>
@@ -362,14 +377,19 @@ namespace MesaServer
         /// <summary>
         /// One page of a result set (made here from every item of the type, or those related to
         /// relatedTo, when none is given): objectid, objecttype, name, inactive and one column
-        /// "f_type_item" (or "f_type_parent_item") a requested item of itemList.
+        /// "f_type_item" (or "f_type_parent_item") a requested item of itemList. A duplicates result set
+        /// adds subgroupid and groupid (the item's group, 9999 for none) and groupmarker (0 the first of
+        /// a group, 1 the last, -1 between), which DuplicatesWorkbench groups and draws by.
         /// </summary>
         public DataSet GetRecordset(ref Guid recordsetId, Guid objectId, int objectType, string itemList, int startRow, int pageSize,
             Guid relatedTo, ActiveObjects status, out int rowCount)
         {
             List<Guid> ids;
+            Dictionary<Guid, int> groups = null;
             lock (_sync)
             {
+                if (recordsetId != Guid.Empty)
+                    _groups.TryGetValue(recordsetId, out groups);
                 if (objectId != Guid.Empty)
                     ids = _records.ContainsKey(objectId) ? new List<Guid> { objectId } : new List<Guid>();
                 else if (recordsetId == Guid.Empty || !_resultSets.TryGetValue(recordsetId, out ids))
@@ -399,12 +419,28 @@ namespace MesaServer
                     columns.Add(new KeyValuePair<string, int>(name, MesaUtilsBase.ParseInteger(p[2], -1)));
                 }
             }
+            Func<int, int> group = i => i < 0 || i >= ids.Count || !groups.ContainsKey(ids[i]) ? 9999 : groups[ids[i]];
+            if (groups != null)
+            {
+                table.Columns.Add("subgroupid", typeof(int));
+                table.Columns.Add("groupid", typeof(int));
+                table.Columns.Add("groupmarker", typeof(int));
+            }
+            int index = Math.Max(0, startRow);
             foreach (Guid id in ids.Skip(Math.Max(0, startRow)).Take(pageSize > 0 ? pageSize : int.MaxValue))
             {
                 ServerRecord record = Find(id);
                 DataRow row = table.Rows.Add(record.Id, record.ObjectType, record.Name, record.Inactive);
                 foreach (KeyValuePair<string, int> column in columns)
                     row[column.Key] = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
+                if (groups != null)
+                {
+                    int g = group(index);
+                    row["subgroupid"] = g;
+                    row["groupid"] = g;
+                    row["groupmarker"] = group(index - 1) != g ? 0 : group(index + 1) != g ? 1 : -1;
+                }
+                index++;
             }
             rowCount = ids.Count;
             return ds;
@@ -425,10 +461,16 @@ namespace MesaServer
             return Get(id);
         }
 
-        internal void SetResultSet(Guid id, IEnumerable<Guid> ids)
+        internal void SetResultSet(Guid id, IEnumerable<Guid> ids, Dictionary<Guid, int> groups = null)
         {
             lock (_sync)
+            {
                 _resultSets[id] = ids.ToList();
+                if (groups != null)
+                    _groups[id] = groups;
+                else
+                    _groups.Remove(id);
+            }
         }
 
         internal void Remove(Guid id)
@@ -478,6 +520,10 @@ namespace MesaServer
                 case "Get_GetObjectData":
                     response = JsonReply(MesaUtilsBase.DataSetToXmlWithSchema(GetObjectData(request[0].ParseGuid())), true);
                     return true;
+                case "Get_MesaObjectGetCompleteObject":
+                    // id: the whole item (or user) as its object DataSet.
+                    result = MesaUtilsBase.DataSetToXmlWithSchema(GetObjectData(request[0].ParseGuid()));
+                    break;
                 case "Set_SaveObjectForOutlook":
                     result = SaveObject(request[0].ParseGuid(), request[2].ParseString());
                     break;

@@ -130,7 +130,7 @@ namespace MesaServer
         {
             lock (_sync)
                 _duplicates[id] = items;
-            _records.SetResultSet(id, items.Select(i => i.Key));
+            _records.SetResultSet(id, items.Select(i => i.Key), items.ToDictionary(i => i.Key, i => i.Value));
         }
 
         private List<KeyValuePair<Guid, int>> Duplicates(Guid id)

@@ -44,8 +44,10 @@ namespace MesaApi.Tests
             MesaApiUi api = new MesaApiUi();
             Assert.Equal(string.Empty, Login(api, "admin", "admin", _serverName));
             Assert.True(api.LoggedIn);
+            Assert.NotEqual(Guid.Empty, api.MyInformation.UserId);
             api.Logout();
             Assert.False(api.LoggedIn);
+            Assert.Equal(Guid.Empty, api.MyInformation.UserId);
         }
 
         [Fact]

@@ -62,5 +62,28 @@ namespace MesaApi.Tests
             Assert.Equal(string.Empty, JobTitle(api, Eve));
             api.Logout();
         }
+
+        [Fact]
+        public void FoundDuplicatesPageWithTheirGroup()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            api.SetFieldValues(string.Format("{0},{1}", Ada, Carl), ContactType, 0, JobTitleItem, "Partner");
+
+            Guid resultSet;
+            Assert.Equal(string.Empty, api.DuplicatesFind(Guid.Empty, "[4],-1,1046;", out resultSet));
+            int rowCount = 0;
+            System.Data.DataSet data = null;
+            Assert.Equal(string.Empty, api.ReportingGetRecordset(ref resultSet, Guid.Empty, ContactType, "4,-1,1046;", 0, 50, ref data, ref rowCount, Guid.Empty,
+                string.Empty, string.Empty, Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MinValue, MesaUtilities.ActiveObjects.Both, string.Empty, string.Empty, -1));
+            System.Data.DataTable page = data.Tables[0];
+
+            System.Data.DataRow ada = page.Select(string.Format("objectid = '{0}'", Ada))[0];
+            System.Data.DataRow carl = page.Select(string.Format("objectid = '{0}'", Carl))[0];
+            Assert.NotEqual(9999, Convert.ToInt32(ada["subgroupid"]));
+            Assert.Equal(ada["subgroupid"], carl["subgroupid"]);
+            Assert.Equal(ada["groupid"], carl["groupid"]);
+            api.Logout();
+        }
     }
 }

@@ -649,7 +649,7 @@ namespace Mesa
 			System.Data.DataSet data = null;
 			DateTime? start;
 			DateTime? end;
-			MesaUtilsBase.GetDateRange(DateRange.All, DayOfWeek.Sunday, out start, out end);
+			MesaUtilsBase.GetDateRange(DateRange.AllDates, DayOfWeek.Sunday, out start, out end);
 
 			// GetDateRange with AllDates is expected to fill both start and end. Reading .Value
 			// throws if either one is null.

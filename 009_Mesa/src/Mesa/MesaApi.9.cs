@@ -395,6 +395,10 @@ namespace Mesa
                         }
                         connectedServer = serverToConnectTo;
 
+                        // Keep the logged-in user's object for the callers of MyInformation
+                        MesaObject me = null;
+                        if (string.IsNullOrEmpty(MesaObjectGet(currentUserId, ref me)) && me != null) { MyInformation = new MyInfo(me); }
+
                         // Verify the database edition, and if allowed, load the app registry
                         LoadAppRegistry();
 
