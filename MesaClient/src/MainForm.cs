@@ -5,6 +5,8 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using ElneVik;
+using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinToolbars;
 using Mesa;
 using Mesa.Config;
@@ -52,6 +54,7 @@ namespace SolvoTro
             mnuItem.DropDownItems.Add("&New...", null, delegate { NewItem(SelectedObjectType()); });
             mnuItem.DropDownItems.Add("New &List View...", null, OnNewListView);
             mnuItem.DropDownItems.Add("&E-mail...", null, delegate { SendEmail(new List<Guid>(), null, string.Empty); });
+            mnuItem.DropDownItems.Add("Copy &To...", null, OnCopyTo);
 
             ToolStripMenuItem mnuTools = new ToolStripMenuItem("&Tools");
             mnuTools.DropDownItems.Add("&Data Views...", null, delegate { ShowNonModal(new DataViewForm(_mesaApiUi)); });
@@ -68,6 +71,7 @@ namespace SolvoTro
             mnuTools.DropDownItems.Add(new ToolStripSeparator());
             mnuTools.DropDownItems.Add("&Mobile Layout Options...", null, delegate { ShowNonModal(new MobileLayout.OptionsView()); });
             mnuTools.DropDownItems.Add("Add &Object Type...", null, OnAddObjectType);
+            mnuTools.DropDownItems.Add("&Copy Map...", null, delegate { using (CopyMapView form = new CopyMapView(_mesaApiUi)) form.ShowDialog(this); });
 
             ToolStripMenuItem mnuWindow = new ToolStripMenuItem("&Window");
             menuStrip.MdiWindowListItem = mnuWindow;
@@ -326,6 +330,63 @@ namespace SolvoTro
                 if (form.ShowDialog(this) == DialogResult.OK)
                     LoadObjectTypes();
             }
+        }
+
+        /// <summary>Copy To on the row selected in the active list.</summary>
+        private void OnCopyTo(object sender, EventArgs e)
+        {
+            ItemListForm list = ActiveList();
+            if (list == null || list.TabularVirtualTree == null || list.TabularVirtualTree.SelectedRows.Count == 0)
+                return;
+            DataRow dataRow = list.TabularVirtualTree.SelectedRows[0].Item as DataRow;
+            if (dataRow != null)
+                CopyTo(_mesaApiUi.MesaObjectGetNameType(MesaUtilsBase.ParseGuid(dataRow[(int)ObjectListColumns.Id])));
+        }
+
+        /// <summary>
+        /// Copy To: asks for the target type (the types shown for Copy To), fills a new item of it
+        /// from the source through the saved copy map, and opens the item once it is saved.
+        /// </summary>
+        public void CopyTo(NameGuidType source)
+        {
+            if (source == null || source.GuidId == Guid.Empty)
+                return;
+            int targetType = -1;
+            using (Form form = new Form { Text = "Copy To", ClientSize = new Size(260, 80), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false })
+            {
+                UltraComboEditor cbxType = new UltraComboEditor { DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList };
+                cbxType.SetBounds(12, 12, 236, 21);
+                _mesaApiUi.FillObjectTypeList(ref cbxType, false, HideModes.Default, ShowModes.AllowNewRelated);
+                Button btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK };
+                btnOK.SetBounds(92, 45, 75, 23);
+                Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+                btnCancel.SetBounds(173, 45, 75, 23);
+                form.Controls.AddRange(new Control[] { cbxType, btnOK, btnCancel });
+                form.AcceptButton = btnOK;
+                form.CancelButton = btnCancel;
+                if (form.ShowDialog(this) == DialogResult.OK && cbxType.SelectedItem != null)
+                    targetType = MesaUtilsBase.ParseInteger(cbxType.SelectedItem.DataValue, -1);
+            }
+            if (targetType <= 0)
+                return;
+            CopyToProcess process = new CopyToProcess();
+            process.DataLoaded += delegate
+            {
+                using (QuickNew form = new QuickNew(targetType, (NameGuidType)null))
+                {
+                    form.Initialize(_mesaApiUi);
+                    foreach (KeyValuePair<string, object> value in process.Values)
+                    {
+                        int objectType, itemType, parentItem;
+                        OutlookRequestManager.Instance.ParseFieldId(value.Key, out objectType, out itemType, out parentItem);
+                        if (parentItem <= 0 && value.Value != null)
+                            form.SetValue(itemType, value.Value);
+                    }
+                    if (form.ShowDialog(this) == DialogResult.OK)
+                        OpenItem(form.CreatedItem);
+                }
+            };
+            process.Initialize(_mesaApiUi, targetType, source);
         }
 
         private void OnChangePassword(object sender, EventArgs e)

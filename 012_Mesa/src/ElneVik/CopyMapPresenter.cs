@@ -38,6 +38,57 @@ namespace ElneVik
         }
 
        
+        /// <summary>
+        /// Loads the object types and the pair of types saved last time, with its map.
+        /// </summary>
+        public void Initialize(Mesa.MesaApiUi mesaApiUi)
+        {
+            _mesaApiUi = mesaApiUi;
+            _objectTypes.Clear();
+            foreach (SchemaObject obj in MesaApi.OutlookRequestManager.Instance.GetObjectTypeList(true))
+            {
+                _objectTypes.Add(GetObjectInfo(obj));
+            }
+            _sourceObjectType = MesaUtilsBase.ParseInteger(_mesaApiUi.RegistryGetKeyValue("FieldCopyMap", "sourceobjecttype"), -1);
+            _targetObjectType = MesaUtilsBase.ParseInteger(_mesaApiUi.RegistryGetKeyValue("FieldCopyMap", "targetobjecttype"), -1);
+            _view.LoadObjectTypes(_objectTypes, _sourceObjectType, _targetObjectType);
+            LoadFieldMap();
+        }
+
+        /// <summary>
+        /// Chooses the pair of types and loads its map: one row per source field, with the target
+        /// field the saved map gives it.
+        /// </summary>
+        public void SetObjectTypes(int sourceObjectType, int targetObjectType)
+        {
+            _sourceObjectType = sourceObjectType;
+            _targetObjectType = targetObjectType;
+            LoadFieldMap();
+        }
+
+        private void LoadFieldMap()
+        {
+            _fieldMapping.Clear();
+            _dictSourceFieldMap.Clear();
+            if (_sourceObjectType > 0 && _targetObjectType > 0)
+            {
+                LoadTargetFields();
+                DataTable dtFields = _mesaApiUi.GetFieldInformation(_sourceObjectType, true);
+                for (int i = 0; dtFields != null && i < dtFields.Rows.Count; i++)
+                {
+                    FieldMapItem mapItem = new FieldMapItem(CBFieldInfo.Empty, new CBFieldInfo(dtFields.Rows[i]));
+                    if (!_dictSourceFieldMap.ContainsKey(mapItem.Source.FieldID))
+                    {
+                        _dictSourceFieldMap.Add(mapItem.Source.FieldID, mapItem);
+                        _fieldMapping.Add(mapItem);
+                    }
+                }
+                _fieldMapping.Sort();
+                ReadFieldMap();
+            }
+            _view.LoadFieldMap(_fieldMapping);
+        }
+
         #region Properties
 
         public List<FieldMapItem> FieldMap
