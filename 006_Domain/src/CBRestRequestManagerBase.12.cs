@@ -91,16 +91,8 @@ namespace Domain
 
             HandleResponse(response);
 
-            // The nullable cast lets a null slot fall through to FieldType.Unknown instead of
-            // throwing on an unboxing cast.
-            var answer = (FieldType?)response[0];
-
-            if (answer.HasValue)
-            {
-                return answer.Value;
-            }
-
-            return FieldType.Unknown;
+            // The field type comes back as its number; a null slot gives FieldType.Unknown.
+            return (FieldType)MesaUtilsBase.ParseInteger(response[0], (int)FieldType.Unknown);
         }
 
         /// <summary>
