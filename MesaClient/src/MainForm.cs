@@ -280,22 +280,21 @@ namespace SolvoTro
             ItemListForm list = ActiveList();
             if (list == null || list.TabularVirtualTree == null || list.TabularVirtualTree.SelectedRows.Count == 0)
                 return;
-            DataTable selected = null;
+            LookupData selected = new LookupData();
             for (int i = 0; i < list.TabularVirtualTree.SelectedRows.Count; i++)
             {
                 DataRow dataRow = list.TabularVirtualTree.SelectedRows[i].Item as DataRow;
-                if (dataRow == null)
+                if (dataRow == null || !dataRow.Table.Columns.Contains("objectid"))
                     continue;
-                if (selected == null)
-                    selected = dataRow.Table.Clone();
-                selected.ImportRow(dataRow);
+                string name = dataRow.Table.Columns.Contains("name") ? MesaUtilsBase.ParseString(dataRow["name"]) : string.Empty;
+                selected.Add(MesaUtilsBase.ParseGuid(dataRow["objectid"]), list.ObjectType, name, 0);
             }
-            if (selected == null)
+            if (selected.Count == 0)
                 return;
             using (GlobalReplace form = new GlobalReplace(_mesaApiUi))
             {
                 form.ObjectType = list.ObjectType;
-                form.SelectedObjects = new LookupData(selected);
+                form.SelectedObjects = selected;
                 form.ShowDialog(this);
             }
             list.SoftRefresh();

@@ -45,6 +45,8 @@ namespace MesaServer
         private readonly List<ServerTabularView> _views = new List<ServerTabularView>();
         private readonly DataTable _auditLog = NewAuditLogTable();
         private readonly Dictionary<Guid, DataTable> _auditResults = new Dictionary<Guid, DataTable>();
+        /// <summary>The saved data views by object type; a type without one has the default view.</summary>
+        private readonly Dictionary<int, DataTable> _dataViews = new Dictionary<int, DataTable>();
         private int _nextId = 1;
 
         /// <summary>The one view store of a ServerData, shared by both transports.</summary>
@@ -129,6 +131,9 @@ namespace MesaServer
                     case RequestMethodId.Get_DataViewGetObjectFields:
                         // root object type, the tree node's object type, the node's chain: the node type's fields.
                         SetReply(response, DataViewFields(request.GetRequestParamInt(0, -1), request.GetRequestParamInt(1, -1), request.GetRequestParamString(2)));
+                        return true;
+                    case RequestMethodId.Set_DataViewSelectedFields:
+                        SaveDataView(request.GetRequestParamInt(0, -1), request.GetRequestParamString(1));
                         return true;
                     case RequestMethodId.Run_AuditLogFilterLog:
                         DataTable result = FilterAuditLog(request);
@@ -302,11 +307,15 @@ namespace MesaServer
                         response.Add(session.User.IsAdmin);
                         return true;
                     case "Get_DataView":
-                        // object type, the caller's data set, is default: the type's data view (every field
-                        // of the type, none saved apart here) as the XML of a data set, and that it is the default.
+                        // object type, the caller's data set, is default: the type's saved data view, else
+                        // every field of the type, as the XML of a data set, and whether it is the default.
                         int dataViewType = Convert.ToInt32(request[0]);
-                        response.Add(MesaUtilsBase.DataSetToXmlWithSchema(DataViewFields(dataViewType, dataViewType, string.Empty)));
-                        response.Add(true);
+                        DataTable saved;
+                        bool isDefault = !_dataViews.TryGetValue(dataViewType, out saved);
+                        DataSet dataView = new DataSet("DataView");
+                        dataView.Tables.Add(isDefault ? DataViewFields(dataViewType, dataViewType, string.Empty).Tables[0].Copy() : saved.Copy());
+                        response.Add(MesaUtilsBase.DataSetToXmlWithSchema(dataView));
+                        response.Add(isDefault);
                         return true;
                     case "Get_TabularViews":
                         // object type, view type: the user's own and the public views, as one table.
@@ -338,12 +347,39 @@ namespace MesaServer
             table.Columns.Add("treechain", typeof(string));
             table.Columns.Add("selected", typeof(bool));
             table.Columns.Add("displayas", typeof(string));
+            // A type's own fields carry the chain "[type]", as FindObject.Field builds it.
+            string treeChain = string.IsNullOrEmpty(chain) ? string.Format("[{0}]", nodeType) : chain;
             foreach (ServerField f in _data.Fields.Where(f => f.ObjectType == nodeType))
-                table.Rows.Add(rootType, nodeType, -1, f.ItemType, nodeType, f.LookupType, f.CtrlType, chain ?? string.Empty,
+                table.Rows.Add(rootType, nodeType, -1, f.ItemType, nodeType, f.LookupType, f.CtrlType, treeChain,
                     nodeType == rootType && string.IsNullOrEmpty(chain), f.Name);
             DataSet ds = new DataSet("DataView");
             ds.Tables.Add(table);
             return ds;
+        }
+
+        /// <summary>
+        /// Applies the client's changed fields ("node type,field type,parent item,item type,tree chain,
+        /// display as,1 kept or 0 removed;...") to the type's data view and keeps it.
+        /// </summary>
+        private void SaveDataView(int objectType, string args)
+        {
+            DataTable table;
+            if (!_dataViews.TryGetValue(objectType, out table))
+                table = DataViewFields(objectType, objectType, string.Empty).Tables[0].Copy();
+            foreach (string[] p in (args ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(a => a.Split(',')).Where(p => p.Length == 7))
+            {
+                string chain = p[4].Replace("%2C", ",");
+                int fieldType = MesaUtilsBase.ParseInteger(p[1], -1), parent = MesaUtilsBase.ParseInteger(p[2], -1), item = MesaUtilsBase.ParseInteger(p[3], -1);
+                foreach (DataRow old in table.Select().Where(r => (int)r["fieldobjecttype"] == fieldType && (int)r["fieldparentitem"] == parent
+                    && (int)r["fielditemtype"] == item && (string)r["treechain"] == chain))
+                    table.Rows.Remove(old);
+                if (p[6] == "0")
+                    continue;
+                ServerField f = _data.Fields.FirstOrDefault(x => x.ObjectType == fieldType && x.ItemType == item);
+                table.Rows.Add(objectType, fieldType, parent, item, MesaUtilsBase.ParseInteger(p[0], fieldType), f == null ? 0 : f.LookupType,
+                    f == null ? 0 : f.CtrlType, chain, true, p[5]);
+            }
+            _dataViews[objectType] = table;
         }
 
         private static DataSet TabularViews(IEnumerable<ServerTabularView> views)

@@ -1000,7 +1000,8 @@ namespace FindObject
 
 		public void SetLabel()
 		{
-			_schemaLabel = "";
+			// The client keeps no schema labels here: the field is labelled by the name it is displayed as.
+			_schemaLabel = _displayAs ?? string.Empty;
 			_fullLabel = _schemaLabel;
 			if(!string.IsNullOrEmpty(_schemaLabel) && _treeChain != string.Empty)
 			{
