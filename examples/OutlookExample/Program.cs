@@ -1,8 +1,10 @@
 // Plays Outlook for the add-in (002, DormeNo): the host stand-in (stubs/Office) loads ThisAddIn the
 // way Office does, a mail arrives and a mail is sent, and the add-in files both on the server.
-// Usage (with stubs/MesaServer running): mono OutlookExample.exe PORT [USER PASSWORD]
+// Usage (with stubs/MesaServer running): mono OutlookExample.exe PORT [USER PASSWORD [--ribbons]]
+// With --ribbons the user then clicks the add-in's ribbons through commands read from the input.
 using System;
 using System.IO;
+using System.Linq;
 using DormeNo;
 using Mesa.Config;
 using Microsoft.Office.Interop.Outlook;
@@ -66,10 +68,85 @@ namespace OutlookExample
             Print("Sent", sent);
             Console.WriteLine("Files left in the queue: {0}", Directory.GetFiles(queue, "*", SearchOption.AllDirectories).Length);
 
+            if (args.Length > 3 && args[3] == "--ribbons")
+            {
+                Ribbons(outlook, addIn, received, sent);
+            }
+
             // Outlook closes: Shutdown logs out.
             addIn.Unload();
             Console.WriteLine("Add-in unloaded; logged in: {0}", addIn.CurrentConfiguration.CrmHelp.LoggedIn());
             return 0;
+        }
+
+        /// <summary>
+        /// The user at work in Outlook, one command a line:
+        ///   select received|sent|LAST          the main window selects that mail ("last": the last one dropped)
+        ///   open received|sent                 opens the mail in its own window
+        ///   compose TO; ...                    opens a new mail to the given addresses
+        ///   send                               sends the mail of the active window
+        ///   drop FROM SUBJECT                  a mail lands in the Inbox unseen by the add-in (for Scan Folder)
+        ///   click RIBBON CONTROL               clicks a ribbon control, e.g. click CBExplorerRibbon BtnAttach
+        ///   labels                             prints the add-in's labels of every mail in Inbox and Sent Items
+        ///   quit
+        /// </summary>
+        private static void Ribbons(Application outlook, ThisAddIn addIn, MailItem received, MailItem sent)
+        {
+            MailItem last = received;
+            Console.WriteLine("Ribbons loaded: {0}", string.Join(", ", addIn.Ribbons.Select(r => r.Name)));
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                    continue;
+                MailItem named = words.Length > 1 ? (words[1] == "sent" ? sent : words[1] == "received" ? received : last) : last;
+                try
+                {
+                    switch (words[0])
+                    {
+                        case "select":
+                            outlook.ActiveExplorer().CurrentFolder = (MAPIFolder)named.Parent;
+                            outlook.ActiveExplorer().AddToSelection(named);
+                            break;
+                        case "open":
+                            named.Display();
+                            break;
+                        case "compose":
+                            last = (MailItem)outlook.CreateItem(OlItemType.olMailItem);
+                            last.To = line.Trim().Substring("compose".Length).Trim();
+                            last.Subject = "Mail composed in the example";
+                            last.Display();
+                            break;
+                        case "send":
+                            ((MailItem)outlook.ActiveInspector().CurrentItem).Send();
+                            break;
+                        case "drop":
+                            last = (MailItem)outlook.CreateItem(OlItemType.olMailItem);
+                            last.SenderEmailAddress = words[1];
+                            last.SenderName = words[1];
+                            last.To = outlook.Session.CurrentUser.Address;
+                            last.Subject = words.Length > 2 ? words[2] : "Dropped mail";
+                            last.SentOn = DateTime.Now;
+                            last.Move(outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
+                            break;
+                        case "click":
+                            string[] names = words[2].Split(' ');
+                            addIn.Ribbons.First(r => r.Name == words[1]).FindControl(names[0]).PerformClick();
+                            break;
+                        case "labels":
+                            foreach (OlDefaultFolders folder in new[] { OlDefaultFolders.olFolderInbox, OlDefaultFolders.olFolderSentMail })
+                                foreach (MailItem mail in outlook.Session.GetDefaultFolder(folder).Items)
+                                    Print(mail.SenderEmailAddress + " -> " + mail.To, mail);
+                            break;
+                    }
+                    Console.WriteLine("done: {0}", line.Trim());
+                }
+                catch (System.Exception ex)
+                {
+                    Console.WriteLine("failed: {0}: {1}", line.Trim(), ex.Message);
+                }
+            }
         }
 
         private static void Print(string title, MailItem mail)

@@ -111,7 +111,10 @@ namespace Microsoft.Office.Interop.Outlook
             get { return inspector ?? (inspector = new Inspector(this)); }
         }
 
-        /// <summary>An item not yet in a folder is saved in Drafts.</summary>
+        /// <summary>
+        /// An item not yet in a folder is saved in Drafts. An unsent item takes the time it is
+        /// stored as its ReceivedTime (the store's delivery time), as Outlook's drafts do.
+        /// </summary>
         public void Save()
         {
             if (Parent == null)
@@ -119,6 +122,10 @@ namespace Microsoft.Office.Interop.Outlook
                 Move(Session.GetDefaultFolder(OlDefaultFolders.olFolderDrafts));
             }
             LastModificationTime = DateTime.Now;
+            if (!Sent)
+            {
+                ReceivedTime = LastModificationTime;
+            }
         }
 
         /// <summary>
@@ -172,8 +179,9 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         /// <summary>
-        /// Raises Application.ItemSend (a handler may cancel); otherwise the item is sent by the
-        /// current user, its window closes and it is filed in Sent Items.
+        /// Saves the item as Outlook does before sending, then raises Application.ItemSend (a
+        /// handler may cancel); otherwise the item is sent by the current user, its window closes
+        /// and it is filed in Sent Items.
         /// </summary>
         public void Send()
         {
@@ -181,6 +189,7 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 throw new COMException("This item has already been sent.");
             }
+            Save();
             if (!Session.Application.RaiseItemSend(this))
             {
                 return;

@@ -26,7 +26,8 @@ namespace Microsoft.Office.Tools
         internal Microsoft.Office.Tools.Outlook.Factory HostFactory { get; private set; }
 
         /// <summary>
-        /// Host driving: loads the add-in as Office does and raises each ribbon's Load.
+        /// Host driving: loads the add-in as Office does and raises each ribbon's Load. A ribbon
+        /// whose Load throws is dropped, as Office drops it; the add-in carries on without it.
         /// </summary>
         public void Load()
         {
@@ -35,8 +36,25 @@ namespace Microsoft.Office.Tools
             FinishInitialization();
             foreach (RibbonBase ribbon in ribbons.OfType<RibbonBase>())
             {
-                ribbon.RaiseLoad();
+                try
+                {
+                    ribbon.RaiseLoad();
+                }
+                catch (Exception ex)
+                {
+                    Console.Error.WriteLine("Ribbon {0} dropped: its Load failed: {1}", ribbon.Name, ex.Message);
+                    ribbon.Factory.Ribbons.Remove(ribbon);
+                    ribbons = ribbons.Where(r => r != ribbon).ToArray();
+                }
             }
+        }
+
+        /// <summary>
+        /// Host driving: the add-in's ribbons that loaded, for the host to click their controls.
+        /// </summary>
+        public IList<RibbonBase> Ribbons
+        {
+            get { return ribbons.OfType<RibbonBase>().ToList(); }
         }
 
         /// <summary>

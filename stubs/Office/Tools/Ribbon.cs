@@ -129,6 +129,14 @@ namespace Microsoft.Office.Tools.Ribbon
         /// <summary>The Office ribbon ids this ribbon is shown for, e.g. "Microsoft.Outlook.Mail.Compose".</summary>
         public string RibbonType { get; set; }
 
+        /// <summary>
+        /// Host driving: the control of this ribbon with that name, or null.
+        /// </summary>
+        public RibbonControl FindControl(string name)
+        {
+            return Tabs.SelectMany(t => t.Groups).SelectMany(g => g.Items).FirstOrDefault(c => c.Name == name);
+        }
+
         internal void RaiseLoad()
         {
             if (Load != null)
