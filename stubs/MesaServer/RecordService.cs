@@ -561,6 +561,11 @@ namespace MesaServer
                 case "Get_ItemCtrlTypeGet":
                     result = field == null ? (MesaUtilsBase.IsObjectProperty(itemType) ? (int)ItemCtrlType.Property : (int)ItemCtrlType.Invalid) : field.CtrlType;
                     break;
+                case "Get_FieldTypeGet":
+                    // object type, item type: the field's kind from its control and CTS type, as the client maps it.
+                    result = (int)MesaUtilsBase.FieldTypeGet(itemType, field == null ? ItemCtrlType.Property : (ItemCtrlType)field.CtrlType,
+                        field == null ? null : MesaUtilsBase.GetType(field.CtsDataType), 0);
+                    break;
                 case "Get_ItemLabelGet":
                     result = field == null ? string.Empty : field.Name;
                     break;
