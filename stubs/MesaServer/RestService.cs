@@ -131,23 +131,11 @@ namespace MesaServer
                     // settings type: the user's saved text (kept in the user's own registry) and its date.
                     return Reply(_data.GetRegistryValue(session.User.Id.ToString(), "UserSettings", request[0].ParseString()), DateTime.MinValue);
 
-                case "Get_GetEmailAddressesOutlook":
-                    // user ids, primary only: the users' addresses as the "emailaddress" table.
-                    return Reply(MesaUtilsBase.DataSetToXmlWithSchema(_data.GetEmailAddresses(
-                        ((object[])request[0] ?? new object[0]).Select(id => id.ParseGuid()))));
-
-                case "Get_EmailAddress_EmailAddressExists":
-                    return Reply(Strings(request[0]).Any(a => _data.FindUserByEmail(a) != null));
-
                 case "Get_MesaObjectGetObjectByItemValue":
                     // object type, item type, value: only filed e-mails are kept, found by their CRC id.
                     ServerEmail byCrc = request[0].ParseInteger(-1) == EmailObjectType && request[1].ParseInteger(-1) == EmailCrcItemType
                         ? _data.FindEmail(e => e.CrcId == request[2].ParseInteger(0)) : null;
                     return Reply(byCrc == null ? Guid.Empty : byCrc.Id);
-
-                case "Set_AddEmailMessage":
-                    // Email, CRC id, creation date: the new e-mail's id.
-                    return Reply(_data.AddEmail((Email)request[0], request[1].ParseInteger(0), request[2].ParseDate()).Id);
 
                 case "Set_MesaImportUpload":
                     // MesaFile (one chunk), file type: appended to the e-mail's file.
@@ -155,14 +143,6 @@ namespace MesaServer
                     if (!_data.AppendFile(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes))
                         return Error(ErrorCodes.GENERIC_CONTROL_ERROR, "The item to upload the file to does not exist.");
                     return Reply();
-
-                case "Set_LinkToEmail":
-                    // e-mail id, addresses: the names of the items linked.
-                    return Reply(_data.LinkEmail(request[0].ParseGuid(), Strings(request[1])));
-
-                case "Get_EmailAddress_GetLinkedItems":
-                    // e-mail id, addresses: the names of the items the addresses belong to, no duplicates, no details.
-                    return Reply(string.Join("; ", Strings(request[1]).Select(_data.FindUserByEmail).Where(u => u != null).Select(u => u.DisplayName)), false, null);
 
                 case "Get_GetFieldInformation":
                     // object type, filter out formulas (the stand-in's schema holds no formulas).
@@ -175,6 +155,8 @@ namespace MesaServer
                 return recordReply;
             if (WorkbenchService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
+            if (AddinService.For(_data).TryHandle(session, request, out recordReply))
+                return recordReply;
 
             return Error(CBResponse.ErrorCodeNotSupported,
                 string.Format("The server does not support the request method {0} with {1} parameter(s).", request.RequestMethod, request.Count));
@@ -183,11 +165,6 @@ namespace MesaServer
         /// <summary>The e-mail object type and its CRC id field, as the add-in names them.</summary>
         private const int EmailObjectType = 16;
         private const int EmailCrcItemType = 1391;
-
-        private static string[] Strings(object list)
-        {
-            return ((object[])list ?? new object[0]).Select(a => a.ParseString()).ToArray();
-        }
 
         /// <summary>
         /// Parameters: user name, SHA1 of the password, app key, app label, version, device id.

@@ -414,12 +414,6 @@ namespace MesaServer
             ds.Tables.Add(table);
             return ds;
         }
-            /// <summary>The user whose contact holds the address (the stand-in's only contacts are the users'), or null.</summary>
-        public ServerUser FindUserByEmail(string address)
-        {
-            return Users.FirstOrDefault(u => !string.IsNullOrEmpty(address) && string.Equals(u.Email, address, StringComparison.OrdinalIgnoreCase));
-        }
-
         /// <summary>The addresses of the users (or users' contacts) with the given ids, as the "emailaddress" table.</summary>
         public DataSet GetEmailAddresses(IEnumerable<Guid> ids)
         {
@@ -450,6 +444,12 @@ namespace MesaServer
                 return Emails.FirstOrDefault(match);
         }
 
+        public void RemoveEmail(Guid emailId)
+        {
+            lock (_sync)
+                Emails.RemoveAll(e => e.Id == emailId);
+        }
+
         /// <summary>Appends one uploaded chunk to the e-mail's file of that type; false when no e-mail has that id.</summary>
         public bool AppendFile(Guid emailId, UploadFileType fileType, byte[] data, int count)
         {
@@ -464,27 +464,6 @@ namespace MesaServer
                 file.Write(data, 0, Math.Min(count, data.Length));
                 return true;
             }
-        }
-
-        /// <summary>
-        /// Links the e-mail to the contact of each address known here and gives the linked names,
-        /// separated by "; " (empty when none matched).
-        /// </summary>
-        public string LinkEmail(Guid emailId, IEnumerable<string> addresses)
-        {
-            CreateUserContacts();
-            List<string> names = new List<string>();
-            lock (_sync)
-            {
-                ServerEmail email = Emails.FirstOrDefault(e => e.Id == emailId);
-                foreach (ServerUser user in addresses.Select(FindUserByEmail).Where(u => u != null).Distinct())
-                {
-                    if (email != null && !email.Links.Contains(user.ContactId))
-                        email.Links.Add(user.ContactId);
-                    names.Add(user.DisplayName);
-                }
-            }
-            return string.Join("; ", names);
         }
     }
 }
