@@ -157,6 +157,8 @@ namespace MesaServer
                 return recordReply;
             if (AddinService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
+            if (WebAppService.For(_data).TryHandle(session, request, out recordReply))
+                return recordReply;
 
             return Error(CBResponse.ErrorCodeNotSupported,
                 string.Format("The server does not support the request method {0} with {1} parameter(s).", request.RequestMethod, request.Count));
