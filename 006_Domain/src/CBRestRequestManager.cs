@@ -24,13 +24,24 @@ namespace Domain
         public override CBAPIResponse Request(CBAPIRequest request)
         {
             // A new proxy is created and disposed for each request, so no connection is shared
-            // between calls.
-            using (var proxy = GetProxy())
+            // between calls. Mono's WCF client completes a call through the calling thread's
+            // synchronization context, which a window's thread blocked in the call never runs: the
+            // call is made without it.
+            System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            try
             {
-                CBAPIResponse cbAPIResponse = null;
-                cbAPIResponse = proxy.Request(request);
-               
-                return cbAPIResponse;               
+                using (var proxy = GetProxy())
+                {
+                    CBAPIResponse cbAPIResponse = null;
+                    cbAPIResponse = proxy.Request(request);
+
+                    return cbAPIResponse;
+                }
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
             }
         }
     }

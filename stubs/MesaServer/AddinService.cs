@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using Domain;
 using MesaUtilities;
 
@@ -18,6 +19,7 @@ namespace MesaServer
     {
         private const int ContactType = 4;
         private const int EmailType = 16;
+        private const string NameItem = "1026";
         private static readonly ConditionalWeakTable<ServerData, AddinService> _services = new ConditionalWeakTable<ServerData, AddinService>();
 
         private readonly ServerData _data;
@@ -210,6 +212,19 @@ namespace MesaServer
             return result;
         }
 
+        /// <summary>
+        /// The items of a type (of the subtype, unless -1) whose name matches the text, "*" standing
+        /// for any text, sorted by name; pageSize 0 gives all.
+        /// </summary>
+        public List<Models.ListItem> Suggestions(int objectType, string text, int subType, int pageSize)
+        {
+            Regex pattern = new Regex("^" + Regex.Escape(text ?? string.Empty).Replace(@"\*", ".*"), RegexOptions.IgnoreCase);
+            return _records.Records(objectType).Where(r => (subType < 0 || r.SubType == subType) && pattern.IsMatch(r.Name))
+                .OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Take(pageSize > 0 ? pageSize : int.MaxValue)
+                .Select(r => new Models.ListItem { ItemId = r.Id.ToString(), ItemType = r.ObjectType, Description = new CBKeyValuePairCollection { new CBKeyValuePair(NameItem, r.Name) } })
+                .ToList();
+        }
+
         public bool TryHandle(ServerSession session, CBAPIRequest request, out CBAPIResponse response)
         {
             response = new CBAPIResponse { ErrorText = string.Empty };
@@ -262,6 +277,10 @@ namespace MesaServer
                     return true;
                 case "Crm_ObjectListRequest":
                     response.Add(ObjectList((ObjectListRequest)request[0]));
+                    return true;
+                case "Crm2_AutoComplete":
+                    // object type, text, subtype, page size.
+                    response.Add((object)Suggestions(request[0].ParseInteger(-1), request[1].ParseString(), request[2].ParseInteger(-1), request[3].ParseInteger(0)).ToArray());
                     return true;
                 case "Set_MesaObjectDelete":
                     // id, confirmed.
