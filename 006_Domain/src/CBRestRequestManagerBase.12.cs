@@ -91,8 +91,16 @@ namespace Domain
 
             HandleResponse(response);
 
-            // The field type comes back as its number; a null slot gives FieldType.Unknown.
-            return (FieldType)MesaUtilsBase.ParseInteger(response[0], (int)FieldType.Unknown);
+            // A null slot falls through to FieldType.Unknown; the number comes back as a plain
+            // integer, which does not unbox to the enum.
+            var answer = response[0] == null ? (FieldType?)null : (FieldType)MesaUtilsBase.ParseInteger(response[0], (int)FieldType.Unknown);
+
+            if (answer.HasValue)
+            {
+                return answer.Value;
+            }
+
+            return FieldType.Unknown;
         }
 
         /// <summary>
