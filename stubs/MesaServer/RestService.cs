@@ -150,9 +150,10 @@ namespace MesaServer
                     return Reply(_data.AddEmail((Email)request[0], request[1].ParseInteger(0), request[2].ParseDate()).Id);
 
                 case "Set_MesaImportUpload":
-                    // MesaFile (one chunk), file type: appended to the e-mail's file.
+                    // MesaFile (one chunk), file type: appended to the e-mail's file, or to the import file.
                     MesaFile chunk = (MesaFile)request[0];
-                    if (!_data.AppendFile(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes))
+                    if (!_data.AppendFile(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes)
+                        && !ImportService.For(_data).AppendUpload(session, chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes))
                         return Error(ErrorCodes.GENERIC_CONTROL_ERROR, "The item to upload the file to does not exist.");
                     return Reply();
 
