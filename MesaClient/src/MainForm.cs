@@ -61,6 +61,7 @@ namespace SolvoTro
             mnuTools.DropDownItems.Add("&Global Replace...", null, OnGlobalReplace);
             mnuTools.DropDownItems.Add("&Rollup Formula...", null, OnFormulaRollup);
             mnuTools.DropDownItems.Add("&Formula...", null, OnFormula);
+            mnuTools.DropDownItems.Add("&Import...", null, delegate { ShowNonModal(new ImportForm(_mesaApiUi, SelectedObjectType())); });
             mnuTools.DropDownItems.Add(new ToolStripSeparator());
             mnuTools.DropDownItems.Add("Mail &Merge...", null, delegate { ShowNonModal(new MailMergeWizard(_mesaApiUi)); });
             mnuTools.DropDownItems.Add("Mail Merge &Templates...", null, delegate { ShowNonModal(new OpenTemplateView(_mesaApiUi)); });

@@ -29,6 +29,15 @@ namespace Mesa
         public DuplicateCriteriaControl()
         {
             InitializeComponent();
+            cboImportOptions.Items.Add(ImportMergeSettings.SkipExisting, "Add new items, skip existing ones");
+            cboImportOptions.Items.Add(ImportMergeSettings.ModifyExisting, "Add new items, update existing ones");
+            cboImportOptions.Items.Add(ImportMergeSettings.OnlyImportExisting, "Only update existing items");
+            cboImportOptions.Value = importMergeSettings;
+            cboItemType.ValueChanged += delegate
+            {
+                if (cboItemType.Value != null && cboItemType.Value.ParseInteger(0) != itemType)
+                    ItemType = cboItemType.Value.ParseInteger(0);
+            };
         }
 
         
@@ -159,7 +168,13 @@ namespace Mesa
             }
             set
             {
+                if (ItemTypeChanging != null)
+                    ItemTypeChanging(this, EventArgs.Empty);
+                itemType = value;
                 cboItemType.Value = value;
+                LoadFieldTree();
+                if (ItemTypeChanged != null)
+                    ItemTypeChanged(this, EventArgs.Empty);
             }
         }
 
@@ -276,6 +291,21 @@ namespace Mesa
         /// Backing variable for the import id
         /// </summary>
         private Guid importId = Guid.Empty;
+
+        /// <summary>
+        /// Gets or sets the import objects whose mapped fields of the item type are offered as match criteria
+        /// </summary>
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public List<ImportObjectNew> ImportObjects
+        {
+            get { return importObjects; }
+            set
+            {
+                importObjects = value;
+                LoadFieldTree();
+            }
+        }
 
         #endregion  // Properties
 
@@ -523,6 +553,7 @@ namespace Mesa
         public void SetDuplicateChecking(DuplicateChecking duplicateSettings)
         {
             String hash = string.Empty;
+            duplicateChecking = duplicateSettings;
             if (duplicateSettings != null)
             {
                 ItemType = duplicateSettings.ObjectType;
@@ -710,6 +741,29 @@ namespace Mesa
 
 
 
+
+        /// <summary>
+        /// Fills the match criteria with the fields of the import (GetFieldList), keeping the ticks
+        /// of the current arguments; without an import the tree is left as it is.
+        /// </summary>
+        private void LoadFieldTree()
+        {
+            List<string> fieldList = GetFieldList();
+            if (fieldList == null)
+                return;
+
+            tvDuplicateFields.Nodes.Clear();
+            foreach (string key in fieldList)
+            {
+                string[] args = key.Split(',');
+                if (tvDuplicateFields.Nodes.Exists(key) || INVALIDITEMTYPES.Contains(args[args.Length - 1].ParseInteger(0)))
+                    continue;
+                FieldMap map = importObjects == null ? null
+                    : importObjects.SelectMany(o => o.FieldMappings).FirstOrDefault(m => m.IsMapped && m.ToDupeCheckingArgs() == key);
+                tvDuplicateFields.Nodes.Add(new UltraTreeNode(key) { Text = map == null ? key : map.DisplayName });
+            }
+            SetDuplicateCheckingArgs(tvDuplicateFields.Nodes, new List<string>((duplicateCheckingArguments ?? string.Empty).Split(';')));
+        }
 
         #endregion  // Private methods
 
