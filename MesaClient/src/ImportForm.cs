@@ -21,7 +21,7 @@ namespace SolvoTro
     {
         private const string NotImported = "(do not import)";
         private readonly MesaApiUi _api;
-        private readonly TextBox txtFile = new TextBox { Width = 420 };
+        private readonly TextBox txtFile = new TextBox { Width = 380 };
         private readonly ComboBox cboType = new ComboBox { DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList, Width = 160 };
         private readonly ComboBox cboSettings = new ComboBox { DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList, Width = 160 };
         private readonly TextBox txtSettingsName = new TextBox { Width = 140 };
@@ -47,7 +47,8 @@ namespace SolvoTro
             Button btnSave = new Button { Text = "Save settings as", AutoSize = true };
             Button btnImport = new Button { Text = "Import", AutoSize = true };
             Button btnAct = new Button { Text = "ACT! Backup...", AutoSize = true };
-            Button btnClose = new Button { Text = "Close", AutoSize = true, DialogResult = DialogResult.Cancel };
+            Button btnClose = new Button { Text = "Close", AutoSize = true };
+            btnClose.Click += delegate { Close(); };
             btnBrowse.Click += OnBrowse;
             btnOpen.Click += delegate { Run(OpenFile); };
             btnLoad.Click += delegate { Run(LoadSettings); };
@@ -183,7 +184,7 @@ namespace SolvoTro
         {
             if (e.RowIndex < 0 || e.ColumnIndex != 2)
                 return;
-            FieldExpression column = _columns[e.RowIndex];
+            FieldExpression column = _columns.First(c => c.Field == (string)grid.Rows[e.RowIndex].Cells[0].Value);
             foreach (FieldMap map in _importObject.FieldMappings.Where(m => m.IsMapped && m.SourceField.Field == column.Field))
                 map.ClearSource();
             FieldMap chosen = _importObject.FieldMappings.FirstOrDefault(m => m.DisplayName == (string)grid.Rows[e.RowIndex].Cells[2].Value);
@@ -270,7 +271,7 @@ namespace SolvoTro
             if (importId == Guid.Empty)
                 return;
             _api.Import_Commit(mapping, _fileId, importId, out added);
-            lblStatus.Text = string.Format("{0} rows of {1} imported into {2}.", _rowCount, Path.GetFileName(txtFile.Text), cboType.Text);
+            lblStatus.Text = string.Format("Import of {0} into {1} finished ({2} rows read).", Path.GetFileName(txtFile.Text), cboType.Text, _rowCount);
         }
 
         /// <summary>"Birthday: rows 2, 4-6 hold no valid date."</summary>
