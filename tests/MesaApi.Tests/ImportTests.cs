@@ -105,7 +105,7 @@ namespace MesaApi.Tests
         }
 
         [Fact]
-        public void RowWithNoDateFailsValidationAndCannotBePrepared()
+        public void RowWithNoDateFailsValidation()
         {
             MesaApiUi api = new MesaApiUi();
             Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
