@@ -72,6 +72,8 @@ namespace MesaServer
                 return recordResponse;
             if (CopyMapService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (ImportService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {
