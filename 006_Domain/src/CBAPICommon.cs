@@ -86,11 +86,12 @@ namespace Domain
                     _parms.Add(null);
                 }
             }
-            else if (parameter is System.Collections.IList && parameter.GetType().IsGenericType)
+            else if (parameter is System.Collections.IList && !(parameter is Array) && parameter.GetType().GetInterface("IList`1") != null)
             {
-                // A list travels as an array of its items, the form the JSON known types hold.
+                // A list, or a collection class built on one (CBKeyValuePairCollection), travels as an array of its
+                // items, the form the JSON known types hold.
                 System.Collections.IList list = (System.Collections.IList)parameter;
-                Array array = Array.CreateInstance(parameter.GetType().GetGenericArguments()[0], list.Count);
+                Array array = Array.CreateInstance(parameter.GetType().GetInterface("IList`1").GetGenericArguments()[0], list.Count);
                 list.CopyTo(array, 0);
                 _parms.Add(array);
             }

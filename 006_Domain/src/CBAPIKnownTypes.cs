@@ -12,7 +12,8 @@ namespace Domain
     /// for DataContractJsonSerializer: every public data contract, serializable or plain class and
     /// enum of the assemblies holding the DTOs (this one, Models, MesaUtilities), each class also
     /// as an array, plus arrays of the primitives and DataSet. Collection classes are left out: their contract
-    /// names clash with the arrays of their items, and both travel as JSON arrays.
+    /// names clash with the arrays of their items, and both travel as JSON arrays (CBAPIRequestResponseBase.Add
+    /// sends a collection such as CBKeyValuePairCollection as the array of its items).
     /// </summary>
     public static class CBAPIKnownTypes
     {
