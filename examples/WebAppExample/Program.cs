@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -12,71 +11,60 @@ using Models;
 namespace WebAppExample
 {
     /// <summary>
-    /// Plain stand-in for the server: answers the requests of this example (the e-bill setting, the
-    /// invoice, server settings by key) from memory, behind the request manager the web app holds.
+    /// Plays the web app against the server stand-in (stubs/MesaServer): logs in with the library's REST
+    /// client, saves a time entry and a taxable expense on a matter, then writes the matter's invoice as
+    /// a LEDES 1998B e-bill (the firm's template on the server) and its entries grid as an Excel export.
     /// </summary>
-    internal class InMemoryServer : CBRestRequestManagerBase
-    {
-        private readonly Dictionary<string, object> _answers;
-
-        public InMemoryServer(UserData session, Dictionary<string, object> answers) : base(session) { _answers = answers; }
-
-        public override CBAPIResponse Request(CBAPIRequest request)
-        {
-            var response = new CBAPIResponse();
-            if (_answers.TryGetValue(request.RequestMethod == "Get_GetServerSetting" ? (string)request[0] : request.RequestMethod, out object value)) response.Add(value);
-            return response;
-        }
-    }
-
     internal static class Program
     {
+        /// <summary>The matter "Acme v. Globex" and its invoice #1001 in the stand-in's data file.</summary>
+        private static readonly Guid MatterId = new Guid("3c0a1b2d-0000-4000-8000-000000100101");
+        private static readonly Guid InvoiceId = new Guid("3c0a1b2d-0000-4000-8000-000000003001");
+        private const int EBillTemplateId = 1;
+
         private static int Main(string[] args)
         {
-            if (args.Length != 1) { Console.Error.WriteLine("usage: mono WebAppExample.exe OUTPUT_FOLDER"); return 2; }
-            Directory.CreateDirectory(args[0]);
+            if (args.Length != 4) { Console.Error.WriteLine("usage: mono WebAppExample.exe PORT USER PASSWORD OUTPUT_FOLDER"); return 2; }
+            Directory.CreateDirectory(args[3]);
 
-            // The invoice: 2.5 hours of a timekeeper's work and a taxable filing fee.
-            var invoice = new InvoiceModel { InvoiceId = Guid.NewGuid(), InvoiceNumber = "1001", IssueDate = "2024-03-31", TaxRate = 0.05m };
-            invoice.LineItems = new List<LineItemModel> {
-                new LineItemModel { Class = 1, Date = new DateTime(2024, 3, 4), Description = "Draft motion to dismiss", Quantity = 2.5m, Price = 250m,
-                    AdditionalFields = new List<BasicField> { new BasicField { FieldId = "32:1500", DisplayValue = "AB" } } },
-                new LineItemModel { Class = 2, Date = new DateTime(2024, 3, 8), Description = "Court filing fee", Quantity = 1m, Price = 75m, IsTaxable = true },
-            };
-            // The firm's LEDES 1998B e-bill template: fixed values, a server setting and a line item field.
-            var setting = new EBillSetting { id = 1, Format = EBillFormats.LEDES1998B, Extension = ".txt", Settings = new List<EbillSettingsValue>
+            var server = new CBRestRequestManager(null) { ServerAddress = $"http://127.0.0.1:{args[0]}/crm/api" };
+            server.Login(args[1], args[2], "WebAppExample", false, out Guid userId);
+            Console.WriteLine("Logged in as " + server.UserData.DisplayName);
+
+            // 2.5 hours of the user's work and a taxable filing fee on the matter.
+            var billing = new BillingHelper(server, null);
+            foreach (TimeExpense entry in new[] {
+                new TimeExpense { TimeExpenseType = (int)ProductTypes.Time, EntryDate = "2026-12-04", User = userId, LinkedObject = MatterId,
+                    SelectedProduct = new ProductModel { Name = "Legal services" }, Description = "Draft motion to dismiss", Quantity = 2.5m, ActualQuantity = 2.5m, Rate = 250m },
+                new TimeExpense { TimeExpenseType = (int)ProductTypes.Expense, EntryDate = "2026-12-08", User = userId, LinkedObject = MatterId,
+                    SelectedProduct = new ProductModel { Name = "Filing fee" }, Description = "Court filing fee", Quantity = 1m, ActualQuantity = 1m, Rate = 75m, Taxable = true } })
             {
-                new EbillSettingsValue { Key = "INVOICE_NUMBER", TextValue = invoice.InvoiceNumber },
-                new EbillSettingsValue { Key = "CLIENT_ID", TextValue = "ACME" },
-                new EbillSettingsValue { Key = "LAW_FIRM_MATTER_ID", TextValue = "ACME-0042" },
-                new EbillSettingsValue { Key = "BILLING_START_DATE", TextValue = "2024-03-01" },
-                new EbillSettingsValue { Key = "BILLING_END_DATE", TextValue = "2024-03-31" },
-                new EbillSettingsValue { Key = "LAW_FIRM_ID", TorlaroSettingKey = "LawFirmTaxId" },
-                new EbillSettingsValue { Key = "TIMEKEEPER_ID", FieldId = "32:1500" },
-            } };
-            var server = new InMemoryServer(new UserData(), new Dictionary<string, object> {
-                ["Get_GetEntityById"] = setting, ["Get_GetInvoiceModelDetails"] = invoice, ["LawFirmTaxId"] = "12-3456789" });
+                CBObjectData saved = billing.SaveTimeExpenseToDb(entry);
+                Console.WriteLine($"Saved entry {saved.Name} ({saved.ID})");
+            }
 
-            EBillResult ebill = EbillProcessor.GenerateEBill(server, setting.id, invoice.InvoiceId);
+            EBillResult ebill = EbillProcessor.GenerateEBill(server, EBillTemplateId, InvoiceId);
             if (!ebill.IsValid) { Console.Error.WriteLine(ebill.GeneralErrorMessage ?? string.Join("; ", ebill.Errors.Select(e => e.Message))); return 1; }
-            string ebillPath = Path.Combine(args[0], ebill.FileName);
+            string ebillPath = Path.Combine(args[3], ebill.FileName);
             File.WriteAllText(ebillPath, ebill.FileData);
             Console.WriteLine("LEDES 1998B e-bill: " + ebillPath);
 
-            // The invoice's entries grid as the page showed it, exported to Excel.
+            // The invoice's entries grid as the page shows it, exported to Excel.
+            InvoiceModel invoice = server.GetModelDetails(InvoiceId, null, null, null, false);
             var grid = new CBCustomizeListModel { GridColumns = new[] {
                 new FieldInformation { FieldId = "date", Label = "Date", DataType = "Date", FormatString = "d" },
                 new FieldInformation { FieldId = "text", Label = "Description", DataType = "String" },
                 new FieldInformation { FieldId = "total", Label = "Amount", DataType = "Numeric", FormatString = "C2" },
             } };
-            BasicObject[] rows = invoice.LineItems.Select(item => new BasicObject { Fields = new List<BasicField> {
+            BasicObject[] rows = invoice.LineItems.Select(item => new BasicObject { Fields = new System.Collections.Generic.List<BasicField> {
                 new BasicField { FieldId = "date", DataValue = item.Date.ToString("yyyy-MM-dd") }, new BasicField { FieldId = "text", DisplayValue = item.Description },
                 new BasicField { FieldId = "total", DataValue = item.Total.ToString(CultureInfo.InvariantCulture) } } }).ToArray();
             var excel = new MemoryStream();
             new ExportHelper(server).CreateCustomGridExport(ref excel, "Invoice " + invoice.InvoiceNumber, grid, rows, out string contentType, out string fileExt);
-            string excelPath = Path.Combine(args[0], $"Invoice{invoice.InvoiceNumber}.{fileExt}");
+            string excelPath = Path.Combine(args[3], $"Invoice{invoice.InvoiceNumber}.{fileExt}");
             File.WriteAllBytes(excelPath, excel.ToArray());
             Console.WriteLine($"Excel export ({contentType}): {excelPath}");
+            server.Logout();
             return 0;
         }
     }
