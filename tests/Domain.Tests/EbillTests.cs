@@ -56,6 +56,8 @@ namespace Domain.Tests
             Assert.Equal("Acme Corp", fee["CLIENT_NAME"]);
             Assert.Equal("Boston", expense["CLIENT_CITY"]);
             Assert.Equal("0.25", expense["LINE_ITEM_TAX_TOTAL"]);
+            // Only taxable lines are taxed, as in the invoice's own tax (the fee is not taxable).
+            Assert.Equal("0.00", fee["LINE_ITEM_TAX_TOTAL"]);
         }
 
         [Fact]

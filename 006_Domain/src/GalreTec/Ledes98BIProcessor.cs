@@ -247,7 +247,7 @@ namespace Domain.GalreTec
 					},
 
 					new EBillSettingsValueView((lineItemModel, a, b, c) =>
-						(lineItemModel.Total * InvoiceData.TaxRate).ToString())
+						(lineItemModel.IsTaxable ? lineItemModel.Total * InvoiceData.TaxRate : 0m).ToString())
 					{
 						Key = "LINE_ITEM_TAX_TOTAL",
 						FriendlyName = "Line Item Tax Total",
