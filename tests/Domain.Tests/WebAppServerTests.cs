@@ -127,6 +127,28 @@ namespace Domain.Tests
         }
 
         [Fact]
+        public async Task ALawPayChargeGoesToTheHostTheSettingNames()
+        {
+            using (var server = new StandIn())
+            using (var processor = new PaymentServer(RestClientTests.FreePort()))
+            {
+                OnlinePaymentProcessor.LawPayApiUrl = processor.LawPayApiUrl;
+                server.Client.SetServerRegistryValue("ServerSettings", "PaymentProcessor", "LawPay");
+                server.SaveTime("Draft motion", 1m, 300m);
+                var payment = new PaymentToProcess { MainInvoiceId = StandIn.Invoice.ToString(), AmountInDollars = 300m, Token = "lawpay_token" };
+
+                LawPayException declined = await Assert.ThrowsAsync<LawPayException>(() => new OnlinePaymentProcessor(server.Client).ChargeCard(payment));
+                Assert.Equal(402, declined.StatusCode);
+                processor.ApproveCharges = true;
+                OnlinePaymentReceipt receipt = await new OnlinePaymentProcessor(server.Client).ChargeCard(payment);
+
+                Assert.Equal(PaymentProcessor.LawPay, receipt.ProcessedBy);
+                Assert.Equal(0m, server.InvoiceBalance());
+                Assert.Equal(new[] { "LawPay", "LawPay" }, processor.Charges.Select(c => c.Processor));
+            }
+        }
+
+        [Fact]
         public void AContactSearchAndAMattersDocumentsAreListed()
         {
             using (var server = new StandIn())
