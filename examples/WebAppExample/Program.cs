@@ -28,7 +28,9 @@ namespace WebAppExample
             Directory.CreateDirectory(args[3]);
 
             var server = new CBRestRequestManager(null) { ServerAddress = $"http://127.0.0.1:{args[0]}/crm/api" };
-            server.Login(args[1], args[2], "WebAppExample", false, out Guid userId);
+            Guid userId;
+            try { server.Login(args[1], args[2], "WebAppExample", false, out userId); }
+            catch (CBException refused) { Console.Error.WriteLine(refused.Message); return 1; }
             Console.WriteLine("Logged in as " + server.UserData.DisplayName);
 
             // 2.5 hours of the user's work and a taxable filing fee on the matter.

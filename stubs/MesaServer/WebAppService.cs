@@ -70,9 +70,9 @@ namespace MesaServer
             {
                 SettingDataAttribute setting = property.GetCustomAttribute<SettingDataAttribute>();
                 string value = setting == null ? null : _data.GetRegistryValue(string.Empty, "ServerSettings", setting.SettingName);
+                Type target = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
                 if (!string.IsNullOrEmpty(value))
-                    property.SetValue(settings, property.PropertyType.IsEnum ? Enum.Parse(property.PropertyType, value, true)
-                        : Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
+                    property.SetValue(settings, target.IsEnum ? Enum.Parse(target, value, true) : Convert.ChangeType(value, target, CultureInfo.InvariantCulture));
             }
             return settings;
         }
