@@ -63,9 +63,6 @@ namespace Models
         public int ScrollIndex { get; set; }
 
         /// <summary>
-        /// -1 means no scroll position.
-        /// </summary>
-        /// <summary>
         /// For the REST known types (CBAPIKnownTypes takes plain classes with a parameterless constructor):
         /// GetObjectsByMergingResults reads one back from the server.
         /// </summary>
@@ -73,6 +70,9 @@ namespace Models
         {
         }
 
+        /// <summary>
+        /// -1 means no scroll position.
+        /// </summary>
         public ListFilterResults(Guid resultsId, int rowCount) : this(resultsId, rowCount, -1)
         {
 
