@@ -3,9 +3,10 @@
 // settings by class (a class's JSON from the data file, then its [SettingData] properties from the
 // "ServerSettings" registry values), items saved field by field, time and expense entries (object type
 // 32, linked to their billable item), invoices (30) with their totals built from their entries,
-// payments (48) and their distributions (33) with fee/expense/tax allocations, fee receipts, item lists
-// and stored queries as result sets, and saved entities (e-bill templates, payment logs). Seed settings
-// and entities come from the <WebApp> section of the data file.
+// payments (48) and their distributions (33) with fee/expense/tax allocations, fee receipts, item
+// lists (invoices with their totals and balance), stored queries and merged result sets, and saved
+// entities (e-bill templates, payment logs). Seed settings and entities come from the <WebApp>
+// section of the data file.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -427,24 +428,11 @@ namespace MesaServer
                     return new BasicObject
                     {
                         ObjectId = r.Id, ObjectType = r.ObjectType, Name = r.Name, Inactive = r.Inactive,
-                        Fields = items.Select(i => new BasicField { ItemType = i, FieldId = MesaUtilsBase.GetFieldId(r.ObjectType, i), DataValue = Value(values, i), DisplayValue = Display(Value(values, i)) }).ToList()
+                        Fields = items.Where(values.ContainsKey).Select(i => new BasicField { ItemType = i, FieldId = MesaUtilsBase.GetFieldId(r.ObjectType, i),
+                            DataValue = values[i], DisplayValue = Display(values[i]) }).ToList()
                     };
                 }).ToList()
             };
-        }
-
-        /// <summary>The items of a type linked to a parent (any when none), of a subtype, active status and name search, as a new result set.</summary>
-        public Guid FilterItemList(int objectType, Guid parentId, int activeStatus, int subType, string search, out int count)
-        {
-            ServerRecord parent = parentId == Guid.Empty ? null : Records.Record(parentId);
-            List<Guid> ids = Records.Records(objectType)
-                .Where(r => parent == null || parent.Related.Contains(r.Id))
-                .Where(r => activeStatus < 0 || activeStatus == (int)ActiveObjects.Both || r.Inactive == (activeStatus == (int)ActiveObjects.Inactive))
-                .Where(r => subType < 0 || r.SubType == subType)
-                .Where(r => string.IsNullOrEmpty(search) || r.Name.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0)
-                .OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id).ToList();
-            count = ids.Count;
-            return NewResultSet(ids);
         }
 
         /// <summary>A condition on a field of the item, or of the item a lookup chain leads to.</summary>
@@ -585,12 +573,6 @@ namespace MesaServer
                     return true;
                 case "Crm_ObjectListRequest":
                     response.Add(ObjectList((ObjectListRequest)request[0]));
-                    return true;
-                case "Crm2_FilterItemList":
-                    // type, view, parent, grid, (true), active status, from linked, subtype, query, search, limit: result set and count.
-                    response.Add(FilterItemList(request[0].ParseInteger(-1), request[2].ParseGuid(), request[5].ParseInteger(-1), request[7].ParseInteger(-1), request[9].ParseString(), out count));
-                    response.Add(count);
-                    response.Add(false);
                     return true;
                 case "Get_RunStoredQueryByQuery":
                     response.Add(RunStoredQuery((StoredQuery)request[0], out count));
