@@ -298,11 +298,10 @@ GO
 
 -- A collection (itself at level 0) and the items below it down to @depth levels; with no collection,
 -- the top-level items (level 1) and those below them down to @depth.
-CREATE PROCEDURE dbo.cb_FileSystem_GetCollectionItems
-    @collectionItemId bigint, @depth int
+CREATE FUNCTION dbo.fn_FileSystemTree (@collectionItemId bigint, @depth int)
+RETURNS TABLE
 AS
-BEGIN
-    SET NOCOUNT ON;
+RETURN
     WITH tree AS (
         SELECT ItemId, 0 AS Level FROM dbo.FileSystemItems WHERE ItemId = @collectionItemId
         UNION ALL
@@ -310,30 +309,32 @@ BEGIN
         UNION ALL
         SELECT c.ItemId, t.Level + 1 FROM dbo.FileSystemItems c JOIN tree t ON c.ParentItemId = t.ItemId WHERE t.Level < @depth
     )
+    SELECT ItemId, Level FROM tree;
+GO
+
+-- The items of dbo.fn_FileSystemTree, collections first.
+CREATE PROCEDURE dbo.cb_FileSystem_GetCollectionItems
+    @collectionItemId bigint, @depth int
+AS
+BEGIN
+    SET NOCOUNT ON;
     SELECT i.ItemId, i.ObjectId, i.ObjectType, i.ParentObjectId, i.ItemType, i.ParentItemId, i.Name, i.FileExtension, i.ContentLength,
         i.FileDate, i.DateCreated, i.DateModified, i.DateLastAccessed, i.VirtualPath, i.FileAttributes, i.InheritPermissions, i.LockToken,
         i.LockedById, i.LockedByName, i.LockExpirationDate, i.AssociatedFileName, i.PathGuid, i.IsClientPortalCopy, i.RelatedItemId
-    FROM tree t JOIN dbo.FileSystemItems i ON i.ItemId = t.ItemId
+    FROM dbo.fn_FileSystemTree(@collectionItemId, @depth) t JOIN dbo.FileSystemItems i ON i.ItemId = t.ItemId
     ORDER BY t.Level, CASE WHEN i.ItemType IN (0, 1, 3) THEN 0 ELSE 1 END, i.Name;
 END
 GO
 
--- As cb_FileSystem_GetCollectionItems, each item telling whether it has children (Version is set
--- only by version searches), plus the items of each folder on the way to @specificPath (a folder
--- below the collection shown opened); @start (from 1) and @take (-1 for all) page the list.
+-- The items of dbo.fn_FileSystemTree, each telling whether it has children (Version is set only by
+-- version searches), plus the items of each folder on the way to @specificPath (a folder below the
+-- collection shown opened); @start (from 1) and @take (-1 for all) page the list.
 CREATE PROCEDURE dbo.cb_FileSystem_GetCollectionItemsWithChildren
     @collectionItemId bigint, @depth int, @specificPath nvarchar(max), @start int = 1, @take int = -1
 AS
 BEGIN
     SET NOCOUNT ON;
-    WITH tree AS (
-        SELECT ItemId, 0 AS Level FROM dbo.FileSystemItems WHERE ItemId = @collectionItemId
-        UNION ALL
-        SELECT ItemId, 1 FROM dbo.FileSystemItems WHERE @collectionItemId IS NULL AND ParentItemId IS NULL
-        UNION ALL
-        SELECT c.ItemId, t.Level + 1 FROM dbo.FileSystemItems c JOIN tree t ON c.ParentItemId = t.ItemId WHERE t.Level < @depth
-    ),
-    opened AS (
+    WITH opened AS (
         SELECT ItemId, ParentItemId FROM dbo.FileSystemItems
         WHERE @specificPath IS NOT NULL AND @specificPath <> N'' AND PathGuid = dbo.fn_GetFileSystemGuid(@specificPath)
         UNION ALL
@@ -341,7 +342,7 @@ BEGIN
         WHERE o.ItemId <> ISNULL(@collectionItemId, -1)
     ),
     shown AS (
-        SELECT ItemId, Level FROM tree
+        SELECT ItemId, Level FROM dbo.fn_FileSystemTree(@collectionItemId, @depth)
         UNION
         SELECT c.ItemId, 99 FROM dbo.FileSystemItems c JOIN opened o ON c.ParentItemId = o.ItemId
     ),
