@@ -63,6 +63,14 @@ namespace Models
         public int ScrollIndex { get; set; }
 
         /// <summary>
+        /// For the REST known types (CBAPIKnownTypes takes plain classes with a parameterless constructor):
+        /// GetObjectsByMergingResults reads one back from the server.
+        /// </summary>
+        public ListFilterResults()
+        {
+        }
+
+        /// <summary>
         /// -1 means no scroll position.
         /// </summary>
         public ListFilterResults(Guid resultsId, int rowCount) : this(resultsId, rowCount, -1)

@@ -156,9 +156,9 @@ namespace MesaServer
                 return recordReply;
             if (WorkbenchService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
-            if (AddinService.For(_data).TryHandle(session, request, out recordReply))
-                return recordReply;
             if (WebAppService.For(_data).TryHandle(session, request, out recordReply))
+                return recordReply;
+            if (AddinService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
 
             return Error(CBResponse.ErrorCodeNotSupported,
