@@ -63,8 +63,13 @@ namespace SolvoTro
             mnuTools.DropDownItems.Add("&Formula...", null, OnFormula);
             mnuTools.DropDownItems.Add(new ToolStripSeparator());
             mnuTools.DropDownItems.Add("Mail &Merge...", null, delegate { ShowNonModal(new MailMergeWizard(_mesaApiUi)); });
-            mnuTools.DropDownItems.Add("Mail Merge &Templates...", null, delegate { ShowNonModal(new OpenTemplateView(_mesaApiUi)); });
-            mnuTools.DropDownItems.Add("&HTML Template Editor...", null, delegate { ShowNonModal(new HtmlEditor()); });
+            mnuTools.DropDownItems.Add("Mail Merge &Templates...", null, delegate
+            {
+                using (OpenTemplateView view = new OpenTemplateView(_mesaApiUi))
+                    if (view.ShowDialog(this) == DialogResult.OK)
+                        ShowNonModal(new HtmlEditor(view.SelectedTemplateId) { MesaApiUi = _mesaApiUi });
+            });
+            mnuTools.DropDownItems.Add("&HTML Template Editor...", null, delegate { ShowNonModal(new HtmlEditor { MesaApiUi = _mesaApiUi }); });
             mnuTools.DropDownItems.Add(new ToolStripSeparator());
             mnuTools.DropDownItems.Add("&Mobile Layout Options...", null, delegate { ShowNonModal(new MobileLayout.OptionsView()); });
             mnuTools.DropDownItems.Add("Add &Object Type...", null, OnAddObjectType);

@@ -34,6 +34,8 @@ namespace Desktop.Tests
         public bool HidePublicTemplates { get; set; }
         public MergeTemplateInfo SelectedTemplate { get { return null; } }
         public void ShowNoTemplatesMessage(bool show, string message) { }
+        public void ClearTemplates() { }
+        public void LoadTemplatesInfo(string section, List<MergeTemplateInfo> templates) { }
         public void DisplayTemplateEditor(object api, int templateId) { }
         public void PageValidated(bool valid) { }
         public bool PromptYesNo(string message) { return false; }

@@ -369,6 +369,7 @@ namespace Mesa
                             Request(cbRequest, out cbResponse);
                             dsUserCfg = cbResponse.GetRequestParam<DataSet>(RequestResponseParameters.ResponseParms_Login_Login.UserConfiguration);
                             isUserAdmin = cbResponse.GetRequestParamBool(RequestResponseParameters.ResponseParms_Login_Login.UserIsAdmin, false);
+                            mailConfigured = cbResponse.GetRequestParamBool(RequestResponseParameters.ResponseParms_Login_Login.MailConfigured, false);
                             sessionId = OutlookRequestManager.Instance.UserData.SessionId;
                             currentUserId = OutlookRequestManager.Instance.UserData.UserId;
                          

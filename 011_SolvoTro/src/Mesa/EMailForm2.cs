@@ -640,6 +640,49 @@ namespace Mesa
             }
         }
         
+        private void toolbarsManagerStandard_ToolClick(object sender, ToolClickEventArgs e)
+        {
+            switch (e.Tool.Key)
+            {
+                case "toolSend": Send(); break;
+                case "toolAddresses": toolAddressBook_Click(sender, e); break;
+                case "toolUndo": EditUndo(); break;
+                case "toolRedo": EditRedo(); break;
+                case "toolCut": EditCut(); break;
+                case "toolCopy": EditCopy(); break;
+                case "toolPaste": EditPaste(); break;
+                case "toolPrint": FilePrint(); break;
+                case "toolExit": Exit(); break;
+                case "toolBCC": mailHeader.BccVisible = !mailHeader.BccVisible; break;
+                case "toolFrom": mailHeader.FromVisible = !mailHeader.FromVisible; break;
+            }
+        }
+
+        /// <summary>
+        /// Sends what the form shows (the sender as the header has it); the form closes once the
+        /// server took the message, and stays open on an error, which was reported already.
+        /// </summary>
+        private void Send()
+        {
+            if (mailHeader.Recipients.Count == 0)
+            {
+                MesaUtils.ShowErrMsg("Please add at least one recipient.");
+                return;
+            }
+            message.Subject = Subject;
+            message.Body = Body;
+            message.SenderAddress = mailHeader.SenderAddress;
+            message.Recipients.Clear();
+            message.Recipients.AddRange(mailHeader.Recipients);
+            message.Attachments.Clear();
+            message.Attachments.AddRange(mailHeader.Attachments);
+            if (string.IsNullOrEmpty(message.Send()))
+            {
+                mailSent = true;
+                Close();
+            }
+        }
+
         private void toolbarsManagerStandard_ToolValueChanged(object sender, ToolEventArgs e)
         {
             switch (e.Tool.Key)
@@ -988,6 +1031,10 @@ namespace Mesa
             this.mailHeader.BccButtonClick += new System.EventHandler(this.mailHeader_BccButtonClick);
             this.mailHeader.CcButtonClick += new System.EventHandler(this.mailHeader_CcButtonClick);
             this.mailHeader.SubjectChanged += new MailHeader.SubjectChangedEventHandler(this.mailHeader_SubjectChanged);
+            this.htmlEditor.DocumentLoaded += new HtmlEditorCtrl.DocumentLoadedDelegate(this.htmlEditor_ReadyStateComplete);
+            this.toolbarsManagerStandard.BeforeToolDropdown += new BeforeToolDropdownEventHandler(this.toolbarsManagerStandard_BeforeToolDropdown);
+            this.toolbarsManagerStandard.ToolValueChanged += new ToolEventHandler(this.toolbarsManagerStandard_ToolValueChanged);
+            this.toolbarsManagerStandard.ToolClick += new ToolClickEventHandler(this.toolbarsManagerStandard_ToolClick);
             // 
             // EMailForm2
             // 

@@ -133,6 +133,15 @@ namespace Mesa
             Initialize();
         }
 
+        /// <summary>
+        /// Sends the message through the server, which files it for the items to relate. Gives the
+        /// error message, empty when it was sent.
+        /// </summary>
+        public string Send()
+        {
+            return mesaApiUI.SendEmailMessage(subject, body, senderName, senderAddress, string.Empty, recipients, attachments, relateAction, objectsToRelate);
+        }
+
         private void Initialize()
         {
             // When a setting cannot be read, the field is set to empty, so sender details are

@@ -93,6 +93,7 @@ namespace Mesa
                     }
                     if (view.ShowDialog(ParentForm) == DialogResult.OK)
                     {
+                        SaveBody(e.TemplateInfo);
                         editor.ReloadTemplate();
                     }
                     else
@@ -132,6 +133,8 @@ namespace Mesa
             {
 				_saveIndicator.Hide();
 				editor.Enabled = true;
+                if (e.Success)
+                    SaveBody(e.TemplateInfo);
                 editor.ReloadTemplate();
             }
         }
@@ -185,6 +188,47 @@ namespace Mesa
 
         private void OnLoad(object sender, EventArgs e)
         {
+            if (_templateToOpen >= 0)
+                OpenTemplate(_templateToOpen);
+        }
+
+        /// <summary>Loads a saved template's details and its body, read in chunks.</summary>
+        private void OpenTemplate(int templateId)
+        {
+            try
+            {
+                Domain.CBRestRequestManager requestManager = OutlookRequestManager.Instance;
+                MergeTemplateInfo info = requestManager.GetMailMergeTemplate(templateId);
+                System.Collections.Generic.List<byte> body = new System.Collections.Generic.List<byte>();
+                MesaFile chunk;
+                do
+                {
+                    chunk = requestManager.GetMergeTemplateData(templateId, body.Count, 64 * 1024);
+                    body.AddRange(System.Linq.Enumerable.Take(chunk.FileContents_Bytes, (int)chunk.BytesRead));
+                } while (chunk.BytesRead > 0 && body.Count < chunk.FileSize);
+                editor.TemplateInfo = info;
+                editor.ObjectType = info.ObjectType;
+                editor.TemplateName = info.Name;
+                editor.LoadHtml(System.Text.Encoding.UTF8.GetString(body.ToArray()));
+            }
+            catch (Exception ex)
+            {
+                CustomExceptionHandler.HandleException(ex);
+            }
+        }
+
+        /// <summary>The saved template is the one edited from now on; its body goes to the server after its details.</summary>
+        private void SaveBody(MergeTemplateInfo info)
+        {
+            editor.TemplateInfo = info;
+            try
+            {
+                OutlookRequestManager.Instance.SetMergeTemplateData(info.TemplateID, System.Text.Encoding.UTF8.GetBytes(editor.GetRawHtml()), false);
+            }
+            catch (Exception ex)
+            {
+                CustomExceptionHandler.HandleException(ex);
+            }
         }
 
         private void HtmlEditor_FormClosing(object sender, FormClosingEventArgs e)

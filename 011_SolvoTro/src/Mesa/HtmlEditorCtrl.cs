@@ -34,6 +34,7 @@ namespace Mesa
             }
             _menu.Items["mnuSave"].Click += delegate { OnSave(SaveType.Save); };
             _menu.Items["mnuSaveAs"].Click += delegate { OnSave(SaveType.SaveAs); };
+            _menu.Items["mnuField"].Click += delegate { InsertField(); };
             _htmlBox.Multiline = _plainBox.Multiline = true;
             _htmlBox.ScrollBars = _plainBox.ScrollBars = ScrollBars.Both;
             _htmlBox.Dock = _plainBox.Dock = DockStyle.Fill;
@@ -138,11 +139,30 @@ namespace Mesa
         {
             if (SaveTemplate == null)
                 return;
-            MergeTemplateInfo info = TemplateInfo ?? new MergeTemplateInfo();
+            MergeTemplateInfo info = TemplateInfo ?? new MergeTemplateInfo { ObjectType = ObjectType };
             SaveTemplateEventArgs e = new SaveTemplateEventArgs(info);
             e.Type = type;
             SaveTemplate(this, e);
             _savedHtml = _htmlBox.Text;
+        }
+
+        /// <summary>
+        /// Picks a field of the template's object type (asked for first when none is set) and writes
+        /// it in at the caret as &lt;&lt;fieldid&gt;&gt;, the form the merge replaces.
+        /// </summary>
+        private void InsertField()
+        {
+            if (ObjectType <= 0)
+                using (HtmlEditorObjectType dialog = new HtmlEditorObjectType(MesaApiUi))
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        ObjectType = dialog.ObjectType;
+            if (ObjectType <= 0)
+                return;
+            HTMLEditorFields fields = new HTMLEditorFields(MesaApiUi, ObjectType);
+            fields.Selected += delegate(FindObject.Field field) { ReplaceSelection(string.Format("<<{0}>>", field.ToReportingArgs())); };
+            fields.StartPosition = FormStartPosition.Manual;
+            fields.Location = _menu.PointToScreen(new Point(0, _menu.Height));
+            fields.Show(this);
         }
 
         public void SetDesignMode(bool design)

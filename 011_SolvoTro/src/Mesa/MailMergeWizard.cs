@@ -56,8 +56,10 @@ namespace Mesa
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            sourceCtrl.Initialize(_mesaApiUi);
+            // The start lists the object types and picks one, which the source control's lists need.
             _presenter.Start(_mesaApiUi);
+            if (!_presenter.SourcePresenter.IsSourceFixed())
+                sourceCtrl.Initialize(_mesaApiUi);
         }
 
         #region IMailMergeWizardView
@@ -113,7 +115,9 @@ namespace Mesa
 
         public void LoadTemplatesInfo(string section, List<MergeTemplateInfo> templates) { templateTabs.LoadTemplatesInfo(section, templates); }
 
-        public void DisplayTemplateEditor(object api, int templateId) { new HtmlEditor(templateId).Show(this); }
+        public void ClearTemplates() { templateTabs.ClearTemplates(); }
+
+        public void DisplayTemplateEditor(object api, int templateId) { new HtmlEditor(templateId) { MesaApiUi = api as MesaApiUi }.Show(this); }
 
         public void PageValidated(bool valid) { _buttons["Next"].Enabled = valid; }
 
@@ -224,29 +228,11 @@ namespace Mesa
                 action();
         }
 
-        /// <summary>
-        /// Fills the templates page with the templates of the source's object type, one tab a
-        /// section.
-        /// </summary>
         private void LoadTemplates()
         {
-            templateTabs.ClearTemplates();
-            templateTabs.ShowNoTemplatesMessage(false, string.Empty);
             try
             {
-                MergeTemplateInfo[] templates = global::MesaApi.OutlookRequestManager.Instance.EMailMergeGetTemplatesList(_presenter.SourcePresenter.ObjectType, HidePublicTemplates, null);
-                Dictionary<string, List<MergeTemplateInfo>> sections = new Dictionary<string, List<MergeTemplateInfo>>();
-                foreach (MergeTemplateInfo template in templates ?? new MergeTemplateInfo[0])
-                {
-                    string section = template.Section ?? string.Empty;
-                    if (!sections.ContainsKey(section))
-                        sections[section] = new List<MergeTemplateInfo>();
-                    sections[section].Add(template);
-                }
-                foreach (KeyValuePair<string, List<MergeTemplateInfo>> section in sections)
-                    LoadTemplatesInfo(section.Key, section.Value);
-                if (sections.Count == 0)
-                    _presenter.TemplatesPresenter.SetNoTemplatesMessage();
+                _presenter.TemplatesPresenter.LoadTemplates();
             }
             catch (Exception ex)
             {

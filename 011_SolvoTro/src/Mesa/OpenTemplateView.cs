@@ -188,6 +188,32 @@ namespace Mesa
 
         private void OnLoad(object sender, System.EventArgs e)
         {
+            cbxObjectType.ValueChanged += OnObjectTypeChanged;
+            chkHidePublic.CheckedChanged += delegate { LoadTemplates(); };
+            LoadTemplates();
+        }
+
+        private void OnObjectTypeChanged(object sender, System.EventArgs e)
+        {
+            ObjectTypeInfo info = cbxObjectType.Value as ObjectTypeInfo;
+            if (info != null)
+            {
+                _sourcePresenter.ObjectType = info.ObjectType;
+                LoadTemplates();
+            }
+        }
+
+        private void LoadTemplates()
+        {
+            try
+            {
+                _templatesPresenter.LoadTemplates();
+            }
+            catch (Exception ex)
+            {
+                CustomExceptionHandler.HandleException(ex);
+            }
+            _templatesPresenter.Validate();
         }
 
         private void btnOK_Click(object sender, System.EventArgs e)

@@ -56,6 +56,8 @@ namespace CBMailMerge
         bool HidePublicTemplates { get; set; }
         MergeTemplateInfo SelectedTemplate { get; }
         void ShowNoTemplatesMessage(bool show, string message);
+        void ClearTemplates();
+        void LoadTemplatesInfo(string section, List<MergeTemplateInfo> templates);
         void DisplayTemplateEditor(object api, int templateId);
         void PageValidated(bool valid);
         bool PromptYesNo(string message);

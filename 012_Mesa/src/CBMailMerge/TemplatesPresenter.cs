@@ -107,6 +107,21 @@ namespace CBMailMerge
 
 
         /// <summary>
+        /// Lists the templates of the source's object type, one tab a section, or says there are
+        /// none.
+        /// </summary>
+        public void LoadTemplates()
+        {
+            _view.ClearTemplates();
+            _view.ShowNoTemplatesMessage(false, string.Empty);
+            MergeTemplateInfo[] templates = _requestManager.EMailMergeGetTemplatesList(_sourcePresenter.ObjectType, _view.HidePublicTemplates, null);
+            foreach (IGrouping<string, MergeTemplateInfo> section in (templates ?? new MergeTemplateInfo[0]).GroupBy(t => t.Section ?? string.Empty))
+                _view.LoadTemplatesInfo(section.Key, section.ToList());
+            if (templates == null || templates.Length == 0)
+                SetNoTemplatesMessage();
+        }
+
+        /// <summary>
         /// The message names the source object type: a positive type gives its singular name in
         /// lower case, -1 gives "generic", and any other value gives no name at all.
         /// </summary>

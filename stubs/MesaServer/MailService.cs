@@ -1,0 +1,369 @@
+// Stand-in for the product's server (stubs/MesaServer): mail merge and e-mail, kept in memory:
+// merge templates (details and HTML body), the stored queries the merge wizard runs (seeded from the
+// data file), merge runs over a result set that merge each template field <<fieldid>> with the items'
+// values (e-mail to the outbox, or one HTML document to download) and their status, and messages
+// sent from the client, each kept in the outbox and as an e-mail item.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Domain;
+using MesaUtilities;
+using Torlaro;
+using Torlaro.RequestResponseParameters;
+
+namespace MesaServer
+{
+    public class MailService
+    {
+        private const int EmailObjectType = 16;
+        private static readonly ConditionalWeakTable<ServerData, MailService> _services = new ConditionalWeakTable<ServerData, MailService>();
+
+        private class Template { public MergeTemplateInfo Info; public byte[] Body = new byte[0]; }
+        private class Merge { public int Total; public DataTable Results; public string Error = string.Empty; public byte[] File; }
+
+        private readonly ServerData _data;
+        private readonly RecordService _records;
+        private readonly object _sync = new object();
+        private readonly Dictionary<int, Template> _templates = new Dictionary<int, Template>();
+        private readonly Dictionary<int, Merge> _merges = new Dictionary<int, Merge>();
+        /// <summary>Stored queries: id, object type, name and find arguments (RecordService.Find).</summary>
+        private readonly List<Tuple<int, int, string, string>> _queries = new List<Tuple<int, int, string, string>>();
+
+        /// <summary>Every message sent: the merged e-mails and those the client sent.</summary>
+        public readonly List<Email> Outbox = new List<Email>();
+
+        public static MailService For(ServerData data)
+        {
+            return _services.GetValue(data, d => new MailService(d, Program.DataFile));
+        }
+
+        private MailService(ServerData data, string fileName)
+        {
+            _data = data;
+            _records = RecordService.For(data);
+            if (!System.IO.File.Exists(fileName))
+                return;
+            foreach (XElement q in XDocument.Load(fileName).Root.Elements("StoredQueries").Elements("StoredQuery"))
+                _queries.Add(Tuple.Create(MesaUtilsBase.ParseInteger((string)q.Attribute("id"), -1), MesaUtilsBase.ParseInteger((string)q.Attribute("type"), -1),
+                    (string)q.Attribute("name") ?? string.Empty, (string)q.Attribute("args") ?? string.Empty));
+        }
+
+        #region Templates
+
+        /// <summary>Saves the template (a new one when its id is not kept here) and gives its id.</summary>
+        public int SaveTemplate(ServerSession session, MergeTemplateInfo info)
+        {
+            if (info == null || string.IsNullOrWhiteSpace(info.Name))
+                throw new InvalidOperationException("The template needs a name.");
+            lock (_sync)
+            {
+                Template template;
+                if (!_templates.TryGetValue(info.TemplateID, out template))
+                {
+                    info.TemplateID = _templates.Keys.DefaultIfEmpty(0).Max() + 1;
+                    info.Creator = session.User.Id;
+                    _templates[info.TemplateID] = template = new Template();
+                }
+                info.ModifiedDate = DateTime.UtcNow;
+                template.Info = info;
+                return info.TemplateID;
+            }
+        }
+
+        private Template Get(int templateId)
+        {
+            lock (_sync)
+            {
+                Template template;
+                if (!_templates.TryGetValue(templateId, out template))
+                    throw new InvalidOperationException("The template does not exist.");
+                return template;
+            }
+        }
+
+        /// <summary>The templates of the type (all types for 0), public ones of others unless hidden, of one section when given.</summary>
+        public MergeTemplateInfo[] Templates(ServerSession session, int objectType, bool hidePublic, string section)
+        {
+            lock (_sync)
+                return _templates.Values.Select(t => t.Info)
+                    .Where(i => (objectType == 0 || i.ObjectType == objectType) && (i.Creator == session.User.Id || (i.Public && !hidePublic))
+                        && (string.IsNullOrEmpty(section) || i.Section == section))
+                    .OrderBy(i => i.Name, StringComparer.CurrentCultureIgnoreCase).ToArray();
+        }
+
+        public MesaFile TemplateData(int templateId, long offset, long size)
+        {
+            byte[] body = Get(templateId).Body;
+            long start = Math.Min(Math.Max(offset, 0), body.Length);
+            byte[] chunk = body.Skip((int)start).Take((int)Math.Min(size <= 0 ? body.Length : size, body.Length - start)).ToArray();
+            return new MesaFile { FileContents_Bytes = chunk, BytesRead = chunk.Length, FileSize = body.Length, NextByte = start + chunk.Length };
+        }
+
+        public void SetTemplateData(int templateId, byte[] bytes, bool append)
+        {
+            Template template = Get(templateId);
+            lock (_sync)
+                template.Body = (append ? template.Body : new byte[0]).Concat(bytes ?? new byte[0]).ToArray();
+        }
+
+        #endregion
+
+        #region Stored queries and merge runs
+
+        public DataSet StoredQueries(int objectType)
+        {
+            DataSet ds = new DataSet("Queries");
+            DataTable table = ds.Tables.Add("queries");
+            table.Columns.Add("id", typeof(int));
+            table.Columns.Add("name", typeof(string));
+            foreach (Tuple<int, int, string, string> q in _queries.Where(q => q.Item2 == objectType))
+                table.Rows.Add(q.Item1, q.Item3);
+            return ds;
+        }
+
+        public Guid RunStoredQuery(int queryId, out int count)
+        {
+            Tuple<int, int, string, string> query = _queries.FirstOrDefault(q => q.Item1 == queryId);
+            if (query == null)
+                throw new InvalidOperationException("The stored query does not exist.");
+            return _records.Find(query.Item4, out count);
+        }
+
+        /// <summary>
+        /// Merges the template with each item of the result set, its fields "objecttype,parentitem,itemtype"
+        /// written &lt;&lt;fieldid&gt;&gt; in the body and subject: to the outbox (e-mail, addressed by the
+        /// address field) or into one HTML document. Gives the merge id.
+        /// </summary>
+        public int RunMerge(Guid resultsId, MergeTemplateInfo info, MergeDestination destination, string subject,
+            string senderName, string senderAddress, string nameField, string addressField)
+        {
+            if (resultsId == Guid.Empty)
+                throw new InvalidOperationException("There are no items to merge.");
+            Template template = Get(info.TemplateID);
+            string body = Encoding.UTF8.GetString(template.Body);
+            subject = string.IsNullOrEmpty(subject) ? template.Info.Subject : subject;
+            List<string> fields = Regex.Matches(body + subject, "(?:<<|&lt;&lt;)(.*?)(?:>>|&gt;&gt;)").Cast<Match>().Select(m => m.Groups[1].Value)
+                .Concat(new[] { nameField, addressField }).Where(f => (f ?? string.Empty).Split(',').Length == 3).Distinct().ToList();
+            int count;
+            DataTable items = _records.GetRecordset(ref resultsId, Guid.Empty, template.Info.ObjectType, string.Join(";", fields), 0, 0,
+                Guid.Empty, ActiveObjects.Both, out count).Tables[0];
+
+            Merge merge = new Merge { Total = items.Rows.Count, Results = new DataTable("results") };
+            foreach (string column in new[] { "rownbr", "objectid", "successful", "name", "address", "statusmessage", "senttime" })
+                merge.Results.Columns.Add(column, column == "rownbr" ? typeof(int) : typeof(string));
+            StringBuilder document = new StringBuilder("<html><head></head><body>");
+            foreach (DataRow item in items.Rows)
+            {
+                CBMail mail = new CBMail();
+                foreach (string field in fields)
+                    mail.SetMergeValue(field, MesaUtilsBase.ParseString(item[Column(field)]));
+                string name = nameField != null && fields.Contains(nameField) ? MesaUtilsBase.ParseString(item[Column(nameField)]) : string.Empty;
+                name = name.Length > 0 ? name : MesaUtilsBase.ParseString(item["name"]);
+                string merged = Regex.Replace(mail.GetMailMergeResults(body), @"^.*?<body[^>]*>|</body>.*$", string.Empty, RegexOptions.Singleline | RegexOptions.IgnoreCase);
+                string address = string.Empty, status = "Merged";
+                bool sent = true;
+                if (destination == MergeDestination.Email)
+                {
+                    address = addressField != null && fields.Contains(addressField) ? MesaUtilsBase.ParseString(item[Column(addressField)]) : string.Empty;
+                    sent = address.Length > 0;
+                    status = sent ? "Sent" : "The item has no e-mail address.";
+                    if (sent)
+                        Send(new Email { Subject = mail.GetMailMergeResults(subject), BodyHtml = "<html><body>" + merged + "</body></html>",
+                            Sender = new EmailRecipient(senderAddress, senderName) }, new[] { new EmailRecipient(address, name, RecipientType.To) });
+                }
+                else
+                    document.AppendFormat("<div style=\"page-break-after:always\">{0}</div>", merged);
+                merge.Results.Rows.Add(merge.Results.Rows.Count + 1, item["objectid"], sent, name, address, status, DateTime.UtcNow.ToString("s"));
+            }
+            merge.File = Encoding.UTF8.GetBytes(document.Append("</body></html>").ToString());
+            lock (_sync)
+            {
+                int id = _merges.Keys.DefaultIfEmpty(0).Max() + 1;
+                _merges[id] = merge;
+                return id;
+            }
+        }
+
+        /// <summary>"objecttype,-1,itemtype" is the recordset column f_objecttype_itemtype; with a parent item f_type_parent_item.</summary>
+        private static string Column(string field)
+        {
+            string[] p = field.Split(',');
+            return p[1] == "-1" ? string.Format("f_{0}_{1}", p[0], p[2]) : string.Format("f_{0}_{1}_{2}", p[0], p[1], p[2]);
+        }
+
+        private Merge GetMerge(int mergeId)
+        {
+            lock (_sync)
+            {
+                Merge merge;
+                if (!_merges.TryGetValue(mergeId, out merge))
+                    throw new InvalidOperationException("The mail merge does not exist.");
+                return merge;
+            }
+        }
+
+        /// <summary>One row of totalrecords, processedrecords and errortext, then the result rows after lastRow.</summary>
+        public DataSet MergeStatus(int mergeId, int lastRow)
+        {
+            Merge merge = GetMerge(mergeId);
+            DataSet ds = new DataSet("MergeStatus");
+            DataTable status = ds.Tables.Add("status");
+            status.Columns.Add("totalrecords", typeof(int));
+            status.Columns.Add("processedrecords", typeof(int));
+            status.Columns.Add("errortext", typeof(string));
+            status.Rows.Add(merge.Total, merge.Results.Rows.Count, merge.Error);
+            DataTable results = merge.Results.Clone();
+            foreach (DataRow row in merge.Results.Rows.Cast<DataRow>().Where(r => (int)r["rownbr"] > lastRow))
+                results.ImportRow(row);
+            ds.Tables.Add(results);
+            return ds;
+        }
+
+        public MesaFile MergeFile(int mergeId, long offset)
+        {
+            byte[] file = GetMerge(mergeId).File;
+            byte[] chunk = file.Skip((int)Math.Min(offset, file.Length)).Take(64 * 1024).ToArray();
+            return new MesaFile { FileContents_Bytes = chunk, BytesRead = chunk.Length, FileSize = file.Length, NextByte = offset + chunk.Length };
+        }
+
+        #endregion
+
+        #region Sent messages
+
+        /// <summary>Keeps the message in the outbox and as an e-mail item related to the given items; gives the item's id.</summary>
+        public Guid Send(Email message, IEnumerable<EmailRecipient> recipients, Guid ownerId = default(Guid), IEnumerable<Guid> relateTo = null)
+        {
+            message.Recipients.AddRange(recipients);
+            if (message.Recipients.Count == 0)
+                throw new InvalidOperationException("The message has no recipients.");
+            message.SentOn = message.ReceivedTime = message.CreationTime = DateTime.UtcNow;
+            message.EMailDirection = EMailDirection.Outgoing;
+            ServerEmail email = _data.AddEmail(message, 0, message.SentOn);
+            message.ObjectId = email.Id.ToString();
+            lock (_sync)
+                Outbox.Add(message);
+            _records.InsertUpdate(EmailObjectType, message.Subject, ownerId, email.Id, 0);
+            foreach (Guid id in relateTo ?? new Guid[0])
+                _records.Relate(email.Id, id, true);
+            return email.Id;
+        }
+
+        #endregion
+
+        #region Requests
+
+        /// <summary>The JSON requests of mail merge; false for any other method.</summary>
+        public bool TryHandle(ServerSession session, CBAPIRequest request, out CBAPIResponse response)
+        {
+            response = new CBAPIResponse { ErrorText = string.Empty };
+            switch (request.RequestMethod)
+            {
+                case "Get_MailMergeTemplateListBySection":
+                    // object type, hide public templates, section
+                    response.Add(Templates(session, request[0].ParseInteger(0), request[1].ParseBoolean(false), request[2].ParseString()));
+                    return true;
+                case "Get_MailMergeGetTemplate":
+                    response.Add(Get(request[0].ParseInteger(-1)).Info);
+                    return true;
+                case "Get_MergeTemplateData":
+                    // template id, offset, size
+                    response.Add(TemplateData(request[0].ParseInteger(-1), Convert.ToInt64(request[1]), Convert.ToInt64(request[2])));
+                    return true;
+                case "Set_MergeTemplateData":
+                    // template id, MesaFile, append
+                    SetTemplateData(request[0].ParseInteger(-1), ((MesaFile)request[1]).FileContents_Bytes, request[2].ParseBoolean(false));
+                    return true;
+                case "Get_RunStoredQueryById":
+                    int count;
+                    response.Add(RunStoredQuery(request[0].ParseInteger(-1), out count).ToString());
+                    response.Add(count);
+                    return true;
+                default:
+                    response = null;
+                    return false;
+            }
+        }
+
+        /// <summary>The remoting requests of mail merge and e-mail; false for any other method.</summary>
+        public bool TryHandle(ServerSession session, CBRequest request, out CBResponse response)
+        {
+            response = new CBResponse();
+            switch (request.RequestMethodId)
+            {
+                case RequestMethodId.Get_MailMergeGetObjectTypes:
+                    // the types shown in the find menu
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, _data.GetObjectTypes((int)ObjectVisibility.Search, true, null).Select(t => t.Id).ToList());
+                    return true;
+                case RequestMethodId.Get_MailMergeGetTemplateSections:
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, Templates(session, request.GetRequestParamInt(0, 0), false, null).Select(t => t.Section)
+                        .Where(s => !string.IsNullOrEmpty(s)).Distinct().ToList());
+                    return true;
+                case RequestMethodId.Set_MailMergeSaveTemplate:
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, SaveTemplate(session, request.GetRequestParam(0) as MergeTemplateInfo));
+                    return true;
+                case RequestMethodId.Set_MailMergeDeleteTemplate:
+                    lock (_sync)
+                        _templates.Remove(request.GetRequestParamInt(0, -1));
+                    return true;
+                case RequestMethodId.Get_DataViewQueryList:
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, StoredQueries(request.GetRequestParamInt(0, -1)));
+                    return true;
+                case RequestMethodId.Run_BatchStart:
+                    if ((BatchJobType)request.GetRequestParam(0) != BatchJobType.MailMerge)
+                        break;
+                    MergeDestination destination = (MergeDestination)request.GetRequestParam(2);
+                    MergeTemplateInfo info = destination == MergeDestination.Email
+                        ? new MergeTemplateInfo { TemplateID = request.GetRequestParamInt(3, -1) } : (MergeTemplateInfo)request.GetRequestParam(3);
+                    int mergeId = RunMerge(request.GetRequestParamGuid(4), info, destination, request.GetRequestParamString(5), request.GetRequestParamString(7),
+                        request.GetRequestParamString(6), request.GetRequestParamString(8), request.GetRequestParamString(9));
+                    response.InitRequestParams((int)ResponseParms_Run_RunBatchMailMerge.Count);
+                    response.SetRequestParam(0, mergeId);
+                    response.SetRequestParam(1, Guid.NewGuid());
+                    return true;
+                case RequestMethodId.Get_GetMailMergeStatus:
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, MergeStatus(request.GetRequestParamInt(0, -1), request.GetRequestParamInt(1, -1)));
+                    return true;
+                case RequestMethodId.Get_MailMergeDownloadFile:
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, MergeFile(request.GetRequestParamInt(0, -1), Convert.ToInt64(request.GetRequestParam(1))));
+                    return true;
+                case RequestMethodId.Run_SendEmailMessage:
+                    // subject, body, sender name and address, recipients, attachments, relate action, items to relate
+                    string body = request.GetRequestParamString(1);
+                    string address = request.GetRequestParamString(3);
+                    Email message = new Email
+                    {
+                        Subject = request.GetRequestParamString(0),
+                        BodyHtml = Regex.IsMatch(body, "<[a-z!/][^>]*>", RegexOptions.IgnoreCase) ? body : string.Empty,
+                        BodyPlainText = body,
+                        Sender = new EmailRecipient(string.IsNullOrEmpty(address) ? session.User.Email : address,
+                            string.IsNullOrEmpty(address) ? session.User.DisplayName : request.GetRequestParamString(2))
+                    };
+                    Send(message, (request.GetRequestParam(4) as RecipientCollection) ?? new RecipientCollection(), session.User.Id, request.GetRequestParam(7) as List<Guid>);
+                    return true;
+                case RequestMethodId.Get_EmailDownload:
+                    Guid emailId = request.GetRequestParamGuid(0);
+                    ServerEmail email = _data.FindEmail(e => e.Id == emailId);
+                    if (email == null)
+                        throw new InvalidOperationException("The e-mail does not exist.");
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, email.Message);
+                    return true;
+            }
+            response = null;
+            return false;
+        }
+
+        #endregion
+    }
+}
