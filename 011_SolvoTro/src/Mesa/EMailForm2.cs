@@ -660,7 +660,7 @@ namespace Mesa
 
         /// <summary>
         /// Sends what the form shows (the sender as the header has it); the form closes once the
-        /// server took the message, and stays open on an error, which was reported already.
+        /// server took the message, and stays open showing the error otherwise.
         /// </summary>
         private void Send()
         {
@@ -676,11 +676,14 @@ namespace Mesa
             message.Recipients.AddRange(mailHeader.Recipients);
             message.Attachments.Clear();
             message.Attachments.AddRange(mailHeader.Attachments);
-            if (string.IsNullOrEmpty(message.Send()))
+            string error = message.Send();
+            if (!string.IsNullOrEmpty(error))
             {
-                mailSent = true;
-                Close();
+                MesaUtils.ShowErrMsg(error);
+                return;
             }
+            mailSent = true;
+            Close();
         }
 
         private void toolbarsManagerStandard_ToolValueChanged(object sender, ToolEventArgs e)

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using CBMailMerge;
+using FindObject;
+using GartaTec;
+using Mesa;
+using MesaUtilities;
+using Xunit;
+
+namespace MesaApi.Tests
+{
+    /// <summary>
+    /// A11: a template saved as the HTML editor saves it, merged by the mail merge wizard's
+    /// presenters with the contacts of a stored query into one HTML document. A12: a message sent
+    /// from the e-mail form's message, then found in the E-mails list and read back as the preview does.
+    /// </summary>
+    public class MailMergeTests : IDisposable
+    {
+        private readonly Process _server;
+        private readonly string _serverName;
+        private readonly MesaApiUi _api = new MesaApiUi();
+
+        public MailMergeTests()
+        {
+            int port = LoginTests.FreePort();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
+            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            _server.StandardOutput.ReadLine();
+            _serverName = LoginTests.AddServer(port);
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
+        }
+
+        public void Dispose()
+        {
+            _api.Logout();
+            _server.Kill();
+            _server.WaitForExit();
+        }
+
+        [Fact]
+        public void A11_WizardMergesSavedTemplateIntoDocument()
+        {
+            MergeTemplateInfo template = new MergeTemplateInfo { Name = "Welcome", ObjectType = 4, Subject = "Hello" };
+            template.TemplateID = _api.MailMergeSaveTemplate(template);
+            Assert.True(template.TemplateID > 0);
+            global::MesaApi.OutlookRequestManager.Instance.SetMergeTemplateData(template.TemplateID,
+                System.Text.Encoding.UTF8.GetBytes("<html><body><p>Dear <<4,-1,1078>> <<4,-1,1079>></p></body></html>"), false);
+
+            MergeView view = new MergeView();
+            WizardPresenter wizard = new WizardPresenter(view);
+            wizard.Start(_api);
+            Assert.Contains(view.ObjectTypes, t => t.ObjectType == 4);
+            wizard.SourcePresenter.StoredQueryChanged(new StoredQueryInfo(1, "Contacts with an e-mail address"));
+            wizard.MoveNext();
+            wizard.TemplatesPresenter.LoadTemplates();
+            view.SelectedTemplate = view.Templates.Single(t => t.Name == "Welcome");
+            wizard.MoveNext();
+            wizard.TargetChanged(Target.HTMLDoc);
+            wizard.MoveNext();
+            Assert.Equal("Commit", view.Page);
+            wizard.MoveNext();
+
+            Assert.True(view.Finished.WaitOne(30000), "the merge did not finish");
+            Assert.Equal(string.Empty, view.Error);
+            string document = File.ReadAllText(view.FileName);
+            Assert.Contains("Dear Ada Baker", document);
+            Assert.Contains("Dear Carl Dunn", document);
+            Assert.DoesNotContain("Eve", document);
+        }
+
+        [Fact]
+        public void A12_SentMessageIsFoundInEmailsList()
+        {
+            EMailMessage message = new EMailMessage(_api) { Subject = "Agenda", Body = "<html><body>See you at ten</body></html>" };
+            message.Recipients.Add(new EmailRecipient("ada.baker@acme.example", "Ada Baker", RecipientType.To));
+            Assert.Equal(string.Empty, message.Send());
+
+            VirtualRecordset list = new VirtualRecordset(_api, 16, new List<ReportField>(), -1, null, Guid.Empty, Guid.Empty, Guid.Empty,
+                string.Empty, string.Empty, Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MaxValue, ActiveObjects.Active, string.Empty, string.Empty);
+            list.Initialize();
+            DataRow row = (DataRow)list[0];
+            list.Close();
+            Assert.Equal("Agenda", MesaUtilsBase.ParseString(row["name"]));
+
+            Email sent = _api.EmailDownload(MesaUtilsBase.ParseGuid(row["objectid"]));
+            Assert.Equal("See you at ten", System.Text.RegularExpressions.Regex.Replace(sent.BodyHtml, "<[^>]*>", string.Empty));
+            Assert.Equal("ada.baker@acme.example", sent.Recipients.Single().Address);
+            Assert.Equal("admin@localhost", sent.Sender.Address);
+        }
+
+        [Fact]
+        public void SendingWithoutRecipientsIsRefused()
+        {
+            EMailMessage message = new EMailMessage(_api) { Subject = "Nobody" };
+            Assert.Contains("no recipients", message.Send());
+        }
+
+        /// <summary>The wizard's pages as its presenters see them.</summary>
+        private class MergeView : IMailMergeWizardView, ISourceView, ITemplatesView, ITargetView, ICommitView, IProgressView
+        {
+            public readonly ManualResetEvent Finished = new ManualResetEvent(false);
+            public List<ObjectTypeInfo> ObjectTypes = new List<ObjectTypeInfo>();
+            public List<MergeTemplateInfo> Templates = new List<MergeTemplateInfo>();
+            public string Page, FileName, Error = string.Empty;
+
+            public bool MoveWizard(string page) { Page = page; return true; }
+            public void CloseWizard() { }
+            public void EnableNavButton(string button, bool enable) { }
+            public void ShowNavButton(string button, bool show) { }
+            public void SetNavButtonText(string button, string text) { }
+            public string ViewName { get { return "MailMergeTests"; } }
+            public void LoadObjectTypes(List<ObjectTypeInfo> objectTypes, int defaultTo) { ObjectTypes = objectTypes; }
+            public bool HidePublicTemplates { get; set; }
+            public MergeTemplateInfo SelectedTemplate { get; set; }
+            public void ShowNoTemplatesMessage(bool show, string message) { }
+            public void ClearTemplates() { Templates.Clear(); }
+            public void LoadTemplatesInfo(string section, List<MergeTemplateInfo> templates) { Templates.AddRange(templates); }
+            public void DisplayTemplateEditor(object api, int templateId) { }
+            public void PageValidated(bool valid) { }
+            public bool PromptYesNo(string message) { return true; }
+            public string Subject { get { return "Hello"; } }
+            public string SenderName { get { return "Administrator"; } }
+            public string SenderEmail { get { return "admin@localhost"; } }
+            public string RecipientNameField { get { return "Name"; } }
+            public string RecipientEmailField { get { return "E-mail"; } }
+            public string FieldIdMail { get; set; }
+            public string FieldIdName { get; set; }
+            public void MailEnabledOnServer(bool enabled) { }
+            public void UpdateTarget(Target target) { }
+            public void EnableMailSettings(bool enable) { }
+            public void LoadSubject(int objectType, string subject) { }
+            public void LoadSenderInformation(string senderEmail, string senderName) { }
+            public void LoadNameFields(List<Field> fields) { }
+            public void LoadMailFields(List<Field> fields) { }
+            public void UpdateSummary(SummaryList summary) { }
+            public void ShowBusyIndicator(bool show, string message) { }
+            public void UpdateTotalRecords(int total) { }
+            public void UpdateProcessedRecords(string message, int processed) { }
+            public void UpdateResults(ResultsList results) { }
+            public void SetErrorText(string error) { Error = error; Finished.Set(); }
+            public void OpenFileAndCloseWizard(string fileName) { FileName = fileName; Finished.Set(); }
+        }
+    }
+}
