@@ -239,6 +239,9 @@ namespace MesaServer
         public Guid Send(Email message, IEnumerable<EmailRecipient> recipients, Guid ownerId = default(Guid), IEnumerable<Guid> relateTo = null)
         {
             message.Recipients.AddRange(recipients);
+            if (string.IsNullOrEmpty(message.BodyPlainText))
+                message.BodyPlainText = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(message.BodyHtml ?? string.Empty,
+                    @"<br\s*/?>|</p>", Environment.NewLine, RegexOptions.IgnoreCase), "<[^>]*>", string.Empty)).Trim();
             if (message.Recipients.Count == 0)
                 throw new InvalidOperationException("The message has no recipients.");
             message.SentOn = message.ReceivedTime = message.CreationTime = DateTime.UtcNow;
@@ -277,6 +280,10 @@ namespace MesaServer
                 case "Set_MergeTemplateData":
                     // template id, MesaFile, append
                     SetTemplateData(request[0].ParseInteger(-1), ((MesaFile)request[1]).FileContents_Bytes, request[2].ParseBoolean(false));
+                    return true;
+                case "Get_ItemTypeByCtrlName":
+                    // control name, object type (the e-mail preview's fields): the schema here names no controls, so none.
+                    response.Add(-1);
                     return true;
                 case "Get_RunStoredQueryById":
                     int count;
@@ -345,7 +352,7 @@ namespace MesaServer
                     {
                         Subject = request.GetRequestParamString(0),
                         BodyHtml = Regex.IsMatch(body, "<[a-z!/][^>]*>", RegexOptions.IgnoreCase) ? body : string.Empty,
-                        BodyPlainText = body,
+                        BodyPlainText = Regex.IsMatch(body, "<[a-z!/][^>]*>", RegexOptions.IgnoreCase) ? string.Empty : body,
                         Sender = new EmailRecipient(string.IsNullOrEmpty(address) ? session.User.Email : address,
                             string.IsNullOrEmpty(address) ? session.User.DisplayName : request.GetRequestParamString(2))
                     };

@@ -548,12 +548,22 @@ namespace SolvoTro
                     //  Also need to write out a space to the document in order for the about:blank
                     //  navigation to work properly
                     HtmlDocument doc = browser.Document;
-                    doc.Write(string.Empty);
+                    if (doc == null)
+                    {
+                        //  Without an HTML engine (as under Mono) the browser holds no document:
+                        //  the plain text alternative is shown instead.
+                        ShowMessageControl(false);
+                        rtbEMailBody.Text = _emailInformation.BodyPlainText;
+                    }
+                    else
+                    {
+                        doc.Write(string.Empty);
 
-                    // ************************************   Extract embedded images
-                    AdjustHTMLImageInfo(ref html);
-                    
-                    browser.DocumentText = html;
+                        // ************************************   Extract embedded images
+                        AdjustHTMLImageInfo(ref html);
+
+                        browser.DocumentText = html;
+                    }
                 }
                 else
                 {

@@ -500,8 +500,8 @@ namespace Mesa
 
 		/// <summary>
 		/// Loads the designer assembly by name through reflection, so there is no compile-time
-		/// reference to it. Any load or lookup failure is reported and yields null, which disables
-		/// customization.
+		/// reference to it. Without the designer assembly there is nothing to customize with; any
+		/// other load or lookup failure is reported. Either yields null, which disables customization.
 		/// </summary>
 		private MethodInfo GetCustomizeMethod()
 		{
@@ -514,6 +514,10 @@ namespace Mesa
 					_assemblyFormDesigner = Assembly.Load("CBFormDesigner");
 					Type customizer = _assemblyFormDesigner.GetType( "TorlaroFormDesigner.Designer" );
 					method = customizer.GetMethod( "Customize" );
+				}
+				catch( System.IO.FileNotFoundException )
+				{
+					return null;
 				}
 				catch( Exception ex )
 				{
@@ -532,11 +536,6 @@ namespace Mesa
 				try
 				{
 					Assembly assemblyCustPlugInLst = Assembly.Load("CBFormDesigner");
-					if( assemblyCustPlugInLst == null )
-					{
-						// Just no designer dll out in the wild.  Not a problem.
-						return;
-					}
 					// The type is looked up by its bare name, with no namespace. If nothing is
 					// found, the list stays null and SetApi is not called.
 					_customPlugInList = assemblyCustPlugInLst.CreateInstance( "CustomPlugInList" );
@@ -550,6 +549,10 @@ namespace Mesa
 							method.Invoke( _customPlugInList, parameter );
 						}
 					}
+				}
+				catch( System.IO.FileNotFoundException )
+				{
+					// Just no designer dll out in the wild.  Not a problem.
 				}
 				catch( Exception ex )
 				{
