@@ -19,6 +19,7 @@ namespace Mesa
 
         private SourcePresenter _sourcePresenter = null;
         private TemplatesPresenter _templatesPresenter = null;
+        private MesaApiUi _mesaApiUi = null;
 
         public int SingleObjectType { get { return _singleObjectType; } }
         public string ViewName { get { return "OpenTemplateView"; } }
@@ -44,6 +45,7 @@ namespace Mesa
             _templatesPresenter = new TemplatesPresenter(this);
 
             _mruFormPosition = new MRUFormPosition(this, "OpenTemplateView");
+            _mesaApiUi = mesaApiUi;
 
             _sourcePresenter.Initialize(mesaApiUi, true, true);
             templateTabs.Initialize(_templatesPresenter);
@@ -190,7 +192,29 @@ namespace Mesa
         {
             cbxObjectType.ValueChanged += OnObjectTypeChanged;
             chkHidePublic.CheckedChanged += delegate { LoadTemplates(); };
+            ultraToolbarsManager1.ToolClick += OnAddTemplate;
             LoadTemplates();
+        }
+
+        /// <summary>
+        /// Add Template: a new template, empty or from an HTML file, opens in the template editor,
+        /// and this dialog closes.
+        /// </summary>
+        private void OnAddTemplate(object sender, Infragistics.Win.UltraWinToolbars.ToolClickEventArgs e)
+        {
+            HtmlEditor editor = null;
+            if (e.Tool.Key == "CreateTemplate")
+                editor = new HtmlEditor();
+            else if (e.Tool.Key == "UploadTemplate")
+                using (OpenFileDialog dialog = new OpenFileDialog { Filter = "HTML files (*.htm;*.html)|*.htm;*.html|All files (*.*)|*.*" })
+                    if (dialog.ShowDialog(this) == DialogResult.OK)
+                        editor = new HtmlEditor(System.IO.File.ReadAllText(dialog.FileName));
+            if (editor == null)
+                return;
+            editor.MesaApiUi = _mesaApiUi;
+            editor.Show(Owner);
+            DialogResult = DialogResult.Cancel;
+            Close();
         }
 
         private void OnObjectTypeChanged(object sender, System.EventArgs e)
