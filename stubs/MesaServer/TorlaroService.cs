@@ -74,6 +74,8 @@ namespace MesaServer
                 return recordResponse;
             if (ImportService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (MailService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {
