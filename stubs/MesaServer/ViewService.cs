@@ -1,7 +1,7 @@
 // Stand-in for the product's server (stubs/MesaServer): the requests the desktop client's screens
 // send when they open, kept in memory: chart pages (read/create/update/delete and their charts),
-// the list views of an object type and their columns, user permissions and the audit log (filtered,
-// sorted and paged). Seed chart pages and audit log entries come from the data file.
+// the list views of an object type and their columns, user permissions, data views, server settings
+// and the audit log (filtered, sorted, paged and purged). Seed chart pages and audit log entries come from the data file.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -134,6 +134,22 @@ namespace MesaServer
                         return true;
                     case RequestMethodId.Set_DataViewSelectedFields:
                         SaveDataView(request.GetRequestParamInt(0, -1), request.GetRequestParamString(1));
+                        return true;
+                    case RequestMethodId.Get_GetServerSetting:
+                        // setting key: its value and two parameters (the audit log's retention: amount, units).
+                        string key = request.GetRequestParamString(0);
+                        SetReply(response, _data.GetRegistryValue(string.Empty, "ServerSettings", key) ?? string.Empty,
+                            _data.GetRegistryValue(string.Empty, "ServerSettings", key + ".Parm1") ?? string.Empty,
+                            _data.GetRegistryValue(string.Empty, "ServerSettings", key + ".Parm2") ?? string.Empty);
+                        return true;
+                    case RequestMethodId.Set_SetServerSetting:
+                        // setting key, value, parameter 1, parameter 2 (administrators only, as the client checks).
+                        if (!session.User.IsAdmin)
+                            throw new InvalidOperationException("Only administrators are allowed to edit server level settings.");
+                        string setKey = request.GetRequestParamString(0);
+                        _data.SetRegistryValue(string.Empty, "ServerSettings", setKey, request.GetRequestParamString(1));
+                        _data.SetRegistryValue(string.Empty, "ServerSettings", setKey + ".Parm1", request.GetRequestParamString(2));
+                        _data.SetRegistryValue(string.Empty, "ServerSettings", setKey + ".Parm2", request.GetRequestParamString(3));
                         return true;
                     case RequestMethodId.Run_AuditLogFilterLog:
                         DataTable result = FilterAuditLog(request);
@@ -316,6 +332,12 @@ namespace MesaServer
                         dataView.Tables.Add(isDefault ? DataViewFields(dataViewType, dataViewType, string.Empty).Tables[0].Copy() : saved.Copy());
                         response.Add(MesaUtilsBase.DataSetToXmlWithSchema(dataView));
                         response.Add(isDefault);
+                        return true;
+                    case "Set_AuditLogClearLog":
+                        // last date: the entries changed before it; no date (the minimum) purges the whole log.
+                        DateTime maxDate = request[0].ParseDate();
+                        foreach (DataRow row in _auditLog.Select().Where(r => maxDate.Year <= 1 || (DateTime)r["modificationdate"] < maxDate))
+                            _auditLog.Rows.Remove(row);
                         return true;
                     case "Get_TabularViews":
                         // object type, view type: the user's own and the public views, as one table.

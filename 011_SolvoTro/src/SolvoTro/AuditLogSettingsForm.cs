@@ -103,9 +103,7 @@ namespace SolvoTro
 
         public bool ConfirmDeletion()
         {
-            bool retval = false;
-
-            return retval;
+            return MesaUtils.ShowMsgBoxQuestionYesNo("Do you want to delete all tracking logs?", this) == DialogResult.Yes;
         }
 
 

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using FindObject;
+using Mesa;
+using MesaUtilities;
+using Xunit;
+
+namespace MesaApi.Tests
+{
+    /// <summary>
+    /// The administrator's tools against the server stand-in: a data view saved the way
+    /// DataViewForm saves it, and the audit log's retention setting and purge the way
+    /// AuditLogSettingsPresenter sends them.
+    /// </summary>
+    public class AdminToolsTests : IDisposable
+    {
+        private const int ContactType = 4;
+        private readonly Process _server;
+        private readonly string _serverName;
+
+        public AdminToolsTests()
+        {
+            int port = LoginTests.FreePort();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
+            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            _server.StandardOutput.ReadLine();
+            _serverName = LoginTests.AddServer(port);
+        }
+
+        public void Dispose()
+        {
+            _server.Kill();
+            _server.WaitForExit();
+        }
+
+        private static List<Field> DataView(MesaApiUi api, out bool isDefault)
+        {
+            DataSet ds = new DataSet();
+            isDefault = false;
+            Assert.Equal(string.Empty, api.DataViewGet(ContactType, ref ds, ref isDefault));
+            return ds.Tables[0].Rows.Cast<DataRow>().Select(r => new Field(r)).ToList();
+        }
+
+        [Fact]
+        public void ASavedDataViewLeavesOutTheRemovedField()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            bool isDefault;
+            List<Field> fields = DataView(api, out isDefault);
+            Assert.True(isDefault);
+            // The type's own fields hang under the type's node, so the form's tree has a root.
+            Assert.All(fields, f => Assert.Equal("[4]", f.TreeChain));
+
+            Field removed = fields[0];
+            removed.EditorState = Field.EditingState.Delete;
+            Assert.Equal(string.Empty, api.DataViewSave(ContactType, new List<Field> { removed }));
+
+            List<Field> saved = DataView(api, out isDefault);
+            Assert.False(isDefault);
+            Assert.Equal(fields.Count - 1, saved.Count);
+            Assert.DoesNotContain(saved, f => f.FullFieldId == removed.FullFieldId);
+        }
+
+        [Fact]
+        public void AuditLogRetentionIsKeptAndPurgeEmptiesTheLog()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            api.SetServerSetting("AuditLogTrackTimeSpan", "2", ((int)DateUnits.Months).ToString(), string.Empty);
+            string units, unused;
+            Assert.Equal("2", api.GetServerSetting("AuditLogTrackTimeSpan", out units, out unused));
+            Assert.Equal(((int)DateUnits.Months).ToString(), units);
+
+            int count;
+            api.AuditLogFilterLog(Guid.Empty, Guid.Empty, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
+            Assert.True(count > 0);
+            api.AuditLogClearLog(DateTime.MinValue);
+            api.AuditLogFilterLog(Guid.Empty, Guid.Empty, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
+            Assert.Equal(0, count);
+        }
+    }
+}
