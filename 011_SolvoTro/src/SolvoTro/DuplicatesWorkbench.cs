@@ -117,7 +117,8 @@ namespace SolvoTro
                 SchemaObject[] objType = _requestManager.GetObjectTypeList(true, new int[] { _objectType });
                 string name = objType[0].Name;
 
-                int groupCount = _mesaApiUi.DuplicatesGroupCount(_resultsetID);
+                // Before a search there is no result set, and so no groups.
+                int groupCount = _resultsetID == Guid.Empty ? 0 : _mesaApiUi.DuplicatesGroupCount(_resultsetID);
                 // For example, with 1234 rows and 56 groups under the current culture's N0
                 // grouping, this reads "   1,234 <type name> and 56 groups". The leading spaces
                 // pad the label from the left.
