@@ -70,6 +70,8 @@ namespace MesaServer
                 return recordResponse;
             if (WorkbenchService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (FormulaService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {

@@ -7,18 +7,22 @@ using System.Linq;
 using FindObject;
 using Mesa;
 using MesaUtilities;
+using PrivaNo;
 using Xunit;
 
 namespace MesaApi.Tests
 {
     /// <summary>
     /// The administrator's tools against the server stand-in: a data view saved the way
-    /// DataViewForm saves it, and the audit log's retention setting and purge the way
+    /// DataViewForm saves it, a formula saved and recalculated the way FormulaEditorView and
+    /// FormulaProgress do it, and the audit log's retention setting and purge the way
     /// AuditLogSettingsPresenter sends them.
     /// </summary>
     public class AdminToolsTests : IDisposable
     {
         private const int ContactType = 4;
+        private const int JobTitleItem = 1046;
+        private static readonly Guid Ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
         private readonly Process _server;
         private readonly string _serverName;
 
@@ -69,6 +73,25 @@ namespace MesaApi.Tests
             Assert.False(isDefault);
             Assert.Equal(fields.Count - 1, saved.Count);
             Assert.DoesNotContain(saved, f => f.FullFieldId == removed.FullFieldId);
+        }
+
+        [Fact]
+        public void ASavedFormulaIsComputedOnEveryItemOfItsTypeWithItsProgress()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            Guid handle;
+            int id = api.FormulaSave(new FormulaModel { ObjectType = ContactType, ItemType = JobTitleItem, Formula = "2 * (1 + 2)" }, out handle);
+            Assert.True(id > 0);
+
+            bool complete;
+            StatusMessage last = api.GetLatestMessages(handle, out complete).Last();
+            Assert.True(complete);
+            Assert.Equal(last.Total, last.Processed);
+            ItemsModel model = new ItemsModel();
+            model.Initialize(api);
+            model.GetDataWait(Ada);
+            Assert.Equal("6", model.GetValue(JobTitleItem));
         }
 
         [Fact]
