@@ -271,7 +271,7 @@ namespace SolvoTro
         {
             int objectType = SelectedObjectType();
             if (objectType > 0)
-                ShowNonModal(new DuplicatesWorkbench(_mesaApiUi, objectType, Guid.Empty, Guid.Empty));
+                ShowNonModal(new DuplicatesWorkbench(_mesaApiUi, objectType, Guid.Empty, Guid.Empty) { PromptWhenNotFound = true });
         }
 
         /// <summary>Replaces a field's value on the rows selected in the active list.</summary>

@@ -491,8 +491,34 @@ namespace SolvoTro
             _tabularViewBase.ChooseColumns();
         }
 
+        /// <summary>
+        /// Asks for the fields to match on; on OK they become the workbench's settings and the
+        /// search runs again with them.
+        /// </summary>
         private void ShowMatchCriteria()
         {
+            using (Form dialog = new Form { Text = "Match Criteria", ClientSize = new Size(720, 420), StartPosition = FormStartPosition.CenterParent,
+                MinimizeBox = false, MaximizeBox = false, ShowInTaskbar = false })
+            {
+                DuplicateCriteriaControl criteria = new DuplicateCriteriaControl { Dock = DockStyle.Fill, ShowItemType = false, ShowConfirmCheckBox = false, ShowSettings = false };
+                FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft };
+                Button ok = new Button { Text = "&OK", DialogResult = DialogResult.OK };
+                Button cancel = new Button { Text = "&Cancel", DialogResult = DialogResult.Cancel };
+                buttons.Controls.AddRange(new Control[] { cancel, ok });
+                dialog.Controls.Add(criteria);
+                dialog.Controls.Add(buttons);
+                dialog.AcceptButton = ok;
+                dialog.CancelButton = cancel;
+                criteria.ImportId = _importID;
+                criteria.SetDuplicateChecking(GetDuplicateSettings());
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                    return;
+
+                DuplicateChecking chosen = criteria.GetDuplicateCheckingSettings();
+                chosen.ResultSetId = _resultsetID;
+                _duplicateSettings = chosen;
+                PerformDuplicateCheckingAsync();
+            }
         }
 
         private void OnMatchCriteria(object sender, EventArgs e)

@@ -29,6 +29,8 @@ namespace Mesa
         public DuplicateCriteriaControl()
         {
             InitializeComponent();
+            cboItemType.ValueChanged += cboItemType_ValueChanged;
+            Load += delegate { LoadItemTypes(); };
         }
 
         
@@ -159,6 +161,7 @@ namespace Mesa
             }
             set
             {
+                itemType = value;
                 cboItemType.Value = value;
             }
         }
@@ -710,6 +713,58 @@ namespace Mesa
 
 
 
+
+        /// <summary>
+        /// Lists the object types that can be checked for duplicates and selects the item type
+        /// set before the control was shown.
+        /// </summary>
+        private void LoadItemTypes()
+        {
+            if (DesignMode || cboItemType.Items.Count > 0)
+                return;
+            foreach (SchemaObject type in global::MesaApi.OutlookRequestManager.Instance.GetObjectTypeList(true))
+            {
+                if (!INVALIDITEMTYPES.Contains(type.Id))
+                    cboItemType.Items.Add(type.Id, type.Name);
+            }
+            if (itemType > 0)
+                cboItemType.Value = itemType;
+        }
+
+        /// <summary>
+        /// A new item type lists the fields of its data view, one leaf a field keyed by its
+        /// duplicate checking arguments, and ticks those of the current arguments.
+        /// </summary>
+        private void cboItemType_ValueChanged(object sender, EventArgs e)
+        {
+            int newType = MesaUtilsBase.ParseInteger(cboItemType.Value, 0);
+            if (newType <= 0)
+                return;
+            if (ItemTypeChanging != null)
+                ItemTypeChanging(this, EventArgs.Empty);
+            itemType = newType;
+
+            System.Data.DataSet dataView = new System.Data.DataSet();
+            bool isDefault = false;
+            global::MesaApi.OutlookRequestManager.Instance.Get_DataView(itemType, ref dataView, ref isDefault);
+            supressEvents = true;
+            tvDuplicateFields.Nodes.Clear();
+            if (dataView.Tables.Count > 0)
+            {
+                foreach (System.Data.DataRow row in dataView.Tables[0].Rows)
+                {
+                    FindObject.Field field = new FindObject.Field(row);
+                    UltraTreeNode node = new UltraTreeNode(GetDuplicateCheckingArgs(field)) { Text = field.Label, Tag = field };
+                    tvDuplicateFields.Nodes.Add(node);
+                }
+            }
+            supressEvents = false;
+            SetDuplicateCheckingArgs(duplicateCheckingArguments, false);
+
+            if (ItemTypeChanged != null)
+                ItemTypeChanged(this, EventArgs.Empty);
+            FireChangeMade();
+        }
 
         #endregion  // Private methods
 
