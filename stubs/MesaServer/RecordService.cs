@@ -511,7 +511,8 @@ namespace MesaServer
                     response = JsonReply(recordsetId, MesaUtilsBase.DataSetToXmlWithSchema(page), rowCount);
                     return true;
                 case "Set_FindClearResults":
-                    ClearResultSet(request[0].ParseGuid());
+                    if (!WorkbenchService.For(_data).IsDuplicatesResult(request[0].ParseGuid()))
+                        ClearResultSet(request[0].ParseGuid());
                     break;
                 case "Get_GetNameGuidType":
                     ServerRecord named = Find(request[0].ParseGuid());

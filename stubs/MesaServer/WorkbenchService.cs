@@ -133,6 +133,13 @@ namespace MesaServer
             _records.SetResultSet(id, items.Select(i => i.Key), items.ToDictionary(i => i.Key, i => i.Value));
         }
 
+        /// <summary>A duplicates result set lives until the workbench clears it (DuplicatesClearResults), not when a list lets go of it.</summary>
+        public bool IsDuplicatesResult(Guid id)
+        {
+            lock (_sync)
+                return _duplicates.ContainsKey(id);
+        }
+
         private List<KeyValuePair<Guid, int>> Duplicates(Guid id)
         {
             lock (_sync)
