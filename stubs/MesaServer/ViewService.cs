@@ -1,7 +1,7 @@
 // Stand-in for the product's server (stubs/MesaServer): the requests the desktop client's screens
 // send when they open, kept in memory: chart pages (read/create/update/delete and their charts),
 // the list views of an object type and their columns, user permissions, data views, server settings
-// and the audit log (filtered, sorted, paged and purged). Seed chart pages and audit log entries come from the data file.
+// the audit log (filtered, sorted, paged and purged) and the log of deleted items. Seed chart pages and audit log entries come from the data file.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -45,6 +45,8 @@ namespace MesaServer
         private readonly List<ServerTabularView> _views = new List<ServerTabularView>();
         private readonly DataTable _auditLog = NewAuditLogTable();
         private readonly Dictionary<Guid, DataTable> _auditResults = new Dictionary<Guid, DataTable>();
+        /// <summary>The deleted items: who deleted which item when (the audit log's columns, no field).</summary>
+        private readonly DataTable _deleteLog = NewAuditLogTable();
         /// <summary>The saved data views by object type; a type without one has the default view.</summary>
         private readonly Dictionary<int, DataTable> _dataViews = new Dictionary<int, DataTable>();
         private int _nextId = 1;
@@ -152,12 +154,14 @@ namespace MesaServer
                         _data.SetRegistryValue(string.Empty, "ServerSettings", setKey + ".Parm2", request.GetRequestParamString(3));
                         return true;
                     case RequestMethodId.Run_AuditLogFilterLog:
-                        DataTable result = FilterAuditLog(request);
+                    case RequestMethodId.Run_AuditLogFilterDeleteLog:
+                        DataTable result = FilterAuditLog(request.RequestMethodId == RequestMethodId.Run_AuditLogFilterLog ? _auditLog : _deleteLog, request);
                         Guid resultSetId = Guid.NewGuid();
                         _auditResults[resultSetId] = result;
                         SetReply(response, resultSetId, result.Rows.Count);
                         return true;
                     case RequestMethodId.Get_AuditLogGetLogPage:
+                    case RequestMethodId.Get_AuditLogGetDeleteLogPage:
                         // result set id, first row (from 1), page size.
                         DataTable all;
                         if (!_auditResults.TryGetValue(request.GetRequestParamGuid(0), out all))
@@ -282,19 +286,19 @@ namespace MesaServer
         /// Slots: object id, user id (empty: all), object type (-1: all), first and last date (no
         /// bound when outside SQL's range), sort criteria. Keeps the filtered, sorted rows as a result set.
         /// </summary>
-        private DataTable FilterAuditLog(CBRequest request)
+        private DataTable FilterAuditLog(DataTable log, CBRequest request)
         {
             Guid objectId = request.GetRequestParamGuid(0);
             Guid userId = request.GetRequestParamGuid(1);
             int objectType = request.GetRequestParamInt(2, -1);
             DateTime minDate = request.GetRequestParamDate(3), maxDate = request.GetRequestParamDate(4);
             DateTime sqlMinimum = new DateTime(1753, 1, 1);
-            DataView view = new DataView(_auditLog);
+            DataView view = new DataView(log);
             view.Sort = string.Join(", ", (request.GetRequestParam<List<AuditLogSortCriteria>>(5) ?? new List<AuditLogSortCriteria>())
                 .Where(s => s.IsValidColumn(s.SortColumn))
                 .Select(s => string.Format("[{0}] {1}", _auditSortColumns.ContainsKey(s.SortColumn) ? _auditSortColumns[s.SortColumn] : s.SortColumn,
                     s.SortDirection == SortDirection.Descending ? "DESC" : "ASC")).DefaultIfEmpty("modificationdate DESC"));
-            DataTable result = _auditLog.Clone();
+            DataTable result = log.Clone();
             foreach (DataRowView row in view)
             {
                 DateTime date = (DateTime)row["modificationdate"];
@@ -305,6 +309,15 @@ namespace MesaServer
                     result.ImportRow(row.Row);
             }
             return result;
+        }
+
+        /// <summary>Logs an item as deleted by the user (none: no user).</summary>
+        public void LogDeletion(ServerRecord record, ServerUser user)
+        {
+            SchemaObject type = _data.ObjectTypes.FirstOrDefault(t => t.Id == record.ObjectType);
+            lock (_sync)
+                _deleteLog.Rows.Add(record.Id, record.ObjectType, user == null ? Guid.Empty : user.Id, user == null ? string.Empty : user.DisplayName,
+                    record.Name, string.Empty, string.Empty, string.Empty, DateTime.Now, type == null ? string.Empty : type.SingularName);
         }
 
         #endregion

@@ -200,9 +200,10 @@ namespace MesaServer
 
         /// <summary>
         /// Merges the items into the first: each of its empty fields takes the first value another
-        /// item has, it takes over their relations, and (when merge is set) the others are removed.
+        /// item has, it takes over their relations, and (when merge is set) the others are removed,
+        /// each logged as deleted by the user.
         /// </summary>
-        public ServerRecord MergeObjects(string objectList, bool merge)
+        public ServerRecord MergeObjects(string objectList, bool merge, ServerUser user = null)
         {
             List<Guid> ids = (objectList ?? string.Empty).Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(i => MesaUtilsBase.ParseGuid(i.Trim())).Where(i => i != Guid.Empty).Distinct().ToList();
@@ -219,7 +220,10 @@ namespace MesaServer
                 foreach (Guid related in other.Related.ToList())
                     _records.Relate(master.Id, related, true);
                 if (merge)
+                {
                     _records.Remove(other.Id);
+                    ViewService.For(_data).LogDeletion(other, user);
+                }
             }
             master.Modified = DateTime.UtcNow;
             return master;
@@ -349,7 +353,7 @@ namespace MesaServer
                     return true;
                 case RequestMethodId.Set_MergeObjects:
                     ServerRecord merged = MergeObjects(request.GetRequestParamString((int)RequestParms_Set_MergeObjects.ObjectList),
-                        request.GetRequestParamBool((int)RequestParms_Set_MergeObjects.MergeBoolean, true));
+                        request.GetRequestParamBool((int)RequestParms_Set_MergeObjects.MergeBoolean, true), session.User);
                     response.InitRequestParams(1);
                     response.SetRequestParam(0, new NameGuidType(merged.Name, merged.Id, merged.ObjectType, merged.SubType, merged.Inactive));
                     return true;

@@ -36,6 +36,7 @@ namespace SolvoTro
         {
             // Initialize must run before any toolbar handler, because every handler uses
             // _auditLogGrid.
+            _mesaApi = mesaApi;
             _auditLogGrid = new AuditLogGrid(this);
             _auditLogGrid.Initialize(mesaApi);
             panelMain.Controls.Add(_auditLogGrid);
@@ -60,6 +61,12 @@ namespace SolvoTro
         private void OnRefresh(object sender, EventArgs e)
         {
             _auditLogGrid.Reload();
+        }
+
+        private void OnDeleteLog(object sender, EventArgs e)
+        {
+            using (DeleteLogView view = new DeleteLogView(_mesaApi))
+                view.ShowDialog(this);
         }
 
         private void OnChooseColumns(object sender, EventArgs e)
@@ -119,7 +126,8 @@ namespace SolvoTro
             this.tsbRefresh,
             this.tsbChooseCols,
             this.toolStripLabelRowCount,
-            this.tsbFilter});
+            this.tsbFilter,
+            new System.Windows.Forms.ToolStripButton("Deleted Items", global::SolvoTro.Properties.Resources.DeleteLogView, OnDeleteLog) { DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image }});
             this.toolStrip.Location = new System.Drawing.Point(0, 0);
             this.toolStrip.Name = "toolStrip";
             this.toolStrip.Padding = new System.Windows.Forms.Padding(8, 0, 1, 0);
@@ -199,6 +207,7 @@ namespace SolvoTro
         #region Private Members
         private MRUFormPosition _mruFormPosition;
         private AuditLogGrid _auditLogGrid;
+        private object _mesaApi;
         private System.Windows.Forms.Panel panelMain;
         private System.Windows.Forms.ToolStrip toolStrip;
         private System.Windows.Forms.ToolStripButton tsbChooseCols;
