@@ -526,7 +526,7 @@ namespace MesaServer
                     result = MesaUtilsBase.DataSetToXmlWithSchema(GetObjectData(request[0].ParseGuid()));
                     break;
                 case "Set_SaveObjectForOutlook":
-                    result = SaveObject(request[0].ParseGuid(), request[2].ParseString());
+                    result = ViewService.For(_data).LogChanges(session.User, Find(request[0].ParseGuid()), () => SaveObject(request[0].ParseGuid(), request[2].ParseString()));
                     break;
                 case "Set_MesaObjectInsertUpdate":
                     // type, name, owner, id, subtype

@@ -311,6 +311,32 @@ namespace MesaServer
             return result;
         }
 
+        /// <summary>Saves an item (save) and logs each of its fields whose value the save changed, as changed by the user.</summary>
+        public T LogChanges<T>(ServerUser user, ServerRecord record, Func<T> save)
+        {
+            Dictionary<int, string> before = record == null ? null : new Dictionary<int, string>(record.Values);
+            string oldName = record == null ? null : record.Name;
+            T result = save();
+            if (record == null)
+                return result;
+            SchemaObject type = _data.ObjectTypes.FirstOrDefault(t => t.Id == record.ObjectType);
+            lock (_sync)
+            {
+                foreach (KeyValuePair<int, string> value in record.Values)
+                {
+                    string old;
+                    if (!before.TryGetValue(value.Key, out old))
+                        old = string.Empty;
+                    if (old == value.Value)
+                        continue;
+                    ServerField field = _data.Fields.FirstOrDefault(f => f.ObjectType == record.ObjectType && f.ItemType == value.Key);
+                    _auditLog.Rows.Add(record.Id, record.ObjectType, user == null ? Guid.Empty : user.Id, user == null ? string.Empty : user.DisplayName,
+                        oldName, field == null ? value.Key.ToString() : field.Name, old, value.Value, DateTime.Now, type == null ? string.Empty : type.SingularName);
+                }
+            }
+            return result;
+        }
+
         /// <summary>Logs an item as deleted by the user (none: no user).</summary>
         public void LogDeletion(ServerRecord record, ServerUser user)
         {

@@ -47,7 +47,7 @@ namespace MesaServer
         /// Sets one field of each item to the value (null or DBNull clears it), as a save of the
         /// item's form would: the changed row goes to the table its field's control type is kept in.
         /// </summary>
-        public void SetFieldValues(string objectIds, int objectType, int itemType, object value)
+        public void SetFieldValues(string objectIds, int objectType, int itemType, object value, ServerUser user = null)
         {
             string text = value == null || value is DBNull ? string.Empty : value is DateTime ? ((DateTime)value).ToString("s") : MesaUtilsBase.ParseString(value);
             ServerField field = _data.Fields.FirstOrDefault(f => f.ObjectType == objectType && f.ItemType == itemType);
@@ -76,7 +76,8 @@ namespace MesaServer
             string xml = MesaUtilsBase.DataSetToXmlWithSchema(changes);
             foreach (string id in (objectIds ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                _records.SaveObject(MesaUtilsBase.ParseGuid(id.Trim()), xml);
+                Guid itemId = MesaUtilsBase.ParseGuid(id.Trim());
+                ViewService.For(_data).LogChanges(user, _records.Record(itemId), () => _records.SaveObject(itemId, xml));
             }
         }
 
@@ -309,7 +310,7 @@ namespace MesaServer
             {
                 case "Set_SetFieldValues":
                     // ids (comma-separated), object type, parent item, item type, value
-                    SetFieldValues(request[0].ParseString(), request[1].ParseInteger(-1), request[3].ParseInteger(-1), request[4]);
+                    SetFieldValues(request[0].ParseString(), request[1].ParseInteger(-1), request[3].ParseInteger(-1), request[4], session.User);
                     return true;
                 case "Set_AddObject":
                     response.Add(AddObjectType(request[0] as ImportObjectModel));

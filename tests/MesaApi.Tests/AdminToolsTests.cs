@@ -15,14 +15,16 @@ namespace MesaApi.Tests
     /// <summary>
     /// The administrator's tools against the server stand-in: a data view saved the way
     /// DataViewForm saves it, a formula saved and recalculated the way FormulaEditorView and
-    /// FormulaProgress do it, and the audit log's retention setting and purge the way
-    /// AuditLogSettingsPresenter sends them.
+    /// FormulaProgress do it, the audit and deleted-items logs read the way their presenters page
+    /// them, and the audit log's retention setting and purge the way AuditLogSettingsPresenter
+    /// sends them.
     /// </summary>
     public class AdminToolsTests : IDisposable
     {
         private const int ContactType = 4;
         private const int JobTitleItem = 1046;
         private static readonly Guid Ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
+        private static readonly Guid Carl = new Guid("3c0a1b2d-0000-4000-8000-000000000402");
         private readonly Process _server;
         private readonly string _serverName;
 
@@ -92,6 +94,27 @@ namespace MesaApi.Tests
             model.Initialize(api);
             model.GetDataWait(Ada);
             Assert.Equal("6", model.GetValue(JobTitleItem));
+        }
+
+        [Fact]
+        public void ChangesAndDeletionsAreLoggedUnderTheUser()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            Guid me = api.MyInformation.UserId;
+            api.SetFieldValues(Ada.ToString(), ContactType, 0, JobTitleItem, "Partner");
+            LookupData merged = new LookupData();
+            merged.Add(Ada, ContactType, "Ada Baker", 0);
+            merged.Add(Carl, ContactType, "Carl Dunn", 0);
+            Assert.Equal(Ada, api.MergeObjects(true, ref merged).GuidId);
+
+            int count;
+            Guid changes = api.AuditLogFilterLog(Guid.Empty, me, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
+            DataRow change = api.AuditLogGetLogPage(changes, 1, 10).Rows.Cast<DataRow>().Single(r => (string)r["newvalue"] == "Partner");
+            Assert.Equal("Director", change["oldvalue"]);
+            Guid deletions = api.AuditLogFilterDeleteLog(me, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
+            Assert.Equal(1, count);
+            Assert.Equal("Carl Dunn", api.AuditLogGetDeleteLogPage(deletions, 1, 10).Rows[0]["name"]);
         }
 
         [Fact]
