@@ -305,8 +305,30 @@ namespace SolvoTro
             int objectType = SelectedObjectType();
             if (objectType <= 0)
                 return;
-            using (FormulaRollupView form = new FormulaRollupView(new FormulaRollupPresenter(objectType, 0, _mesaApiUi)))
-                form.ShowDialog(this);
+            FormulaRollupPresenter rollup = new FormulaRollupPresenter(objectType, 0, _mesaApiUi);
+            using (FormulaRollupView form = new FormulaRollupView(rollup))
+            {
+                if (form.ShowDialog(this) != DialogResult.OK)
+                    return;
+            }
+            // The rollup is saved as a formula of its one field, the way the formula editor saves
+            // a rollup it holds ("type:item,..." is the chain to the aggregated field).
+            FormulaArgumentModel argument = new FormulaArgumentModel { Ordinal = 0, Aggregate = rollup.Aggregate, StoredQueryId = rollup.StoredQueryId,
+                FieldChain = new List<FormulaFieldChainModel>() };
+            string[] chain = rollup.AggregateFieldId.Split(',');
+            for (int i = 0; i < chain.Length; i++)
+            {
+                string[] keys = chain[i].Split(':');
+                if (keys.Length == 2)
+                    argument.FieldChain.Add(new FormulaFieldChainModel { Position = i, ObjectType = MesaUtilsBase.ParseInteger(keys[0], -1), ItemType = MesaUtilsBase.ParseInteger(keys[1], -1) });
+            }
+            Guid processingHandle;
+            _mesaApiUi.FormulaSave(new FormulaModel { ObjectType = objectType, Formula = "[A0]", Arguments = new List<FormulaArgumentModel> { argument } }, out processingHandle);
+            if (processingHandle != Guid.Empty)
+            {
+                using (FormulaProgress progress = new FormulaProgress(_mesaApiUi, processingHandle))
+                    progress.ShowDialog(this);
+            }
         }
 
         private void OnFormula(object sender, EventArgs e)

@@ -137,6 +137,12 @@ namespace MesaServer
                     case RequestMethodId.Set_DataViewSelectedFields:
                         SaveDataView(request.GetRequestParamInt(0, -1), request.GetRequestParamString(1));
                         return true;
+                    case RequestMethodId.Get_DataViewQueryList:
+                        // object type, public queries too: the stand-in keeps no stored queries.
+                        DataSet queries = new DataSet("Queries");
+                        queries.Tables.Add("queries");
+                        SetReply(response, queries);
+                        return true;
                     case RequestMethodId.Get_GetServerSetting:
                         // setting key: its value and two parameters (the audit log's retention: amount, units).
                         string key = request.GetRequestParamString(0);

@@ -232,6 +232,12 @@ namespace Mesa
 		void LoadLinkedItems()
 		{
 			_objectTypes.Clear();
+			// Items of any other type can be linked to an item of this type.
+			foreach (SchemaObject type in _requestManager.GetObjectTypeList(true))
+			{
+				if (type.Id != _objectType)
+					_objectTypes.Add(new LinkedTypeInfo { ObjectType = type.Id, Name = type.Name, Image = _mesaApiUi.ImageManager.GetImage(type.Id, ImageSize.Sixteen) });
+			}
 			View.LoadLinkedObjects(_objectTypes);
 		}
 
