@@ -69,6 +69,19 @@ namespace SolvoTro
                 view.ShowDialog(this);
         }
 
+        /// <summary>The changes of the item of the selected row alone.</summary>
+        private void OnChangeTracking(object sender, EventArgs e)
+        {
+            System.Data.DataRow row = _auditLogGrid.SelectedRow == null ? null : _auditLogGrid.SelectedRow.Item as System.Data.DataRow;
+            if (row == null)
+                return;
+            using (ChangeTrackingForm form = new ChangeTrackingForm())
+            {
+                form.Initialize(_mesaApi, MesaUtilities.MesaUtilsBase.ParseGuid(row["objectid"]));
+                form.ShowDialog(this);
+            }
+        }
+
         private void OnChooseColumns(object sender, EventArgs e)
         {
             _auditLogGrid.ChooseColumns();
@@ -127,7 +140,8 @@ namespace SolvoTro
             this.tsbChooseCols,
             this.toolStripLabelRowCount,
             this.tsbFilter,
-            new System.Windows.Forms.ToolStripButton("Deleted Items", global::SolvoTro.Properties.Resources.DeleteLogView, OnDeleteLog) { DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image }});
+            new System.Windows.Forms.ToolStripButton("Deleted Items", global::SolvoTro.Properties.Resources.DeleteLogView, OnDeleteLog) { DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image },
+            new System.Windows.Forms.ToolStripButton("Change Tracking", global::SolvoTro.Properties.Resources.AuditLogView, OnChangeTracking) { DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image }});
             this.toolStrip.Location = new System.Drawing.Point(0, 0);
             this.toolStrip.Name = "toolStrip";
             this.toolStrip.Padding = new System.Windows.Forms.Padding(8, 0, 1, 0);
