@@ -76,6 +76,8 @@ namespace MesaServer
                 return recordResponse;
             if (MailService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (FormulaService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {

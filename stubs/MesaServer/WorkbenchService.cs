@@ -47,7 +47,7 @@ namespace MesaServer
         /// Sets one field of each item to the value (null or DBNull clears it), as a save of the
         /// item's form would: the changed row goes to the table its field's control type is kept in.
         /// </summary>
-        public void SetFieldValues(string objectIds, int objectType, int itemType, object value)
+        public void SetFieldValues(string objectIds, int objectType, int itemType, object value, ServerUser user = null)
         {
             string text = value == null || value is DBNull ? string.Empty : value is DateTime ? ((DateTime)value).ToString("s") : MesaUtilsBase.ParseString(value);
             ServerField field = _data.Fields.FirstOrDefault(f => f.ObjectType == objectType && f.ItemType == itemType);
@@ -76,7 +76,8 @@ namespace MesaServer
             string xml = MesaUtilsBase.DataSetToXmlWithSchema(changes);
             foreach (string id in (objectIds ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                _records.SaveObject(MesaUtilsBase.ParseGuid(id.Trim()), xml);
+                Guid itemId = MesaUtilsBase.ParseGuid(id.Trim());
+                ViewService.For(_data).LogChanges(user, _records.Record(itemId), () => _records.SaveObject(itemId, xml));
             }
         }
 
@@ -131,6 +132,13 @@ namespace MesaServer
             lock (_sync)
                 _duplicates[id] = items;
             _records.SetResultSet(id, items.Select(i => i.Key), items.ToDictionary(i => i.Key, i => i.Value));
+        }
+
+        /// <summary>A duplicates result set lives until the workbench clears it (DuplicatesClearResults), not when a list lets go of it.</summary>
+        public bool IsDuplicatesResult(Guid id)
+        {
+            lock (_sync)
+                return _duplicates.ContainsKey(id);
         }
 
         private List<KeyValuePair<Guid, int>> Duplicates(Guid id)
@@ -193,9 +201,10 @@ namespace MesaServer
 
         /// <summary>
         /// Merges the items into the first: each of its empty fields takes the first value another
-        /// item has, it takes over their relations, and (when merge is set) the others are removed.
+        /// item has, it takes over their relations, and (when merge is set) the others are removed,
+        /// each logged as deleted by the user.
         /// </summary>
-        public ServerRecord MergeObjects(string objectList, bool merge)
+        public ServerRecord MergeObjects(string objectList, bool merge, ServerUser user = null)
         {
             List<Guid> ids = (objectList ?? string.Empty).Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(i => MesaUtilsBase.ParseGuid(i.Trim())).Where(i => i != Guid.Empty).Distinct().ToList();
@@ -212,7 +221,10 @@ namespace MesaServer
                 foreach (Guid related in other.Related.ToList())
                     _records.Relate(master.Id, related, true);
                 if (merge)
+                {
                     _records.Remove(other.Id);
+                    ViewService.For(_data).LogDeletion(other, user);
+                }
             }
             master.Modified = DateTime.UtcNow;
             return master;
@@ -298,7 +310,7 @@ namespace MesaServer
             {
                 case "Set_SetFieldValues":
                     // ids (comma-separated), object type, parent item, item type, value
-                    SetFieldValues(request[0].ParseString(), request[1].ParseInteger(-1), request[3].ParseInteger(-1), request[4]);
+                    SetFieldValues(request[0].ParseString(), request[1].ParseInteger(-1), request[3].ParseInteger(-1), request[4], session.User);
                     return true;
                 case "Set_AddObject":
                     response.Add(AddObjectType(request[0] as ImportObjectModel));
@@ -342,7 +354,7 @@ namespace MesaServer
                     return true;
                 case RequestMethodId.Set_MergeObjects:
                     ServerRecord merged = MergeObjects(request.GetRequestParamString((int)RequestParms_Set_MergeObjects.ObjectList),
-                        request.GetRequestParamBool((int)RequestParms_Set_MergeObjects.MergeBoolean, true));
+                        request.GetRequestParamBool((int)RequestParms_Set_MergeObjects.MergeBoolean, true), session.User);
                     response.InitRequestParams(1);
                     response.SetRequestParam(0, new NameGuidType(merged.Name, merged.Id, merged.ObjectType, merged.SubType, merged.Inactive));
                     return true;

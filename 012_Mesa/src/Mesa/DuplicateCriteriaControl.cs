@@ -33,6 +33,7 @@ namespace Mesa
             cboImportOptions.Items.Add(ImportMergeSettings.ModifyExisting, "Add new items, update existing ones");
             cboImportOptions.Items.Add(ImportMergeSettings.OnlyImportExisting, "Only update existing items");
             cboImportOptions.Value = importMergeSettings;
+            Load += delegate { LoadItemTypes(); };
             cboItemType.ValueChanged += delegate
             {
                 if (cboItemType.Value != null && cboItemType.Value.ParseInteger(0) != itemType)
@@ -744,13 +745,16 @@ namespace Mesa
 
         /// <summary>
         /// Fills the match criteria with the fields of the import (GetFieldList), keeping the ticks
-        /// of the current arguments; without an import the tree is left as it is.
+        /// of the current arguments; without an import, the fields of the type's data view.
         /// </summary>
         private void LoadFieldTree()
         {
             List<string> fieldList = GetFieldList();
             if (fieldList == null)
+            {
+                LoadDataViewFields();
                 return;
+            }
 
             tvDuplicateFields.Nodes.Clear();
             foreach (string key in fieldList)
@@ -763,6 +767,50 @@ namespace Mesa
                 tvDuplicateFields.Nodes.Add(new UltraTreeNode(key) { Text = map == null ? key : map.DisplayName });
             }
             SetDuplicateCheckingArgs(tvDuplicateFields.Nodes, new List<string>((duplicateCheckingArguments ?? string.Empty).Split(';')));
+        }
+
+        /// <summary>
+        /// Lists the object types that can be checked for duplicates and selects the item type
+        /// set before the control was shown.
+        /// </summary>
+        private void LoadItemTypes()
+        {
+            if (DesignMode || cboItemType.Items.Count > 0)
+                return;
+            foreach (SchemaObject type in global::MesaApi.OutlookRequestManager.Instance.GetObjectTypeList(true))
+            {
+                if (!INVALIDITEMTYPES.Contains(type.Id))
+                    cboItemType.Items.Add(type.Id, type.Name);
+            }
+            if (itemType > 0)
+                cboItemType.Value = itemType;
+        }
+
+        /// <summary>
+        /// Lists the fields of the item type's data view, one leaf a field keyed by its duplicate
+        /// checking arguments, and ticks those of the current arguments.
+        /// </summary>
+        private void LoadDataViewFields()
+        {
+            if (itemType <= 0)
+                return;
+            System.Data.DataSet dataView = new System.Data.DataSet();
+            bool isDefault = false;
+            global::MesaApi.OutlookRequestManager.Instance.Get_DataView(itemType, ref dataView, ref isDefault);
+            supressEvents = true;
+            tvDuplicateFields.Nodes.Clear();
+            if (dataView.Tables.Count > 0)
+            {
+                foreach (System.Data.DataRow row in dataView.Tables[0].Rows)
+                {
+                    FindObject.Field field = new FindObject.Field(row);
+                    UltraTreeNode node = new UltraTreeNode(GetDuplicateCheckingArgs(field)) { Text = field.Label, Tag = field };
+                    tvDuplicateFields.Nodes.Add(node);
+                }
+            }
+            supressEvents = false;
+            SetDuplicateCheckingArgs(duplicateCheckingArguments, false);
+            FireChangeMade();
         }
 
         #endregion  // Private methods
