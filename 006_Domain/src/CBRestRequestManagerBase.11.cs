@@ -873,7 +873,7 @@ namespace Domain
 			CBAPIRequest request = GetRequest(
 				new RequestMethod()
 				{
-					MethodName = RequestID.Get_MesaObjectGetCompleteObject
+					MethodName = "Get_MesaObjectGetRelatedObjectByRelationships"
 				} );
 			request.Add(objectIds);
 			request.Add(relationshipTypes);

@@ -66,7 +66,7 @@ namespace SolvoTro
             mnuTools.DropDownItems.Add("Mail Merge &Templates...", null, delegate { ShowNonModal(new OpenTemplateView(_mesaApiUi)); });
             mnuTools.DropDownItems.Add("&HTML Template Editor...", null, delegate { ShowNonModal(new HtmlEditor()); });
             mnuTools.DropDownItems.Add(new ToolStripSeparator());
-            mnuTools.DropDownItems.Add("&Mobile Layout Options...", null, delegate { ShowNonModal(new MobileLayout.OptionsView()); });
+            mnuTools.DropDownItems.Add("&Mobile Layout Options...", null, OnMobileLayoutOptions);
             mnuTools.DropDownItems.Add("Add &Object Type...", null, OnAddObjectType);
 
             ToolStripMenuItem mnuWindow = new ToolStripMenuItem("&Window");
@@ -246,6 +246,11 @@ namespace SolvoTro
         {
             if (objectType <= 0)
                 return;
+            if (objectType == ActivityFields.ObjectType)
+            {
+                ShowActivity(Guid.Empty);
+                return;
+            }
             NameGuidType created = LinkNewItem(objectType, null);
             if (created != null)
                 OpenItem(created);
@@ -319,6 +324,13 @@ namespace SolvoTro
                 form.ShowDialog(this);
         }
 
+        /// <summary>The dialog's Cancel closes it through its DialogResult, so it is shown modally.</summary>
+        private void OnMobileLayoutOptions(object sender, EventArgs e)
+        {
+            using (MobileLayout.OptionsView form = new MobileLayout.OptionsView(_mesaApiUi))
+                form.ShowDialog(this);
+        }
+
         private void OnAddObjectType(object sender, EventArgs e)
         {
             using (AddObjectForm form = new AddObjectForm(true, _mesaApiUi))
@@ -343,6 +355,34 @@ namespace SolvoTro
                     MesaUtils.ShowErrMsg(ex.Message);
                 }
             }
+        }
+
+        /// <summary>
+        /// An activity in its task or appointment form: a new task starting now when the id is
+        /// empty; the open lists show what the form saved.
+        /// </summary>
+        private void ShowActivity(Guid activityId)
+        {
+            DialogResult result = DialogResult.Cancel;
+            string error;
+            if (activityId == Guid.Empty)
+            {
+                using (MesaTaskForm form = new MesaTaskForm(_mesaApiUi))
+                    error = form.CreateNew(this, string.Empty, string.Empty, DateTime.Now, DateTime.Now.AddHours(1), false, string.Empty, false, 0, DateTime.MaxValue, ref result);
+            }
+            else
+            {
+                NameGuidType item = _mesaApiUi.MesaObjectGetNameType(activityId);
+                bool appointment = item != null && MesaActivityWorker.ActivitySubTypeIsAppointmentType(_mesaApiUi, item.SubType);
+                using (MesaActivityBaseForm form = appointment ? (MesaActivityBaseForm)new MesaAppointmentForm(_mesaApiUi) : new MesaTaskForm(_mesaApiUi))
+                    error = form.OpenActivity(this, activityId, ref result);
+            }
+            if (!string.IsNullOrEmpty(error))
+                MesaUtils.ShowErrMsg(error);
+            if (result == DialogResult.OK)
+                foreach (Form child in MdiChildren)
+                    if (child is ItemListForm)
+                        ((ItemListForm)child).SoftRefresh();
         }
 
         /// <summary>A chart page: its charts, loaded through the chart page presenter.</summary>
@@ -422,6 +462,11 @@ namespace SolvoTro
                     child.Activate();
                     return;
                 }
+            }
+            if (itemToOpen.Type == ActivityFields.ObjectType)
+            {
+                ShowActivity(itemToOpen.GuidId);
+                return;
             }
             RecordForm form = new RecordForm(_mesaApiUi, this, itemToOpen);
             form.MdiParent = this;

@@ -169,6 +169,9 @@ namespace MesaServer
                     return Reply(MesaUtilsBase.DataSetToXmlWithSchema(_data.GetFieldInformation(request[0].ParseInteger(-1))));
             }
             CBAPIResponse recordReply;
+            // Before RecordService: an activity is read as the client's MesaObject.
+            if (ActivityService.For(_data).TryHandle(session, request, out recordReply))
+                return recordReply;
             if (RecordService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
             if (ViewService.For(_data).TryHandle(session, request, out recordReply))

@@ -70,6 +70,12 @@ namespace MesaServer
                 return recordResponse;
             if (WorkbenchService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (ActivityService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
+            if (ChartService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
+            if (MobileService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {

@@ -71,7 +71,7 @@ namespace MesaServer
                 ServerUser owner = _data.FindUser((string)p.Attribute("owner"));
                 page.OwnerId = owner == null ? Guid.Empty : owner.Id;
                 _chartPages.Add(page);
-                _chartPageCharts[page.ID] = new List<Guid>();
+                _chartPageCharts[page.ID] = p.Elements("Chart").Select(c => MesaUtilsBase.ParseGuid((string)c.Attribute("id"))).ToList();
             }
             foreach (XElement c in root.Elements("AuditLog").Elements("Change"))
             {

@@ -354,14 +354,10 @@ namespace Mesa
             List<Guid> chartIdList = response.GetRequestParam<List<Guid>>((int) RequestResponseParameters.ResponseParms_Get_GetChartPageContents.ChartsList);
 
             //
-            // Convert the result to a queue so the chart ids can be taken off one at a time.
+            // Convert the result to a queue so the chart ids can be taken off one at a time; a
+            // page without charts gives an empty queue.
             //
-            if (chartIdList != null && chartIdList.Count > 0)
-            {
-                return new Queue<Guid>(chartIdList);
-            }
-
-            return null;
+            return new Queue<Guid>(chartIdList ?? new List<Guid>());
         }
 
         public void SaveChartPageSettings(List<ChartPage> pages)

@@ -365,12 +365,38 @@ namespace Mesa
 
 		public string MobileFormRead(Guid userID, int objecttype, ref CBFieldCollection results)
 		{
-			return string.Empty;
+			return MobileForm(CRUD_Operation.Read, userID, objecttype, ref results);
 		}
 
 
 		public string MobileFormUpdate(Guid userID, int objecttype, CBFieldCollection results)
 		{
+			return MobileForm(CRUD_Operation.Update, userID, objecttype, ref results);
+		}
+
+		/// <summary>
+		/// Reads or saves the fields of a type's mobile form; a read replaces fields with the
+		/// server's list when it answers one.
+		/// </summary>
+		private string MobileForm(CRUD_Operation operation, Guid userID, int objecttype, ref CBFieldCollection fields)
+		{
+			try
+			{
+				CBRequest request = BuildRequest(operation == CRUD_Operation.Read ? RequestType.Get : RequestType.Set, RequestMethodId.Crm_MobileForm, (int)RequestParams_Crm_MobileForm.Count);
+				request.SetRequestParam(RequestParams_Crm_MobileForm.Operation, (int)operation);
+				request.SetRequestParam(RequestParams_Crm_MobileForm.UserID, userID);
+				request.SetRequestParam(RequestParams_Crm_MobileForm.ObjectType, objecttype);
+				request.SetRequestParam(RequestParams_Crm_MobileForm.FieldCollection, fields);
+
+				CBResponse response = null;
+				if (Request(request, (int)ResponseParams_Crm_MobileForm.Count, out response) && operation == CRUD_Operation.Read)
+					fields = response.GetRequestParam<CBFieldCollection>(ResponseParams_Crm_MobileForm.Results) ?? fields;
+			}
+			catch (Exception ex)
+			{
+				CustomExceptionHandler.HandleException(ex);
+				return ex.Message;
+			}
 			return string.Empty;
 		}
 

@@ -43,7 +43,8 @@ namespace Mesa
 		
 		public string Subject = string.Empty;
 		public string Description = string.Empty;
-		public AccessLevel AccessLevel = AccessLevel.ReadOnly;
+		/// <summary>Invalid until set, so a new activity takes its type's default security.</summary>
+		public AccessLevel AccessLevel = AccessLevel.Invalid;
 		public Guid ObjectId
 		{
 			get

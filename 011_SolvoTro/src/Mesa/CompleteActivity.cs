@@ -48,6 +48,11 @@ namespace Mesa
             tbxSubject.Text = activity.Subject;
             contactSchedulerCtrl.InitControl(activity.GetNameGuidType(), mesaApiUi);
             InitStatusList();
+            // Follow Up... drops down the two kinds of follow-up activity.
+            _popupFollowUp = new PopupContextMenu();
+            foreach (ContextMenuArgsHelper item in new[] { new ContextMenuArgsHelper("Appointment", OnFollowupAppointment), new ContextMenuArgsHelper("Task", OnFollowupTask) })
+                _popupFollowUp.MenuItems.Add(item.Text, item.Click);
+            splitbtnFollowUp.Click += delegate { _popupFollowUp.Show(splitbtnFollowUp, new System.Drawing.Point(0, splitbtnFollowUp.Height)); };
         }
 
         /// <summary>

@@ -175,11 +175,41 @@ namespace Mesa
             }
 
         /// <summary>
-        /// Checking Complete opens the completion dialog; once it is done the form closes as
-        /// Completed, and if it is cancelled the button is unchecked again.
+        /// Save and Close saves the activity and closes the form as Updated, Cancel closes it,
+        /// Delete deletes the activity and closes the form as Deleted; the security buttons set
+        /// the activity's security. Checking Complete opens the completion dialog; once it is
+        /// done the form closes as Completed, and if it is cancelled the button is unchecked again.
         /// </summary>
         private void OnToolClick(object sender, ToolClickEventArgs e)
             {
+            if (!loading && ValidActivity)
+                {
+                switch (e.Tool.Key)
+                    {
+                    case "ultraBtnSaveAndClose":
+                        if (SaveActivity())
+                            {
+                            CloseAs(ActivityDialogResult.Updated, DialogResult.OK);
+                            }
+                        return;
+                    case "ultraBtnCancel":
+                        CloseAs(ActivityDialogResult.NoUpdate, DialogResult.Cancel);
+                        return;
+                    case "ultraBtnDelete":
+                        string error = ((MesaApi)mesaApiUi).MesaObjectDelete(CurrentActivity.ObjectId);
+                        if (error.Length > 0)
+                            {
+                            MesaUtils.ShowFormatedErrMsg("Unable to delete the activity.", error);
+                            return;
+                            }
+                        CloseAs(ActivityDialogResult.Deleted, DialogResult.OK);
+                        return;
+                    }
+                if (!ignoreSecurityEvents && e.Tool.Key.StartsWith("Security_"))
+                    {
+                    UpdateActivitySecurity(e.Tool.Key);
+                    }
+                }
             StateButtonTool checkTool = e.Tool as StateButtonTool;
             if (loading || e.Tool.Key != "ultraChkComplete" || checkTool == null || !checkTool.Checked || !ValidActivity)
                 {
@@ -193,9 +223,81 @@ namespace Mesa
                     return;
                     }
                 }
-            ActivityDialogResult = ActivityDialogResult.Completed;
-            DialogResult = DialogResult.OK;
+            CloseAs(ActivityDialogResult.Completed, DialogResult.OK);
+            }
+
+        private void CloseAs(ActivityDialogResult activityResult, DialogResult result)
+            {
+            ActivityDialogResult = activityResult;
+            DialogResult = result;
             Close();
+            }
+
+        /// <summary>
+        /// Copies the form into the activity and saves it. A new activity is created first
+        /// under its subject and type, then gets its scheduled for/by people and the activity it
+        /// follows up as relations. Errors are shown and leave the form open.
+        /// </summary>
+        private bool SaveActivity()
+            {
+            MesaApi api = (MesaApi)mesaApiUi;
+            UpdateActivity();
+            string error = CurrentActivity.SaveActivityChangesToObject();
+            bool isNew = CurrentActivity.ObjectId == Guid.Empty;
+            if (error.Length == 0 && isNew)
+                {
+                string name = CurrentActivity.Subject;
+                Guid id = Guid.Empty;
+                error = api.CreateNewObject(ActivityFields.ObjectType, ref name, ref id, CurrentActivity.TaskType);
+                CurrentActivity.mesaObj.ObjectId = id;
+                }
+            if (error.Length == 0)
+                {
+                error = api.MesaObjectSave(ref CurrentActivity.mesaObj);
+                }
+            if (error.Length == 0 && isNew)
+                {
+                foreach (string relations in contactSchedulerCtrl.RelationStrings)
+                    {
+                    error += api.MesaObjectSetMultipleRelationships(CurrentActivity.GetNameGuidType(), relations);
+                    }
+                if (_relatedActivity != Guid.Empty)
+                    {
+                    error += api.MesaObjectRelate(CurrentActivity.ObjectId, _relatedActivity, true);
+                    }
+                }
+            if (error.Length > 0)
+                {
+                MesaUtils.ShowFormatedErrMsg("Unable to save the activity.", error);
+                return false;
+                }
+            return true;
+            }
+
+        /// <summary>Fills the form with the activity and shows it.</summary>
+        private DialogResult ShowActivityDialog(IWin32Window owner)
+            {
+            FormLoad();
+            ShowActivity();
+            return ShowDialog(owner);
+            }
+
+        /// <summary>
+        /// Opens a saved activity in the form.
+        /// </summary>
+        /// <returns>An error message, or empty when the form was shown.</returns>
+        public string OpenActivity(IWin32Window owner, Guid activityId, ref DialogResult res)
+            {
+            res = DialogResult.Cancel;
+            CurrentActivity = MesaObjectToActivity(activityId);
+            if (!ValidActivity)
+                {
+                return "Not a valid activity object";
+                }
+            contactSchedulerCtrl.InitControl(CurrentActivity.mesaObj.GetNameGuidType(), mesaApiUi);
+            CurrentActivity.RequireDates = IsAppointment(CurrentActivity.TaskType);
+            res = ShowActivityDialog(owner);
+            return string.Empty;
             }
 
         #endregion
@@ -399,12 +501,15 @@ namespace Mesa
             bool emailEnabled = false;
             bool rollOver = false;
 
-            startDateTime = null;
-            endDateTime = null;
-            dtRemind = DateTime.MinValue;
-            allDayEvent = false;
-            popupEnabled = false;
-            emailEnabled = false;
+            // The form shows no date or reminder controls, so these keep the activity's values.
+            startDateTime = CurrentActivity.StartDateTime;
+            endDateTime = CurrentActivity.EndDateTime;
+            dtRemind = CurrentActivity.ReminderDateTime;
+            allDayEvent = CurrentActivity.AllDayEvent;
+            popupEnabled = CurrentActivity.PopupEnabled;
+            emailEnabled = CurrentActivity.EmailEnabled;
+            emailOptions = CurrentActivity.EmailOptions;
+            rollOver = CurrentActivity.RollOver;
 
             // Level 3 means the reminder on/off state or its time differs from the values about to
             // be written. Level 2 means only the scheduled people changed. Level 1 means neither
@@ -545,7 +650,7 @@ namespace Mesa
                         }
                     }
 
-                res = ShowDialog(owner);
+                res = ShowActivityDialog(owner);
                 }
             return newMesaGuid;
             }
@@ -648,7 +753,7 @@ namespace Mesa
             CurrentActivity.EmailOptions = activity.EmailOptions;
             RetrieveReminderOptions();
 
-            res = ShowDialog(owner);
+            res = ShowActivityDialog(owner);
             return newMesaGuid;
             }
 

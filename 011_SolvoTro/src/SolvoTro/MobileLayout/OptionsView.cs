@@ -23,10 +23,38 @@ namespace SolvoTro.MobileLayout
         private List<ISettingsView> _viewList = new List<ISettingsView>();
         #endregion
 
-        public OptionsView()
+        /// <summary>
+        /// Builds the settings views of the menu's options in the view panel, each with its
+        /// presenter and the API, and lists the options in the tree.
+        /// </summary>
+        public OptionsView(Mesa.MesaApiUi mesaApi)
         {
             _presenter = new OptionsPresenter(this);
             this.InitializeComponent();
+            _typesView = new ObjectTypesView(typeof(ObjectTypesPresenter));
+            _typesView.Initialize(mesaApi, _presenter);
+            AddView(_typesView);
+            _formView = AddFieldsView(typeof(FormFieldsPresenter), mesaApi);
+            _descLineView = AddFieldsView(typeof(DescriptionLinePresenter), mesaApi);
+            _subtitleView = AddFieldsView(typeof(SubtitleLinePresenter), mesaApi);
+            _sortbyView = AddFieldsView(typeof(SortOrderPresenter), mesaApi);
+            virtualTree.GetChildren += virtualTree_GetChildren;
+            virtualTree.DataSource = _presenter.DataSource;
+        }
+
+        private FormFieldsView AddFieldsView(Type presenterType, Mesa.MesaApiUi mesaApi)
+        {
+            FormFieldsView view = new FormFieldsView(presenterType);
+            view.Initialize(mesaApi, _presenter);
+            AddView(view);
+            return view;
+        }
+
+        private void AddView(UserControl view)
+        {
+            view.Dock = DockStyle.Fill;
+            viewPanel.Controls.Add(view);
+            _viewList.Add((ISettingsView)view);
         }
 
         #region events

@@ -1,0 +1,93 @@
+// Stand-in for the product's server (stubs/MesaServer): the mobile layout options, kept in memory:
+// each user's mobile settings by object type and key, the fields of each type's mobile form, and
+// the server settings (MobileTypes among them) kept in the registry's "ServerSettings" values.
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Mesa;
+using MesaUtilities;
+using Torlaro;
+using Torlaro.RequestResponseParameters;
+
+namespace MesaServer
+{
+    public class MobileService
+    {
+        private static readonly ConditionalWeakTable<ServerData, MobileService> _services = new ConditionalWeakTable<ServerData, MobileService>();
+        private readonly ServerData _data;
+        private readonly object _sync = new object();
+        private readonly Dictionary<string, string> _settings = new Dictionary<string, string>();
+        private readonly Dictionary<string, CBFieldCollection> _forms = new Dictionary<string, CBFieldCollection>();
+
+        public static MobileService For(ServerData data)
+        {
+            return _services.GetValue(data, d => new MobileService(d));
+        }
+
+        private MobileService(ServerData data)
+        {
+            _data = data;
+        }
+
+        public bool TryHandle(ServerSession session, CBRequest request, out CBResponse response)
+        {
+            response = new CBResponse();
+            lock (_sync)
+            {
+                switch (request.RequestMethodId)
+                {
+                    case RequestMethodId.Crm_GetMobileSettings:
+                        // object type, key: the user's value, null when none is saved.
+                        string value;
+                        _settings.TryGetValue(SettingKey(session, request), out value);
+                        SetReply(response, value);
+                        return true;
+                    case RequestMethodId.Crm_SetMobileSettings:
+                        // object type, key, value.
+                        _settings[SettingKey(session, request)] = request.GetRequestParamString(2);
+                        return true;
+                    case RequestMethodId.Crm_MobileForm:
+                        // operation (read or update), user id, object type, fields: a read answers the saved fields.
+                        string form = request.GetRequestParamGuid(RequestParams_Crm_MobileForm.UserID) + "|" + request.GetRequestParamInt(RequestParams_Crm_MobileForm.ObjectType, -1);
+                        CBFieldCollection fields;
+                        if (request.GetRequestParamInt(RequestParams_Crm_MobileForm.Operation, -1) == (int)CRUD_Operation.Update)
+                            _forms[form] = request.GetRequestParam<CBFieldCollection>(RequestParams_Crm_MobileForm.FieldCollection) ?? new CBFieldCollection();
+                        SetReply(response, _forms.TryGetValue(form, out fields) ? fields : new CBFieldCollection());
+                        return true;
+                    case RequestMethodId.Get_GetServerSetting:
+                        // key: value and its two parameters.
+                        string key = request.GetRequestParamString(0);
+                        SetReply(response, _data.GetRegistryValue(string.Empty, "ServerSettings", key),
+                            _data.GetRegistryValue(string.Empty, "ServerSettings", key + ".Parm1"), _data.GetRegistryValue(string.Empty, "ServerSettings", key + ".Parm2"));
+                        return true;
+                    case RequestMethodId.Set_SetServerSetting:
+                        // key, value, two parameters; administrators only.
+                        if (!session.User.IsAdmin)
+                        {
+                            response = new CBResponse(CBResponse.ErrorCodeSecurityWarning, "Only administrators are allowed to edit server level settings.");
+                            return true;
+                        }
+                        string setKey = request.GetRequestParamString(0);
+                        _data.SetRegistryValue(string.Empty, "ServerSettings", setKey, request.GetRequestParamString(1));
+                        _data.SetRegistryValue(string.Empty, "ServerSettings", setKey + ".Parm1", request.GetRequestParamString(2));
+                        _data.SetRegistryValue(string.Empty, "ServerSettings", setKey + ".Parm2", request.GetRequestParamString(3));
+                        return true;
+                }
+            }
+            response = null;
+            return false;
+        }
+
+        private static string SettingKey(ServerSession session, CBRequest request)
+        {
+            return session.User.Id + "|" + request.GetRequestParamInt(0, -1) + "|" + request.GetRequestParamString(1);
+        }
+
+        private static void SetReply(CBResponse response, params object[] values)
+        {
+            response.InitRequestParams(values.Length);
+            for (int i = 0; i < values.Length; i++)
+                response.SetRequestParam(i, values[i]);
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Mesa;
+using MesaUtilities;
+using Xunit;
+
+namespace MesaApi.Tests
+{
+    /// <summary>
+    /// Against the server stand-in: a task saved and completed the way the activity forms save it
+    /// (A13), the data of the home page's chart (A14), and a type's mobile form saved and read back
+    /// (A15).
+    /// </summary>
+    public class ActivityChartMobileTests : IDisposable
+    {
+        private readonly Process _server;
+        private readonly MesaApiUi _api = new MesaApiUi();
+
+        public ActivityChartMobileTests()
+        {
+            int port = LoginTests.FreePort();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
+            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            _server.StandardOutput.ReadLine();
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", LoginTests.AddServer(port)));
+        }
+
+        public void Dispose()
+        {
+            _server.Kill();
+            _server.WaitForExit();
+        }
+
+        [Fact]
+        public void TaskIsSavedAndCompleted()
+        {
+            DateTime start = new DateTime(2026, 12, 15, 9, 0, 0);
+            MesaActivity task = new MesaActivity { mesaObj = new MesaObject(Guid.Empty, string.Empty, ActivityFields.ObjectType, 2) };
+            task.Subject = "Call Ada";
+            task.TaskType = 2;
+            task.SetDateRange(start, start.AddHours(1), true);
+            Assert.Equal(string.Empty, task.SaveActivityChangesToObject());
+            string name = task.Subject;
+            Guid id = Guid.Empty;
+            Assert.Equal(string.Empty, _api.CreateNewObject(ActivityFields.ObjectType, ref name, ref id, task.TaskType));
+            task.mesaObj.ObjectId = id;
+            Assert.Equal(string.Empty, _api.MesaObjectSave(ref task.mesaObj));
+
+            MesaObject saved = null;
+            Assert.Equal(string.Empty, _api.MesaObjectGet(id, ref saved));
+            MesaActivity completed = new MesaActivity();
+            completed.Populate(saved);
+            Assert.Equal("Call Ada", completed.Subject);
+            Assert.Equal(start, completed.StartDateTime);
+            Assert.False(completed.CompletionDateTime is DateTime);
+
+            completed.CompletionDateTime = start.AddHours(2);
+            completed.ActivityStatus = "Completed";
+            Assert.Equal(string.Empty, completed.SaveActivityChangesToObject());
+            Assert.Equal(string.Empty, _api.MesaObjectSave(ref completed.mesaObj));
+            MesaObject reread = null;
+            _api.MesaObjectGet(id, ref reread);
+            Assert.Equal(start.AddHours(2), reread.GetDataRowVal(ActivityFields.CompletionDate));
+            Assert.Equal("Completed", reread.GetDataRowVal(GenericFields.Status));
+        }
+
+        [Fact]
+        public void HomePageChartCountsContactsByCompany()
+        {
+            ChartPage home = _api.GetChartPages(ChartPageType.Homepage).Single(p => p.Name == "Home");
+            Guid chartId = _api.GetChartPageContents(home.ID).Single();
+            string name, xml;
+            bool canEdit;
+            DataTable data = _api.GetChartDataById(chartId, out name, out xml, out canEdit);
+            Assert.Equal("Contacts by company", name);
+            Assert.Equal(new[] { "Acme Corporation:2", "Globex Ltd:1" }, data.Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]));
+        }
+
+        [Fact]
+        public void MobileFormIsSavedAndReadBack()
+        {
+            CBFieldCollection fields = new CBFieldCollection { new CBFieldData { FieldID = "[4],1078" }, new CBFieldData { FieldID = "[4],1079" } };
+            Assert.Equal(string.Empty, _api.MobileFormUpdate(Guid.Empty, 4, fields));
+            CBFieldCollection read = new CBFieldCollection();
+            Assert.Equal(string.Empty, _api.MobileFormRead(Guid.Empty, 4, ref read));
+            Assert.Equal(new[] { "[4],1078", "[4],1079" }, read.Select(f => f.FieldID));
+        }
+    }
+}
