@@ -39,6 +39,8 @@ namespace SolvoTro.MobileLayout
             _subtitleView = AddFieldsView(typeof(SubtitleLinePresenter), mesaApi);
             _sortbyView = AddFieldsView(typeof(SortOrderPresenter), mesaApi);
             virtualTree.GetChildren += virtualTree_GetChildren;
+            // Each option shows its description.
+            virtualTree.GetCellData += delegate (object sender, Infralution.Controls.VirtualTree.GetCellDataEventArgs e) { e.CellData.Value = e.Row.Item; };
             virtualTree.DataSource = _presenter.DataSource;
         }
 
