@@ -8,6 +8,7 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Xml.Linq;
 using Domain;
 using MesaUtilities;
 using Torlaro;
@@ -60,6 +61,16 @@ namespace MesaServer
                     // parent id, "operation,id,relationship;..."
                     SetRelations(request[0].ParseGuid(), request[1].ParseString());
                     return true;
+                case "Get_UserPersonalColor":
+                    // user id: the color of the user's activities, from the user's settings (0 when none).
+                    ServerUser colorUser = _data.Users.Find(u => u.Id == request[0].ParseGuid());
+                    string color;
+                    response.Add(colorUser != null && colorUser.Settings.TryGetValue("PersonalColor", out color) ? color.ParseInteger(0) : 0);
+                    return true;
+                case "Get_GetSubTypesForObjectType":
+                    // object type, parent subtype, all children: the stand-in's schema defines no subtypes.
+                    response.Add(new object[0]);
+                    return true;
                 case "Get_MesaObjectGetRelatedObjectByRelationships":
                     // object ids, relationship types (comma separated): one table of objects a type.
                     response.Add(MesaUtilsBase.DataSetToXmlWithSchema(GetRelated(request[0].ParseString(), request[1].ParseString())));
@@ -81,6 +92,25 @@ namespace MesaServer
                     response.InitRequestParams(1);
                     response.SetRequestParam(0, saved);
                     return true;
+                case (int)RequestMethodId.Get_GetDropDownValues:
+                    // object type, item type: the field's values from the data file (<Value> elements of its <Field>).
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, DropDownValues(request.GetRequestParamInt(0, -1), request.GetRequestParamInt(1, -1)));
+                    return true;
+                case (int)RequestMethodId.Get_GetDefaultValues:
+                    // user, object type: the type's default security for the user as the access and
+                    // owner row and the (empty) access list; the stand-in keeps no per-type defaults.
+                    DataSet security = new DataSet("DefaultSecurity");
+                    DataTable defaults = security.Tables.Add("defaults");
+                    defaults.Columns.Add("access", typeof(int));
+                    defaults.Columns.Add("owner", typeof(Guid));
+                    defaults.Rows.Add((int)AccessLevel.Public, request.GetRequestParamGuid(0));
+                    DataTable access = security.Tables.Add("access");
+                    access.Columns.Add("id", typeof(Guid));
+                    access.Columns.Add("rights", typeof(int));
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, security);
+                    return true;
                 case (int)RequestMethodId.Set_MesaObjectDelete:
                     Guid id = request.GetRequestParamGuid(0);
                     Records.Remove(id);
@@ -93,6 +123,16 @@ namespace MesaServer
             }
             response = null;
             return false;
+        }
+
+        private static List<SchemaItemValue> DropDownValues(int objectType, int itemType)
+        {
+            if (!System.IO.File.Exists(Program.DataFile))
+                return new List<SchemaItemValue>();
+            return XDocument.Load(Program.DataFile).Root.Elements("ObjectTypes").Elements("ObjectType")
+                .Where(t => (string)t.Attribute("id") == objectType.ToString()).Elements("Field")
+                .Where(f => (string)f.Attribute("itemtype") == itemType.ToString()).Elements("Value")
+                .Select(v => new SchemaItemValue { Label = v.Value }).ToList();
         }
 
         #region The activity as a MesaObject
