@@ -167,16 +167,16 @@ namespace MesaServer
             return mesaObject.DSMesaObject;
         }
 
-        /// <summary>A date is kept as its round-trip text and read back as a date.</summary>
+        /// <summary>A date is kept as its sortable text, as RecordService keeps dates, and read back as a date.</summary>
         private static object FromText(string value)
         {
             DateTime date;
-            return DateTime.TryParseExact(value, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out date) ? (object)date : value;
+            return DateTime.TryParseExact(value, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? (object)date : value;
         }
 
         private static string ToText(object value)
         {
-            return value is DateTime ? ((DateTime)value).ToString("o", CultureInfo.InvariantCulture) : value.ParseString();
+            return value is DateTime ? ((DateTime)value).ToString("s", CultureInfo.InvariantCulture) : value.ParseString();
         }
 
         /// <summary>
