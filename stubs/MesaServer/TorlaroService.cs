@@ -78,6 +78,12 @@ namespace MesaServer
                 return recordResponse;
             if (FormulaService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (ActivityService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
+            if (ChartService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
+            if (MobileService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {

@@ -75,7 +75,7 @@ namespace MesaServer
                 ServerUser owner = _data.FindUser((string)p.Attribute("owner"));
                 page.OwnerId = owner == null ? Guid.Empty : owner.Id;
                 _chartPages.Add(page);
-                _chartPageCharts[page.ID] = new List<Guid>();
+                _chartPageCharts[page.ID] = p.Elements("Chart").Select(c => MesaUtilsBase.ParseGuid((string)c.Attribute("id"))).ToList();
             }
             foreach (XElement c in root.Elements("AuditLog").Elements("Change"))
             {
@@ -136,12 +136,6 @@ namespace MesaServer
                         return true;
                     case RequestMethodId.Set_DataViewSelectedFields:
                         SaveDataView(request.GetRequestParamInt(0, -1), request.GetRequestParamString(1));
-                        return true;
-                    case RequestMethodId.Get_DataViewQueryList:
-                        // object type, public queries too: the stand-in keeps no stored queries.
-                        DataSet queries = new DataSet("Queries");
-                        queries.Tables.Add("queries");
-                        SetReply(response, queries);
                         return true;
                     case RequestMethodId.Get_GetServerSetting:
                         // setting key: its value and two parameters (the audit log's retention: amount, units).
