@@ -1,3 +1,4 @@
+using System.Threading;
 using Models;
 
 
@@ -24,13 +25,24 @@ namespace Domain
         public override CBAPIResponse Request(CBAPIRequest request)
         {
             // A new proxy is created and disposed for each request, so no connection is shared
-            // between calls.
-            using (var proxy = GetProxy())
+            // between calls. Under Mono the web request finishes reading a reply through the
+            // caller's synchronization context; on the UI thread, which waits for the reply, that
+            // would stall until the call times out, so the call runs without it.
+            SynchronizationContext callerContext = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
             {
-                CBAPIResponse cbAPIResponse = null;
-                cbAPIResponse = proxy.Request(request);
-               
-                return cbAPIResponse;               
+                using (var proxy = GetProxy())
+                {
+                    CBAPIResponse cbAPIResponse = null;
+                    cbAPIResponse = proxy.Request(request);
+
+                    return cbAPIResponse;
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(callerContext);
             }
         }
     }
