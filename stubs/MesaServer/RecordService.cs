@@ -222,11 +222,16 @@ namespace MesaServer
             return table;
         }
 
-        /// <summary>Writes the changed rows into the item; gives the new name when the name changed.</summary>
+        /// <summary>
+        /// Writes the changed rows (a DiffGram of the item's object data) into the item, a deleted
+        /// row clearing its value; gives the new name when the name changed.
+        /// </summary>
         public string SaveObject(Guid id, string changesXml)
         {
             ServerRecord record = Get(id);
-            DataSet changes = string.IsNullOrEmpty(changesXml) ? new DataSet() : changesXml.XmlToDataSet();
+            DataSet changes = GetObjectData(id).Clone();
+            if (!string.IsNullOrEmpty(changesXml))
+                changes.ReadXml(new System.IO.StringReader(changesXml), XmlReadMode.DiffGram);
             string newName = string.Empty;
             lock (_sync)
             {
@@ -234,7 +239,14 @@ namespace MesaServer
                 {
                     foreach (DataRow row in table.Rows)
                     {
-                        Func<string, string> col = c => table.Columns.Contains(c) ? MesaUtilsBase.ParseString(row[c]) : null;
+                        DataRowVersion version = row.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Current;
+                        Func<string, string> col = c => table.Columns.Contains(c) ? MesaUtilsBase.ParseString(row[c, version]) : null;
+                        if (row.RowState == DataRowState.Deleted)
+                        {
+                            if (table.TableName != "Properties")
+                                record.Values.Remove(MesaUtilsBase.ParseInteger(col(table.TableName == "Fields" || table.TableName == "BulkFields" ? "type" : "itemtype"), -1));
+                            continue;
+                        }
                         switch (table.TableName)
                         {
                             case "Properties":

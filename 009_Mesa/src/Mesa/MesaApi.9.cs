@@ -1096,8 +1096,11 @@ namespace Mesa
             newName = string.Empty;
             try
             {
-                // Send the save package to the Domain Layer
-                newName = _requestManager.Set_SaveObjectForOutlook(objectId, objectType, dsChanges.DataSetToXmlWithSchema());
+                // Send the save package to the Domain Layer, as a DiffGram: it carries each row's
+                // state, so a cleared value (a deleted row) reaches the server too.
+                System.IO.StringWriter changesXml = new System.IO.StringWriter();
+                dsChanges.WriteXml(changesXml, XmlWriteMode.DiffGram);
+                newName = _requestManager.Set_SaveObjectForOutlook(objectId, objectType, changesXml.ToString());
 
                 if (!string.IsNullOrEmpty(newName))
                 {

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ElneVik;
+using GartaTec;
+using Mesa;
+using MesaUtilities;
+using SolvoTro;
+using Xunit;
+
+namespace MesaApi.Tests
+{
+    /// <summary>
+    /// The desktop client's record jobs against the server stand-in: a row of a list opened in its
+    /// record form (A3), a record edited, saved, reopened and a field cleared (A4).
+    /// </summary>
+    public class RecordFormTests : IDisposable
+    {
+        private const int ContactType = 4;
+        private readonly Process _server;
+        private readonly MesaApiUi _api = new MesaApiUi();
+        private readonly MainForm _main;
+
+        public RecordFormTests()
+        {
+            int port = LoginTests.FreePort();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
+            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            _server.StandardOutput.ReadLine();
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", LoginTests.AddServer(port)));
+            _main = new MainForm(_api);
+            _main.Show();
+        }
+
+        public void Dispose()
+        {
+            _main.Dispose();
+            _api.Logout();
+            _server.Kill();
+            _server.WaitForExit();
+        }
+
+        [Fact]
+        public void ListRowOpensInItsRecordForm()
+        {
+            VirtualRecordset list = new VirtualRecordset(_api, ContactType, new List<ReportField>(), -1, null, Guid.Empty, Guid.Empty, Guid.Empty,
+                string.Empty, string.Empty, Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MaxValue, ActiveObjects.Active, string.Empty, string.Empty);
+            list.Initialize();
+            Guid id = MesaUtilsBase.ParseGuid(((DataRow)list[0])["objectid"]);
+            list.Close();
+
+            _main.OpenItem(_api.MesaObjectGetNameType(id));
+
+            WinViewBase view = Open(id);
+            Assert.Equal("Ada", view.GetValue("[4],1078"));
+            Assert.Equal("Director", view.GetValue("[4],1046"));
+        }
+
+        [Fact]
+        public void EditedRecordIsSavedAndAClearedFieldToo()
+        {
+            NameGuidType ada = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000401"));
+            _main.OpenItem(ada);
+            WinViewBase view = Open(ada.GuidId);
+            Field(view, "[4],1046").Value = "Chief";
+            Field(view, "[4],1499").Value = "Q";
+            Assert.True(((RecordForm)view.ParentForm).Save());
+
+            view = Reopen(ada);
+            Assert.Equal("Chief", view.GetValue("[4],1046"));
+            Assert.Equal("Q", view.GetValue("[4],1499"));
+
+            Field(view, "[4],1499").Value = string.Empty;
+            Assert.True(((RecordForm)view.ParentForm).Save());
+            view = Reopen(ada);
+            Assert.Equal("Chief", view.GetValue("[4],1046"));
+            Assert.Equal(string.Empty, view.GetValue("[4],1499"));
+        }
+
+        /// <summary>The view of the item's record form, once the item has loaded into it.</summary>
+        private WinViewBase Open(Guid id)
+        {
+            RecordForm form = _main.MdiChildren.OfType<RecordForm>().Single(f => f.ShowingNameType.GuidId == id);
+            WinViewBase view = form.Controls.OfType<WinViewBase>().Single();
+            Pump(() => view.Controller.ObjectId == id && !view.LoadingFormData);
+            return view;
+        }
+
+        private WinViewBase Reopen(NameGuidType item)
+        {
+            Open(item.GuidId).ParentForm.Close();
+            _main.OpenItem(item);
+            return Open(item.GuidId);
+        }
+
+        private static ICBControl Field(WinViewBase view, string fieldId)
+        {
+            return Descendants(view).OfType<ICBControl>().First(c => c.FieldId == fieldId);
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Descendants(child))
+                    yield return grandChild;
+            }
+        }
+
+        /// <summary>Runs the window messages (the form loads its item in the background) until done, at most 20 s.</summary>
+        internal static void Pump(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.True(done());
+        }
+    }
+}
