@@ -202,6 +202,7 @@ namespace SolvoTro
         private ItemListForm CreateList(int objectType)
         {
             ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, _mesaApiUi, _toolbarsManager, OnMesaObjectAction);
+            list.SearchSection = true;
             list.CreateTabularView(TabularViewType.ItemExplorer, objectType, this, _toolbarsManager);
             list.ProcessItem += OnProcessItem;
             list.MdiParent = this;

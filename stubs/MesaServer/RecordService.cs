@@ -522,6 +522,22 @@ namespace MesaServer
                         request[4].ParseInteger(0), request[5].ParseInteger(0), request[6].ParseGuid(), (ActiveObjects)request[13].ParseInteger(2), out rowCount);
                     response = JsonReply(recordsetId, MesaUtilsBase.DataSetToXmlWithSchema(page), rowCount);
                     return true;
+                case "Get_LookupGetObjectsOutlook":
+                    // lookup id, type, start row, page size, name start, ascending, last row: a page of the
+                    // type's active items whose name starts with the text (id, type, name), the count and the lookup id.
+                    Guid lookupId = request[0].ParseGuid();
+                    string search = request[4].ParseString() ?? string.Empty;
+                    List<Guid> matches;
+                    lock (_sync)
+                        if (lookupId == Guid.Empty || !_resultSets.TryGetValue(lookupId, out matches))
+                            lookupId = NewResultSet(_records.Values.Where(r => r.ObjectType == itemType && !r.Inactive
+                                && r.Name.StartsWith(search, StringComparison.CurrentCultureIgnoreCase))
+                                .OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id));
+                    int found;
+                    DataSet lookupPage = GetRecordset(ref lookupId, Guid.Empty, itemType, string.Empty, request[2].ParseInteger(0),
+                        request[3].ParseInteger(0), Guid.Empty, ActiveObjects.Both, out found);
+                    response = JsonReply(MesaUtilsBase.DataSetToXmlWithSchema(lookupPage), found, lookupId);
+                    return true;
                 case "Set_FindClearResults":
                     ClearResultSet(request[0].ParseGuid());
                     break;
@@ -577,6 +593,10 @@ namespace MesaServer
                     // object type, item type: the field's kind from its control and CTS type, as the client maps it.
                     result = (int)MesaUtilsBase.FieldTypeGet(itemType, field == null ? ItemCtrlType.Property : (ItemCtrlType)field.CtrlType,
                         field == null ? null : Type.GetType(field.CtsDataType), 0);
+                    break;
+                case "Get_GetPluginInfoById":
+                    // The schema gives the types no colours: every type is drawn in the same one.
+                    result = type == null ? null : new PluginInfo { Color1 = System.Drawing.Color.LightSteelBlue };
                     break;
                 case "Get_GetDefaultDateFormat":
                     // The schema sets no date formats: none, and the control keeps its own.
@@ -652,6 +672,46 @@ namespace MesaServer
                     response.SetRequestParam(1, record == null ? 0 : record.ObjectType);
                     response.SetRequestParam(2, record == null ? 0 : record.SubType);
                     response.SetRequestParam(3, record != null && record.Inactive);
+                    return true;
+                case RequestMethodId.Get_GetAllRelatedObjects:
+                    // item, type (0 all), replace users: the related items as "objects" (id, type, name) and their count.
+                    int relatedType = request.GetRequestParamInt(1, 0);
+                    List<ServerRecord> related = Get(request.GetRequestParamGuid(0)).Related.Select(Find)
+                        .Where(r => r != null && (relatedType <= 0 || r.ObjectType == relatedType)).ToList();
+                    DataSet objects = new DataSet("Related");
+                    DataTable objectTable = AddTable(objects, "objects", "objectid", typeof(Guid), "objecttype", typeof(int), "name", typeof(string));
+                    related.ForEach(r => objectTable.Rows.Add(r.Id, r.ObjectType, r.Name));
+                    response.InitRequestParams(2);
+                    response.SetRequestParam(0, objects);
+                    response.SetRequestParam(1, related.Count);
+                    return true;
+                case RequestMethodId.Get_LookupGetHierarchyRootPath:
+                case RequestMethodId.Get_LookupGetHierarchyChildren:
+                    // item (parent), lookup item type: the items from the top of the item's chain of that lookup
+                    // down to it, or the items whose lookup points at the parent.
+                    Guid start = request.GetRequestParamGuid(0);
+                    int lookupItem = request.GetRequestParamInt(1, -1);
+                    List<ServerRecord> nodes = new List<ServerRecord>();
+                    if (request.RequestMethodId == RequestMethodId.Get_LookupGetHierarchyChildren)
+                        lock (_sync)
+                            nodes = _records.Values.Where(r => MesaUtilsBase.ParseGuid(GetValue(r, lookupItem)) == start)
+                                .OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).ToList();
+                    else
+                        for (ServerRecord node = Find(start); node != null && !nodes.Contains(node); node = Find(MesaUtilsBase.ParseGuid(GetValue(node, lookupItem))))
+                            nodes.Insert(0, node);
+                    DataSet tree = new DataSet("Hierarchy");
+                    DataTable treeTable = AddTable(tree, "hierarchy", "objectid", typeof(Guid), "parentid", typeof(Guid), "name", typeof(string),
+                        "childrencount", typeof(int), "error", typeof(int));
+                    lock (_sync)
+                        foreach (ServerRecord node in nodes)
+                            treeTable.Rows.Add(node.Id, MesaUtilsBase.ParseGuid(GetValue(node, lookupItem)), node.Name,
+                                _records.Values.Count(r => MesaUtilsBase.ParseGuid(GetValue(r, lookupItem)) == node.Id), 0);
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, tree);
+                    return true;
+                case (RequestMethodId)6066:
+                    // LookupClear: the lookup's result set is dropped.
+                    ClearResultSet(request.GetRequestParamGuid(0));
                     return true;
                 case RequestMethodId.Set_MesaObjectSetName:
                     Get(request.GetRequestParamGuid(0)).Name = request.GetRequestParamString(1) ?? string.Empty;

@@ -143,6 +143,7 @@ namespace SolvoTro
 			this.tsbSearchOptions.Name = "tsbSearchOptions";
 			this.tsbSearchOptions.Size = new System.Drawing.Size(32, 22);
 			this.tsbSearchOptions.Text = "Search";
+			this.tsbSearchOptions.ButtonClick += new System.EventHandler(this.OnSearchSplitButton);
 			// 
 			// searchToolStripMenuItem
 			// 
@@ -150,6 +151,7 @@ namespace SolvoTro
 			this.searchToolStripMenuItem.Name = "searchToolStripMenuItem";
 			this.searchToolStripMenuItem.Size = new System.Drawing.Size(188, 22);
 			this.searchToolStripMenuItem.Text = "New Search";
+			this.searchToolStripMenuItem.Click += new System.EventHandler(this.OnNewSearch);
 			// 
 			// refineSearchToolStripMenuItem
 			// 
@@ -195,6 +197,7 @@ namespace SolvoTro
 			this.tsbRefresh.Size = new System.Drawing.Size(23, 22);
 			this.tsbRefresh.Text = "toolStripButton1";
 			this.tsbRefresh.ToolTipText = "Refresh";
+			this.tsbRefresh.Click += new System.EventHandler(this.OnOptionRefresh);
 			// 
 			// tsbWinPosition
 			// 
@@ -302,6 +305,7 @@ namespace SolvoTro
 			this.tbsFontIncrease.Name = "tbsFontIncrease";
 			this.tbsFontIncrease.Size = new System.Drawing.Size(23, 22);
 			this.tbsFontIncrease.Text = "Increase Font Size (Ctrl + Plus)";
+			this.tbsFontIncrease.Click += new System.EventHandler(this.OnFontIncreaseSize);
 			// 
 			// tbsFontDecrease
 			// 
@@ -311,6 +315,7 @@ namespace SolvoTro
 			this.tbsFontDecrease.Name = "tbsFontDecrease";
 			this.tbsFontDecrease.Size = new System.Drawing.Size(23, 22);
 			this.tbsFontDecrease.Text = "Descrease Font Size (Ctrl + Minus)";
+			this.tbsFontDecrease.Click += new System.EventHandler(this.OnFontDescreaseSize);
 			// 
 			// panelMain
 			// 
@@ -318,6 +323,7 @@ namespace SolvoTro
 			this.panelMain.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.panelMain.Location = new System.Drawing.Point(0, 25);
 			this.panelMain.Name = "panelMain";
+			this.panelMain.Click += new System.EventHandler(this.OnPanelClick);
 			this.panelMain.Size = new System.Drawing.Size(592, 254);
 			this.panelMain.TabIndex = 1;
 			// 

@@ -33,6 +33,7 @@ namespace SolvoTro {
         private CBTableLayout tableCtrl;
         private ToolStripButton tsbClear;
         private ToolStripButton tsbGoTo;
+        private ToolStripButton tsbHierarchy;
         private CBRestRequestManager _requestManager = OutlookRequestManager.Instance; 
 
         public event OpenObjectHandler OpenObject;
@@ -337,6 +338,7 @@ namespace SolvoTro {
             toolStripLabelCount = new System.Windows.Forms.ToolStripLabel();
             tsbClear = new System.Windows.Forms.ToolStripButton();
             tsbGoTo = new System.Windows.Forms.ToolStripButton();
+            tsbHierarchy = new System.Windows.Forms.ToolStripButton("Hierarchy", null, OnShowHierarchy);
             tableCtrl = new CBTableLayout();
             toolStrip.SuspendLayout();
             SuspendLayout();
@@ -347,7 +349,7 @@ namespace SolvoTro {
             toolStrip.AutoSize = false;
             toolStrip.Dock = System.Windows.Forms.DockStyle.None;
             toolStrip.GripStyle = System.Windows.Forms.ToolStripGripStyle.Hidden;
-            toolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { tsbChooseCols, toolStripLabelRowCount, toolStripLabelCount, tsbClear, tsbGoTo });
+            toolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { tsbChooseCols, toolStripLabelRowCount, toolStripLabelCount, tsbClear, tsbGoTo, tsbHierarchy });
             toolStrip.Location = new System.Drawing.Point(13, 9);
             toolStrip.Name = "toolStrip";
             toolStrip.Padding = new System.Windows.Forms.Padding(10, 0, 10, 0);

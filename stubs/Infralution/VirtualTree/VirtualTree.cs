@@ -1043,6 +1043,10 @@ namespace Infralution.Controls.VirtualTree
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
             base.OnMouseDoubleClick(e);
+            // Mono reports a right click soon after a click as a double click too; only the left
+            // button double-clicks a row.
+            if (e.Button != MouseButtons.Left)
+                return;
             Widget widget = HitTest(e.Location);
             RowWidget rowWidget = widget is CellWidget ? ((CellWidget)widget).RowWidget : widget as RowWidget;
             if (rowWidget != null)
