@@ -16,7 +16,8 @@ namespace MesaApi.Tests
 {
     /// <summary>
     /// The desktop client's record jobs against the server stand-in: a row of a list opened in its
-    /// record form (A3), a record edited, saved, reopened and a field cleared (A4).
+    /// record form (A3), a record edited, saved, reopened and a field cleared (A4), the quick view
+    /// and hierarchy of a looked-up item (A5).
     /// </summary>
     public class RecordFormTests : IDisposable
     {
@@ -84,6 +85,26 @@ namespace MesaApi.Tests
             view = Reopen(ada);
             Assert.Equal("Chief", view.GetValue("[4],1046"));
             Assert.Equal(string.Empty, view.GetValue("[4],1499"));
+        }
+
+        [Fact]
+        public void LookedUpItemShowsInItsQuickViewWithItsHierarchy()
+        {
+            Guid acme = new Guid("3c0a1b2d-0000-4000-8000-000000000301"), ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
+            using (QuickView quickView = new QuickView(null, 3, 1025))
+            {
+                quickView.Initialize(_api, ada, acme);
+                quickView.Show();
+                CBReadOnlyField name = Descendants(quickView).OfType<CBReadOnlyField>().Single();
+                Pump(() => "Acme Corporation".Equals(name.Value));
+            }
+            using (HierarchyView hierarchy = new HierarchyView())
+            {
+                hierarchy.Initialize(_api, 3, acme, ada, 1025);
+                HierarchyNode root = (HierarchyNode)Descendants(hierarchy).OfType<OrgChartCtrl>().Single().DataSource[0];
+                Assert.Equal(acme, root.ObjectID);
+                Assert.True(root.HasChildren);
+            }
         }
 
         /// <summary>The view of the item's record form, once the item has loaded into it.</summary>
