@@ -223,15 +223,18 @@ namespace MesaServer
         }
 
         /// <summary>
-        /// Writes the changed rows (a DiffGram of the item's object data) into the item, a deleted
-        /// row clearing its value; gives the new name when the name changed.
+        /// Writes the changed rows (a DiffGram of the item's object data, or plain rows) into the
+        /// item, a deleted row clearing its value; gives the new name when the name changed.
         /// </summary>
         public string SaveObject(Guid id, string changesXml)
         {
             ServerRecord record = Get(id);
-            DataSet changes = GetObjectData(id).Clone();
-            if (!string.IsNullOrEmpty(changesXml))
+            // The client sends a DiffGram; the stand-in's own callers (WorkbenchService) plain rows.
+            DataSet changes = string.IsNullOrEmpty(changesXml) ? new DataSet() : GetObjectData(id).Clone();
+            if (changesXml != null && changesXml.Contains("urn:schemas-microsoft-com:xml-diffgram-v1"))
                 changes.ReadXml(new System.IO.StringReader(changesXml), XmlReadMode.DiffGram);
+            else if (!string.IsNullOrEmpty(changesXml))
+                changes = changesXml.XmlToDataSet();
             string newName = string.Empty;
             lock (_sync)
             {
