@@ -574,6 +574,10 @@ namespace MesaServer
                 case "Get_AllowedToCreate":
                     result = type != null && (type.ShowMode & (int)ShowModes.AllowNew) != 0;
                     break;
+                case "Get_GetSubTypesForObjectType":
+                    // The stand-in's schema defines no classes.
+                    result = new CBKeyValuePair[0];
+                    break;
                 case "Get_IsValidSubType":
                     // The stand-in's schema defines no classes: only 0 (none) is valid.
                     result = type != null && itemType == 0;
@@ -597,6 +601,12 @@ namespace MesaServer
                     result = (int)MesaUtilsBase.FieldTypeGet(itemType, field == null ? ItemCtrlType.Property : (ItemCtrlType)field.CtrlType,
                         field == null ? null : Type.GetType(field.CtsDataType), 0);
                     break;
+                case "Get_ItemTypeByCtrlName":
+                    // control name, object type: the field the control is bound to by name, -1 for none.
+                    int byName = request.Count > 1 ? request[1].ParseInteger(-1) : -1;
+                    ServerField bound = _data.Fields.FirstOrDefault(f => f.ObjectType == byName && f.ControlNames.Contains(request[0].ParseString()));
+                    result = bound == null ? -1 : bound.ItemType;
+                    break;
                 case "Get_GetPluginInfoById":
                     // The schema gives the types no colours: every type is drawn in the same one.
                     result = type == null ? null : new PluginInfo { Color1 = System.Drawing.Color.LightSteelBlue };
@@ -615,6 +625,12 @@ namespace MesaServer
                 case "Get_ItemGetFromFieldId":
                     // "[objecttype],itemtype" or "[objecttype],parentitem,itemtype"
                     int[] ids = request[0].ParseString().Split('[', ']', ',').Where(p => p.Length > 0).Select(p => MesaUtilsBase.ParseInteger(p, -1)).ToArray();
+                    if (ids.Length < 2 && request.RequestMethod == "Get_ItemGetFromFieldId")
+                    {
+                        // A control not yet bound to a field asks with an empty id: no such item.
+                        response = JsonReply(new object[] { null });
+                        return true;
+                    }
                     if (ids.Length < 2)
                         throw new InvalidOperationException("Invalid field id.");
                     response = request.RequestMethod == "Get_ItemGetFromFieldId" ? JsonReply(ToSchemaItem(Field(ids[0], ids[ids.Length - 1])))
@@ -715,6 +731,12 @@ namespace MesaServer
                 case (RequestMethodId)6066:
                     // LookupClear: the lookup's result set is dropped.
                     ClearResultSet(request.GetRequestParamGuid(0));
+                    return true;
+                case RequestMethodId.Set_ItemAddUpdate:
+                    // item type, value, item, object type: one field of the item set (a note's text).
+                    ServerRecord target = Get(request.GetRequestParamGuid(2));
+                    lock (_sync)
+                        target.Values[request.GetRequestParamInt(0, -1)] = MesaUtilsBase.ParseString(request.GetRequestParam(1));
                     return true;
                 case RequestMethodId.Set_MesaObjectSetName:
                     Get(request.GetRequestParamGuid(0)).Name = request.GetRequestParamString(1) ?? string.Empty;

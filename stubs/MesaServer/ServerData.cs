@@ -43,6 +43,8 @@ namespace MesaServer
         public int CtrlType;
         public int LookupType;
         public bool Required;
+        /// <summary>The names of the form controls bound to the field by name (ItemTypeByCtrlName).</summary>
+        public string[] ControlNames = new string[0];
     }
 
     /// <summary>A filed e-mail: the client's Email, its CRC id, the files uploaded to it and the items it is linked to.</summary>
@@ -165,7 +167,8 @@ namespace MesaServer
                         CtsDataType = (string)f.Attribute("ctsdatatype") ?? "System.String",
                         CtrlType = MesaUtilsBase.ParseInteger((string)f.Attribute("ctrltype"), 0),
                         LookupType = MesaUtilsBase.ParseInteger((string)f.Attribute("lookuptype"), 0),
-                        Required = MesaUtilsBase.ParseBoolean((string)f.Attribute("required"), false)
+                        Required = MesaUtilsBase.ParseBoolean((string)f.Attribute("required"), false),
+                        ControlNames = ((string)f.Attribute("controls") ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
                     });
                 }
             }

@@ -515,6 +515,11 @@ namespace Mesa
 					Type customizer = _assemblyFormDesigner.GetType( "TorlaroFormDesigner.Designer" );
 					method = customizer.GetMethod( "Customize" );
 				}
+				catch( System.IO.FileNotFoundException )
+				{
+					// No designer dll out in the wild: the form is not customized.
+					return null;
+				}
 				catch( Exception ex )
 				{
 					CustomExceptionHandler.HandleException( ex , false, true);
@@ -550,6 +555,10 @@ namespace Mesa
 							method.Invoke( _customPlugInList, parameter );
 						}
 					}
+				}
+				catch( System.IO.FileNotFoundException )
+				{
+					// Assembly.Load throws rather than returning null when the designer dll is missing.
 				}
 				catch( Exception ex )
 				{
