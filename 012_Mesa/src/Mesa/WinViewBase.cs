@@ -517,6 +517,7 @@ namespace Mesa
 				}
 				catch( System.IO.FileNotFoundException )
 				{
+					// No designer dll out in the wild: the form is not customized.
 					return null;
 				}
 				catch( Exception ex )
@@ -552,7 +553,7 @@ namespace Mesa
 				}
 				catch( System.IO.FileNotFoundException )
 				{
-					// Just no designer dll out in the wild.  Not a problem.
+					// Assembly.Load throws rather than returning null when the designer dll is missing.
 				}
 				catch( Exception ex )
 				{
