@@ -1,3 +1,4 @@
+using System.Threading;
 using Models;
 
 
@@ -24,11 +25,11 @@ namespace Domain
         public override CBAPIResponse Request(CBAPIRequest request)
         {
             // A new proxy is created and disposed for each request, so no connection is shared
-            // between calls. Mono's WCF client completes a call through the calling thread's
-            // synchronization context, which a window's thread blocked in the call never runs: the
-            // call is made without it.
-            System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            // between calls. Under Mono the web request finishes reading a reply through the
+            // caller's synchronization context; on the UI thread, which waits for the reply, that
+            // would stall until the call times out, so the call runs without it.
+            SynchronizationContext callerContext = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
             try
             {
                 using (var proxy = GetProxy())
@@ -41,7 +42,7 @@ namespace Domain
             }
             finally
             {
-                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+                SynchronizationContext.SetSynchronizationContext(callerContext);
             }
         }
     }
