@@ -85,7 +85,7 @@ namespace OutlookExample
         ///   open received|sent                 opens the mail in its own window
         ///   compose TO; ...                    opens a new mail to the given addresses
         ///   send                               sends the mail of the active window
-        ///   drop FROM SUBJECT                  a mail lands in the Inbox unseen by the add-in (for Scan Folder)
+        ///   drop FROM SUBJECT                  a rule files a mail in Inbox/Clients, unseen by the add-in (for Scan Folder)
         ///   click RIBBON CONTROL               clicks a ribbon control, e.g. click CBExplorerRibbon BtnAttach
         ///   labels                             prints the add-in's labels of every mail in Inbox and Sent Items
         ///   quit
@@ -127,8 +127,8 @@ namespace OutlookExample
                             last.SenderName = words[1];
                             last.To = outlook.Session.CurrentUser.Address;
                             last.Subject = words.Length > 2 ? words[2] : "Dropped mail";
-                            last.SentOn = DateTime.Now;
-                            last.Move(outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
+                            MAPIFolder inbox = outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+                            outlook.DeliverToFolder(last, inbox.Folders["Clients"] ?? inbox.Folders.Add("Clients"));
                             break;
                         case "click":
                             string[] names = words[2].Split(' ');
@@ -136,8 +136,9 @@ namespace OutlookExample
                             break;
                         case "labels":
                             foreach (OlDefaultFolders folder in new[] { OlDefaultFolders.olFolderInbox, OlDefaultFolders.olFolderSentMail })
-                                foreach (MailItem mail in outlook.Session.GetDefaultFolder(folder).Items)
-                                    Print(mail.SenderEmailAddress + " -> " + mail.To, mail);
+                                foreach (MAPIFolder shown in new[] { outlook.Session.GetDefaultFolder(folder) }.Concat(outlook.Session.GetDefaultFolder(folder).Folders.Cast<MAPIFolder>()))
+                                    foreach (MailItem mail in shown.Items)
+                                        Print(mail.SenderEmailAddress + " -> " + mail.To, mail);
                             break;
                     }
                     Console.WriteLine("done: {0}", line.Trim());

@@ -291,6 +291,26 @@ namespace MesaServer
             return false;
         }
 
+        /// <summary>The remoting requests of the add-in's billing form; false for any other.</summary>
+        public bool TryHandle(ServerSession session, Torlaro.CBRequest request, out Torlaro.CBResponse response)
+        {
+            response = new Torlaro.CBResponse();
+            switch (request.RequestMethodId)
+            {
+                case Torlaro.RequestResponseParameters.RequestMethodId.Get_GetBillableObject:
+                    // plural: the billable object types as type number and (plural or singular) name.
+                    bool plural = request.GetRequestParamBool(0, false);
+                    CBKeyValuePairCollection types = new CBKeyValuePairCollection();
+                    foreach (SchemaObject type in _data.ObjectTypes.Where(t => _data.BillableTypes.Contains(t.Id)))
+                        types.Add(new CBKeyValuePair(type.Id.ToString(), plural ? type.Name : type.SingularName));
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, types);
+                    return true;
+            }
+            response = null;
+            return false;
+        }
+
         private static object[] Items(object list)
         {
             return (object[])list ?? new object[0];

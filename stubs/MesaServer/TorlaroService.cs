@@ -70,6 +70,8 @@ namespace MesaServer
                 return recordResponse;
             if (WorkbenchService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (AddinService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {

@@ -271,7 +271,8 @@ namespace ZenreZo
                 if (MesaUtilities.MesaUtilsBase.ParseInteger(objects[0].Key) > 0 && MesaUtilities.MesaUtilsBase.ParseInteger(objects[0].Key) == MesaUtilities.MesaUtilsBase.ParseInteger(ObjectType))
                 {
                     var fieldRate = (int)MesaUtilities.Fields.BillingRate;
-                    var objectList =  _worker.MesaApiUi.ObjectListRequest(new MesaUtilities.ObjectListRequest
+                    // Asked over REST: the remoting transport cannot carry an ObjectListRequest (not serializable).
+                    var objectList =  _requestManager.ObjectListRequest(new MesaUtilities.ObjectListRequest
                     {
                         ObjectIds = new List<Guid>
                         {

@@ -59,12 +59,21 @@ namespace Microsoft.Office.Interop.Outlook
         /// </summary>
         public void DeliverNewMail(MailItem mail)
         {
-            mail.Receive(Session.CurrentUser.Name);
-            mail.Move(Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
+            DeliverToFolder(mail, Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
             if (NewMailEx != null)
             {
                 NewMailEx(mail.EntryID);
             }
+        }
+
+        /// <summary>
+        /// Host driving: a mail arrives straight into a folder, as a server-side rule files it;
+        /// Outlook raises no NewMailEx for it.
+        /// </summary>
+        public void DeliverToFolder(MailItem mail, MAPIFolder folder)
+        {
+            mail.Receive(Session.CurrentUser.Name);
+            mail.Move(folder);
         }
 
         /// <summary>

@@ -113,7 +113,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         /// <summary>
         /// An item not yet in a folder is saved in Drafts. An unsent item takes the time it is
-        /// stored as its ReceivedTime (the store's delivery time), as Outlook's drafts do.
+        /// first stored as its ReceivedTime (the store's delivery time), as Outlook's drafts do.
         /// </summary>
         public void Save()
         {
@@ -122,7 +122,7 @@ namespace Microsoft.Office.Interop.Outlook
                 Move(Session.GetDefaultFolder(OlDefaultFolders.olFolderDrafts));
             }
             LastModificationTime = DateTime.Now;
-            if (!Sent)
+            if (!Sent && ReceivedTime == NoDate)
             {
                 ReceivedTime = LastModificationTime;
             }
