@@ -116,7 +116,8 @@ namespace MesaServer
 
         /// <summary>
         /// The items of a type whose name contains the search text (the users' contacts too, for
-        /// contacts), sorted by name, one page: objectid, name, objecttype and e-mail address.
+        /// contacts), sorted by name, one page in the slim object list layout (objectid, type,
+        /// name, subtype, inactive) with the e-mail address.
         /// </summary>
         public DataSet Lookup(int objectType, int startRow, int pageSize, string search, bool ascending, out int rowCount)
         {
@@ -134,13 +135,15 @@ namespace MesaServer
             DataTable addresses = EmailAddresses(items.Select(i => i.Key).ToList()).Tables[0];
             DataTable table = new DataTable("lookup");
             table.Columns.Add("objectid", typeof(Guid));
+            table.Columns.Add("type", typeof(int));
             table.Columns.Add("name", typeof(string));
-            table.Columns.Add("objecttype", typeof(int));
+            table.Columns.Add("subtype", typeof(int));
+            table.Columns.Add("inactive", typeof(bool));
             table.Columns.Add("email", typeof(string));
             foreach (KeyValuePair<Guid, string> item in items.Skip(Math.Max(0, startRow)).Take(pageSize > 0 ? pageSize : int.MaxValue))
             {
                 DataRow address = addresses.Rows.Cast<DataRow>().FirstOrDefault(a => (Guid)a["relatedid"] == item.Key);
-                table.Rows.Add(item.Key, item.Value, objectType, address == null ? string.Empty : address["emailaddress"]);
+                table.Rows.Add(item.Key, objectType, item.Value, 0, false, address == null ? string.Empty : address["emailaddress"]);
             }
             DataSet ds = new DataSet("Lookup");
             ds.Tables.Add(table);

@@ -94,7 +94,7 @@ namespace Addin.Tests
             _outlook.Stop();
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -16,13 +16,18 @@ namespace Addin.Tests
     /// </summary>
     public class OutlookSession : MarshalByRefObject
     {
-        private Application _outlook;
-        private ThisAddIn _addIn;
+        protected Application _outlook;
+        protected ThisAddIn _addIn;
 
         public static OutlookSession Create()
         {
+            return Create<OutlookSession>();
+        }
+
+        public static T Create<T>() where T : OutlookSession
+        {
             AppDomain domain = AppDomain.CreateDomain("Outlook " + Guid.NewGuid(), null, AppDomain.CurrentDomain.SetupInformation);
-            return (OutlookSession)domain.CreateInstanceAndUnwrap(typeof(OutlookSession).Assembly.FullName, typeof(OutlookSession).FullName);
+            return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
         }
 
         /// <summary>
@@ -87,7 +92,7 @@ namespace Addin.Tests
         /// The add-in files queued mail on a background thread and labels it when done (the
         /// location label stays empty while the mail is queued).
         /// </summary>
-        private static Dictionary<string, string> WaitForLabels(MailItem mail)
+        protected static Dictionary<string, string> WaitForLabels(MailItem mail)
         {
             for (int i = 0; i < 300 && (mail.UserProperties["Torlaro Location"] == null || string.Empty.Equals(mail.UserProperties["Torlaro Location"].Value)); i++)
                 Thread.Sleep(100);

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DormeNo;
+using MesaUtilities;
+using Microsoft.Office.Interop.Outlook;
+using Xunit;
+
+namespace Addin.Tests
+{
+    /// <summary>
+    /// The add-in's ribbons clicked through the host stand-in as Office clicks them, against the
+    /// server stand-in: the compose ribbon's recipient picker (B3), the explorer ribbon's upload
+    /// linked to a chosen record and its removal (B4), the billing entry after sending (B5), and
+    /// the labels of copies and of mails sent to the same addressees.
+    /// </summary>
+    public class RibbonTests : IDisposable
+    {
+        private static readonly Guid Matter = new Guid("3c0a1b2d-0000-4000-8000-000000100101");
+        private static readonly Guid AcmeCorporation = new Guid("3c0a1b2d-0000-4000-8000-000000000301");
+        private readonly Process _server;
+        private readonly string _settingsFolder;
+        private readonly RibbonSession _outlook;
+
+        public RibbonTests()
+        {
+            _settingsFolder = Path.Combine(Path.GetTempPath(), "Addin.Tests." + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_settingsFolder);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _settingsFolder);
+            int port = AddinTests.FreePort();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
+            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port)) { UseShellExecute = false, RedirectStandardOutput = true });
+            _server.StandardOutput.ReadLine();
+            _outlook = OutlookSession.Create<RibbonSession>();
+            _outlook.Start(string.Format("127.0.0.1:{0}/Torlaro", port), "admin", "admin");
+        }
+
+        public void Dispose()
+        {
+            _outlook.Stop();
+            _server.Kill();
+            _server.WaitForExit();
+            try
+            {
+                Directory.Delete(_settingsFolder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void ComposeRibbonAddsTheContactPickedFromTheCrmToCc()
+        {
+            Assert.Equal("ada@acme.example", _outlook.PickCc("Bob <bob@example.com>", "Ada", "ada@acme.example"));
+        }
+
+        [Fact]
+        public void ExplorerRibbonFilesTheSelectedMailLinkedToTheChosenRecordAndRemovesIt()
+        {
+            Dictionary<string, string> attached = _outlook.AttachRuleFiledMail("ada@acme.example", "Contract draft", 3, AcmeCorporation, "Acme Corporation");
+            Dictionary<string, string> removed = _outlook.RemoveSelected();
+
+            Assert.Equal("Ada Baker", attached["Torlaro Location"]);
+            Assert.Equal("1", attached["Torlaro ServerID"]);
+            Assert.Equal("0", removed["Torlaro ServerID"]);
+            Assert.Equal(string.Empty, removed["Torlaro Location"]);
+        }
+
+        [Fact]
+        public void BillingAfterSendSavesATimeEntryOnTheMatter()
+        {
+            Assert.Equal(1, _outlook.SendAndBill("Ada <ada@acme.example>", Matter, 1.5m));
+        }
+
+        [Fact]
+        public void ACopyOfAFiledMailIsLabelledLikeTheMail()
+        {
+            Dictionary<string, string> copy = _outlook.DeliverTwice("user@localhost", "Question");
+
+            Assert.Equal("Demo User", copy["Torlaro Location"]);
+            Assert.Equal("1", copy["Torlaro ServerID"]);
+        }
+
+        [Fact]
+        public void MailsSentToTheSameAddresseesAreFiledEachUnderItsOwnFlag()
+        {
+            Dictionary<string, string> first = _outlook.Send("Demo User <user@localhost>", "First");
+            System.Threading.Thread.Sleep(1100);
+            Dictionary<string, string> second = _outlook.Send("Demo User <user@localhost>", "Second");
+
+            Assert.NotEqual(first["Torlaro Flag"], second["Torlaro Flag"]);
+            Assert.Equal("1", second["Torlaro ServerID"]);
+        }
+    }
+
+    /// <summary>
+    /// The user at the ribbons, in the session's domain: dialogs the add-in opens are answered as
+    /// the user would, from a timer that runs inside the dialog's own message loop.
+    /// </summary>
+    public class RibbonSession : OutlookSession
+    {
+        private void Click(string ribbon, string control)
+        {
+            _addIn.Ribbons.First(r => r.Name == ribbon).FindControl(control).PerformClick();
+        }
+
+        private static void Answer<T>(Action<T> answer) where T : Form
+        {
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                T form = System.Windows.Forms.Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                timer.Stop();
+                timer.Dispose();
+                answer(form);
+            };
+            timer.Start();
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        private static void Press(Form form, string text)
+        {
+            All(form).OfType<Button>().First(b => b.Text == text).PerformClick();
+        }
+
+        private MailItem Compose(string to)
+        {
+            MailItem mail = (MailItem)_outlook.CreateItem(OlItemType.olMailItem);
+            mail.To = to;
+            mail.Subject = "Composed";
+            mail.Display();
+            return mail;
+        }
+
+        /// <summary>CB Addresses: find the name, add the contact with that address to Cc, OK.</summary>
+        public string PickCc(string to, string name, string address)
+        {
+            MailItem mail = Compose(to);
+            Answer<Mesa.SelectMesaAddressForm>(form =>
+            {
+                All(form).OfType<TextBox>().First().Text = name;
+                Press(form, "Find");
+                All(form).OfType<ListView>().First().Items.Cast<ListViewItem>().First(i => (string)i.Tag == address).Selected = true;
+                Press(form, "Cc ->");
+                Press(form, "OK");
+            });
+            Click("DraftRibbon", "BtnSelectAddresses");
+            return mail.CC;
+        }
+
+        /// <summary>A rule files a mail in Inbox/Clients; selected, Attach To links it to the record.</summary>
+        public Dictionary<string, string> AttachRuleFiledMail(string from, string subject, int type, Guid id, string name)
+        {
+            MAPIFolder inbox = _outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+            MailItem mail = (MailItem)_outlook.CreateItem(OlItemType.olMailItem);
+            mail.SenderEmailAddress = from;
+            mail.To = _outlook.Session.CurrentUser.Address;
+            mail.Subject = subject;
+            _outlook.DeliverToFolder(mail, inbox.Folders.Add("Clients"));
+            _outlook.ActiveExplorer().CurrentFolder = (MAPIFolder)mail.Parent;
+            _outlook.ActiveExplorer().AddToSelection(mail);
+            Answer<LinkToRecordForm>(form =>
+            {
+                Control_ObjectLookup lookup = All(form).OfType<Control_ObjectLookup>().First();
+                lookup.SelectObjectType(type);
+                lookup.SetValue(new NameGuidType(name, id, type, 0, false));
+                Press(form, "OK");
+            });
+            Click("CBExplorerRibbon", "BtnAttach");
+            return WaitForLabels(mail);
+        }
+
+        public Dictionary<string, string> RemoveSelected()
+        {
+            MailItem mail = (MailItem)_outlook.ActiveExplorer().Selection[1];
+            Click("CBExplorerRibbon", "BtnRemove");
+            return mail.UserProperties.Cast<UserProperty>().ToDictionary(p => p.Name, p => Convert.ToString(p.Value));
+        }
+
+        /// <summary>
+        /// Billing after send is ticked, the mail sent; the billing form gets the matter, the first
+        /// billing code and the hours, and saves. The number of entries billed on the matter.
+        /// </summary>
+        public int SendAndBill(string to, Guid matter, decimal hours)
+        {
+            MailItem mail = Compose(to);
+            Click("DraftRibbon", "DoBillingCheck");
+            Answer<BillingForm>(form =>
+            {
+                All(form).OfType<Control_ObjectLookup>().First().SetValue(new NameGuidType("Acme v. Globex", matter, 1001, 0, false));
+                All(form).OfType<ComboBox>().First(c => c.Parent == form).SelectedIndex = 1;
+                All(form).OfType<NumericUpDown>().First().Value = hours;
+                Press(form, "Save");
+            });
+            mail.Send();
+            WaitForLabels(mail);
+            return MesaApi.OutlookRequestManager.Instance.FilterItemList(ProductLineItemFields.ObjectType, matter).RowCount;
+        }
+
+        /// <summary>
+        /// The add-in labels a mail before it takes the mail's file off its queue; a copy queued
+        /// in between finds the original's file (named by the same CRC) and is not queued itself.
+        /// </summary>
+        private void WaitForQueue()
+        {
+            string queue = _addIn.CurrentConfiguration.OfflineMailPath;
+            for (int i = 0; i < 100 && Directory.GetFiles(queue, "*.m16_offline", SearchOption.AllDirectories).Length > 0; i++)
+                System.Threading.Thread.Sleep(100);
+        }
+
+        /// <summary>A mail arrives and is filed, then a copy of it (same sender, same sent time); the copy's labels.</summary>
+        public Dictionary<string, string> DeliverTwice(string from, string subject)
+        {
+            MailItem first = (MailItem)_outlook.CreateItem(OlItemType.olMailItem);
+            first.SenderEmailAddress = from;
+            first.To = _outlook.Session.CurrentUser.Address;
+            first.Subject = subject;
+            _outlook.DeliverNewMail(first);
+            WaitForLabels(first);
+            WaitForQueue();
+            MailItem copy = (MailItem)_outlook.CreateItem(OlItemType.olMailItem);
+            copy.SenderEmailAddress = from;
+            copy.To = first.To;
+            copy.Subject = subject;
+            copy.SentOn = first.SentOn;
+            _outlook.DeliverNewMail(copy);
+            return WaitForLabels(copy);
+        }
+    }
+}
