@@ -65,6 +65,14 @@ namespace Models
         /// <summary>
         /// -1 means no scroll position.
         /// </summary>
+        /// <summary>
+        /// For the REST known types (CBAPIKnownTypes takes plain classes with a parameterless constructor):
+        /// GetObjectsByMergingResults reads one back from the server.
+        /// </summary>
+        public ListFilterResults()
+        {
+        }
+
         public ListFilterResults(Guid resultsId, int rowCount) : this(resultsId, rowCount, -1)
         {
 

@@ -1,33 +1,38 @@
-// Stand-in for the product's server (stubs/MesaServer): the billing requests of the web app's library
-// (006 Domain) and the Outlook add-in's billing form, kept in memory: server settings by type, time and
-// expense entries (items of object type 32, linked to their billable item), invoices (object type 30)
-// built from their entries with their e-bill template, and saved entities (e-bill templates, payment
-// logs). Seed settings and entities come from the <WebApp> section of the data file, as JSON.
+// Stand-in for the product's server (stubs/MesaServer): the requests of the web app's library (006
+// Domain) and the Outlook add-in's billing form, on the items RecordService keeps: server and object
+// settings by class (a class's JSON from the data file, then its [SettingData] properties from the
+// "ServerSettings" registry values), items saved field by field, time and expense entries (object type
+// 32, linked to their billable item), invoices (30) with their totals built from their entries,
+// payments (48) and their distributions (33) with fee/expense/tax allocations, fee receipts, item lists
+// and stored queries as result sets, and saved entities (e-bill templates, payment logs). Seed settings
+// and entities come from the <WebApp> section of the data file.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using Domain;
 using MesaUtilities;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
+using Models;
 using Newtonsoft.Json;
 
 namespace MesaServer
 {
     public class WebAppService
     {
+        private const int NameItem = 1026;
         private static readonly ConditionalWeakTable<ServerData, WebAppService> _services = new ConditionalWeakTable<ServerData, WebAppService>();
 
         private readonly ServerData _data;
         private readonly object _sync = new object();
-        /// <summary>Server settings as JSON, by the settings class's full name.</summary>
+        /// <summary>Settings as JSON, by the settings class's full name.</summary>
         private readonly Dictionary<string, string> _settings = new Dictionary<string, string>();
         /// <summary>Saved entities by their class's full name, then id.</summary>
         private readonly Dictionary<string, Dictionary<int, IEntityObject>> _entities = new Dictionary<string, Dictionary<int, IEntityObject>>();
-        /// <summary>The time and expense entries saved, by id.</summary>
-        private readonly Dictionary<Guid, ServerRecord> _entries = new Dictionary<Guid, ServerRecord>();
 
         /// <summary>The one billing store of a ServerData, shared by both transports.</summary>
         public static WebAppService For(ServerData data)
@@ -49,19 +54,27 @@ namespace MesaServer
                 SaveEntity((IEntityObject)JsonConvert.DeserializeObject(e.Value, Type.GetType((string)e.Attribute("type"), true)));
         }
 
-        private static string TypeName(string assemblyQualifiedName)
-        {
-            return assemblyQualifiedName.Split(',')[0].Trim();
-        }
+        private RecordService Records { get { return RecordService.For(_data); } }
 
-        /// <summary>The stored settings of a class, or its defaults when none are stored.</summary>
+        #region Settings and entities
+
+        /// <summary>A settings class: its stored JSON (or its defaults), each [SettingData] property then set from its server setting.</summary>
         public object GetSettings(string assemblyQualifiedName)
         {
             Type type = Type.GetType(assemblyQualifiedName, true);
             string json;
             lock (_sync)
                 _settings.TryGetValue(type.FullName, out json);
-            return json == null ? Activator.CreateInstance(type) : JsonConvert.DeserializeObject(json, type);
+            object settings = json == null ? Activator.CreateInstance(type) : JsonConvert.DeserializeObject(json, type);
+            foreach (PropertyInfo property in type.GetProperties().Where(p => p.CanWrite))
+            {
+                SettingDataAttribute setting = property.GetCustomAttribute<SettingDataAttribute>();
+                string value = setting == null ? null : _data.GetRegistryValue(string.Empty, "ServerSettings", setting.SettingName);
+                if (!string.IsNullOrEmpty(value))
+                    property.SetValue(settings, property.PropertyType.IsEnum ? Enum.Parse(property.PropertyType, value, true)
+                        : Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
+            }
+            return settings;
         }
 
         public IEntityObject GetEntity(string assemblyQualifiedName, int id)
@@ -70,7 +83,7 @@ namespace MesaServer
             {
                 Dictionary<int, IEntityObject> byId;
                 IEntityObject entity;
-                return _entities.TryGetValue(TypeName(assemblyQualifiedName), out byId) && byId.TryGetValue(id, out entity) ? entity : null;
+                return _entities.TryGetValue(assemblyQualifiedName.Split(',')[0].Trim(), out byId) && byId.TryGetValue(id, out entity) ? entity : null;
             }
         }
 
@@ -89,7 +102,7 @@ namespace MesaServer
             }
         }
 
-        public IEnumerable<T> Entities<T>() where T : IEntityObject
+        public List<T> Entities<T>() where T : IEntityObject
         {
             lock (_sync)
             {
@@ -98,42 +111,107 @@ namespace MesaServer
             }
         }
 
-        #region Time and expense entries
+        #endregion
 
-        /// <summary>
-        /// Saves an entry's field changes ("32:itemtype" keys) as an item of object type 32 named by its
-        /// description, linked to its billable item; its total is quantity times rate.
-        /// </summary>
-        public CBObjectData SaveTimeExpense(ServerSession session, Guid entryId, IEnumerable<CBKeyValuePair> changes, Guid linkedObjectId)
-        {
-            RecordService records = RecordService.For(_data);
-            if (linkedObjectId != Guid.Empty)
-                records.GetObjectData(linkedObjectId); // the item to bill must exist
-            lock (_sync)
-            {
-                ServerRecord existing;
-                _entries.TryGetValue(entryId, out existing);
-                Dictionary<int, string> values = existing == null ? new Dictionary<int, string>() : new Dictionary<int, string>(existing.Values);
-                foreach (CBKeyValuePair change in changes)
-                    values[MesaUtilsBase.ParseInteger(change.Key.Substring(change.Key.IndexOf(':') + 1), -1)] = change.Value ?? string.Empty;
-                values[ProductLineItemFields.Total] = (MesaUtilsBase.ParseDecimal(Value(values, ProductLineItemFields.Quantity)) *
-                    MesaUtilsBase.ParseDecimal(Value(values, ProductLineItemFields.Price))).ToString(System.Globalization.CultureInfo.InvariantCulture);
-
-                string name = Value(values, ProductLineItemFields.Description);
-                ServerRecord entry = records.InsertUpdate(ProductLineItemFields.ObjectType, string.IsNullOrEmpty(name) ? Value(values, ProductLineItemFields.ProductName) : name,
-                    existing == null ? session.User.Id : existing.OwnerId, entryId == Guid.Empty ? Guid.NewGuid() : entryId, 0);
-                entry.Values = values;
-                if (linkedObjectId != Guid.Empty)
-                    records.Relate(entry.Id, linkedObjectId, true);
-                _entries[entry.Id] = entry;
-                return new CBObjectData { ID = entry.Id.ToString(), Name = entry.Name, ObjectType = entry.ObjectType };
-            }
-        }
+        #region Items saved field by field
 
         private static string Value(Dictionary<int, string> values, int itemType)
         {
             string value;
             return values.TryGetValue(itemType, out value) ? value : string.Empty;
+        }
+
+        private static string Value(ServerRecord record, int itemType)
+        {
+            return itemType == NameItem ? record.Name : Value(record.Values, itemType);
+        }
+
+        private static decimal Decimal(ServerRecord record, int itemType)
+        {
+            return MesaUtilsBase.ParseDecimal(Value(record, itemType));
+        }
+
+        private static string Text(decimal value)
+        {
+            return value.ToString(CultureInfo.InvariantCulture);
+        }
+
+        private ServerRecord Find(Guid id, int objectType)
+        {
+            return id == Guid.Empty ? null : Records.Records(objectType).FirstOrDefault(r => r.Id == id);
+        }
+
+        /// <summary>An item of any type, or null.</summary>
+        private ServerRecord Find(Guid id)
+        {
+            return id == Guid.Empty ? null : _data.ObjectTypes.Select(t => Find(id, t.Id)).FirstOrDefault(r => r != null);
+        }
+
+        /// <summary>
+        /// Creates or updates an item from field changes keyed "objecttype:itemtype" (other keys are
+        /// instructions, not fields) and relates it to its parent; a new item without a name takes the default one.
+        /// </summary>
+        public ServerRecord SaveObject(ServerSession session, Guid id, int objectType, IEnumerable<CBKeyValuePair> changes, Guid parentId, string defaultName)
+        {
+            lock (_sync)
+            {
+                ServerRecord existing = Find(id, objectType);
+                Dictionary<int, string> values = existing == null ? new Dictionary<int, string>() : new Dictionary<int, string>(existing.Values);
+                foreach (CBKeyValuePair change in changes.Where(c => c != null && c.Key != null && c.Key.Contains(':')))
+                    values[MesaUtilsBase.ParseInteger(change.Key.Substring(change.Key.LastIndexOf(':') + 1), -1)] = change.Value ?? string.Empty;
+                string name;
+                if (!values.TryGetValue(NameItem, out name))
+                    name = existing != null ? existing.Name : defaultName;
+                values.Remove(NameItem);
+                ServerRecord record = Records.InsertUpdate(objectType, name, existing == null ? session.User.Id : existing.OwnerId,
+                    existing == null ? (id == Guid.Empty ? Guid.NewGuid() : id) : id, existing == null ? 0 : existing.SubType);
+                record.Values = values;
+                if (parentId != Guid.Empty)
+                    Records.Relate(record.Id, parentId, true);
+                return record;
+            }
+        }
+
+        private static CBObjectData ObjectData(ServerRecord record)
+        {
+            return new CBObjectData { ID = record.Id.ToString(), Name = record.Name, ObjectType = record.ObjectType };
+        }
+
+        /// <summary>A time or expense entry named by its description; its total is quantity times rate.</summary>
+        public CBObjectData SaveTimeExpense(ServerSession session, Guid entryId, IEnumerable<CBKeyValuePair> changes, Guid linkedObjectId)
+        {
+            if (linkedObjectId != Guid.Empty)
+                Records.Record(linkedObjectId); // the item to bill must exist
+            List<CBKeyValuePair> fields = changes.ToList();
+            CBKeyValuePair description = fields.FirstOrDefault(c => c.Key == MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Description));
+            if (description != null && !string.IsNullOrEmpty(description.Value))
+                fields.Add(new CBKeyValuePair(MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, NameItem), description.Value));
+            lock (_sync)
+            {
+                ServerRecord entry = SaveObject(session, entryId, ProductLineItemFields.ObjectType, fields, linkedObjectId, "Entry");
+                entry.Values[ProductLineItemFields.Total] = Text(Math.Round(Decimal(entry, ProductLineItemFields.Quantity) * Decimal(entry, ProductLineItemFields.Price), 2));
+                return ObjectData(entry);
+            }
+        }
+
+        #endregion
+
+        #region Invoices and payments
+
+        /// <summary>An invoice's entries: those put on it and its billable item's (Matter lookup) entries on no invoice yet.</summary>
+        private List<ServerRecord> InvoiceEntries(ServerRecord invoice)
+        {
+            Guid billableId = MesaUtilsBase.ParseGuid(Value(invoice, InvoiceFields.Case));
+            return Records.Records(ProductLineItemFields.ObjectType)
+                .Where(e => MesaUtilsBase.ParseGuid(Value(e, ProductLineItemFields.Invoice)) == invoice.Id ||
+                    (Value(e, ProductLineItemFields.Invoice) == string.Empty && billableId != Guid.Empty && e.Related.Contains(billableId)))
+                .Where(e => !MesaUtilsBase.ParseBoolean(Value(e, ProductLineItemFields.NonBillable), false))
+                .OrderBy(e => MesaUtilsBase.ParseDate(Value(e, ProductLineItemFields.EntryDate))).ThenBy(e => e.Created).ToList();
+        }
+
+        private List<ServerRecord> Distributions(Func<ServerRecord, bool> where)
+        {
+            return Records.Records(PaymentDistributionFields.ObjectType).Where(where).ToList();
         }
 
         /// <summary>The item type a column names, by itself or in its field id ("objecttype:itemtype").</summary>
@@ -143,85 +221,289 @@ namespace MesaServer
             return column.ItemType > 0 ? column.ItemType : MesaUtilsBase.ParseInteger(fieldId.Substring(fieldId.IndexOf(':') + 1), -1);
         }
 
-        /// <summary>An entry as an invoice line, with the additional fields asked for ("32:itemtype" or item type).</summary>
+        /// <summary>A stored value as shown: a user's or an item's name for its id, else the value.</summary>
+        private string Display(string value)
+        {
+            Guid id = MesaUtilsBase.ParseGuid(value);
+            if (id == Guid.Empty)
+                return value;
+            ServerUser user = _data.Users.FirstOrDefault(u => u.Id == id);
+            ServerRecord record = user == null ? Find(id) : null;
+            return user != null ? user.Name : record != null ? record.Name : value;
+        }
+
+        private List<BasicField> Fields(Dictionary<int, string> values, IEnumerable<GridColumn> columns)
+        {
+            return columns.Where(c => c != null).Select(c => new { c.FieldId, ItemType = ItemType(c) })
+                .Select(c => new BasicField { FieldId = c.FieldId, ItemType = c.ItemType, DataValue = Value(values, c.ItemType), DisplayValue = Display(Value(values, c.ItemType)) }).ToList();
+        }
+
         private LineItemModel LineItem(ServerRecord entry, Guid invoiceId, IEnumerable<GridColumn> additionalFields)
         {
-            Dictionary<int, string> v = entry.Values;
             LineItemModel line = new LineItemModel
             {
                 ID = entry.Id.ToString(), InvoiceId = invoiceId,
-                Class = MesaUtilsBase.ParseInteger(Value(v, 2), 1),
-                Date = MesaUtilsBase.ParseDate(Value(v, ProductLineItemFields.EntryDate)),
-                User = MesaUtilsBase.ParseGuid(Value(v, ProductLineItemFields.User)),
-                ProductId = MesaUtilsBase.ParseGuid(Value(v, ProductLineItemFields.Product)),
-                ProductName = Value(v, ProductLineItemFields.ProductName),
-                Description = Value(v, ProductLineItemFields.Description),
-                Quantity = MesaUtilsBase.ParseDecimal(Value(v, ProductLineItemFields.Quantity)),
-                Price = MesaUtilsBase.ParseDecimal(Value(v, ProductLineItemFields.Price)),
-                ActualQuantity = MesaUtilsBase.ParseDecimal(Value(v, ProductLineItemFields.ActualQuantity)),
-                ActualPrice = MesaUtilsBase.ParseDecimal(Value(v, ProductLineItemFields.ActualPrice)),
-                IsTaxable = MesaUtilsBase.ParseBoolean(Value(v, ProductLineItemFields.IsTaxable), false),
-                IsNonBillable = MesaUtilsBase.ParseBoolean(Value(v, ProductLineItemFields.NonBillable), false),
-                HideFromInvoice = MesaUtilsBase.ParseBoolean(Value(v, ProductLineItemFields.HideFromInvoice), false),
-                IsFlatRate = MesaUtilsBase.ParseBoolean(Value(v, ProductLineItemFields.IsFlatRate), false),
-                AdditionalFields = new List<BasicField>()
+                Class = MesaUtilsBase.ParseInteger(Value(entry, 2), 1),
+                Date = MesaUtilsBase.ParseDate(Value(entry, ProductLineItemFields.EntryDate)),
+                User = MesaUtilsBase.ParseGuid(Value(entry, ProductLineItemFields.User)),
+                ProductId = MesaUtilsBase.ParseGuid(Value(entry, ProductLineItemFields.Product)),
+                ProductName = Value(entry, ProductLineItemFields.ProductName),
+                Description = Value(entry, ProductLineItemFields.Description),
+                Quantity = Decimal(entry, ProductLineItemFields.Quantity),
+                Price = Decimal(entry, ProductLineItemFields.Price),
+                ActualQuantity = Decimal(entry, ProductLineItemFields.ActualQuantity),
+                ActualPrice = Decimal(entry, ProductLineItemFields.ActualPrice),
+                IsTaxable = MesaUtilsBase.ParseBoolean(Value(entry, ProductLineItemFields.IsTaxable), false),
+                HideFromInvoice = MesaUtilsBase.ParseBoolean(Value(entry, ProductLineItemFields.HideFromInvoice), false),
+                IsFlatRate = MesaUtilsBase.ParseBoolean(Value(entry, ProductLineItemFields.IsFlatRate), false),
+                AdditionalFields = Fields(entry.Values, additionalFields)
             };
             ServerUser user = _data.Users.FirstOrDefault(u => u.Id == line.User);
             line.Username = user == null ? string.Empty : user.DisplayName;
-            foreach (GridColumn column in additionalFields.Where(c => c != null))
-            {
-                int itemType = ItemType(column);
-                string value = Value(v, itemType);
-                ServerUser named = _data.Users.FirstOrDefault(u => u.Id.ToString() == value);
-                line.AdditionalFields.Add(new BasicField { FieldId = column.FieldId, ItemType = itemType, DataValue = value, DisplayValue = named == null ? value : named.Name });
-            }
             return line;
+        }
+
+        /// <summary>An invoice (object type 30): number, issue date, tax rate, its lines and totals, and what its payments leave.</summary>
+        public InvoiceModel GetInvoiceModel(Guid invoiceId, IEnumerable<GridColumn> entryFields, IEnumerable<GridColumn> invoiceFields)
+        {
+            ServerRecord invoice = Records.Record(invoiceId);
+            if (invoice.ObjectType != InvoiceFields.ObjectType)
+                throw new InvalidOperationException("The item is not an invoice.");
+            InvoiceModel model = new InvoiceModel
+            {
+                InvoiceId = invoiceId,
+                InvoiceNumber = Value(invoice, InvoiceFields.InvoiceNumber),
+                IssueDate = Value(invoice, InvoiceFields.IssueDate),
+                TaxRate = Decimal(invoice, InvoiceFields.TaxRate),
+                Case = MesaUtilsBase.ParseGuid(Value(invoice, InvoiceFields.Case)),
+                AdditionalFields = Fields(invoice.Values, invoiceFields),
+                LineItems = InvoiceEntries(invoice).Select(e => LineItem(e, invoiceId, entryFields)).ToList()
+            };
+            for (int i = 0; i < model.LineItems.Count; i++)
+                model.LineItems[i].InvoicePos = i + 1;
+            model._SubTotal = model.LineItems.Sum(l => l.Total);
+            model._TaxableTotal = model.LineItems.Where(l => l.IsTaxable).Sum(l => l.Total);
+            model._TimeTotalAmount = model.LineItems.Where(l => l.Class == ProductFields.ClassTime).Sum(l => l.Total);
+            model._ExpenseTotalAmount = model.LineItems.Where(l => l.Class == ProductFields.ClassExpense).Sum(l => l.Total);
+            model.Balance = model.InvoiceTotal - Distributions(d => MesaUtilsBase.ParseGuid(Value(d, PaymentDistributionFields.Invoice)) == invoiceId)
+                .Sum(d => Decimal(d, PaymentDistributionFields.Amount));
+            return model;
+        }
+
+        /// <summary>An invoice's stored values with its totals, payments and balance as they stand.</summary>
+        private Dictionary<int, string> InvoiceValues(ServerRecord invoice)
+        {
+            InvoiceModel model = GetInvoiceModel(invoice.Id, new GridColumn[0], new GridColumn[0]);
+            return new Dictionary<int, string>(invoice.Values)
+            {
+                [InvoiceFields.Subtotal] = Text(model.SubTotal), [InvoiceFields.Tax] = Text(model.Tax),
+                [InvoiceFields.InvoiceTotal] = Text(model.InvoiceTotal), [InvoiceFields.Payments] = Text(model.InvoiceTotal - model.Balance),
+                [InvoiceFields.Balance] = Text(model.Balance)
+            };
+        }
+
+        /// <summary>Automatic distributions must fit the balance of their invoice (what they already hold counts as free).</summary>
+        public bool ValidateAutoAllocations(IEnumerable<PaymentCreditDistribution> distributions)
+        {
+            return distributions.Where(d => !d.IsManuallyAllocated).GroupBy(d => d.InvoiceId).All(g =>
+            {
+                ServerRecord held = null;
+                decimal balance = GetInvoiceModel(g.Key, new GridColumn[0], new GridColumn[0]).Balance;
+                decimal free = g.Sum(d => (held = Find(d.Id, PaymentDistributionFields.ObjectType)) == null ? 0 : Decimal(held, PaymentDistributionFields.Amount));
+                return g.Sum(d => d.Amount) <= balance + free;
+            });
+        }
+
+        /// <summary>Splits each saved distribution over its invoice's fees, then expenses, then tax, as far as each is still open.</summary>
+        public void SaveAllocations(IEnumerable<PaymentCreditDistribution> distributions)
+        {
+            lock (_sync)
+            {
+                foreach (PaymentCreditDistribution distribution in distributions.Where(d => d.Id != Guid.Empty))
+                {
+                    ServerRecord saved = Records.Record(distribution.Id);
+                    InvoiceModel invoice = GetInvoiceModel(MesaUtilsBase.ParseGuid(Value(saved, PaymentDistributionFields.Invoice)), new GridColumn[0], new GridColumn[0]);
+                    List<ServerRecord> others = Distributions(d => d.Id != saved.Id && MesaUtilsBase.ParseGuid(Value(d, PaymentDistributionFields.Invoice)) == invoice.InvoiceId);
+                    decimal left = distribution.Amount;
+                    foreach (var part in new[] { new { Item = PaymentDistributionFields.FeeTotal, Total = invoice.TimeTotalAmount },
+                        new { Item = PaymentDistributionFields.ExpenseTotal, Total = invoice.SubTotal - invoice.TimeTotalAmount },
+                        new { Item = PaymentDistributionFields.TaxTotal, Total = invoice.Tax } })
+                    {
+                        decimal amount = Math.Max(0, Math.Min(left, part.Total - others.Sum(d => Decimal(d, part.Item))));
+                        saved.Values[part.Item] = Text(amount);
+                        left -= amount;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Each payment's applied amount is what its distributions hold; the rest is its balance.</summary>
+        public void EnsurePaymentsInBalance(IEnumerable<Guid> paymentIds)
+        {
+            lock (_sync)
+            {
+                foreach (ServerRecord payment in paymentIds.Select(id => Find(id, PaymentFields.ObjectType)).Where(p => p != null))
+                {
+                    decimal applied = Distributions(d => MesaUtilsBase.ParseGuid(Value(d, PaymentDistributionFields.Payment)) == payment.Id)
+                        .Sum(d => Decimal(d, PaymentDistributionFields.Amount));
+                    payment.Values[PaymentFields.AppliedAmount] = Text(applied);
+                    payment.Values[PaymentFields.Balance] = Text(Decimal(payment, PaymentFields.Amount) - applied);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The fees paid by payments received in the filter's dates, shared among the timekeepers by their
+        /// part of each invoice's fees; the stand-in keeps no originators, so all fall in the group "None".
+        /// </summary>
+        public FeeReceiptGroupSection[] GetFeeReceipts(RevenueAndCommissionsReportFilter filter)
+        {
+            DateTime from = filter.paymentReceivedDateStart ?? DateTime.MinValue, to = filter.paymentReceivedDateEnd ?? DateTime.MaxValue;
+            List<FeeReceiptPaymentAllocationLine> lines = new List<FeeReceiptPaymentAllocationLine>();
+            foreach (ServerRecord payment in Records.Records(PaymentFields.ObjectType))
+            {
+                DateTime received = MesaUtilsBase.ParseDate(Value(payment, PaymentFields.DateReceived));
+                if (received < from || received > to)
+                    continue;
+                foreach (ServerRecord distribution in Distributions(d => MesaUtilsBase.ParseGuid(Value(d, PaymentDistributionFields.Payment)) == payment.Id))
+                {
+                    InvoiceModel invoice = GetInvoiceModel(MesaUtilsBase.ParseGuid(Value(distribution, PaymentDistributionFields.Invoice)), new GridColumn[0], new GridColumn[0]);
+                    decimal paid = Decimal(distribution, PaymentDistributionFields.FeeTotal);
+                    if (paid > 0 && invoice.TimeTotalAmount > 0)
+                        lines.AddRange(invoice.LineItems.Where(l => l.Class == ProductFields.ClassTime).GroupBy(l => l.Username)
+                            .Select(g => new FeeReceiptPaymentAllocationLine(g.Key, Math.Round(paid * g.Sum(l => l.Total) / invoice.TimeTotalAmount, 2), Guid.Empty)));
+                }
+            }
+            if (lines.Count == 0)
+                return new FeeReceiptGroupSection[0];
+            FeeReceiptGroupSection section = new FeeReceiptGroupSection
+            {
+                originatorGroup = new OriginatorGroup(Guid.Empty, new HashSet<string> { "None" }) { originatorsDisplayString = "None" },
+                allocationLines = lines, percentOfTotalFees = 1
+            };
+            section.groupAllocationLines();
+            section.allocationLines.ForEach(l => l.groupTotal = section.total);
+            return new[] { section };
         }
 
         #endregion
 
-        #region Invoices
+        #region Item lists and queries
 
-        /// <summary>
-        /// An invoice (object type 30) with its number, issue date, tax rate and billable item (Case
-        /// lookup); its lines are the entries put on it and the billable item's entries on no invoice yet.
-        /// </summary>
-        public InvoiceModel GetInvoiceModel(Guid invoiceId, IEnumerable<GridColumn> additionalFields, IEnumerable<GridColumn> invoiceFields)
+        /// <summary>The items of a result set (RecordService's), in order.</summary>
+        private List<Guid> ResultSet(Guid resultsId, int objectType, int start, int pageSize)
         {
-            System.Data.DataSet invoice = RecordService.For(_data).GetObjectData(invoiceId);
-            System.Data.DataRow props = invoice.Tables["Properties"].Rows[0];
-            if ((int)props["type"] != InvoiceFields.ObjectType)
-                throw new InvalidOperationException("The item is not an invoice.");
-            Dictionary<int, string> values = invoice.Tables["Fields"].Rows.Cast<System.Data.DataRow>()
-                .Concat(invoice.Tables["BulkFields"].Rows.Cast<System.Data.DataRow>())
-                .ToDictionary(r => (int)r["type"], r => Convert.ToString(r[2]));
-            System.Data.DataRow billable = invoice.Tables["Lookups"].Rows.Cast<System.Data.DataRow>()
-                .FirstOrDefault(r => (int)r["itemtype"] == InvoiceFields.Case);
-            Guid billableId = billable == null ? Guid.Empty : (Guid)billable["objectid"];
+            if (resultsId == Guid.Empty)
+                return new List<Guid>();
+            int count;
+            return Records.GetRecordset(ref resultsId, Guid.Empty, objectType, string.Empty, start, pageSize, Guid.Empty, ActiveObjects.Both, out count)
+                .Tables[0].Rows.Cast<System.Data.DataRow>().Select(r => (Guid)r["objectid"]).ToList();
+        }
 
-            InvoiceModel model = new InvoiceModel
+        private Guid NewResultSet(IEnumerable<Guid> ids)
+        {
+            Guid id = Guid.NewGuid();
+            Records.SetResultSet(id, ids);
+            return id;
+        }
+
+        /// <summary>The items asked for (by id, a page of a result set, or every item of the type) with the fields asked for.</summary>
+        public ObjectListResult ObjectList(ObjectListRequest request)
+        {
+            List<ServerRecord> all = Records.Records(request.ObjectType);
+            IEnumerable<Guid> ids = !MesaUtilsBase.CollectionIsNullOrEmpty(request.ObjectIds) ? request.ObjectIds
+                : request.ResultsId != Guid.Empty ? ResultSet(request.ResultsId, request.ObjectType, Math.Max(0, request.StartIndex - 1), request.PageSize)
+                : all.Select(r => r.Id).Skip(Math.Max(0, request.StartIndex - 1)).Take(request.PageSize > 0 ? request.PageSize : int.MaxValue);
+            List<int> items = request.GetAllDistinctFieldIds().Select(f => MesaUtilsBase.ParseInteger(f.Substring(f.LastIndexOf(':') + 1), -1)).ToList();
+            return new ObjectListResult
             {
-                InvoiceId = invoiceId,
-                InvoiceNumber = Value(values, InvoiceFields.InvoiceNumber),
-                IssueDate = Value(values, InvoiceFields.IssueDate),
-                TaxRate = MesaUtilsBase.ParseDecimal(Value(values, InvoiceFields.TaxRate)),
-                Case = billableId,
-                Casename = billable == null ? string.Empty : (string)billable["name"]
+                FieldInformation = !request.IncludeFieldInformation ? null : _data.Fields.Where(f => f.ObjectType == request.ObjectType && items.Contains(f.ItemType))
+                    .Select(f => new FieldInformation { ObjectType = f.ObjectType, ItemType = f.ItemType, Label = f.Name, Required = f.Required, CtsDataType = f.CtsDataType,
+                        DataType = f.CtsDataType.Replace("System.", string.Empty), LookupType = f.LookupType }).ToList(),
+                Objects = ids.Select(id => all.FirstOrDefault(r => r.Id == id)).Where(r => r != null).Select(r =>
+                {
+                    Dictionary<int, string> values = r.ObjectType == InvoiceFields.ObjectType ? InvoiceValues(r) : new Dictionary<int, string>(r.Values);
+                    values[NameItem] = r.Name;
+                    return new BasicObject
+                    {
+                        ObjectId = r.Id, ObjectType = r.ObjectType, Name = r.Name, Inactive = r.Inactive,
+                        Fields = items.Select(i => new BasicField { ItemType = i, FieldId = MesaUtilsBase.GetFieldId(r.ObjectType, i), DataValue = Value(values, i), DisplayValue = Display(Value(values, i)) }).ToList()
+                    };
+                }).ToList()
             };
-            model.AdditionalFields = invoiceFields.Where(c => c != null).Select(c => new { c.FieldId, ItemType = ItemType(c) })
-                .Select(c => new BasicField { FieldId = c.FieldId, ItemType = c.ItemType, DataValue = Value(values, c.ItemType), DisplayValue = Value(values, c.ItemType) }).ToList();
-            lock (_sync)
+        }
+
+        /// <summary>The items of a type linked to a parent (any when none), of a subtype, active status and name search, as a new result set.</summary>
+        public Guid FilterItemList(int objectType, Guid parentId, int activeStatus, int subType, string search, out int count)
+        {
+            ServerRecord parent = parentId == Guid.Empty ? null : Records.Record(parentId);
+            List<Guid> ids = Records.Records(objectType)
+                .Where(r => parent == null || parent.Related.Contains(r.Id))
+                .Where(r => activeStatus < 0 || activeStatus == (int)ActiveObjects.Both || r.Inactive == (activeStatus == (int)ActiveObjects.Inactive))
+                .Where(r => subType < 0 || r.SubType == subType)
+                .Where(r => string.IsNullOrEmpty(search) || r.Name.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0)
+                .OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id).ToList();
+            count = ids.Count;
+            return NewResultSet(ids);
+        }
+
+        /// <summary>A condition on a field of the item, or of the item a lookup chain leads to.</summary>
+        private bool Matches(ServerRecord record, SearchCondition condition)
+        {
+            foreach (SearchChainItem link in (condition.Field.Chain ?? new List<SearchChainItem>()).Take(Math.Max(0, (condition.Field.Chain ?? new List<SearchChainItem>()).Count - 1)))
             {
-                model.LineItems = _entries.Values
-                    .Where(e => MesaUtilsBase.ParseGuid(Value(e.Values, ProductLineItemFields.Invoice)) == invoiceId ||
-                        (Value(e.Values, ProductLineItemFields.Invoice) == string.Empty && billableId != Guid.Empty && e.Related.Contains(billableId)))
-                    .Where(e => !MesaUtilsBase.ParseBoolean(Value(e.Values, ProductLineItemFields.NonBillable), false))
-                    .OrderBy(e => MesaUtilsBase.ParseDate(Value(e.Values, ProductLineItemFields.EntryDate))).ThenBy(e => e.Created)
-                    .Select(e => LineItem(e, invoiceId, additionalFields)).ToList();
+                record = Find(MesaUtilsBase.ParseGuid(Value(record, link.LookupFieldType)));
+                if (record == null)
+                    return condition.Operator == SearchOperatorType.IsEmpty;
             }
-            for (int i = 0; i < model.LineItems.Count; i++)
-                model.LineItems[i].InvoicePos = i + 1;
-            return model;
+            string value = Value(record, condition.Field.ItemType), wanted = condition.SearchValue ?? string.Empty;
+            decimal a, b;
+            int compare = decimal.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out a) && decimal.TryParse(wanted, NumberStyles.Any, CultureInfo.InvariantCulture, out b)
+                ? a.CompareTo(b) : string.Compare(value, wanted, StringComparison.CurrentCultureIgnoreCase);
+            switch (condition.Operator)
+            {
+                case SearchOperatorType.Equals: case SearchOperatorType.ExactMatch: return compare == 0;
+                case SearchOperatorType.DoesNotEqual: return compare != 0;
+                case SearchOperatorType.GreatherThan: return compare > 0;
+                case SearchOperatorType.LessThan: return compare < 0;
+                case SearchOperatorType.GreatherThanOrEqual: return compare >= 0;
+                case SearchOperatorType.LessThanOrEqual: return compare <= 0;
+                case SearchOperatorType.IsEmpty: return value.Length == 0;
+                case SearchOperatorType.IsNotEmpty: return value.Length > 0;
+                case SearchOperatorType.LikeBeginsWith: return value.StartsWith(wanted, StringComparison.CurrentCultureIgnoreCase);
+                case SearchOperatorType.EndsWith: return value.EndsWith(wanted, StringComparison.CurrentCultureIgnoreCase);
+                case SearchOperatorType.Contains: return value.IndexOf(wanted, StringComparison.CurrentCultureIgnoreCase) >= 0;
+                case SearchOperatorType.DoesNotContain: return value.IndexOf(wanted, StringComparison.CurrentCultureIgnoreCase) < 0;
+                default: throw new NotSupportedException("The search operator " + condition.Operator + " is not supported.");
+            }
+        }
+
+        /// <summary>A group holds when any (Any) or all (otherwise) of its conditions and child groups hold.</summary>
+        private bool Matches(ServerRecord record, SearchGroup group)
+        {
+            IEnumerable<bool> parts = group.Conditions.Select(c => Matches(record, c)).Concat(group.ChildGroups.Select(g => Matches(record, g)));
+            return group.LogicalOperator == LogicalOperator.Any ? parts.Any(p => p) : parts.All(p => p);
+        }
+
+        public Guid RunStoredQuery(StoredQuery query, out int count)
+        {
+            List<Guid> ids = Records.Records(query.ObjectType)
+                .Where(r => query.ActiveStatusFilter == ActiveObjects.Both || r.Inactive == (query.ActiveStatusFilter == ActiveObjects.Inactive))
+                .Where(r => Matches(r, query)).OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id).ToList();
+            count = ids.Count;
+            return NewResultSet(ids);
+        }
+
+        /// <summary>Result sets merged into a new one: items in any (OR) or in all (AND) of them.</summary>
+        public ListFilterResults MergeResults(int objectType, IEnumerable<Guid> resultSets, MergeType mergeType, bool deleteAfterMerge)
+        {
+            List<List<Guid>> sets = resultSets.Where(id => id != Guid.Empty).Select(id => ResultSet(id, objectType, 0, 0)).ToList();
+            List<Guid> merged = sets.Count == 0 ? new List<Guid>() : mergeType == MergeType.AND
+                ? sets.Aggregate((x, y) => x.Intersect(y).ToList()) : sets.SelectMany(s => s).Distinct().ToList();
+            if (deleteAfterMerge)
+                foreach (Guid id in resultSets)
+                    Records.ClearResultSet(id);
+            return new ListFilterResults(NewResultSet(merged), merged.Count);
         }
 
         #endregion
@@ -234,11 +516,20 @@ namespace MesaServer
         public bool TryHandle(ServerSession session, CBAPIRequest request, out CBAPIResponse response)
         {
             response = new CBAPIResponse { ErrorText = string.Empty };
+            int count;
             switch (request.RequestMethod)
             {
                 case "Get_GetServerSettings":
                     // the settings class's assembly-qualified name.
                     response.Add(GetSettings(request[0].ParseString()));
+                    return true;
+                case "Get_GetObjectSettings":
+                    // class name, object id, lookup fields: the stand-in keeps no settings per object, so the server's hold.
+                    response.Add(GetSettings(request[0].ParseString()));
+                    return true;
+                case "Get_GetPaymentSettings":
+                    // billable object id.
+                    response.Add(GetSettings(typeof(PaymentSettings).AssemblyQualifiedName));
                     return true;
                 case "Get_GetPerUserPermission":
                     // permission key and subkey: administrators hold every per-user permission.
@@ -249,6 +540,16 @@ namespace MesaServer
                     bool plural = request[0].ParseBoolean(false);
                     response.Add((object)_data.ObjectTypes.Where(t => _data.BillableTypes.Contains(t.Id))
                         .Select(t => new CBKeyValuePair(t.Id.ToString(), plural ? t.Name : t.SingularName)).ToArray());
+                    return true;
+                case "Crm_SetRegistryKeyValue":
+                    // key, subkey/value pairs: global registry values.
+                    foreach (CBKeyValuePair pair in Items<CBKeyValuePair>(request[1]))
+                        _data.SetRegistryValue(null, request[0].ParseString(), pair.Key, pair.Value);
+                    return true;
+                case "Crm_SaveObject":
+                    // object id, object type, parent id, parent type, field changes, check required, paused calculation ids.
+                    response.Add(ObjectData(SaveObject(session, request[0].ParseGuid(), request[1].ParseInteger(-1), Items<CBKeyValuePair>(request[4]), request[2].ParseGuid(),
+                        _data.ObjectTypes.Where(t => t.Id == request[1].ParseInteger(-1)).Select(t => t.SingularName).FirstOrDefault())));
                     return true;
                 case "Crm_SaveTimeExpense":
                     // entry id, field changes, billable item, start timer, rate type, rate table, bank transaction, is time, timekeeper changed.
@@ -264,6 +565,41 @@ namespace MesaServer
                 case "Get_GetInvoiceModelDetails":
                     // invoice id, entry fields, more entry fields, group payments, invoice fields.
                     response.Add(GetInvoiceModel(request[0].ParseGuid(), Items<GridColumn>(request[1]).Concat(Items<GridColumn>(request[2])), Items<GridColumn>(request[4])));
+                    return true;
+                case "Get_GetTrustAccountsWithCalculatedBal":
+                    // billable id, invoice id, all accounts, only trust: the stand-in keeps no trust accounts.
+                    response.Add(new object[0]);
+                    return true;
+                case "Get_ValidateAutoAllocations":
+                    response.Add(ValidateAutoAllocations(Items<PaymentCreditDistribution>(request[0])));
+                    return true;
+                case "Set_SavePaymentDistributionAllocationsInBulk":
+                    SaveAllocations(Items<PaymentCreditDistribution>(request[0]));
+                    return true;
+                case "Set_EnsurePaymentCreditsInBalance":
+                    // payment ids separated by commas, optionally billable field ids.
+                    EnsurePaymentsInBalance(request[0].ParseString().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(id => id.ParseGuid()));
+                    return true;
+                case "Get_FeeReceiptReportData":
+                    response.Add((object)GetFeeReceipts((RevenueAndCommissionsReportFilter)request[0]));
+                    return true;
+                case "Crm_ObjectListRequest":
+                    response.Add(ObjectList((ObjectListRequest)request[0]));
+                    return true;
+                case "Crm2_FilterItemList":
+                    // type, view, parent, grid, (true), active status, from linked, subtype, query, search, limit: result set and count.
+                    response.Add(FilterItemList(request[0].ParseInteger(-1), request[2].ParseGuid(), request[5].ParseInteger(-1), request[7].ParseInteger(-1), request[9].ParseString(), out count));
+                    response.Add(count);
+                    response.Add(false);
+                    return true;
+                case "Get_RunStoredQueryByQuery":
+                    response.Add(RunStoredQuery((StoredQuery)request[0], out count));
+                    response.Add(count);
+                    return true;
+                case "Get_GetObjectsByMergingResults":
+                    // type, result sets, merge type, delete after merge.
+                    response.Add(MergeResults(request[0].ParseInteger(-1), Items<object>(request[1]).Select(id => id.ParseGuid()).ToList(),
+                        (MergeType)request[2].ParseInteger((int)MergeType.OR), request[3].ParseBoolean(true)));
                     return true;
             }
             response = null;

@@ -48,7 +48,7 @@ namespace Domain.Tests
             }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();

@@ -36,9 +36,10 @@ namespace Domain
         public decimal AppliedCreditPrePaidAmount { get; set; }
         public decimal TotalPrepaidAmount { get; set; }
         public string PlaidTransactionId { get; set; }
-        public List<PaymentCreditDistribution> Distributions { get; set; }
+        // SavePaymentCredit reads both lists without a null check (OnlinePaymentProcessor leaves PaymentsUnallocated unset).
+        public List<PaymentCreditDistribution> Distributions { get; set; } = new List<PaymentCreditDistribution>();
         public List<PaymentInvoice> Invoices { get; set; }
-        public List<PaymentUnallocated> PaymentsUnallocated { get; set; }
+        public List<PaymentUnallocated> PaymentsUnallocated { get; set; } = new List<PaymentUnallocated>();
         public List<int> PaymentsUnallocatedDeletedIds { get; set; }
         public List<Guid> ToBeDeleted { get; set; }
     }

@@ -26,6 +26,9 @@ namespace Domain.GalreTec
         const string STRIPE_LIVE_KEY = "<STRIPE_LIVE_SECRET_KEY>";
         const string STRIPE_TEST_KEY = "<STRIPE_TEST_SECRET_KEY>";
 
+        /// <summary>The LawPay (chargeio) API that merchant details, charges and voids go to.</summary>
+        public static string LawPayApiUrl { get; set; } = "https://api.chargeio.com/v1";
+
         public OnlinePaymentProcessor(ICBRequestManager requestManager)
         {
             _requestManager = requestManager;
@@ -138,7 +141,7 @@ namespace Domain.GalreTec
         /// </summary>
         private static async Task<string[]> GetLawPayRequiredFields(string secretKey, string account1, string account2)
         {
-            RestSharp.IRestClient client = new RestSharp.RestClientTls12("https://api.chargeio.com/v1/merchant")
+            RestSharp.IRestClient client = new RestSharp.RestClientTls12(LawPayApiUrl + "/merchant")
             {
                 Authenticator = new HttpBasicAuthenticator(secretKey, string.Empty),
             };
@@ -784,7 +787,7 @@ namespace Domain.GalreTec
         {
             if (amountInDollars > 0)
             {
-                RestSharp.IRestClient client = new RestSharp.RestClientTls12("https://api.chargeio.com/v1/charges")
+                RestSharp.IRestClient client = new RestSharp.RestClientTls12(LawPayApiUrl + "/charges")
                 {
                     Authenticator = new HttpBasicAuthenticator(secretKey, string.Empty),
                 };
@@ -815,7 +818,7 @@ namespace Domain.GalreTec
             {
                 throw new Exception("This merchant has not authorized credit card transactions.");
             }
-            RestSharp.IRestClient client = new RestSharp.RestClientTls12($"https://api.chargeio.com/v1/transactions/{transactionid}/void")
+            RestSharp.IRestClient client = new RestSharp.RestClientTls12($"{LawPayApiUrl}/transactions/{transactionid}/void")
             {
                 Authenticator = new HttpBasicAuthenticator(secretKey, string.Empty),
             };

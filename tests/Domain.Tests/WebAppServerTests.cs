@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Domain.Concrete;
+using Domain.DTOs;
+using Domain.GalreTec;
+using MesaUtilities;
+using MesaUtilities.EntityFramework;
+using MesaUtilities.InvoiceModels;
+using Models;
+using Payments;
+using Stripe;
+using Xunit;
+
+namespace Domain.Tests
+{
+    /// <summary>The server stand-in as a child process, with the web app's REST client logged in to it as admin.</summary>
+    internal sealed class StandIn : IDisposable
+    {
+        /// <summary>The matter "Acme v. Globex" and its invoice #1001 in the stand-in's data file.</summary>
+        public static readonly Guid Matter = new Guid("3c0a1b2d-0000-4000-8000-000000100101");
+        public static readonly Guid Invoice = new Guid("3c0a1b2d-0000-4000-8000-000000003001");
+        private readonly Process _server;
+        public readonly CBRestRequestManager Client;
+        public readonly Guid UserId;
+
+        public StandIn()
+        {
+            int port = RestClientTests.FreePort();
+            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
+            _server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" --port {port}") { UseShellExecute = false, RedirectStandardOutput = true });
+            _server.StandardOutput.ReadLine();
+            Task.Run(() => _server.StandardOutput.ReadToEnd());
+            Client = new CBRestRequestManager(null) { ServerAddress = $"http://127.0.0.1:{port}/crm/api" };
+            Client.Login("admin", "admin", "Tests", false, out UserId);
+        }
+
+        /// <summary>A time entry of the user on the matter, through the web app's billing helper.</summary>
+        public void SaveTime(string description, decimal hours, decimal rate)
+        {
+            new BillingHelper(Client, null).SaveTimeExpenseToDb(new TimeExpense { TimeExpenseType = ProductFields.ClassTime, EntryDate = "2026-12-04", User = UserId,
+                LinkedObject = Matter, SelectedProduct = new ProductModel { Name = "Legal services" }, Description = description, Quantity = hours, Rate = rate });
+        }
+
+        public decimal InvoiceBalance()
+        {
+            var request = new ObjectListRequest { ObjectType = InvoiceFields.ObjectType, ObjectIds = new List<Guid> { Invoice }, Fields = new List<int> { InvoiceFields.Balance } };
+            return Client.ObjectListRequest(request).Objects[0].GetDataValue(InvoiceFields.Balance).ParseDecimal();
+        }
+
+        public void Dispose()
+        {
+            _server.Kill();
+            _server.WaitForExit();
+        }
+    }
+
+    public class WebAppServerTests
+    {
+        [Fact]
+        public void ATimeEntryAndAPaymentAreKeptOnTheMattersInvoice()
+        {
+            using (var server = new StandIn())
+            {
+                server.SaveTime("Review contract", 2m, 200m);
+                string error = string.Empty;
+                Guid paymentId = new BillingHelper(server.Client, null).SavePaymentCredit(new PaymentCredit { PaymentCreditType = "Check", Amount = 150m, DateReceived = new DateTime(2026, 12, 20),
+                    Distributions = new List<PaymentCreditDistribution> { new PaymentCreditDistribution { InvoiceId = StandIn.Invoice, Amount = 150m } } }, ref error);
+
+                Assert.Equal(string.Empty, error);
+                InvoiceModel invoice = server.Client.GetModelDetails(StandIn.Invoice, null, null, null, false);
+                Assert.Equal("Review contract", Assert.Single(invoice.LineItems).Description);
+                Assert.Equal(400m, invoice.InvoiceTotal);
+                Assert.Equal(250m, invoice.Balance);
+                BasicObject payment = server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = PaymentFields.ObjectType, ObjectIds = new List<Guid> { paymentId },
+                    Fields = new List<int> { PaymentFields.AppliedAmount, PaymentFields.Balance } }).Objects[0];
+                Assert.Equal(150m, payment.GetDataValue(PaymentFields.AppliedAmount).ParseDecimal());
+                Assert.Equal(0m, payment.GetDataValue(PaymentFields.Balance).ParseDecimal());
+            }
+        }
+
+        [Fact]
+        public void APaymentAboveTheInvoicesBalanceIsNotSaved()
+        {
+            using (var server = new StandIn())
+            {
+                server.SaveTime("Review contract", 1m, 100m);
+                string error = string.Empty;
+                Guid paymentId = new BillingHelper(server.Client, null).SavePaymentCredit(new PaymentCredit { PaymentCreditType = "Check", Amount = 150m, DateReceived = DateTime.Today,
+                    Distributions = new List<PaymentCreditDistribution> { new PaymentCreditDistribution { InvoiceId = StandIn.Invoice, Amount = 150m } } }, ref error);
+
+                Assert.Equal(Guid.Empty, paymentId);
+                Assert.StartsWith("Unable to save payment. Torlaro is unable to fully allocate the amount of this payment.", error);
+                Assert.Equal(100m, server.InvoiceBalance());
+            }
+        }
+
+        [Fact]
+        public async Task ACardChargeIsDeclinedUnlessTheProcessorApprovesIt()
+        {
+            using (var server = new StandIn())
+            using (var processor = new PaymentServer(RestClientTests.FreePort()))
+            {
+                StripeConfiguration.StripeClient = new StripeClient("sk_test_standin", apiBase: processor.StripeApiBase);
+                server.SaveTime("Draft motion", 1m, 300m);
+                var payment = new PaymentToProcess { MainInvoiceId = StandIn.Invoice.ToString(), AmountInDollars = 120m, Token = "tok_visa" };
+
+                StripeException declined = await Assert.ThrowsAsync<StripeException>(() => new OnlinePaymentProcessor(server.Client).ChargeCard(payment));
+                Assert.Equal("Your card was declined.", declined.Message);
+                var log = server.Client.GetEntityById<PaymentProcessorLogItem>(1);
+                Assert.False(log.ChargeWasSuccessful);
+                Assert.Equal(declined.Message, log.Messages);
+                Assert.Equal(300m, server.InvoiceBalance());
+
+                processor.ApproveCharges = true;
+                OnlinePaymentReceipt receipt = await new OnlinePaymentProcessor(server.Client).ChargeCard(payment);
+
+                Assert.Equal("4242", receipt.LastFourOfCardNumber);
+                Assert.Equal(180m, server.InvoiceBalance());
+                Assert.True(server.Client.GetEntityById<PaymentProcessorLogItem>(2).TorlaroUpdated);
+                Assert.Equal(new[] { false, true }, processor.Charges.Select(c => c.Approved));
+                Assert.Equal(12000, processor.Charges[1].AmountInCents);
+            }
+        }
+
+        [Fact]
+        public void AContactSearchAndAMattersDocumentsAreListed()
+        {
+            using (var server = new StandIn())
+            {
+                CBInfo settings = SettingsHelper.loadCbSettings("no-settings-file.xml", server.Client);
+                var search = new SearchHelper(server.Client, settings);
+                Guid resultsId = Guid.Empty;
+                int rowCount = 0;
+                resultsId = search.GetSearchFilterResults(4, ref resultsId, ref rowCount, new CBKeyValuePairCollection { { "4:1079:0", "ba" } });
+                CandidateSearchResultItem found = Assert.Single(search.SearchCandidates(ref rowCount, ref resultsId));
+                Assert.Equal("Ada Baker", found.Name);
+
+                server.Client.SaveObject(new CBObjectInfo { ObjectType = 17, ParentId = StandIn.Matter.ToString() },
+                    new CBKeyValuePairCollection { { "17:1026", "Engagement letter.pdf" }, { "17:1414", "2048" } });
+                DocumentsFile document = Assert.Single(new DocumentHelper(server.Client, settings.DocumentsPageSettings)
+                    .GetAttachmentRecords(new NameGuidType { GuidId = StandIn.Matter, Type = 1001, Name = "Acme v. Globex" }, (int)ActiveObjects.Active));
+                Assert.Equal("Engagement letter.pdf", document.Name);
+                Assert.Equal(2048, document.FileSize);
+            }
+        }
+
+        [Fact]
+        public void AGridsSavedStateAndFieldsAreReadBack()
+        {
+            using (var server = new StandIn())
+            {
+                var columns = new List<GridColumn> { new GridColumn { FieldId = "4:1079", Label = "Last" }, new GridColumn { FieldId = "4:1046", Label = "Title" } };
+                new CBGridDataAdapter(server.Client, columns).SaveGridState(new CBGridState("Grids\\Contacts") { SortByColumn = "4:1079", SortByDirection = "desc" });
+
+                CBGridSettings settings = new CBGridDataAdapter(server.Client, columns).GetGridSettings("Grids\\Contacts", 4);
+
+                Assert.Equal("desc", settings.GridState.SortByDirection);
+                Assert.Equal(new[] { "Last Name", "Title" }, settings.GridFieldInfo.Select(f => f.FieldInformation.Label));
+            }
+        }
+
+        [Fact]
+        public void FeeReceiptsShareThePaidFeesAmongTheTimekeepers()
+        {
+            using (var server = new StandIn())
+            {
+                server.SaveTime("Draft motion", 3m, 100m);
+                server.Client.SaveTimeExpense(Guid.Empty, new CBKeyValuePairCollection { { "32:2", "1" }, { "32:1211", "Research" }, { "32:3252", "2026-12-05" },
+                    { "32:3253", "6c1f2a52-0b1e-4d7a-9a41-3f1a8e6d0002" }, { "32:3201", "1" }, { "32:3202", "100" } }, StandIn.Matter, false, BillingRateTypes.None, Guid.Empty, null);
+                string error = string.Empty;
+                new BillingHelper(server.Client, null).SavePaymentCredit(new PaymentCredit { PaymentCreditType = "Check", Amount = 200m, DateReceived = new DateTime(2026, 12, 20),
+                    Distributions = new List<PaymentCreditDistribution> { new PaymentCreditDistribution { InvoiceId = StandIn.Invoice, Amount = 200m } } }, ref error);
+
+                var report = new FeeReceiptsReportModel(server.Client, new RevenueAndCommissionsReportFilter { paymentReceivedDateStart = new DateTime(2026, 12, 1), paymentReceivedDateEnd = new DateTime(2026, 12, 31) });
+                report.GetReport();
+                report.GetStaffSummary();
+
+                Assert.Equal(new[] { "None" }, Assert.Single(report.reportSections).originatorGroup.originatorsNames);
+                Assert.Equal(new[] { "Administrator 150", "Demo User 50" }, report.staffSummaryLines.Select(l => $"{l.timeKeeper} {l.amount:0}"));
+            }
+        }
+    }
+}
