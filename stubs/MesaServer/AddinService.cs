@@ -1,9 +1,10 @@
 // Stand-in for the product's server (stubs/MesaServer): the requests of the Outlook add-in's ribbons
 // and billing form, done on the shared ServerData and RecordService's records: the session check,
-// the address picker's contact look-up, the items linked to mail addresses (the users' contacts and
-// the records whose e-mail fields hold the address), filing links, removing filed mail, and the
-// billing codes the billing form lists. A filed e-mail is also a record of the e-mail object type,
-// so it can be related, opened and saved like any item.
+// the address picker's contact look-up, record suggestions for typed names, the items linked to
+// mail addresses (the users' contacts and the records whose e-mail fields hold the address), filing
+// and linking mail, removing filed mail, and over remoting the billable object types and the user's
+// saved settings (the exclude list). A filed e-mail is also a record of the e-mail object type, so it
+// can be related, opened and saved like any item.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -238,7 +239,7 @@ namespace MesaServer
             return false;
         }
 
-        /// <summary>The remoting requests of the add-in's billing form; false for any other.</summary>
+        /// <summary>The remoting requests of the add-in's billing form and properties; false for any other.</summary>
         public bool TryHandle(ServerSession session, Torlaro.CBRequest request, out Torlaro.CBResponse response)
         {
             response = new Torlaro.CBResponse();
@@ -252,6 +253,10 @@ namespace MesaServer
                         types.Add(new CBKeyValuePair(type.Id.ToString(), plural ? type.Name : type.SingularName));
                     response.InitRequestParams(1);
                     response.SetRequestParam(0, types);
+                    return true;
+                case Torlaro.RequestResponseParameters.RequestMethodId.Set_SaveUserSettings:
+                    // settings type, text: kept in the user's own registry, where Get_GetUserSettings reads it.
+                    _data.SetRegistryValue(session.User.Id.ToString(), "UserSettings", Convert.ToInt32(request.GetRequestParam(0)).ToString(), request.GetRequestParamString(1));
                     return true;
             }
             response = null;

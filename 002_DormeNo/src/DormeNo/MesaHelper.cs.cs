@@ -154,13 +154,15 @@ namespace DormeNo
         /// <summary>
         /// Closing a form that has not been shown yet does nothing, so if the work finishes before
         /// ShowDialog has displayed the dialog, the Shown handler closes it as soon as it appears.
-        /// Without that handler the modal dialog would never close.
+        /// Without that handler the modal dialog would never close. The dialog result ends the
+        /// modal loop too, which Close alone does not under Mono once another dialog has closed.
         /// </summary>
         private void OnLoginCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             if(_loggingProgress != null)
             {
                 _loggingProgress.Shown += (loggingSender, loggingEventArgs) => _loggingProgress.Close();
+                _loggingProgress.DialogResult = DialogResult.OK;
                 _loggingProgress.Close();
             }
         }

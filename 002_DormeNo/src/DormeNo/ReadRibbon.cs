@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Mesa;
 using MesaUtilities;
 using Microsoft.Office.Tools.Ribbon;
@@ -16,14 +17,14 @@ namespace DormeNo
     {
         private void BtnUpload_Click(object sender, RibbonControlEventArgs e)
         {
-            Run(helper => MailActions.Upload(helper, helper.GetOpenWindowEmail(Globals.ThisAddIn), AttachmentMethod.Manual, null, Guid.Empty));
+            Run(helper => MailActions.Upload(helper, OpenMail(helper), AttachmentMethod.Manual, null, Guid.Empty));
         }
 
         private void BtnAttach_Click(object sender, RibbonControlEventArgs e)
         {
             Run(helper =>
             {
-                IList<cbMailItem> mails = helper.GetOpenWindowEmail(Globals.ThisAddIn);
+                IList<cbMailItem> mails = OpenMail(helper);
                 NameGuidType record = MailActions.PickRecord(helper, mails);
                 if (record != null)
                     MailActions.Upload(helper, mails, AttachmentMethod.ManualPlusLinked, record, Guid.Empty);
@@ -32,12 +33,22 @@ namespace DormeNo
 
         private void BtnRelate_Click(object sender, RibbonControlEventArgs e)
         {
-            Run(helper => MailActions.Upload(helper, helper.GetOpenWindowEmail(Globals.ThisAddIn), AttachmentMethod.ManualForceRelationship, null, Guid.Empty));
+            Run(helper => MailActions.Upload(helper, OpenMail(helper), AttachmentMethod.ManualForceRelationship, null, Guid.Empty));
         }
 
         private void BtnBilling_Click(object sender, RibbonControlEventArgs e)
         {
-            Run(helper => MailActions.OpenBilling(Globals.ThisAddIn, helper.GetOpenWindowEmail(Globals.ThisAddIn), false));
+            Run(helper => MailActions.OpenBilling(Globals.ThisAddIn, OpenMail(helper), false));
+        }
+
+        /// <summary>
+        /// The mail of the open window, received or sent as the explorer tells them apart (a mail
+        /// with no receiver was sent from here).
+        /// </summary>
+        private static IList<cbMailItem> OpenMail(MesaHelper helper)
+        {
+            return helper.GetOpenWindowEmail(Globals.ThisAddIn).Select(m => new cbMailItem(m.MailItem,
+                string.IsNullOrEmpty(m.MailItem.ReceivedByName) ? EMailDirection.Outgoing : EMailDirection.Incoming)).ToList();
         }
 
         private static void Run(Action<MesaHelper> action)

@@ -84,7 +84,8 @@ namespace Mesa
             }
             if (string.IsNullOrEmpty(err) && dsObjects != null && dsObjects.Tables.Count > 0)
             {
-                lookupRequest.LookupDataRet.CopyFrom(dsObjects.Tables[0]);
+                // A copy: the lookup data adopts the table, which may belong to no other DataSet.
+                lookupRequest.LookupDataRet.CopyFrom(dsObjects.Tables[0].Copy());
             }
             return err;
         }
