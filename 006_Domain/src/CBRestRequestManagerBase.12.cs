@@ -91,9 +91,9 @@ namespace Domain
 
             HandleResponse(response);
 
-            // The nullable cast lets a null slot fall through to FieldType.Unknown instead of
-            // throwing on an unboxing cast.
-            var answer = (FieldType?)response[0];
+            // A null slot falls through to FieldType.Unknown; the number comes back as a plain
+            // integer, which does not unbox to the enum.
+            var answer = response[0] == null ? (FieldType?)null : (FieldType)MesaUtilsBase.ParseInteger(response[0], (int)FieldType.Unknown);
 
             if (answer.HasValue)
             {

@@ -9,29 +9,83 @@ using MesaUtilities;
 namespace SolvoTro
 {
     /// <summary>
-    /// The record form the main window opens for an item: the fields of its object type's form
-    /// (QuickViewGetFields) in a CBTableLayout, loaded with the item and saved through its
-    /// presenter.
+    /// The record form the main window opens for an item: the view of its object type (the
+    /// e-mail preview, attachment, note or chart panel; for other types the fields of the type's
+    /// form, QuickViewGetFields, in a CBTableLayout) with the presenter PresenterBase picks for
+    /// the type, and a toolbar to save, add a note, relate or unrelate items, set the item
+    /// inactive and show its change history.
     /// </summary>
     public class RecordForm : Form, ISolvoTroForm
     {
-        private readonly CBTableLayout tableLayout = new CBTableLayout();
+        private readonly MesaApiUi _mesaApiUi;
+        private readonly IMainForm _mainForm;
+        private readonly WinViewBase _view;
         private readonly NameGuidType _item;
+        private readonly ToolStripButton btnInactive = new ToolStripButton("Inactive") { CheckOnClick = true };
 
         public RecordForm(MesaApiUi mesaApiUi, IMainForm mainForm, NameGuidType item)
         {
+            _mesaApiUi = mesaApiUi;
+            _mainForm = mainForm;
             _item = item;
             Text = item.Name;
-            ClientSize = new Size(520, 400);
+            ClientSize = new Size(700, 420);
+
             ToolStrip toolStrip = new ToolStrip();
-            toolStrip.Items.Add("Save", null, delegate { tableLayout.Save(); });
+            toolStrip.Items.Add("Save", null, delegate { Save(); });
+            toolStrip.Items.Add("Add Note...", null, OnAddNote);
+            ToolStripDropDownButton mnuRelate = new ToolStripDropDownButton("Relate");
+            foreach (SchemaObject type in OutlookRequestManager.Instance.GetObjectTypeList(true))
+            {
+                int relatedType = type.Id;
+                mnuRelate.DropDownItems.Add(type.Name + "...", null, delegate { OnRelate(relatedType); });
+            }
+            toolStrip.Items.Add(mnuRelate);
+            toolStrip.Items.Add(btnInactive);
+            btnInactive.Click += OnInactive;
+            toolStrip.Items.Add("Changes...", null, OnChanges);
             toolStrip.Items.Add("Close", null, delegate { Close(); });
-            tableLayout.Dock = DockStyle.Fill;
-            tableLayout.DesignedForObjectType = item.Type;
-            tableLayout.MainForm = mainForm;
-            Controls.Add(tableLayout);
+
+            _view = CreateView(mesaApiUi, item);
+            _view.Dock = DockStyle.Fill;
+            _view.AutoScroll = true;
+            _view.DesignedForObjectType = item.Type;
+            _view.MainForm = mainForm;
+            _view.MesaPluginWork += OnPluginWork;
+            Controls.Add(_view);
             Controls.Add(toolStrip);
 
+            _view.Initialize(mesaApiUi);
+            btnInactive.Checked = item.Inactive;
+        }
+
+        /// <summary>The item loads once the form is up.</summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            _view.SetCurrentItem(_item.GuidId);
+        }
+
+        public NameGuidType ShowingNameType
+        {
+            get { return _item; }
+        }
+
+        /// <summary>The view the code offers for the object type.</summary>
+        private static WinViewBase CreateView(MesaApiUi mesaApiUi, NameGuidType item)
+        {
+            switch (item.Type)
+            {
+                case EmailFields.ObjectType:
+                    return new Plugin_EmailPreview();
+                case AttachmentFields.ObjectType:
+                    return new Plugin_Attachment();
+                case (int)MesaUtilities.ObjectType.Note:
+                    return new Plugin_Notes();
+                case (int)ObjectTypes.Chart:
+                    return new Plugin_Chart();
+            }
+            CBTableLayout tableLayout = new CBTableLayout();
             int tabIndex = 0;
             DataSet fields = mesaApiUi.QuickViewGetFields(item.Type, QuickFormType.QuickView);
             if (fields != null && fields.Tables.Count > 0)
@@ -43,20 +97,93 @@ namespace SolvoTro
                 }
             }
             if (tabIndex == 0)
-                tableLayout.AddRow("Name", 120, MesaSchema.Instance.BuildFieldId(item.Type, (int)ObjectField.Name), tabIndex++);
-            tableLayout.Initialize(mesaApiUi);
-            tableLayout.SetCurrentItem(item.GuidId);
-        }
-
-        public NameGuidType ShowingNameType
-        {
-            get { return _item; }
+            {
+                // No form set up for the type: every field of the type.
+                foreach (DataRow row in OutlookRequestManager.Instance.GetFieldInformation(item.Type, true).Rows)
+                    tableLayout.AddRow(MesaUtilsBase.ParseString(row["name"]), 120,
+                        MesaSchema.Instance.BuildFieldId(item.Type, MesaUtilsBase.ParseInteger(row["itemtype"], -1)), tabIndex++);
+            }
+            return tableLayout;
         }
 
         private static string FieldLabelText(string fieldId)
         {
             SchemaItem schemaItem = OutlookRequestManager.Instance.ItemGetFromFieldId(fieldId);
             return schemaItem != null ? schemaItem.Label : fieldId;
+        }
+
+        /// <summary>Saves the view's values; the title follows a new name.</summary>
+        public bool Save()
+        {
+            bool saved = _view.Controller.Save();
+            Text = _view.Controller.Name;
+            return saved;
+        }
+
+        private void OnAddNote(object sender, EventArgs e)
+        {
+            using (HistoryNoteForm form = new HistoryNoteForm("Add Note"))
+            {
+                if (form.ShowDialog(this) != DialogResult.OK || form.Results.Trim().Length == 0)
+                    return;
+                try
+                {
+                    TorlaroNote.CreateNew(_mesaApiUi, _item.Type, _item.GuidId, form.Results);
+                }
+                catch (Exception ex)
+                {
+                    MesaUtils.ShowErrMsg(ex.Message);
+                }
+            }
+        }
+
+        private void OnRelate(int relatedType)
+        {
+            int added, removed, total;
+            _view.ChangeLinkedObjects(relatedType, out added, out removed, out total);
+        }
+
+        private void OnInactive(object sender, EventArgs e)
+        {
+            string error = _mesaApiUi.MesaObjectSetInactive(_item.GuidId, btnInactive.Checked);
+            if (error.Length > 0)
+            {
+                MesaUtils.ShowFormatedErrMsg("Unable to change the status on the item.", error);
+                btnInactive.Checked = !btnInactive.Checked;
+                return;
+            }
+            _view.Controller.Inactive = btnInactive.Checked;
+        }
+
+        private void OnChanges(object sender, EventArgs e)
+        {
+            ChangeTrackingForm form = new ChangeTrackingForm();
+            form.Text = string.Format("Changes to {0}", Text);
+            form.Initialize(_mesaApiUi, _item.GuidId);
+            _mainForm.NonModalFormOpened(form);
+            form.Show(this);
+        }
+
+        /// <summary>Mono paints the values loaded into the editors only when asked to.</summary>
+        private static void PaintLoaded(Control parent)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                PaintLoaded(control);
+                control.Invalidate();
+                control.Update();
+            }
+        }
+
+        /// <summary>Items the view asks to open (lookups, e-mail links) open in their own forms.</summary>
+        private void OnPluginWork(object sender, MesaWorkEventArgs e)
+        {
+            if (e.WorkType == MesaWorkType.LoadingFormDataDone)
+                PaintLoaded(_view);
+            else if (e.WorkType == MesaWorkType.OpenMesaObject && e.Data is NameGuidType)
+                _mainForm.OpenItem((NameGuidType)e.Data);
+            else if (e.WorkType == MesaWorkType.OpenGuidId && e.Data is Guid)
+                _view.OpenObject((Guid)e.Data);
         }
     }
 }

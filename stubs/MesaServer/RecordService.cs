@@ -564,7 +564,11 @@ namespace MesaServer
                 case "Get_FieldTypeGet":
                     // object type, item type: the field's kind from its control and CTS type, as the client maps it.
                     result = (int)MesaUtilsBase.FieldTypeGet(itemType, field == null ? ItemCtrlType.Property : (ItemCtrlType)field.CtrlType,
-                        field == null ? null : MesaUtilsBase.GetType(field.CtsDataType), 0);
+                        field == null ? null : Type.GetType(field.CtsDataType), 0);
+                    break;
+                case "Get_GetDefaultDateFormat":
+                    // The schema sets no date formats: none, and the control keeps its own.
+                    result = null;
                     break;
                 case "Get_ItemLabelGet":
                     result = field == null ? string.Empty : field.Name;
