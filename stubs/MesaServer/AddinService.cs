@@ -1,9 +1,10 @@
 // Stand-in for the product's server (stubs/MesaServer): the requests of the Outlook add-in's ribbons
 // and billing form, done on the shared ServerData and RecordService's records: the session check,
-// the address picker's contact look-up, the items linked to mail addresses (the users' contacts and
-// the records whose e-mail fields hold the address), filing links, removing filed mail, and the
-// billing codes the billing form lists. A filed e-mail is also a record of the e-mail object type,
-// so it can be related, opened and saved like any item.
+// the address picker's contact look-up, record suggestions for typed names, the items linked to
+// mail addresses (the users' contacts and the records whose e-mail fields hold the address), filing
+// and linking mail, removing filed mail, and over remoting the billable object types and the user's
+// saved settings (the exclude list). A filed e-mail is also a record of the e-mail object type, so it
+// can be related, opened and saved like any item.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -116,7 +117,8 @@ namespace MesaServer
 
         /// <summary>
         /// The items of a type whose name contains the search text (the users' contacts too, for
-        /// contacts), sorted by name, one page: objectid, name, objecttype and e-mail address.
+        /// contacts), sorted by name, one page in the slim object list layout (objectid, type,
+        /// name, subtype, inactive) with the e-mail address.
         /// </summary>
         public DataSet Lookup(int objectType, int startRow, int pageSize, string search, bool ascending, out int rowCount)
         {
@@ -134,13 +136,15 @@ namespace MesaServer
             DataTable addresses = EmailAddresses(items.Select(i => i.Key).ToList()).Tables[0];
             DataTable table = new DataTable("lookup");
             table.Columns.Add("objectid", typeof(Guid));
+            table.Columns.Add("type", typeof(int));
             table.Columns.Add("name", typeof(string));
-            table.Columns.Add("objecttype", typeof(int));
+            table.Columns.Add("subtype", typeof(int));
+            table.Columns.Add("inactive", typeof(bool));
             table.Columns.Add("email", typeof(string));
             foreach (KeyValuePair<Guid, string> item in items.Skip(Math.Max(0, startRow)).Take(pageSize > 0 ? pageSize : int.MaxValue))
             {
                 DataRow address = addresses.Rows.Cast<DataRow>().FirstOrDefault(a => (Guid)a["relatedid"] == item.Key);
-                table.Rows.Add(item.Key, item.Value, objectType, address == null ? string.Empty : address["emailaddress"]);
+                table.Rows.Add(item.Key, objectType, item.Value, 0, false, address == null ? string.Empty : address["emailaddress"]);
             }
             DataSet ds = new DataSet("Lookup");
             ds.Tables.Add(table);
@@ -164,52 +168,6 @@ namespace MesaServer
             _records.Remove(id);
             _data.RemoveEmail(id);
             return string.Format("{0} was deleted.", record.Name);
-        }
-
-        /// <summary>
-        /// The items of a type (those related to parentId when given) whose name contains the
-        /// search text, as a new result set sorted by name.
-        /// </summary>
-        public Guid FilterItems(int objectType, Guid parentId, string search, out int count)
-        {
-            ServerRecord parent = parentId == Guid.Empty ? null : FindRecord(parentId);
-            List<Guid> ids = _records.Records(objectType)
-                .Where(r => (parent == null || parent.Related.Contains(r.Id)) && (string.IsNullOrEmpty(search) || r.Name.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0))
-                .OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id).ToList();
-            Guid resultsId = Guid.NewGuid();
-            _records.SetResultSet(resultsId, ids);
-            count = ids.Count;
-            return resultsId;
-        }
-
-        /// <summary>
-        /// The asked items (by id, or one page of a result set, StartIndex counting from 1) with
-        /// the asked fields' values.
-        /// </summary>
-        public ObjectListResult ObjectList(ObjectListRequest request)
-        {
-            List<Guid> ids = request.ObjectIds;
-            if (ids == null || ids.Count == 0)
-            {
-                Guid resultsId = request.ResultsId;
-                int count;
-                ids = _records.GetRecordset(ref resultsId, Guid.Empty, request.ObjectType, string.Empty, Math.Max(0, request.StartIndex - 1), request.PageSize,
-                    Guid.Empty, ActiveObjects.Both, out count).Tables[0].Rows.Cast<DataRow>().Select(r => (Guid)r["objectid"]).ToList();
-            }
-            ObjectListResult result = new ObjectListResult { Objects = new List<BasicObject>() };
-            foreach (ServerRecord record in ids.Select(FindRecord).Where(r => r != null))
-            {
-                BasicObject item = new BasicObject { ObjectId = record.Id, ObjectType = record.ObjectType, Name = record.Name, Inactive = record.Inactive };
-                foreach (string fieldId in request.GetAllDistinctFieldIds())
-                {
-                    int itemType = MesaUtilsBase.ParseInteger(fieldId.Substring(fieldId.LastIndexOf(':') + 1), -1);
-                    string value;
-                    if (record.Values.TryGetValue(itemType, out value))
-                        item.Fields.Add(new BasicField { ItemType = itemType, FieldId = fieldId, DataValue = value, DisplayValue = value });
-                }
-                result.Objects.Add(item);
-            }
-            return result;
         }
 
         /// <summary>
@@ -268,16 +226,6 @@ namespace MesaServer
                     // addresses, linked types, include inactive, e-mail ids.
                     response.Add((object)LinkedItems(Strings(request[0]), Items(request[1]).Select(t => t.ParseInteger(-1)).ToList(), request[2].ParseBoolean(false)).ToArray());
                     return true;
-                case "Crm2_FilterItemList":
-                    // object type, view, parent id, grid, (true), active status, from linked, subtype, query, search, limit.
-                    int found;
-                    response.Add(FilterItems(request[0].ParseInteger(-1), request[2].ParseGuid(), request[9].ParseString(), out found));
-                    response.Add(found);
-                    response.Add(false);
-                    return true;
-                case "Crm_ObjectListRequest":
-                    response.Add(ObjectList((ObjectListRequest)request[0]));
-                    return true;
                 case "Crm2_AutoComplete":
                     // object type, text, subtype, page size.
                     response.Add((object)Suggestions(request[0].ParseInteger(-1), request[1].ParseString(), request[2].ParseInteger(-1), request[3].ParseInteger(0)).ToArray());
@@ -285,6 +233,30 @@ namespace MesaServer
                 case "Set_MesaObjectDelete":
                     // id, confirmed.
                     response.Add(Delete(request[0].ParseGuid()));
+                    return true;
+            }
+            response = null;
+            return false;
+        }
+
+        /// <summary>The remoting requests of the add-in's billing form and properties; false for any other.</summary>
+        public bool TryHandle(ServerSession session, Torlaro.CBRequest request, out Torlaro.CBResponse response)
+        {
+            response = new Torlaro.CBResponse();
+            switch (request.RequestMethodId)
+            {
+                case Torlaro.RequestResponseParameters.RequestMethodId.Get_GetBillableObject:
+                    // plural: the billable object types as type number and (plural or singular) name.
+                    bool plural = request.GetRequestParamBool(0, false);
+                    CBKeyValuePairCollection types = new CBKeyValuePairCollection();
+                    foreach (SchemaObject type in _data.ObjectTypes.Where(t => _data.BillableTypes.Contains(t.Id)))
+                        types.Add(new CBKeyValuePair(type.Id.ToString(), plural ? type.Name : type.SingularName));
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, types);
+                    return true;
+                case Torlaro.RequestResponseParameters.RequestMethodId.Set_SaveUserSettings:
+                    // settings type, text: kept in the user's own registry, where Get_GetUserSettings reads it.
+                    _data.SetRegistryValue(session.User.Id.ToString(), "UserSettings", Convert.ToInt32(request.GetRequestParam(0)).ToString(), request.GetRequestParamString(1));
                     return true;
             }
             response = null;

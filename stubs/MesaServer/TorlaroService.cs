@@ -84,6 +84,8 @@ namespace MesaServer
                 return recordResponse;
             if (MobileService.For(_data).TryHandle(session, request, out recordResponse))
                 return recordResponse;
+            if (AddinService.For(_data).TryHandle(session, request, out recordResponse))
+                return recordResponse;
 
             switch (request.RequestMethodId)
             {
