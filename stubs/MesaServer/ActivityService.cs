@@ -67,10 +67,6 @@ namespace MesaServer
                     string color;
                     response.Add(colorUser != null && colorUser.Settings.TryGetValue("PersonalColor", out color) ? color.ParseInteger(0) : 0);
                     return true;
-                case "Get_GetSubTypesForObjectType":
-                    // object type, parent subtype, all children: the stand-in's schema defines no subtypes.
-                    response.Add(new object[0]);
-                    return true;
                 case "Get_MesaObjectGetRelatedObjectByRelationships":
                     // object ids, relationship types (comma separated): one table of objects a type.
                     response.Add(MesaUtilsBase.DataSetToXmlWithSchema(GetRelated(request[0].ParseString(), request[1].ParseString())));

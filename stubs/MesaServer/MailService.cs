@@ -281,10 +281,6 @@ namespace MesaServer
                     // template id, MesaFile, append
                     SetTemplateData(request[0].ParseInteger(-1), ((MesaFile)request[1]).FileContents_Bytes, request[2].ParseBoolean(false));
                     return true;
-                case "Get_ItemTypeByCtrlName":
-                    // control name, object type (the e-mail preview's fields): the schema here names no controls, so none.
-                    response.Add(-1);
-                    return true;
                 case "Get_RunStoredQueryById":
                     int count;
                     response.Add(RunStoredQuery(request[0].ParseInteger(-1), out count).ToString());

@@ -525,22 +525,6 @@ namespace MesaServer
                         request[4].ParseInteger(0), request[5].ParseInteger(0), request[6].ParseGuid(), (ActiveObjects)request[13].ParseInteger(2), out rowCount);
                     response = JsonReply(recordsetId, MesaUtilsBase.DataSetToXmlWithSchema(page), rowCount);
                     return true;
-                case "Get_LookupGetObjectsOutlook":
-                    // lookup id, type, start row, page size, name start, ascending, last row: a page of the
-                    // type's active items whose name starts with the text (id, type, name), the count and the lookup id.
-                    Guid lookupId = request[0].ParseGuid();
-                    string search = request[4].ParseString() ?? string.Empty;
-                    List<Guid> matches;
-                    lock (_sync)
-                        if (lookupId == Guid.Empty || !_resultSets.TryGetValue(lookupId, out matches))
-                            lookupId = NewResultSet(_records.Values.Where(r => r.ObjectType == itemType && !r.Inactive
-                                && r.Name.StartsWith(search, StringComparison.CurrentCultureIgnoreCase))
-                                .OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id));
-                    int found;
-                    DataSet lookupPage = GetRecordset(ref lookupId, Guid.Empty, itemType, string.Empty, request[2].ParseInteger(0),
-                        request[3].ParseInteger(0), Guid.Empty, ActiveObjects.Both, out found);
-                    response = JsonReply(MesaUtilsBase.DataSetToXmlWithSchema(lookupPage), found, lookupId);
-                    return true;
                 case "Set_FindClearResults":
                     if (!WorkbenchService.For(_data).IsDuplicatesResult(request[0].ParseGuid()))
                         ClearResultSet(request[0].ParseGuid());
