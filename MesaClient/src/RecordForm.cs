@@ -44,6 +44,7 @@ namespace SolvoTro
             toolStrip.Items.Add(btnInactive);
             btnInactive.Click += OnInactive;
             toolStrip.Items.Add("Changes...", null, OnChanges);
+            toolStrip.Items.Add("Copy To...", null, delegate { ((MainForm)mainForm).CopyTo(item); });
             toolStrip.Items.Add("Close", null, delegate { Close(); });
 
             _view = CreateView(mesaApiUi, item);
