@@ -78,6 +78,8 @@ namespace SolvoTro
                 tableLayout.AddRow("Name", 120, MesaSchema.Instance.BuildFieldId(_objectType, (int)ObjectField.Name), tabIndex++);
             tableLayout.RecalcLayout();
             tableLayout.Initialize(mesaApiUi);
+            // New and NewAndLink write the new item into the model's blank object.
+            tableLayout.Controller.NewPlaceholder(_objectType);
             if (_relatedTo != null && _relatedTo.GuidId != Guid.Empty)
                 tableLayout.NewAndLink(_relatedTo.GuidId, _relatedTo.Type);
             else
