@@ -82,7 +82,7 @@ namespace MesaApi.Tests
         public void A12_SentMessageIsFoundInEmailsList()
         {
             EMailMessage message = new EMailMessage(_api) { Subject = "Agenda", Body = "<html><body>See you at ten</body></html>" };
-            message.Recipients.Add(new EmailRecipient("ada.baker@acme.example", "Ada Baker", RecipientType.To));
+            message.Recipients.Add(new EmailRecipient("ada@acme.example", "Ada Baker", RecipientType.To));
             Assert.Equal(string.Empty, message.Send());
 
             VirtualRecordset list = new VirtualRecordset(_api, 16, new List<ReportField>(), -1, null, Guid.Empty, Guid.Empty, Guid.Empty,
@@ -94,7 +94,7 @@ namespace MesaApi.Tests
 
             Email sent = _api.EmailDownload(MesaUtilsBase.ParseGuid(row["objectid"]));
             Assert.Equal("See you at ten", System.Text.RegularExpressions.Regex.Replace(sent.BodyHtml, "<[^>]*>", string.Empty));
-            Assert.Equal("ada.baker@acme.example", sent.Recipients.Single().Address);
+            Assert.Equal("ada@acme.example", sent.Recipients.Single().Address);
             Assert.Equal("admin@localhost", sent.Sender.Address);
         }
 
