@@ -171,6 +171,22 @@ namespace MesaServer
         }
 
         /// <summary>
+        /// The items of a type (those related to parentId when given) whose name contains the
+        /// search text, as a new result set sorted by name.
+        /// </summary>
+        public Guid FilterItems(int objectType, Guid parentId, string search, out int count)
+        {
+            ServerRecord parent = parentId == Guid.Empty ? null : FindRecord(parentId);
+            List<Guid> ids = _records.Records(objectType)
+                .Where(r => (parent == null || parent.Related.Contains(r.Id)) && (string.IsNullOrEmpty(search) || r.Name.IndexOf(search, StringComparison.CurrentCultureIgnoreCase) >= 0))
+                .OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id).ToList();
+            Guid resultsId = Guid.NewGuid();
+            _records.SetResultSet(resultsId, ids);
+            count = ids.Count;
+            return resultsId;
+        }
+
+        /// <summary>
         /// The items of a type (of the subtype, unless -1) whose name matches the text, "*" standing
         /// for any text, sorted by name; pageSize 0 gives all.
         /// </summary>
@@ -225,6 +241,13 @@ namespace MesaServer
                 case "Get_EmailAddress_GetAllLinkedItems":
                     // addresses, linked types, include inactive, e-mail ids.
                     response.Add((object)LinkedItems(Strings(request[0]), Items(request[1]).Select(t => t.ParseInteger(-1)).ToList(), request[2].ParseBoolean(false)).ToArray());
+                    return true;
+                case "Crm2_FilterItemList":
+                    // object type, view, parent id, grid, (true), active status, from linked, subtype, query, search, limit.
+                    int found;
+                    response.Add(FilterItems(request[0].ParseInteger(-1), request[2].ParseGuid(), request[9].ParseString(), out found));
+                    response.Add(found);
+                    response.Add(false);
                     return true;
                 case "Crm2_AutoComplete":
                     // object type, text, subtype, page size.

@@ -14,29 +14,13 @@ namespace MesaApi.Tests
     /// (A13), the data of the home page's chart (A14), and a type's mobile form saved and read back
     /// (A15).
     /// </summary>
-    public class ActivityChartMobileTests : IDisposable
+    public class ActivityChartMobileTests : StandInTest
     {
-        private readonly Process _server;
         private readonly MesaApiUi _api = new MesaApiUi();
 
         public ActivityChartMobileTests()
         {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", LoginTests.AddServer(port)));
-        }
-
-        public void Dispose()
-        {
-            _server.Kill();
-            _server.WaitForExit();
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
         }
 
         [Fact]

@@ -19,34 +19,12 @@ namespace MesaApi.Tests
     /// them, and the audit log's retention setting and purge the way AuditLogSettingsPresenter
     /// sends them.
     /// </summary>
-    public class AdminToolsTests : IDisposable
+    public class AdminToolsTests : StandInTest
     {
         private const int ContactType = 4;
         private const int JobTitleItem = 1046;
         private static readonly Guid Ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
         private static readonly Guid Carl = new Guid("3c0a1b2d-0000-4000-8000-000000000402");
-        private readonly Process _server;
-        private readonly string _serverName;
-
-        public AdminToolsTests()
-        {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            _serverName = LoginTests.AddServer(port);
-        }
-
-        public void Dispose()
-        {
-            _server.Kill();
-            _server.WaitForExit();
-        }
 
         private static List<Field> DataView(MesaApiUi api, out bool isDefault)
         {

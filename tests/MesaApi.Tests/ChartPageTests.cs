@@ -12,30 +12,8 @@ namespace MesaApi.Tests
     /// A chart page made, named and filled the way the chart pages model is used (IChartPagesModel
     /// over MesaApi), then read back as the main window lists the pages and opens one.
     /// </summary>
-    public class ChartPageTests : IDisposable
+    public class ChartPageTests : StandInTest
     {
-        private readonly Process _server;
-        private readonly string _serverName;
-
-        public ChartPageTests()
-        {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            _serverName = LoginTests.AddServer(port);
-        }
-
-        public void Dispose()
-        {
-            _server.Kill();
-            _server.WaitForExit();
-        }
 
         [Fact]
         public void ChartPageIsSavedListedAndDeleted()

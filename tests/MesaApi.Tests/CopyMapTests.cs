@@ -18,32 +18,10 @@ namespace MesaApi.Tests
     /// (CopyMapPresenter), then Copy To of a contact (CopyToProcess) and the new matter saved with
     /// the values it was given.
     /// </summary>
-    public class CopyMapTests : IDisposable
+    public class CopyMapTests : StandInTest
     {
         private const int ContactType = 4, MatterType = 1001;
         private static readonly Guid AdaBaker = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
-        private readonly Process _server;
-        private readonly string _serverName;
-
-        public CopyMapTests()
-        {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            _serverName = LoginTests.AddServer(port);
-        }
-
-        public void Dispose()
-        {
-            _server.Kill();
-            _server.WaitForExit();
-        }
 
         private class MapView : ICopyMapView
         {

@@ -14,32 +14,15 @@ namespace MesaApi.Tests
     /// Import of a CSV file of contacts the way the import form runs it: upload, columns, mapping
     /// through an ImportSettingsFile, validate, prepare and commit through MesaApi.
     /// </summary>
-    public class ImportTests : IDisposable
+    public class ImportTests : StandInTest
     {
         private const int ContactType = 4;
-        private readonly Process _server;
-        private readonly string _serverName;
         private readonly string _csv = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
 
-        public ImportTests()
+        public override void Dispose()
         {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            _serverName = LoginTests.AddServer(port);
-        }
-
-        public void Dispose()
-        {
-            _server.Kill();
-            _server.WaitForExit();
             File.Delete(_csv);
+            base.Dispose();
         }
 
         /// <summary>Uploads the file, maps its columns to the contact fields of the same label, and gives the mapping.</summary>

@@ -13,31 +13,8 @@ namespace MesaApi.Tests
     /// Logs in the way the programs do (AddinWorker.Login): the REST session first, then
     /// MesaApiUi.Login, against the server stand-in started on a free loopback port.
     /// </summary>
-    public class LoginTests : IDisposable
+    public class LoginTests : StandInTest
     {
-        private readonly Process _server;
-        private readonly string _serverName;
-
-        public LoginTests()
-        {
-            int port = FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            _serverName = AddServer(port);
-        }
-
-        public void Dispose()
-        {
-            _server.Kill();
-            _server.WaitForExit();
-        }
-
         [Fact]
         public void UserLogsInAndOut()
         {

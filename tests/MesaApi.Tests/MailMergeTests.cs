@@ -19,32 +19,19 @@ namespace MesaApi.Tests
     /// presenters with the contacts of a stored query into one HTML document. A12: a message sent
     /// from the e-mail form's message, then found in the E-mails list and read back as the preview does.
     /// </summary>
-    public class MailMergeTests : IDisposable
+    public class MailMergeTests : StandInTest
     {
-        private readonly Process _server;
-        private readonly string _serverName;
         private readonly MesaApiUi _api = new MesaApiUi();
 
         public MailMergeTests()
         {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            _serverName = LoginTests.AddServer(port);
             Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _api.Logout();
-            _server.Kill();
-            _server.WaitForExit();
+            base.Dispose();
         }
 
         [Fact]

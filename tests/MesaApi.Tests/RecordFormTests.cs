@@ -19,35 +19,24 @@ namespace MesaApi.Tests
     /// record form (A3), a record edited, saved, reopened and a field cleared (A4), the quick view
     /// and hierarchy of a looked-up item (A5).
     /// </summary>
-    public class RecordFormTests : IDisposable
+    public class RecordFormTests : StandInTest
     {
         private const int ContactType = 4;
-        private readonly Process _server;
         private readonly MesaApiUi _api = new MesaApiUi();
         private readonly MainForm _main;
 
         public RecordFormTests()
         {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", LoginTests.AddServer(port)));
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
             _main = new MainForm(_api);
             _main.Show();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _main.Dispose();
             _api.Logout();
-            _server.Kill();
-            _server.WaitForExit();
+            base.Dispose();
         }
 
         [Fact]

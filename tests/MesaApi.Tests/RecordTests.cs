@@ -19,31 +19,9 @@ namespace MesaApi.Tests
     /// placeholder, insert, save of the form's values), then found in the list of its type the way
     /// TabularVirtualTree pages it (VirtualRecordset) and opened again.
     /// </summary>
-    public class RecordTests : IDisposable
+    public class RecordTests : StandInTest
     {
         private const int ContactType = 4;
-        private readonly Process _server;
-        private readonly string _serverName;
-
-        public RecordTests()
-        {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            _serverName = LoginTests.AddServer(port);
-        }
-
-        public void Dispose()
-        {
-            _server.Kill();
-            _server.WaitForExit();
-        }
 
         [Fact]
         public void NewContactIsSavedListedAndReadBack()

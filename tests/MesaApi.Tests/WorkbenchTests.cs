@@ -11,35 +11,13 @@ namespace MesaApi.Tests
     /// Global replace the way GlobalReplace sends it (MesaApiUi.SetFieldValues with the selected
     /// items' ids comma-separated), then each item opened again.
     /// </summary>
-    public class WorkbenchTests : IDisposable
+    public class WorkbenchTests : StandInTest
     {
         private const int ContactType = 4;
         private const int JobTitleItem = 1046;
         private static readonly Guid Ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
         private static readonly Guid Carl = new Guid("3c0a1b2d-0000-4000-8000-000000000402");
         private static readonly Guid Eve = new Guid("3c0a1b2d-0000-4000-8000-000000000403");
-        private readonly Process _server;
-        private readonly string _serverName;
-
-        public WorkbenchTests()
-        {
-            int port = LoginTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port))
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            _server.StandardOutput.ReadLine();
-            _serverName = LoginTests.AddServer(port);
-        }
-
-        public void Dispose()
-        {
-            _server.Kill();
-            _server.WaitForExit();
-        }
 
         private static string JobTitle(MesaApiUi api, Guid id)
         {
