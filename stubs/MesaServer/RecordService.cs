@@ -114,6 +114,13 @@ namespace MesaServer
             return record;
         }
 
+        /// <summary>The activity list's own columns by item type, as the client's fixed activity view names them.</summary>
+        private static readonly Dictionary<int, string> ActivityColumns = new Dictionary<int, string>
+        {
+            { NameItem, "subject" }, { ActivityFields.StartDate, "startdate" }, { ActivityFields.EndDate, "enddate" },
+            { ActivityFields.CompletionDate, "completiondate" }, { (int)ObjectField.Priority, "priority" }
+        };
+
         private static string GetValue(ServerRecord record, int itemType)
         {
             if (itemType == NameItem) return record.Name;
@@ -422,6 +429,13 @@ namespace MesaServer
             DataSet ds = new DataSet("Recordset");
             DataTable table = AddTable(ds, "Recordset", "objectid", typeof(Guid), "objecttype", typeof(int), "name", typeof(string), "inactive", typeof(bool));
             List<KeyValuePair<string, int>> columns = new List<KeyValuePair<string, int>>();
+            // The activity list asks for no items: its rows carry the activity's own columns.
+            if (objectType == ActivityFields.ObjectType)
+                foreach (KeyValuePair<int, string> column in ActivityColumns)
+                {
+                    table.Columns.Add(column.Value, typeof(string));
+                    columns.Add(new KeyValuePair<string, int>(column.Value, column.Key));
+                }
             foreach (string item in (itemList ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] p = item.Split(',');

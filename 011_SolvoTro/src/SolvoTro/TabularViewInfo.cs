@@ -272,7 +272,7 @@ namespace SolvoTro
 		/// Fixed activity columns, added in this order. Each entry pairs a caption with an activity
 		/// column name. "Class" uses the Activity type itself as its item type.
 		/// </summary>
-		static void LoadActivityFields( List<GartaTec.ReportField> fields )
+		internal static void LoadActivityFields( List<GartaTec.ReportField> fields )
 		{
 			AddActivityField( ( int )Mesa.MesaApi.ObjectType.Activity_Subject, "Subject", "subject", fields );
 			AddActivityField( ( int )Mesa.MesaApi.ObjectType.Activity, "Class", "subtypecode", fields );

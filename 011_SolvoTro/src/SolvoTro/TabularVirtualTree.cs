@@ -296,9 +296,12 @@ namespace SolvoTro
 			foreach (FindObject.Field field in find.Fields)
 			{
 				_findFields.Add(field);
-				if (field.Chain == string.Empty)
+				if (field.Chain == string.Empty && _objectType != (int)Mesa.MesaApi.ObjectType.Activity)
 					_fields.Add(new ReportField(field));
 			}
+			// Activities have the fixed columns of their view (TabularViewInfo).
+			if (_objectType == (int)Mesa.MesaApi.ObjectType.Activity)
+				TabularViewInfo.LoadActivityFields(_fields);
 		}
 
 		/// <summary>
