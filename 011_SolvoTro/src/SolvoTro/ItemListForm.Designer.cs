@@ -168,6 +168,7 @@ namespace SolvoTro
 			this.tsbSave.Name = "tsbSave";
 			this.tsbSave.Size = new System.Drawing.Size(23, 22);
 			this.tsbSave.Text = "Save";
+			this.tsbSave.Click += new System.EventHandler(this.OnToolSave);
 			this.tsbSave.Visible = false;
 			// 
 			// tsbSaveAs

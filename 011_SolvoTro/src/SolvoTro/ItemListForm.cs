@@ -810,6 +810,11 @@ namespace SolvoTro
 			this.toolStrip.Enabled = (bEnable);
 		}
 
+		private void OnToolSave(object sender, EventArgs e)
+		{
+			_tabularView.Save();
+		}
+
 		private void FirePropertiesChanged()
 		{
 			if (this.PropertiesChanged != null)
