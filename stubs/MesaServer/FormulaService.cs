@@ -48,12 +48,12 @@ namespace MesaServer
                         _formulas.RemoveAll(f => f.ObjectType == formula.ObjectType && f.ItemType == formula.ItemType);
                         formula.ID = _nextId++;
                         _formulas.Add(formula);
-                        SetReply(response, formula.ID, Process(formula));
+                        ViewService.SetReply(response, formula.ID, Process(formula));
                         return true;
                     case RequestMethodId.Run_ProcessFormula:
                         // object type, item type, report progress: the handle of the run.
                         FormulaModel saved = _formulas.FirstOrDefault(f => f.ObjectType == request.GetRequestParamInt(0, -1) && f.ItemType == request.GetRequestParamInt(1, -1));
-                        SetReply(response, saved == null ? Guid.Empty : Process(saved));
+                        ViewService.SetReply(response, saved == null ? Guid.Empty : Process(saved));
                         return true;
                     case RequestMethodId.Get_GetLatestMessages:
                         // run handle: its messages since the last poll, and whether it has ended.
@@ -61,7 +61,7 @@ namespace MesaServer
                         Guid handle = request.GetRequestParamGuid(0);
                         bool known = _runs.TryGetValue(handle, out messages);
                         _runs.Remove(handle);
-                        SetReply(response, known ? messages : new List<StatusMessage>(), true);
+                        ViewService.SetReply(response, known ? messages : new List<StatusMessage>(), true);
                         return true;
                     default:
                         response = null;
@@ -85,13 +85,6 @@ namespace MesaServer
                 response.Add(_formulas.Where(f => f.ObjectType == objectType && (itemType < 0 || f.ItemType == itemType)).ToArray());
                 return true;
             }
-        }
-
-        private static void SetReply(CBResponse response, params object[] values)
-        {
-            response.InitRequestParams(values.Length);
-            for (int i = 0; i < values.Length; i++)
-                response.SetRequestParam(i, values[i]);
         }
 
         /// <summary>Computes the formula on each record of its type; the run's messages tell how many of how many.</summary>

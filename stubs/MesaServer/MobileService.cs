@@ -40,7 +40,7 @@ namespace MesaServer
                         // object type, key: the user's value, null when none is saved.
                         string value;
                         _settings.TryGetValue(SettingKey(session, request), out value);
-                        SetReply(response, value);
+                        ViewService.SetReply(response, value);
                         return true;
                     case RequestMethodId.Crm_SetMobileSettings:
                         // object type, key, value.
@@ -52,7 +52,7 @@ namespace MesaServer
                         CBFieldCollection fields;
                         if (request.GetRequestParamInt(RequestParams_Crm_MobileForm.Operation, -1) == (int)CRUD_Operation.Update)
                             _forms[form] = request.GetRequestParam<CBFieldCollection>(RequestParams_Crm_MobileForm.FieldCollection) ?? new CBFieldCollection();
-                        SetReply(response, _forms.TryGetValue(form, out fields) ? fields : new CBFieldCollection());
+                        ViewService.SetReply(response, _forms.TryGetValue(form, out fields) ? fields : new CBFieldCollection());
                         return true;
                 }
             }
@@ -63,13 +63,6 @@ namespace MesaServer
         private static string SettingKey(ServerSession session, CBRequest request)
         {
             return session.User.Id + "|" + request.GetRequestParamInt(0, -1) + "|" + request.GetRequestParamString(1);
-        }
-
-        private static void SetReply(CBResponse response, params object[] values)
-        {
-            response.InitRequestParams(values.Length);
-            for (int i = 0; i < values.Length; i++)
-                response.SetRequestParam(i, values[i]);
         }
     }
 }

@@ -178,7 +178,7 @@ namespace MesaServer
             }
         }
 
-        private static void SetReply(CBResponse response, params object[] values)
+        internal static void SetReply(CBResponse response, params object[] values)
         {
             response.InitRequestParams(values.Length);
             for (int i = 0; i < values.Length; i++)
