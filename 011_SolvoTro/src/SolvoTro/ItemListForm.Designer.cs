@@ -288,6 +288,7 @@ namespace SolvoTro
 			this.tsbProperties.Name = "tsbProperties";
 			this.tsbProperties.Size = new System.Drawing.Size(23, 22);
 			this.tsbProperties.Text = "Properties";
+			this.tsbProperties.Click += new System.EventHandler(this.OnToolProperties);
 			// 
 			// tsbExport
 			// 

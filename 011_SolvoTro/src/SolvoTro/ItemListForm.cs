@@ -538,6 +538,9 @@ namespace SolvoTro
 
 		private void SetFormTitle()
 		{
+			// The view's Text is its name once its properties were edited.
+			if (this._tabularView != null && !string.IsNullOrEmpty(this._tabularView.Text))
+				this.Text = this._tabularView.Text;
 		}
 
 		private void UpdateToolbarOptions()
@@ -813,6 +816,15 @@ namespace SolvoTro
 		private void OnToolSave(object sender, EventArgs e)
 		{
 			_tabularView.Save();
+		}
+
+		private void OnToolProperties(object sender, EventArgs e)
+		{
+			if (_tabularView.EditProperties() == DialogResult.OK)
+			{
+				this.SetFormTitle();
+				this.FirePropertiesChanged();
+			}
 		}
 
 		private void FirePropertiesChanged()

@@ -13,7 +13,8 @@ namespace SolvoTro
     /// <summary>
     /// Creates a custom list view: its name, description and object type. On OK the view is
     /// stored on the server and TabularViewInfo holds it (with its new id); the columns start
-    /// empty (ColumnDetail) and are chosen in the list itself.
+    /// empty (ColumnDetail) and are chosen in the list itself. Opened on an existing view it
+    /// edits that view's name, description and public flag and keeps its other settings.
     /// </summary>
     public class NewViewForm : Form
     {
@@ -65,6 +66,16 @@ namespace SolvoTro
                 cboObjectType.SelectedIndex = 0;
         }
 
+        public NewViewForm(MesaApiUi mesaApiUi, TabularViewInfo tabularViewInfo) : this(mesaApiUi, tabularViewInfo.ObjectType)
+        {
+            Text = "Properties";
+            _tabularViewInfo = tabularViewInfo;
+            txtName.Text = tabularViewInfo.Name;
+            txtDescription.Text = tabularViewInfo.Description;
+            chkPublic.Checked = tabularViewInfo.Public;
+            cboObjectType.Enabled = false;
+        }
+
         public int ObjectType
         {
             get { return cboObjectType.SelectedItem == null ? -1 : ((NameGuidType)cboObjectType.SelectedItem).Type; }
@@ -87,19 +98,20 @@ namespace SolvoTro
                 MesaUtils.ShowErrMsg("Enter a name and choose what the view shows.");
                 return;
             }
-            TabularViewInfo info = new TabularViewInfo(TabularViewType.CustomView, ObjectType);
-            info.Name = txtName.Text.Trim();
-            info.Description = txtDescription.Text;
-            info.Public = chkPublic.Checked;
-            int id = -1;
-            string error = _mesaApiUi.TabularViewUpdate(ref id, (int)TabularViewType.CustomView, ObjectType, info.Name, info.Description,
-                -1, false, info.Public, false, false, false, string.Empty, string.Empty, string.Empty, -1, string.Empty);
+            TabularViewInfo info = _tabularViewInfo ?? new TabularViewInfo { ViewType = (int)TabularViewType.CustomView };
+            int id = info.ID;
+            string error = _mesaApiUi.TabularViewUpdate(ref id, info.ViewType, ObjectType, txtName.Text.Trim(), txtDescription.Text, info.StoredQueryID,
+                info.ShowFromLinked, chkPublic.Checked, info.Protected, info.Default, info.IsReadOnly, info.SortBy, info.SortOrder, info.FilterOptions, -1, string.Empty);
             if (!string.IsNullOrEmpty(error))
             {
                 MesaUtils.ShowErrMsg(error);
                 return;
             }
             info.ID = id;
+            info.ObjectType = ObjectType;
+            info.Name = txtName.Text.Trim();
+            info.Description = txtDescription.Text;
+            info.Public = chkPublic.Checked;
             _tabularViewInfo = info;
             DialogResult = DialogResult.OK;
             Close();

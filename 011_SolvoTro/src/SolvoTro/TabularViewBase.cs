@@ -349,10 +349,17 @@ namespace SolvoTro
 				FireAction(MesaWorkType.ShowObjectProperties, ngt);
 		}
 
+		/// <summary>Edits the view's own name, description and public flag (NewViewForm) and
+		/// gives the view that name as its Text.</summary>
 		public DialogResult EditProperties()
 		{
-			ShowProperties();
-			return DialogResult.OK;
+			using (NewViewForm form = new NewViewForm(_mesaApiUi, _tabularViewInfo))
+			{
+				DialogResult result = form.ShowDialog(this);
+				if (result == DialogResult.OK && _owner != null)
+					_owner.Text = _tabularViewInfo.Name;
+				return result;
+			}
 		}
 
 		public void AddTask()
