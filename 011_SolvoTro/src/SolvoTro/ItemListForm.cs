@@ -393,6 +393,8 @@ namespace SolvoTro
 				this._tabularView.Dock = System.Windows.Forms.DockStyle.Fill;
 				this._tabularView.LoadStarted += new EventHandler(this.OnLoadStarted);
 				_tabularView.ExportCompleted += new EventHandler(this.OnExportCompleted);
+				// The strip, disabled when a load starts, is enabled again when it ends, as after an export.
+				_tabularView.LoadCompleted += new EventHandler(this.OnExportCompleted);
 				this._tabularView.WinRegistrySection = "ItemList";
 				this._tabularView.CopyColumnDetail(columnDetail);
 				this._tabularView.ViewType = this._viewType;
