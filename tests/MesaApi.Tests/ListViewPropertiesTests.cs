@@ -1,0 +1,69 @@
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Mesa;
+using MesaUtilities;
+using SolvoTro;
+using Xunit;
+
+namespace MesaApi.Tests
+{
+    /// <summary>
+    /// A3: the Properties button of a custom list view edits the view's name, description and
+    /// public flag on the server stand-in and keeps the view's other settings.
+    /// </summary>
+    public class ListViewPropertiesTests : StandInTest
+    {
+        [Fact]
+        public void CustomViewPropertiesAreSavedAndItsOtherSettingsKept()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            int id = -1;
+            api.TabularViewUpdate(ref id, (int)TabularViewType.CustomView, 4, "Mine", "old", -1, true, false, false, false, false, "lastname", "DESC", "open", -1, string.Empty);
+            api.TabularViewUpdateDetail(id, (int)Mesa.MesaApi.TabularViewSize.Large, "4,0,4,-1,1078,,0;");
+            using (MainForm main = new MainForm(api))
+            {
+                main.Show();
+                ItemListForm list = new ItemListForm(api, 4, Mesa.MesaApi.TabularViewSize.Large, Views(api).Single(), new System.Collections.Generic.Dictionary<string, TabularViewColumnDetail>(),
+                    main, null, null, ItemListForm.Position.Docked) { MdiParent = main };
+                list.Show();
+                ToolStripItem properties = list.Controls.Find("toolStrip", true).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Name == "tsbProperties");
+                RecordFormTests.Pump(() => properties.Available && properties.Owner.Enabled);
+
+                // The dialog is modal: a timer of its message loop fills it in and presses OK.
+                Timer timer = new Timer { Interval = 100, Enabled = true };
+                timer.Tick += delegate
+                {
+                    NewViewForm dialog = Application.OpenForms.OfType<NewViewForm>().SingleOrDefault();
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    TextBox[] boxes = dialog.Controls.OfType<TextBox>().ToArray();
+                    boxes[0].Text = "Key contacts";
+                    boxes[1].Text = "renamed";
+                    dialog.Controls.OfType<CheckBox>().Single().Checked = true;
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                };
+                properties.PerformClick();
+                timer.Dispose();
+
+                Assert.Equal("Key contacts", list.Text);
+            }
+            TabularViewInfo saved = Views(api).Single();
+            Assert.Equal(new object[] { id, "Key contacts", "renamed", true, "lastname", "DESC", "open", true },
+                new object[] { saved.ID, saved.Name, saved.Description, saved.Public, saved.SortBy, saved.SortOrder, saved.FilterOptions, saved.ShowFromLinked });
+            DataSet detail = new DataSet();
+            api.TabularViewGetDetail(id, 4, (int)TabularViewType.CustomView, (int)Mesa.MesaApi.TabularViewSize.Large, ref detail);
+            Assert.Equal(1078, detail.Tables[0].Rows.Cast<DataRow>().Single()["fielditemtype"]);
+            api.Logout();
+        }
+
+        private static TabularViewInfo[] Views(MesaApiUi api)
+        {
+            DataSet views = new DataSet();
+            api.TabularViewGet(4, TabularViewType.CustomView, false, false, ref views);
+            return views.Tables[0].Rows.Cast<DataRow>().Select(r => new TabularViewInfo(r)).ToArray();
+        }
+    }
+}
