@@ -279,6 +279,7 @@ namespace SolvoTro
 			this.tsbActivityFilter.Name = "tsbActivityFilter";
 			this.tsbActivityFilter.Size = new System.Drawing.Size(23, 22);
 			this.tsbActivityFilter.Text = "Activity Filter";
+			this.tsbActivityFilter.Click += new System.EventHandler(this.OnActivityFilter);
 			// 
 			// tsbProperties
 			// 

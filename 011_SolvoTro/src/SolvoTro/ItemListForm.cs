@@ -584,6 +584,9 @@ namespace SolvoTro
 						}
 						this.tsbRefresh.Visible = true;
 						this.tsbCustomizeCols.Visible = true;
+						// The view's own filter button is hidden with its toolbar (activities
+						// always show filter options), so the form's shows in its place.
+						this.tsbActivityFilter.Visible = (this._objectType == 2);
 						break;
 					case MesaUtilities.TabularViewType.CustomView:
 						this.tsbSaveAs.Visible = true;
@@ -778,6 +781,11 @@ namespace SolvoTro
 		private void OnChooseColumns(object sender, System.EventArgs e)
 		{
 			this._tabularView.Customize();
+		}
+
+		private void OnActivityFilter(object sender, System.EventArgs e)
+		{
+			this._tabularView.ShowActivityFilter();
 		}
 
 		private void OnToolClose(object sender, System.EventArgs e)

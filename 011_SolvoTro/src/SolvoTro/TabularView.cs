@@ -594,6 +594,29 @@ namespace SolvoTro
 			return tabularViewBase.ActivityFilter;
 		}
 
+		/// <summary>
+		/// Edits the list's activity filter and, on OK, lists the activities the server finds for
+		/// it. Shared by the view's filter button and the list form's.
+		/// </summary>
+		public void ShowActivityFilter()
+		{
+			ActivityFilter filter = GetActivityFilter() ?? new ActivityFilter();
+			using (ActivityFilterForm form = new ActivityFilterForm(_mesaApiUi, filter))
+			{
+				if (form.ShowDialog(this) != DialogResult.OK)
+					return;
+			}
+			SetActivityFilter(filter);
+			Guid resultsId;
+			string error = _mesaApiUi.ReportingRunActivitiesCriteriaEx(filter.FindInactive, filter.FindCompleted, filter.UserIDs,
+				filter.SubtypeFilter, filter.PriorityFilter, filter.StartDateTime, filter.EndDateTime, out resultsId);
+			if (error.Length > 0)
+				return;
+			// The grid loads the result set named by ResultsetID.
+			SearchID = ResultsetID = resultsId;
+			Initialize();
+		}
+
 		public Guid SearchID
 		{
 			get {return tabularViewBase.SearchID;}
@@ -916,6 +939,7 @@ namespace SolvoTro
 			this.tbsFilter.Size = new System.Drawing.Size(23, 22);
 			this.tbsFilter.Text = "Activity Filter";
 			this.tbsFilter.Visible = false;
+			this.tbsFilter.Click += new System.EventHandler(delegate { ShowActivityFilter(); });
 			// 
 			// tslabelCounter
 			// 
