@@ -1,7 +1,7 @@
 // Stand-in for the product's server (stubs/MesaServer): the requests of the task and appointment
 // forms. Activities are records kept by RecordService; here they are read as the client's
-// MesaObject (properties, items, itemsbulk), saved from its changes, deleted, and related to the
-// people they are scheduled for and by.
+// MesaObject (properties, items, itemsbulk), saved from its changes, deleted, related to the
+// people they are scheduled for and by, and found by the activity filter's criteria.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -107,6 +107,21 @@ namespace MesaServer
                     response.InitRequestParams(1);
                     response.SetRequestParam(0, security);
                     return true;
+                case (int)RequestMethodId.Set_ReportRunActivityCriteria:
+                    // The activity filter's criteria: a new result set of the activities that pass them.
+                    Guid resultSet = Guid.NewGuid();
+                    Records.SetResultSet(resultSet, Criteria(request));
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, resultSet);
+                    return true;
+                case (int)RequestMethodId.Set_ReportPostGetActivitiesFilter:
+                    // result set, start and end as local text, the same in UTC: keeps the activities
+                    // whose period overlaps start..end (the stand-in keeps local dates).
+                    Guid filtered = request.GetRequestParamGuid(0);
+                    DateTime from = request.GetRequestParamDate(1), to = request.GetRequestParamDate(2);
+                    Dictionary<Guid, ServerRecord> activities = Records.Records(ActivityType).ToDictionary(r => r.Id);
+                    Records.SetResultSet(filtered, Records.ResultSet(filtered).Where(i => activities.ContainsKey(i) && InPeriod(activities[i], from, to)));
+                    return true;
                 case (int)RequestMethodId.Set_MesaObjectDelete:
                     Guid id = request.GetRequestParamGuid(0);
                     Records.Remove(id);
@@ -130,6 +145,65 @@ namespace MesaServer
                 .Where(f => (string)f.Attribute("itemtype") == itemType.ToString()).Elements("Value")
                 .Select(v => new SchemaItemValue { Label = v.Value }).ToList();
         }
+
+        #region The activity filter
+
+        /// <summary>
+        /// Request parameters findInactive, findCompleted, user ids (scheduled for), subtypes,
+        /// priorities (comma separated, empty is all), start, end (MinValue / MaxValue no bound),
+        /// parent id (Guid.Empty none; else only activities related to it, or from linked also to
+        /// an item related to it): the activities that pass, in name order.
+        /// </summary>
+        private List<Guid> Criteria(CBRequest request)
+        {
+            bool inactive = request.GetRequestParamBool(0, false), completed = request.GetRequestParamBool(1, false);
+            Guid[] users = List(request.GetRequestParamString(2)).Select(u => u.ParseGuid()).ToArray();
+            string[] subTypes = List(request.GetRequestParamString(3)), priorities = List(request.GetRequestParamString(4));
+            DateTime start = request.GetRequestParamDate(5), end = request.GetRequestParamDate(6);
+            Guid parent = request.GetRequestParamGuid(7);
+            bool fromLinked = request.GetRequestParamBool(8, false);
+            List<Guid> found = new List<Guid>();
+            foreach (ServerRecord activity in Records.Records(ActivityType).OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase))
+            {
+                MesaObjectUpdateResults kept;
+                List<KeyValuePair<int, Guid>> schedule;
+                lock (_sync)
+                {
+                    _properties.TryGetValue(activity.Id, out kept);
+                    _schedule.TryGetValue(activity.Id, out schedule);
+                }
+                int priority = kept == null ? (int)MesaObjectPriority.Medium : kept.MesaObjPriority;
+                if ((inactive || !activity.Inactive) && (completed || !(Date(activity, ActivityFields.CompletionDate) is DateTime))
+                    && (users.Length == 0 || schedule != null && schedule.Any(s => s.Key == (int)MesaObjectRelationships.ScheduledFor && users.Contains(s.Value)))
+                    && (subTypes.Length == 0 || subTypes.Contains(activity.SubType.ToString()))
+                    && (priorities.Length == 0 || priorities.Contains(priority.ToString()))
+                    && (start == DateTime.MinValue && end == DateTime.MaxValue || InPeriod(activity, start, end))
+                    && (parent == Guid.Empty || activity.Related.Any(r => r == parent || fromLinked && Records.Record(r).Related.Contains(parent))))
+                    found.Add(activity.Id);
+            }
+            return found;
+        }
+
+        private static string[] List(string values)
+        {
+            return values.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(v => v.Trim()).ToArray();
+        }
+
+        private static DateTime? Date(ServerRecord activity, int itemType)
+        {
+            string value;
+            return activity.Values.TryGetValue(itemType, out value) ? FromText(value) as DateTime? : null;
+        }
+
+        /// <summary>Whether the activity's period (start to end date; a task may have only one) overlaps from..to.</summary>
+        private static bool InPeriod(ServerRecord activity, DateTime from, DateTime to)
+        {
+            DateTime? start = Date(activity, ActivityFields.StartDate) ?? Date(activity, ActivityFields.EndDate);
+            DateTime? end = Date(activity, ActivityFields.EndDate) ?? start;
+            return start.HasValue && start.Value <= to && end.Value >= from;
+        }
+
+        #endregion
 
         #region The activity as a MesaObject
 

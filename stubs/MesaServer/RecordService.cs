@@ -490,6 +490,16 @@ namespace MesaServer
             return Get(id);
         }
 
+        /// <summary>The ids of a result set, in its order; empty when it does not exist.</summary>
+        internal List<Guid> ResultSet(Guid id)
+        {
+            lock (_sync)
+            {
+                List<Guid> ids;
+                return _resultSets.TryGetValue(id, out ids) ? ids.ToList() : new List<Guid>();
+            }
+        }
+
         internal void SetResultSet(Guid id, IEnumerable<Guid> ids, Dictionary<Guid, int> groups = null)
         {
             lock (_sync)
