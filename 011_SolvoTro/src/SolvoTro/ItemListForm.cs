@@ -392,6 +392,8 @@ namespace SolvoTro
 				this._tabularView.ShowToolbar = false;
 				this._tabularView.Dock = System.Windows.Forms.DockStyle.Fill;
 				this._tabularView.LoadStarted += new EventHandler(this.OnLoadStarted);
+				// The toolbar, turned off while the list loads, is turned on again when it has loaded.
+				this._tabularView.LoadCompleted += delegate { this.EnableToolbarOptions(true); };
 				_tabularView.ExportCompleted += new EventHandler(this.OnExportCompleted);
 				this._tabularView.WinRegistrySection = "ItemList";
 				this._tabularView.CopyColumnDetail(columnDetail);

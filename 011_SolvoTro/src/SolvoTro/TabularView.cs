@@ -296,7 +296,9 @@ namespace SolvoTro
 			}
 			finally
 			{
-				// Repaints even when the refresh throws, so the indicator just shown is drawn.
+				// The rows are redrawn at once, so the load ends here (indicator hidden, owner told)
+				// even when the refresh throws.
+				this.OnLoadCompleted(this, EventArgs.Empty);
 				this.Update();
 			}
 		}
