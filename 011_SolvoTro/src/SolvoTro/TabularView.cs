@@ -615,7 +615,7 @@ namespace SolvoTro
 			if (error.Length > 0)
 				return;
 			// The grid loads the result set named by ResultsetID.
-			SearchID = ResultsetID = resultsId;
+			ResultsetID = resultsId;
 			Initialize();
 		}
 
