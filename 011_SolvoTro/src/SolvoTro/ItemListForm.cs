@@ -392,6 +392,8 @@ namespace SolvoTro
 				this._tabularView.ShowToolbar = false;
 				this._tabularView.Dock = System.Windows.Forms.DockStyle.Fill;
 				this._tabularView.LoadStarted += new EventHandler(this.OnLoadStarted);
+				// The toolbar, turned off while the list loads, is turned on again when it has loaded.
+				this._tabularView.LoadCompleted += delegate { this.EnableToolbarOptions(true); };
 				_tabularView.ExportCompleted += new EventHandler(this.OnExportCompleted);
 				// The strip, disabled when a load starts, is enabled again when it ends, as after an export.
 				_tabularView.LoadCompleted += new EventHandler(this.OnExportCompleted);
@@ -589,6 +591,9 @@ namespace SolvoTro
 						}
 						this.tsbRefresh.Visible = true;
 						this.tsbCustomizeCols.Visible = true;
+						// The view's own filter button is hidden with its toolbar (activities
+						// always show filter options), so the form's shows in its place.
+						this.tsbActivityFilter.Visible = (this._objectType == 2);
 						break;
 					case MesaUtilities.TabularViewType.CustomView:
 						this.tsbSaveAs.Visible = true;
@@ -783,6 +788,11 @@ namespace SolvoTro
 		private void OnChooseColumns(object sender, System.EventArgs e)
 		{
 			this._tabularView.Customize();
+		}
+
+		private void OnActivityFilter(object sender, System.EventArgs e)
+		{
+			this._tabularView.ShowActivityFilter();
 		}
 
 		private void OnToolClose(object sender, System.EventArgs e)
