@@ -465,6 +465,7 @@ namespace Mesa
             // changes did not come from the user.
             SetTaskType(CurrentActivity.TaskType);
             this.ultracboStatus.Text = CurrentActivity.ActivityStatus;
+            this.ultracboPriority.Value = (int)CurrentActivity.Priority;
 
             StateButtonTool checkTool = ultraToolbarsManager1.Tools["ultraChkComplete"] as StateButtonTool;
             if (checkTool != null)
@@ -558,6 +559,7 @@ namespace Mesa
                 CurrentActivity.TaskType = selectedSubType;
                 }
             CurrentActivity.ActivityStatus = ultracboStatus.Text;
+            CurrentActivity.Priority = (MesaObjectPriority)MesaUtilsBase.ParseInteger(ultracboPriority.Value, (int)CurrentActivity.Priority);
             }
 
         /// <summary>

@@ -392,11 +392,8 @@ namespace SolvoTro
 				this._tabularView.ShowToolbar = false;
 				this._tabularView.Dock = System.Windows.Forms.DockStyle.Fill;
 				this._tabularView.LoadStarted += new EventHandler(this.OnLoadStarted);
-				// The toolbar, turned off while the list loads, is turned on again when it has loaded.
-				this._tabularView.LoadCompleted += delegate { this.EnableToolbarOptions(true); };
+				this._tabularView.LoadCompleted += new EventHandler(this.OnLoadCompleted);
 				_tabularView.ExportCompleted += new EventHandler(this.OnExportCompleted);
-				// The strip, disabled when a load starts, is enabled again when it ends, as after an export.
-				_tabularView.LoadCompleted += new EventHandler(this.OnExportCompleted);
 				this._tabularView.WinRegistrySection = "ItemList";
 				this._tabularView.CopyColumnDetail(columnDetail);
 				this._tabularView.ViewType = this._viewType;
@@ -533,6 +530,11 @@ namespace SolvoTro
 		{
 			this.toolStripLabelRowCount.Text = string.Empty;
 			this.EnableToolbarOptions(false);
+		}
+
+		private void OnLoadCompleted(object sender, EventArgs e)
+		{
+			this.EnableToolbarOptions(true);
 		}
 
 		public void OnViewSizeChanged(object sender, ViewSizeEventArgs e)

@@ -296,9 +296,7 @@ namespace SolvoTro
 			}
 			finally
 			{
-				// The rows are redrawn at once, so the load ends here (indicator hidden, owner told)
-				// even when the refresh throws.
-				this.OnLoadCompleted(this, EventArgs.Empty);
+				// Repaints even when the refresh throws, so the indicator just shown is drawn.
 				this.Update();
 			}
 		}

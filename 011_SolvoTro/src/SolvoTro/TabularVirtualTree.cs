@@ -492,9 +492,12 @@ namespace SolvoTro
 		}
 
 		/// <summary>Redraws the rows from the pages already read.</summary>
+		/// <summary>Redraws the rows from the open recordset; the load ends at once.</summary>
 		public void SoftRefresh()
 		{
 			UpdateRows();
+			if (LoadCompleted != null)
+				LoadCompleted(this, EventArgs.Empty);
 		}
 
 		public void SaveTopRow()
