@@ -31,7 +31,8 @@ namespace Mesa
     /// <summary>
     /// Builds and saves a stored query (data view query) of an object type: a grid of conditions
     /// (and/or, groups, field, operator, value), its description and whether it is public. After
-    /// a save QueryID holds the stored query's id, else -1.
+    /// a save QueryID holds the stored query's id, else -1. As a search's condition dialog
+    /// (search true) it has no description and saves nothing: OK leaves the rows in Conditions.
     /// </summary>
     public class QueryBuilder : Form
     {
@@ -45,20 +46,23 @@ namespace Mesa
         private ActiveObjects _status = ActiveObjects.Active;
         private string _classes = string.Empty;
         private int _queryID = -1;
+        private readonly bool _search;
 
-        public QueryBuilder(MesaApiUi mesaApiUi, int objectType) : this(mesaApiUi, new QueryObject(mesaApiUi, objectType))
+        public QueryBuilder(MesaApiUi mesaApiUi, int objectType, bool search = false) : this(mesaApiUi, new QueryObject(mesaApiUi, objectType), search)
         {
         }
 
-        public QueryBuilder(MesaApiUi mesaApiUi, QueryObject queryObject)
+        public QueryBuilder(MesaApiUi mesaApiUi, QueryObject queryObject, bool search = false)
         {
             _mesaApiUi = mesaApiUi;
             _queryObject = queryObject;
+            _search = search;
             _find = new FindObject.FindObject(queryObject.ObjectType, mesaApiUi);
-            Text = "Query Builder";
+            Text = search ? "Search" : "Query Builder";
             StartPosition = FormStartPosition.CenterParent;
             ClientSize = new Size(640, 360);
-            Controls.Add(new Label { Text = "Description:", AutoSize = true, Location = new Point(10, 13) });
+            if (!search)
+                Controls.AddRange(new Control[] { new Label { Text = "Description:", AutoSize = true, Location = new Point(10, 13) }, txtDescription, chkPublic });
             txtDescription.SetBounds(90, 10, 400, 20);
             txtDescription.Text = queryObject.Description;
             chkPublic.Text = "Public";
@@ -78,19 +82,19 @@ namespace Mesa
             QueryBuilderValueColumn colValue = new QueryBuilderValueColumn { HeaderText = "Value", Width = 170 };
             DataGridViewTextBoxColumn colClose = new DataGridViewTextBoxColumn { HeaderText = ")", Width = 30 };
             dgvConditions.Columns.AddRange(new DataGridViewColumn[] { colLogical, colOpen, colField, colOperator, colValue, colClose });
-            dgvConditions.SetBounds(10, 40, 620, 275);
+            dgvConditions.SetBounds(10, search ? 10 : 40, 620, search ? 305 : 275);
             dgvConditions.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             dgvConditions.Tag = mesaApiUi;
             dgvConditions.DataError += delegate(object s, DataGridViewDataErrorEventArgs e) { e.ThrowException = false; };
 
-            Button btnSave = new Button { Text = "Save" };
+            Button btnSave = new Button { Text = search ? "OK" : "Save" };
             btnSave.SetBounds(474, 325, 75, 23);
             btnSave.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             btnSave.Click += OnSave;
             Button btnCancel = new Button { Text = "Close", DialogResult = DialogResult.Cancel };
             btnCancel.SetBounds(555, 325, 75, 23);
             btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            Controls.AddRange(new Control[] { txtDescription, chkPublic, dgvConditions, btnSave, btnCancel });
+            Controls.AddRange(new Control[] { dgvConditions, btnSave, btnCancel });
             CancelButton = btnCancel;
         }
 
@@ -102,6 +106,33 @@ namespace Mesa
         public int QueryID
         {
             get { return _queryID; }
+        }
+
+        /// <summary>The grid's rows with a field and an operator, as conditions.</summary>
+        public List<Condition> Conditions
+        {
+            get
+            {
+                List<Condition> conditions = new List<Condition>();
+                foreach (DataGridViewRow row in dgvConditions.Rows)
+                {
+                    if (row.IsNewRow)
+                        continue;
+                    Field rowField = row.Cells[(int)Columns.Field].Value as Field;
+                    Operator op = row.Cells[(int)Columns.Operator].Value as Operator;
+                    if (rowField == null || op == null || op == Operator.Empty)
+                        continue;
+                    QueryBuilderValue value = row.Cells[(int)Columns.Value].Value as QueryBuilderValue ?? new QueryBuilderValue();
+                    string value1, value2, value3;
+                    ConditionValues(value, out value1, out value2, out value3);
+                    Condition condition = new Condition(rowField, op, value1, value2, value3,
+                        !"Or".Equals(row.Cells[(int)Columns.Logical].Value));
+                    condition.OpenedGroups = Convert.ToString(row.Cells[(int)Columns.OpenGroup].Value).Length;
+                    condition.ClosedGroups = Convert.ToString(row.Cells[(int)Columns.CloseGroup].Value).Length;
+                    conditions.Add(condition);
+                }
+                return conditions;
+            }
         }
 
         protected override void OnLoad(EventArgs e)
@@ -129,36 +160,21 @@ namespace Mesa
         private void OnSave(object sender, EventArgs e)
         {
             dgvConditions.EndEdit();
-            if (txtDescription.Text.Trim().Length == 0)
+            if (!_search && txtDescription.Text.Trim().Length == 0)
             {
                 MesaUtils.ShowErrMsg("Enter a description for the query.");
                 return;
             }
-            List<Condition> conditions = new List<Condition>();
-            foreach (DataGridViewRow row in dgvConditions.Rows)
+            if (!_search)
             {
-                if (row.IsNewRow)
-                    continue;
-                Field field = row.Cells[(int)Columns.Field].Value as Field;
-                Operator op = row.Cells[(int)Columns.Operator].Value as Operator;
-                if (field == null || op == null || op == Operator.Empty)
-                    continue;
-                QueryBuilderValue value = row.Cells[(int)Columns.Value].Value as QueryBuilderValue ?? new QueryBuilderValue();
-                string value1, value2, value3;
-                ConditionValues(value, out value1, out value2, out value3);
-                Condition condition = new Condition(field, op, value1, value2, value3,
-                    !"Or".Equals(row.Cells[(int)Columns.Logical].Value));
-                condition.OpenedGroups = Convert.ToString(row.Cells[(int)Columns.OpenGroup].Value).Length;
-                condition.ClosedGroups = Convert.ToString(row.Cells[(int)Columns.CloseGroup].Value).Length;
-                conditions.Add(condition);
+                int queryId = _queryID;
+                Guid handle;
+                _mesaApiUi.StoredQuerySave(ref queryId, ObjectType, txtDescription.Text.Trim(), _status, _classes, chkPublic.Checked,
+                    Conditions, false, out handle);
+                _queryID = queryId;
+                _queryObject.StoredQueryID = queryId;
+                _queryObject.Description = txtDescription.Text.Trim();
             }
-            int queryId = _queryID;
-            Guid handle;
-            _mesaApiUi.StoredQuerySave(ref queryId, ObjectType, txtDescription.Text.Trim(), _status, _classes, chkPublic.Checked,
-                conditions, false, out handle);
-            _queryID = queryId;
-            _queryObject.StoredQueryID = queryId;
-            _queryObject.Description = txtDescription.Text.Trim();
             DialogResult = DialogResult.OK;
             Close();
         }

@@ -158,6 +158,7 @@ namespace SolvoTro
 			this.refineSearchToolStripMenuItem.Name = "refineSearchToolStripMenuItem";
 			this.refineSearchToolStripMenuItem.Size = new System.Drawing.Size(188, 22);
 			this.refineSearchToolStripMenuItem.Text = "Refine Current Search";
+			this.refineSearchToolStripMenuItem.Click += new System.EventHandler(this.OnRefineSearch);
 			// 
 			// tsbSave
 			// 

@@ -392,6 +392,7 @@ namespace SolvoTro
 				this._tabularView.ShowToolbar = false;
 				this._tabularView.Dock = System.Windows.Forms.DockStyle.Fill;
 				this._tabularView.LoadStarted += new EventHandler(this.OnLoadStarted);
+				this._tabularView.LoadCompleted += new EventHandler(this.OnLoadCompleted);
 				_tabularView.ExportCompleted += new EventHandler(this.OnExportCompleted);
 				this._tabularView.WinRegistrySection = "ItemList";
 				this._tabularView.CopyColumnDetail(columnDetail);
@@ -529,6 +530,11 @@ namespace SolvoTro
 		{
 			this.toolStripLabelRowCount.Text = string.Empty;
 			this.EnableToolbarOptions(false);
+		}
+
+		private void OnLoadCompleted(object sender, EventArgs e)
+		{
+			this.EnableToolbarOptions(true);
 		}
 
 		public void OnViewSizeChanged(object sender, ViewSizeEventArgs e)
@@ -1015,6 +1021,22 @@ namespace SolvoTro
 
 			private void NewSearch()
 			{	
+				this.AskAndSearch(ResultActions.Replace);
+			}
+
+			/// <summary>
+			/// Asks for the conditions of a search of the list's object type and runs them as a new
+			/// search or as a refinement of the current one.
+			/// </summary>
+			private void AskAndSearch(ResultActions action)
+			{
+				using (QueryBuilder builder = new QueryBuilder(this._mesaApiUi, this._objectType, true))
+				{
+					if (builder.ShowDialog(this) == DialogResult.OK)
+					{
+						this.DoSearch(this._objectType, builder.Conditions, action);
+					}
+				}
 			}
 			#endregion
 
@@ -1033,6 +1055,11 @@ namespace SolvoTro
 		private void OnSearchSplitButton(object sender, System.EventArgs e)
 		{
 			this.NewSearch();
+		}
+
+		private void OnRefineSearch(object sender, System.EventArgs e)
+		{
+			this.AskAndSearch(ResultActions.Narrow);
 		}
 
 		#endregion
