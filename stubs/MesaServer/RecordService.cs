@@ -295,7 +295,7 @@ namespace MesaServer
         #region Find, result sets and pages (ItemListForm, VirtualRecordset)
 
         /// <summary>
-        /// args: "objecttype;condition;condition;And|Or..." in postfix order, each condition
+        /// args: "objecttype;condition;condition;AND|OR..." in postfix order, each condition
         /// "chain,fieldid,operator,value1,value2,value3" (FindObjectWorker.BuildArgumentList).
         /// </summary>
         public Guid Find(string args, out int count)
@@ -310,10 +310,12 @@ namespace MesaServer
                     Stack<bool> stack = new Stack<bool>();
                     foreach (string token in tokens.Skip(1))
                     {
-                        if (token == "And" || token == "Or")
+                        // FindObjectWorker writes the operators as AND and OR.
+                        string op = token.ToUpperInvariant();
+                        if (op == "AND" || op == "OR")
                         {
                             bool b = stack.Count > 0 && stack.Pop(), a = stack.Count > 0 && stack.Pop();
-                            stack.Push(token == "And" ? a && b : a || b);
+                            stack.Push(op == "AND" ? a && b : a || b);
                         }
                         else if (token != "OpenParenthesis")
                             stack.Push(Matches(record, token));

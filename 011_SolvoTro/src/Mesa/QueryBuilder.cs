@@ -86,6 +86,13 @@ namespace Mesa
             dgvConditions.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             dgvConditions.Tag = mesaApiUi;
             dgvConditions.DataError += delegate(object s, DataGridViewDataErrorEventArgs e) { e.ThrowException = false; };
+            // Mono's combo box cell keeps the chosen field's label: the field itself is put back.
+            dgvConditions.CellValueChanged += delegate(object s, DataGridViewCellEventArgs e)
+            {
+                string label = e.RowIndex < 0 || e.ColumnIndex != (int)Columns.Field ? null : dgvConditions[e.ColumnIndex, e.RowIndex].Value as string;
+                if (label != null)
+                    dgvConditions[e.ColumnIndex, e.RowIndex].Value = _find.Fields.Find(f => f.Label == label);
+            };
 
             Button btnSave = new Button { Text = search ? "OK" : "Save" };
             btnSave.SetBounds(474, 325, 75, 23);

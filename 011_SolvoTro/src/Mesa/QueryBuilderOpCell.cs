@@ -15,7 +15,10 @@ namespace Mesa
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue,
             DataGridViewCellStyle dataGridViewCellStyle)
         {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // Mono's DataGridViewTextBoxCell puts its own text box in place of the grid's editing
+            // control, so there the control the grid made from EditType is kept as it is.
+            if (Type.GetType("Mono.Runtime") == null)
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
             // Operator type is reset to String on every edit, so a control reused from a previous
             // row never keeps the old type.
@@ -46,6 +49,15 @@ namespace Mesa
             // Cast fails if the cell holds a non-Operator value; new rows start with
             // Operator.Empty.
             ctl.SelectOperator((FindObject.Operator)this.Value);
+        }
+
+        /// <summary>The editing control hands over the operator itself, not its text.</summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle,
+            System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+        {
+            if (formattedValue is FindObject.Operator)
+                return formattedValue;
+            return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
         }
 
         public override Type EditType

@@ -17,7 +17,10 @@ namespace Mesa
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue,
             DataGridViewCellStyle dataGridViewCellStyle)
         {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // Mono's DataGridViewTextBoxCell puts its own text box in place of the grid's editing
+            // control, so there the control the grid made from EditType is kept as it is.
+            if (Type.GetType("Mono.Runtime") == null)
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 
             // The grid creates this control from EditType, so it is a ValueEditingControl here.
             ValueEditingControl ctl = this.DataGridView.EditingControl as ValueEditingControl;
@@ -34,6 +37,15 @@ namespace Mesa
                 // shows another row's value.
                 ctl.LoadFromValue(val);
             }
+        }
+
+        /// <summary>The editing control hands over the value itself, not its text.</summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle,
+            System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+        {
+            if (formattedValue is QueryBuilderValue)
+                return formattedValue;
+            return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
         }
 
         public override Type EditType

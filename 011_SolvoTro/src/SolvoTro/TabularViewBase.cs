@@ -22,7 +22,6 @@ namespace SolvoTro
 		private readonly TabularView _owner;
 		private Color _rowOddBackColor = Color.White;
 		private ActivityFilter _activityFilter;
-		private Guid _searchID = Guid.Empty;
 		private bool _refreshScheduled;
 
 		public event EventHandler EnterKeyPressed;
@@ -97,10 +96,11 @@ namespace SolvoTro
 			set { VirtualTree.StoredQueryID = value; }
 		}
 
+		/// <summary>The result set of a search: the rows the grid loads.</summary>
 		public Guid SearchID
 		{
-			get { return _searchID; }
-			set { _searchID = value; }
+			get { return ResultSetID; }
+			set { ResultSetID = value; }
 		}
 
 		public string SortBy

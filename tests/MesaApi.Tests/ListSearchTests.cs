@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using FindObject;
+using Mesa;
+using MesaUtilities;
+using SolvoTro;
+using Xunit;
+
+namespace MesaApi.Tests
+{
+    /// <summary>
+    /// A3: a list's Search and Refine Current Search, with the conditions of the search dialog
+    /// (the query builder in search mode), against the server stand-in.
+    /// </summary>
+    public class ListSearchTests : StandInTest
+    {
+        private readonly MesaApiUi _api = new MesaApiUi();
+
+        [Fact]
+        public void SearchListsTheMatchingRowsAndRefineNarrowsThem()
+        {
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
+            using (MainForm main = new MainForm(_api))
+            using (ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, _api, null, null))
+            {
+                main.Show();
+                list.SearchSection = true;
+                list.CreateTabularView(TabularViewType.ItemExplorer, 4, main, null);
+                list.MdiParent = main;
+                Loaded(list, list.Show);
+
+                Assert.Equal(new[] { "Ada Baker", "Eve Fisher" }, Search(list, Conditions("Last Name", DataTypeString.OpIDs.DoesNotEqual, "Dunn"), ResultActions.Replace));
+                Assert.Equal(new[] { "Eve Fisher" }, Search(list, Conditions("First Name", DataTypeString.OpIDs.Equals, "Eve"), ResultActions.Narrow));
+            }
+            _api.Logout();
+        }
+
+        /// <summary>The conditions of the search dialog with one row filled in.</summary>
+        private List<Condition> Conditions(string field, DataTypeString.OpIDs op, string value)
+        {
+            using (QueryBuilder builder = new QueryBuilder(_api, 4, true))
+            {
+                DataGridView grid = builder.Controls.OfType<DataGridView>().Single();
+                grid.Rows.Add("And", string.Empty, new FindObject.FindObject(4, _api).Fields.Single(f => f.Label == field),
+                    DataTypeString.Singleton.Operators.Single(o => o.Op == (int)op), new QueryBuilderValue { Text = value }, string.Empty);
+                return builder.Conditions;
+            }
+        }
+
+        /// <summary>Starts a load of the list and waits until its rows are loaded.</summary>
+        private static void Loaded(ItemListForm list, Action start)
+        {
+            bool loaded = false;
+            start();
+            // The rows load on a background thread and arrive through the message loop.
+            list.TabularView.LoadCompleted += delegate { loaded = true; };
+            RecordFormTests.Pump(() => loaded);
+        }
+
+        /// <summary>The names the list shows once the search has loaded into it.</summary>
+        private static string[] Search(ItemListForm list, List<Condition> conditions, ResultActions action)
+        {
+            Loaded(list, () => list.DoSearch(4, conditions, action));
+            TabularVirtualTree tree = list.TabularVirtualTree;
+            return Enumerable.Range(0, tree.RowCount).Select(i => (string)((DataRow)tree.Recordset[i])["name"]).ToArray();
+        }
+    }
+}
