@@ -1041,6 +1041,22 @@ namespace SolvoTro
 
 			private void NewSearch()
 			{	
+				this.AskAndSearch(ResultActions.Replace);
+			}
+
+			/// <summary>
+			/// Asks for the conditions of a search of the list's object type and runs them as a new
+			/// search or as a refinement of the current one.
+			/// </summary>
+			private void AskAndSearch(ResultActions action)
+			{
+				using (QueryBuilder builder = new QueryBuilder(this._mesaApiUi, this._objectType, true))
+				{
+					if (builder.ShowDialog(this) == DialogResult.OK)
+					{
+						this.DoSearch(this._objectType, builder.Conditions, action);
+					}
+				}
 			}
 			#endregion
 
@@ -1059,6 +1075,11 @@ namespace SolvoTro
 		private void OnSearchSplitButton(object sender, System.EventArgs e)
 		{
 			this.NewSearch();
+		}
+
+		private void OnRefineSearch(object sender, System.EventArgs e)
+		{
+			this.AskAndSearch(ResultActions.Narrow);
 		}
 
 		#endregion
