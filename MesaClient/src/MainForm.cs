@@ -214,7 +214,6 @@ namespace SolvoTro
             ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, _mesaApiUi, _toolbarsManager, OnMesaObjectAction);
             list.SearchSection = true;
             list.CreateTabularView(TabularViewType.ItemExplorer, objectType, this, _toolbarsManager);
-            list.ProcessItem += OnProcessItem;
             list.MdiParent = this;
             return list;
         }
@@ -231,7 +230,6 @@ namespace SolvoTro
             ItemListForm list = ItemListForm.CreateNew(this, Mesa.MesaApi.TabularViewSize.Large, _toolbarsManager, OnMesaObjectAction, _mesaApiUi, SelectedObjectType());
             if (list == null)
                 return;
-            list.ProcessItem += OnProcessItem;
             list.MdiParent = this;
             list.Show();
         }
@@ -241,16 +239,6 @@ namespace SolvoTro
             MesaWorkEventArgs mesaArgs = e as MesaWorkEventArgs;
             if (mesaArgs != null && mesaArgs.WorkType == MesaWorkType.OpenObject && mesaArgs.Data is NameGuidType)
                 OpenItem((NameGuidType)mesaArgs.Data);
-        }
-
-        private void OnProcessItem(object sender, ProcessItemEventArgs e)
-        {
-            if (e.EventType != ProcessItemEventType.DoubleClick || e.DataRow == null)
-                return;
-            Guid id = MesaUtilsBase.ParseGuid(e.DataRow[(int)ObjectListColumns.Id]);
-            NameGuidType item = _mesaApiUi.MesaObjectGetNameType(id);
-            if (item != null)
-                OpenItem(item);
         }
 
         private void NewItem(int objectType)
@@ -471,7 +459,7 @@ namespace SolvoTro
             if (result == DialogResult.OK)
                 foreach (Form child in MdiChildren)
                     if (child is ItemListForm)
-                        ((ItemListForm)child).SoftRefresh();
+                        ((ItemListForm)child).TabularView.HardRefresh();
         }
 
         /// <summary>A chart page: its charts, loaded through the chart page presenter.</summary>

@@ -1,18 +1,23 @@
 using System;
 using System.Data;
 using System.Linq;
+using System.Windows.Forms;
+using GartaTec;
 using Mesa;
 using MesaUtilities;
+using SolvoTro;
 using Xunit;
 
 namespace MesaApi.Tests
 {
     /// <summary>
-    /// Against the server stand-in: the activity filter (A13) finds the saved activities that pass
-    /// its criteria, completed ones only when asked, by priority and by date.
+    /// Against the server stand-in: the Activities list's filter button (A13) opens the activity
+    /// filter, and on OK the list shows only the activities that pass it; a date range is queried a
+    /// day wider on each side and trimmed to the exact dates.
     /// </summary>
     public class ActivityFilterTests : StandInTest
     {
+        private static readonly DateTime Day = new DateTime(2026, 12, 15, 9, 0, 0);
         private readonly MesaApiUi _api = new MesaApiUi();
 
         public ActivityFilterTests()
@@ -21,49 +26,74 @@ namespace MesaApi.Tests
         }
 
         [Fact]
-        public void FilterFindsActivitiesByCompletedPriorityAndDate()
+        public void FilterButtonListsOnlyTheMatchingActivities()
         {
-            DateTime day = new DateTime(2026, 12, 15);
-            MesaActivity call = Save("Call Ada", 2, MesaObjectPriority.High, day.AddHours(9));
-            Save("Meet Bob", 1, MesaObjectPriority.Medium, day.AddHours(14));
-            Save("Write brief", 2, MesaObjectPriority.Low, day.AddDays(1).AddHours(10));
-            // Completed as the Complete dialog does it.
-            call.CompletionDateTime = day.AddHours(11);
-            Assert.Equal(string.Empty, call.SaveActivityChangesToObject());
-            Assert.Equal(string.Empty, _api.MesaObjectSave(ref call.mesaObj));
+            Save("Call Ada", MesaObjectPriority.High, Day, false);
+            Save("File brief", MesaObjectPriority.Low, Day, false);
+            Save("Meet Bob", MesaObjectPriority.High, Day, true);
 
-            Assert.Equal(new[] { "Meet Bob", "Write brief" }, Found(false, "", null, null));
-            Assert.Equal(new[] { "Call Ada", "Meet Bob", "Write brief" }, Found(true, "", null, null));
-            Assert.Equal(new[] { "Call Ada", "Write brief" }, Found(true, "0,2", null, null));
-            // The server query takes a day more on each side; the post filter trims it to the day.
-            Assert.Equal(new[] { "Call Ada", "Meet Bob" }, Found(true, "", day, day.AddDays(1).AddSeconds(-1)));
+            using (Form host = new Form())
+            using (Timer answer = new Timer { Interval = 200 })
+            {
+                TabularView list = new TabularView(_api, TabularViewType.ItemExplorer, ActivityFields.ObjectType, null, string.Empty, null, null);
+                host.Controls.Add(list);
+                host.Show();
+                bool loaded = false;
+                list.LoadCompleted += delegate { loaded = true; };
+                // The user checks High and presses OK; completed activities stay hidden.
+                answer.Tick += delegate
+                {
+                    ActivityFilterForm form = Application.OpenForms.OfType<ActivityFilterForm>().FirstOrDefault();
+                    if (form == null)
+                        return;
+                    answer.Stop();
+                    CheckedListBox priorities = form.Controls.OfType<CheckedListBox>().Single(l => l.Items.Cast<object>().Any(i => i.ToString() == "High"));
+                    priorities.SetItemChecked(priorities.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf("High"), true);
+                    ((Button)form.AcceptButton).PerformClick();
+                };
+                answer.Start();
+
+                list.ShowActivityFilter();
+                for (DateTime until = DateTime.Now.AddSeconds(20); !loaded && DateTime.Now < until; )
+                    Application.DoEvents();
+
+                Assert.Equal("2", list.GetActivityFilter().PriorityFilter);
+                VirtualRecordset rows = list.TabularVirtualTree.Recordset;
+                Assert.Equal(new[] { "Call Ada" }, Enumerable.Range(0, rows.Count).Select(i => MesaUtilsBase.ParseString(((DataRow)rows[i])["name"])));
+            }
         }
 
-        private MesaActivity Save(string subject, int taskType, MesaObjectPriority priority, DateTime start)
+        [Fact]
+        public void DateRangeIsTrimmedToTheDay()
         {
-            MesaActivity task = new MesaActivity { mesaObj = new MesaObject(Guid.Empty, string.Empty, ActivityFields.ObjectType, taskType) };
+            Save("Call Ada", MesaObjectPriority.High, Day, true);
+            Save("Write brief", MesaObjectPriority.Low, Day.AddDays(1), false);
+            // The server query takes a day more on each side; the post filter trims it to the day.
+            Guid recordsetId;
+            Assert.Equal(string.Empty, _api.ReportingRunActivitiesCriteriaEx(false, true, string.Empty, string.Empty, string.Empty,
+                Day.Date, Day.Date.AddDays(1).AddSeconds(-1), out recordsetId));
+            DataSet ds = null;
+            int count = 0;
+            Assert.Equal(string.Empty, _api.ReportingGetRecordset(ref recordsetId, Guid.Empty, ActivityFields.ObjectType, string.Empty, 0, 0, ref ds, ref count,
+                Guid.Empty, string.Empty, string.Empty, Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MinValue, ActiveObjects.Both, string.Empty, string.Empty, 0));
+            Assert.Equal(new[] { "Call Ada" }, ds.Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["name"]));
+        }
+
+        private void Save(string subject, MesaObjectPriority priority, DateTime start, bool completed)
+        {
+            MesaActivity task = new MesaActivity { mesaObj = new MesaObject(Guid.Empty, string.Empty, ActivityFields.ObjectType, 2) };
             task.Subject = subject;
-            task.TaskType = taskType;
+            task.TaskType = 2;
             task.Priority = priority;
             task.SetDateRange(start, start.AddHours(1), true);
+            if (completed)
+                task.CompletionDateTime = start.AddHours(1);
             Assert.Equal(string.Empty, task.SaveActivityChangesToObject());
             string name = task.Subject;
             Guid id = Guid.Empty;
             Assert.Equal(string.Empty, _api.CreateNewObject(ActivityFields.ObjectType, ref name, ref id, task.TaskType));
             task.mesaObj.ObjectId = id;
             Assert.Equal(string.Empty, _api.MesaObjectSave(ref task.mesaObj));
-            return task;
-        }
-
-        private string[] Found(bool findCompleted, string priorities, DateTime? start, DateTime? end)
-        {
-            Guid recordsetId;
-            Assert.Equal(string.Empty, _api.ReportingRunActivitiesCriteriaEx(false, findCompleted, string.Empty, string.Empty, priorities, start, end, out recordsetId));
-            DataSet ds = null;
-            int count = 0;
-            Assert.Equal(string.Empty, _api.ReportingGetRecordset(ref recordsetId, Guid.Empty, ActivityFields.ObjectType, string.Empty, 0, 0, ref ds, ref count,
-                Guid.Empty, string.Empty, string.Empty, Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MinValue, ActiveObjects.Both, string.Empty, string.Empty, 0));
-            return ds.Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["name"]).ToArray();
         }
     }
 }

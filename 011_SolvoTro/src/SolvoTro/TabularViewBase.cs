@@ -84,9 +84,10 @@ namespace SolvoTro
 			}
 		}
 
+		/// <summary>The result set the grid shows: the one set here, or the one the server made for its load.</summary>
 		public Guid ResultsetID
 		{
-			get { return ResultSetID; }
+			get { return VirtualTree.ResultsetID; }
 			set { ResultSetID = value; }
 		}
 
@@ -99,7 +100,7 @@ namespace SolvoTro
 		/// <summary>The result set of a search, which the grid loads (ItemListForm.LoadFromResultsID).</summary>
 		public Guid SearchID
 		{
-			get { return ResultSetID; }
+			get { return VirtualTree.ResultsetID; }
 			set { ResultSetID = value; }
 		}
 
@@ -434,19 +435,19 @@ namespace SolvoTro
 
 		public bool RemoveObject(Guid objectID)
 		{
-			if (_mesaApiUi == null || ResultSetID == Guid.Empty)
+			if (_mesaApiUi == null || ResultsetID == Guid.Empty)
 				return false;
-			_mesaApiUi.FindRemoveItems(ResultSetID, new List<Guid> { objectID });
+			_mesaApiUi.FindRemoveItems(ResultsetID, new List<Guid> { objectID });
 			HardRefresh();
 			return true;
 		}
 
 		public bool PackResults()
 		{
-			if (_mesaApiUi == null || ResultSetID == Guid.Empty)
+			if (_mesaApiUi == null || ResultsetID == Guid.Empty)
 				return false;
 			bool modified;
-			_mesaApiUi.ReportingPackResults(ResultSetID, out modified);
+			_mesaApiUi.ReportingPackResults(ResultsetID, out modified);
 			if (modified)
 				HardRefresh();
 			return modified;

@@ -491,8 +491,7 @@ namespace SolvoTro
 				_loadThread.Join();
 		}
 
-		/// <summary>Redraws the rows from the pages already read.</summary>
-		/// <summary>Redraws the rows from the open recordset; the load ends at once.</summary>
+		/// <summary>Redraws the rows from the pages already read; the load ends at once.</summary>
 		public void SoftRefresh()
 		{
 			UpdateRows();
