@@ -442,6 +442,9 @@ namespace SolvoTro
 				return;
 			if (LoadStarted != null)
 				LoadStarted(this, EventArgs.Empty);
+			// Closing a recordset clears its server result set, so one that is read again is not closed.
+			if (_recordset != null && _recordset.ResultsetID == _resultsetID)
+				_recordset = null;
 			CloseRecordset();
 			VirtualRecordset recordset = new VirtualRecordset((IRetrieverDataAccess)MesaApiUi, _objectType, RequestedFields(), StoredQueryID, _findFields,
 				Guid.Empty, _resultsetID, _relatedTo, ExcludeObjects, ShowFromLinked ? "1" : string.Empty, Criteria, Guid.Empty,
