@@ -58,8 +58,16 @@ namespace MesaApi.Tests
                     Application.DoEvents();
 
                 Assert.Equal("2", list.GetActivityFilter().PriorityFilter);
-                VirtualRecordset rows = list.TabularVirtualTree.Recordset;
-                Assert.Equal(new[] { "Call Ada" }, Enumerable.Range(0, rows.Count).Select(i => MesaUtilsBase.ParseString(((DataRow)rows[i])["name"])));
+                // Reloaded (as after a save), the list reads the filter's result set again.
+                for (int reload = 0; reload < 2; reload++)
+                {
+                    VirtualRecordset rows = list.TabularVirtualTree.Recordset;
+                    Assert.Equal(new[] { "Call Ada" }, Enumerable.Range(0, rows.Count).Select(i => MesaUtilsBase.ParseString(((DataRow)rows[i])["name"])));
+                    loaded = false;
+                    list.HardRefresh();
+                    for (DateTime until = DateTime.Now.AddSeconds(20); !loaded && DateTime.Now < until; )
+                        Application.DoEvents();
+                }
             }
         }
 
