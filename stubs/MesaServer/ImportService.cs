@@ -74,13 +74,7 @@ namespace MesaServer
 
         private ImportFile File(Guid id)
         {
-            lock (_sync)
-            {
-                ImportFile file;
-                if (!_files.TryGetValue(id, out file))
-                    throw new InvalidOperationException("The import file does not exist on the server. Upload it again.");
-                return file;
-            }
+            return ServerData.Existing(_sync, _files, id, "The import file does not exist on the server. Upload it again.");
         }
 
         /// <summary>The file by its database name (MappingObject.GetRestoreDbName) or its id.</summary>
@@ -327,13 +321,7 @@ namespace MesaServer
 
         public ImportSettingsFile LoadSettings(Guid id)
         {
-            lock (_sync)
-            {
-                ImportSettingsFile settings;
-                if (!_settings.TryGetValue(id, out settings))
-                    throw new InvalidOperationException("The import settings file does not exist.");
-                return settings;
-            }
+            return ServerData.Existing(_sync, _settings, id, "The import settings file does not exist.");
         }
 
         /// <summary>The settings files of an import type: id, name, description, created.</summary>

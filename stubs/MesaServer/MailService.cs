@@ -77,13 +77,7 @@ namespace MesaServer
 
         private Template Get(int templateId)
         {
-            lock (_sync)
-            {
-                Template template;
-                if (!_templates.TryGetValue(templateId, out template))
-                    throw new InvalidOperationException("The template does not exist.");
-                return template;
-            }
+            return ServerData.Existing(_sync, _templates, templateId, "The template does not exist.");
         }
 
         /// <summary>The templates of the type (all types for 0), public ones of others unless hidden, of one section when given.</summary>
@@ -198,13 +192,7 @@ namespace MesaServer
 
         private Merge GetMerge(int mergeId)
         {
-            lock (_sync)
-            {
-                Merge merge;
-                if (!_merges.TryGetValue(mergeId, out merge))
-                    throw new InvalidOperationException("The mail merge does not exist.");
-                return merge;
-            }
+            return ServerData.Existing(_sync, _merges, mergeId, "The mail merge does not exist.");
         }
 
         /// <summary>One row of totalrecords, processedrecords and errortext, then the result rows after lastRow.</summary>

@@ -68,6 +68,18 @@ namespace MesaServer
 
     public class ServerData
     {
+        /// <summary>The value kept under key, read under sync; a missing one is an error with the message given.</summary>
+        internal static TValue Existing<TKey, TValue>(object sync, Dictionary<TKey, TValue> items, TKey key, string missing)
+        {
+            lock (sync)
+            {
+                TValue value;
+                if (!items.TryGetValue(key, out value))
+                    throw new InvalidOperationException(missing);
+                return value;
+            }
+        }
+
         private readonly object _sync = new object();
         private readonly Dictionary<Guid, ServerSession> _sessions = new Dictionary<Guid, ServerSession>();
 

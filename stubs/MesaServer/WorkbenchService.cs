@@ -144,12 +144,7 @@ namespace MesaServer
         private List<KeyValuePair<Guid, int>> Duplicates(Guid id)
         {
             lock (_sync)
-            {
-                List<KeyValuePair<Guid, int>> items;
-                if (!_duplicates.TryGetValue(id, out items))
-                    throw new InvalidOperationException("The result set does not exist.");
-                return items.ToList();
-            }
+                return ServerData.Existing(_sync, _duplicates, id, "The result set does not exist.").ToList();
         }
 
         /// <summary>Group, Ungroup, ReplaceWithMerged, Renumerate or GroupCount on a result set; gives the rows affected (or the group count).</summary>
