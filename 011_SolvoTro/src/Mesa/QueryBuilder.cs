@@ -167,13 +167,13 @@ namespace Mesa
         private void OnSave(object sender, EventArgs e)
         {
             dgvConditions.EndEdit();
-            if (!_search && txtDescription.Text.Trim().Length == 0)
-            {
-                MesaUtils.ShowErrMsg("Enter a description for the query.");
-                return;
-            }
             if (!_search)
             {
+                if (txtDescription.Text.Trim().Length == 0)
+                {
+                    MesaUtils.ShowErrMsg("Enter a description for the query.");
+                    return;
+                }
                 int queryId = _queryID;
                 Guid handle;
                 _mesaApiUi.StoredQuerySave(ref queryId, ObjectType, txtDescription.Text.Trim(), _status, _classes, chkPublic.Checked,

@@ -100,8 +100,8 @@ namespace SolvoTro
 		/// <summary>The result set of a search, which the grid loads (ItemListForm.LoadFromResultsID).</summary>
 		public Guid SearchID
 		{
-			get { return VirtualTree.ResultsetID; }
-			set { ResultSetID = value; }
+			get { return ResultsetID; }
+			set { ResultsetID = value; }
 		}
 
 		public string SortBy
