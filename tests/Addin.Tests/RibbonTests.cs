@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -17,39 +16,22 @@ namespace Addin.Tests
     /// linked to a chosen record and its removal (B4), the billing entry after sending (B5), and
     /// the labels of copies and of mails sent to the same addressees.
     /// </summary>
-    public class RibbonTests : IDisposable
+    public class RibbonTests : StandInTest
     {
         private static readonly Guid Matter = new Guid("3c0a1b2d-0000-4000-8000-000000100101");
         private static readonly Guid AcmeCorporation = new Guid("3c0a1b2d-0000-4000-8000-000000000301");
-        private readonly Process _server;
-        private readonly string _settingsFolder;
         private readonly RibbonSession _outlook;
 
         public RibbonTests()
         {
-            _settingsFolder = Path.Combine(Path.GetTempPath(), "Addin.Tests." + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(_settingsFolder);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _settingsFolder);
-            int port = AddinTests.FreePort();
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/MesaServer/bin/Debug/net48/MesaServer.exe"));
-            _server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --port {1}", exe, port)) { UseShellExecute = false, RedirectStandardOutput = true });
-            _server.StandardOutput.ReadLine();
             _outlook = OutlookSession.Create<RibbonSession>();
-            _outlook.Start(string.Format("127.0.0.1:{0}/Torlaro", port), "admin", "admin");
+            _outlook.Start(_serverName, "admin", "admin");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _outlook.Stop();
-            _server.Kill();
-            _server.WaitForExit();
-            try
-            {
-                Directory.Delete(_settingsFolder, true);
-            }
-            catch (IOException)
-            {
-            }
+            base.Dispose();
         }
 
         [Fact]

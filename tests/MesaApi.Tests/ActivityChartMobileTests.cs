@@ -27,16 +27,7 @@ namespace MesaApi.Tests
         public void TaskIsSavedAndCompleted()
         {
             DateTime start = new DateTime(2026, 12, 15, 9, 0, 0);
-            MesaActivity task = new MesaActivity { mesaObj = new MesaObject(Guid.Empty, string.Empty, ActivityFields.ObjectType, 2) };
-            task.Subject = "Call Ada";
-            task.TaskType = 2;
-            task.SetDateRange(start, start.AddHours(1), true);
-            Assert.Equal(string.Empty, task.SaveActivityChangesToObject());
-            string name = task.Subject;
-            Guid id = Guid.Empty;
-            Assert.Equal(string.Empty, _api.CreateNewObject(ActivityFields.ObjectType, ref name, ref id, task.TaskType));
-            task.mesaObj.ObjectId = id;
-            Assert.Equal(string.Empty, _api.MesaObjectSave(ref task.mesaObj));
+            Guid id = ActivityFilterTests.Save(_api, "Call Ada", MesaObjectPriority.Medium, start, false);
 
             MesaObject saved = null;
             Assert.Equal(string.Empty, _api.MesaObjectGet(id, ref saved));

@@ -28,9 +28,9 @@ namespace MesaApi.Tests
         [Fact]
         public void FilterButtonListsOnlyTheMatchingActivities()
         {
-            Save("Call Ada", MesaObjectPriority.High, Day, false);
-            Save("File brief", MesaObjectPriority.Low, Day, false);
-            Save("Meet Bob", MesaObjectPriority.High, Day, true);
+            Save(_api, "Call Ada", MesaObjectPriority.High, Day, false);
+            Save(_api, "File brief", MesaObjectPriority.Low, Day, false);
+            Save(_api, "Meet Bob", MesaObjectPriority.High, Day, true);
 
             using (Form host = new Form())
             using (Timer answer = new Timer { Interval = 200 })
@@ -74,8 +74,8 @@ namespace MesaApi.Tests
         [Fact]
         public void DateRangeIsTrimmedToTheDay()
         {
-            Save("Call Ada", MesaObjectPriority.High, Day, true);
-            Save("Write brief", MesaObjectPriority.Low, Day.AddDays(1), false);
+            Save(_api, "Call Ada", MesaObjectPriority.High, Day, true);
+            Save(_api, "Write brief", MesaObjectPriority.Low, Day.AddDays(1), false);
             // The server query takes a day more on each side; the post filter trims it to the day.
             Guid recordsetId;
             Assert.Equal(string.Empty, _api.ReportingRunActivitiesCriteriaEx(false, true, string.Empty, string.Empty, string.Empty,
@@ -87,7 +87,8 @@ namespace MesaApi.Tests
             Assert.Equal(new[] { "Call Ada" }, ds.Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["name"]));
         }
 
-        private void Save(string subject, MesaObjectPriority priority, DateTime start, bool completed)
+        /// <summary>A task saved as the task form saves it (MesaActivity, then the object); its id.</summary>
+        internal static Guid Save(MesaApiUi api, string subject, MesaObjectPriority priority, DateTime start, bool completed)
         {
             MesaActivity task = new MesaActivity { mesaObj = new MesaObject(Guid.Empty, string.Empty, ActivityFields.ObjectType, 2) };
             task.Subject = subject;
@@ -99,9 +100,10 @@ namespace MesaApi.Tests
             Assert.Equal(string.Empty, task.SaveActivityChangesToObject());
             string name = task.Subject;
             Guid id = Guid.Empty;
-            Assert.Equal(string.Empty, _api.CreateNewObject(ActivityFields.ObjectType, ref name, ref id, task.TaskType));
+            Assert.Equal(string.Empty, api.CreateNewObject(ActivityFields.ObjectType, ref name, ref id, task.TaskType));
             task.mesaObj.ObjectId = id;
-            Assert.Equal(string.Empty, _api.MesaObjectSave(ref task.mesaObj));
+            Assert.Equal(string.Empty, api.MesaObjectSave(ref task.mesaObj));
+            return id;
         }
     }
 }
