@@ -46,13 +46,13 @@ namespace DormeNo
             this.Controls.Add(logout);
 
             excludeList.Location = new Point(240, 12);
-            excludeList.Size = new Size(460, 250);
+            excludeList.Size = new Size(530, 335);
             excludeList.SetCurrentConfiguration(configuration);
             this.Controls.Add(excludeList);
 
-            Button ok = new Button { Text = "OK", Location = new Point(463, 276) };
-            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(544, 276) };
-            Button apply = new Button { Text = "Apply", Location = new Point(625, 276) };
+            Button ok = new Button { Text = "OK", Location = new Point(533, 361) };
+            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(614, 361) };
+            Button apply = new Button { Text = "Apply", Location = new Point(695, 361) };
             ok.Click += (sender, e) => { if (Apply()) { this.DialogResult = DialogResult.OK; this.Close(); } };
             apply.Click += (sender, e) => Apply();
             this.Controls.Add(ok);
@@ -61,7 +61,7 @@ namespace DormeNo
             this.CancelButton = cancel;
 
             this.Text = "Torlaro Properties";
-            this.ClientSize = new Size(712, 311);
+            this.ClientSize = new Size(782, 396);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;

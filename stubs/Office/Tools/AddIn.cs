@@ -14,6 +14,9 @@ namespace Microsoft.Office.Tools
     public abstract class AddInBase
     {
         private IRibbonExtension[] ribbons = new IRibbonExtension[0];
+        private Type[] composeRibbonTypes = new Type[0];
+        private readonly Dictionary<Microsoft.Office.Interop.Outlook.Inspector, RibbonBase[]> composeRibbons =
+            new Dictionary<Microsoft.Office.Interop.Outlook.Inspector, RibbonBase[]>();
 
         protected AddInBase(Microsoft.Office.Tools.Outlook.Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
         {
@@ -28,33 +31,67 @@ namespace Microsoft.Office.Tools
         /// <summary>
         /// Host driving: loads the add-in as Office does and raises each ribbon's Load. A ribbon
         /// whose Load throws is dropped, as Office drops it; the add-in carries on without it.
+        /// Compose ribbons are not loaded here: Outlook asks for one for each compose window.
         /// </summary>
         public void Load()
         {
             Initialize();
-            ribbons = CreateRibbonObjects();
+            RibbonBase[] made = CreateRibbonObjects().OfType<RibbonBase>().ToArray();
+            composeRibbonTypes = made.Where(IsCompose).Select(r => r.GetType()).ToArray();
+            foreach (RibbonBase compose in made.Where(IsCompose))
+                compose.Factory.Ribbons.Remove(compose);
             FinishInitialization();
-            foreach (RibbonBase ribbon in ribbons.OfType<RibbonBase>())
+            ribbons = LoadRibbons(made.Where(r => !IsCompose(r)));
+            HostFactory.Application.Inspectors.NewInspector += LoadComposeRibbons;
+        }
+
+        private static bool IsCompose(RibbonBase ribbon)
+        {
+            return (ribbon.RibbonType ?? string.Empty).Contains("Microsoft.Outlook.Mail.Compose");
+        }
+
+        private static RibbonBase[] LoadRibbons(IEnumerable<RibbonBase> made)
+        {
+            List<RibbonBase> loaded = new List<RibbonBase>();
+            foreach (RibbonBase ribbon in made)
             {
                 try
                 {
                     ribbon.RaiseLoad();
+                    loaded.Add(ribbon);
                 }
                 catch (Exception ex)
                 {
                     Console.Error.WriteLine("Ribbon {0} dropped: its Load failed: {1}", ribbon.Name, ex.Message);
                     ribbon.Factory.Ribbons.Remove(ribbon);
-                    ribbons = ribbons.Where(r => r != ribbon).ToArray();
                 }
             }
+            return loaded.ToArray();
         }
 
         /// <summary>
-        /// Host driving: the add-in's ribbons that loaded, for the host to click their controls.
+        /// A window opens: for a mail not yet sent, a new instance of each compose ribbon, loaded.
+        /// </summary>
+        private void LoadComposeRibbons(Microsoft.Office.Interop.Outlook.Inspector inspector)
+        {
+            Microsoft.Office.Interop.Outlook.MailItem mail = inspector.CurrentItem as Microsoft.Office.Interop.Outlook.MailItem;
+            if (mail != null && !mail.Sent)
+                composeRibbons[inspector] = LoadRibbons(composeRibbonTypes.Select(t => (RibbonBase)Activator.CreateInstance(t)));
+        }
+
+        /// <summary>
+        /// Host driving: the add-in's ribbons that loaded, with those of the active compose
+        /// window, for the host to click their controls.
         /// </summary>
         public IList<RibbonBase> Ribbons
         {
-            get { return ribbons.OfType<RibbonBase>().ToList(); }
+            get
+            {
+                RibbonBase[] window;
+                Microsoft.Office.Interop.Outlook.Inspector active = HostFactory.Application.ActiveInspector();
+                return ribbons.OfType<RibbonBase>()
+                    .Concat(active != null && composeRibbons.TryGetValue(active, out window) ? window : new RibbonBase[0]).ToList();
+            }
         }
 
         /// <summary>
