@@ -247,7 +247,17 @@ namespace SolvoTro
                 return;
             if (objectType == ActivityFields.ObjectType)
             {
-                ShowActivity(Guid.Empty);
+                // The activity's class (appointment or task) picks the form of the new activity.
+                ContextMenuStrip classes = new ContextMenuStrip();
+                foreach (CBKeyValuePair activityClass in OutlookRequestManager.Instance.GetSubTypesForObjectType(objectType, -1, false))
+                {
+                    int subType = MesaUtilsBase.ParseInteger(activityClass.Key, 0);
+                    classes.Items.Add(activityClass.Value, null, delegate { ShowActivity(Guid.Empty, subType); });
+                }
+                if (classes.Items.Count == 0)
+                    ShowActivity(Guid.Empty, ActivityFields.ClassTask);
+                else
+                    classes.Show(Cursor.Position);
                 return;
             }
             NameGuidType created = LinkNewItem(objectType, null);
@@ -435,23 +445,22 @@ namespace SolvoTro
         }
 
         /// <summary>
-        /// An activity in its task or appointment form: a new task starting now when the id is
-        /// empty; the open lists show what the form saved.
+        /// An activity in its task or appointment form: a new one of the class newSubType starting
+        /// now when the id is empty; the open lists show what the form saved.
         /// </summary>
-        private void ShowActivity(Guid activityId)
+        private void ShowActivity(Guid activityId, int newSubType = ActivityFields.ClassTask)
         {
             DialogResult result = DialogResult.Cancel;
             string error;
             if (activityId == Guid.Empty)
             {
-                using (MesaTaskForm form = new MesaTaskForm(_mesaApiUi))
+                using (MesaActivityBaseForm form = ActivityForm(newSubType))
                     error = form.CreateNew(this, string.Empty, string.Empty, DateTime.Now, DateTime.Now.AddHours(1), false, string.Empty, false, 0, DateTime.MaxValue, ref result);
             }
             else
             {
                 NameGuidType item = _mesaApiUi.MesaObjectGetNameType(activityId);
-                bool appointment = item != null && MesaActivityWorker.ActivitySubTypeIsAppointmentType(_mesaApiUi, item.SubType);
-                using (MesaActivityBaseForm form = appointment ? (MesaActivityBaseForm)new MesaAppointmentForm(_mesaApiUi) : new MesaTaskForm(_mesaApiUi))
+                using (MesaActivityBaseForm form = ActivityForm(item != null ? item.SubType : -1))
                     error = form.OpenActivity(this, activityId, ref result);
             }
             if (!string.IsNullOrEmpty(error))
@@ -460,6 +469,12 @@ namespace SolvoTro
                 foreach (Form child in MdiChildren)
                     if (child is ItemListForm)
                         ((ItemListForm)child).TabularView.HardRefresh();
+        }
+
+        /// <summary>The appointment form for an appointment class, the task form for the others.</summary>
+        private MesaActivityBaseForm ActivityForm(int subType)
+        {
+            return MesaActivityWorker.ActivitySubTypeIsAppointmentType(_mesaApiUi, subType) ? (MesaActivityBaseForm)new MesaAppointmentForm(_mesaApiUi) : new MesaTaskForm(_mesaApiUi);
         }
 
         /// <summary>A chart page: its charts, loaded through the chart page presenter.</summary>

@@ -356,7 +356,7 @@ namespace Infragistics.Win.UltraWinToolbars
         public PopupGalleryTool(string key) : base(key) { }
         public GalleryToolItemCollection Items => ((PopupGalleryTool)Root).items;
         public bool ShowPreviewInRibbon { get; set; }
-        internal GalleryToolItem SelectedItem { get; set; }
+        public GalleryToolItem SelectedItem { get; set; }
 
         internal override ToolStripItem CreateItem(bool inMenu, bool large)
         {

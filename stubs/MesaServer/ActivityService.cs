@@ -1,6 +1,6 @@
 // Stand-in for the product's server (stubs/MesaServer): the requests of the task and appointment
 // forms. Activities are records kept by RecordService; here they are read as the client's
-// MesaObject (properties, items, itemsbulk), saved from its changes, deleted, related to the
+// MesaObject (properties, items), saved from its changes, deleted, related to the
 // people they are scheduled for and by, and found by the activity filter's criteria.
 using System;
 using System.Collections.Generic;
@@ -208,8 +208,8 @@ namespace MesaServer
         #region The activity as a MesaObject
 
         /// <summary>
-        /// RecordService's object data as the client's MesaObject tables: the properties row, the
-        /// values in items (dates as dates) and the memo values in itemsbulk.
+        /// RecordService's object data as the client's MesaObject tables: the properties row and the
+        /// values in items (dates as dates), memo values too, where MesaActivity reads them.
         /// </summary>
         private DataSet ToMesaObject(DataSet objectData)
         {
@@ -232,7 +232,7 @@ namespace MesaServer
             foreach (DataRow row in objectData.Tables["Fields"].Rows)
                 mesaObject.DSMesaObject.Tables["items"].Rows.Add(row["type"], FromText(row["val"].ParseString()));
             foreach (DataRow row in objectData.Tables["BulkFields"].Rows)
-                mesaObject.DSMesaObject.Tables["itemsbulk"].Rows.Add(row["type"], null, row["valtext"]);
+                mesaObject.DSMesaObject.Tables["items"].Rows.Add(row["type"], row["valtext"]);
             mesaObject.DSMesaObject.AcceptChanges();
             return mesaObject.DSMesaObject;
         }

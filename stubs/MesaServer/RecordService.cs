@@ -55,6 +55,8 @@ namespace MesaServer
         private readonly Dictionary<Guid, List<Guid>> _resultSets = new Dictionary<Guid, List<Guid>>();
         /// <summary>The group of each item of a duplicates result set (WorkbenchService), by result set.</summary>
         private readonly Dictionary<Guid, Dictionary<Guid, int>> _groups = new Dictionary<Guid, Dictionary<Guid, int>>();
+        /// <summary>The classes (subtypes) of the data file's object types, each with its parent class (0 for none).</summary>
+        private readonly List<SchemaSubType> _classes = new List<SchemaSubType>();
 
         /// <summary>The one record store of a ServerData, shared by both transports.</summary>
         public static RecordService For(ServerData data)
@@ -67,7 +69,11 @@ namespace MesaServer
             _data = data;
             if (!System.IO.File.Exists(fileName))
                 return;
-            foreach (XElement r in XDocument.Load(fileName).Root.Elements("Records").Elements("Record"))
+            XElement root = XDocument.Load(fileName).Root;
+            foreach (XElement c in root.Elements("ObjectTypes").Elements("ObjectType").Descendants("Class"))
+                _classes.Add(new SchemaSubType(MesaUtilsBase.ParseInteger((string)c.Attribute("id"), -1), MesaUtilsBase.ParseInteger((string)c.Ancestors("ObjectType").First().Attribute("id"), -1),
+                    (string)c.Attribute("name"), c.Parent.Name == "Class" ? MesaUtilsBase.ParseInteger((string)c.Parent.Attribute("id"), -1) : 0));
+            foreach (XElement r in root.Elements("Records").Elements("Record"))
             {
                 ServerRecord record = new ServerRecord
                 {
@@ -586,12 +592,13 @@ namespace MesaServer
                     result = type != null && (type.ShowMode & (int)ShowModes.AllowNew) != 0;
                     break;
                 case "Get_GetSubTypesForObjectType":
-                    // The stand-in's schema defines no classes.
-                    result = new CBKeyValuePair[0];
+                    // object type, parent class, all children: a parent class and the classes under it
+                    // (or, with no parent, the top classes), all levels down when asked.
+                    result = SubTypes(objectType, itemType, request[2].ParseBoolean(false)).Select(c => new CBKeyValuePair(c.Id.ToString(), c.Name)).ToArray();
                     break;
                 case "Get_IsValidSubType":
-                    // The stand-in's schema defines no classes: only 0 (none) is valid.
-                    result = type != null && itemType == 0;
+                    // object type, subtype: 0 (none) or one of the type's classes.
+                    result = type != null && (itemType == 0 || _classes.Any(c => c.ObjectType == objectType && c.Id == itemType));
                     break;
                 case "Get_ObjectGetTAbleName":
                     // Only the types kept in tables of their own (the hidden detail types) answer a table.
@@ -672,6 +679,19 @@ namespace MesaServer
             }
             response = result == NoValue ? JsonReply() : JsonReply(new[] { result });
             return true;
+        }
+
+        /// <summary>The parent class itself and the classes under it (no parent: the top classes); all levels down when asked.</summary>
+        private List<SchemaSubType> SubTypes(int objectType, int parent, bool allChildren)
+        {
+            List<SchemaSubType> found = _classes.Where(c => c.ObjectType == objectType && c.Id == parent).ToList();
+            foreach (SchemaSubType child in _classes.Where(c => c.ObjectType == objectType && c.ParentId == Math.Max(parent, 0)))
+            {
+                found.Add(child);
+                if (allChildren)
+                    found.AddRange(SubTypes(objectType, child.Id, true).Skip(1));
+            }
+            return found;
         }
 
         private static SchemaItem ToSchemaItem(ServerField f)

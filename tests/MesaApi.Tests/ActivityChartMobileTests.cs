@@ -11,8 +11,8 @@ namespace MesaApi.Tests
 {
     /// <summary>
     /// Against the server stand-in: a task saved and completed the way the activity forms save it
-    /// (A13), the data of the home page's chart (A14), and a type's mobile form saved and read back
-    /// (A15).
+    /// and an appointment saved and read back (A13), the data of the home page's chart (A14), and
+    /// a type's mobile form saved and read back (A15).
     /// </summary>
     public class ActivityChartMobileTests : StandInTest
     {
@@ -45,6 +45,24 @@ namespace MesaApi.Tests
             _api.MesaObjectGet(id, ref reread);
             Assert.Equal(start.AddHours(2), reread.GetDataRowVal(ActivityFields.CompletionDate));
             Assert.Equal("Completed", reread.GetDataRowVal(GenericFields.Status));
+        }
+
+        [Fact]
+        public void AppointmentIsSavedAndReadBack()
+        {
+            // A meeting, one of the classes under Appointment.
+            DateTime start = new DateTime(2026, 12, 16, 14, 0, 0);
+            Guid id = ActivityFilterTests.Save(_api, "Meet Ada", MesaObjectPriority.Medium, start, false, 3, "Settlement terms");
+
+            Assert.True(MesaActivityWorker.ActivitySubTypeIsAppointmentType(_api, _api.MesaObjectGetNameType(id).SubType));
+            MesaObject saved = null;
+            Assert.Equal(string.Empty, _api.MesaObjectGet(id, ref saved));
+            MesaActivity appointment = new MesaActivity();
+            appointment.Populate(saved);
+            Assert.Equal(3, appointment.TaskType);
+            Assert.Equal(start, appointment.StartDateTime);
+            Assert.Equal(start.AddHours(1), appointment.EndDateTime);
+            Assert.Equal("Settlement terms", appointment.Description);
         }
 
         [Fact]

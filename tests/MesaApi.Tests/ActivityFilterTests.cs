@@ -88,11 +88,13 @@ namespace MesaApi.Tests
         }
 
         /// <summary>A task saved as the task form saves it (MesaActivity, then the object); its id.</summary>
-        internal static Guid Save(MesaApiUi api, string subject, MesaObjectPriority priority, DateTime start, bool completed)
+        internal static Guid Save(MesaApiUi api, string subject, MesaObjectPriority priority, DateTime start, bool completed,
+            int subType = ActivityFields.ClassTask, string description = "")
         {
-            MesaActivity task = new MesaActivity { mesaObj = new MesaObject(Guid.Empty, string.Empty, ActivityFields.ObjectType, 2) };
+            MesaActivity task = new MesaActivity { mesaObj = new MesaObject(Guid.Empty, string.Empty, ActivityFields.ObjectType, subType) };
             task.Subject = subject;
-            task.TaskType = 2;
+            task.TaskType = subType;
+            task.Description = description;
             task.Priority = priority;
             task.SetDateRange(start, start.AddHours(1), true);
             if (completed)

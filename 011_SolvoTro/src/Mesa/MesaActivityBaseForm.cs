@@ -204,6 +204,14 @@ namespace Mesa
                             }
                         CloseAs(ActivityDialogResult.Deleted, DialogResult.OK);
                         return;
+                    case "ultracboTaskType":
+                        // A type picked from the gallery; UpdateActivity gives it to the activity.
+                        GalleryToolItem picked = ((PopupGalleryTool)e.Tool).SelectedItem;
+                        if (picked != null)
+                            {
+                            SetTaskType(MesaUtilsBase.ParseInteger(picked.Key, -1));
+                            }
+                        return;
                     }
                 if (!ignoreSecurityEvents && e.Tool.Key.StartsWith("Security_"))
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using MesaApi;
 using MesaUtilities;
 
@@ -32,6 +33,15 @@ namespace Mesa
             }
             return false;
         }
+
+        /// <summary>An activity class and the classes under it: the types the activity forms' Task Type offers.</summary>
+        public static List<SchemaSubType> SubTypesOfClass(int activityClass)
+        {
+            List<SchemaSubType> subTypes = new List<SchemaSubType>();
+            foreach (CBKeyValuePair subType in OutlookRequestManager.Instance.GetSubTypesForObjectType(ActivityDefinition.ObjClass, activityClass, true))
+                subTypes.Add(new SchemaSubType(MesaUtilsBase.ParseInteger(subType.Key, -1), ActivityDefinition.ObjClass, subType.Value, activityClass));
+            return subTypes;
+        }
     }
 
     /// <summary>The task form: an activity form for task subtypes.</summary>
@@ -40,6 +50,7 @@ namespace Mesa
         public MesaTaskForm(MesaApiUi mesaApiUi) : base(mesaApiUi, 2)
         {
             Text = "Task";
+            SubTypes = MesaActivityWorker.SubTypesOfClass(ActivityFields.ClassTask);
         }
     }
 
@@ -49,6 +60,7 @@ namespace Mesa
         public MesaAppointmentForm(MesaApiUi mesaApiUi) : base(mesaApiUi, AppointmentSubTypeOf())
         {
             Text = "Appointment";
+            SubTypes = MesaActivityWorker.SubTypesOfClass(MesaActivityWorker.AppointmentSubType);
         }
 
         private static int AppointmentSubTypeOf()
