@@ -97,14 +97,18 @@ namespace Infragistics.Win.UltraWinSchedule
         public new string Format
         {
             get => format;
-            set { format = value; if (!isNull) CustomFormat = string.IsNullOrEmpty(value) ? null : value; }
+            set { format = value; if (!isNull) CustomFormat = string.IsNullOrEmpty(value) ? null : Pattern(value); }
         }
+
+        /// <summary>The culture's pattern a standard format string ("d", "f", ...) names; DateTimePicker takes custom formats only.</summary>
+        private static string Pattern(string format) =>
+            format.Length == 1 ? CultureInfo.CurrentCulture.DateTimeFormat.GetAllDateTimePatterns(format[0])[0] : format;
 
         private void SetNull(bool value)
         {
             bool changed = isNull != value;
             isNull = value;
-            CustomFormat = value ? " " : string.IsNullOrEmpty(format) ? CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern : format;
+            CustomFormat = value ? " " : string.IsNullOrEmpty(format) ? CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern : Pattern(format);
             if (changed && value) base.OnValueChanged(EventArgs.Empty);
         }
 
