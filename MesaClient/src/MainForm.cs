@@ -39,6 +39,7 @@ namespace SolvoTro
         {
             _mesaApiUi = mesaApiUi;
             _mesaApiUi.MainForm = this;
+            _mesaApiUi.MesaApiWork += OnMesaApiWork;
             Text = "Torlaro";
             IsMdiContainer = true;
             WindowState = FormWindowState.Maximized;
@@ -241,6 +242,25 @@ namespace SolvoTro
                 OpenItem((NameGuidType)mesaArgs.Data);
         }
 
+        /// <summary>
+        /// The API's notifications: a changed data view or quick field list reloads the open
+        /// lists of its type; an added object type reloads the types.
+        /// </summary>
+        private void OnMesaApiWork(object sender, EventArgs e)
+        {
+            MesaWorkEventArgs mesaArgs = e as MesaWorkEventArgs;
+            if (mesaArgs == null)
+                return;
+            if (mesaArgs.WorkType == MesaWorkType.DataViewChanged || mesaArgs.WorkType == MesaWorkType.QuickFieldsChanged)
+            {
+                foreach (Form child in MdiChildren)
+                    if (child is ItemListForm && ((ItemListForm)child).ObjectType == (int)mesaArgs.Data)
+                        ((ItemListForm)child).TabularView.HardRefresh();
+            }
+            else if (mesaArgs.WorkType == MesaWorkType.ObjectTypeAdded)
+                LoadObjectTypes();
+        }
+
         private void NewItem(int objectType)
         {
             if (objectType <= 0)
@@ -275,7 +295,8 @@ namespace SolvoTro
         {
             int objectType = SelectedObjectType();
             if (objectType > 0)
-                ShowNonModal(new DuplicatesWorkbench(_mesaApiUi, objectType, Guid.Empty, Guid.Empty) { PromptWhenNotFound = true });
+                using (DuplicatesWorkbench form = new DuplicatesWorkbench(_mesaApiUi, objectType, Guid.Empty, Guid.Empty) { PromptWhenNotFound = true })
+                    form.ShowDialog(this);
         }
 
         /// <summary>Replaces a field's value on the rows selected in the active list.</summary>
@@ -304,12 +325,27 @@ namespace SolvoTro
             list.SoftRefresh();
         }
 
+        /// <summary>
+        /// The numeric field of the type that a formula computes into, as the user picks it; -1
+        /// when none is picked.
+        /// </summary>
+        private int PickFormulaField(int objectType)
+        {
+            return MesaUtilsBase.ParseInteger(AskForValue("Formula Field", delegate(UltraComboEditor cbxField)
+            {
+                foreach (FindObject.Field field in new FindObject.FindObject(objectType, _mesaApiUi).Fields)
+                    if (field.ObjectType == objectType && field.Chain.Length == 0 && field.IsNumeric())
+                        cbxField.Items.Add(field.ItemType, field.ToString());
+            }), -1);
+        }
+
         private void OnFormulaRollup(object sender, EventArgs e)
         {
             int objectType = SelectedObjectType();
-            if (objectType <= 0)
+            int itemType = objectType > 0 ? PickFormulaField(objectType) : -1;
+            if (itemType <= 0)
                 return;
-            FormulaRollupPresenter rollup = new FormulaRollupPresenter(objectType, 0, _mesaApiUi);
+            FormulaRollupPresenter rollup = new FormulaRollupPresenter(objectType, itemType, _mesaApiUi);
             using (FormulaRollupView form = new FormulaRollupView(rollup))
             {
                 if (form.ShowDialog(this) != DialogResult.OK)
@@ -327,7 +363,7 @@ namespace SolvoTro
                     argument.FieldChain.Add(new FormulaFieldChainModel { Position = i, ObjectType = MesaUtilsBase.ParseInteger(keys[0], -1), ItemType = MesaUtilsBase.ParseInteger(keys[1], -1) });
             }
             Guid processingHandle;
-            _mesaApiUi.FormulaSave(new FormulaModel { ObjectType = objectType, Formula = "[A0]", Arguments = new List<FormulaArgumentModel> { argument } }, out processingHandle);
+            _mesaApiUi.FormulaSave(new FormulaModel { ObjectType = objectType, ItemType = itemType, Formula = "[A0]", Arguments = new List<FormulaArgumentModel> { argument } }, out processingHandle);
             if (processingHandle != Guid.Empty)
             {
                 using (FormulaProgress progress = new FormulaProgress(_mesaApiUi, processingHandle))
@@ -338,9 +374,10 @@ namespace SolvoTro
         private void OnFormula(object sender, EventArgs e)
         {
             int objectType = SelectedObjectType();
-            if (objectType <= 0)
+            int itemType = objectType > 0 ? PickFormulaField(objectType) : -1;
+            if (itemType <= 0)
                 return;
-            using (FormulaEditorView form = new FormulaEditorView(new FormulaEditorPresenter(_mesaApiUi, objectType, 0)))
+            using (FormulaEditorView form = new FormulaEditorView(new FormulaEditorPresenter(_mesaApiUi, objectType, itemType)))
                 form.ShowDialog(this);
         }
 
@@ -379,22 +416,10 @@ namespace SolvoTro
         {
             if (source == null || source.GuidId == Guid.Empty)
                 return;
-            int targetType = -1;
-            using (Form form = new Form { Text = "Copy To", ClientSize = new Size(260, 80), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false })
+            int targetType = MesaUtilsBase.ParseInteger(AskForValue("Copy To", delegate(UltraComboEditor cbxType)
             {
-                UltraComboEditor cbxType = new UltraComboEditor { DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList };
-                cbxType.SetBounds(12, 12, 236, 21);
                 _mesaApiUi.FillObjectTypeList(ref cbxType, false, HideModes.Default, ShowModes.AllowNewRelated);
-                Button btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK };
-                btnOK.SetBounds(92, 45, 75, 23);
-                Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-                btnCancel.SetBounds(173, 45, 75, 23);
-                form.Controls.AddRange(new Control[] { cbxType, btnOK, btnCancel });
-                form.AcceptButton = btnOK;
-                form.CancelButton = btnCancel;
-                if (form.ShowDialog(this) == DialogResult.OK && cbxType.SelectedItem != null)
-                    targetType = MesaUtilsBase.ParseInteger(cbxType.SelectedItem.DataValue, -1);
-            }
+            }), -1);
             if (targetType <= 0)
                 return;
             CopyToProcess process = new CopyToProcess();
@@ -415,6 +440,30 @@ namespace SolvoTro
                 }
             };
             process.Initialize(_mesaApiUi, targetType, source);
+        }
+
+        /// <summary>
+        /// A small dialog that asks for one entry of a list (filled by fill): the entry's value, or
+        /// null when the dialog is cancelled or no entry is picked.
+        /// </summary>
+        private object AskForValue(string title, Action<UltraComboEditor> fill)
+        {
+            using (Form form = new Form { Text = title, ClientSize = new Size(260, 80), FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false })
+            {
+                UltraComboEditor cbxValue = new UltraComboEditor { DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList };
+                cbxValue.SetBounds(12, 12, 236, 21);
+                fill(cbxValue);
+                Button btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK };
+                btnOK.SetBounds(92, 45, 75, 23);
+                Button btnCancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+                btnCancel.SetBounds(173, 45, 75, 23);
+                form.Controls.AddRange(new Control[] { cbxValue, btnOK, btnCancel });
+                form.AcceptButton = btnOK;
+                form.CancelButton = btnCancel;
+                if (form.ShowDialog(this) == DialogResult.OK && cbxValue.SelectedItem != null)
+                    return cbxValue.SelectedItem.DataValue;
+            }
+            return null;
         }
 
         private void OnChangePassword(object sender, EventArgs e)

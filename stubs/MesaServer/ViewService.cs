@@ -137,6 +137,15 @@ namespace MesaServer
                     case RequestMethodId.Set_DataViewSelectedFields:
                         SaveDataView(request.GetRequestParamInt(0, -1), request.GetRequestParamString(1));
                         return true;
+                    case RequestMethodId.Get_DataViewOperation:
+                        // operation (0 clear), object type, ...: clear drops the type's saved view, so it has its
+                        // default fields again; answers those fields and no out values.
+                        if (request.GetRequestParamInt(0, -1) != 0)
+                            throw new InvalidOperationException("Invalid data view operation.");
+                        int clearType = request.GetRequestParamInt(1, -1);
+                        _dataViews.Remove(clearType);
+                        SetReply(response, DataViewFields(clearType, clearType, string.Empty), null, null, null, null);
+                        return true;
                     case RequestMethodId.Get_GetServerSetting:
                         // setting key: its value and two parameters (the audit log's retention: amount, units).
                         string key = request.GetRequestParamString(0);
@@ -408,14 +417,21 @@ namespace MesaServer
             table.Columns.Add("treechain", typeof(string));
             table.Columns.Add("selected", typeof(bool));
             table.Columns.Add("displayas", typeof(string));
+            table.Columns.Add("datatype", typeof(string));
             // A type's own fields carry the chain "[type]", as FindObject.Field builds it.
             string treeChain = string.IsNullOrEmpty(chain) ? string.Format("[{0}]", nodeType) : chain;
             foreach (ServerField f in _data.Fields.Where(f => f.ObjectType == nodeType))
                 table.Rows.Add(rootType, nodeType, -1, f.ItemType, nodeType, f.LookupType, f.CtrlType, treeChain,
-                    nodeType == rootType && string.IsNullOrEmpty(chain), f.Name);
+                    nodeType == rootType && string.IsNullOrEmpty(chain), f.Name, DataType(f));
             DataSet ds = new DataSet("DataView");
             ds.Tables.Add(table);
             return ds;
+        }
+
+        /// <summary>The field's data type as the client's Field names it (the CTS type's name, e.g. "Decimal").</summary>
+        private static string DataType(ServerField f)
+        {
+            return f.CtsDataType.Substring(f.CtsDataType.LastIndexOf('.') + 1);
         }
 
         /// <summary>
@@ -438,7 +454,7 @@ namespace MesaServer
                     continue;
                 ServerField f = _data.Fields.FirstOrDefault(x => x.ObjectType == fieldType && x.ItemType == item);
                 table.Rows.Add(objectType, fieldType, parent, item, MesaUtilsBase.ParseInteger(p[0], fieldType), f == null ? 0 : f.LookupType,
-                    f == null ? 0 : f.CtrlType, chain, true, p[5]);
+                    f == null ? 0 : f.CtrlType, chain, true, p[5], f == null ? null : DataType(f));
             }
             _dataViews[objectType] = table;
         }

@@ -226,6 +226,8 @@ namespace Mesa
             try
             {
                 _fieldId = this.cboItemType.Value.ParseString();
+                int fieldObjectType, fieldParentItem;
+                _requestManager.ParseFieldId(_fieldId, out fieldObjectType, out _itemType, out fieldParentItem);
 
                 tableLayout.RemoveAllControls();
 

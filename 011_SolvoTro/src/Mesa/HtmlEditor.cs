@@ -133,6 +133,7 @@ namespace Mesa
             {
 				_saveIndicator.Hide();
 				editor.Enabled = true;
+				editor.SetDesignMode(true);
                 if (e.Success)
                     SaveBody(e.TemplateInfo);
                 editor.ReloadTemplate();
