@@ -30,16 +30,7 @@ namespace Mesa
 
         public void LoadView()
         {
-            try
-            {
-                txtFormula.Load();
-            }
-            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
-            {
-                // The box's repaint lock is user32's, which only Windows has; the text is in place
-                // without its highlighting.
-                CustomExceptionHandler.HandleException(ex);
-            }
+            txtFormula.Load();
         }
 
         public void DisplayError(Exception ex)

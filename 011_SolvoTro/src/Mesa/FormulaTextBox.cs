@@ -29,6 +29,15 @@ namespace Mesa
 		[DllImport("user32", CharSet=CharSet.Ansi, SetLastError=true, ExactSpelling=true)]
 		private static extern int LockWindowUpdate(int hWnd);
 
+		/// <summary>
+		/// LockWindowUpdate where user32 has it (Windows); elsewhere the box repaints as it goes.
+		/// </summary>
+		private static void LockUpdate(int hWnd)
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+				LockWindowUpdate(hWnd);
+		}
+
 		public FormulaTextBox()
 		{
 			_fields = new List<FormulaField>();
@@ -418,7 +427,7 @@ namespace Mesa
 				int length = rangeEnd - rangeBegin;
 
 				// Stop screen from refreshing...
-				LockWindowUpdate(this.Handle.ToInt32());
+				LockUpdate(this.Handle.ToInt32());
 
 				// Remove fields from this list...
 				foreach (FormulaField item in deletedFields)
@@ -442,7 +451,7 @@ namespace Mesa
 				}
 
 				// Unlock seving after update...
-				LockWindowUpdate(0);
+				LockUpdate(0);
 				// Caret goes to the start of the removed range.
 				this.SelectionStart = Math.Max(0, rangeBegin);
 
@@ -458,7 +467,7 @@ namespace Mesa
 			int selection = this.SelectionStart;
 			
 			// Stop screen from refreshing...
-			LockWindowUpdate(this.Handle.ToInt32());
+			LockUpdate(this.Handle.ToInt32());
 			this.SelectAll();
 			SelectionBackColor = Color.White;
 
@@ -478,7 +487,7 @@ namespace Mesa
 			this.SelectionBackColor = Color.White;
 
 			// Unlock seving after update...
-			LockWindowUpdate(0);
+			LockUpdate(0);
 		}
 	}
 }
