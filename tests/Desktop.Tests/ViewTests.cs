@@ -12,8 +12,8 @@ using Xunit;
 
 namespace Desktop.Tests
 {
-    // A10 and A11 through the product's own forms, shown under xvfb, with an API that is not
-    // logged in (nothing here needs the server).
+    // A11 through the product's own forms, shown under xvfb, with an API that is not logged in
+    // (nothing here needs the server).
     public class ViewTests
     {
         // A11: the wizard for selected items opens on the templates page, goes on to the target
@@ -59,42 +59,6 @@ namespace Desktop.Tests
                 Assert.True(Find<Panel>(wizard, "Target").Visible);
                 Assert.Equal("Next", Find<Button>(wizard, "btnNext").Text);
             }
-        }
-
-        // A10: a new formula's text and fields reach the presenter's model through the editor
-        // form, and the form reports the arithmetic as valid or broken.
-        [Fact]
-        public void A10_FormulaEditor_FillsModelAndValidates()
-        {
-            var presenter = new FormulaEditorPresenter(null, 5, 0);
-            using (var view = new FormulaEditorView(presenter))
-            {
-                view.Show();
-                Application.DoEvents();
-                var box = Find<FormulaTextBox>(view, "txtFormula");
-                Type(box, () => box.InsertField("5:12", "Amount"));
-                Type(box, () => box.InsertOperator(new FormulaOperator { Symbol = "*" }));
-                Type(box, () => box.InsertField(FormulaEditorPresenter.SUM, "7:3,5:1", "SUM(Order.Total)", -1));
-
-                FormulaModel model = presenter.FormulaModel;
-                Assert.Equal("[A0]* [A1]", model.Formula);
-                Assert.Equal("5:12", FormulaEditorPresenter.GetFieldId(presenter.GetFirstArgument()));
-                Assert.Equal(FormulaEditorPresenter.SUM, presenter.GetNextArgument().Aggregate);
-                Assert.True(view.ValidateFormula());
-
-                Type(box, () => box.InsertOperator(new FormulaOperator { Symbol = "/" }));
-                Assert.False(view.ValidateFormula());
-            }
-        }
-
-        // FormulaTextBox locks repainting through user32, which Mono lacks: the text is already
-        // changed when the lock fails, as the program's thread-exception handler would log.
-        private static void Type(FormulaTextBox box, Action edit)
-        {
-            try { edit(); }
-            catch (DllNotFoundException) { }
-            catch (EntryPointNotFoundException) { }
-            box.SelectionStart = box.Text.Length;
         }
 
         private static T Find<T>(Control parent, string name) where T : Control

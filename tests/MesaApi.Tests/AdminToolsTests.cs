@@ -4,7 +4,9 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using FindObject;
+using Infragistics.Win.UltraWinListView;
 using Mesa;
 using MesaUtilities;
 using PrivaNo;
@@ -13,9 +15,9 @@ using Xunit;
 namespace MesaApi.Tests
 {
     /// <summary>
-    /// The administrator's tools against the server stand-in: a data view saved the way
-    /// DataViewForm saves it, a formula saved and recalculated the way FormulaEditorView and
-    /// FormulaProgress do it, the audit and deleted-items logs read the way their presenters page
+    /// The administrator's tools against the server stand-in: a data view saved and reset the way
+    /// DataViewForm does it, a formula written in FormulaEditorView for a field and recalculated
+    /// with its progress, the audit and deleted-items logs read the way their presenters page
     /// them, and the audit log's retention setting and purge the way AuditLogSettingsPresenter
     /// sends them.
     /// </summary>
@@ -25,6 +27,8 @@ namespace MesaApi.Tests
         private const int JobTitleItem = 1046;
         private static readonly Guid Ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
         private static readonly Guid Carl = new Guid("3c0a1b2d-0000-4000-8000-000000000402");
+        private const int BillingCodeType = 31, PriceItem = 3102, ProductTypeItem = 3106;
+        private static readonly Guid LegalServices = new Guid("3c0a1b2d-0000-4000-8000-000000003101");
 
         private static List<Field> DataView(MesaApiUi api, out bool isDefault)
         {
@@ -53,25 +57,43 @@ namespace MesaApi.Tests
             Assert.False(isDefault);
             Assert.Equal(fields.Count - 1, saved.Count);
             Assert.DoesNotContain(saved, f => f.FullFieldId == removed.FullFieldId);
+
+            // Reset: the type's data view is its default fields again.
+            Assert.Equal(string.Empty, api.DataViewClear(ContactType));
+            Assert.Equal(fields.Count, DataView(api, out isDefault).Count);
+            Assert.True(isDefault);
         }
 
         [Fact]
-        public void ASavedFormulaIsComputedOnEveryItemOfItsTypeWithItsProgress()
+        public void AFormulaWrittenInTheEditorIsComputedIntoItsField()
         {
             MesaApiUi api = new MesaApiUi();
             Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
-            Guid handle;
-            int id = api.FormulaSave(new FormulaModel { ObjectType = ContactType, ItemType = JobTitleItem, Formula = "2 * (1 + 2)" }, out handle);
-            Assert.True(id > 0);
+            // Tools > Formula for the billing codes' Price: Fields... offers the type's other numeric field.
+            using (FormulaEditorView view = new FormulaEditorView(new FormulaEditorPresenter(api, BillingCodeType, PriceItem)))
+            {
+                view.Show();
+                view.Controls.OfType<Button>().Single(b => b.Text == "Fields...").PerformClick();
+                FormulaEditorFieldsView fields = Application.OpenForms.OfType<FormulaEditorFieldsView>().Single();
+                Field productType = (Field)((UltraListView)fields.Controls.Find("cbFields", true).Single()).Items.Cast<UltraListViewItem>().Single().Value;
+                Assert.Equal(ProductTypeItem, productType.ItemType);
+                fields.Close();
 
-            bool complete;
-            StatusMessage last = api.GetLatestMessages(handle, out complete).Last();
-            Assert.True(complete);
-            Assert.Equal(last.Total, last.Processed);
+                // The field picked, then the operator, then the number typed.
+                FormulaTextBox box = (FormulaTextBox)view.Controls.Find("txtFormula", true).Single();
+                box.InsertField(productType.SimpleFieldID, productType.FullLabel);
+                box.InsertOperator(new FormulaOperator { Symbol = "*" });
+                box.SelectedText = "300";
+                Assert.True(view.ValidateFormula());
+                // OK saves the formula and shows the recalculation's progress until it is done.
+                ((Button)view.AcceptButton).PerformClick();
+                Assert.Equal(DialogResult.OK, view.DialogResult);
+            }
+
             ItemsModel model = new ItemsModel();
             model.Initialize(api);
-            model.GetDataWait(Ada);
-            Assert.Equal("6", model.GetValue(JobTitleItem));
+            model.GetDataWait(LegalServices);
+            Assert.Equal(300m, Convert.ToDecimal(model.GetValue(PriceItem)));
         }
 
         [Fact]

@@ -117,7 +117,7 @@ namespace MesaApi.Tests
             return Descendants(view).OfType<ICBControl>().First(c => c.FieldId == fieldId);
         }
 
-        private static IEnumerable<Control> Descendants(Control parent)
+        internal static IEnumerable<Control> Descendants(Control parent)
         {
             foreach (Control child in parent.Controls)
             {

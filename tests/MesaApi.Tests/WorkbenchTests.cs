@@ -1,15 +1,20 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ElneVik;
+using Infragistics.Win.UltraWinEditors;
 using Mesa;
+using MesaUtilities;
 using PrivaNo;
 using Xunit;
 
 namespace MesaApi.Tests
 {
     /// <summary>
-    /// Global replace the way GlobalReplace sends it (MesaApiUi.SetFieldValues with the selected
-    /// items' ids comma-separated), then each item opened again.
+    /// Global replace through its dialog (the field picked, the value typed, OK), then each item
+    /// opened again; duplicates found and grouped.
     /// </summary>
     public class WorkbenchTests : StandInTest
     {
@@ -32,8 +37,18 @@ namespace MesaApi.Tests
         {
             MesaApiUi api = new MesaApiUi();
             Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            LookupData selected = new LookupData();
+            selected.Add(Ada, ContactType, "Ada Baker", 0);
+            selected.Add(Carl, ContactType, "Carl Dunn", 0);
 
-            api.SetFieldValues(string.Format("{0},{1}", Ada, Carl), ContactType, 0, JobTitleItem, "Partner");
+            using (GlobalReplace form = new GlobalReplace(api) { ObjectType = ContactType, SelectedObjects = selected })
+            {
+                form.Show();
+                ((UltraComboEditor)form.Controls.Find("cboItemType", true).Single()).Value = "[4],1046";
+                RecordFormTests.Descendants(form).OfType<ICBControl>().Single(c => c.FieldId == "[4],1046").Value = "Partner";
+                form.AcceptButton.PerformClick();
+                RecordFormTests.Pump(() => form.DialogResult == DialogResult.OK);
+            }
 
             Assert.Equal("Partner", JobTitle(api, Ada));
             Assert.Equal("Partner", JobTitle(api, Carl));
