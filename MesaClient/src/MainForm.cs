@@ -291,6 +291,7 @@ namespace SolvoTro
             }
         }
 
+        /// <summary>The workbench's OK and Cancel close it through their DialogResult, so it is shown modally.</summary>
         private void OnDuplicatesWorkbench(object sender, EventArgs e)
         {
             int objectType = SelectedObjectType();
