@@ -744,6 +744,8 @@ namespace PrivaNo
             // gives later saves and links the new server id.
             SetValue((int)ObjectField.ObjectID, objectId);
             _isPlaceHolder = false;
+            // The user who creates an item may edit it.
+            _canEdit = true;
         }
         /// <summary>
         /// Creates a new item and links it to the object defined by objectId.
@@ -758,6 +760,7 @@ namespace PrivaNo
             // The placeholder flag is cleared even when CreateNewRelated returns null, and then
             // the Id is left unchanged.
             _isPlaceHolder = false;
+            _canEdit = true;
         }
         /// <summary>
         /// This call will create a placeholder item, that can't be saved. This is useful when you want to have something selected

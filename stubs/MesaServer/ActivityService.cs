@@ -124,7 +124,9 @@ namespace MesaServer
                     return true;
                 case (int)RequestMethodId.Set_MesaObjectDelete:
                     Guid id = request.GetRequestParamGuid(0);
+                    ServerRecord deleted = Records.Record(id);
                     Records.Remove(id);
+                    ViewService.For(_data).LogDeletion(deleted, session.User);
                     lock (_sync)
                     {
                         _schedule.Remove(id);

@@ -750,7 +750,8 @@ namespace MesaServer
                         target.Values[request.GetRequestParamInt(0, -1)] = MesaUtilsBase.ParseString(request.GetRequestParam(1));
                     return true;
                 case RequestMethodId.Set_MesaObjectSetName:
-                    Get(request.GetRequestParamGuid(0)).Name = request.GetRequestParamString(1) ?? string.Empty;
+                    ServerRecord renamed = Get(request.GetRequestParamGuid(0));
+                    ViewService.For(_data).LogChanges(session.User, renamed, () => renamed.Name = request.GetRequestParamString(1) ?? string.Empty);
                     return true;
                 case RequestMethodId.Set_MesaObjectSetModifiedTime:
                     DateTime modified = MesaUtilsBase.ParseDate(request.GetRequestParam(1));

@@ -314,27 +314,38 @@ namespace MesaServer
         /// <summary>Saves an item (save) and logs each of its fields whose value the save changed, as changed by the user.</summary>
         public T LogChanges<T>(ServerUser user, ServerRecord record, Func<T> save)
         {
-            Dictionary<int, string> before = record == null ? null : new Dictionary<int, string>(record.Values);
+            Dictionary<int, string> before = record == null ? null : LoggedValues(record);
             string oldName = record == null ? null : record.Name;
             T result = save();
             if (record == null)
                 return result;
+            Dictionary<int, string> after = LoggedValues(record);
             SchemaObject type = _data.ObjectTypes.FirstOrDefault(t => t.Id == record.ObjectType);
             lock (_sync)
             {
-                foreach (KeyValuePair<int, string> value in record.Values)
+                foreach (int itemType in before.Keys.Union(after.Keys))
                 {
-                    string old;
-                    if (!before.TryGetValue(value.Key, out old))
+                    string old, value;
+                    if (!before.TryGetValue(itemType, out old))
                         old = string.Empty;
-                    if (old == value.Value)
+                    if (!after.TryGetValue(itemType, out value))
+                        value = string.Empty;
+                    if (old == value)
                         continue;
-                    ServerField field = _data.Fields.FirstOrDefault(f => f.ObjectType == record.ObjectType && f.ItemType == value.Key);
+                    ServerField field = _data.Fields.FirstOrDefault(f => f.ObjectType == record.ObjectType && f.ItemType == itemType);
                     _auditLog.Rows.Add(record.Id, record.ObjectType, user == null ? Guid.Empty : user.Id, user == null ? string.Empty : user.DisplayName,
-                        oldName, field == null ? value.Key.ToString() : field.Name, old, value.Value, DateTime.Now, type == null ? string.Empty : type.SingularName);
+                        oldName, field == null ? itemType.ToString() : field.Name, old, value, DateTime.Now, type == null ? string.Empty : type.SingularName);
                 }
             }
             return result;
+        }
+
+        /// <summary>An item's field values with its name (kept apart from them) under the name field, as a save changes them.</summary>
+        private static Dictionary<int, string> LoggedValues(ServerRecord record)
+        {
+            Dictionary<int, string> values = new Dictionary<int, string>(record.Values);
+            values[GenericFields.Name] = record.Name;
+            return values;
         }
 
         /// <summary>Logs an item as deleted by the user (none: no user).</summary>
@@ -388,6 +399,10 @@ namespace MesaServer
                         ServerTabularView view = _views.FirstOrDefault(v => v.Id == Convert.ToInt32(request[0]));
                         string detail;
                         response.Add(MesaUtilsBase.DataSetToXmlWithSchema(TabularViewDetail(view != null && view.Details.TryGetValue(Convert.ToInt32(request[3]), out detail) ? detail : string.Empty)));
+                        return true;
+                    case "Get_TabularViewColWidthDefaults":
+                        // fields, resolution (the list asks with none): a default width for each column of the kept views.
+                        response.Add(MesaUtilsBase.DataSetToXmlWithSchema(ColumnWidthDefaults()));
                         return true;
                     default:
                         response = null;
@@ -453,6 +468,29 @@ namespace MesaServer
                 table.Rows.Add(v.Id, v.ViewType, v.ObjectType, v.Name, v.Description, v.QueryId, v.Public, v.Protected, v.Default,
                     v.SortBy, v.SortOrder, v.FilterOptions, v.ShowFromLinked, v.ReadOnly);
             DataSet ds = new DataSet("TabularViews");
+            ds.Tables.Add(table);
+            return ds;
+        }
+
+        /// <summary>
+        /// One row a column of the kept views: its name as the list names it ("f_type_item", or
+        /// "f_type_parent_item") and a width that fits its field's label (7 pixels a character and
+        /// a margin), at least the 100 pixels the list gives a column without one.
+        /// </summary>
+        private DataSet ColumnWidthDefaults()
+        {
+            DataTable table = new DataTable("colwidthdefaults");
+            table.Columns.Add("field", typeof(string));
+            table.Columns.Add("width", typeof(int));
+            foreach (DataRow column in _views.SelectMany(v => v.Details.Values).SelectMany(d => TabularViewDetail(d).Tables[0].Rows.Cast<DataRow>()))
+            {
+                int objectType = (int)column["fieldobjecttype"], parent = (int)column["fieldparentitem"], itemType = (int)column["fielditemtype"];
+                string name = parent == -1 ? string.Format("f_{0}_{1}", objectType, itemType) : string.Format("f_{0}_{1}_{2}", objectType, parent, itemType);
+                ServerField field = _data.Fields.FirstOrDefault(f => f.ObjectType == objectType && f.ItemType == itemType);
+                if (table.Select(string.Format("field = '{0}'", name)).Length == 0)
+                    table.Rows.Add(name, Math.Max(100, 7 * (field == null ? name : field.Name).Length + 20));
+            }
+            DataSet ds = new DataSet("ColWidthDefaults");
             ds.Tables.Add(table);
             return ds;
         }

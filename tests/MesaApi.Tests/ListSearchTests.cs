@@ -38,6 +38,47 @@ namespace MesaApi.Tests
             _api.Logout();
         }
 
+        [Fact]
+        public void ARowDeletedThroughItsMenuIsGoneAndInTheDeletedItemsLog()
+        {
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
+            using (MainForm main = new MainForm(_api))
+            using (ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, _api, null, null))
+            using (Timer answer = new Timer { Interval = 200 })
+            {
+                main.Show();
+                list.CreateTabularView(TabularViewType.ItemExplorer, 4, main, null);
+                list.MdiParent = main;
+                Loaded(list, list.Show);
+                TabularVirtualTree tree = list.TabularVirtualTree;
+                tree.SelectedRow = Enumerable.Range(0, tree.RowCount + 1).Select(tree.GetRow).First(r => r != null && r.Item is DataRow && "Carl Dunn".Equals(((DataRow)r.Item)["name"]));
+
+                // The row's right-click menu, as its handler fills it when it opens.
+                ContextMenuStrip menu = tree.ContextMenuStrip;
+                menu.Show(tree, System.Drawing.Point.Empty);
+                ToolStripItem delete = menu.Items.Cast<ToolStripItem>().Single(i => "mnuDelete".Equals(i.Tag));
+                menu.Close();
+                // The user answers Yes to the question.
+                answer.Tick += delegate
+                {
+                    Form question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Delete");
+                    if (question == null)
+                        return;
+                    answer.Stop();
+                    question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", string.Empty) == "Yes").PerformClick();
+                };
+                answer.Start();
+                Loaded(list, delete.PerformClick);
+
+                Assert.Equal(new[] { "Ada Baker", "Eve Fisher" }, Enumerable.Range(0, tree.RowCount).Select(i => (string)((DataRow)tree.Recordset[i])["name"]));
+                int count;
+                Guid deletions = _api.AuditLogFilterDeleteLog(_api.MyInformation.UserId, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
+                Assert.Equal(1, count);
+                Assert.Equal("Carl Dunn", _api.AuditLogGetDeleteLogPage(deletions, 1, 10).Rows[0]["name"]);
+            }
+            _api.Logout();
+        }
+
         /// <summary>The conditions of the search dialog with one row filled in.</summary>
         private List<Condition> Conditions(string field, DataTypeString.OpIDs op, string value)
         {

@@ -96,6 +96,19 @@ namespace MesaApi.Tests
             }
         }
 
+        [Fact]
+        public void ANoteFormCloses()
+        {
+            string name = "Call Ada back";
+            Guid id = Guid.Empty;
+            Assert.Equal(string.Empty, _api.CreateNewObject(14, ref name, ref id, 0));
+            _main.OpenItem(_api.MesaObjectGetNameType(id));
+
+            Form form = Open(id).ParentForm;
+            form.Close();
+            Assert.True(form.IsDisposed);
+        }
+
         /// <summary>The view of the item's record form, once the item has loaded into it.</summary>
         private WinViewBase Open(Guid id)
         {

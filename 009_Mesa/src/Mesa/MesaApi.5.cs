@@ -577,8 +577,9 @@ namespace Mesa
             try
             {
                 // The sort is delegated to the request manager rather than built as a request
-                // here.
-                _requestManager.SortItemList(recordsetID, objectType, sortByArgs, SortDirection.none, false);
+                // here; the grid's order is "asc" or "desc".
+                _requestManager.SortItemList(recordsetID, objectType, sortByArgs,
+                    string.Equals(sortOrderArgs, "desc", StringComparison.OrdinalIgnoreCase) ? SortDirection.Descending : SortDirection.Ascending, false);
             }
             catch (Exception ex)
             {

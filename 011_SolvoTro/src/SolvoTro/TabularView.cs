@@ -127,7 +127,7 @@ namespace SolvoTro
 			tabularViewBase.ToolbarManager = toolbarsManager;
 
 			// Only Normal views and activity lists get the related-items context menu.
-			if (viewType == MesaUtilities.TabularViewType.RelatedTab ||
+			if (viewType != MesaUtilities.TabularViewType.RelatedTab ||
 				_objectType == ActivityDefinition.ObjClass)
 			{
 				CreateRelatedTabContextMenu();

@@ -20,6 +20,10 @@ namespace Mesa
         /// Zero is the default date format.
         /// </summary>
         private CBDateFormatValue _dateFormat = 0;
+        /// <summary>
+        /// The value shown, as the model gave it, so that comparing it with the model's finds no change.
+        /// </summary>
+        private object _value;
         #endregion
 
         #region Initializers
@@ -90,16 +94,17 @@ namespace Mesa
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Object Value
         {
-            get { return Text; }
+            get { return _value; }
             set { SetValue(value); }
         }
 
         /// <summary>
         /// An unrecognized field, or a value of the wrong type, shows empty text. Value reads back
-        /// the displayed text, not the object that was passed in.
+        /// the object that was passed in, not the displayed text.
         /// </summary>
         private void SetValue(object val)
         {
+            _value = val;
             string text = string.Empty;
             switch (PropertyField)
             {
@@ -139,6 +144,7 @@ namespace Mesa
 
         public void Clear()
         {
+            _value = null;
             Text = string.Empty;
         }
 

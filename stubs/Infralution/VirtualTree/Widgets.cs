@@ -354,5 +354,11 @@ namespace Infralution.Controls.VirtualTree
             if (CellData.Editor != null && CellData.Editor.Control != null && Row.Selected)
                 Tree.BeginEdit(this);
         }
+
+        /// <summary>A right press on a cell is its row's (it selects the row before the context menu shows).</summary>
+        public override void OnRightMouseDown(MouseEventArgs e)
+        {
+            RowWidget.OnRightMouseDown(e);
+        }
     }
 }
