@@ -239,6 +239,9 @@ namespace SolvoTro
             MesaWorkEventArgs mesaArgs = e as MesaWorkEventArgs;
             if (mesaArgs != null && mesaArgs.WorkType == MesaWorkType.OpenObject && mesaArgs.Data is NameGuidType)
                 OpenItem((NameGuidType)mesaArgs.Data);
+            // A list's Add Note (and the like) asks for a new item of its type.
+            else if (mesaArgs != null && mesaArgs.WorkType == MesaWorkType.Added && mesaArgs.Data is NameGuidType && ((NameGuidType)mesaArgs.Data).GuidId == Guid.Empty)
+                NewItem(((NameGuidType)mesaArgs.Data).Type);
         }
 
         private void NewItem(int objectType)

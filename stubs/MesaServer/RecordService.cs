@@ -519,7 +519,12 @@ namespace MesaServer
             foreach (Guid other in Get(id).Related.ToList())
                 Relate(id, other, false);
             lock (_sync)
+            {
                 _records.Remove(id);
+                // A deleted item leaves the result sets that listed it.
+                foreach (List<Guid> ids in _resultSets.Values)
+                    ids.Remove(id);
+            }
         }
 
         #endregion
