@@ -525,7 +525,12 @@ namespace MesaServer
             foreach (Guid other in Get(id).Related.ToList())
                 Relate(id, other, false);
             lock (_sync)
+            {
                 _records.Remove(id);
+                // A deleted item leaves the result sets that listed it.
+                foreach (List<Guid> ids in _resultSets.Values)
+                    ids.Remove(id);
+            }
         }
 
         #endregion
@@ -770,7 +775,8 @@ namespace MesaServer
                         target.Values[request.GetRequestParamInt(0, -1)] = MesaUtilsBase.ParseString(request.GetRequestParam(1));
                     return true;
                 case RequestMethodId.Set_MesaObjectSetName:
-                    Get(request.GetRequestParamGuid(0)).Name = request.GetRequestParamString(1) ?? string.Empty;
+                    ServerRecord renamed = Get(request.GetRequestParamGuid(0));
+                    ViewService.For(_data).LogChanges(session.User, renamed, () => renamed.Name = request.GetRequestParamString(1) ?? string.Empty);
                     return true;
                 case RequestMethodId.Set_MesaObjectSetModifiedTime:
                     DateTime modified = MesaUtilsBase.ParseDate(request.GetRequestParam(1));
