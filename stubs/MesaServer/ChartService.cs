@@ -1,6 +1,7 @@
 // Stand-in for the product's server (stubs/MesaServer): the charts on the chart pages, defined in
 // the data file (<Chart> elements of a <ChartPage>), each counting the records of an object type
-// by the value of one field; their data is computed from the records RecordService keeps.
+// by the value of one field; their data is computed from the records RecordService keeps (and
+// shared with WebAppService, which answers the same request over JSON).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -32,6 +33,12 @@ namespace MesaServer
                     _charts[MesaUtilsBase.ParseGuid((string)chart.Attribute("id"))] = chart;
         }
 
+        /// <summary>A chart's definition; an error when the data file holds no such chart.</summary>
+        internal XElement Chart(Guid chartId)
+        {
+            return ServerData.Existing(_charts, _charts, chartId, "The chart does not exist.");
+        }
+
         public bool TryHandle(ServerSession session, CBRequest request, out CBResponse response)
         {
             response = null;
@@ -57,7 +64,7 @@ namespace MesaServer
         /// One row a value of the chart's field (a looked-up item by its name) with the number of
         /// records of the chart's object type holding it, in the order of the values.
         /// </summary>
-        private DataTable ChartData(XElement chart)
+        internal DataTable ChartData(XElement chart)
         {
             int objectType = MesaUtilsBase.ParseInteger((string)chart.Attribute("type"), -1);
             int field = MesaUtilsBase.ParseInteger((string)chart.Attribute("groupby"), -1);

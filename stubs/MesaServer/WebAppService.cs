@@ -4,9 +4,10 @@
 // "ServerSettings" registry values), items saved field by field, time and expense entries (object type
 // 32, linked to their billable item), invoices (30) with their totals built from their entries,
 // payments (48) and their distributions (33) with fee/expense/tax allocations, fee receipts, item
-// lists (invoices with their totals and balance), stored queries and merged result sets, and saved
-// entities (e-bill templates, payment logs). Seed settings and entities come from the <WebApp>
-// section of the data file.
+// lists (invoices with their totals and balance), stored queries and merged result sets, saved
+// entities (e-bill templates, payment logs, accounts), the accounting reports and trust balances
+// computed from the deposits (49) and trust bank transfers (70) kept, and searches by field values.
+// Seed settings, entities and account settings come from the <WebApp> section of the data file.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +16,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using Domain;
+using Mesa;
 using MesaUtilities;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
@@ -34,6 +36,8 @@ namespace MesaServer
         private readonly Dictionary<string, string> _settings = new Dictionary<string, string>();
         /// <summary>Saved entities by their class's full name, then id.</summary>
         private readonly Dictionary<string, Dictionary<int, IEntityObject>> _entities = new Dictionary<string, Dictionary<int, IEntityObject>>();
+        /// <summary>The account each of the server's account settings names.</summary>
+        private readonly Dictionary<DefaultAccountSettings, int> _accountSettings = new Dictionary<DefaultAccountSettings, int>();
 
         /// <summary>The one billing store of a ServerData, shared by both transports.</summary>
         public static WebAppService For(ServerData data)
@@ -53,6 +57,8 @@ namespace MesaServer
                 _settings[(string)s.Attribute("type")] = s.Value;
             foreach (XElement e in webApp.Elements("Entity"))
                 SaveEntity((IEntityObject)JsonConvert.DeserializeObject(e.Value, Type.GetType((string)e.Attribute("type"), true)));
+            foreach (XElement a in webApp.Elements("AccountSetting"))
+                _accountSettings[MesaUtilsBase.ParseEnumerator((string)a.Attribute("name"), (DefaultAccountSettings)0)] = MesaUtilsBase.ParseInteger((string)a.Attribute("account"), 0);
         }
 
         private RecordService Records { get { return RecordService.For(_data); } }
@@ -280,6 +286,7 @@ namespace MesaServer
                 AdditionalFields = Fields(invoice.Values, invoiceFields),
                 LineItems = InvoiceEntries(invoice).Select(e => LineItem(e, invoiceId, entryFields)).ToList()
             };
+            model.BillToInfo = BillTo(model.Case);
             for (int i = 0; i < model.LineItems.Count; i++)
                 model.LineItems[i].InvoicePos = i + 1;
             model._SubTotal = model.LineItems.Sum(l => l.Total);
@@ -289,6 +296,23 @@ namespace MesaServer
             model.Balance = model.InvoiceTotal - Distributions(d => MesaUtilsBase.ParseGuid(Value(d, PaymentDistributionFields.Invoice)) == invoiceId)
                 .Sum(d => Decimal(d, PaymentDistributionFields.Amount));
             return model;
+        }
+
+        /// <summary>The bill-to of a matter: its client (MatterFields.Client) by name and phone, with the address item the client's address names.</summary>
+        private BillToFieldsSettings BillTo(Guid matterId)
+        {
+            ServerRecord matter = Find(matterId, MatterFields.ObjectType);
+            ServerRecord client = matter == null ? null : Find(MesaUtilsBase.ParseGuid(Value(matter, MatterFields.Client)), CompanyFields.ObjectType);
+            if (client == null)
+                return new BillToFieldsSettings();
+            ServerRecord address = Find(MesaUtilsBase.ParseGuid(Value(client, CompanyFields.Address)), AddressFields.ObjectType);
+            Func<int, string> line = item => address == null ? string.Empty : Value(address, item);
+            return new BillToFieldsSettings
+            {
+                defaultedToMatterClientName = true, BillToCompanyName = client.Name, BillToPhoneNumber = Value(client, CompanyFields.PhoneNumber),
+                Address1 = line(AddressFields.Line1), Address2 = line(AddressFields.Line2), Address3 = line(AddressFields.Line3), City = line(AddressFields.City),
+                State = line(AddressFields.State), Zip = line(AddressFields.Zip), Country = line(AddressFields.Country)
+            };
         }
 
         /// <summary>An invoice's stored values with its totals, payments and balance as they stand.</summary>
@@ -389,6 +413,131 @@ namespace MesaServer
 
         #endregion
 
+        #region Accounts, reports and trust balances
+
+        /// <summary>One amount moved from one account (credited) to another (debited) by a kept deposit or trust bank transfer.</summary>
+        private class Entry
+        {
+            public DateTime Date;
+            public string Type, RefNumber, Memo;
+            public int Debit, Credit;
+            public decimal Amount;
+        }
+
+        private static int Account(ServerRecord record, CBObjectFieldNumbers field)
+        {
+            return MesaUtilsBase.ParseInteger(Value(record, (int)field), 0);
+        }
+
+        /// <summary>
+        /// The entries in date order: a deposit moves its amount from its from-account to its to-account; a trust bank
+        /// transfer to its to-account from the operating account it names, else from its trust bank account.
+        /// </summary>
+        private List<Entry> Entries()
+        {
+            return Records.Records((int)CBObjectTypes.Deposit).Select(d => new Entry
+            {
+                Type = "Deposit", Date = MesaUtilsBase.ParseDate(Value(d, (int)CBObjectFieldNumbers.DepositDate)), RefNumber = Value(d, (int)CBObjectFieldNumbers.DepositReferenceNumber),
+                Memo = d.Name, Debit = Account(d, CBObjectFieldNumbers.DepositToAccountId), Credit = Account(d, CBObjectFieldNumbers.DepositFromAccountId),
+                Amount = Decimal(d, (int)CBObjectFieldNumbers.DepositAmount)
+            }).Concat(Records.Records((int)CBObjectTypes.CommandTask).Select(t => new Entry
+            {
+                Type = "Trust Bank Transfer", Date = MesaUtilsBase.ParseDate(Value(t, (int)CBObjectFieldNumbers.TransferDate)), RefNumber = Value(t, (int)CBObjectFieldNumbers.TransferReferenceNumber),
+                Memo = Value(t, (int)CBObjectFieldNumbers.TransferCommandStatement), Debit = Account(t, CBObjectFieldNumbers.TransferToAccountId),
+                Credit = Account(t, CBObjectFieldNumbers.TransferOperatingSourceAccount) > 0 ? Account(t, CBObjectFieldNumbers.TransferOperatingSourceAccount) : Account(t, CBObjectFieldNumbers.TransferSourceAccountId),
+                Amount = Decimal(t, (int)CBObjectFieldNumbers.TransferOnScreenAmount)
+            })).OrderBy(e => e.Date).ToList();
+        }
+
+        /// <summary>Debits less credits of an account.</summary>
+        private static decimal Net(IEnumerable<Entry> entries, int accountId)
+        {
+            return entries.Sum(e => (e.Debit == accountId ? e.Amount : 0) - (e.Credit == accountId ? e.Amount : 0));
+        }
+
+        /// <summary>The kept accounts, or those of a comma-separated id list, by category (AccountCategories order) and number.</summary>
+        private List<AccountModel> Accounts(string filteredAccountIds)
+        {
+            List<int> ids = (filteredAccountIds ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(i => MesaUtilsBase.ParseInteger(i, 0)).ToList();
+            List<AccountModel> accounts = Entities<AccountModel>().Where(a => ids.Count == 0 || ids.Contains(a.AccountId)).ToList();
+            accounts.ForEach(a => a.CategorySortOrder = (int)MesaUtilsBase.ParseEnumerator(a.AccountTypeCategory, AccountCategories.All));
+            return accounts.OrderBy(a => a.CategorySortOrder).ThenBy(a => a.TorlaroAccountNumber).ToList();
+        }
+
+        private static DateTime ReportDate(string date, DateTime none)
+        {
+            return string.IsNullOrEmpty(date) ? none : MesaUtilsBase.ParseDate(date);
+        }
+
+        /// <summary>Each account's debit or credit balance from the entries up to the end date.</summary>
+        public TrialBalanceReport TrialBalance(string endDate, bool showZeroBal, string filteredAccountIds)
+        {
+            DateTime end = ReportDate(endDate, DateTime.MaxValue);
+            List<Entry> entries = Entries().Where(e => e.Date <= end).ToList();
+            return new TrialBalanceReport
+            {
+                EndDate = endDate, ShowZeroBal = showZeroBal,
+                LineItems = Accounts(filteredAccountIds).Select(a => new { Account = a, Net = Net(entries, a.AccountId) }).Where(a => showZeroBal || a.Net != 0)
+                    .Select(a => new TrialBalanceReportLines
+                    {
+                        AccountId = a.Account.AccountId, TorlaroAccountNumber = a.Account.TorlaroAccountNumber, AccountName = a.Account.AccountName, Category = a.Account.AccountTypeCategory,
+                        CategorySortOrder = a.Account.CategorySortOrder, Amount = a.Net, DebitBalance = Math.Max(a.Net, 0), CreditBalance = Math.Max(-a.Net, 0)
+                    }).ToList()
+            };
+        }
+
+        /// <summary>Each account's balance before the start date, and one line an entry on it in the dates (the other account as its split).</summary>
+        public GeneralLedgerReport GeneralLedger(string startDate, string endDate, bool showZeroBal, string filteredAccountIds)
+        {
+            DateTime start = ReportDate(startDate, DateTime.MinValue), end = ReportDate(endDate, DateTime.MaxValue);
+            List<Entry> entries = Entries();
+            List<AccountModel> accounts = Accounts(filteredAccountIds), all = Entities<AccountModel>();
+            Func<int, string> name = id => all.Where(a => a.AccountId == id).Select(a => a.AccountName).FirstOrDefault() ?? string.Empty;
+            GeneralLedgerReport report = new GeneralLedgerReport { ShowZeroBal = showZeroBal };
+            foreach (AccountModel account in accounts)
+            {
+                decimal opening = Net(entries.Where(e => e.Date < start), account.AccountId);
+                List<AccountReportWithSubAccountsLineItem> lines = entries.Where(e => e.Date >= start && e.Date <= end && (e.Debit == account.AccountId || e.Credit == account.AccountId))
+                    .Select(e => new { Entry = e, Amount = e.Debit == account.AccountId ? e.Amount : -e.Amount }).Select(e => new AccountReportWithSubAccountsLineItem
+                    {
+                        AccountId = account.AccountId, AccountName = account.AccountName, ParentAccountName = account.ParentAccountName, Amount = e.Amount, TotalAmount = e.Amount,
+                        AmountString = e.Amount.ToString("C"), TransactionType = e.Entry.Type, TransactionDate = e.Entry.Date.ToShortDateString(), Payee = string.Empty,
+                        RefNumber = e.Entry.RefNumber, TransactionNotes = e.Entry.Memo, Account = name(e.Entry.Debit == account.AccountId ? e.Entry.Credit : e.Entry.Debit)
+                    }).ToList();
+                if (lines.Count == 0 && opening == 0 && !showZeroBal)
+                    continue;
+                report.Items.AddRange(lines);
+                report.AccountOpeningBal.Add(new AccountOpeningBal { AccountId = account.AccountId, AccountName = account.AccountName, ParentAccountId = account.ParentAccountId ?? 0,
+                    Balance = opening, BalanceString = opening.ToString("C"), ChildItems = new List<AccountOpeningBal>() });
+            }
+            return report;
+        }
+
+        /// <summary>The account a server account setting names (the stand-in keeps none per object), or 0.</summary>
+        public int StoredAccountSetting(DefaultAccountSettings setting)
+        {
+            int account;
+            return _accountSettings.TryGetValue(setting, out account) ? account : 0;
+        }
+
+        /// <summary>
+        /// The trust bank accounts (subtype Bank_TrustAccount), each with what it takes to refill it to the
+        /// InvoiceSettings rule from its balance in the entries; the setting TrustAccountId names the default one.
+        /// </summary>
+        public List<InvoiceTrustModel> TrustAccounts()
+        {
+            InvoiceProcessor refill = new InvoiceProcessor((MesaUtilities.InvoiceModels.InvoiceSettings)GetSettings(typeof(MesaUtilities.InvoiceModels.InvoiceSettings).AssemblyQualifiedName));
+            List<Entry> entries = Entries();
+            return Entities<AccountModel>().Where(a => a.AccountSubtypeId == (int)AccountSubtypes.Bank_TrustAccount).Select(a => new InvoiceTrustModel
+            {
+                TrustAccountId = a.AccountId, IsDefault = a.AccountId == StoredAccountSetting(DefaultAccountSettings.TrustAccountId),
+                LiabilityAccountId = StoredAccountSetting(DefaultAccountSettings.TrustLiabilityAccountId),
+                TrustReplenishmentRequired = refill.GetTotalBalanceWithTrust(0, Net(entries, a.AccountId)), TransactionLineItems = new List<TrustTransactionLineItem>()
+            }).ToList();
+        }
+
+        #endregion
+
         #region Item lists and queries
 
         /// <summary>The items of a result set (RecordService's), in order.</summary>
@@ -482,6 +631,23 @@ namespace MesaServer
             return NewResultSet(ids);
         }
 
+        /// <summary>
+        /// Items of a type that hold one of the values (exactly, or at its start) in the field of the item type given, by
+        /// themselves or through an item of the searched type they are related to or name; a new result set.
+        /// </summary>
+        public ListFilterResults ObjectsByFieldsAndValues(int searchedType, List<CBKeyValuePair> fields, SearchType searchType, int objectType)
+        {
+            Func<ServerRecord, bool> holds = r => r != null && fields.Any(f =>
+            {
+                string value = Value(r, MesaUtilsBase.ParseInteger(f.Key.Substring(f.Key.LastIndexOf(':') + 1), -1)), wanted = f.Value ?? string.Empty;
+                return searchType == SearchType.StartsWith ? value.StartsWith(wanted, StringComparison.CurrentCultureIgnoreCase)
+                    : value.Length > 0 && string.Equals(value, wanted, StringComparison.CurrentCultureIgnoreCase);
+            });
+            List<Guid> ids = Records.Records(objectType).Where(r => holds(r) ||
+                r.Related.Concat(r.Values.Values.Select(v => MesaUtilsBase.ParseGuid(v))).Any(id => holds(Find(id, searchedType)))).Select(r => r.Id).ToList();
+            return new ListFilterResults(NewResultSet(ids), ids.Count);
+        }
+
         /// <summary>Result sets merged into a new one: items in any (OR) or in all (AND) of them.</summary>
         public ListFilterResults MergeResults(int objectType, IEnumerable<Guid> resultSets, MergeType mergeType, bool deleteAfterMerge)
         {
@@ -555,8 +721,46 @@ namespace MesaServer
                     response.Add(GetInvoiceModel(request[0].ParseGuid(), Items<GridColumn>(request[1]).Concat(Items<GridColumn>(request[2])), Items<GridColumn>(request[4])));
                     return true;
                 case "Get_GetTrustAccountsWithCalculatedBal":
-                    // billable id, invoice id, all accounts, only trust: the stand-in keeps no trust accounts.
-                    response.Add(new object[0]);
+                    // billable id, invoice id, all accounts, only trust: the stand-in keeps no retainer accounts and no trust ledger per matter, so every trust account.
+                    response.Add((object)TrustAccounts().ToArray());
+                    return true;
+                case "Get_GetStoredAccountSetting":
+                    // object id, DefaultAccountSettings value.
+                    response.Add(StoredAccountSetting((DefaultAccountSettings)request[1].ParseInteger(0)));
+                    return true;
+                case "Get_AccountingTrialBalanceReport":
+                    // end date, show zero balances, account ids separated by commas.
+                    response.Add(TrialBalance(request[0].ParseString(), request[1].ParseBoolean(true), request[2].ParseString()));
+                    return true;
+                case "Get_GeneralLedgerReport":
+                    // start date, end date (empty: open), show zero balances, account ids separated by commas.
+                    response.Add(GeneralLedger(request[0].ParseString(), request[1].ParseString(), request[2].ParseBoolean(false), request[3].ParseString()));
+                    return true;
+                case "Get_GetObjectsByFieldsAndValues":
+                    // searched object type, item type/value pairs, search type, object type.
+                    response.Add(ObjectsByFieldsAndValues(request[0].ParseInteger(-1), Items<CBKeyValuePair>(request[1]).ToList(),
+                        (SearchType)request[2].ParseInteger((int)SearchType.Exact), request[3].ParseInteger(-1)));
+                    return true;
+                case "Crm_GetObjectsByFieldValue":
+                    // object type, field ids ("objecttype:itemtype"), value: the items holding the value in one of the fields, and how many.
+                    ListFilterResults found = ObjectsByFieldsAndValues(request[0].ParseInteger(-1), Items<object>(request[1]).Select(f => new CBKeyValuePair(f.ParseString(), request[2].ParseString())).ToList(),
+                        SearchType.Exact, request[0].ParseInteger(-1));
+                    response.Add(found.ResultsId);
+                    response.Add(found.RowCount);
+                    return true;
+                case "Get_GetChartDataById":
+                    // chart id: its counts as the tables Table1 and RawData, and its settings.
+                    ChartService charts = ChartService.For(_data);
+                    XElement chart = charts.Chart(request[0].ParseGuid());
+                    System.Data.DataTable data = charts.ChartData(chart), raw = data.Copy();
+                    data.TableName = "Table1";
+                    raw.TableName = "RawData";
+                    System.Data.DataSet chartData = new System.Data.DataSet("ChartData");
+                    chartData.Tables.Add(data);
+                    chartData.Tables.Add(raw);
+                    response.Add(MesaUtilsBase.DataSetToXmlWithSchema(chartData));
+                    response.Add(new MesaChartSettingsBase { ChartId = request[0].ParseGuid(), ChartName = (string)chart.Attribute("name") ?? string.Empty,
+                        ObjectType = MesaUtilsBase.ParseInteger((string)chart.Attribute("type"), -1) });
                     return true;
                 case "Get_ValidateAutoAllocations":
                     response.Add(ValidateAutoAllocations(Items<PaymentCreditDistribution>(request[0])));
