@@ -681,6 +681,10 @@ namespace MesaServer
                     // class name, object id, lookup fields: the stand-in keeps no settings per object, so the server's hold.
                     response.Add(GetSettings(request[0].ParseString()));
                     return true;
+                case "Get_GetObjectSetting":
+                    // object id, key, subkey: the object's own registry value.
+                    response.Add(_data.GetRegistryValue(request[0].ParseString(), request[1].ParseString(), request[2].ParseString()));
+                    return true;
                 case "Get_GetPaymentSettings":
                     // billable object id.
                     response.Add(GetSettings(typeof(PaymentSettings).AssemblyQualifiedName));

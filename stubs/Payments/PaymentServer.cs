@@ -1,7 +1,9 @@
 // Stand-in for the card processors the web app's OnlinePaymentProcessor charges through: Stripe's
 // charges API (at StripeApiBase, for the caller's StripeConfiguration) and LawPay's chargeio API (at
 // LawPayApiUrl, for OnlinePaymentProcessor.LawPayApiUrl), over HTTP on 127.0.0.1. Every charge is
-// declined (unpaid) unless the caller sets ApproveCharges; it keeps the charges it was asked for.
+// declined (unpaid) unless the caller sets ApproveCharges and the charge's card token names a card
+// on file (Cards); an approved charge answers that card's brand and last four digits. LawPay's
+// merchant details list the MerchantAccounts the caller sets. It keeps the charges it was asked for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +32,10 @@ namespace Payments
 
         /// <summary>Off unless the caller turns it on: then charges are paid, else declined.</summary>
         public bool ApproveCharges { get; set; }
+        /// <summary>The cards on file: card number by the token that stands for it.</summary>
+        public Dictionary<string, string> Cards { get; } = new Dictionary<string, string>();
+        /// <summary>The LawPay merchant's accounts: the payment fields each requires (comma-separated) by account id.</summary>
+        public Dictionary<string, string> MerchantAccounts { get; } = new Dictionary<string, string>();
         public int Port { get; }
         public string StripeApiBase { get { return $"http://127.0.0.1:{Port}/stripe"; } }
         public string LawPayApiUrl { get { return $"http://127.0.0.1:{Port}/lawpay/v1"; } }
@@ -70,10 +76,26 @@ namespace Payments
         private ProcessorCharge Charge(string processor, int amount, string token)
         {
             ProcessorCharge charge = new ProcessorCharge { Processor = processor, Id = processor.Substring(0, 2).ToLower() + "_" + Guid.NewGuid().ToString("N"),
-                AmountInCents = amount, Token = token, Approved = ApproveCharges };
+                AmountInCents = amount, Token = token, Approved = ApproveCharges && token != null && Cards.ContainsKey(token) };
             lock (_charges)
                 _charges.Add(charge);
             return charge;
+        }
+
+        /// <summary>The brand of a card number by its leading digits (Visa 4, Mastercard 51-55 and 2221-2720, American Express 34 and 37, Discover 6011 and 65).</summary>
+        private static string Brand(string number)
+        {
+            int two = int.Parse(number.Substring(0, 2)), four = int.Parse(number.Substring(0, 4));
+            if (number[0] == '4') return "visa";
+            if ((two >= 51 && two <= 55) || (four >= 2221 && four <= 2720)) return "mastercard";
+            if (two == 34 || two == 37) return "amex";
+            if (four == 6011 || two == 65) return "discover";
+            return "unknown";
+        }
+
+        private string Last4(ProcessorCharge charge)
+        {
+            return Cards[charge.Token].Substring(Cards[charge.Token].Length - 4);
         }
 
         private string Answer(string method, string path, string body, out int status)
@@ -93,10 +115,10 @@ namespace Payments
                     return "{\"error\":{\"type\":\"card_error\",\"code\":\"card_declined\",\"decline_code\":\"generic_decline\",\"message\":\"Your card was declined.\"}}";
                 }
                 return $"{{\"id\":\"{charge.Id}\",\"object\":\"charge\",\"amount\":{charge.AmountInCents},\"currency\":\"usd\",\"created\":{now},\"paid\":true,\"status\":\"succeeded\"," +
-                    "\"payment_method_details\":{\"type\":\"card\",\"card\":{\"brand\":\"visa\",\"last4\":\"4242\"}}}";
+                    $"\"payment_method_details\":{{\"type\":\"card\",\"card\":{{\"brand\":\"{Brand(Cards[charge.Token])}\",\"last4\":\"{Last4(charge)}\"}}}}}}";
             }
             if (method == "GET" && path == "/lawpay/v1/merchant")
-                return "{\"merchant_accounts\":[]}";
+                return "{\"merchant_accounts\":[" + string.Join(",", MerchantAccounts.Select(a => $"{{\"id\":\"{a.Key}\",\"required_payment_fields\":\"{a.Value}\"}}")) + "]}";
             if (method == "POST" && path == "/lawpay/v1/charges")
             {
                 // JSON: method (the card token), account_id, amount (cents).
@@ -108,7 +130,7 @@ namespace Payments
                     return "{\"messages\":[{\"code\":\"card_declined\",\"level\":\"error\",\"message\":\"The card was declined.\"}]}";
                 }
                 return $"{{\"id\":\"{charge.Id}\",\"authorization_code\":\"{charge.Id.Substring(3, 6).ToUpper()}\",\"created\":\"{DateTime.UtcNow:s}Z\",\"status\":\"AUTHORIZED\"," +
-                    "\"method\":{\"number\":\"************4242\",\"card_type\":\"VISA\"}}";
+                    $"\"method\":{{\"number\":\"************{Last4(charge)}\",\"card_type\":\"{Brand(Cards[charge.Token]).ToUpper()}\"}}}}";
             }
             Match voiding = Regex.Match(path, "^/lawpay/v1/transactions/([^/]+)/void$");
             if (method == "POST" && voiding.Success)

@@ -116,9 +116,11 @@ namespace Domain.Tests
                 Assert.Equal(300m, server.InvoiceBalance());
 
                 processor.ApproveCharges = true;
+                processor.Cards["tok_visa"] = "4242424242424242";
                 OnlinePaymentReceipt receipt = await new OnlinePaymentProcessor(server.Client).ChargeCard(payment);
 
                 Assert.Equal("4242", receipt.LastFourOfCardNumber);
+                Assert.Equal("visa", receipt.PaymentMethod);
                 Assert.Equal(180m, server.InvoiceBalance());
                 Assert.True(server.Client.GetEntityById<PaymentProcessorLogItem>(2).TorlaroUpdated);
                 Assert.Equal(new[] { false, true }, processor.Charges.Select(c => c.Approved));
@@ -140,9 +142,13 @@ namespace Domain.Tests
                 LawPayException declined = await Assert.ThrowsAsync<LawPayException>(() => new OnlinePaymentProcessor(server.Client).ChargeCard(payment));
                 Assert.Equal(402, declined.StatusCode);
                 processor.ApproveCharges = true;
+                processor.Cards["lawpay_token"] = "5555555555554444";
+                processor.MerchantAccounts["lawpay_operating_test"] = "cvv,postal_code";
                 OnlinePaymentReceipt receipt = await new OnlinePaymentProcessor(server.Client).ChargeCard(payment);
 
                 Assert.Equal(PaymentProcessor.LawPay, receipt.ProcessedBy);
+                Assert.Equal("MASTERCARD ************4444", $"{receipt.PaymentMethod} {receipt.LastFourOfCardNumber}");
+                Assert.Equal(new[] { "cvv", "postal_code" }, (await OnlinePaymentProcessor.GetSettings(server.Client)).RequiredFields);
                 Assert.Equal(0m, server.InvoiceBalance());
                 Assert.Equal(new[] { "LawPay", "LawPay" }, processor.Charges.Select(c => c.Processor));
             }
@@ -167,6 +173,71 @@ namespace Domain.Tests
                     .GetAttachmentRecords(new NameGuidType { GuidId = StandIn.Matter, Type = 1001, Name = "Acme v. Globex" }, (int)ActiveObjects.Active));
                 Assert.Equal("Engagement letter.pdf", document.Name);
                 Assert.Equal(2048, document.FileSize);
+            }
+        }
+
+        [Fact]
+        public void TheTrialBalanceAndTheGeneralLedgerAddUpADeposit()
+        {
+            using (var server = new StandIn())
+            {
+                // Undeposited funds (account 3) into the operating account (1).
+                new BillingHelper(server.Client, null).SaveDeposit(new DespositsSaveModel { FromAccountId = 3, ToAccountId = 1, Amount = 400m, DepositDate = new DateTime(2026, 12, 10), ReferenceNumber = "D-7" });
+
+                TrialBalanceReport trialBalance = server.Client.GetAccountingTrialBalanceReport(new DateTime(2026, 12, 31).ToShortDateString(), false);
+                GeneralLedgerReport ledger = server.Client.GetAccountingGeneralLedger(new DateTime(2026, 12, 1), new DateTime(2026, 12, 31), false);
+
+                Assert.Equal(new[] { "1000 Operating Account 400 0", "1200 Undeposited Funds 0 400" },
+                    trialBalance.LineItems.Select(l => $"{l.TorlaroAccountNumber} {l.AccountName} {l.DebitBalance:0} {l.CreditBalance:0}"));
+                Assert.Equal(new[] { "Operating Account Deposit D-7 400 Undeposited Funds", "Undeposited Funds Deposit D-7 -400 Operating Account" },
+                    ledger.Items.Select(l => $"{l.AccountName} {l.TransactionType} {l.RefNumber} {l.Amount:0} {l.Account}"));
+            }
+        }
+
+        [Fact]
+        public void ADepositAndATrustTransferChangeWhatTheTrustAccountNeeds()
+        {
+            using (var server = new StandIn())
+            {
+                var billing = new BillingHelper(server.Client, null);
+                Func<decimal> refill = () => Assert.Single(server.Client.GetTrustAccountsWithCalculatedBal(StandIn.Matter, StandIn.Invoice)).TrustReplenishmentRequired;
+                // The trust account (2) is refilled to 1000 once it falls below 500.
+                Assert.Equal(1000m, refill());
+
+                billing.SaveDeposit(new DespositsSaveModel { FromAccountId = 4, ToAccountId = 2, Amount = 800m, DepositDate = new DateTime(2026, 12, 10) });
+                Assert.Equal(0m, refill());
+                billing.SaveTrustBankTransfer(new TrustBankTransferSaveModel { Operation = "POT", AccountId = 1, TrustBankAccountId = 2, LiabilityAccountId = 4, Amount = 500m,
+                    TransferDate = new DateTime(2026, 12, 15), PaymentType = "Check", ReferenceNumber = "1001" });
+                Assert.Equal(700m, refill());
+            }
+        }
+
+        [Fact]
+        public void TheJobBoardListsThePublishedJobsOfALocation()
+        {
+            using (var server = new StandIn())
+            {
+                var jobs = new JobListHelper(SettingsHelper.loadCbSettings("no-settings-file.xml", server.Client), server.Client);
+                var search = new JobParams { Location = "Boston", Page = 1, psize = 10 };
+
+                BasicObject job = Assert.Single(jobs.FilterListOfJobs(ref search));
+
+                Assert.Equal("Paralegal", job.Name);
+                Assert.Equal(1, search.RowCount);
+            }
+        }
+
+        [Fact]
+        public void ACapturedContactIsMatchedByItsEmailAddressAndCompany()
+        {
+            using (var server = new StandIn())
+            {
+                var captured = new AddToPrivaNo { DataType = CB_datacom_dataType.CONTACT, ContactName = "Ada Baker", Email = "ada@acme.example", CompanyName = "Acme Corporation", CallRecord = new CallRecord() };
+
+                new IntegrationHelper(server.Client).AddToTorlaro(ref captured);
+
+                Assert.Equal("Ada Baker", Assert.Single(captured.MatchedContacts).ContactName);
+                Assert.Equal("Acme Corporation", Assert.Single(captured.MatchedCompanies).CompanyName);
             }
         }
 
