@@ -81,7 +81,7 @@ namespace ElneVik
         {
             this._forecastView = view as IForecastFormView;
             // _forecastView and _forecastModel are null if the view or model is not a forecast
-            // type, and later calls assume they are set.
+            // type (an opportunity's view): Save then saves the item's own fields only.
             this._forecastModel = this._model as ForecastModel;
         }
 
@@ -122,8 +122,8 @@ namespace ElneVik
         {
             // Save the Forecast information
             bool success = base.Save();
-            // Look for opportunity changes and save them
-            DataTable opportunityChanges = _forecastView.GetOpportunityChanges();
+            // Look for opportunity changes in the forecast's grid and save them
+            DataTable opportunityChanges = _forecastView != null ? _forecastView.GetOpportunityChanges() : null;
             if (opportunityChanges != null && opportunityChanges.Rows.Count > 0)
             {
                 DataRow curRow = null;
@@ -147,7 +147,8 @@ namespace ElneVik
             }
             // Grid changes are accepted even when some saves failed, so failed edits are not
             // retried on the next save.
-            _forecastView.AcceptOpportunityChanges();
+            if (_forecastView != null)
+                _forecastView.AcceptOpportunityChanges();
             return success;
         }
 

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
+using ElneVik;
 using Mesa;
 using MesaApi;
 using MesaUtilities;
@@ -72,7 +74,10 @@ namespace SolvoTro
             get { return _item; }
         }
 
-        /// <summary>The view the code offers for the object type.</summary>
+        /// <summary>
+        /// The view the code offers for the object type: the view designed for the type, with the
+        /// form's fields it holds no control for below its own; otherwise the form's fields.
+        /// </summary>
         private static WinViewBase CreateView(MesaApiUi mesaApiUi, NameGuidType item)
         {
             switch (item.Type)
@@ -104,7 +109,90 @@ namespace SolvoTro
                     tableLayout.AddRow(MesaUtilsBase.ParseString(row["name"]), 120,
                         MesaSchema.Instance.BuildFieldId(item.Type, MesaUtilsBase.ParseInteger(row["itemtype"], -1)), tabIndex++);
             }
-            return tableLayout;
+            WinViewBase view = TypeView(item.Type);
+            if (view == null)
+                return tableLayout;
+            AddMissingFields(view, tableLayout);
+            return view;
+        }
+
+        /// <summary>The view designed for the object type (its DesignedForObjectType), or null.</summary>
+        private static WinViewBase TypeView(int objectType)
+        {
+            switch (objectType)
+            {
+                case (int)SchemaObjectType.User:
+                    return new Plugin_User();
+                case CompanyFields.ObjectType:
+                    return new Plugin_Company();
+                case OpportunityFields.ObjectType:
+                    return new Plugin_Opportunity();
+                case EmailAddressFields.ObjectType:
+                    return new Plugin_EMailAddressPager();
+                case 19:
+                    return new Plugin_Collection();
+                case ProductFields.ObjectType:
+                    return new Plugin_Product();
+                case ProductLineItemFields.ObjectType:
+                    return new Plugin_ProductLineItem();
+                case CaseFields.ObjectType:
+                    return new Plugin_Case();
+                case SalesFields.ObjectTypeLead:
+                    return new Plugin_Lead();
+                case ForecastFields.ObjectTypeForecast:
+                    return new Plugin_Forecast();
+                case PhoneFields.ObjectType:
+                    return new Plugin_PhonePager();
+                case 59:
+                    return new Plugin_Event();
+                case ContractFields.ObjectType:
+                    return new Plugin_Contract();
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Moves the rows of the fields the view holds no control for (by field id or by control
+        /// name) into a table below the view's own controls, so the view's presenter loads and
+        /// saves them with the rest.
+        /// </summary>
+        private static void AddMissingFields(WinViewBase view, CBTableLayout tableLayout)
+        {
+            List<string> held = new List<string>();
+            HeldFields(view, view.DesignedForObjectType, held);
+            int top = 0;
+            foreach (Control control in view.Controls)
+                top = Math.Max(top, control.Bottom);
+            TableLayoutPanel panel = new TableLayoutPanel { ColumnCount = 2, AutoSize = true, Location = new Point(0, top + 6) };
+            foreach (TableRow row in tableLayout.Rows)
+            {
+                Control field = row.Cells[1].Control;
+                ICBControl cbField = field as ICBControl;
+                if (cbField != null && held.Contains(cbField.FieldId))
+                    continue;
+                row.Cells[0].Control.Width = 120;
+                field.Width = 420;
+                panel.Controls.Add(row.Cells[0].Control);
+                panel.Controls.Add(field);
+            }
+            tableLayout.Dispose();
+            if (panel.Controls.Count > 0)
+                view.Controls.Add(panel);
+        }
+
+        /// <summary>The field ids of the view's field controls, looked for as the view looks for them (in panels).</summary>
+        private static void HeldFields(Control parent, int objectType, List<string> held)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                ICBControl field = control as ICBControl;
+                if (field != null && !string.IsNullOrEmpty(field.FieldId))
+                    held.Add(field.FieldId);
+                else if (field != null && control.Name.Length > 0)
+                    held.Add(MesaSchema.Instance.BuildFieldId(objectType, OutlookRequestManager.Instance.ItemTypeByCtrlName(control.Name, objectType)));
+                else if (control is Panel)
+                    HeldFields(control, objectType, held);
+            }
         }
 
         private static string FieldLabelText(string fieldId)

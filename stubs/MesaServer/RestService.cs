@@ -138,10 +138,11 @@ namespace MesaServer
                     return Reply(byCrc == null ? Guid.Empty : byCrc.Id);
 
                 case "Set_MesaImportUpload":
-                    // MesaFile (one chunk), file type: appended to the e-mail's file, or to the import file.
+                    // MesaFile (one chunk), file type: appended to the e-mail's file, the import file or an attachment's upload.
                     MesaFile chunk = (MesaFile)request[0];
                     if (!_data.AppendFile(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes)
-                        && !ImportService.For(_data).AppendUpload(session, chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes))
+                        && !ImportService.For(_data).AppendUpload(session, chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes)
+                        && !AttachmentService.For(_data).AppendUpload(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes))
                         return Error(ErrorCodes.GENERIC_CONTROL_ERROR, "The item to upload the file to does not exist.");
                     return Reply();
 
@@ -166,6 +167,8 @@ namespace MesaServer
             if (MailService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
             if (FormulaService.For(_data).TryHandle(session, request, out recordReply))
+                return recordReply;
+            if (AttachmentService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
 
             return Error(CBResponse.ErrorCodeNotSupported,
