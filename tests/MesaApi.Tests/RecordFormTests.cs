@@ -17,7 +17,8 @@ namespace MesaApi.Tests
     /// <summary>
     /// The desktop client's record jobs against the server stand-in: a row of a list opened in its
     /// record form (A3), a record edited, saved, reopened and a field cleared (A4), the quick view
-    /// and hierarchy of a looked-up item (A5).
+    /// and hierarchy of a looked-up item (A5), items opened in their type's own view (a case, an
+    /// opportunity).
     /// </summary>
     public class RecordFormTests : StandInTest
     {
@@ -74,6 +75,36 @@ namespace MesaApi.Tests
             view = Reopen(ada);
             Assert.Equal("Chief", view.GetValue("[4],1046"));
             Assert.Equal(string.Empty, view.GetValue("[4],1499"));
+        }
+
+        [Fact]
+        public void CaseOpensInItsOwnViewAndSavesTheStatusSetInIt()
+        {
+            NameGuidType item = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000003401"));
+            _main.OpenItem(item);
+            WinViewBase view = Open(item.GuidId);
+            Assert.IsType<Plugin_Case>(view);
+            Assert.IsType<CasePresenter>(view.Controller);
+            Descendants(view).OfType<CBFieldControl>().Single(c => c.Name == "ultraCboStatus").Value = "In Progress";
+            Field(view, "[34],1261").Value = "High";
+            Assert.True(((RecordForm)view.ParentForm).Save());
+
+            view = Reopen(item);
+            Assert.Equal("In Progress", view.GetValue("[34],1245"));
+            Assert.Equal("High", view.GetValue("[34],1261"));
+        }
+
+        [Fact]
+        public void OpportunityIsSaved()
+        {
+            NameGuidType item = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000601"));
+            _main.OpenItem(item);
+            WinViewBase view = Open(item.GuidId);
+            Assert.IsType<Plugin_Opportunity>(view);
+            Field(view, "[6],1211").Value = "Three-year support contract";
+            Assert.True(((RecordForm)view.ParentForm).Save());
+
+            Assert.Equal("Three-year support contract", Reopen(item).GetValue("[6],1211"));
         }
 
         [Fact]
