@@ -112,7 +112,7 @@ namespace SolvoTro
             WinViewBase view = TypeView(item.Type);
             if (view == null)
                 return tableLayout;
-            AddMissingFields(view, tableLayout);
+            AddMissingFields(view, item.Type, tableLayout);
             return view;
         }
 
@@ -153,31 +153,34 @@ namespace SolvoTro
 
         /// <summary>
         /// Moves the rows of the fields the view holds no control for (by field id or by control
-        /// name) into a table below the view's own controls, so the view's presenter loads and
-        /// saves them with the rest.
+        /// name) below the view's own controls, so the view's presenter loads and saves them with
+        /// the rest.
         /// </summary>
-        private static void AddMissingFields(WinViewBase view, CBTableLayout tableLayout)
+        private static void AddMissingFields(WinViewBase view, int objectType, CBTableLayout tableLayout)
         {
             List<string> held = new List<string>();
-            HeldFields(view, view.DesignedForObjectType, held);
+            HeldFields(view, objectType, held);
             int top = 0;
             foreach (Control control in view.Controls)
-                top = Math.Max(top, control.Bottom);
-            TableLayoutPanel panel = new TableLayoutPanel { ColumnCount = 2, AutoSize = true, Location = new Point(0, top + 6) };
-            foreach (TableRow row in tableLayout.Rows)
+                if (control.Dock == DockStyle.None)
+                    top = Math.Max(top, control.Bottom);
+            // Out of the table first: its layout places the controls of the rows it holds.
+            List<TableRow> rows = new List<TableRow>(tableLayout.Rows);
+            tableLayout.Rows.Clear();
+            foreach (TableRow row in rows)
             {
-                Control field = row.Cells[1].Control;
+                Control label = row.Cells[0].Control, field = row.Cells[1].Control;
                 ICBControl cbField = field as ICBControl;
                 if (cbField != null && held.Contains(cbField.FieldId))
                     continue;
-                row.Cells[0].Control.Width = 120;
-                field.Width = 420;
-                panel.Controls.Add(row.Cells[0].Control);
-                panel.Controls.Add(field);
+                top += 6;
+                label.SetBounds(20, top, 100, 21);
+                field.SetBounds(126, top, 420, field.Height);
+                view.Controls.Add(label);
+                view.Controls.Add(field);
+                top += field.Height;
             }
             tableLayout.Dispose();
-            if (panel.Controls.Count > 0)
-                view.Controls.Add(panel);
         }
 
         /// <summary>The field ids of the view's field controls, looked for as the view looks for them (in panels).</summary>
