@@ -963,8 +963,9 @@ namespace Domain
 
 			// The buffer is replaced rather than filled in place, so the caller's array may change
 			// identity or come back null. Use the returned count, not buffer.Length, to know how
-			// many bytes are valid.
-			buffer = response[0] as byte[];
+			// many bytes are valid. The JSON reply carries the bytes as an array of numbers.
+			object[] bytes = response[0] as object[];
+			buffer = bytes != null ? bytes.Select( b => Convert.ToByte( b ) ).ToArray() : response[0] as byte[];
 			// A missing or unparsable count becomes 0, which a read loop will treat as the end of
 			// the file.
 			int result = MesaUtilsBase.ParseInteger( response[1], 0 );
