@@ -12,9 +12,10 @@ namespace SolvoTro
 {
     /// <summary>
     /// The record form the main window opens for an item: the view of its object type (the
-    /// e-mail preview, attachment, note or chart panel; for other types the fields of the type's
-    /// form, QuickViewGetFields, in a CBTableLayout) with the presenter PresenterBase picks for
-    /// the type, and a toolbar to save, add a note, relate or unrelate items, set the item
+    /// e-mail preview, attachment, note or chart panel, or the view designed for the type with the
+    /// fields of the type's form it lacks; for other types the fields of the type's form,
+    /// QuickViewGetFields, in a CBTableLayout) with the presenter PresenterBase picks for the
+    /// type, and a toolbar to save, add a note, relate or unrelate items, set the item
     /// inactive and show its change history.
     /// </summary>
     public class RecordForm : Form, ISolvoTroForm
