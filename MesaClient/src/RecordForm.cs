@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
+using ElneVik;
 using Mesa;
 using MesaApi;
 using MesaUtilities;
@@ -10,9 +12,10 @@ namespace SolvoTro
 {
     /// <summary>
     /// The record form the main window opens for an item: the view of its object type (the
-    /// e-mail preview, attachment, note or chart panel; for other types the fields of the type's
-    /// form, QuickViewGetFields, in a CBTableLayout) with the presenter PresenterBase picks for
-    /// the type, and a toolbar to save, add a note, relate or unrelate items, set the item
+    /// e-mail preview, attachment, note or chart panel, or the view designed for the type with the
+    /// fields of the type's form it lacks; for other types the fields of the type's form,
+    /// QuickViewGetFields, in a CBTableLayout) with the presenter PresenterBase picks for the
+    /// type, and a toolbar to save, add a note, relate or unrelate items, set the item
     /// inactive and show its change history.
     /// </summary>
     public class RecordForm : Form, ISolvoTroForm
@@ -72,7 +75,10 @@ namespace SolvoTro
             get { return _item; }
         }
 
-        /// <summary>The view the code offers for the object type.</summary>
+        /// <summary>
+        /// The view the code offers for the object type: the view designed for the type, with the
+        /// form's fields it holds no control for below its own; otherwise the form's fields.
+        /// </summary>
         private static WinViewBase CreateView(MesaApiUi mesaApiUi, NameGuidType item)
         {
             switch (item.Type)
@@ -104,7 +110,93 @@ namespace SolvoTro
                     tableLayout.AddRow(MesaUtilsBase.ParseString(row["name"]), 120,
                         MesaSchema.Instance.BuildFieldId(item.Type, MesaUtilsBase.ParseInteger(row["itemtype"], -1)), tabIndex++);
             }
-            return tableLayout;
+            WinViewBase view = TypeView(item.Type);
+            if (view == null)
+                return tableLayout;
+            AddMissingFields(view, item.Type, tableLayout);
+            return view;
+        }
+
+        /// <summary>The view designed for the object type (its DesignedForObjectType), or null.</summary>
+        private static WinViewBase TypeView(int objectType)
+        {
+            switch (objectType)
+            {
+                case (int)SchemaObjectType.User:
+                    return new Plugin_User();
+                case CompanyFields.ObjectType:
+                    return new Plugin_Company();
+                case OpportunityFields.ObjectType:
+                    return new Plugin_Opportunity();
+                case EmailAddressFields.ObjectType:
+                    return new Plugin_EMailAddressPager();
+                case 19:
+                    return new Plugin_Collection();
+                case ProductFields.ObjectType:
+                    return new Plugin_Product();
+                case ProductLineItemFields.ObjectType:
+                    return new Plugin_ProductLineItem();
+                case CaseFields.ObjectType:
+                    return new Plugin_Case();
+                case SalesFields.ObjectTypeLead:
+                    return new Plugin_Lead();
+                case ForecastFields.ObjectTypeForecast:
+                    return new Plugin_Forecast();
+                case PhoneFields.ObjectType:
+                    return new Plugin_PhonePager();
+                case 59:
+                    return new Plugin_Event();
+                case ContractFields.ObjectType:
+                    return new Plugin_Contract();
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Moves the rows of the fields the view holds no control for (by field id or by control
+        /// name) below the view's own controls, so the view's presenter loads and saves them with
+        /// the rest.
+        /// </summary>
+        private static void AddMissingFields(WinViewBase view, int objectType, CBTableLayout tableLayout)
+        {
+            List<string> held = new List<string>();
+            HeldFields(view, objectType, held);
+            int top = 0;
+            foreach (Control control in view.Controls)
+                if (control.Dock == DockStyle.None)
+                    top = Math.Max(top, control.Bottom);
+            // Out of the table first: its layout places the controls of the rows it holds.
+            List<TableRow> rows = new List<TableRow>(tableLayout.Rows);
+            tableLayout.Rows.Clear();
+            foreach (TableRow row in rows)
+            {
+                Control label = row.Cells[0].Control, field = row.Cells[1].Control;
+                ICBControl cbField = field as ICBControl;
+                if (cbField != null && held.Contains(cbField.FieldId))
+                    continue;
+                top += 6;
+                label.SetBounds(20, top, 100, 21);
+                field.SetBounds(126, top, 420, field.Height);
+                view.Controls.Add(label);
+                view.Controls.Add(field);
+                top += field.Height;
+            }
+            tableLayout.Dispose();
+        }
+
+        /// <summary>The field ids of the view's field controls, looked for as the view looks for them (in panels).</summary>
+        private static void HeldFields(Control parent, int objectType, List<string> held)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                ICBControl field = control as ICBControl;
+                if (field != null && !string.IsNullOrEmpty(field.FieldId))
+                    held.Add(field.FieldId);
+                else if (field != null && control.Name.Length > 0)
+                    held.Add(MesaSchema.Instance.BuildFieldId(objectType, OutlookRequestManager.Instance.ItemTypeByCtrlName(control.Name, objectType)));
+                else if (control is Panel)
+                    HeldFields(control, objectType, held);
+            }
         }
 
         private static string FieldLabelText(string fieldId)
