@@ -414,6 +414,12 @@ namespace PrivaNo
                     returnObject = NameGuidType.Empty;
                 }
             }
+            else if (tableName == "PhoneNumbers" && dataRow != null)
+            {
+                // A phone row is read as the PhoneNumber that the phone control shows and that
+                // SetValue compares and writes back (ToDataRow).
+                returnObject = new PhoneNumber(dataRow, MesaSchema.Instance);
+            }
             else if (itemType == (int)ObjectField.Creator || itemType == (int)ObjectField.Owner)
             {
                 // Needs to be converted from groupId to Guid (NameGuidType)

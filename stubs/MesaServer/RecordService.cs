@@ -181,7 +181,10 @@ namespace MesaServer
             AddTable(ds, "Fields", "objectid", typeof(Guid), "type", typeof(int), "val", typeof(string));
             AddTable(ds, "BulkFields", "objectid", typeof(Guid), "type", typeof(int), "valtext", typeof(string));
             AddTable(ds, "Lookups", "itemtype", typeof(int), "objectid", typeof(Guid), "objecttype", typeof(int), "name", typeof(string));
-            AddTable(ds, "PhoneNumbers", "itemtype", typeof(int), "phonevalue", typeof(string));
+            // The item's phone rows (type 58) as ItemsModel adds and reads them: keyed by the phone
+            // field, with the number as typed and clean.
+            AddTable(ds, "PhoneNumbers", "itemtype", typeof(int), "phonevalue", typeof(string), "phonenumber", typeof(string),
+                "phoneid", typeof(Guid), "name", typeof(string), "relatedid", typeof(Guid), "extension", typeof(string), "maskid", typeof(int));
             AddTable(ds, "EmailAddresses", "itemtype", typeof(int), "address", typeof(string));
 
             ServerRecord record = id == Guid.Empty ? new ServerRecord() : UserRecord(id) ?? Get(id);
@@ -203,7 +206,7 @@ namespace MesaServer
                                 ds.Tables["Lookups"].Rows.Add(value.Key, target.Id, target.ObjectType, target.Name);
                             break;
                         case (int)ItemCtrlType.Phone:
-                            ds.Tables["PhoneNumbers"].Rows.Add(value.Key, value.Value);
+                            ds.Tables["PhoneNumbers"].Rows.Add(value.Key, value.Value, MesaUtilsBase.CleanPhoneNumber(value.Value));
                             break;
                         case (int)ItemCtrlType.Email:
                             ds.Tables["EmailAddresses"].Rows.Add(value.Key, value.Value);
@@ -613,8 +616,10 @@ namespace MesaServer
                     result = type;
                     break;
                 case "Get_ItemGetTableInformation":
-                    // Fields of the generic items live in the object's field tables, not in a table of their own.
-                    response = JsonReply(string.Empty, string.Empty);
+                    // Fields of the generic items live in the object's field tables, not in a table of their own;
+                    // a phone's number is the phonevalue of its row in the phone type's table.
+                    bool phoneNumber = objectType == PhoneFields.ObjectType && itemType == PhoneFields.FormattedNumber;
+                    response = JsonReply(phoneNumber ? type.TableName : string.Empty, phoneNumber ? "phonevalue" : string.Empty);
                     return true;
                 case "Get_ItemCtrlTypeGet":
                     result = field == null ? (MesaUtilsBase.IsObjectProperty(itemType) ? (int)ItemCtrlType.Property : (int)ItemCtrlType.Invalid) : field.CtrlType;
@@ -656,7 +661,10 @@ namespace MesaServer
                     }
                     if (ids.Length < 2)
                         throw new InvalidOperationException("Invalid field id.");
-                    response = request.RequestMethod == "Get_ItemGetFromFieldId" ? JsonReply(ToSchemaItem(Field(ids[0], ids[ids.Length - 1])))
+                    // A phone field parses to the number of the phone row (type 58) that the field keys.
+                    ServerField parsed = Field(ids[0], ids[ids.Length - 1]);
+                    response = request.RequestMethod == "Get_ItemGetFromFieldId" ? JsonReply(ToSchemaItem(parsed))
+                        : parsed != null && parsed.LookupType == PhoneFields.ObjectType ? JsonReply(PhoneFields.ObjectType, PhoneFields.FormattedNumber, parsed.ItemType)
                         : JsonReply(ids[0], ids[ids.Length - 1], ids.Length > 2 ? ids[1] : -1);
                     return true;
                 case "Get_IsDateWithTime":

@@ -77,6 +77,29 @@ namespace MesaApi.Tests
         }
 
         [Fact]
+        public void PhoneTypedInARecordFormIsSavedAndItsChangeLogged()
+        {
+            NameGuidType ada = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000401"));
+            _main.OpenItem(ada);
+            WinViewBase view = Open(ada.GuidId);
+            Field(view, "[4],1035").Value = new PhoneNumber { FormattedPhoneNumber = "555-0199" };
+            Assert.True(((RecordForm)view.ParentForm).Save());
+            view = Reopen(ada);
+            Assert.Equal("555-0199", ((PhoneNumber)view.GetValue("[4],1035")).FormattedPhoneNumber);
+
+            Field(view, "[4],1035").Value = new PhoneNumber { FormattedPhoneNumber = "555-0123" };
+            Assert.True(((RecordForm)view.ParentForm).Save());
+            int count;
+            Guid changes = _api.AuditLogFilterLog(ada.GuidId, Guid.Empty, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
+            DataRow change = _api.AuditLogGetLogPage(changes, 1, 10).Rows.Cast<DataRow>().Single(r => (string)r["newvalue"] == "555-0123");
+            Assert.Equal("555-0199", change["oldvalue"]);
+
+            Field(view, "[4],1035").Value = null;
+            Assert.True(((RecordForm)view.ParentForm).Save());
+            Assert.Null(Reopen(ada).GetValue("[4],1035"));
+        }
+
+        [Fact]
         public void LookedUpItemShowsInItsQuickViewWithItsHierarchy()
         {
             Guid acme = new Guid("3c0a1b2d-0000-4000-8000-000000000301"), ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
