@@ -238,11 +238,18 @@ namespace SolvoTro
         private void OnMesaObjectAction(object sender, EventArgs e)
         {
             MesaWorkEventArgs mesaArgs = e as MesaWorkEventArgs;
-            if (mesaArgs != null && mesaArgs.WorkType == MesaWorkType.OpenObject && mesaArgs.Data is NameGuidType)
+            // A list's Open, and its Properties: the item's own form.
+            if (mesaArgs != null && (mesaArgs.WorkType == MesaWorkType.OpenObject || mesaArgs.WorkType == MesaWorkType.ShowObjectProperties) && mesaArgs.Data is NameGuidType)
                 OpenItem((NameGuidType)mesaArgs.Data);
-            // A list's Add Note (and the like) asks for a new item of its type.
+            // A list's Add Note (and the like) asks for a new item of its type; Add Appointment and Add Task for an activity of the class.
             else if (mesaArgs != null && mesaArgs.WorkType == MesaWorkType.Added && mesaArgs.Data is NameGuidType && ((NameGuidType)mesaArgs.Data).GuidId == Guid.Empty)
-                NewItem(((NameGuidType)mesaArgs.Data).Type);
+            {
+                NameGuidType item = (NameGuidType)mesaArgs.Data;
+                if (item.Type == ActivityFields.ObjectType && item.SubType > 0)
+                    ShowActivity(Guid.Empty, item.SubType);
+                else
+                    NewItem(item.Type);
+            }
         }
 
         /// <summary>
@@ -255,11 +262,7 @@ namespace SolvoTro
             if (mesaArgs == null)
                 return;
             if (mesaArgs.WorkType == MesaWorkType.DataViewChanged || mesaArgs.WorkType == MesaWorkType.QuickFieldsChanged)
-            {
-                foreach (Form child in MdiChildren)
-                    if (child is ItemListForm && ((ItemListForm)child).ObjectType == (int)mesaArgs.Data)
-                        ((ItemListForm)child).TabularView.HardRefresh();
-            }
+                RefreshLists((int)mesaArgs.Data);
             else if (mesaArgs.WorkType == MesaWorkType.ObjectTypeAdded)
                 LoadObjectTypes();
         }
@@ -284,8 +287,18 @@ namespace SolvoTro
                 return;
             }
             NameGuidType created = LinkNewItem(objectType, null);
-            if (created != null)
-                OpenItem(created);
+            if (created == null)
+                return;
+            RefreshLists(objectType);
+            OpenItem(created);
+        }
+
+        /// <summary>The open lists of the type read their items again.</summary>
+        private void RefreshLists(int objectType)
+        {
+            foreach (Form child in MdiChildren)
+                if (child is ItemListForm && ((ItemListForm)child).ObjectType == objectType)
+                    ((ItemListForm)child).TabularView.HardRefresh();
         }
 
         private void OnAuditLog(object sender, EventArgs e)

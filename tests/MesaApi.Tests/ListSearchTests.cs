@@ -41,23 +41,12 @@ namespace MesaApi.Tests
         [Fact]
         public void ARowDeletedThroughItsMenuIsGoneAndInTheDeletedItemsLog()
         {
-            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
-            using (MainForm main = new MainForm(_api))
-            using (ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, _api, null, null))
-            using (Timer answer = new Timer { Interval = 200 })
+            OnContactsList((list, answer) =>
             {
-                main.Show();
-                list.CreateTabularView(TabularViewType.ItemExplorer, 4, main, null);
-                list.MdiParent = main;
-                Loaded(list, list.Show);
                 TabularVirtualTree tree = list.TabularVirtualTree;
                 tree.SelectedRow = Enumerable.Range(0, tree.RowCount + 1).Select(tree.GetRow).First(r => r != null && r.Item is DataRow && "Carl Dunn".Equals(((DataRow)r.Item)["name"]));
 
-                // The row's right-click menu, as its handler fills it when it opens.
-                ContextMenuStrip menu = tree.ContextMenuStrip;
-                menu.Show(tree, System.Drawing.Point.Empty);
-                ToolStripItem delete = menu.Items.Cast<ToolStripItem>().Single(i => "mnuDelete".Equals(i.Tag));
-                menu.Close();
+                ToolStripItem delete = MenuItem(tree, "mnuDelete");
                 // The user answers Yes to the question.
                 answer.Tick += delegate
                 {
@@ -75,8 +64,57 @@ namespace MesaApi.Tests
                 Guid deletions = _api.AuditLogFilterDeleteLog(_api.MyInformation.UserId, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
                 Assert.Equal(1, count);
                 Assert.Equal("Carl Dunn", _api.AuditLogGetDeleteLogPage(deletions, 1, 10).Rows[0]["name"]);
+            });
+        }
+
+        [Fact]
+        public void AnItemSavedThroughTheListsNewShowsInTheList()
+        {
+            OnContactsList((list, answer) =>
+            {
+                int rows = list.RowCount;
+                ToolStripItem newItem = MenuItem(list.TabularVirtualTree, "mnuNew");
+                // The user gives the new contact a last name and saves it.
+                answer.Tick += delegate
+                {
+                    QuickNew quickNew = Application.OpenForms.OfType<QuickNew>().FirstOrDefault();
+                    if (quickNew == null)
+                        return;
+                    answer.Stop();
+                    RecordFormTests.Descendants(quickNew).OfType<ElneVik.ICBControl>().Single(c => c.FieldId == "[4],1079").Value = "Zed";
+                    ((Button)quickNew.AcceptButton).PerformClick();
+                };
+                answer.Start();
+                Loaded(list, newItem.PerformClick);
+                Assert.Equal(rows + 1, list.RowCount);
+            });
+        }
+
+        /// <summary>Logs in and runs the test on a Contacts list shown in the main window, with a timer that answers its dialogs.</summary>
+        private void OnContactsList(Action<ItemListForm, Timer> test)
+        {
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
+            using (MainForm main = new MainForm(_api))
+            using (ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, _api, null, null))
+            using (Timer answer = new Timer { Interval = 200 })
+            {
+                main.Show();
+                list.CreateTabularView(TabularViewType.ItemExplorer, 4, main, null);
+                list.MdiParent = main;
+                Loaded(list, list.Show);
+                test(list, answer);
             }
             _api.Logout();
+        }
+
+        /// <summary>The item of a row's right-click menu, as its handler fills the menu when it opens.</summary>
+        private static ToolStripItem MenuItem(TabularVirtualTree tree, string tag)
+        {
+            ContextMenuStrip menu = tree.ContextMenuStrip;
+            menu.Show(tree, System.Drawing.Point.Empty);
+            ToolStripItem item = menu.Items.Cast<ToolStripItem>().Single(i => tag.Equals(i.Tag));
+            menu.Close();
+            return item;
         }
 
         /// <summary>The conditions of the search dialog with one row filled in.</summary>

@@ -24,14 +24,29 @@ namespace SolvoTro
             get { return (_tabularView.ViewType); }
         }
 
-        /// <summary>
-        /// Only checks the view and sender; no option is dispatched to the view here.
-        /// </summary>
         public void OnContextMenuOptionSelected(object sender, EventArgs e)
         {
             if (_tabularView == null) return;
             ToolStripMenuItem mnu = sender as ToolStripMenuItem;
             if (mnu == null) return;
+            switch (MesaUtilsBase.ParseString(mnu.Tag))
+            {
+                case ActivityContextMenuBuilder.MNU_ADDAPPOINTMENT:
+                    _tabularView.AddActivity(ActivityFields.ClassAppointment);
+                    break;
+                case ActivityContextMenuBuilder.MNU_ADDTASK:
+                    _tabularView.AddActivity(ActivityFields.ClassTask);
+                    break;
+                case ActivityContextMenuBuilder.MNU_OPEN:
+                    _tabularView.OpenActivity();
+                    break;
+                case ActivityContextMenuBuilder.MNU_DELETE:
+                    _tabularView.DeleteItem();
+                    break;
+                case ActivityContextMenuBuilder.MNU_PROPERTIES:
+                    _tabularView.ShowProperties();
+                    break;
+            }
         }
 
         public void OnOpening(object sender, System.ComponentModel.CancelEventArgs e)

@@ -379,6 +379,12 @@ namespace SolvoTro
 			CreateNew();
 		}
 
+		/// <summary>Asks for a new activity of the class (appointment or task).</summary>
+		public void AddActivity(int activityClass)
+		{
+			FireAction(MesaWorkType.Added, new NameGuidType(string.Empty, Guid.Empty, ActivityFields.ObjectType, activityClass, false));
+		}
+
 		public bool CreateNewNote()
 		{
 			FireAction(MesaWorkType.Added, new NameGuidType(string.Empty, Guid.Empty, _objectType, 0, false));

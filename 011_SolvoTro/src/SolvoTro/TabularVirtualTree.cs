@@ -123,6 +123,8 @@ namespace SolvoTro
 		public const string CheckColumnName = "__checked";
 
 		private Guid _resultsetID = Guid.Empty;
+		/// <summary>The result set was given to the list (a search, a filter), not made by the server for its load.</summary>
+		private bool _resultsetGiven;
 		private Guid _relatedTo = Guid.Empty;
 		private int _objectType;
 		private bool _checkBoxes;
@@ -179,7 +181,7 @@ namespace SolvoTro
 		public Guid ResultsetID
 		{
 			get { return _resultsetID; }
-			set { _resultsetID = value; }
+			set { _resultsetID = value; _resultsetGiven = value != Guid.Empty; }
 		}
 
 		public Guid RelatedTo
@@ -438,10 +440,21 @@ namespace SolvoTro
 		/// </summary>
 		public void LoadDataInBackgnd()
 		{
+			LoadDataInBackgnd(false);
+		}
+
+		/// <summary>
+		/// A reload makes the list's own result set anew, so that items saved since show; a result
+		/// set the list was given (a search, a filter) or has just sorted is read again.
+		/// </summary>
+		private void LoadDataInBackgnd(bool keepResultset)
+		{
 			if (MesaApiUi == null || IsBackgndThreadBusy)
 				return;
 			if (LoadStarted != null)
 				LoadStarted(this, EventArgs.Empty);
+			if (!_resultsetGiven && !keepResultset)
+				_resultsetID = Guid.Empty;
 			// Closing a recordset clears its server result set, so one that is read again is not closed.
 			if (_recordset != null && _recordset.ResultsetID == _resultsetID)
 				_recordset = null;
@@ -716,7 +729,7 @@ namespace SolvoTro
 			if (_recordset != null && MesaApiUi != null)
 			{
 				MesaApiUi.ReportingSortResults(_resultsetID, _objectType, SortBy, SortOrder);
-				LoadDataInBackgnd();
+				LoadDataInBackgnd(true);
 			}
 		}
 
