@@ -36,6 +36,7 @@ namespace PrivaNo
 
 			_getDataWorker = new BackgroundWorker();
 			_getDataWorker.WorkerSupportsCancellation = true;
+			_getDataWorker.DoWork += new DoWorkEventHandler(GetData);
 			_getDataWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(DataRetrieved);
 		}
 		#endregion [-- End of Constructor --]
@@ -297,6 +298,16 @@ namespace PrivaNo
 
 		#region [---- private Methods ----]
 		#region [-- Event Handling --]
+		/// <summary>
+		/// The worker thread loads the item's data: its row of the type's table ("Entity") and its
+		/// lookup, phone and e-mail rows.
+		/// </summary>
+		private void GetData(object sender, DoWorkEventArgs e)
+		{
+			e.Result = _mesaApi.GetObjectData(MesaUtilsBase.ParseGuid(e.Argument), out _canEdit);
+			e.Cancel = _getDataWorker.CancellationPending;
+		}
+
 		private void DataRetrieved(object sender, RunWorkerCompletedEventArgs e)
 		{
 			if (e.Error != null)

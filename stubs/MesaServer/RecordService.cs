@@ -185,6 +185,16 @@ namespace MesaServer
             AddTable(ds, "EmailAddresses", "itemtype", typeof(int), "address", typeof(string));
 
             ServerRecord record = id == Guid.Empty ? new ServerRecord() : UserRecord(id) ?? Get(id);
+            // A type kept in a table of its own (phones, e-mail addresses, addresses): the item's row
+            // of that table, as TableModel reads it.
+            List<ServerField> columns = _data.Fields.Where(f => f.ObjectType == record.ObjectType && f.Column != null).ToList();
+            if (columns.Count > 0)
+            {
+                DataTable entity = ds.Tables.Add("Entity");
+                columns.ForEach(f => entity.Columns.Add(f.Column, typeof(string)));
+                lock (_sync)
+                    entity.Rows.Add(columns.Select(f => (object)(record.Values.ContainsKey(f.ItemType) ? record.Values[f.ItemType] : null)).ToArray());
+            }
             props.Rows.Add(record.Id, record.ObjectType, record.SubType, record.Name, record.Created, record.Modified,
                 record.OwnerId, record.OwnerId, record.Inactive, string.Empty, (int)SecurityRights.Edit, string.Empty);
             lock (_sync)
@@ -587,6 +597,14 @@ namespace MesaServer
                 case "Set_MesaObjectRelate":
                     Relate(request[0].ParseGuid(), request[1].ParseGuid(), request[2].ParseBoolean(true));
                     break;
+                case "Set_UpdateEntity":
+                    // id, type, the changed fields ("type:field id" and value) of an item of a type kept in a table of its own.
+                    ServerRecord updated = Get(request[0].ParseGuid());
+                    lock (_sync)
+                        foreach (CBKeyValuePair pair in ((System.Collections.IEnumerable)request[2]).OfType<CBKeyValuePair>())
+                            updated.Values[MesaUtilsBase.ParseInteger(pair.Key.Substring(pair.Key.LastIndexOf(',') + 1), -1)] = pair.Value ?? string.Empty;
+                    updated.Modified = DateTime.UtcNow;
+                    break;
                 case "Set_MesaObjectSetInactive":
                     Get(request[0].ParseGuid()).Inactive = request[1].ParseBoolean(false);
                     break;
@@ -613,8 +631,10 @@ namespace MesaServer
                     result = type;
                     break;
                 case "Get_ItemGetTableInformation":
-                    // Fields of the generic items live in the object's field tables, not in a table of their own.
-                    response = JsonReply(string.Empty, string.Empty);
+                    // Fields of the generic items live in the object's field tables, not in a table of their own;
+                    // the fields of the types kept in tables of their own are columns of those tables.
+                    bool inTable = field != null && field.Column != null;
+                    response = JsonReply(inTable ? type.TableName : string.Empty, inTable ? field.Column : string.Empty);
                     return true;
                 case "Get_ItemCtrlTypeGet":
                     result = field == null ? (MesaUtilsBase.IsObjectProperty(itemType) ? (int)ItemCtrlType.Property : (int)ItemCtrlType.Invalid) : field.CtrlType;

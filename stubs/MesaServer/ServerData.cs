@@ -45,6 +45,8 @@ namespace MesaServer
         public bool Required;
         /// <summary>The names of the form controls bound to the field by name (ItemTypeByCtrlName).</summary>
         public string[] ControlNames = new string[0];
+        /// <summary>The field's column in the table of its type, for the types kept in tables of their own (ItemGetTableInformation).</summary>
+        public string Column;
     }
 
     /// <summary>A filed e-mail: the client's Email, its CRC id, the files uploaded to it and the items it is linked to.</summary>
@@ -180,7 +182,8 @@ namespace MesaServer
                         CtrlType = MesaUtilsBase.ParseInteger((string)f.Attribute("ctrltype"), 0),
                         LookupType = MesaUtilsBase.ParseInteger((string)f.Attribute("lookuptype"), 0),
                         Required = MesaUtilsBase.ParseBoolean((string)f.Attribute("required"), false),
-                        ControlNames = ((string)f.Attribute("controls") ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                        ControlNames = ((string)f.Attribute("controls") ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries),
+                        Column = (string)f.Attribute("column")
                     });
                 }
             }

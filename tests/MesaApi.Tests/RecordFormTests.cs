@@ -108,6 +108,21 @@ namespace MesaApi.Tests
         }
 
         [Fact]
+        public void EmailAddressOpensInItsViewAndIsSaved()
+        {
+            NameGuidType item = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000701"));
+            _main.OpenItem(item);
+            WinViewBase view = Open(item.GuidId);
+            Assert.IsType<Plugin_EMailAddressPager>(view);
+            Pump(() => "ada.baker@home.example".Equals(view.GetValue("[7],1259")));
+            Field(view, "[7],1259").Value = "ada@baker.example";
+            Assert.True(((RecordForm)view.ParentForm).Save());
+
+            view = Reopen(item);
+            Pump(() => "ada@baker.example".Equals(view.GetValue("[7],1259")));
+        }
+
+        [Fact]
         public void LookedUpItemShowsInItsQuickViewWithItsHierarchy()
         {
             Guid acme = new Guid("3c0a1b2d-0000-4000-8000-000000000301"), ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");

@@ -110,6 +110,7 @@ namespace SolvoTro
             // 
             this.txtEMailAddress.Location = new System.Drawing.Point(122, 115);
             this.txtEMailAddress.Name = "txtEMailAddress";
+            this.txtEMailAddress.FieldId = "[7],1259";
             this.txtEMailAddress.Size = new System.Drawing.Size(299, 21);
             this.txtEMailAddress.TabIndex = 11;
             // 
