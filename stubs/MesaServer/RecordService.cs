@@ -454,7 +454,7 @@ namespace MesaServer
             if (objectType == ActivityFields.ObjectType)
                 foreach (KeyValuePair<int, string> column in ActivityColumns)
                 {
-                    table.Columns.Add(column.Value, typeof(string));
+                    table.Columns.Add(column.Value, column.Value.EndsWith("date") ? typeof(DateTime) : typeof(string));
                     columns.Add(new KeyValuePair<string, int>(column.Value, column.Key));
                 }
             foreach (string item in (itemList ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
@@ -465,7 +465,8 @@ namespace MesaServer
                 string name = p[1] == "-1" ? string.Format("f_{0}_{1}", p[0], p[2]) : string.Format("f_{0}_{1}_{2}", p[0], p[1], p[2]);
                 if (!table.Columns.Contains(name))
                 {
-                    table.Columns.Add(name, typeof(string));
+                    ServerField field = Field(MesaUtilsBase.ParseInteger(p[0], -1), MesaUtilsBase.ParseInteger(p[2], -1));
+                    table.Columns.Add(name, field != null && field.CtsDataType == typeof(DateTime).FullName ? typeof(DateTime) : typeof(string));
                     columns.Add(new KeyValuePair<string, int>(name, MesaUtilsBase.ParseInteger(p[2], -1)));
                 }
             }
@@ -482,7 +483,12 @@ namespace MesaServer
                 ServerRecord record = Find(id);
                 DataRow row = table.Rows.Add(record.Id, record.ObjectType, record.Name, record.Inactive);
                 foreach (KeyValuePair<string, int> column in columns)
-                    row[column.Key] = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
+                {
+                    // A date column takes the stored text as a DateTime; an empty date stays DBNull.
+                    string value = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
+                    if (!string.IsNullOrEmpty(value) || table.Columns[column.Key].DataType == typeof(string))
+                        row[column.Key] = value;
+                }
                 if (groups != null)
                 {
                     int g = group(index);
