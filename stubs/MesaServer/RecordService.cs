@@ -185,7 +185,9 @@ namespace MesaServer
             // field, with the number as typed and clean.
             AddTable(ds, "PhoneNumbers", "itemtype", typeof(int), "phonevalue", typeof(string), "phonenumber", typeof(string),
                 "phoneid", typeof(Guid), "name", typeof(string), "relatedid", typeof(Guid), "extension", typeof(string), "maskid", typeof(int));
-            AddTable(ds, "EmailAddresses", "itemtype", typeof(int), "address", typeof(string));
+            // The item's e-mail address rows (type 7), likewise keyed by the e-mail field.
+            AddTable(ds, "EmailAddresses", "itemtype", typeof(int), "address", typeof(string),
+                "emailaddressid", typeof(Guid), "name", typeof(string), "relatedid", typeof(Guid));
 
             ServerRecord record = id == Guid.Empty ? new ServerRecord() : UserRecord(id) ?? Get(id);
             // A type kept in a table of its own (phones, e-mail addresses, addresses): the item's row
@@ -679,10 +681,12 @@ namespace MesaServer
                     }
                     if (ids.Length < 2)
                         throw new InvalidOperationException("Invalid field id.");
-                    // A phone field parses to the number of the phone row (type 58) that the field keys.
+                    // A phone field parses to the number of the phone row (type 58) that the field keys,
+                    // an e-mail field to the address of its e-mail address row (type 7).
                     ServerField parsed = Field(ids[0], ids[ids.Length - 1]);
                     response = request.RequestMethod == "Get_ItemGetFromFieldId" ? JsonReply(ToSchemaItem(parsed))
                         : parsed != null && parsed.LookupType == PhoneFields.ObjectType ? JsonReply(PhoneFields.ObjectType, PhoneFields.FormattedNumber, parsed.ItemType)
+                        : parsed != null && parsed.LookupType == EmailAddressFields.ObjectType ? JsonReply(EmailAddressFields.ObjectType, EmailAddressFields.EmailAddress, parsed.ItemType)
                         : JsonReply(ids[0], ids[ids.Length - 1], ids.Length > 2 ? ids[1] : -1);
                     return true;
                 case "Get_IsDateWithTime":

@@ -120,14 +120,24 @@ namespace MesaApi.Tests
 
             Field(view, "[4],1035").Value = new PhoneNumber { FormattedPhoneNumber = "555-0123" };
             Assert.True(((RecordForm)view.ParentForm).Save());
-            int count;
-            Guid changes = _api.AuditLogFilterLog(ada.GuidId, Guid.Empty, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
-            DataRow change = _api.AuditLogGetLogPage(changes, 1, 10).Rows.Cast<DataRow>().Single(r => (string)r["newvalue"] == "555-0123");
-            Assert.Equal("555-0199", change["oldvalue"]);
+            Assert.Equal("555-0199", LoggedChange(ada.GuidId, "555-0123")["oldvalue"]);
 
             Field(view, "[4],1035").Value = null;
             Assert.True(((RecordForm)view.ParentForm).Save());
             Assert.Null(Reopen(ada).GetValue("[4],1035"));
+        }
+
+        [Fact]
+        public void EmailTypedInARecordFormIsSavedAndItsChangeLogged()
+        {
+            NameGuidType ada = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000401"));
+            _main.OpenItem(ada);
+            WinViewBase view = Open(ada.GuidId);
+            Assert.Equal("ada@acme.example", Field(view, "[4],1259").Value);
+            Field(view, "[4],1259").Value = "ada@baker.example";
+            Assert.True(((RecordForm)view.ParentForm).Save());
+            Assert.Equal("ada@baker.example", Field(Reopen(ada), "[4],1259").Value);
+            Assert.Equal("ada@acme.example", LoggedChange(ada.GuidId, "ada@baker.example")["oldvalue"]);
         }
 
         [Fact]
@@ -192,6 +202,14 @@ namespace MesaApi.Tests
             Open(item.GuidId).ParentForm.Close();
             _main.OpenItem(item);
             return Open(item.GuidId);
+        }
+
+        /// <summary>The item's audit log entry that set the field to the new value.</summary>
+        private DataRow LoggedChange(Guid id, string newValue)
+        {
+            int count;
+            Guid changes = _api.AuditLogFilterLog(id, Guid.Empty, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
+            return _api.AuditLogGetLogPage(changes, 1, 10).Rows.Cast<DataRow>().Single(r => (string)r["newvalue"] == newValue);
         }
 
         private static ICBControl Field(WinViewBase view, string fieldId)
