@@ -611,10 +611,13 @@ namespace MesaServer
                 case "Set_UpdateEntity":
                     // id, type, the changed fields ("type:field id" and value) of an item of a type kept in a table of its own.
                     ServerRecord updated = Get(request[0].ParseGuid());
-                    lock (_sync)
-                        foreach (CBKeyValuePair pair in ((System.Collections.IEnumerable)request[2]).OfType<CBKeyValuePair>())
-                            updated.Values[MesaUtilsBase.ParseInteger(pair.Key.Substring(pair.Key.LastIndexOf(',') + 1), -1)] = pair.Value ?? string.Empty;
-                    updated.Modified = DateTime.UtcNow;
+                    ViewService.For(_data).LogChanges(session.User, updated, () =>
+                    {
+                        lock (_sync)
+                            foreach (CBKeyValuePair pair in ((System.Collections.IEnumerable)request[2]).OfType<CBKeyValuePair>())
+                                updated.Values[MesaUtilsBase.ParseInteger(pair.Key.Substring(pair.Key.LastIndexOf(',') + 1), -1)] = pair.Value ?? string.Empty;
+                        return updated.Modified = DateTime.UtcNow;
+                    });
                     break;
                 case "Set_MesaObjectSetInactive":
                     Get(request[0].ParseGuid()).Inactive = request[1].ParseBoolean(false);

@@ -141,7 +141,7 @@ namespace MesaApi.Tests
         }
 
         [Fact]
-        public void EmailAddressOpensInItsViewAndIsSaved()
+        public void EmailAddressOpensInItsViewAndIsSavedAndItsChangeLogged()
         {
             NameGuidType item = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000701"));
             _main.OpenItem(item);
@@ -153,6 +153,7 @@ namespace MesaApi.Tests
 
             view = Reopen(item);
             Pump(() => "ada@baker.example".Equals(view.GetValue("[7],1259")));
+            Assert.Equal("ada.baker@home.example", LoggedChange(item.GuidId, "ada@baker.example")["oldvalue"]);
         }
 
         [Fact]
