@@ -404,10 +404,13 @@ namespace MesaServer
                         response.Add(MesaUtilsBase.DataSetToXmlWithSchema(TabularViews(_views.Where(v => v.ObjectType == objectType && v.ViewType == viewType && (v.OwnerId == session.User.Id || v.Public)))));
                         return true;
                     case "Get_TabularViewDetail":
-                        // view id, object type, view type, view size: one row a column of the view.
+                        // view id, object type, view type, view size: one row a column of the view; a view with none
+                        // stored of a type kept in a table of its own (it has no name field to show) has the table's columns.
                         ServerTabularView view = _views.FirstOrDefault(v => v.Id == Convert.ToInt32(request[0]));
                         string detail;
-                        response.Add(MesaUtilsBase.DataSetToXmlWithSchema(TabularViewDetail(view != null && view.Details.TryGetValue(Convert.ToInt32(request[3]), out detail) ? detail : string.Empty)));
+                        response.Add(MesaUtilsBase.DataSetToXmlWithSchema(TabularViewDetail(view != null && view.Details.TryGetValue(Convert.ToInt32(request[3]), out detail) ? detail
+                            : string.Concat(_data.Fields.Where(f => f.ObjectType == Convert.ToInt32(request[1]) && f.Column != null)
+                                .Select((f, i) => string.Format("{0},{1},{0},-1,{2},,0;", f.ObjectType, i, f.ItemType))))));
                         return true;
                     case "Get_TabularViewColWidthDefaults":
                         // fields, resolution (the list asks with none): a default width for each column of the kept views.
