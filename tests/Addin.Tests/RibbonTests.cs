@@ -59,6 +59,12 @@ namespace Addin.Tests
         }
 
         [Fact]
+        public void TheMatterTypedInTheBillingFormIsWhatItLooksUp()
+        {
+            Assert.Equal(new[] { "Ac", "Acme v. Globex" }, _outlook.TypeMatter("ada@acme.example", "Ac"));
+        }
+
+        [Fact]
         public void ACopyOfAFiledMailIsLabelledLikeTheMail()
         {
             Dictionary<string, string> copy = _outlook.DeliverTwice("user@localhost", "Question");
@@ -187,6 +193,42 @@ namespace Addin.Tests
             mail.Send();
             WaitForLabels(mail);
             return MesaApi.OutlookRequestManager.Instance.FilterItemList(ProductLineItemFields.ObjectType, matter).RowCount;
+        }
+
+        /// <summary>
+        /// A received mail selected, Billing: in the matter box the list is opened (its arrow
+        /// clicked), then the text typed; the box's text and the names offered once it is looked up.
+        /// </summary>
+        public string[] TypeMatter(string from, string text)
+        {
+            MailItem mail = (MailItem)_outlook.CreateItem(OlItemType.olMailItem);
+            mail.SenderEmailAddress = from;
+            mail.To = _outlook.Session.CurrentUser.Address;
+            mail.Subject = "Hours";
+            _outlook.DeliverNewMail(mail);
+            _outlook.ActiveExplorer().AddToSelection(mail);
+            string[] shown = null;
+            Answer<BillingForm>(form =>
+            {
+                ComboBox box = All(form).OfType<ComboBox>().First(c => c.Parent.Parent is Control_ObjectLookup && c.DropDownStyle == System.Windows.Forms.ComboBoxStyle.DropDown);
+                Send(box, 0x201, 1, box.Width - 8, box.Height / 2);
+                Send(box, 0x202, 0, box.Width - 8, box.Height / 2);
+                foreach (char key in text)
+                    Send(box, 0x102, key, 0, 0);
+                for (DateTime end = DateTime.Now.AddSeconds(2); DateTime.Now < end; System.Threading.Thread.Sleep(50))
+                    System.Windows.Forms.Application.DoEvents();
+                shown = new[] { box.Text }.Concat(box.Items.Cast<CBKeyValueDescription>().Select(i => Convert.ToString(i.Value))).ToArray();
+                Press(form, "Cancel");
+            });
+            Click("CBExplorerRibbon", "BtnBilling");
+            return shown;
+        }
+
+        /// <summary>A mouse or key message (WM_LBUTTONDOWN, WM_LBUTTONUP, WM_CHAR) reaching the control as the user's.</summary>
+        private static void Send(Control control, int message, int wParam, int x, int y)
+        {
+            typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(control, new object[] { Message.Create(control.Handle, message, (IntPtr)wParam, (IntPtr)((y << 16) | x)) });
         }
 
         /// <summary>

@@ -125,6 +125,7 @@ namespace DormeNo
             // only after the user pauses.
             _queryTimer = new System.Timers.Timer(500);
             _queryTimer.AutoReset = false;
+            _queryTimer.SynchronizingObject = this;
             _queryTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnQueryTimerElapsed); ;
 
             InitializeComponent();
@@ -257,6 +258,10 @@ namespace DormeNo
                 // items and reloading over the text being typed.
                 _skipNextDropDownEvent = true;
                 cbObjects.DroppedDown = true;
+                // Opening the list puts the first item that starts with the typed text in the box,
+                // selected, so the next key would replace it: the typed text is put back.
+                cbObjects.Text = _userFilter;
+                cbObjects.Select(_userFilter.Length, 0);
             }
 
             // Emptying the text clears the chosen record at once and runs no query.
