@@ -294,7 +294,7 @@ namespace SolvoTro
         }
 
         /// <summary>The open lists of the type read their items again.</summary>
-        private void RefreshLists(int objectType)
+        internal void RefreshLists(int objectType)
         {
             foreach (Form child in MdiChildren)
                 if (child is ItemListForm && ((ItemListForm)child).ObjectType == objectType)

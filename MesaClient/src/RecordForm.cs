@@ -205,11 +205,13 @@ namespace SolvoTro
             return schemaItem != null ? schemaItem.Label : fieldId;
         }
 
-        /// <summary>Saves the view's values; the title follows a new name.</summary>
+        /// <summary>Saves the view's values; the title follows a new name, the open lists of the type the saved values.</summary>
         public bool Save()
         {
             bool saved = _view.Controller.Save();
             Text = _view.Controller.Name;
+            if (saved)
+                ((MainForm)_mainForm).RefreshLists(_item.Type);
             return saved;
         }
 

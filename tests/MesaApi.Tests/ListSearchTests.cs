@@ -90,6 +90,24 @@ namespace MesaApi.Tests
             });
         }
 
+        [Fact]
+        public void AChangeSavedInARecordFormShowsInTheOpenList()
+        {
+            OnContactsList((list, answer) =>
+            {
+                // The list's Open: the row's item in its record form, renamed there and saved.
+                NameGuidType carl = _api.MesaObjectGetNameType(MesaUtilsBase.ParseGuid(((DataRow)list.TabularVirtualTree.Recordset[1])["objectid"]));
+                MainForm main = (MainForm)list.MdiParent;
+                main.OpenItem(carl);
+                RecordForm form = main.MdiChildren.OfType<RecordForm>().Single();
+                WinViewBase view = form.Controls.OfType<WinViewBase>().Single();
+                RecordFormTests.Pump(() => view.Controller.ObjectId == carl.GuidId && !view.LoadingFormData);
+                RecordFormTests.Descendants(view).OfType<ElneVik.ICBControl>().First(c => c.FieldId == "[4],1026").Value = "Carl Dunne";
+                Loaded(list, () => Assert.True(form.Save()));
+                Assert.Equal("Carl Dunne", ((DataRow)list.TabularVirtualTree.Recordset[1])["name"]);
+            });
+        }
+
         /// <summary>Logs in and runs the test on a Contacts list shown in the main window, with a timer that answers its dialogs.</summary>
         private void OnContactsList(Action<ItemListForm, Timer> test)
         {
