@@ -427,7 +427,7 @@ namespace MesaServer
         /// a group, 1 the last, -1 between), which DuplicatesWorkbench groups and draws by.
         /// </summary>
         public DataSet GetRecordset(ref Guid recordsetId, Guid objectId, int objectType, string itemList, int startRow, int pageSize,
-            Guid relatedTo, ActiveObjects status, out int rowCount)
+            Guid relatedTo, ActiveObjects status, out int rowCount, string sortBy = null, string sortOrder = null)
         {
             List<Guid> ids;
             Dictionary<Guid, int> groups = null;
@@ -444,6 +444,9 @@ namespace MesaServer
                     if (related != null)
                         records = records.Where(r => related.Related.Contains(r.Id));
                     recordsetId = NewResultSet(records.OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id));
+                    // A result set made here takes the list's sort ("asc" or "desc").
+                    if (!string.IsNullOrEmpty(sortBy))
+                        SortResultSet(recordsetId, sortBy, string.Equals(sortOrder, "desc", StringComparison.OrdinalIgnoreCase) ? SortDirection.Descending : SortDirection.Ascending);
                     ids = _resultSets[recordsetId];
                 }
                 ids = ids.Where(i => _records.ContainsKey(i) && (status == ActiveObjects.Both || _records[i].Inactive == (status == ActiveObjects.Inactive))).ToList();
@@ -580,7 +583,8 @@ namespace MesaServer
                     Guid recordsetId = request[3].ParseGuid();
                     int rowCount;
                     DataSet page = GetRecordset(ref recordsetId, request[0].ParseGuid(), request[1].ParseInteger(-1), request[2].ParseString(),
-                        request[4].ParseInteger(0), request[5].ParseInteger(0), request[6].ParseGuid(), (ActiveObjects)request[13].ParseInteger(2), out rowCount);
+                        request[4].ParseInteger(0), request[5].ParseInteger(0), request[6].ParseGuid(), (ActiveObjects)request[13].ParseInteger(2), out rowCount,
+                        request[14].ParseString(), request[15].ParseString());
                     response = JsonReply(recordsetId, MesaUtilsBase.DataSetToXmlWithSchema(page), rowCount);
                     return true;
                 case "Set_FindClearResults":

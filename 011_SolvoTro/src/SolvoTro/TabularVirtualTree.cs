@@ -724,7 +724,9 @@ namespace SolvoTro
 		{
 			if (DisableSort || SortColumn == null)
 				return;
-			SortBy = SortColumn.Name;
+			// The sort names the column's field as the server reads it (ToReportingArgs), an activity column by its name.
+			ReportField sortField = _fields.Find(f => f.ColumnName == SortColumn.Name);
+			SortBy = sortField == null || _objectType == (int)Mesa.MesaApi.ObjectType.Activity ? SortColumn.Name : sortField.ToReportingArgs();
 			SortOrder = SortColumn.SortDirection == ListSortDirection.Descending ? "desc" : "asc";
 			if (_recordset != null && MesaApiUi != null)
 			{
