@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using FindObject;
 using Mesa;
@@ -68,11 +69,14 @@ namespace MesaApi.Tests
         }
 
         [Fact]
-        public void AnItemSavedThroughTheListsNewShowsInTheList()
+        public void AnItemSavedThroughTheListsNewShowsInTheListInItsSort()
         {
             OnContactsList((list, answer) =>
             {
                 int rows = list.RowCount;
+                // The user sorts the list by its column descending: two clicks on its header.
+                Loaded(list, () => ClickHeader(list.TabularVirtualTree));
+                Loaded(list, () => ClickHeader(list.TabularVirtualTree));
                 ToolStripItem newItem = MenuItem(list.TabularVirtualTree, "mnuNew");
                 // The user gives the new contact a last name and saves it.
                 answer.Tick += delegate
@@ -87,6 +91,8 @@ namespace MesaApi.Tests
                 answer.Start();
                 Loaded(list, newItem.PerformClick);
                 Assert.Equal(rows + 1, list.RowCount);
+                string[] names = Enumerable.Range(0, list.RowCount).Select(i => (string)((DataRow)list.TabularVirtualTree.Recordset[i])["name"]).ToArray();
+                Assert.Equal(names.OrderByDescending(n => n, StringComparer.CurrentCultureIgnoreCase), names);
             });
         }
 
@@ -133,6 +139,14 @@ namespace MesaApi.Tests
             ToolStripItem item = menu.Items.Cast<ToolStripItem>().Single(i => tag.Equals(i.Tag));
             menu.Close();
             return item;
+        }
+
+        /// <summary>A click of the mouse on the header of the list's first column.</summary>
+        private static void ClickHeader(TabularVirtualTree tree)
+        {
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 10, tree.HeaderHeight / 2, 0);
+            foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { click });
         }
 
         /// <summary>The conditions of the search dialog with one row filled in.</summary>
