@@ -65,6 +65,7 @@ namespace Infragistics.Win.UltraWinSchedule
             base.Format = DateTimePickerFormat.Custom;
             isNull = true;
             CustomFormat = " ";
+            FitCalendarFont();
         }
 
         public DateButtonsCollection DateButtons { get; } = new DateButtonsCollection();
@@ -123,6 +124,25 @@ namespace Infragistics.Win.UltraWinSchedule
         {
             if (e.KeyCode == Keys.Delete || e.KeyCode == Keys.Back) { Value = null; e.Handled = true; }
             base.OnKeyDown(e);
+        }
+
+        /// <summary>DateTimePicker gives its calendar the editor's font again.</summary>
+        protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); FitCalendarFont(); }
+
+        /// <summary>
+        /// Mono's drop-down calendar makes its day rows Font.Height high and draws no day name or day whose
+        /// text is taller: the calendar gets the nearest larger size of the editor's font whose text fits.
+        /// </summary>
+        private void FitCalendarFont()
+        {
+            using (var bitmap = new Bitmap(1, 1))
+            using (Graphics g = Graphics.FromImage(bitmap))
+                for (float size = Font.SizeInPoints; ; size += 0.25f)
+                {
+                    var font = new Font(Font.FontFamily, size, Font.Style);
+                    if (g.MeasureString("30", font).Height <= font.Height || size >= Font.SizeInPoints + 4) { CalendarFont = font; return; }
+                    font.Dispose();
+                }
         }
 
         public void BeginInit() { }
