@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinToolTip
@@ -66,6 +67,10 @@ namespace Infragistics.Win.UltraWinSchedule
             isNull = true;
             CustomFormat = " ";
             FitCalendarFont();
+            // Mono's drop-down calendar changes the value only when another day is picked than the one it
+            // shows: picking that day in an empty combo sets it too.
+            if (typeof(DateTimePicker).GetField("month_calendar", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(this) is MonthCalendar calendar)
+                calendar.DateSelected += (s, e) => { if (isNull) Value = e.Start; };
         }
 
         public DateButtonsCollection DateButtons { get; } = new DateButtonsCollection();
