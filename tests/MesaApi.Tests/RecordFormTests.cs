@@ -141,6 +141,17 @@ namespace MesaApi.Tests
         }
 
         [Fact]
+        public void DatePickedInARecordFormIsSaved()
+        {
+            NameGuidType ada = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000401"));
+            _main.OpenItem(ada);
+            WinViewBase view = Open(ada.GuidId);
+            Descendants((Control)Field(view, "[4],1600")).OfType<Infragistics.Win.UltraWinSchedule.UltraCalendarCombo>().Single().Value = new DateTime(1980, 4, 2);
+            Assert.True(((RecordForm)view.ParentForm).Save());
+            Assert.Equal(new DateTime(1980, 4, 2), ((DateTime)Reopen(ada).GetValue("[4],1600")).Date);
+        }
+
+        [Fact]
         public void EmailAddressOpensInItsViewAndIsSaved()
         {
             NameGuidType item = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000701"));
