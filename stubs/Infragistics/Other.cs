@@ -131,7 +131,7 @@ namespace Infragistics.Win.UltraWinSchedule
             base.OnKeyDown(e);
         }
 
-        /// <summary>DateTimePicker gives its calendar the editor's font again.</summary>
+        /// <summary>Mono's DateTimePicker gives its calendar the editor's font again on a font change.</summary>
         protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); FitCalendarFont(); }
 
         /// <summary>
