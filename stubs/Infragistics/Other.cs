@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinToolTip
@@ -65,6 +66,11 @@ namespace Infragistics.Win.UltraWinSchedule
             base.Format = DateTimePickerFormat.Custom;
             isNull = true;
             CustomFormat = " ";
+            FitCalendarFont();
+            // Mono's drop-down calendar changes the value only when another day is picked than the one it
+            // shows: picking that day in an empty combo sets it too.
+            if (typeof(DateTimePicker).GetField("month_calendar", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(this) is MonthCalendar calendar)
+                calendar.DateSelected += (s, e) => { if (isNull) Value = e.Start; };
         }
 
         public DateButtonsCollection DateButtons { get; } = new DateButtonsCollection();
@@ -123,6 +129,25 @@ namespace Infragistics.Win.UltraWinSchedule
         {
             if (e.KeyCode == Keys.Delete || e.KeyCode == Keys.Back) { Value = null; e.Handled = true; }
             base.OnKeyDown(e);
+        }
+
+        /// <summary>Mono's DateTimePicker gives its calendar the editor's font again on a font change.</summary>
+        protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); FitCalendarFont(); }
+
+        /// <summary>
+        /// Mono's drop-down calendar makes its day rows Font.Height high and draws no day name or day whose
+        /// text is taller: the calendar gets the nearest larger size of the editor's font whose text fits.
+        /// </summary>
+        private void FitCalendarFont()
+        {
+            using (var bitmap = new Bitmap(1, 1))
+            using (Graphics g = Graphics.FromImage(bitmap))
+                for (float size = Font.SizeInPoints; ; size += 0.25f)
+                {
+                    var font = new Font(Font.FontFamily, size, Font.Style);
+                    if (g.MeasureString("30", font).Height <= font.Height || size >= Font.SizeInPoints + 4) { CalendarFont = font; return; }
+                    font.Dispose();
+                }
         }
 
         public void BeginInit() { }
