@@ -34,6 +34,37 @@ namespace PrivaNo
 			return ds;
 		}
 
+		/// <summary>
+		/// Puts the opportunities linked to the forecast into a new result set for GetOpportunityData:
+		/// those closing by maxDate (all when it is not set), the inactive ones only when showInactive.
+		/// Returns Guid.Empty when none is linked.
+		/// </summary>
+		public Guid FindLinkedOpportunities(Guid forecastId, DateTime maxDate, bool showInactive)
+		{
+			Guid linkedId = Guid.Empty;
+			DataSet ds = null;
+			int recordCount = 0;
+			string fieldList = string.Format("{0},-1,{1};", (int)ObjectTypes.Opportunity, OpportunityFields.SaleDate);
+			string error = _mesaApi.ReportingGetRecordset(ref linkedId, Guid.Empty, (int)ObjectTypes.Opportunity, fieldList, 0, 0, ref ds, ref recordCount, forecastId, string.Empty, string.Empty,
+				Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MinValue, showInactive ? ActiveObjects.Both : ActiveObjects.Active, string.Empty, string.Empty, -1);
+			if (!string.IsNullOrEmpty(error))
+				throw new Exception(error);
+			_mesaApi.FindClearResults(linkedId);
+			List<Guid> opportunities = new List<Guid>();
+			if (MesaUtilsBase.DSHasTableAndRowCount(ds, 0, 0))
+			{
+				// The sale date is the one field asked for, so it is the table's last column.
+				DataTable table = ds.Tables[0];
+				foreach (DataRow row in table.Rows)
+				{
+					DateTime saleDate = MesaUtilsBase.ParseDate(row[table.Columns.Count - 1]);
+					if (maxDate == DateTime.MinValue || saleDate <= maxDate)
+						opportunities.Add(MesaUtilsBase.ParseGuid(row["objectid"]));
+				}
+			}
+			return _mesaApi.ReportingUploadResults(opportunities);
+		}
+
 		public DataColumn GetDataColumn(string fieldId)
 		{
 			int objectType = 0;

@@ -237,6 +237,7 @@ namespace ElneVik
         void _worker_DoWork(object sender, DoWorkEventArgs e)
         {
             _linkedOpportunities = null;
+            _opportunitySearchId = _forecastModel.FindLinkedOpportunities(ObjectId, _maxDate, _showInactive);
             // With no search id the result is null and the grid stays empty.
             if (_opportunitySearchId != Guid.Empty)
             {

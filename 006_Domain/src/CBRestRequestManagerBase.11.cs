@@ -980,7 +980,7 @@ namespace Domain
 			CBAPIRequest request = GetRequest(
 				new RequestMethod()
 				{
-					MethodName = RequestID.Get_GetObjectFindBulk
+					MethodName = "Get_IsAuthorized"
 				} );
 			request.Add( objectId );
 			request.Add( objectType );

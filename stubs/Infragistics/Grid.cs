@@ -413,6 +413,10 @@ namespace Infragistics.Win.UltraWinGrid
             if (layoutPending && Columns.Count > 0)
             {
                 layoutPending = false;
+                // A bound table's column captions head the columns, before the layout's own captions.
+                if (base.DataSource is DataTable table)
+                    foreach (DataGridViewColumn column in Columns)
+                        if (table.Columns.Contains(column.DataPropertyName)) column.HeaderText = table.Columns[column.DataPropertyName].Caption;
                 DisplayLayout.Apply();
                 InitializeLayout?.Invoke(this, new InitializeLayoutEventArgs(DisplayLayout));
             }
@@ -485,8 +489,10 @@ namespace Infragistics.Win.UltraWinGrid
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
         {
             base.OnCellValueChanged(e);
-            if (e.RowIndex >= 0 && e.ColumnIndex >= 0)
-                AfterCellUpdate?.Invoke(this, new CellEventArgs(new UltraGridCell(RowOf(GridRows[e.RowIndex]), ColumnOf(Columns[e.ColumnIndex]))));
+            if (e.RowIndex < 0 || e.ColumnIndex < 0) return;
+            // The new value updates its bound row at once, so the table holds it as a change.
+            (GridRows[e.RowIndex].DataBoundItem as DataRowView)?.EndEdit();
+            AfterCellUpdate?.Invoke(this, new CellEventArgs(new UltraGridCell(RowOf(GridRows[e.RowIndex]), ColumnOf(Columns[e.ColumnIndex]))));
         }
     }
 

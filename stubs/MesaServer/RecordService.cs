@@ -383,6 +383,12 @@ namespace MesaServer
             return Regex.IsMatch(value, "^" + regex + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         }
 
+        /// <summary>The ids of a list separated by ',' or ';'.</summary>
+        private static IEnumerable<Guid> Ids(string list)
+        {
+            return list.Split(',', ';').Select(p => p.ParseGuid()).Where(g => g != Guid.Empty);
+        }
+
         private Guid NewResultSet(IEnumerable<Guid> ids)
         {
             Guid id = Guid.NewGuid();
@@ -486,9 +492,9 @@ namespace MesaServer
                 DataRow row = table.Rows.Add(record.Id, record.ObjectType, record.Name, record.Inactive);
                 foreach (KeyValuePair<string, int> column in columns)
                 {
-                    // A date column takes the stored text as a DateTime; an empty date stays DBNull.
+                    // A date column takes the stored text as a DateTime; an empty value stays DBNull, as a database's null.
                     string value = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
-                    if (!string.IsNullOrEmpty(value) || table.Columns[column.Key].DataType == typeof(string))
+                    if (!string.IsNullOrEmpty(value))
                         row[column.Key] = value;
                 }
                 if (groups != null)
@@ -695,6 +701,17 @@ namespace MesaServer
                         : parsed != null && parsed.LookupType == EmailAddressFields.ObjectType ? JsonReply(EmailAddressFields.ObjectType, EmailAddressFields.EmailAddress, parsed.ItemType)
                         : JsonReply(ids[0], ids[ids.Length - 1], ids.Length > 2 ? ids[1] : -1);
                     return true;
+                case "Get_IsAuthorized":
+                    // id, type, rights: a user holds every right on each item kept (as GetObjectData's access says).
+                    result = Find(request[0].ParseGuid()) != null;
+                    break;
+                case "Get_ParseReportingField":
+                    // a recordset column, "f_type_item" or "f_type_parentchain_item" (GetRecordset): parsed, type, item, chain.
+                    string[] column = request[0].ParseString().Split('_');
+                    bool reporting = column[0] == "f" && (column.Length == 3 || column.Length == 4);
+                    response = JsonReply(reporting, reporting ? column[1].ParseInteger(-1) : -1, reporting ? column[column.Length - 1].ParseInteger(-1) : -1,
+                        column.Length == 4 ? column[2] : string.Empty);
+                    return true;
                 case "Get_IsDateWithTime":
                     result = itemType == (int)ObjectField.Created || itemType == (int)ObjectField.Modified;
                     break;
@@ -763,6 +780,31 @@ namespace MesaServer
                     response.SetRequestParam(1, record == null ? 0 : record.ObjectType);
                     response.SetRequestParam(2, record == null ? 0 : record.SubType);
                     response.SetRequestParam(3, record != null && record.Inactive);
+                    return true;
+                case RequestMethodId.Set_ReportUploadResults:
+                    // result set (empty: a new one), ids separated by ';': the ids added to the set, answered with its id.
+                    Guid uploadId = request.GetRequestParamGuid(0);
+                    List<Guid> uploaded = ResultSet(uploadId);
+                    uploaded.AddRange(Ids(request.GetRequestParam(1).ParseString()));
+                    uploadId = uploadId == Guid.Empty ? Guid.NewGuid() : uploadId;
+                    SetResultSet(uploadId, uploaded);
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, uploadId);
+                    return true;
+                case RequestMethodId.Set_MesaObjectRelateManyToMany:
+                    // source ids, ids to relate to them (comma separated), relate or unrelate: each pair.
+                    foreach (Guid source in Ids(request.GetRequestParam(0).ParseString()))
+                        foreach (Guid other in Ids(request.GetRequestParam(1).ParseString()))
+                            Relate(source, other, request.GetRequestParam(2).ParseBoolean(true));
+                    return true;
+                case RequestMethodId.Set_MesaObjectDeleteMultiple:
+                    // ids (comma separated): each item deleted and kept in Deleted Items.
+                    foreach (Guid id in Ids(request.GetRequestParam(0).ParseString()))
+                    {
+                        ServerRecord deleted = Get(id);
+                        Remove(id);
+                        ViewService.For(_data).LogDeletion(deleted, session.User);
+                    }
                     return true;
                 case RequestMethodId.Get_GetAllRelatedObjects:
                     // item, type (0 all), replace users: the related items as "objects" (id, type, name) and their count.

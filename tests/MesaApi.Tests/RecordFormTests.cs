@@ -18,7 +18,7 @@ namespace MesaApi.Tests
     /// The desktop client's record jobs against the server stand-in: a row of a list opened in its
     /// record form (A3), a record edited, saved, reopened and a field cleared (A4), the quick view
     /// and hierarchy of a looked-up item (A5), items opened in their type's own view (a case, an
-    /// opportunity).
+    /// opportunity, a forecast with its opportunities grid).
     /// </summary>
     public class RecordFormTests : StandInTest
     {
@@ -105,6 +105,31 @@ namespace MesaApi.Tests
             Assert.True(((RecordForm)view.ParentForm).Save());
 
             Assert.Equal("Three-year support contract", Reopen(item).GetValue("[6],1211"));
+        }
+
+        [Fact]
+        public void ForecastGridListsItsLinkedOpportunityAndSavesAnAmountEditedInIt()
+        {
+            NameGuidType forecast = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000004401"));
+            NameGuidType opportunity = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000601"));
+            Assert.Equal(string.Empty, _api.MesaObjectRelate(forecast.GuidId, opportunity.GuidId, true));
+            _main.OpenItem(forecast);
+            WinViewBase view = Open(forecast.GuidId);
+            Assert.IsType<Plugin_Forecast>(view);
+            DataGridView grid = Descendants(view).OfType<Infragistics.Win.UltraWinGrid.UltraGrid>().Single();
+            Pump(() => grid.RowCount == 1);
+            Assert.Equal(10000d, MesaUtilsBase.ParseDouble(view.GetValue("[44],1352"), 0));
+
+            grid["f_6_1349", 0].Value = 30000d;
+            Assert.Equal(15000d, MesaUtilsBase.ParseDouble(view.GetValue("[44],1352"), 0));
+            Assert.True(((RecordForm)view.ParentForm).Save());
+            // The grid lists the opportunities closing through the forecast's date only.
+            Field(view, "[44],4401").Value = new DateTime(2027, 1, 31);
+            PictureBox loading = Descendants(view).OfType<PictureBox>().Single();
+            Pump(() => !loading.Visible);
+            Assert.Equal(0, grid.RowCount);
+            _main.OpenItem(opportunity);
+            Assert.Equal(30000d, MesaUtilsBase.ParseDouble(Open(opportunity.GuidId).GetValue("[6],1349"), 0));
         }
 
         [Fact]

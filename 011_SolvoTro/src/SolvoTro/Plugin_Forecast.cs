@@ -375,9 +375,7 @@ namespace SolvoTro
             switch (e.KeyCode)
             {
                 case Keys.Delete:
-                    // Delete removes the selected rows without asking for confirmation; the
-                    // deletions stay pending in the table until AcceptOpportunityChanges runs.
-                    ultraGridForecast.DeleteSelectedRows(false);
+                    RemoveSelectedOpportunities();
                     break;
             }
         }
@@ -506,7 +504,19 @@ namespace SolvoTro
 
         private void removeToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
-            ultraGridForecast.DeleteSelectedRows(false);
+            RemoveSelectedOpportunities();
+        }
+
+        /// <summary>
+        /// The presenter asks, then unlinks the selected opportunities from the forecast (with
+        /// Shift held it deletes them) and reloads the grid.
+        /// </summary>
+        private void RemoveSelectedOpportunities()
+        {
+            System.Collections.Generic.List<Guid> selected = new System.Collections.Generic.List<Guid>();
+            foreach (UltraGridRow row in ultraGridForecast.Selected.Rows)
+                selected.Add(MesaUtilsBase.ParseGuid(row.Cells["objectid"].Value));
+            _forecastPresenter.DeleteOpportunities(selected, (Control.ModifierKeys & Keys.Shift) != 0);
         }
 
         private void contextMenuStrip_Opening(object sender, System.ComponentModel.CancelEventArgs e)
