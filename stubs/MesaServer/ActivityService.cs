@@ -123,19 +123,29 @@ namespace MesaServer
                     Records.SetResultSet(filtered, Records.ResultSet(filtered).Where(i => activities.ContainsKey(i) && InPeriod(activities[i], from, to)));
                     return true;
                 case (int)RequestMethodId.Set_MesaObjectDelete:
-                    Guid id = request.GetRequestParamGuid(0);
-                    ServerRecord deleted = Records.Record(id);
-                    Records.Remove(id);
-                    ViewService.For(_data).LogDeletion(deleted, session.User);
-                    lock (_sync)
-                    {
-                        _schedule.Remove(id);
-                        _properties.Remove(id);
-                    }
+                    Delete(request.GetRequestParamGuid(0), session.User);
+                    return true;
+                case (int)RequestMethodId.Set_MesaObjectDeleteMultiple:
+                    // ids (comma separated): each deleted as Set_MesaObjectDelete deletes one.
+                    foreach (Guid id in request.GetRequestParam(0).ParseString().Split(',').Select(i => i.ParseGuid()))
+                        Delete(id, session.User);
                     return true;
             }
             response = null;
             return false;
+        }
+
+        /// <summary>Deletes the item, keeps it in Deleted Items and drops an activity's schedule and properties.</summary>
+        private void Delete(Guid id, ServerUser user)
+        {
+            ServerRecord deleted = Records.Record(id);
+            Records.Remove(id);
+            ViewService.For(_data).LogDeletion(deleted, user);
+            lock (_sync)
+            {
+                _schedule.Remove(id);
+                _properties.Remove(id);
+            }
         }
 
         private static List<SchemaItemValue> DropDownValues(int objectType, int itemType)

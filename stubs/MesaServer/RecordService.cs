@@ -804,15 +804,6 @@ namespace MesaServer
                         foreach (Guid other in Ids(request.GetRequestParam(1).ParseString()))
                             Relate(source, other, request.GetRequestParam(2).ParseBoolean(true));
                     return true;
-                case RequestMethodId.Set_MesaObjectDeleteMultiple:
-                    // ids (comma separated): each item deleted and kept in Deleted Items.
-                    foreach (Guid id in Ids(request.GetRequestParam(0).ParseString()))
-                    {
-                        ServerRecord deleted = Get(id);
-                        Remove(id);
-                        ViewService.For(_data).LogDeletion(deleted, session.User);
-                    }
-                    return true;
                 case RequestMethodId.Get_GetAllRelatedObjects:
                     // item, type (0 all), replace users: the related items as "objects" (id, type, name) and their count.
                     int relatedType = request.GetRequestParamInt(1, 0);
