@@ -406,11 +406,12 @@ namespace MesaServer
             }
         }
 
-        /// <summary>sortFieldId "objecttype,parentitem,itemtype[;...]": the first item sorts; -1 or none sorts by name.</summary>
+        /// <summary>sortFieldId "objecttype,parentitem,itemtype[;...]" or a grid's "objecttype:itemtype": the first item sorts; -1 or none sorts by name.</summary>
         public void SortResultSet(Guid id, string sortFieldId, SortDirection direction)
         {
-            string[] parts = (sortFieldId ?? string.Empty).Split(';')[0].Split(',');
-            int itemType = parts.Length > 2 ? MesaUtilsBase.ParseInteger(parts[2], -1) : -1;
+            string sortBy = (sortFieldId ?? string.Empty).Split(';')[0];
+            string[] parts = sortBy.Split(',');
+            int itemType = MesaUtilsBase.ParseInteger(parts.Length > 2 ? parts[2] : sortBy.Substring(sortBy.LastIndexOf(':') + 1), -1);
             if (itemType <= 0)
                 itemType = NameItem;
             lock (_sync)

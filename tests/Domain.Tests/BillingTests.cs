@@ -38,6 +38,10 @@ namespace Domain.Tests
             Assert.Equal("One thousand two hundred thirty four and 50/100", helper.OutputCurrencySentence("$1,234.5"));
             Assert.Equal("Two million five thousand and 07/100", helper.OutputCurrencySentence("2,005,000.07"));
             Assert.Equal("Zero and 25/100", helper.OutputCurrencySentence("0.25"));
+            // An empty ones word or nothing after the last word leaves one space between words.
+            Assert.Equal("Ninety thousand seventeen and 05/100", helper.OutputCurrencySentence("90017.05"));
+            Assert.Equal("Twenty and 00/100", helper.OutputCurrencySentence("20"));
+            Assert.Equal("One hundred twenty and 00/100", helper.OutputCurrencySentence("120"));
         }
     }
 }

@@ -242,16 +242,18 @@ namespace Domain.Tests
         }
 
         [Fact]
-        public void AGridsSavedStateAndFieldsAreReadBack()
+        public void AGridComesBackInItsSortAndItsSavedStateAndFieldsAreReadBack()
         {
             using (var server = new StandIn())
             {
                 var columns = new List<GridColumn> { new GridColumn { FieldId = "4:1079", Label = "Last" }, new GridColumn { FieldId = "4:1046", Label = "Title" } };
-                new CBGridDataAdapter(server.Client, columns).SaveGridState(new CBGridState("Grids\\Contacts") { SortByColumn = "4:1079", SortByDirection = "desc" });
+                CBGridDataResponse grid = new CBGridDataAdapter(server.Client, columns).ExecuteDataRequest(new CBGridDataRequest { ObjectType = 4, BasicData = true, SaveGridState = true,
+                    GridState = new CBGridState("Grids\\Contacts") { SortByColumn = "4:1046", SortByDirection = "asc" } });
 
                 CBGridSettings settings = new CBGridDataAdapter(server.Client, columns).GetGridSettings("Grids\\Contacts", 4);
 
-                Assert.Equal("desc", settings.GridState.SortByDirection);
+                Assert.Equal(new[] { "Carl Dunn", "Eve Fisher", "Ada Baker" }, grid.BasicData.Select(o => o.Name));
+                Assert.Equal("asc", settings.GridState.SortByDirection);
                 Assert.Equal(new[] { "Last Name", "Title" }, settings.GridFieldInfo.Select(f => f.FieldInformation.Label));
             }
         }

@@ -618,7 +618,7 @@ namespace Domain.GalreTec
                     }
                     else
                     {
-                        strWords = tens[thi] + " " + firstTen[rem] + " " + strWords;
+                        strWords = (tens[thi] + " " + firstTen[rem]).Trim() + " " + strWords;
                     }
                     // A leading group with fewer than three digits must be the last one, so the
                     // sentence is finished and returned here.
@@ -630,7 +630,7 @@ namespace Domain.GalreTec
                         }
                         // The first letter is upper-cased, e.g. "one hundred" -> "One hundred".
                         strWords = (strWords.First().ToString().ToUpper() + String.Join("", strWords.Skip(1).ToArray()));
-                        return (strWords + " and " + x + "/100");
+                        return (strWords.TrimEnd() + " and " + x + "/100");
                     }
                 }
                 if (sec > 0)
@@ -654,7 +654,7 @@ namespace Domain.GalreTec
                 strWords = "negative " + strWords;
             }
             strWords = (strWords.First().ToString().ToUpper() + String.Join("", strWords.Skip(1).ToArray()));
-            return (strWords + " and " + x + "/100");
+            return (strWords.TrimEnd() + " and " + x + "/100");
         }
         #endregion
 
