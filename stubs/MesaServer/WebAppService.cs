@@ -5,8 +5,10 @@
 // 32, linked to their billable item), invoices (30) with their totals built from their entries,
 // payments (48) and their distributions (33) with fee/expense/tax allocations, fee receipts, item
 // lists (invoices with their totals and balance), stored queries and merged result sets, saved
-// entities (e-bill templates, payment logs, accounts), the accounting reports and trust balances
-// computed from the deposits (49) and trust bank transfers (70) kept, and searches by field values.
+// entities (e-bill templates, payment logs, accounts), vendor bills (55) with their entries and the
+// vendor bill payments' distributions (57) allocated over their accounts, the accounting reports and
+// trust balances computed from the deposits (49), trust bank transfers (70), payments (48), refunds
+// (51), checks (61) and vendor bill payments (56) kept, and searches by field values.
 // Seed settings, entities and account settings come from the <WebApp> section of the data file.
 using System;
 using System.Collections.Generic;
@@ -20,8 +22,10 @@ using Mesa;
 using MesaUtilities;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
+using MesaUtilities.VendorModels;
 using Models;
 using Newtonsoft.Json;
+using Accounting = Torlaro.FileSystem.Data.CBConstants;
 
 namespace MesaServer
 {
@@ -263,6 +267,9 @@ namespace MesaServer
                 IsTaxable = MesaUtilsBase.ParseBoolean(Value(entry, ProductLineItemFields.IsTaxable), false),
                 HideFromInvoice = MesaUtilsBase.ParseBoolean(Value(entry, ProductLineItemFields.HideFromInvoice), false),
                 IsFlatRate = MesaUtilsBase.ParseBoolean(Value(entry, ProductLineItemFields.IsFlatRate), false),
+                VendorId = MesaUtilsBase.ParseGuid(Value(entry, ProductLineItemFields.Vendor)),
+                VendorBillId = MesaUtilsBase.ParseGuid(Value(entry, ProductLineItemFields.VendorBill)),
+                AccountId = Value(entry, ProductLineItemFields.Account) == string.Empty ? (int?)null : MesaUtilsBase.ParseInteger(Value(entry, ProductLineItemFields.Account), 0),
                 AdditionalFields = Fields(entry.Values, additionalFields)
             };
             ServerUser user = _data.Users.FirstOrDefault(u => u.Id == line.User);
@@ -413,9 +420,99 @@ namespace MesaServer
 
         #endregion
 
+        #region Vendor bills
+
+        /// <summary>
+        /// The vendor bill type (55, as SaveExistingEntries names it) and its items: number, date and vendor as
+        /// GetVendorBillModel reads them, and its total, payments and balance (as an invoice's 3054, 3052, 3053).
+        /// </summary>
+        private const int VendorBillType = 55, BillNumber = 5601, BillDate = 5602, BillVendor = 5655, BillPayments = 5652, BillBalance = 5653, BillTotal = 5654;
+        /// <summary>What each vendor bill payment distribution pays of its bill's accounts, by distribution id.</summary>
+        private readonly Dictionary<Guid, List<VendorBillPaymentAllocation>> _billAllocations = new Dictionary<Guid, List<VendorBillPaymentAllocation>>();
+
+        /// <summary>A vendor bill's lines: the entries whose vendor bill (3275) names it, by date.</summary>
+        private List<LineItemModel> BillLines(Guid billId, IEnumerable<GridColumn> entryFields)
+        {
+            return Records.Records(ProductLineItemFields.ObjectType).Where(e => MesaUtilsBase.ParseGuid(Value(e, ProductLineItemFields.VendorBill)) == billId)
+                .OrderBy(e => MesaUtilsBase.ParseDate(Value(e, ProductLineItemFields.EntryDate))).ThenBy(e => e.Created).Select(e => LineItem(e, Guid.Empty, entryFields)).ToList();
+        }
+
+        private List<ServerRecord> BillDistributions(Func<ServerRecord, bool> where)
+        {
+            return Records.Records(Accounting.ObjectType.VendorBillPaymentDistribution).Where(where).ToList();
+        }
+
+        private static Guid DistributedBill(ServerRecord distribution)
+        {
+            return MesaUtilsBase.ParseGuid(Value(distribution, Accounting.VendorBillPaymentDistributionField.VendorBillId));
+        }
+
+        private List<VendorBillPaymentAllocation> Allocations(Guid distributionId)
+        {
+            List<VendorBillPaymentAllocation> allocations;
+            return _billAllocations.TryGetValue(distributionId, out allocations) ? allocations : new List<VendorBillPaymentAllocation>();
+        }
+
+        /// <summary>A vendor bill's stored values with its total (its lines), what the distributions to it pay, and the balance.</summary>
+        private Dictionary<int, string> BillValues(ServerRecord bill)
+        {
+            decimal total = BillLines(bill.Id, new GridColumn[0]).Sum(l => l.Total);
+            decimal paid = BillDistributions(d => DistributedBill(d) == bill.Id).Sum(d => Decimal(d, Accounting.VendorBillPaymentDistributionField.Amount));
+            return new Dictionary<int, string>(bill.Values) { [BillTotal] = Text(total), [BillPayments] = Text(paid), [BillBalance] = Text(total - paid) };
+        }
+
+        /// <summary>A vendor bill (object type 55): number, date, vendor and its lines.</summary>
+        public VendorBillModel GetVendorBillModel(Guid billId, IEnumerable<GridColumn> entryFields)
+        {
+            ServerRecord bill = Records.Record(billId);
+            if (bill.ObjectType != VendorBillType)
+                throw new InvalidOperationException("The item is not a vendor bill.");
+            List<LineItemModel> lines = BillLines(billId, entryFields);
+            return new VendorBillModel { BillNumber = Value(bill, BillNumber), IssueDate = Value(bill, BillDate), VendorId = MesaUtilsBase.ParseGuid(Value(bill, BillVendor)),
+                VendorName = Display(Value(bill, BillVendor)), LineItems = lines, TotalLineItemCount = lines.Count };
+        }
+
+        /// <summary>The distributions must fit the balance of their bill (what they already hold counts as free).</summary>
+        public bool ValidateBillAllocations(IEnumerable<VendorBillPaymentDistribution> distributions)
+        {
+            return distributions.GroupBy(d => d.VendorBillId).All(g =>
+            {
+                ServerRecord held = null;
+                decimal free = g.Sum(d => (held = Find(d.Id, Accounting.ObjectType.VendorBillPaymentDistribution)) == null ? 0 : Decimal(held, Accounting.VendorBillPaymentDistributionField.Amount));
+                return g.Sum(d => d.Amount) <= MesaUtilsBase.ParseDecimal(BillValues(Records.Record(g.Key))[BillBalance]) + free;
+            });
+        }
+
+        /// <summary>
+        /// Allocates a saved distribution over its bill's lines by account and billing code, as far as the bill's
+        /// other distributions leave them open (PaymentUtilities.AutoAllocateAmountForVendorBill).
+        /// </summary>
+        public VendorBillPaymentDistribution SaveBillAllocations(VendorBillPaymentDistribution distribution)
+        {
+            lock (_sync)
+            {
+                List<VendorBillPaymentAllocation> others = BillDistributions(d => d.Id != distribution.Id && DistributedBill(d) == distribution.VendorBillId).SelectMany(d => Allocations(d.Id)).ToList();
+                List<VendorBillEntryAggregate> open = BillLines(distribution.VendorBillId, new GridColumn[0]).GroupBy(l => new { Account = l.AccountId ?? 0, l.ProductId })
+                    .Select(g => new VendorBillEntryAggregate { AccountId = g.Key.Account, BillingCodeId = g.Key.ProductId, SourceId = distribution.VendorBillId,
+                        Balance = g.Sum(l => l.Total) - others.Where(a => a.AccountId == g.Key.Account && a.BillingCodeId == g.Key.ProductId).Sum(a => a.Amount) }).ToList();
+                _billAllocations[distribution.Id] = PaymentUtilities.AutoAllocateAmountForVendorBill(distribution.Amount, open);
+                return distribution;
+            }
+        }
+
+        /// <summary>The item is linked to the one item of the linked type given (to none for an empty id).</summary>
+        public void UpdateLinkedObject(Guid id, Guid linkedId, int linkedType)
+        {
+            foreach (Guid other in Records.Record(id).Related.Where(r => r != linkedId && Find(r, linkedType) != null).ToList())
+                Records.Relate(id, other, false);
+            Records.Relate(id, linkedId, true);
+        }
+
+        #endregion
+
         #region Accounts, reports and trust balances
 
-        /// <summary>One amount moved from one account (credited) to another (debited) by a kept deposit or trust bank transfer.</summary>
+        /// <summary>One amount moved from one account (credited) to another (debited) by a kept transaction (0: no account on that side).</summary>
         private class Entry
         {
             public DateTime Date;
@@ -426,15 +523,38 @@ namespace MesaServer
 
         private static int Account(ServerRecord record, CBObjectFieldNumbers field)
         {
-            return MesaUtilsBase.ParseInteger(Value(record, (int)field), 0);
+            return Account(record, (int)field);
+        }
+
+        private static int Account(ServerRecord record, int field)
+        {
+            return MesaUtilsBase.ParseInteger(Value(record, field), 0);
+        }
+
+        /// <summary>
+        /// What a record pays out of its account (none: nothing): an entry to each account a part of it goes to,
+        /// the rest to the account given (0: it only leaves the account); dated, numbered and noted from the record.
+        /// </summary>
+        private static IEnumerable<Entry> PaidOut(ServerRecord record, string type, int date, int refNumber, int account, int amount, IEnumerable<KeyValuePair<int, decimal>> parts, int rest)
+        {
+            Entry paid = new Entry { Type = type, Date = MesaUtilsBase.ParseDate(Value(record, date)), RefNumber = Value(record, refNumber),
+                Memo = Value(record, Accounting.BaseContactField.ObjectNotes), Credit = Account(record, account), Debit = rest, Amount = Decimal(record, amount) };
+            List<Entry> entries = parts.Select(p => new Entry { Type = type, Date = paid.Date, RefNumber = paid.RefNumber, Memo = paid.Memo, Credit = paid.Credit, Debit = p.Key, Amount = p.Value }).ToList();
+            paid.Amount -= entries.Sum(e => e.Amount);
+            return paid.Credit <= 0 ? new Entry[0] : entries.Concat(new[] { paid }).Where(e => e.Amount != 0);
         }
 
         /// <summary>
         /// The entries in date order: a deposit moves its amount from its from-account to its to-account; a trust bank
-        /// transfer to its to-account from the operating account it names, else from its trust bank account.
+        /// transfer to its to-account from the operating account it names, else from its trust bank account. A payment
+        /// comes into its account from fees (the FeesAccountId setting), a refund goes back; a check that pays no other
+        /// transaction (vendor bill payment, refund, trust transfer or transaction) leaves its account for its lines'
+        /// accounts; a vendor bill payment leaves its account for the accounts its distributions are allocated to, the
+        /// rest for the VendorPrepaidAccountId setting.
         /// </summary>
         private List<Entry> Entries()
         {
+            int fees = StoredAccountSetting(DefaultAccountSettings.FeesAccountId);
             return Records.Records((int)CBObjectTypes.Deposit).Select(d => new Entry
             {
                 Type = "Deposit", Date = MesaUtilsBase.ParseDate(Value(d, (int)CBObjectFieldNumbers.DepositDate)), RefNumber = Value(d, (int)CBObjectFieldNumbers.DepositReferenceNumber),
@@ -446,7 +566,22 @@ namespace MesaServer
                 Memo = Value(t, (int)CBObjectFieldNumbers.TransferCommandStatement), Debit = Account(t, CBObjectFieldNumbers.TransferToAccountId),
                 Credit = Account(t, CBObjectFieldNumbers.TransferOperatingSourceAccount) > 0 ? Account(t, CBObjectFieldNumbers.TransferOperatingSourceAccount) : Account(t, CBObjectFieldNumbers.TransferSourceAccountId),
                 Amount = Decimal(t, (int)CBObjectFieldNumbers.TransferOnScreenAmount)
-            })).OrderBy(e => e.Date).ToList();
+            })).Concat(Records.Records(PaymentFields.ObjectType).Where(p => Account(p, PaymentFields.Account) > 0).Select(p => new Entry
+            {
+                Type = "Payment", Date = MesaUtilsBase.ParseDate(Value(p, PaymentFields.DateReceived)), RefNumber = Value(p, PaymentFields.ReferenceNumber),
+                Memo = Value(p, PaymentFields.Notes), Debit = Account(p, PaymentFields.Account), Credit = fees, Amount = Decimal(p, PaymentFields.Amount)
+            })).Concat(Records.Records(RefundFields.ObjectType).SelectMany(r => PaidOut(r, "Refund", RefundFields.RefundDate, RefundFields.ReferenceNumber,
+                RefundFields.Account, RefundFields.Amount, new KeyValuePair<int, decimal>[0], fees)))
+            .Concat(Records.Records(Accounting.ObjectType.Check).Where(c => new[] { Accounting.CheckField.VendorBillPaymentId, Accounting.CheckField.RefundId,
+                Accounting.CheckField.TrustBankTransferId, Accounting.CheckField.TrustTransactionId }.All(f => MesaUtilsBase.ParseGuid(Value(c, f)) == Guid.Empty))
+                .SelectMany(c => PaidOut(c, "Check", Accounting.CheckField.CheckDate, Accounting.CheckField.CheckNumber, Accounting.CheckField.AccountId, Accounting.CheckField.Amount,
+                    Records.Records(ProductLineItemFields.ObjectType).Where(e => MesaUtilsBase.ParseGuid(Value(e, ProductLineItemFields.Check)) == c.Id)
+                        .Select(e => LineItem(e, Guid.Empty, new GridColumn[0])).Select(l => new KeyValuePair<int, decimal>(l.AccountId ?? 0, l.Total)), 0)))
+            .Concat(Records.Records(Accounting.ObjectType.VendorBillPayment).SelectMany(p => PaidOut(p, "Bill Payment", Accounting.VendorBillPaymentField.DateReceived,
+                Accounting.VendorBillPaymentField.ReferenceNumber, Accounting.VendorBillPaymentField.AccountId, Accounting.VendorBillPaymentField.Amount,
+                BillDistributions(d => MesaUtilsBase.ParseGuid(Value(d, Accounting.VendorBillPaymentDistributionField.VendorBillPaymentId)) == p.Id)
+                    .SelectMany(d => Allocations(d.Id)).Select(a => new KeyValuePair<int, decimal>(a.AccountId, a.Amount)), StoredAccountSetting(DefaultAccountSettings.VendorPrepaidAccountId))))
+            .OrderBy(e => e.Date).ToList();
         }
 
         /// <summary>Debits less credits of an account.</summary>
@@ -572,7 +707,7 @@ namespace MesaServer
                         DataType = f.CtsDataType.Replace("System.", string.Empty), LookupType = f.LookupType }).ToList(),
                 Objects = ids.Select(id => all.FirstOrDefault(r => r.Id == id)).Where(r => r != null).Select(r =>
                 {
-                    Dictionary<int, string> values = r.ObjectType == InvoiceFields.ObjectType ? InvoiceValues(r) : new Dictionary<int, string>(r.Values);
+                    Dictionary<int, string> values = r.ObjectType == InvoiceFields.ObjectType ? InvoiceValues(r) : r.ObjectType == VendorBillType ? BillValues(r) : new Dictionary<int, string>(r.Values);
                     values[NameItem] = r.Name;
                     return new BasicObject
                     {
@@ -771,6 +906,20 @@ namespace MesaServer
                     return true;
                 case "Set_SavePaymentDistributionAllocationsInBulk":
                     SaveAllocations(Items<PaymentCreditDistribution>(request[0]));
+                    return true;
+                case "Get_ValidateVendorBillAutoAllocations":
+                    response.Add(ValidateBillAllocations(Items<VendorBillPaymentDistribution>(request[0])));
+                    return true;
+                case "Set_SaveVendorBillPaymentAllocations":
+                    response.Add(SaveBillAllocations((VendorBillPaymentDistribution)request[0]));
+                    return true;
+                case "Get_GetVendorBillModelDetails":
+                    // vendor bill id, entry fields, more entry fields, group payments.
+                    response.Add(GetVendorBillModel(request[0].ParseGuid(), Items<GridColumn>(request[1]).Concat(Items<GridColumn>(request[2]))));
+                    return true;
+                case "Crm_UpdateLinkedObject":
+                    // item, linked item, linked item's type.
+                    UpdateLinkedObject(request[0].ParseGuid(), request[1].ParseGuid(), request[2].ParseInteger(-1));
                     return true;
                 case "Set_EnsurePaymentCreditsInBalance":
                     // payment ids separated by commas, optionally billable field ids.

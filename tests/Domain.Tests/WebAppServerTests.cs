@@ -10,6 +10,7 @@ using Domain.GalreTec;
 using MesaUtilities;
 using MesaUtilities.EntityFramework;
 using MesaUtilities.InvoiceModels;
+using MesaUtilities.VendorModels;
 using Models;
 using Payments;
 using Stripe;
@@ -191,6 +192,44 @@ namespace Domain.Tests
                     trialBalance.LineItems.Select(l => $"{l.TorlaroAccountNumber} {l.AccountName} {l.DebitBalance:0} {l.CreditBalance:0}"));
                 Assert.Equal(new[] { "Operating Account Deposit D-7 400 Undeposited Funds", "Undeposited Funds Deposit D-7 -400 Operating Account" },
                     ledger.Items.Select(l => $"{l.AccountName} {l.TransactionType} {l.RefNumber} {l.Amount:0} {l.Account}"));
+            }
+        }
+
+        [Fact]
+        public void ACheckLeavesItsAccountInTheTrialBalance()
+        {
+            using (var server = new StandIn())
+            {
+                new BillingHelper(server.Client, null).SaveCheck(Guid.Empty, new DateTime(2026, 12, 12).ToShortDateString(), 1, 1234.56m, notes: "Office rent", checknumber: "2041");
+
+                TrialBalanceReport trialBalance = server.Client.GetAccountingTrialBalanceReport(new DateTime(2026, 12, 31).ToShortDateString(), false);
+
+                Assert.Equal("1000 Operating Account 0 1234.56", Assert.Single(trialBalance.LineItems.Select(l => $"{l.TorlaroAccountNumber} {l.AccountName} {l.DebitBalance:0.##} {l.CreditBalance:0.##}")));
+            }
+        }
+
+        [Fact]
+        public void AVendorBillIsPaidOverItsAccountAndReadBack()
+        {
+            using (var server = new StandIn())
+            {
+                // A bill of the vendor "Office Supply Co." with one line on Office Expenses (account 6), paid 100 of 300 from the operating account (1).
+                var billing = new BillingHelper(server.Client, null);
+                Guid bill = new Guid(server.Client.SaveObject(new CBObjectInfo { ObjectType = 55 },
+                    new CBKeyValuePairCollection { { "55:5601", "VB-17" }, { "55:5602", "2026-12-05" }, { "55:5655", "3c0a1b2d-0000-4000-8000-000000005401" } }).ID);
+                billing.SaveLineItem(null, new LineItemModel { Class = 2, Date = new DateTime(2026, 12, 5), Description = "Printer paper", ActualQuantity = 2m, ActualPrice = 150m, AccountId = 6 }, vendorBillId: bill);
+                string error = string.Empty;
+                billing.SaveVendorBillPayment(new VendorBillPayment { AccountId = 1, Amount = 100m, DateReceived = new DateTime(2026, 12, 15), VendorBillPaymentType = "Cash",
+                    Distributions = new List<VendorBillPaymentDistribution> { new VendorBillPaymentDistribution { VendorBillId = bill, Amount = 100m } } }, ref error);
+
+                VendorBillModel details = billing.GetVendorBillModel(new VendorBillViewModel { ParentId = bill, ParentType = 55 });
+                var balance = server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = 55, ObjectIds = new List<Guid> { bill }, Fields = new List<int> { 5653 } });
+                TrialBalanceReport trialBalance = server.Client.GetAccountingTrialBalanceReport(new DateTime(2026, 12, 31).ToShortDateString(), false);
+
+                Assert.Equal("VB-17 Office Supply Co. Printer paper 300", $"{details.BillNumber} {details.VendorName} {Assert.Single(details.LineItems).Description} {details.LineItems[0].Total:0}");
+                Assert.Equal(200m, balance.Objects[0].GetDataValue(5653).ParseDecimal());
+                Assert.Equal(new[] { "1000 Operating Account 0 100", "6000 Office Expenses 100 0" },
+                    trialBalance.LineItems.Select(l => $"{l.TorlaroAccountNumber} {l.AccountName} {l.DebitBalance:0} {l.CreditBalance:0}"));
             }
         }
 

@@ -354,7 +354,7 @@ namespace Domain.GalreTec
                 var fieldsToRequest = new List<int> {
                     5601,
                     5602,
-                    5695
+                    5655
                 };
                 var request = new ObjectListRequest
                 {
