@@ -42,7 +42,7 @@ namespace MesaApi.Tests
         [Fact]
         public void ARowDeletedThroughItsMenuIsGoneAndInTheDeletedItemsLog()
         {
-            OnContactsList((list, answer) =>
+            OnList((list, answer) =>
             {
                 TabularVirtualTree tree = list.TabularVirtualTree;
                 tree.SelectedRow = Enumerable.Range(0, tree.RowCount + 1).Select(tree.GetRow).First(r => r != null && r.Item is DataRow && "Carl Dunn".Equals(((DataRow)r.Item)["name"]));
@@ -71,7 +71,7 @@ namespace MesaApi.Tests
         [Fact]
         public void AnItemSavedThroughTheListsNewShowsInTheListInItsSort()
         {
-            OnContactsList((list, answer) =>
+            OnList((list, answer) =>
             {
                 int rows = list.RowCount;
                 // The user sorts the list by its column descending: two clicks on its header.
@@ -99,7 +99,7 @@ namespace MesaApi.Tests
         [Fact]
         public void AChangeSavedInARecordFormShowsInTheOpenList()
         {
-            OnContactsList((list, answer) =>
+            OnList((list, answer) =>
             {
                 // The list's Open: the row's item in its record form, renamed there and saved.
                 NameGuidType carl = _api.MesaObjectGetNameType(MesaUtilsBase.ParseGuid(((DataRow)list.TabularVirtualTree.Recordset[1])["objectid"]));
@@ -114,8 +114,23 @@ namespace MesaApi.Tests
             });
         }
 
-        /// <summary>Logs in and runs the test on a Contacts list shown in the main window, with a timer that answers its dialogs.</summary>
-        private void OnContactsList(Action<ItemListForm, Timer> test)
+        [Fact]
+        public void SetInactiveFromAnActivityRowsMenuMakesItInactive()
+        {
+            OnList((list, answer) =>
+            {
+                // A13: an active activity's menu offers Set Inactive, which sets it inactive.
+                Guid id = ActivityFilterTests.Save(_api, "Call Ada", MesaObjectPriority.Medium, DateTime.Today, false);
+                Loaded(list, list.TabularView.HardRefresh);
+                TabularVirtualTree tree = list.TabularVirtualTree;
+                tree.SelectedRow = Enumerable.Range(0, tree.RowCount + 1).Select(tree.GetRow).First(r => r != null && r.Item is DataRow);
+                Loaded(list, MenuItem(tree, "mnuInactive").PerformClick);
+                Assert.True(_api.MesaObjectGetNameType(id).Inactive);
+            }, ActivityFields.ObjectType);
+        }
+
+        /// <summary>Logs in and runs the test on a list (Contacts unless given) shown in the main window, with a timer that answers its dialogs.</summary>
+        private void OnList(Action<ItemListForm, Timer> test, int objectType = 4)
         {
             Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
             using (MainForm main = new MainForm(_api))
@@ -123,7 +138,7 @@ namespace MesaApi.Tests
             using (Timer answer = new Timer { Interval = 200 })
             {
                 main.Show();
-                list.CreateTabularView(TabularViewType.ItemExplorer, 4, main, null);
+                list.CreateTabularView(TabularViewType.ItemExplorer, objectType, main, null);
                 list.MdiParent = main;
                 Loaded(list, list.Show);
                 test(list, answer);

@@ -18,7 +18,7 @@ namespace MesaApi.Tests
     /// The desktop client's record jobs against the server stand-in: a row of a list opened in its
     /// record form (A3), a record edited, saved, reopened and a field cleared (A4), the quick view
     /// and hierarchy of a looked-up item (A5), items opened in their type's own view (a case, an
-    /// opportunity, a forecast with its opportunities grid).
+    /// opportunity, a forecast with its opportunities grid), a completed activity's History item (A13).
     /// </summary>
     public class RecordFormTests : StandInTest
     {
@@ -223,6 +223,16 @@ namespace MesaApi.Tests
             Form form = Open(id).ParentForm;
             form.Close();
             Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
+        public void CompletionNotesShowInTheHistoryItemsForm()
+        {
+            // A13: completing an activity makes a History item for Ada Baker with the completion notes.
+            Guid id = Guid.Empty;
+            Assert.Equal(string.Empty, _api.MesaObjectCreateHistory("Call Ada", "Left a voicemail", new Guid("3c0a1b2d-0000-4000-8000-000000000401"), ref id));
+            _main.OpenItem(_api.MesaObjectGetNameType(id));
+            Assert.Equal("Left a voicemail", Open(id).GetValue("[8],1211"));
         }
 
         /// <summary>The view of the item's record form, once the item has loaded into it.</summary>

@@ -1454,6 +1454,8 @@ namespace Mesa
                     {
                         if (err.Length == 0)
                         {
+                            mesaObj.VerifyTables();
+                            mesaObj.DSMesaObject.Tables["items"].Rows.Add(1211, regarding);
                             err = this.MesaObjectSave(ref mesaObj);
                         }
                     }

@@ -40,13 +40,61 @@ namespace SolvoTro
                 case ActivityContextMenuBuilder.MNU_OPEN:
                     _tabularView.OpenActivity();
                     break;
+                case ActivityContextMenuBuilder.MNU_COMPLETE:
+                    CompleteActivity();
+                    break;
+                case ActivityContextMenuBuilder.MNU_REMOVE:
+                    // A related list's item is unlinked from the item the list shows.
+                    ChangeSelected(id => _tabularView.TabularVirtualTree.MesaApiUi.MesaObjectRelate(_tabularView.TabularVirtualTree.RelatedTo, id, false));
+                    break;
                 case ActivityContextMenuBuilder.MNU_DELETE:
+                case ActivityContextMenuBuilder.MNU_BATCHDELETE:
                     _tabularView.DeleteItem();
+                    break;
+                case ActivityContextMenuBuilder.MNU_ACTIVE:
+                case ActivityContextMenuBuilder.MNU_INACTIVE:
+                    bool inactive = MesaUtilsBase.ParseString(mnu.Tag) == ActivityContextMenuBuilder.MNU_INACTIVE;
+                    ChangeSelected(id => _tabularView.TabularVirtualTree.MesaApiUi.MesaObjectSetInactive(id, inactive));
                     break;
                 case ActivityContextMenuBuilder.MNU_PROPERTIES:
                     _tabularView.ShowProperties();
                     break;
             }
+        }
+
+        /// <summary>Completes the selected activity as its form's Complete does, then reloads the list.</summary>
+        private void CompleteActivity()
+        {
+            MesaApiUi mesaApiUi = _tabularView.TabularVirtualTree.MesaApiUi;
+            MesaObject mesaObj = null;
+            string error = mesaApiUi.MesaObjectGet(TabularViewBase.RowId(_tabularView.SelectedDataRows()[0]), ref mesaObj);
+            if (error.Length > 0)
+            {
+                MesaUtils.ShowFormatedErrMsg("Unable to retrieve the activity.", error);
+                return;
+            }
+            MesaActivity activity = new MesaActivity();
+            activity.Populate(mesaObj);
+            using (CompleteActivity completeActivity = new CompleteActivity(mesaApiUi, activity))
+            {
+                if (completeActivity.ShowDialog(_tabularView) == DialogResult.OK)
+                    _tabularView.HardRefresh();
+            }
+        }
+
+        /// <summary>Changes each selected activity (an error message stops it), then reloads the list.</summary>
+        private void ChangeSelected(Func<Guid, string> change)
+        {
+            foreach (System.Data.DataRow dataRow in _tabularView.SelectedDataRows())
+            {
+                string error = change(TabularViewBase.RowId(dataRow));
+                if (error.Length > 0)
+                {
+                    MesaUtils.ShowErrMsg(error);
+                    break;
+                }
+            }
+            _tabularView.HardRefresh();
         }
 
         public void OnOpening(object sender, System.ComponentModel.CancelEventArgs e)
@@ -129,11 +177,11 @@ namespace SolvoTro
                 {
                     if (_tabularView.IsSelectedRowActive())
                     {
-                        AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_ACTIVE);
+                        AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_INACTIVE);
                     }
                     else
                     {
-                        AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_INACTIVE);
+                        AddMenuItem(mnu, ActivityContextMenuBuilder.MNU_ACTIVE);
                     }
                 }
                 AddMenuSeparator(mnu);

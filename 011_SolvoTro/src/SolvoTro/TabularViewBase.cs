@@ -250,7 +250,7 @@ namespace SolvoTro
 
 		#region Rows
 
-		private List<DataRow> SelectedDataRows()
+		internal List<DataRow> SelectedDataRows()
 		{
 			List<DataRow> rows = new List<DataRow>();
 			for (int i = 0; i < VirtualTree.SelectedRows.Count; i++)
@@ -262,7 +262,7 @@ namespace SolvoTro
 			return rows;
 		}
 
-		private static Guid RowId(DataRow dataRow)
+		internal static Guid RowId(DataRow dataRow)
 		{
 			foreach (string name in new[] { "id", "objectid", "guidid" })
 				if (dataRow.Table.Columns.Contains(name))
