@@ -1101,7 +1101,8 @@ namespace Domain
         /// This method is not responsible for performing that encoding, it needs an already encoded
         /// file's contents to interact with the server.</param>
         /// <param name="dataSize">Number of actual bytes contained in the file</param>
-        public void UploadAttachmentBytes(Guid attachmentId, UploadFileType fileType, byte[] data, int dataSize)
+        /// <param name="filePathAndName">The uploaded file's own path and name, kept as the attachment's file name</param>
+        public void UploadAttachmentBytes(Guid attachmentId, UploadFileType fileType, byte[] data, int dataSize, string filePathAndName = "")
         {
             var request = GetRequest(new RequestMethod
             {
@@ -1114,6 +1115,7 @@ namespace Domain
             request.Add(new MesaFile
             {
                 MesaObjId = attachmentId,
+                FilePathAndName = filePathAndName,
                 numberofUncompressedBytes = dataSize,
                 FileContents_Bytes = data,
                 SaveOnServer = false,

@@ -683,9 +683,9 @@ namespace Domain
         Guid PrepareForAttachmentUpload(Guid attachmentId);
         /// <summary>
         /// dataSize is passed beside the byte array, so the count of bytes used need not equal
-        /// data.Length.
+        /// data.Length. filePathAndName names the file uploaded.
         /// </summary>
-        void UploadAttachmentBytes(Guid attachmentId, UploadFileType fileType, byte[] data, int dataSize);
+        void UploadAttachmentBytes(Guid attachmentId, UploadFileType fileType, byte[] data, int dataSize, string filePathAndName = "");
         /// <summary>
         /// fileSize is a long, while dataSize in UploadAttachmentBytes is an int.
         /// </summary>

@@ -1,8 +1,8 @@
 // Stand-in for the product's server (stubs/MesaServer): the files of attachments (object type 17).
-// An upload is prepared (a new file id), sent in chunks (Set_MesaImportUpload) and finalized onto
-// its item: the attachment itself (the attachment panel's Set/Replace) or a new attachment related
-// to the item it is added to. Get_FileRead reads the file back in chunks. Seed attachments carry
-// their file content in the data file (<Record type="17"><Content>).
+// An upload is prepared (a new file id), sent in chunks (Set_MesaImportUpload, which name the file)
+// and finalized onto its item under that file's name: the attachment itself (the attachment panel's
+// Set/Replace) or a new attachment related to the item it is added to. Get_FileRead reads the file
+// back in chunks. Seed attachments carry their file content in the data file (<Record type="17"><Content>).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +24,8 @@ namespace MesaServer
         private readonly object _sync = new object();
         /// <summary>Uploads not yet finalized, by the id PrepareForAttachmentUpload gave out.</summary>
         private readonly Dictionary<Guid, MemoryStream> _uploads = new Dictionary<Guid, MemoryStream>();
+        /// <summary>The name of the file each upload sends, by the same id.</summary>
+        private readonly Dictionary<Guid, string> _uploadNames = new Dictionary<Guid, string>();
         /// <summary>Each attachment's file content, by the attachment's id.</summary>
         private readonly Dictionary<Guid, byte[]> _files = new Dictionary<Guid, byte[]>();
 
@@ -41,21 +43,25 @@ namespace MesaServer
                 _files[MesaUtilsBase.ParseGuid((string)r.Attribute("id"))] = Encoding.UTF8.GetBytes(r.Element("Content").Value);
         }
 
-        /// <summary>Appends one uploaded chunk to a prepared upload; false when the chunk is not of one.</summary>
-        public bool AppendUpload(Guid id, UploadFileType type, byte[] data, int count)
+        /// <summary>Appends one uploaded chunk (of the file named) to a prepared upload; false when the chunk is not of one.</summary>
+        public bool AppendUpload(Guid id, UploadFileType type, byte[] data, int count, string fileName)
         {
             MemoryStream upload;
             lock (_sync)
+            {
                 if (type != UploadFileType.Attachment || !_uploads.TryGetValue(id, out upload))
                     return false;
+                _uploadNames[id] = fileName;
+            }
             lock (upload)
                 upload.Write(data, 0, Math.Min(count, data.Length));
             return true;
         }
 
         /// <summary>
-        /// Keeps the uploaded file as the attachment's file: the parent's own when it is an
-        /// attachment, otherwise a new attachment (named after the parent) related to the parent.
+        /// Keeps the uploaded file as the attachment's file, under the uploaded file's name: the
+        /// parent's own when it is an attachment, otherwise a new attachment (named after the parent)
+        /// related to the parent.
         /// </summary>
         private void Finalize(ServerSession session, Guid uploadId, Guid parentId)
         {
@@ -67,10 +73,14 @@ namespace MesaServer
                 attachment = _records.InsertUpdate(AttachmentFields.ObjectType, "Attachment to " + parent.Name, session.User.Id, uploadId, 0);
                 _records.Relate(attachment.Id, parent.Id, true);
             }
+            string name;
             lock (_sync)
             {
                 _uploads.Remove(uploadId);
                 _files[attachment.Id] = upload.ToArray();
+                if (_uploadNames.TryGetValue(uploadId, out name) && !string.IsNullOrEmpty(name))
+                    attachment.Values[AttachmentFields.FilePath] = name;
+                _uploadNames.Remove(uploadId);
             }
             attachment.Values[AttachmentFields.FileSize] = upload.Length.ToString();
         }

@@ -55,7 +55,7 @@ namespace MesaServer
 
         #region Templates
 
-        /// <summary>Saves the template (a new one when its id is not kept here) and gives its id.</summary>
+        /// <summary>Saves the template (a new one when its id is not kept here; an update keeps its creator) and gives its id.</summary>
         public int SaveTemplate(ServerSession session, MergeTemplateInfo info)
         {
             if (info == null || string.IsNullOrWhiteSpace(info.Name))
@@ -69,6 +69,8 @@ namespace MesaServer
                     info.Creator = session.User.Id;
                     _templates[info.TemplateID] = template = new Template();
                 }
+                else
+                    info.Creator = template.Info.Creator;
                 info.ModifiedDate = DateTime.UtcNow;
                 template.Info = info;
                 return info.TemplateID;

@@ -461,6 +461,8 @@ namespace MesaServer
             DataSet ds = new DataSet("Recordset");
             DataTable table = AddTable(ds, "Recordset", "objectid", typeof(Guid), "objecttype", typeof(int), "name", typeof(string), "inactive", typeof(bool));
             List<KeyValuePair<string, int>> columns = new List<KeyValuePair<string, int>>();
+            // A lookup field's column shows the looked-up item's name, as lists show it.
+            HashSet<string> lookups = new HashSet<string>();
             // The activity list asks for no items: its rows carry the activity's own columns.
             if (objectType == ActivityFields.ObjectType)
                 foreach (KeyValuePair<int, string> column in ActivityColumns)
@@ -479,6 +481,8 @@ namespace MesaServer
                     ServerField field = Field(MesaUtilsBase.ParseInteger(p[0], -1), MesaUtilsBase.ParseInteger(p[2], -1));
                     table.Columns.Add(name, field != null && field.CtsDataType == typeof(DateTime).FullName ? typeof(DateTime) : typeof(string));
                     columns.Add(new KeyValuePair<string, int>(name, MesaUtilsBase.ParseInteger(p[2], -1)));
+                    if (field != null && field.CtrlType == (int)ItemCtrlType.Lookup)
+                        lookups.Add(name);
                 }
             }
             Func<int, int> group = i => i < 0 || i >= ids.Count || !groups.ContainsKey(ids[i]) ? 9999 : groups[ids[i]];
@@ -497,6 +501,8 @@ namespace MesaServer
                 {
                     // A date column takes the stored text as a DateTime; an empty value stays DBNull, as a database's null.
                     string value = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
+                    ServerRecord looked = lookups.Contains(column.Key) ? Find(MesaUtilsBase.ParseGuid(value)) : null;
+                    value = looked != null ? looked.Name : value;
                     if (!string.IsNullOrEmpty(value))
                         row[column.Key] = value;
                 }

@@ -142,7 +142,7 @@ namespace MesaServer
                     MesaFile chunk = (MesaFile)request[0];
                     if (!_data.AppendFile(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes)
                         && !ImportService.For(_data).AppendUpload(session, chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes)
-                        && !AttachmentService.For(_data).AppendUpload(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes))
+                        && !AttachmentService.For(_data).AppendUpload(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes, chunk.FilePathAndName))
                         return Error(ErrorCodes.GENERIC_CONTROL_ERROR, "The item to upload the file to does not exist.");
                     return Reply();
 

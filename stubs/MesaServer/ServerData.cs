@@ -166,7 +166,8 @@ namespace MesaServer
                     IconKey = (string)o.Attribute("icon"),
                     HideMode = MesaUtilsBase.ParseInteger((string)o.Attribute("hideMode"), 0),
                     ShowMode = MesaUtilsBase.ParseInteger((string)o.Attribute("showMode"), 0),
-                    TrackDeletion = MesaUtilsBase.ParseBoolean((string)o.Attribute("trackDeletion"), false)
+                    TrackDeletion = MesaUtilsBase.ParseBoolean((string)o.Attribute("trackDeletion"), false),
+                    DefaultEmailField = MesaUtilsBase.ParseInteger((string)o.Attribute("defaultEmailField"), 0)
                 };
                 data.ObjectTypes.Add(type);
                 if (MesaUtilsBase.ParseBoolean((string)o.Attribute("billable"), false))

@@ -382,7 +382,7 @@ namespace Mesa
             string rval = string.Empty;
             try
             {
-                _requestManager.UploadAttachmentBytes(mesaFile.MesaObjId, typeOfImport, mesaFile.FileContents_Bytes, mesaFile.numberofUncompressedBytes);
+                _requestManager.UploadAttachmentBytes(mesaFile.MesaObjId, typeOfImport, mesaFile.FileContents_Bytes, mesaFile.numberofUncompressedBytes, mesaFile.FilePathAndName);
             }
             catch (Exception ex)
             {
