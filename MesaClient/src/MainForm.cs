@@ -321,9 +321,14 @@ namespace SolvoTro
         private void OnDuplicatesWorkbench(object sender, EventArgs e)
         {
             int objectType = SelectedObjectType();
-            if (objectType > 0)
-                using (DuplicatesWorkbench form = new DuplicatesWorkbench(_mesaApiUi, objectType, Guid.Empty, Guid.Empty) { PromptWhenNotFound = true })
-                    form.ShowDialog(this);
+            if (objectType <= 0)
+                return;
+            using (DuplicatesWorkbench form = new DuplicatesWorkbench(_mesaApiUi, objectType, Guid.Empty, Guid.Empty) { PromptWhenNotFound = true })
+                form.ShowDialog(this);
+            // A merge changes and removes items: the open lists of the type read their rows again.
+            foreach (Form child in MdiChildren)
+                if (child is ItemListForm && ((ItemListForm)child).ObjectType == objectType)
+                    ((ItemListForm)child).SoftRefresh();
         }
 
         /// <summary>Replaces a field's value on the rows selected in the active list.</summary>

@@ -114,6 +114,58 @@ namespace MesaApi.Tests
             });
         }
 
+        [Fact]
+        public void AValueChangedOnTheServerShowsAfterRefresh()
+        {
+            OnContactsList((list, answer) =>
+            {
+                // The row's item is renamed on the server past the open list, which then refreshes.
+                _api.MesaObjectSetName(MesaUtilsBase.ParseGuid(((DataRow)list.TabularVirtualTree.Recordset[1])["objectid"]), 4, "Carl Dunne");
+                Loaded(list, ToolStripButton(list, "tsbRefresh").PerformClick);
+                Assert.Equal("Carl Dunne", ((DataRow)list.TabularVirtualTree.Recordset[1])["name"]);
+            });
+        }
+
+        [Fact]
+        public void AWidthSetInChooseColumnsIsApplied()
+        {
+            OnContactsList((list, answer) =>
+            {
+                // The user ticks Company, types 160 as its width, leaves the box and presses OK.
+                answer.Tick += delegate
+                {
+                    TabularViewChooseColumns dialog = Application.OpenForms.OfType<TabularViewChooseColumns>().FirstOrDefault();
+                    if (dialog == null)
+                        return;
+                    answer.Stop();
+                    ListViewItem company = ((ListView)dialog.Controls.Find("listView", true).Single()).Items["f_4_1025"];
+                    company.Checked = company.Selected = true;
+                    Control width = dialog.Controls.Find("textBoxWidth", true).Single();
+                    width.Text = "160";
+                    typeof(Control).GetMethod("OnValidated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(width, new object[] { EventArgs.Empty });
+                    ((Button)dialog.AcceptButton).PerformClick();
+                };
+                answer.Start();
+                try
+                {
+                    Loaded(list, ToolStripButton(list, "tsbCustomizeCols").PerformClick);
+                    Assert.Equal(160, list.TabularVirtualTree.Columns.Single(c => c.Name == "f_4_1025").Width);
+                }
+                finally
+                {
+                    // The width is kept in the user's registry, which outlives the test.
+                    using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Torlaro\ItemListLarge\4", true))
+                        key?.DeleteValue("f_4_1025", false);
+                }
+            });
+        }
+
+        /// <summary>A button of the list's tool bar (the view's own, hidden in the list, has buttons of the same names).</summary>
+        private static ToolStripItem ToolStripButton(ItemListForm list, string name)
+        {
+            return list.Controls.Find("toolStrip", true).OfType<ToolStrip>().Where(s => s.Visible).SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Name == name);
+        }
+
         /// <summary>Logs in and runs the test on a Contacts list shown in the main window, with a timer that answers its dialogs.</summary>
         private void OnContactsList(Action<ItemListForm, Timer> test)
         {

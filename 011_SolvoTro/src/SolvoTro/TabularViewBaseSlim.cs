@@ -598,11 +598,16 @@ namespace SolvoTro
 				TorlaroUserRegistry reg = new TorlaroUserRegistry(GetColWidthRegistryKey());
 				for (int i = 0; i < _tabularVirtualTree.Columns.Count; i++)
 				{
-					// Width lookup order: server value for this object type and column name, then
-					// a default for the full column name, then a default for the field part. A
-					// missing or unparsable value gives -1 and falls through; if all fail, the
-					// width from ReadColumnDetail stays.
-					int width = _requestManager.GetServerRegistryValue(_objectType.ToString(), _tabularVirtualTree.Columns[i].Name, "").ParseInteger(-1);
+					// Width lookup order: the user's value for this object type and column name
+					// (Choose Columns, a resized column), the server value, then a default for the
+					// full column name, then a default for the field part. A missing or unparsable
+					// value gives -1 and falls through; if all fail, the width from
+					// ReadColumnDetail stays.
+					string userWidth;
+					reg.GetRegistryKeyValue(_objectType.ToString(), _tabularVirtualTree.Columns[i].Name, out userWidth);
+					int width = userWidth.ParseInteger(-1);
+					if (width <= 0)
+						width = _requestManager.GetServerRegistryValue(_objectType.ToString(), _tabularVirtualTree.Columns[i].Name, "").ParseInteger(-1);
 					if (width > 0)
 						_tabularVirtualTree.Columns[i].Width = width;
 					else
@@ -925,7 +930,7 @@ namespace SolvoTro
 						// Positions and refresh come first so BuildDetailString reflects the new
 						// column order.
 						_tabularVirtualTree.UpdatePosition();
-						_tabularVirtualTree.SoftRefresh();
+						_tabularVirtualTree.UpdateRows();
 
 						// if this is initial layout, dont' save tabular info
 						if (!HasNeverBeenSaved())

@@ -617,9 +617,10 @@ namespace SolvoTro
 
         private string GetColWidthRegistryKey()
         {
-            string key = "ItemListCondensed";
+            string key = "";
 
-            // Searches, condensed item lists and any other type share the "ItemListCondensed" key.
+            // The keys the view reads its widths from (TabularViewBaseSlim): custom views and any
+            // other type share the empty key.
             switch (_viewType)
             {
                 case MesaUtilities.TabularViewType.RelatedTab:
@@ -629,10 +630,16 @@ namespace SolvoTro
                 case MesaUtilities.TabularViewType.ItemExplorer:
                     if (_viewSize == Mesa.MesaApi.TabularViewSize.Large)
                         key = "ItemListLarge";
+                    else
+                        key = "ItemListCondensed";
                     break;
 
                 case MesaUtilities.TabularViewType.TaskList:
                     key = "TaskList";
+                    break;
+
+                case MesaUtilities.TabularViewType.DuplicatesWorkbench:
+                    key = "DupWorkbench";
                     break;
             }
             return key;
@@ -650,7 +657,7 @@ namespace SolvoTro
 
             foreach (KeyValuePair<ListViewItem, string> pair in _widthToSave)
             {
-                registry.SetRegistryKeyValue(_tabularViewInfo.ObjectType.ToString(), String.Format("{0}.{1}", _tabularViewInfo.ObjectType, pair.Key.Name), MesaUtilsBase.ParseString(pair.Value));
+                registry.SetRegistryKeyValue(_tabularViewInfo.ObjectType.ToString(), pair.Key.Name, MesaUtilsBase.ParseString(pair.Value));
 
 
             }

@@ -341,13 +341,15 @@ namespace SolvoTro
 				column.Sortable = !DisableSort;
 				Columns.Add(column);
 			}
-			// A view with no stored columns shows the item's name.
+			// A view with no stored columns shows the item's name, as a column of its detail (Choose Columns ticks it).
 			if (_columnDetail.Count == 0)
 			{
 				foreach (ReportField field in _fields)
 				{
 					if (field.ItemType == (int)ObjectField.Name && field.ObjectType == _objectType)
 					{
+						TabularViewColumnDetail detail = new TabularViewColumnDetail(objectType, field.ObjectType, field.ParentItem, field.ItemType, field.Chain, 0, false, 0);
+						_columnDetail.Add(detail.Key, detail);
 						Column column = new Column();
 						column.Name = field.ColumnName;
 						column.Caption = field.Name;
@@ -507,12 +509,11 @@ namespace SolvoTro
 				_loadThread.Join();
 		}
 
-		/// <summary>Redraws the rows from the pages already read; the load ends at once.</summary>
+		/// <summary>Reads the rows of the same result set again, in its sort, so that the server's current values show.</summary>
 		public void SoftRefresh()
 		{
-			UpdateRows();
-			if (LoadCompleted != null)
-				LoadCompleted(this, EventArgs.Empty);
+			SaveTopRow();
+			LoadDataInBackgnd(true);
 		}
 
 		public void SaveTopRow()
