@@ -419,6 +419,8 @@ namespace MesaServer
                 List<Guid> ids;
                 if (!_resultSets.TryGetValue(id, out ids))
                     throw new InvalidOperationException("The result set does not exist.");
+                // An item deleted since (e.g. merged away) leaves the set, as its pages leave it out.
+                ids = ids.Where(_records.ContainsKey).ToList();
                 IEnumerable<Guid> sorted = direction == SortDirection.Descending
                     ? ids.OrderByDescending(i => GetValue(_records[i], itemType), StringComparer.CurrentCultureIgnoreCase)
                     : ids.OrderBy(i => GetValue(_records[i], itemType), StringComparer.CurrentCultureIgnoreCase);
