@@ -110,7 +110,8 @@ namespace MesaApi.Tests
                 RecordFormTests.Pump(() => view.Controller.ObjectId == carl.GuidId && !view.LoadingFormData);
                 RecordFormTests.Descendants(view).OfType<ElneVik.ICBControl>().First(c => c.FieldId == "[4],1026").Value = "Carl Dunne";
                 Loaded(list, () => Assert.True(form.Save()));
-                Assert.Equal("Carl Dunne", ((DataRow)list.TabularVirtualTree.Recordset[1])["name"]);
+                // Save validates the focused Name box first, which files a contact as "Last, First".
+                Assert.Equal("Dunne, Carl", ((DataRow)list.TabularVirtualTree.Recordset[1])["name"]);
             });
         }
 

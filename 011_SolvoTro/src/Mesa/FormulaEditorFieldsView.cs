@@ -23,7 +23,9 @@ namespace Mesa
 
         /// <summary>
         /// The border is cleared after InitializeComponent so the designer settings cannot bring
-        /// back a frame. The popup then has no caption and no sizing border.
+        /// back a frame. The popup then has no caption and no sizing border. It is disposed
+        /// rather than closed: Mono refuses Close() while another modal form (the formula editor)
+        /// is the active one.
         /// </summary>
         public FormulaEditorFieldsView(FormulaEditorPresenter presenter)
         {
@@ -162,7 +164,7 @@ namespace Mesa
                     // user clicks anywhere else.
                     if( m.WParam == (IntPtr)0 )
                     {
-                        this.Close();
+                        this.Dispose();
                     }
                     break;
             }
@@ -228,7 +230,7 @@ namespace Mesa
 
                     // Closing comes after the handler has run, so the handler still sees an open
                     // form.
-                    this.Close();
+                    this.Dispose();
                 }
             }
         }
@@ -248,7 +250,7 @@ namespace Mesa
 
             if (e.KeyCode == Keys.Escape)
             {
-                this.Close();
+                this.Dispose();
             }
         }
 

@@ -6,7 +6,8 @@ namespace Mesa
 {
     /// <summary>
     /// Borderless pop-up list of the formula operators; a click picks one (Selected) and closes
-    /// it, as does leaving it.
+    /// it, as does leaving it. It is disposed rather than closed: Mono refuses Close() while
+    /// another modal form (the formula editor) is the active one.
     /// </summary>
     public class FormulaEditorOperatorsView : Form, IFormulaEditorOperatorsView
     {
@@ -25,7 +26,7 @@ namespace Mesa
             lstOperators.Click += OnOperatorClick;
             Controls.Add(lstOperators);
             Load += delegate { _presenter.LoadOperators(this); };
-            Deactivate += delegate { Close(); };
+            Deactivate += delegate { Dispose(); };
         }
 
         public void LoadOperators(List<FormulaOperator> operators)
@@ -42,7 +43,7 @@ namespace Mesa
                 return;
             if (Selected != null)
                 Selected(op);
-            Close();
+            Dispose();
         }
     }
 }

@@ -188,7 +188,7 @@ namespace Mesa
 
 		bool IsValidCharacter(char c)
 		{
-			if ((c >= '0' && c <= '9') || c == ' ' || c == '.' || 
+			if ((c >= '0' && c <= '9') || c == ' ' || c == '.' || c == '\b' ||
 				c == '(' || c == ')' || c == '+' || c == '-' || c == '*' || c == '/')
 			{
 				return true;
@@ -204,6 +204,9 @@ namespace Mesa
 
 				FormulaEditorFieldsView view = new FormulaEditorFieldsView(Presenter);
 				view.Selected += new FormulaEditorFieldSelected(OnFieldSelected);
+				// The keyboard comes back to the box when the pop-up goes: without a window
+				// manager nothing under Mono activates the editor again.
+				view.Disposed += delegate { Focus(); };
 				view.StartPosition = FormStartPosition.Manual;
 				view.Location = this.Parent.Parent.PointToScreen(point);
 				view.Width = this.Parent.Width / 3 * 2;
@@ -223,6 +226,7 @@ namespace Mesa
 
 				FormulaEditorOperatorsView view = new FormulaEditorOperatorsView(Presenter);
 				view.Selected += new FormulaEditorOperatorsSelected(OnOperatorSelected);
+				view.Disposed += delegate { Focus(); };
 				view.StartPosition = FormStartPosition.Manual;
 				view.Location = this.Parent.Parent.PointToScreen(point);
 				view.Width = this.Parent.Width / 3;
@@ -298,7 +302,7 @@ namespace Mesa
 				bool deleted = HasFieldBeenDeleted(e.KeyCode == Keys.Back);
 				if (deleted)
 				{
-					e.Handled = true;
+					e.SuppressKeyPress = true;
 					return;
 				}
 			}

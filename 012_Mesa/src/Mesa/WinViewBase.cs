@@ -311,6 +311,12 @@ namespace Mesa
 		{
 
 			Validate();						// Make sure the current control has updated anything else it needs to.
+			// Mono's ContainerControl.Validate does nothing, so there the focused control is
+			// validated here, as Validate does on .NET.
+			if( Type.GetType("Mono.Runtime") != null )
+				for( int i=0; i<cbControls.Count; i++ )
+					if( ((Control)cbControls[i]).ContainsFocus )
+						ValidateControl( cbControls[i], new CancelEventArgs() );
 
 			// Keys are field ids. The capacity is only a hint, and read-only, hidden or unsavable
 			// controls are left out.
