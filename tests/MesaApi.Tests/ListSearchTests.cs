@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -174,6 +175,36 @@ namespace MesaApi.Tests
                         key?.DeleteValue("f_4_1025", false);
                 }
             });
+        }
+
+        [Fact]
+        public void SaveAsFromAnAttachmentRowsMenuWritesItsFileUnderTheNameGiven()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+            bool offered = false;
+            OnList((list, answer) =>
+            {
+                TabularVirtualTree tree = list.TabularVirtualTree;
+                tree.SelectedRow = Enumerable.Range(0, tree.RowCount + 1).Select(tree.GetRow).First(r => r != null && r.Item is DataRow);
+                // The dialog offers the attachment's file name; the user types another and saves.
+                answer.Tick += delegate
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Save As");
+                    if (dialog == null)
+                        return;
+                    answer.Stop();
+                    ComboBox fileName = RecordFormTests.Descendants(dialog).OfType<ComboBox>().FirstOrDefault(c => c.Text == "engagement-letter.txt");
+                    offered = fileName != null;
+                    if (offered)
+                        fileName.Text = path;
+                    RecordFormTests.Descendants(dialog).OfType<Button>().Single(b => b.Text.Replace("&", string.Empty) == (offered ? "Save" : "Cancel")).PerformClick();
+                };
+                answer.Start();
+                MenuItem(tree, "mnuSaveAs").PerformClick();
+            }, AttachmentFields.ObjectType);
+            Assert.True(offered);
+            Assert.Equal("Dear Ms Baker, thank you for choosing us to act for Acme Corporation.", File.ReadAllText(path));
+            File.Delete(path);
         }
 
         /// <summary>A button of the list's tool bar (the view's own, hidden in the list, has buttons of the same names).</summary>

@@ -189,41 +189,7 @@ namespace Mesa
             error = string.Empty;
             try
             {
-                MesaFile downloadFile = new MesaFile();
-                downloadFile.MesaObjId = attachmentId;
-                byte[] buffer = null;
-                string path = null;
-                FileStream stream = null;
-                try
-                {
-                    int bytesRead;
-                    do
-                    {
-                        bytesRead = FileRead(ref downloadFile, ref buffer, 100000);
-                        if (downloadFile == null)
-                        {
-                            break;
-                        }
-                        if (stream == null)
-                        {
-                            path = Path.Combine(Path.GetTempPath(), Path.GetFileName(downloadFile.FilePathAndName));
-                            stream = File.Create(path);
-                        }
-                        if (bytesRead > 0 && buffer != null)
-                        {
-                            stream.Write(buffer, 0, bytesRead);
-                        }
-                    }
-                    while (bytesRead > 0);
-                }
-                finally
-                {
-                    if (stream != null)
-                    {
-                        stream.Close();
-                    }
-                }
-
+                string path = DownloadAttachment(attachmentId, null);
                 if (path == null)
                 {
                     error = "The attachment could not be read.";
@@ -236,6 +202,49 @@ namespace Mesa
                 error = ex.Message;
                 CustomExceptionHandler.HandleException(ex);
             }
+        }
+
+        /// <summary>
+        /// Writes the attachment's file, read in chunks, to filePath (null: the temp folder, under
+        /// the file's own name); the path written, or null when the attachment could not be read.
+        /// </summary>
+        public string DownloadAttachment(Guid attachmentId, string filePath)
+        {
+            MesaFile downloadFile = new MesaFile();
+            downloadFile.MesaObjId = attachmentId;
+            byte[] buffer = null;
+            string path = null;
+            FileStream stream = null;
+            try
+            {
+                int bytesRead;
+                do
+                {
+                    bytesRead = FileRead(ref downloadFile, ref buffer, 100000);
+                    if (downloadFile == null)
+                    {
+                        break;
+                    }
+                    if (stream == null)
+                    {
+                        path = filePath ?? Path.Combine(Path.GetTempPath(), Path.GetFileName(downloadFile.FilePathAndName));
+                        stream = File.Create(path);
+                    }
+                    if (bytesRead > 0 && buffer != null)
+                    {
+                        stream.Write(buffer, 0, bytesRead);
+                    }
+                }
+                while (bytesRead > 0);
+            }
+            finally
+            {
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+            }
+            return path;
         }
 
         /// <summary>

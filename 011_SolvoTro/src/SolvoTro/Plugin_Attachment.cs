@@ -263,7 +263,7 @@ namespace SolvoTro
         /// Returns the chosen file's full path, or an empty string when the user cancels. The
         /// dialog is disposed on every path out, including exceptions.
         /// </summary>
-        private string FindAttachmentFile()
+        private static string FindAttachmentFile(IWin32Window owner, string currentPath)
         {
             OpenFileDialog openFileDialog = new OpenFileDialog();
             try
@@ -271,7 +271,7 @@ namespace SolvoTro
                 // The filter offers the current attachment's extension first, e.g. ".pdf" gives
                 // ".pdf files|*.pdf|All files (*.*)|*.*". With no extension only "All files" is
                 // offered.
-                string extension = Path.GetExtension(this.txtPath.Text);
+                string extension = Path.GetExtension(currentPath);
                 if (!string.IsNullOrEmpty(extension))
                 {
                     openFileDialog.Filter =
@@ -285,8 +285,8 @@ namespace SolvoTro
                 openFileDialog.CheckFileExists = true;
                 openFileDialog.Multiselect = false;
                 // Preselects the current path so the dialog opens at the file being replaced.
-                openFileDialog.FileName = this.txtPath.Text;
-                if (openFileDialog.ShowDialog(this) == DialogResult.OK)
+                openFileDialog.FileName = currentPath;
+                if (openFileDialog.ShowDialog(owner) == DialogResult.OK)
                 {
                     return openFileDialog.FileName;
                 }
@@ -308,16 +308,34 @@ namespace SolvoTro
 
         private void ReplaceAttachment()
         {
-            string fileToUpload = this.FindAttachmentFile();
+            string name = Controller.Name;
+            string fileToUpload = ReplaceAttachment(this, MesaApiUi, this.Controller.ObjectId, this.txtPath.Text);
+            if (fileToUpload.Length > 0)
+            {
+                // The fields change only after the upload call returns, so an exception leaves
+                // the previous values on screen.
+                this.txtShortName.Text = name;
+                this.txtFileName.Text = Path.GetFileName(fileToUpload);
+                this.txtPath.Text = fileToUpload;
+            }
+            // Runs even after a cancel or a "No", so the caption always matches the current path.
+            this.SetButtonCaption();
+        }
+
+        /// <summary>
+        /// Asks for a file and uploads it onto the attachment (also from an Attachments list's
+        /// Replace...); the uploaded file's path, or an empty string when nothing was uploaded.
+        /// </summary>
+        internal static string ReplaceAttachment(IWin32Window owner, MesaApiUi mesaApiUi, Guid attachmentId, string currentPath)
+        {
+            string fileToUpload = FindAttachmentFile(owner, currentPath);
             // An empty result means the dialog was cancelled, and nothing is uploaded.
             if ((!string.IsNullOrEmpty(fileToUpload)) && File.Exists(fileToUpload))
             {
-                string name = Controller.Name;
-                string fileName = Path.GetFileName(fileToUpload);
                 bool okToUpload = false;
                 // Only an existing attachment needs confirmation, because it is overwritten. An
                 // empty path means a first upload, which goes ahead without asking.
-                if (!string.IsNullOrEmpty(this.txtPath.Text))
+                if (!string.IsNullOrEmpty(currentPath))
                 {
                     string message = "Are you sure you want to replace the file for the specified attachment?  The previous file will be completely removed and can not be retrieved.";
                     if (MesaUtils.ShowMsgBoxQuestionYesNo(message) == DialogResult.Yes)
@@ -332,17 +350,11 @@ namespace SolvoTro
 
                 if (okToUpload)
                 {
-                    MesaApiUi.UploadAttachmentWithProgress(this.Controller.ObjectId, fileToUpload, new Guid());
-
-                    // The fields change only after the upload call returns, so an exception leaves
-                    // the previous values on screen.
-                    this.txtShortName.Text = name;
-                    this.txtFileName.Text = fileName;
-                    this.txtPath.Text = fileToUpload;
+                    mesaApiUi.UploadAttachmentWithProgress(attachmentId, fileToUpload, new Guid());
+                    return fileToUpload;
                 }
             }
-            // Runs even after a cancel or a "No", so the caption always matches the current path.
-            this.SetButtonCaption();
+            return string.Empty;
         }
 
         /// <summary>

@@ -396,14 +396,38 @@ namespace SolvoTro
 			CreateNew();
 		}
 
+		/// <summary>Asks for a file name (the attachment's own offered) and writes the selected attachment's file there.</summary>
 		public void SaveAttachment()
 		{
-			FireAction(MesaWorkType.MenuCommand, SelectedItem());
+			NameGuidType ngt = SelectedItem();
+			if (ngt == null || _mesaApiUi == null)
+				return;
+			using (SaveFileDialog dialog = new SaveFileDialog())
+			{
+				dialog.FileName = System.IO.Path.GetFileName(AttachmentFilePath(ngt.GuidId));
+				dialog.Filter = "All files (*.*)|*.*";
+				if (dialog.ShowDialog(this) == DialogResult.OK)
+					_mesaApiUi.DownloadAttachment(ngt.GuidId, dialog.FileName);
+			}
 		}
 
+		/// <summary>Asks for a file and uploads it onto the selected attachment (as its form's Replace Attachment does), then reloads.</summary>
 		public void ReplaceAttachment()
 		{
-			FireAction(MesaWorkType.MenuCommand, SelectedItem());
+			NameGuidType ngt = SelectedItem();
+			if (ngt == null || _mesaApiUi == null)
+				return;
+			if (Plugin_Attachment.ReplaceAttachment(this, _mesaApiUi, ngt.GuidId, AttachmentFilePath(ngt.GuidId)).Length > 0)
+				HardRefresh();
+		}
+
+		/// <summary>The file path stored on the attachment; empty when it has none.</summary>
+		private string AttachmentFilePath(Guid attachmentId)
+		{
+			PrivaNo.ItemsModel attachment = new PrivaNo.ItemsModel();
+			attachment.Initialize(_mesaApiUi);
+			attachment.GetDataWait(attachmentId);
+			return MesaUtilsBase.ParseString(attachment.GetValue(AttachmentFields.FilePath));
 		}
 
 		public void SetAs(int value)
