@@ -210,6 +210,8 @@ namespace SolvoTro
         {
             bool saved = _view.Controller.Save();
             Text = _view.Controller.Name;
+            // Mono repaints an MDI child's caption for a new text only when its border style is set.
+            FormBorderStyle = FormBorderStyle;
             if (saved)
                 ((MainForm)_mainForm).RefreshLists(_item.Type);
             return saved;

@@ -33,42 +33,76 @@ namespace MesaApi.Tests
             Save(_api, "Meet Bob", MesaObjectPriority.High, Day, true);
 
             using (Form host = new Form())
-            using (Timer answer = new Timer { Interval = 200 })
             {
                 TabularView list = new TabularView(_api, TabularViewType.ItemExplorer, ActivityFields.ObjectType, null, string.Empty, null, null);
                 host.Controls.Add(list);
                 host.Show();
-                bool loaded = false;
-                list.LoadCompleted += delegate { loaded = true; };
                 // The user checks High and presses OK; completed activities stay hidden.
+                Filter(list, form =>
+                {
+                    CheckedListBox priorities = form.Controls.OfType<CheckedListBox>().Single(l => l.Items.Cast<object>().Any(i => i.ToString() == "High"));
+                    priorities.SetItemChecked(priorities.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf("High"), true);
+                });
+
+                Assert.Equal("2", list.GetActivityFilter().PriorityFilter);
+                // Reloaded (as after a save), the list reads the filter's result set again.
+                for (int reload = 0; reload < 2; reload++)
+                {
+                    Assert.Equal(new[] { "Call Ada" }, Names(list));
+                    WaitLoaded(list, list.HardRefresh);
+                }
+            }
+        }
+
+        [Fact]
+        public void FilterAskingForInactiveListsAnInactiveActivity()
+        {
+            Assert.Equal(string.Empty, _api.MesaObjectSetInactive(Save(_api, "Call Ada", MesaObjectPriority.High, Day, false), true));
+            using (Form host = new Form())
+            {
+                TabularView list = new TabularView(_api, TabularViewType.ItemExplorer, ActivityFields.ObjectType, null, string.Empty, null, null);
+                host.Controls.Add(list);
+                host.Show();
+                // ShowInactiveObjects is off; the filter's Show inactive brings the activity back.
+                Filter(list, form => form.Controls.OfType<CheckBox>().Single(c => c.Text == "Show inactive").Checked = true);
+                Assert.Equal(new[] { "Call Ada" }, Names(list));
+            }
+        }
+
+        /// <summary>Presses the list's filter button, sets the filter form with pick, presses OK and waits for the rows.</summary>
+        private static void Filter(TabularView list, Action<ActivityFilterForm> pick)
+        {
+            using (Timer answer = new Timer { Interval = 200 })
+            {
                 answer.Tick += delegate
                 {
                     ActivityFilterForm form = Application.OpenForms.OfType<ActivityFilterForm>().FirstOrDefault();
                     if (form == null)
                         return;
                     answer.Stop();
-                    CheckedListBox priorities = form.Controls.OfType<CheckedListBox>().Single(l => l.Items.Cast<object>().Any(i => i.ToString() == "High"));
-                    priorities.SetItemChecked(priorities.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf("High"), true);
+                    pick(form);
                     ((Button)form.AcceptButton).PerformClick();
                 };
                 answer.Start();
-
-                list.ShowActivityFilter();
-                for (DateTime until = DateTime.Now.AddSeconds(20); !loaded && DateTime.Now < until; )
-                    Application.DoEvents();
-
-                Assert.Equal("2", list.GetActivityFilter().PriorityFilter);
-                // Reloaded (as after a save), the list reads the filter's result set again.
-                for (int reload = 0; reload < 2; reload++)
-                {
-                    VirtualRecordset rows = list.TabularVirtualTree.Recordset;
-                    Assert.Equal(new[] { "Call Ada" }, Enumerable.Range(0, rows.Count).Select(i => MesaUtilsBase.ParseString(((DataRow)rows[i])["name"])));
-                    loaded = false;
-                    list.HardRefresh();
-                    for (DateTime until = DateTime.Now.AddSeconds(20); !loaded && DateTime.Now < until; )
-                        Application.DoEvents();
-                }
+                WaitLoaded(list, list.ShowActivityFilter);
             }
+        }
+
+        private static void WaitLoaded(TabularView list, Action load)
+        {
+            bool loaded = false;
+            EventHandler done = delegate { loaded = true; };
+            list.LoadCompleted += done;
+            load();
+            for (DateTime until = DateTime.Now.AddSeconds(20); !loaded && DateTime.Now < until; )
+                Application.DoEvents();
+            list.LoadCompleted -= done;
+        }
+
+        private static string[] Names(TabularView list)
+        {
+            VirtualRecordset rows = list.TabularVirtualTree.Recordset;
+            return Enumerable.Range(0, rows.Count).Select(i => MesaUtilsBase.ParseString(((DataRow)rows[i])["name"])).ToArray();
         }
 
         [Fact]

@@ -614,6 +614,7 @@ namespace SolvoTro
 				return;
 			// The grid loads the result set named by ResultsetID.
 			ResultsetID = resultsId;
+			TabularVirtualTree.InactiveResultsetID = filter.FindInactive ? resultsId : Guid.Empty;
 			Initialize();
 		}
 

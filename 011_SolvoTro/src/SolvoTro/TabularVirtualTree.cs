@@ -177,6 +177,8 @@ namespace SolvoTro
 		public string SortOrder { get; set; }
 		public string ExcludeObjects { get; set; }
 		public Guid Criteria { get; set; }
+		/// <summary>A given result set whose inactive items show (an activity filter that asks for them).</summary>
+		public Guid InactiveResultsetID { get; set; }
 
 		public Guid ResultsetID
 		{
@@ -463,7 +465,7 @@ namespace SolvoTro
 			CloseRecordset();
 			VirtualRecordset recordset = new VirtualRecordset((IRetrieverDataAccess)MesaApiUi, _objectType, RequestedFields(), StoredQueryID, _findFields,
 				Guid.Empty, _resultsetID, _relatedTo, ExcludeObjects, ShowFromLinked ? "1" : string.Empty, Criteria, Guid.Empty,
-				DateTime.MinValue, DateTime.MaxValue, MesaApiUi.ShowInactiveObjects ? ActiveObjects.Both : ActiveObjects.Active,
+				DateTime.MinValue, DateTime.MaxValue, MesaApiUi.ShowInactiveObjects || _resultsetGiven && _resultsetID == InactiveResultsetID ? ActiveObjects.Both : ActiveObjects.Active,
 				SortBy, SortOrder);
 			recordset.LoadingSubscriber = LoadingSubscriber;
 			recordset.ReturnRelatedCount = ReturnRelatedCount;
