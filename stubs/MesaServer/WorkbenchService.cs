@@ -41,6 +41,9 @@ namespace MesaServer
         {
             _data = data;
             _records = RecordService.For(data);
+            // The data file's quick forms: registry key QuickForms, subkey "objecttype,formtype", value "fieldid;fieldid;".
+            foreach (CBKeyValuePair form in data.GetRegistryValues("QuickForms"))
+                _quickFields[form.Key] = form.Value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace Addin.Tests
     /// <summary>
     /// The add-in's ribbons clicked through the host stand-in as Office clicks them, against the
     /// server stand-in: the compose ribbon's recipient picker (B3), the explorer ribbon's upload
-    /// linked to a chosen record and its removal (B4), the billing entry after sending (B5), and
+    /// linked to a chosen record, its removal and a contact made from the sender (B4), the billing entry after sending (B5), and
     /// the labels of copies and of mails sent to the same addressees.
     /// </summary>
     public class RibbonTests : StandInTest
@@ -50,6 +50,14 @@ namespace Addin.Tests
             Assert.Equal("1", attached["Torlaro ServerID"]);
             Assert.Equal("0", removed["Torlaro ServerID"]);
             Assert.Equal(string.Empty, removed["Torlaro Location"]);
+        }
+
+        [Fact]
+        public void NewContactShowsTheSendersAddressAndFilesTheSendersNextMail()
+        {
+            string[] shown = _outlook.NewContactFromSender("Zoe Carter", "zoe@newclient.example");
+
+            Assert.Equal(new[] { "Zoe", "Carter", "zoe@newclient.example", "Carter, Zoe" }, shown);
         }
 
         [Fact]
@@ -173,6 +181,31 @@ namespace Addin.Tests
             MailItem mail = (MailItem)_outlook.ActiveExplorer().Selection[1];
             Click("CBExplorerRibbon", "BtnRemove");
             return mail.UserProperties.Cast<UserProperty>().ToDictionary(p => p.Name, p => Convert.ToString(p.Value));
+        }
+
+        /// <summary>
+        /// A mail from an unknown sender arrives and is selected, New Contact: the first name, last name
+        /// and e-mail its dialog shows, saved; then where the sender's next mail is filed.
+        /// </summary>
+        public string[] NewContactFromSender(string name, string from)
+        {
+            MailItem mail = (MailItem)_outlook.CreateItem(OlItemType.olMailItem);
+            mail.SenderName = name;
+            mail.SenderEmailAddress = from;
+            mail.To = _outlook.Session.CurrentUser.Address;
+            mail.Subject = "Hello";
+            _outlook.DeliverNewMail(mail);
+            WaitForLabels(mail);
+            _outlook.ActiveExplorer().AddToSelection(mail);
+            string[] shown = null;
+            Answer<SolvoTro.QuickNew>(form =>
+            {
+                shown = new[] { "[4],1078", "[4],1079", "[4],1259" }.Select(id => All(form).OfType<ElneVik.ICBControl>()
+                    .Where(c => c.FieldId == id).Select(c => Convert.ToString(c.Value)).FirstOrDefault()).ToArray();
+                Press(form, "Save");
+            });
+            Click("CBExplorerRibbon", "BtnNewContact");
+            return shown.Concat(new[] { Deliver(from, "Again")["Torlaro Location"] }).ToArray();
         }
 
         /// <summary>

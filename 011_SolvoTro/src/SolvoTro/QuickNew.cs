@@ -96,6 +96,9 @@ namespace SolvoTro
         public void SetValue(int itemType, object value)
         {
             tableLayout.Controller.SetValue(itemType, value, true);
+            // That reloads only the controls of the type's own fields; a phone or e-mail field's control
+            // is bound to its row's type (58, 7), so the controls are reloaded all.
+            tableLayout.LoadControls();
         }
 
         public bool ProfileDoc
