@@ -421,9 +421,16 @@ namespace MesaServer
                     throw new InvalidOperationException("The result set does not exist.");
                 // An item deleted since (e.g. merged away) leaves the set, as its pages leave it out.
                 ids = ids.Where(_records.ContainsKey).ToList();
+                // A lookup field sorts by the looked-up item's name, which its column shows (GetRecordset).
+                Func<Guid, string> key = i =>
+                {
+                    ServerField field = Field(_records[i].ObjectType, itemType);
+                    ServerRecord looked = field != null && field.CtrlType == (int)ItemCtrlType.Lookup ? Find(MesaUtilsBase.ParseGuid(GetValue(_records[i], itemType))) : null;
+                    return looked != null ? looked.Name : GetValue(_records[i], itemType);
+                };
                 IEnumerable<Guid> sorted = direction == SortDirection.Descending
-                    ? ids.OrderByDescending(i => GetValue(_records[i], itemType), StringComparer.CurrentCultureIgnoreCase)
-                    : ids.OrderBy(i => GetValue(_records[i], itemType), StringComparer.CurrentCultureIgnoreCase);
+                    ? ids.OrderByDescending(key, StringComparer.CurrentCultureIgnoreCase)
+                    : ids.OrderBy(key, StringComparer.CurrentCultureIgnoreCase);
                 _resultSets[id] = sorted.ToList();
             }
         }

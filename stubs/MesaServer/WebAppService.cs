@@ -7,8 +7,8 @@
 // lists (invoices with their totals and balance), stored queries and merged result sets, saved
 // entities (e-bill templates, payment logs, accounts), vendor bills (55) with their entries and the
 // vendor bill payments' distributions (57) allocated over their accounts, the accounting reports and
-// trust balances computed from the deposits (49), trust bank transfers (70), payments (48), refunds
-// (51), checks (61) and vendor bill payments (56) kept, and searches by field values.
+// trust balances computed from the trust transactions (35), deposits (49), trust bank transfers (70),
+// payments (48), refunds (51), checks (61) and vendor bill payments (56) kept, and searches by field values.
 // Seed settings, entities and account settings come from the <WebApp> section of the data file.
 using System;
 using System.Collections.Generic;
@@ -545,12 +545,25 @@ namespace MesaServer
         }
 
         /// <summary>
+        /// A trust transaction's bank account (else its trust account: the stand-in's trust accounts are the trust bank
+        /// accounts; a negative one is undeposited funds, which a deposit moves on) and liability account (else the
+        /// TrustLiabilityAccountId setting).
+        /// </summary>
+        private int[] TrustTransactionAccounts(ServerRecord transaction)
+        {
+            int bank = Account(transaction, TransactionFields.BankAccount), liability = Account(transaction, TransactionFields.LiabilityAccount);
+            return new[] { bank != 0 ? bank : Account(transaction, TransactionFields.TrustAccount), liability != 0 ? liability : StoredAccountSetting(DefaultAccountSettings.TrustLiabilityAccountId) };
+        }
+
+        /// <summary>
         /// The entries in date order: a deposit moves its amount from its from-account to its to-account; a trust bank
-        /// transfer to its to-account from the operating account it names, else from its trust bank account. A payment
-        /// comes into its account from fees (the FeesAccountId setting), a refund goes back; a check that pays no other
-        /// transaction (vendor bill payment, refund, trust transfer or transaction) leaves its account for its lines'
-        /// accounts; a vendor bill payment leaves its account for the accounts its distributions are allocated to, the
-        /// rest for the VendorPrepaidAccountId setting.
+        /// transfer to its to-account from the operating account it names, else from its trust bank account. A trust
+        /// transaction moves its credit amount (into trust) less its debit amount into its bank account (none when a trust
+        /// bank transfer carries it: the transfer moves that money) from its liability account. A payment comes into its
+        /// account from fees (the FeesAccountId setting), a refund goes back; a check that pays no other transaction (vendor
+        /// bill payment, refund, trust transfer or transaction) leaves its account for its lines' accounts; a vendor bill
+        /// payment leaves its account for the accounts its distributions are allocated to, the rest for the
+        /// VendorPrepaidAccountId setting.
         /// </summary>
         private List<Entry> Entries()
         {
@@ -570,6 +583,11 @@ namespace MesaServer
             {
                 Type = "Payment", Date = MesaUtilsBase.ParseDate(Value(p, PaymentFields.DateReceived)), RefNumber = Value(p, PaymentFields.ReferenceNumber),
                 Memo = Value(p, PaymentFields.Notes), Debit = Account(p, PaymentFields.Account), Credit = fees, Amount = Decimal(p, PaymentFields.Amount)
+            })).Concat(Records.Records(TransactionFields.ObjectType).Select(t => new Entry
+            {
+                Type = Value(t, TransactionFields.Type), Date = MesaUtilsBase.ParseDate(Value(t, TransactionFields.TransactionDate)), RefNumber = string.Empty, Memo = Value(t, TransactionFields.Notes),
+                Debit = MesaUtilsBase.ParseGuid(Value(t, (int)CBObjectFieldNumbers.ObjectCommandTask)) == Guid.Empty ? TrustTransactionAccounts(t)[0] : 0, Credit = TrustTransactionAccounts(t)[1],
+                Amount = Decimal(t, TransactionFields.CreditAmount) - Decimal(t, TransactionFields.DebitAmount)
             })).Concat(Records.Records(RefundFields.ObjectType).SelectMany(r => PaidOut(r, "Refund", RefundFields.RefundDate, RefundFields.ReferenceNumber,
                 RefundFields.Account, RefundFields.Amount, new KeyValuePair<int, decimal>[0], fees)))
             .Concat(Records.Records(Accounting.ObjectType.Check).Where(c => new[] { Accounting.CheckField.VendorBillPaymentId, Accounting.CheckField.RefundId,
@@ -862,6 +880,12 @@ namespace MesaServer
                 case "Get_GetTrustAccountsWithCalculatedBal":
                     // billable id, invoice id, all accounts, only trust: the stand-in keeps no retainer accounts and no trust ledger per matter, so every trust account.
                     response.Add((object)TrustAccounts().ToArray());
+                    return true;
+                case "Get_GetTrustTransactionAccounts":
+                    // trust transaction id: the bank and liability accounts it moves (its check is drawn on the bank account).
+                    int[] trustAccounts = TrustTransactionAccounts(Records.Record(request[0].ParseGuid()));
+                    response.Add(trustAccounts[0]);
+                    response.Add(trustAccounts[1]);
                     return true;
                 case "Get_GetStoredAccountSetting":
                     // object id, DefaultAccountSettings value.

@@ -234,7 +234,7 @@ namespace Domain.Tests
         }
 
         [Fact]
-        public void ADepositAndATrustTransferChangeWhatTheTrustAccountNeeds()
+        public void ADepositATrustTransferAndATrustTransactionChangeWhatTheTrustAccountNeeds()
         {
             using (var server = new StandIn())
             {
@@ -248,6 +248,9 @@ namespace Domain.Tests
                 billing.SaveTrustBankTransfer(new TrustBankTransferSaveModel { Operation = "POT", AccountId = 1, TrustBankAccountId = 2, LiabilityAccountId = 4, Amount = 500m,
                     TransferDate = new DateTime(2026, 12, 15), PaymentType = "Check", ReferenceNumber = "1001" });
                 Assert.Equal(700m, refill());
+                // A trust deposit on the trust account, as a card payment saves it.
+                billing.SaveTransaction(new AccountTransaction { TransactionType = "Trust Deposit", PostedDate = new DateTime(2026, 12, 20), CreditAmount = 100m, TrustAccountId = 2 }, "");
+                Assert.Equal(600m, refill());
             }
         }
 
