@@ -9,6 +9,7 @@ using System.Runtime.Serialization.Json;
 using Domain;
 using MesaUtilities;
 using Torlaro;
+using Torlaro.RequestResponseParameters;
 
 namespace MesaServer
 {
@@ -145,6 +146,15 @@ namespace MesaServer
                         && !AttachmentService.For(_data).AppendUpload(chunk.MesaObjId, (UploadFileType)request[1].ParseInteger(0), chunk.FileContents_Bytes ?? new byte[0], chunk.numberofUncompressedBytes, chunk.FilePathAndName))
                         return Error(ErrorCodes.GENERIC_CONTROL_ERROR, "The item to upload the file to does not exist.");
                     return Reply();
+
+                case "Set_ReportUploadResults":
+                    // result set, ids separated by ';': answered as the remoting request is.
+                    CBRequest upload = new CBRequest(Torlaro.RequestResponseParameters.RequestType.Set, RequestMethodId.Set_ReportUploadResults, 2);
+                    upload.SetRequestParam(0, request[0]);
+                    upload.SetRequestParam(1, request[1]);
+                    CBResponse uploaded;
+                    RecordService.For(_data).TryHandle(session, upload, out uploaded);
+                    return Reply(uploaded.GetRequestParam(0));
 
                 case "Get_GetFieldInformation":
                     // object type, filter out formulas (the stand-in's schema holds no formulas).

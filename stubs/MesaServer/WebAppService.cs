@@ -8,7 +8,8 @@
 // entities (e-bill templates, payment logs, accounts), vendor bills (55) with their entries and the
 // vendor bill payments' distributions (57) allocated over their accounts, the accounting reports and
 // trust balances computed from the trust transactions (35), deposits (49), trust bank transfers (70),
-// payments (48), refunds (51), checks (61) and vendor bill payments (56) kept, and searches by field values.
+// payments (48), refunds (51), checks (61) and vendor bill payments (56) kept, searches by field values, an item's
+// object type by its id, and a field set on each item of a result set (a deposit's payments, a transfer's transactions).
 // Seed settings, entities and account settings come from the <WebApp> section of the data file.
 using System;
 using System.Collections.Generic;
@@ -940,6 +941,15 @@ namespace MesaServer
                 case "Get_GetVendorBillModelDetails":
                     // vendor bill id, entry fields, more entry fields, group payments.
                     response.Add(GetVendorBillModel(request[0].ParseGuid(), Items<GridColumn>(request[1]).Concat(Items<GridColumn>(request[2]))));
+                    return true;
+                case "Crm_GetObjectTypeById":
+                    // item id: its object type, 0 when no item has the id.
+                    ServerRecord typed = Find(request[0].ParseGuid());
+                    response.Add(typed == null ? 0 : typed.ObjectType);
+                    return true;
+                case "Set_ReplaceMultipleFields":
+                    // result set, row count, object type, parent item, item type, value (empty: cleared), date: the field set on each item of the result set.
+                    WorkbenchService.For(_data).SetFieldValues(string.Join(",", Records.ResultSet(request[0].ParseGuid())), request[2].ParseInteger(-1), request[4].ParseInteger(-1), request[5], session.User);
                     return true;
                 case "Crm_UpdateLinkedObject":
                     // item, linked item, linked item's type.

@@ -196,6 +196,20 @@ namespace Domain.Tests
         }
 
         [Fact]
+        public void ADepositMadeFromAPaymentHoldsIt()
+        {
+            using (var server = new StandIn())
+            {
+                Guid payment = new Guid(server.Client.SaveObject(new CBObjectInfo { ObjectType = PaymentFields.ObjectType }, new CBKeyValuePairCollection { { "48:4801", "150" } }).ID);
+                CBObjectData deposit = new BillingHelper(server.Client, null).SaveDeposit(new DespositsSaveModel { FromAccountId = 3, ToAccountId = 1, Amount = 150m,
+                    DepositDate = new DateTime(2026, 12, 21), PaymentIds = new List<Guid> { payment } });
+
+                var saved = server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = PaymentFields.ObjectType, ObjectIds = new List<Guid> { payment }, Fields = new List<int> { PaymentFields.Deposit } });
+                Assert.Equal(deposit.ID, saved.Objects[0].GetDataValue(PaymentFields.Deposit));
+            }
+        }
+
+        [Fact]
         public void ACheckLeavesItsAccountInTheTrialBalance()
         {
             using (var server = new StandIn())
@@ -249,8 +263,12 @@ namespace Domain.Tests
                     TransferDate = new DateTime(2026, 12, 15), PaymentType = "Check", ReferenceNumber = "1001" });
                 Assert.Equal(700m, refill());
                 // A trust deposit on the trust account, as a card payment saves it.
-                billing.SaveTransaction(new AccountTransaction { TransactionType = "Trust Deposit", PostedDate = new DateTime(2026, 12, 20), CreditAmount = 100m, TrustAccountId = 2 }, "");
+                Guid receipt = new Guid(billing.SaveTransaction(new AccountTransaction { TransactionType = "Trust Deposit", PostedDate = new DateTime(2026, 12, 20), CreditAmount = 100m, TrustAccountId = 2 }, "").ID);
                 Assert.Equal(600m, refill());
+                // A transfer that carries the trust deposit moves its bank side: the deposit no longer adds to the trust account.
+                billing.SaveTrustBankTransfer(new TrustBankTransferSaveModel { Operation = "POT", AccountId = 1, TrustBankAccountId = 2, LiabilityAccountId = 4, Amount = 100m,
+                    TransferDate = new DateTime(2026, 12, 22), PaymentType = "Cash", TransactionIds = new List<Guid> { receipt } });
+                Assert.Equal(800m, refill());
             }
         }
 
