@@ -559,8 +559,8 @@ namespace MesaServer
         /// <summary>
         /// The entries in date order: a deposit moves its amount from its from-account to its to-account; a trust bank
         /// transfer to its to-account from the operating account it names, else from its trust bank account. A trust
-        /// transaction moves its credit amount (into trust) less its debit amount into its bank account (none when a trust
-        /// bank transfer carries it: the transfer moves that money) from its liability account. A payment comes into its
+        /// transaction moves its credit amount (into trust) less its debit amount into its bank account (into fees when a
+        /// trust bank transfer carries it: the transfer moves that money) from its liability account. A payment comes into its
         /// account from fees (the FeesAccountId setting), a refund goes back; a check that pays no other transaction (vendor
         /// bill payment, refund, trust transfer or transaction) leaves its account for its lines' accounts; a vendor bill
         /// payment leaves its account for the accounts its distributions are allocated to, the rest for the
@@ -587,7 +587,7 @@ namespace MesaServer
             })).Concat(Records.Records(TransactionFields.ObjectType).Select(t => new Entry
             {
                 Type = Value(t, TransactionFields.Type), Date = MesaUtilsBase.ParseDate(Value(t, TransactionFields.TransactionDate)), RefNumber = string.Empty, Memo = Value(t, TransactionFields.Notes),
-                Debit = MesaUtilsBase.ParseGuid(Value(t, (int)CBObjectFieldNumbers.ObjectCommandTask)) == Guid.Empty ? TrustTransactionAccounts(t)[0] : 0, Credit = TrustTransactionAccounts(t)[1],
+                Debit = MesaUtilsBase.ParseGuid(Value(t, (int)CBObjectFieldNumbers.ObjectCommandTask)) == Guid.Empty ? TrustTransactionAccounts(t)[0] : fees, Credit = TrustTransactionAccounts(t)[1],
                 Amount = Decimal(t, TransactionFields.CreditAmount) - Decimal(t, TransactionFields.DebitAmount)
             })).Concat(Records.Records(RefundFields.ObjectType).SelectMany(r => PaidOut(r, "Refund", RefundFields.RefundDate, RefundFields.ReferenceNumber,
                 RefundFields.Account, RefundFields.Amount, new KeyValuePair<int, decimal>[0], fees)))
