@@ -406,6 +406,13 @@ namespace MesaServer
             }
         }
 
+        /// <summary>What a list shows of a field's value: a lookup field's looked-up item's name (else the value itself).</summary>
+        private string Shown(ServerField field, string value)
+        {
+            ServerRecord looked = field != null && field.CtrlType == (int)ItemCtrlType.Lookup ? Find(MesaUtilsBase.ParseGuid(value)) : null;
+            return looked != null ? looked.Name : value;
+        }
+
         /// <summary>sortFieldId "objecttype,parentitem,itemtype[;...]" or a grid's "objecttype:itemtype": the first item sorts; -1 or none sorts by name.</summary>
         public void SortResultSet(Guid id, string sortFieldId, SortDirection direction)
         {
@@ -421,13 +428,8 @@ namespace MesaServer
                     throw new InvalidOperationException("The result set does not exist.");
                 // An item deleted since (e.g. merged away) leaves the set, as its pages leave it out.
                 ids = ids.Where(_records.ContainsKey).ToList();
-                // A lookup field sorts by the looked-up item's name, which its column shows (GetRecordset).
-                Func<Guid, string> key = i =>
-                {
-                    ServerField field = Field(_records[i].ObjectType, itemType);
-                    ServerRecord looked = field != null && field.CtrlType == (int)ItemCtrlType.Lookup ? Find(MesaUtilsBase.ParseGuid(GetValue(_records[i], itemType))) : null;
-                    return looked != null ? looked.Name : GetValue(_records[i], itemType);
-                };
+                // The items sort by what their column shows (a lookup field: the looked-up item's name).
+                Func<Guid, string> key = i => Shown(Field(_records[i].ObjectType, itemType), GetValue(_records[i], itemType));
                 IEnumerable<Guid> sorted = direction == SortDirection.Descending
                     ? ids.OrderByDescending(key, StringComparer.CurrentCultureIgnoreCase)
                     : ids.OrderBy(key, StringComparer.CurrentCultureIgnoreCase);
@@ -471,8 +473,8 @@ namespace MesaServer
             DataSet ds = new DataSet("Recordset");
             DataTable table = AddTable(ds, "Recordset", "objectid", typeof(Guid), "objecttype", typeof(int), "name", typeof(string), "inactive", typeof(bool));
             List<KeyValuePair<string, int>> columns = new List<KeyValuePair<string, int>>();
-            // A lookup field's column shows the looked-up item's name, as lists show it.
-            HashSet<string> lookups = new HashSet<string>();
+            // Each item column's field, for what the column shows (Shown).
+            Dictionary<string, ServerField> fields = new Dictionary<string, ServerField>();
             // The activity list asks for no items: its rows carry the activity's own columns.
             if (objectType == ActivityFields.ObjectType)
                 foreach (KeyValuePair<int, string> column in ActivityColumns)
@@ -491,8 +493,7 @@ namespace MesaServer
                     ServerField field = Field(MesaUtilsBase.ParseInteger(p[0], -1), MesaUtilsBase.ParseInteger(p[2], -1));
                     table.Columns.Add(name, field != null && field.CtsDataType == typeof(DateTime).FullName ? typeof(DateTime) : typeof(string));
                     columns.Add(new KeyValuePair<string, int>(name, MesaUtilsBase.ParseInteger(p[2], -1)));
-                    if (field != null && field.CtrlType == (int)ItemCtrlType.Lookup)
-                        lookups.Add(name);
+                    fields[name] = field;
                 }
             }
             Func<int, int> group = i => i < 0 || i >= ids.Count || !groups.ContainsKey(ids[i]) ? 9999 : groups[ids[i]];
@@ -511,8 +512,8 @@ namespace MesaServer
                 {
                     // A date column takes the stored text as a DateTime; an empty value stays DBNull, as a database's null.
                     string value = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
-                    ServerRecord looked = lookups.Contains(column.Key) ? Find(MesaUtilsBase.ParseGuid(value)) : null;
-                    value = looked != null ? looked.Name : value;
+                    ServerField field;
+                    value = fields.TryGetValue(column.Key, out field) ? Shown(field, value) : value;
                     if (!string.IsNullOrEmpty(value))
                         row[column.Key] = value;
                 }
