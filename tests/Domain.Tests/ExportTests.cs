@@ -53,6 +53,34 @@ namespace Domain.Tests
             }
         }
 
+        [Fact]
+        public void AConflictCheckExportsOneRowPerMatchWithTheMatchAsText()
+        {
+            var matches = new[] { new ConflictCheckSearchResultItem { objectName = "Acme Corp", objectTypeName = "Company", fieldName = "Name", highlights = "<b>Acme</b> Corp & Co" } };
+
+            var csv = new MemoryStream();
+            new ExportHelper(new CBRestRequestManager(new Models.UserData { DisplayName = "Ada Baker" }), getCSV: true)
+                .ConflictCheckExport(ref csv, "Conflict Check", "Search: Acme", matches, out string csvType, out string csvExt);
+
+            string[] lines = Encoding.UTF8.GetString(csv.ToArray()).Split(new[] { "\r\n" }, System.StringSplitOptions.None);
+            Assert.EndsWith(" by Ada Baker\",,,", lines[1]);
+            Assert.Equal("Name,Type,Field,Match", lines[4]);
+            Assert.Equal("Acme Corp,Company,Name,Acme Corp & Co", lines[5]);
+        }
+
+        [Fact]
+        public void ASheetNameLongerThanAWorkbookAllowsIsCutTo31Characters()
+        {
+            var xlsx = new MemoryStream();
+            new ExportHelper(null).CreateGeneratedChartOfAccountsTemplateExport(ref xlsx, out string contentType, out string fileExt);
+
+            using (var book = new XLWorkbook(new MemoryStream(xlsx.ToArray())))
+            {
+                Assert.Equal("Import Chart of Accounts Templa", book.Worksheet(1).Name);
+                Assert.Equal("AccountName", book.Worksheet(1).Cell(1, 1).GetString());
+            }
+        }
+
         private static BasicObject Row(params BasicField[] fields)
         {
             return new BasicObject { Fields = new System.Collections.Generic.List<BasicField>(fields) };

@@ -17,8 +17,15 @@ namespace Domain
     {
     }
 
+    /// <summary>
+    /// One match of a conflict check. ExportHelper.ConflictCheckExport reads these by name.
+    /// </summary>
     public class ConflictCheckSearchResultItem
     {
+        public string objectName { get; set; }
+        public string objectTypeName { get; set; }
+        public string fieldName { get; set; }
+        public string highlights { get; set; }
     }
 
     public class ConflictCheckSearchInitialResult

@@ -53,7 +53,7 @@ namespace Syncfusion.XlsIO
 		public Workbook(string[] names)
 		{
 			foreach (var name in names)
-				_book.Worksheets.Add(name);
+				_book.Worksheets.Add(Worksheet.Fit(name));
 		}
 
 		public IWorksheets Worksheets => this;
@@ -76,7 +76,10 @@ namespace Syncfusion.XlsIO
 
 		public Worksheet(IXLWorksheet sheet) { _sheet = sheet; }
 
-		public string Name { get => _sheet.Name; set => _sheet.Name = value; }
+		public string Name { get => _sheet.Name; set => _sheet.Name = Fit(value); }
+
+		/// <summary>A sheet name cut to the 31 characters a workbook allows.</summary>
+		internal static string Fit(string name) => name != null && name.Length > 31 ? name.Substring(0, 31) : name;
 		public IRange Range => new Range(_sheet);
 		public IRange UsedRange => new Range(_sheet.RangeUsed() ?? _sheet.Range(1, 1, 1, 1));
 
