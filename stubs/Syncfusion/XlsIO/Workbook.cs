@@ -80,6 +80,7 @@ namespace Syncfusion.XlsIO
 
 		/// <summary>A sheet name cut to the 31 characters a workbook allows.</summary>
 		internal static string Fit(string name) => name != null && name.Length > 31 ? name.Substring(0, 31) : name;
+
 		public IRange Range => new Range(_sheet);
 		public IRange UsedRange => new Range(_sheet.RangeUsed() ?? _sheet.Range(1, 1, 1, 1));
 
