@@ -161,7 +161,8 @@ namespace MesaServer
 
         /// <summary>
         /// Creates or updates an item from field changes keyed "objecttype:itemtype" (other keys are
-        /// instructions, not fields) and relates it to its parent; a new item without a name takes the default one.
+        /// instructions, not fields) and relates it to its parent; an item saved with a Full Name (a contact's) is named by it,
+        /// a new item without a name takes the default one.
         /// </summary>
         public ServerRecord SaveObject(ServerSession session, Guid id, int objectType, IEnumerable<CBKeyValuePair> changes, Guid parentId, string defaultName)
         {
@@ -172,7 +173,7 @@ namespace MesaServer
                 foreach (CBKeyValuePair change in changes.Where(c => c != null && c.Key != null && c.Key.Contains(':')))
                     values[MesaUtilsBase.ParseInteger(change.Key.Substring(change.Key.LastIndexOf(':') + 1), -1)] = change.Value ?? string.Empty;
                 string name;
-                if (!values.TryGetValue(NameItem, out name))
+                if (!values.TryGetValue(NameItem, out name) && !(values.TryGetValue(ContactFields.FullName, out name) && name.Length > 0))
                     name = existing != null ? existing.Name : defaultName;
                 values.Remove(NameItem);
                 ServerRecord record = Records.InsertUpdate(objectType, name, existing == null ? session.User.Id : existing.OwnerId,
@@ -561,10 +562,10 @@ namespace MesaServer
         /// transfer to its to-account from the operating account it names, else from its trust bank account. A trust
         /// transaction moves its credit amount (into trust) less its debit amount into its bank account (into fees when a
         /// trust bank transfer carries it: the transfer moves that money) from its liability account. A payment comes into its
-        /// account from fees (the FeesAccountId setting), a refund goes back; a check that pays no other transaction (vendor
-        /// bill payment, refund, trust transfer or transaction) leaves its account for its lines' accounts; a vendor bill
-        /// payment leaves its account for the accounts its distributions are allocated to, the rest for the
-        /// VendorPrepaidAccountId setting.
+        /// account (-1 when none was set: Undeposited Funds, which a deposit moves on) from fees (the FeesAccountId setting),
+        /// a refund goes back; a check that pays no other transaction (vendor bill payment, refund, trust transfer or
+        /// transaction) leaves its account for its lines' accounts; a vendor bill payment leaves its account for the accounts
+        /// its distributions are allocated to, the rest for the VendorPrepaidAccountId setting.
         /// </summary>
         private List<Entry> Entries()
         {
@@ -580,7 +581,7 @@ namespace MesaServer
                 Memo = Value(t, (int)CBObjectFieldNumbers.TransferCommandStatement), Debit = Account(t, CBObjectFieldNumbers.TransferToAccountId),
                 Credit = Account(t, CBObjectFieldNumbers.TransferOperatingSourceAccount) > 0 ? Account(t, CBObjectFieldNumbers.TransferOperatingSourceAccount) : Account(t, CBObjectFieldNumbers.TransferSourceAccountId),
                 Amount = Decimal(t, (int)CBObjectFieldNumbers.TransferOnScreenAmount)
-            })).Concat(Records.Records(PaymentFields.ObjectType).Where(p => Account(p, PaymentFields.Account) > 0).Select(p => new Entry
+            })).Concat(Records.Records(PaymentFields.ObjectType).Where(p => Account(p, PaymentFields.Account) != 0).Select(p => new Entry
             {
                 Type = "Payment", Date = MesaUtilsBase.ParseDate(Value(p, PaymentFields.DateReceived)), RefNumber = Value(p, PaymentFields.ReferenceNumber),
                 Memo = Value(p, PaymentFields.Notes), Debit = Account(p, PaymentFields.Account), Credit = fees, Amount = Decimal(p, PaymentFields.Amount)

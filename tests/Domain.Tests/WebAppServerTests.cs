@@ -126,6 +126,9 @@ namespace Domain.Tests
                 Assert.True(server.Client.GetEntityById<PaymentProcessorLogItem>(2).TorlaroUpdated);
                 Assert.Equal(new[] { false, true }, processor.Charges.Select(c => c.Approved));
                 Assert.Equal(12000, processor.Charges[1].AmountInCents);
+                // With no payment account set, the card payment is kept in Undeposited Funds, taken from fees.
+                Assert.Equal(new[] { "1200 Undeposited Funds 120 0", "4000 Fee Income 0 120" }, server.Client.GetAccountingTrialBalanceReport(DateTime.Today.AddDays(1).ToShortDateString(), false)
+                    .LineItems.Select(l => $"{l.TorlaroAccountNumber} {l.AccountName} {l.DebitBalance:0} {l.CreditBalance:0}"));
             }
         }
 
@@ -182,8 +185,8 @@ namespace Domain.Tests
         {
             using (var server = new StandIn())
             {
-                // Undeposited funds (account 3) into the operating account (1).
-                new BillingHelper(server.Client, null).SaveDeposit(new DespositsSaveModel { FromAccountId = 3, ToAccountId = 1, Amount = 400m, DepositDate = new DateTime(2026, 12, 10), ReferenceNumber = "D-7" });
+                // Undeposited funds (account -1) into the operating account (1).
+                new BillingHelper(server.Client, null).SaveDeposit(new DespositsSaveModel { FromAccountId = -1, ToAccountId = 1, Amount = 400m, DepositDate = new DateTime(2026, 12, 10), ReferenceNumber = "D-7" });
 
                 TrialBalanceReport trialBalance = server.Client.GetAccountingTrialBalanceReport(new DateTime(2026, 12, 31).ToShortDateString(), false);
                 GeneralLedgerReport ledger = server.Client.GetAccountingGeneralLedger(new DateTime(2026, 12, 1), new DateTime(2026, 12, 31), false);
@@ -201,7 +204,7 @@ namespace Domain.Tests
             using (var server = new StandIn())
             {
                 Guid payment = new Guid(server.Client.SaveObject(new CBObjectInfo { ObjectType = PaymentFields.ObjectType }, new CBKeyValuePairCollection { { "48:4801", "150" } }).ID);
-                CBObjectData deposit = new BillingHelper(server.Client, null).SaveDeposit(new DespositsSaveModel { FromAccountId = 3, ToAccountId = 1, Amount = 150m,
+                CBObjectData deposit = new BillingHelper(server.Client, null).SaveDeposit(new DespositsSaveModel { FromAccountId = -1, ToAccountId = 1, Amount = 150m,
                     DepositDate = new DateTime(2026, 12, 21), PaymentIds = new List<Guid> { payment } });
 
                 var saved = server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = PaymentFields.ObjectType, ObjectIds = new List<Guid> { payment }, Fields = new List<int> { PaymentFields.Deposit } });
