@@ -177,14 +177,10 @@ namespace MesaServer
             List<Guid> found = new List<Guid>();
             foreach (ServerRecord activity in Records.Records(ActivityType).OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase))
             {
-                MesaObjectUpdateResults kept;
                 List<KeyValuePair<int, Guid>> schedule;
                 lock (_sync)
-                {
-                    _properties.TryGetValue(activity.Id, out kept);
                     _schedule.TryGetValue(activity.Id, out schedule);
-                }
-                int priority = kept == null ? (int)MesaObjectPriority.Medium : kept.MesaObjPriority;
+                int priority = (int)Priority(activity.Id);
                 if ((inactive || !activity.Inactive) && (completed || !(Date(activity, ActivityFields.CompletionDate) is DateTime))
                     && (users.Length == 0 || schedule != null && schedule.Any(s => s.Key == (int)MesaObjectRelationships.ScheduledFor && users.Contains(s.Value)))
                     && (subTypes.Length == 0 || subTypes.Contains(activity.SubType.ToString()))
@@ -194,6 +190,15 @@ namespace MesaServer
                     found.Add(activity.Id);
             }
             return found;
+        }
+
+        /// <summary>The activity's priority as its form saved it (Medium until then).</summary>
+        internal MesaObjectPriority Priority(Guid id)
+        {
+            MesaObjectUpdateResults kept;
+            lock (_sync)
+                _properties.TryGetValue(id, out kept);
+            return kept == null ? MesaObjectPriority.Medium : (MesaObjectPriority)kept.MesaObjPriority;
         }
 
         private static string[] List(string values)
@@ -238,7 +243,7 @@ namespace MesaServer
             lock (_sync)
                 _properties.TryGetValue(id, out kept);
             props.Rows[0]["access"] = kept == null ? (int)AccessLevel.Public : (int)kept.MesaObjAccess;
-            props.Rows[0]["priority"] = kept == null ? (int)MesaObjectPriority.Medium : kept.MesaObjPriority;
+            props.Rows[0]["priority"] = (int)Priority(id);
             if (kept != null && kept.MesaObjOwnerId != Guid.Empty)
                 props.Rows[0]["ownerid"] = kept.MesaObjOwnerId;
             foreach (DataRow row in objectData.Tables["Fields"].Rows)

@@ -123,9 +123,20 @@ namespace MesaServer
         /// <summary>The activity list's own columns by item type, as the client's fixed activity view names them.</summary>
         private static readonly Dictionary<int, string> ActivityColumns = new Dictionary<int, string>
         {
-            { NameItem, "subject" }, { ActivityFields.StartDate, "startdate" }, { ActivityFields.EndDate, "enddate" },
+            { NameItem, "subject" }, { (int)ObjectField.Class, "subtypecode" }, { ActivityFields.StartDate, "startdate" }, { ActivityFields.EndDate, "enddate" },
             { ActivityFields.CompletionDate, "completiondate" }, { (int)ObjectField.Priority, "priority" }
         };
+
+        /// <summary>What an activity list's own column shows: the class's name, the priority the activity form saved (ActivityService), else the value.</summary>
+        private string ActivityShown(ServerRecord record, int itemType, string value)
+        {
+            if (itemType == (int)ObjectField.Priority)
+                return ActivityService.For(_data).Priority(record.Id).ToString();
+            if (itemType != (int)ObjectField.Class)
+                return value;
+            SchemaSubType subType = _classes.FirstOrDefault(c => c.ObjectType == record.ObjectType && c.Id == record.SubType);
+            return subType == null ? string.Empty : subType.Name;
+        }
 
         private static string GetValue(ServerRecord record, int itemType)
         {
@@ -513,7 +524,7 @@ namespace MesaServer
                     // A date column takes the stored text as a DateTime; an empty value stays DBNull, as a database's null.
                     string value = column.Value == 0 ? record.Related.Count.ToString() : GetValue(record, column.Value);
                     ServerField field;
-                    value = fields.TryGetValue(column.Key, out field) ? Shown(field, value) : value;
+                    value = fields.TryGetValue(column.Key, out field) ? Shown(field, value) : ActivityShown(record, column.Value, value);
                     if (!string.IsNullOrEmpty(value))
                         row[column.Key] = value;
                 }
@@ -742,9 +753,6 @@ namespace MesaServer
                 case "Get_ItemsGetByCtsType":
                     // The date items of the type.
                     result = _data.Fields.Where(f => f.ObjectType == objectType && f.CtsDataType == "System.DateTime").Select(f => f.ItemType).ToArray();
-                    break;
-                case "Get_ReadFormulas":
-                    result = new FormulaModel[0];
                     break;
                 case "Get_ItemValuesGet":
                     result = new SchemaItemDropDownValues { dropdownvalues = new Dictionary<string, List<SchemaItemValue>>() };

@@ -119,6 +119,8 @@ namespace MesaApi.Tests
             Assert.Equal(string.Empty, _api.ReportingGetRecordset(ref recordsetId, Guid.Empty, ActivityFields.ObjectType, string.Empty, 0, 0, ref ds, ref count,
                 Guid.Empty, string.Empty, string.Empty, Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MinValue, ActiveObjects.Both, string.Empty, string.Empty, 0));
             Assert.Equal(new[] { "Call Ada" }, ds.Tables[0].Rows.Cast<DataRow>().Select(r => (string)r["name"]));
+            // The list's Class and Priority columns show the task's class and its priority.
+            Assert.Equal(new object[] { "Task", "High" }, new[] { ds.Tables[0].Rows[0]["subtypecode"], ds.Tables[0].Rows[0]["priority"] });
         }
 
         /// <summary>A task saved as the task form saves it (MesaActivity, then the object); its id.</summary>

@@ -48,6 +48,10 @@ namespace MesaApi.Tests
             Assert.True(isDefault);
             // The type's own fields hang under the type's node, so the form's tree has a root.
             Assert.All(fields, f => Assert.Equal("[4]", f.TreeChain));
+            // The Address field opens to its parts, the fields of its lookup type (DataViewForm.GetAddressFields).
+            List<Field> parts = new List<Field>();
+            api.DataViewGetObjectFields(ContactType, fields.Single(f => f.CtrlType == SchemaItem.MESA_CTRL_TYPE_ADDRESS).LookupType, "[4],1023", ref parts);
+            Assert.Contains(parts, f => f.Label == "City");
 
             Field removed = fields[0];
             removed.EditorState = Field.EditingState.Delete;
@@ -69,6 +73,7 @@ namespace MesaApi.Tests
         {
             MesaApiUi api = new MesaApiUi();
             Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            string formula;
             // Tools > Formula for the billing codes' Price: Fields... offers the type's other numeric field.
             using (FormulaEditorView view = new FormulaEditorView(new FormulaEditorPresenter(api, BillingCodeType, PriceItem)))
             {
@@ -88,6 +93,13 @@ namespace MesaApi.Tests
                 // OK saves the formula and shows the recalculation's progress until it is done.
                 ((Button)view.AcceptButton).PerformClick();
                 Assert.Equal(DialogResult.OK, view.DialogResult);
+                formula = box.Text;
+            }
+            // Opened again, the editor shows the saved formula.
+            using (FormulaEditorView view = new FormulaEditorView(new FormulaEditorPresenter(api, BillingCodeType, PriceItem)))
+            {
+                view.Show();
+                Assert.Equal(formula, view.Controls.Find("txtFormula", true).Single().Text);
             }
 
             ItemsModel model = new ItemsModel();
