@@ -90,6 +90,7 @@ namespace SolvoTro
             lstObjectTypes.Width = 180;
             lstObjectTypes.IntegralHeight = false;
             lstObjectTypes.DoubleClick += delegate { OpenList(SelectedObjectType()); };
+            mnuLists.DropDownOpening += delegate { LoadListViews(); };
 
             Controls.Add(lstObjectTypes);
             Controls.Add(menuStrip);
@@ -224,6 +225,32 @@ namespace SolvoTro
             if (objectType <= 0)
                 return;
             CreateList(objectType).Show();
+        }
+
+        /// <summary>
+        /// The Lists menu ends with the stored custom views of each type (the user's own and the
+        /// public ones), read again each time it opens; each opens in its own list.
+        /// </summary>
+        private void LoadListViews()
+        {
+            while (mnuLists.DropDownItems.Count > lstObjectTypes.Items.Count)
+                mnuLists.DropDownItems.RemoveAt(lstObjectTypes.Items.Count);
+            foreach (SchemaObject type in lstObjectTypes.Items)
+            {
+                DataSet views = new DataSet();
+                if (!string.IsNullOrEmpty(_mesaApiUi.TabularViewGet(type.Id, TabularViewType.CustomView, true, false, ref views)))
+                    return;
+                foreach (DataRow row in views.Tables[0].Rows)
+                {
+                    TabularViewInfo view = new TabularViewInfo(row);
+                    if (mnuLists.DropDownItems.Count == lstObjectTypes.Items.Count)
+                        mnuLists.DropDownItems.Add(new ToolStripSeparator());
+                    mnuLists.DropDownItems.Add(String.Format("{0} ({1})", view.Name, type.Name), null, delegate
+                    {
+                        new ItemListForm(_mesaApiUi, view.ObjectType, Mesa.MesaApi.TabularViewSize.Large, view, null, this, _toolbarsManager, OnMesaObjectAction, ItemListForm.Position.Docked) { MdiParent = this }.Show();
+                    });
+                }
+            }
         }
 
         private void OnNewListView(object sender, EventArgs e)

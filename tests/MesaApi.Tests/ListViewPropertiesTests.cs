@@ -10,7 +10,8 @@ namespace MesaApi.Tests
 {
     /// <summary>
     /// A3: the Properties button of a custom list view edits the view's name, description and
-    /// public flag on the server stand-in and keeps the view's other settings.
+    /// public flag on the server stand-in and keeps the view's other settings; the main window's
+    /// Lists menu opens a stored view again.
     /// </summary>
     public class ListViewPropertiesTests : StandInTest
     {
@@ -56,6 +57,31 @@ namespace MesaApi.Tests
             DataSet detail = new DataSet();
             api.TabularViewGetDetail(id, 4, (int)TabularViewType.CustomView, (int)Mesa.MesaApi.TabularViewSize.Large, ref detail);
             Assert.Equal(1078, detail.Tables[0].Rows.Cast<DataRow>().Single()["fielditemtype"]);
+            api.Logout();
+        }
+
+        [Fact]
+        public void StoredViewOpensFromTheListsMenuWithItsOwnColumns()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            foreach (int field in new[] { 1078, 1079 })
+            {
+                int id = -1;
+                api.TabularViewUpdate(ref id, (int)TabularViewType.CustomView, 4, "View " + field, string.Empty, -1, false, false, false, false, false, string.Empty, string.Empty, string.Empty, -1, string.Empty);
+                api.TabularViewUpdateDetail(id, (int)Mesa.MesaApi.TabularViewSize.Large, "4,0,4,-1," + field + ",,0;");
+            }
+            using (MainForm main = new MainForm(api))
+            {
+                main.Show();
+                api.FireObjectTypeAdded(4);
+                ToolStripMenuItem lists = main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Lists");
+                lists.ShowDropDown();
+                lists.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "View 1079 (Contacts)").PerformClick();
+                ItemListForm list = main.MdiChildren.OfType<ItemListForm>().Single();
+                RecordFormTests.Pump(() => list.TabularVirtualTree.Columns.Count > 0);
+                Assert.Equal(new[] { "View 1079", "Last Name" }, new[] { list.Text }.Concat(list.TabularVirtualTree.Columns.Cast<Infralution.Controls.VirtualTree.Column>().Select(c => c.Caption)));
+            }
             api.Logout();
         }
 

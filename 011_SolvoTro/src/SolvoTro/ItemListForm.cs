@@ -107,6 +107,7 @@ namespace SolvoTro
 			_toolbarsManager = toolbarsManager;
 			_actionEventHandler = mesaObjectAction;
 			this.CreateTabularViewControl( tabularViewInfo, columnDetail, toolbarsManager);
+			this.Text = tabularViewInfo.Name;
 			this.SetInitialPosition();
 		}
 
@@ -397,6 +398,7 @@ namespace SolvoTro
 				this._tabularView.WinRegistrySection = "ItemList";
 				this._tabularView.CopyColumnDetail(columnDetail);
 				this._tabularView.ViewType = this._viewType;
+				this._tabularView.TabularViewID = tabularViewInfo.ID;
 				this._tabularView.ViewSize = this._viewSize;
 				this._tabularView.ZoomEnabled = true;
 				this._tabularView.ProcessItem += new TabularVirtualTree.ProcessItemEventHandler(this.OnProcessItem);

@@ -169,6 +169,12 @@ namespace SolvoTro
 			set { tabularViewBase.ViewType = value; }
 		}
 
+		public int TabularViewID
+		{
+			get { return tabularViewBase.TabularViewID; }
+			set { tabularViewBase.TabularViewID = value; }
+		}
+
 		public string CounterText
 		{
 			get { return tslabelCounter.Text; }

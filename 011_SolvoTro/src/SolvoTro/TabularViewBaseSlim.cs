@@ -241,6 +241,12 @@ namespace SolvoTro
 		}
 
 		/// <summary>
+		/// The stored view shown where its object type has several of the view type (custom
+		/// views); -1 for the one view of the type.
+		/// </summary>
+		public int TabularViewID { get; set; } = -1;
+
+		/// <summary>
 		/// Gets/Sets the size in which the data will be viewed
 		/// </summary>
 		[DefaultValue(Mesa.MesaApi.TabularViewSize.Large)]
@@ -732,10 +738,11 @@ namespace SolvoTro
 					false, false, false, false, "", "", "", -1, "");
 				_mesaApiUi.TabularViewGet(_objectType, _viewType, false, false, ref dsResult);
 			}
-			// Only exactly one row is accepted; otherwise ID stays -1 and the next call queries
-			// again.
-			if(dsResult.Tables[0].Rows.Count == 1)
-				_tabularViewInfo = new TabularViewInfo(dsResult.Tables[0].Rows[0]);
+			// Only exactly one row (of TabularViewID, where set) is accepted; otherwise ID stays -1
+			// and the next call queries again.
+			DataRow[] rows = dsResult.Tables[0].Select(TabularViewID == -1 ? string.Empty : "id = " + TabularViewID);
+			if(rows.Length == 1)
+				_tabularViewInfo = new TabularViewInfo(rows[0]);
 		}
 
 		/// <summary>
