@@ -16,7 +16,8 @@ namespace SolvoTro
     /// fields of the type's form it lacks; for other types the fields of the type's form,
     /// QuickViewGetFields, in a CBTableLayout) with the presenter PresenterBase picks for the
     /// type, and a toolbar to save, add a note, relate or unrelate items, set the item
-    /// inactive and show its change history.
+    /// inactive and show its change history. Below the view, a tab lists the item's related
+    /// items of each type the server gives for the item's type (RelatedTabsRead).
     /// </summary>
     public class RecordForm : Form, ISolvoTroForm
     {
@@ -25,6 +26,7 @@ namespace SolvoTro
         private readonly WinViewBase _view;
         private readonly NameGuidType _item;
         private readonly ToolStripButton btnInactive = new ToolStripButton("Inactive") { CheckOnClick = true };
+        private readonly List<TabularView> _relatedTabs = new List<TabularView>();
 
         public RecordForm(MesaApiUi mesaApiUi, IMainForm mainForm, NameGuidType item)
         {
@@ -57,6 +59,7 @@ namespace SolvoTro
             _view.MainForm = mainForm;
             _view.MesaPluginWork += OnPluginWork;
             Controls.Add(_view);
+            AddRelatedTabs();
             Controls.Add(toolStrip);
 
             _view.Initialize(mesaApiUi);
@@ -68,6 +71,28 @@ namespace SolvoTro
         {
             base.OnLoad(e);
             _view.SetCurrentItem(_item.GuidId);
+            _relatedTabs.ForEach(tab => tab.Initialize());
+        }
+
+        /// <summary>One tab a related type, each a list (RelatedTab) of the item's related items of that type.</summary>
+        private void AddRelatedTabs()
+        {
+            List<ItemTypeOption> types = new List<ItemTypeOption>();
+            _mesaApiUi.RelatedTabsRead(_item.Type, types);
+            if (types.Count == 0)
+                return;
+            TabControl tabs = new TabControl { Dock = DockStyle.Bottom, Height = 220 };
+            foreach (ItemTypeOption type in types)
+            {
+                TabularView tab = new TabularView(_mesaApiUi, TabularViewType.RelatedTab, type.ObjectType, _item, string.Empty, null,
+                    delegate(object sender, EventArgs e) { OnPluginWork(sender, (MesaWorkEventArgs)e); }) { Dock = DockStyle.Fill };
+                TabPage page = new TabPage(OutlookRequestManager.Instance.GetObjectTypeList(true, type.ObjectType)[0].Name);
+                page.Controls.Add(tab);
+                tabs.TabPages.Add(page);
+                _relatedTabs.Add(tab);
+            }
+            Controls.Add(tabs);
+            ClientSize = new Size(ClientSize.Width, ClientSize.Height + tabs.Height);
         }
 
         public NameGuidType ShowingNameType
@@ -237,7 +262,8 @@ namespace SolvoTro
         private void OnRelate(int relatedType)
         {
             int added, removed, total;
-            _view.ChangeLinkedObjects(relatedType, out added, out removed, out total);
+            if (_view.ChangeLinkedObjects(relatedType, out added, out removed, out total))
+                _relatedTabs.FindAll(tab => tab.ObjectType == relatedType).ForEach(tab => tab.HardRefresh());
         }
 
         private void OnInactive(object sender, EventArgs e)
@@ -272,12 +298,12 @@ namespace SolvoTro
             }
         }
 
-        /// <summary>Items the view asks to open (lookups, e-mail links) open in their own forms.</summary>
+        /// <summary>Items the view or a related tab asks to open (lookups, e-mail links, rows) open in their own forms.</summary>
         private void OnPluginWork(object sender, MesaWorkEventArgs e)
         {
             if (e.WorkType == MesaWorkType.LoadingFormDataDone)
                 PaintLoaded(_view);
-            else if (e.WorkType == MesaWorkType.OpenMesaObject && e.Data is NameGuidType)
+            else if ((e.WorkType == MesaWorkType.OpenMesaObject || e.WorkType == MesaWorkType.OpenObject || e.WorkType == MesaWorkType.ShowObjectProperties) && e.Data is NameGuidType)
                 _mainForm.OpenItem((NameGuidType)e.Data);
             else if (e.WorkType == MesaWorkType.OpenGuidId && e.Data is Guid)
                 _view.OpenObject((Guid)e.Data);

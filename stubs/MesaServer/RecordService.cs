@@ -833,6 +833,16 @@ namespace MesaServer
                     response.SetRequestParam(0, objects);
                     response.SetRequestParam(1, related.Count);
                     return true;
+                case RequestMethodId.Get_RelatedTabsRead:
+                    // form's object type: the types its form shows as tabs, from the data file's registry
+                    // (key RelatedTabs, subkey the type, value "objecttype,position;" as RelatedTabsSave writes it).
+                    DataSet tabs = new DataSet("RelatedTabs");
+                    DataTable tabTable = AddTable(tabs, "tabs", "objecttype", typeof(int), "position", typeof(int));
+                    foreach (string tab in _data.GetRegistryValue(null, "RelatedTabs", request.GetRequestParamInt(0, -1).ToString()).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                        tabTable.Rows.Add(tab.Split(',').Select(p => (object)MesaUtilsBase.ParseInteger(p, -1)).ToArray());
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, tabs);
+                    return true;
                 case RequestMethodId.Get_LookupGetHierarchyRootPath:
                 case RequestMethodId.Get_LookupGetHierarchyChildren:
                     // item (parent), lookup item type: the items from the top of the item's chain of that lookup

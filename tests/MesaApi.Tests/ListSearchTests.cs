@@ -231,7 +231,7 @@ namespace MesaApi.Tests
         }
 
         /// <summary>The item of a row's right-click menu, as its handler fills the menu when it opens.</summary>
-        private static ToolStripItem MenuItem(TabularVirtualTree tree, string tag)
+        internal static ToolStripItem MenuItem(TabularVirtualTree tree, string tag)
         {
             ContextMenuStrip menu = tree.ContextMenuStrip;
             menu.Show(tree, System.Drawing.Point.Empty);

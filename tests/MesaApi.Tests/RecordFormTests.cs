@@ -18,7 +18,8 @@ namespace MesaApi.Tests
     /// The desktop client's record jobs against the server stand-in: a row of a list opened in its
     /// record form (A3), a record edited, saved, reopened and a field cleared (A4), the quick view
     /// and hierarchy of a looked-up item (A5), items opened in their type's own view (a case, an
-    /// opportunity, a forecast with its opportunities grid), a completed activity's History item (A13).
+    /// opportunity, a forecast with its opportunities grid), a completed activity's History item (A13),
+    /// a contact's related activities in its Activities tab, one removed from there (A4/A13).
     /// </summary>
     public class RecordFormTests : StandInTest
     {
@@ -233,6 +234,26 @@ namespace MesaApi.Tests
             Assert.Equal(string.Empty, _api.MesaObjectCreateHistory("Call Ada", "Left a voicemail", new Guid("3c0a1b2d-0000-4000-8000-000000000401"), ref id));
             _main.OpenItem(_api.MesaObjectGetNameType(id));
             Assert.Equal("Left a voicemail", Open(id).GetValue("[8],1211"));
+        }
+
+        [Fact]
+        public void RelatedTabListsTheActivitiesAndRemoveUnlinksOne()
+        {
+            NameGuidType ada = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000401"));
+            Guid call = ActivityFilterTests.Save(_api, "Call Ada", MesaObjectPriority.Medium, DateTime.Today, false);
+            Assert.Equal(string.Empty, _api.MesaObjectRelate(ada.GuidId, call, true));
+            _main.OpenItem(ada);
+            TabularView tab = Descendants(Open(ada.GuidId).ParentForm).OfType<TabularView>().Single(t => t.ObjectType == ActivityFields.ObjectType);
+            TabularVirtualTree tree = tab.TabularVirtualTree;
+            Pump(() => tree.RowCount == 1 && !tab.IsBackgndThreadBusy);
+            tree.SelectedRow = Enumerable.Range(0, tree.RowCount + 1).Select(tree.GetRow).First(r => r != null && r.Item is DataRow);
+
+            ListSearchTests.MenuItem(tree, "mnuRemove").PerformClick();
+            Pump(() => tree.RowCount == 0 && !tab.IsBackgndThreadBusy);
+            DataSet related = null;
+            int count = -1;
+            Assert.Equal(string.Empty, _api.GetAllRelatedObjects(ada.GuidId, ActivityFields.ObjectType, false, ref related, ref count));
+            Assert.Equal(0, count);
         }
 
         /// <summary>The view of the item's record form, once the item has loaded into it.</summary>
