@@ -69,6 +69,29 @@ namespace MesaApi.Tests
             }
         }
 
+        [Fact]
+        public void FilterDateRangeListsTheActivitiesInIt()
+        {
+            Save(_api, "Call Ada", MesaObjectPriority.High, Day, false);
+            Save(_api, "Write brief", MesaObjectPriority.Low, Day.AddDays(3), false);
+            using (Form host = new Form())
+            {
+                TabularView list = new TabularView(_api, TabularViewType.ItemExplorer, ActivityFields.ObjectType, null, string.Empty, null, null);
+                host.Controls.Add(list);
+                host.Show();
+                // The user picks Date Range, from the day before to the activity's day.
+                Filter(list, form =>
+                {
+                    DateSelectorCtrl2 dates = form.Controls.OfType<DateSelectorCtrl2>().Single();
+                    dates.CurrentDateRange = DateRange.DateRange;
+                    dates.StartDate = Day.Date.AddDays(-1);
+                    dates.EndDate = Day.Date;
+                });
+                Assert.Equal(new DateTime?(Day.Date.AddDays(-1)), list.GetActivityFilter().StartDateTime);
+                Assert.Equal(new[] { "Call Ada" }, Names(list));
+            }
+        }
+
         /// <summary>Presses the list's filter button, sets the filter form with pick, presses OK and waits for the rows.</summary>
         private static void Filter(TabularView list, Action<ActivityFilterForm> pick)
         {

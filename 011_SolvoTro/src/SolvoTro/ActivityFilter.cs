@@ -439,15 +439,12 @@ namespace SolvoTro
         }
 
         /// <summary>
-        /// Both outputs are DateTime.MinValue before the switch. A custom range returns the stored
-        /// dates unchanged, a wildcard gives the all-entries range, and every other kind is
-        /// computed with weeks starting on Sunday.
+        /// A custom range returns the stored dates unchanged, a wildcard gives the all-entries
+        /// range, and every other kind is computed with weeks starting on Sunday. The outputs may
+        /// be the stored fields themselves, so nothing is written to them before the switch.
         /// </summary>
         public void GetDateRange(out DateTime? startDate, out DateTime? endDate, bool addOneDayBuffer)
         {
-            startDate = DateTime.MinValue;
-            endDate = DateTime.MinValue;
-
             switch (_dateRange)
             {
                 case MesaUtilities.DateRange.DateRange:
