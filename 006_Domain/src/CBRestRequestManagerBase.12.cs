@@ -421,7 +421,8 @@ namespace Domain
             request.Add(objectType);
             request.Add(parentFieldType);
             request.Add(itemType);
-            request.Add(value);
+            // No value (DBNull, to clear the field) goes as null, which the server reads as DBNull.
+            request.Add(value is DBNull ? null : value);
 
             CBAPIResponse response = Request(request);
 

@@ -57,6 +57,39 @@ namespace MesaApi.Tests
         }
 
         [Fact]
+        public void GlobalReplaceResetEmptiesTheField()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            Assert.Equal("Director", JobTitle(api, Ada));
+            LookupData selected = new LookupData();
+            selected.Add(Ada, ContactType, "Ada Baker", 0);
+
+            using (GlobalReplace form = new GlobalReplace(api) { ObjectType = ContactType, SelectedObjects = selected })
+            using (Timer answer = new Timer { Interval = 200 })
+            {
+                form.Show();
+                ((UltraComboEditor)form.Controls.Find("cboItemType", true).Single()).Value = "[4],1046";
+                ((CheckBox)form.Controls.Find("chkResetToNothing", true).Single()).Checked = true;
+                // The user answers Yes to the question whether to blank the field.
+                answer.Tick += delegate
+                {
+                    Form question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == MesaUtils.StandardHeaderQuestionMsg);
+                    if (question == null)
+                        return;
+                    answer.Stop();
+                    question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", string.Empty) == "Yes").PerformClick();
+                };
+                answer.Start();
+                form.AcceptButton.PerformClick();
+                RecordFormTests.Pump(() => form.DialogResult == DialogResult.OK);
+            }
+
+            Assert.Equal(string.Empty, JobTitle(api, Ada));
+            api.Logout();
+        }
+
+        [Fact]
         public void FoundDuplicatesPageWithTheirGroup()
         {
             MesaApiUi api = new MesaApiUi();
