@@ -285,7 +285,7 @@ namespace SolvoTro
                 i = last;
             }
             string column = error.StaticField != null ? error.StaticField.DisplayName : error.ColumnName;
-            string problem = error.ErrorType == ImportDataErrorType.InvalidDateFormat ? "hold no valid date" : "cannot be imported";
+            string problem = error.ErrorType == ImportDataErrorType.InvalidDateFormat ? "hold" + (error.RecordIDs.Count > 1 ? string.Empty : "s") + " no valid date" : "cannot be imported";
             return string.Format("{0}: row{1} {2} {3}.", column, error.RecordIDs.Count > 1 ? "s" : string.Empty, string.Join(", ", ranges), problem);
         }
 
