@@ -11,18 +11,18 @@ namespace MesaApi.Tests
     /// <summary>
     /// A3: the Properties button of a custom list view edits the view's name, description and
     /// public flag on the server stand-in and keeps the view's other settings; the main window's
-    /// Lists menu opens a stored view again.
+    /// Lists menu opens a stored view again; a moved column keeps the view's name.
     /// </summary>
     public class ListViewPropertiesTests : StandInTest
     {
         [Fact]
-        public void CustomViewPropertiesAreSavedAndItsOtherSettingsKept()
+        public void CustomViewPropertiesAreSavedAndKeptByAColumnMove()
         {
             MesaApiUi api = new MesaApiUi();
             Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
             int id = -1;
             api.TabularViewUpdate(ref id, (int)TabularViewType.CustomView, 4, "Mine", "old", -1, true, false, false, false, false, "lastname", "DESC", "open", -1, string.Empty);
-            api.TabularViewUpdateDetail(id, (int)Mesa.MesaApi.TabularViewSize.Large, "4,0,4,-1,1078,,0;");
+            api.TabularViewUpdateDetail(id, (int)Mesa.MesaApi.TabularViewSize.Large, "4,0,4,-1,1078,,0;4,1,4,-1,1079,,0;");
             using (MainForm main = new MainForm(api))
             {
                 main.Show();
@@ -50,13 +50,18 @@ namespace MesaApi.Tests
                 timer.Dispose();
 
                 Assert.Equal("Key contacts", list.Text);
+                // The second column's header is dragged onto the first's.
+                TabularVirtualTree tree = list.TabularVirtualTree;
+                foreach (string handler in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(tree,
+                        new object[] { new MouseEventArgs(MouseButtons.Left, 1, handler == "OnMouseDown" ? tree.Columns[0].Width + 10 : 10, tree.HeaderHeight / 2, 0) });
             }
             TabularViewInfo saved = Views(api).Single();
             Assert.Equal(new object[] { id, "Key contacts", "renamed", true, "lastname", "DESC", "open", true },
                 new object[] { saved.ID, saved.Name, saved.Description, saved.Public, saved.SortBy, saved.SortOrder, saved.FilterOptions, saved.ShowFromLinked });
             DataSet detail = new DataSet();
             api.TabularViewGetDetail(id, 4, (int)TabularViewType.CustomView, (int)Mesa.MesaApi.TabularViewSize.Large, ref detail);
-            Assert.Equal(1078, detail.Tables[0].Rows.Cast<DataRow>().Single()["fielditemtype"]);
+            Assert.Equal(new[] { 1079, 1078 }, detail.Tables[0].Select(string.Empty, "position").Select(r => (int)r["fielditemtype"]));
             api.Logout();
         }
 
@@ -68,7 +73,7 @@ namespace MesaApi.Tests
             foreach (int field in new[] { 1078, 1079 })
             {
                 int id = -1;
-                api.TabularViewUpdate(ref id, (int)TabularViewType.CustomView, 4, "View " + field, string.Empty, -1, false, false, false, false, false, string.Empty, string.Empty, string.Empty, -1, string.Empty);
+                api.TabularViewUpdate(ref id, (int)TabularViewType.CustomView, 4, "View " + field, string.Empty, -1, false, false, false, false, false, "4,0," + field, "desc", string.Empty, -1, string.Empty);
                 api.TabularViewUpdateDetail(id, (int)Mesa.MesaApi.TabularViewSize.Large, "4,0,4,-1," + field + ",,0;");
             }
             using (MainForm main = new MainForm(api))
@@ -80,7 +85,7 @@ namespace MesaApi.Tests
                 lists.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "View 1079 (Contacts)").PerformClick();
                 ItemListForm list = main.MdiChildren.OfType<ItemListForm>().Single();
                 RecordFormTests.Pump(() => list.TabularVirtualTree.Columns.Count > 0);
-                Assert.Equal(new[] { "View 1079", "Last Name" }, new[] { list.Text }.Concat(list.TabularVirtualTree.Columns.Cast<Infralution.Controls.VirtualTree.Column>().Select(c => c.Caption)));
+                Assert.Equal(new[] { "View 1079", "4,0,1079", "Last Name" }, new[] { list.Text, list.TabularVirtualTree.SortBy }.Concat(list.TabularVirtualTree.Columns.Cast<Infralution.Controls.VirtualTree.Column>().Select(c => c.Caption)));
             }
             api.Logout();
         }

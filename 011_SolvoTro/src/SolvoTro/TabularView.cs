@@ -543,9 +543,9 @@ namespace SolvoTro
 		}
 
 		/// <summary>
-		/// Settings apply only when exactly one table with exactly one row comes back. Otherwise
-		/// sort, show-from-linked and filter text keep their current values, and the filter text
-		/// stays empty.
+		/// Settings apply only when exactly one table with exactly one row (of the list's
+		/// TabularViewID, where set) comes back. Otherwise sort, show-from-linked and filter text
+		/// keep their current values, and the filter text stays empty.
 		/// </summary>
 		private void LoadOptions()
 		{
@@ -557,9 +557,10 @@ namespace SolvoTro
 
 			try
 			{
-				if (dsQ.Tables.Count ==1 && dsQ.Tables[0].Rows.Count == 1)
+				DataRow[] rows = dsQ.Tables.Count == 1 ? tabularViewBase.SelectView(dsQ.Tables[0]) : new DataRow[0];
+				if (rows.Length == 1)
 				{
-					DataRow tvRow = dsQ.Tables[0].Rows[0];
+					DataRow tvRow = rows[0];
 					// The show-from-linked setting is read only for the Normal view type. Other
 					// view types keep whatever ShowFromLinked was set to.
 					if (tabularViewBase.ViewType == MesaUtilities.TabularViewType.RelatedTab)

@@ -740,9 +740,18 @@ namespace SolvoTro
 			}
 			// Only exactly one row (of TabularViewID, where set) is accepted; otherwise ID stays -1
 			// and the next call queries again.
-			DataRow[] rows = dsResult.Tables[0].Select(TabularViewID == -1 ? string.Empty : "id = " + TabularViewID);
+			DataRow[] rows = SelectView(dsResult.Tables[0]);
 			if(rows.Length == 1)
 				_tabularViewInfo = new TabularViewInfo(rows[0]);
+		}
+
+		/// <summary>
+		/// The rows of a TabularViewGet table that are this list's view: the row of TabularViewID
+		/// where set, otherwise all.
+		/// </summary>
+		internal DataRow[] SelectView(DataTable views)
+		{
+			return views.Select(TabularViewID == -1 ? string.Empty : "id = " + TabularViewID);
 		}
 
 		/// <summary>
@@ -939,8 +948,9 @@ namespace SolvoTro
 						_tabularVirtualTree.UpdatePosition();
 						_tabularVirtualTree.UpdateRows();
 
-						// if this is initial layout, dont' save tabular info
-						if (!HasNeverBeenSaved())
+						// A view not stored yet is created whole; a stored one gets only its columns,
+						// so its name, description and Public flag stay.
+						if (HasNeverBeenSaved())
 						{
 							Save();
 						}
