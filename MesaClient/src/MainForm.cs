@@ -270,13 +270,16 @@ namespace SolvoTro
                 OpenItem((NameGuidType)mesaArgs.Data);
             // A list's Add Note (and the like) asks for a new item of its type; Add Appointment and Add Task for an activity of the class.
             else if (mesaArgs != null && mesaArgs.WorkType == MesaWorkType.Added && mesaArgs.Data is NameGuidType && ((NameGuidType)mesaArgs.Data).GuidId == Guid.Empty)
-            {
-                NameGuidType item = (NameGuidType)mesaArgs.Data;
-                if (item.Type == ActivityFields.ObjectType && item.SubType > 0)
-                    ShowActivity(Guid.Empty, item.SubType);
-                else
-                    NewItem(item.Type);
-            }
+                AddNew((NameGuidType)mesaArgs.Data, null);
+        }
+
+        /// <summary>A new item of the type asked for (an activity of its class), linked to linkTo when one is given.</summary>
+        internal void AddNew(NameGuidType item, NameGuidType linkTo)
+        {
+            if (item.Type == ActivityFields.ObjectType && item.SubType > 0)
+                ShowActivity(Guid.Empty, item.SubType, linkTo);
+            else
+                NewItem(item.Type, linkTo);
         }
 
         /// <summary>
@@ -294,7 +297,7 @@ namespace SolvoTro
                 LoadObjectTypes();
         }
 
-        private void NewItem(int objectType)
+        private void NewItem(int objectType, NameGuidType linkTo = null)
         {
             if (objectType <= 0)
                 return;
@@ -305,15 +308,15 @@ namespace SolvoTro
                 foreach (CBKeyValuePair activityClass in OutlookRequestManager.Instance.GetSubTypesForObjectType(objectType, -1, false))
                 {
                     int subType = MesaUtilsBase.ParseInteger(activityClass.Key, 0);
-                    classes.Items.Add(activityClass.Value, null, delegate { ShowActivity(Guid.Empty, subType); });
+                    classes.Items.Add(activityClass.Value, null, delegate { ShowActivity(Guid.Empty, subType, linkTo); });
                 }
                 if (classes.Items.Count == 0)
-                    ShowActivity(Guid.Empty, ActivityFields.ClassTask);
+                    ShowActivity(Guid.Empty, ActivityFields.ClassTask, linkTo);
                 else
                     classes.Show(Cursor.Position);
                 return;
             }
-            NameGuidType created = LinkNewItem(objectType, null);
+            NameGuidType created = LinkNewItem(objectType, linkTo);
             if (created == null)
                 return;
             RefreshLists(objectType);
@@ -544,16 +547,19 @@ namespace SolvoTro
 
         /// <summary>
         /// An activity in its task or appointment form: a new one of the class newSubType starting
-        /// now when the id is empty; the open lists show what the form saved.
+        /// now when the id is empty, linked to linkTo when one is given; the open lists show what the form saved.
         /// </summary>
-        private void ShowActivity(Guid activityId, int newSubType = ActivityFields.ClassTask)
+        private void ShowActivity(Guid activityId, int newSubType = ActivityFields.ClassTask, NameGuidType linkTo = null)
         {
             DialogResult result = DialogResult.Cancel;
             string error;
             if (activityId == Guid.Empty)
             {
                 using (MesaActivityBaseForm form = ActivityForm(newSubType))
+                {
+                    form.RelatedActivity = linkTo == null ? Guid.Empty : linkTo.GuidId;
                     error = form.CreateNew(this, string.Empty, string.Empty, DateTime.Now, DateTime.Now.AddHours(1), false, string.Empty, false, 0, DateTime.MaxValue, ref result);
+                }
             }
             else
             {

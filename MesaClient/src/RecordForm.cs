@@ -298,7 +298,10 @@ namespace SolvoTro
             }
         }
 
-        /// <summary>Items the view or a related tab asks to open (lookups, e-mail links, rows) open in their own forms.</summary>
+        /// <summary>
+        /// Items the view or a related tab asks to open (lookups, e-mail links, rows) open in their own forms;
+        /// a related tab's new item (Add Task, Add Note, ...) is linked to the item and shows in the tab.
+        /// </summary>
         private void OnPluginWork(object sender, MesaWorkEventArgs e)
         {
             if (e.WorkType == MesaWorkType.LoadingFormDataDone)
@@ -307,6 +310,11 @@ namespace SolvoTro
                 _mainForm.OpenItem((NameGuidType)e.Data);
             else if (e.WorkType == MesaWorkType.OpenGuidId && e.Data is Guid)
                 _view.OpenObject((Guid)e.Data);
+            else if (e.WorkType == MesaWorkType.Added && e.Data is NameGuidType && ((NameGuidType)e.Data).GuidId == Guid.Empty)
+            {
+                ((MainForm)_mainForm).AddNew((NameGuidType)e.Data, _item);
+                _relatedTabs.FindAll(tab => tab.ObjectType == ((NameGuidType)e.Data).Type).ForEach(tab => tab.HardRefresh());
+            }
         }
     }
 }

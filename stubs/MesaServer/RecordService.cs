@@ -453,10 +453,11 @@ namespace MesaServer
         /// relatedTo, when none is given): objectid, objecttype, name, inactive and one column
         /// "f_type_item" (or "f_type_parent_item") a requested item of itemList. A duplicates result set
         /// adds subgroupid and groupid (the item's group, 9999 for none) and groupmarker (0 the first of
-        /// a group, 1 the last, -1 between), which DuplicatesWorkbench groups and draws by.
+        /// a group, 1 the last, -1 between), which DuplicatesWorkbench groups and draws by. With fromLinked
+        /// (a related tab's Show From Linked), a set made for relatedTo also holds the items related to its related items.
         /// </summary>
         public DataSet GetRecordset(ref Guid recordsetId, Guid objectId, int objectType, string itemList, int startRow, int pageSize,
-            Guid relatedTo, ActiveObjects status, out int rowCount, string sortBy = null, string sortOrder = null)
+            Guid relatedTo, ActiveObjects status, out int rowCount, string sortBy = null, string sortOrder = null, bool fromLinked = false)
         {
             List<Guid> ids;
             Dictionary<Guid, int> groups = null;
@@ -471,7 +472,7 @@ namespace MesaServer
                     IEnumerable<ServerRecord> records = _records.Values.Where(r => r.ObjectType == objectType);
                     ServerRecord related = relatedTo == Guid.Empty ? null : Find(relatedTo);
                     if (related != null)
-                        records = records.Where(r => related.Related.Contains(r.Id));
+                        records = records.Where(r => related.Related.Contains(r.Id) || fromLinked && r != related && r.Related.Overlaps(related.Related));
                     recordsetId = NewResultSet(records.OrderBy(r => r.Name, StringComparer.CurrentCultureIgnoreCase).Select(r => r.Id));
                     // A result set made here takes the list's sort ("asc" or "desc").
                     if (!string.IsNullOrEmpty(sortBy))
@@ -618,7 +619,7 @@ namespace MesaServer
                     int rowCount;
                     DataSet page = GetRecordset(ref recordsetId, request[0].ParseGuid(), request[1].ParseInteger(-1), request[2].ParseString(),
                         request[4].ParseInteger(0), request[5].ParseInteger(0), request[6].ParseGuid(), (ActiveObjects)request[13].ParseInteger(2), out rowCount,
-                        request[14].ParseString(), request[15].ParseString());
+                        request[14].ParseString(), request[15].ParseString(), request[8].ParseString() == "1");
                     response = JsonReply(recordsetId, MesaUtilsBase.DataSetToXmlWithSchema(page), rowCount);
                     return true;
                 case "Set_FindClearResults":

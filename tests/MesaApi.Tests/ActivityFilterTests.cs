@@ -72,20 +72,11 @@ namespace MesaApi.Tests
         /// <summary>Presses the list's filter button, sets the filter form with pick, presses OK and waits for the rows.</summary>
         private static void Filter(TabularView list, Action<ActivityFilterForm> pick)
         {
-            using (Timer answer = new Timer { Interval = 200 })
+            RecordFormTests.Answer<ActivityFilterForm>(() => WaitLoaded(list, list.ShowActivityFilter), form =>
             {
-                answer.Tick += delegate
-                {
-                    ActivityFilterForm form = Application.OpenForms.OfType<ActivityFilterForm>().FirstOrDefault();
-                    if (form == null)
-                        return;
-                    answer.Stop();
-                    pick(form);
-                    ((Button)form.AcceptButton).PerformClick();
-                };
-                answer.Start();
-                WaitLoaded(list, list.ShowActivityFilter);
-            }
+                pick(form);
+                ((Button)form.AcceptButton).PerformClick();
+            });
         }
 
         private static void WaitLoaded(TabularView list, Action load)

@@ -19,7 +19,8 @@ namespace MesaApi.Tests
     /// record form (A3), a record edited, saved, reopened and a field cleared (A4), the quick view
     /// and hierarchy of a looked-up item (A5), items opened in their type's own view (a case, an
     /// opportunity, a forecast with its opportunities grid), a completed activity's History item (A13),
-    /// a contact's related activities in its Activities tab, one removed from there (A4/A13).
+    /// a contact's related activities in its Activities tab, one removed from there, one added there
+    /// and shown from linked in its company's tab (A4/A13).
     /// </summary>
     public class RecordFormTests : StandInTest
     {
@@ -256,6 +257,34 @@ namespace MesaApi.Tests
             Assert.Equal(0, count);
         }
 
+        [Fact]
+        public void RelatedTabsAddTaskLinksTheTaskAndTheCompanysTabShowsItFromLinked()
+        {
+            NameGuidType ada = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000401"));
+            _main.OpenItem(ada);
+            TabularView tab = Descendants(Open(ada.GuidId).ParentForm).OfType<TabularView>().Single(t => t.ObjectType == ActivityFields.ObjectType);
+            Pump(() => tab.TabularVirtualTree.Recordset != null && !tab.IsBackgndThreadBusy);
+            // The user gives the task a subject and saves it.
+            Answer<MesaTaskForm>(ListSearchTests.MenuItem(tab.TabularVirtualTree, "mnuAddTask").PerformClick, form =>
+            {
+                TextBox subject = Descendants(form).OfType<TextBox>().Single(c => c.Name == "ultratxtSubject");
+                subject.Text = "Call Ada";
+                subject.Modified = true;
+                Descendants(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).First(i => i.Text == "Save and Close").PerformClick();
+            });
+            Pump(() => tab.TabularVirtualTree.RowCount == 1 && !tab.IsBackgndThreadBusy);
+            Assert.Equal("Call Ada", ((DataRow)tab.TabularVirtualTree.Recordset[0])["subject"]);
+
+            // Acme's Activities tab shows its contact Ada's task once Show From Linked is on.
+            NameGuidType acme = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000301"));
+            _main.OpenItem(acme);
+            tab = Descendants(Open(acme.GuidId).ParentForm).OfType<TabularView>().Single(t => t.ObjectType == ActivityFields.ObjectType);
+            Pump(() => tab.TabularVirtualTree.Recordset != null && !tab.IsBackgndThreadBusy);
+            Assert.Equal(0, tab.TabularVirtualTree.RowCount);
+            Descendants(tab).OfType<ToolStrip>().Single().Items["tsbShowFromLinked"].PerformClick();
+            Pump(() => tab.TabularVirtualTree.RowCount == 1 && !tab.IsBackgndThreadBusy);
+        }
+
         /// <summary>The view of the item's record form, once the item has loaded into it.</summary>
         private WinViewBase Open(Guid id)
         {
@@ -296,6 +325,24 @@ namespace MesaApi.Tests
         }
 
         /// <summary>Runs the window messages (the form loads its item in the background) until done, at most 20 s.</summary>
+        /// <summary>Runs open; once a form of type T shows, answer fills and closes it.</summary>
+        internal static void Answer<T>(Action open, Action<T> answer) where T : Form
+        {
+            using (Timer timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += delegate
+                {
+                    T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                    if (form == null)
+                        return;
+                    timer.Stop();
+                    answer(form);
+                };
+                timer.Start();
+                open();
+            }
+        }
+
         internal static void Pump(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
