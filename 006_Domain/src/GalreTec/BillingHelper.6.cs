@@ -289,10 +289,9 @@ namespace Domain.GalreTec
         public TrustBankTransferViewModel GetTrustBankTransfer(Guid transferGuid)
         {
             TrustBankTransferViewModel model = new TrustBankTransferViewModel();
-            // Object type 72 is the transfer type, which is the same value passed to
-            // SavePlaidTransactionMatch for transfers. Any other type resets the id so an empty
-            // model is returned instead of a lookup error.
-            if (_requestManager.GetObjectType(transferGuid) != 72)
+            // A transfer is a command task, the type SaveTrustBankTransfer saves it as. Any other
+            // type resets the id so an empty model is returned instead of a lookup error.
+            if (_requestManager.GetObjectType(transferGuid) != (int)CBObjectTypes.CommandTask)
             {
                 //This means we probably opened the command record from a deleted command task,
                 //or for some other reason, the transfer isn't there. We dont want cannot find object
