@@ -292,7 +292,7 @@ namespace MesaServer
                 IssueDate = Value(invoice, InvoiceFields.IssueDate),
                 TaxRate = Decimal(invoice, InvoiceFields.TaxRate),
                 Case = MesaUtilsBase.ParseGuid(Value(invoice, InvoiceFields.Case)),
-                AdditionalFields = Fields(invoice.Values, invoiceFields),
+                AdditionalFields = Fields(invoice.Values, invoiceFields), InvoiceGridSettings = new InvoiceGridSettings(),
                 LineItems = InvoiceEntries(invoice).Select(e => LineItem(e, invoiceId, entryFields)).ToList()
             };
             model.BillToInfo = BillTo(model.Case);
