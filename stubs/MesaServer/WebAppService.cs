@@ -883,6 +883,27 @@ namespace MesaServer
                     // billable id, invoice id, all accounts, only trust: the stand-in keeps no retainer accounts and no trust ledger per matter, so every trust account.
                     response.Add((object)TrustAccounts().ToArray());
                     return true;
+                case "Get_GetAccountsAsCBKeyValuePairs":
+                    // account category (-1: by ids), account ids: each account named by its id, else each of the category (All: every one).
+                    int[] accountIds = Items<object>(request[1]).Select(i => i.ParseInteger(0)).ToArray();
+                    string category = ((AccountCategories)request[0].ParseInteger(0)).ToString();
+                    response.Add((object)Entities<AccountModel>().Where(a => accountIds.Length > 0 ? accountIds.Contains(a.AccountId) : category == "All" || a.AccountTypeCategory == category || a.AccountTypeName == category)
+                        .Select(a => new CBKeyValuePair(a.AccountId.ToString(), a.AccountName)).ToArray());
+                    return true;
+                case "Get_GetTrustAccounts":
+                    // matter id, trust account id (-1: any), with balance, trust account ids (null: any): the trust bank accounts asked for, with their balance
+                    // in the entries (the stand-in keeps no trust ledger per matter).
+                    int trustId = request[1].ParseInteger(-1);
+                    int[] trustIds = Items<object>(request[3]).Select(i => i.ParseInteger(0)).ToArray();
+                    List<Entry> ledger = Entries();
+                    response.Add((object)Entities<AccountModel>().Where(a => a.AccountSubtypeId == (int)AccountSubtypes.Bank_TrustAccount && (trustId < 0 || a.AccountId == trustId)
+                        && (trustIds.Length == 0 || trustIds.Contains(a.AccountId))).Select(a => new TrustAccount { TrustAccountId = a.AccountId, Name = a.AccountName, BankAccountID = a.AccountId,
+                            BankAccountName = a.AccountName, IsDefault = a.AccountId == StoredAccountSetting(DefaultAccountSettings.TrustAccountId), Balance = Net(ledger, a.AccountId) }).ToArray());
+                    return true;
+                case "Plaid_GetTransactionIdForObject":
+                    // item id: the stand-in keeps no bank feed, so no bank transaction is matched to an item.
+                    response.Add(string.Empty);
+                    return true;
                 case "Get_GetTrustTransactionAccounts":
                     // trust transaction id: the bank and liability accounts it moves (its check is drawn on the bank account).
                     int[] trustAccounts = TrustTransactionAccounts(Records.Record(request[0].ParseGuid()));
@@ -942,6 +963,11 @@ namespace MesaServer
                 case "Get_GetVendorBillModelDetails":
                     // vendor bill id, entry fields, more entry fields, group payments.
                     response.Add(GetVendorBillModel(request[0].ParseGuid(), Items<GridColumn>(request[1]).Concat(Items<GridColumn>(request[2]))));
+                    return true;
+                case "Get_FieldValue":
+                    // item id, object type, item type: the item's value of the field (empty when no item of the type has the id).
+                    ServerRecord holder = Find(request[0].ParseGuid(), request[1].ParseInteger(-1));
+                    response.Add(holder == null ? string.Empty : Value(holder, request[2].ParseInteger(-1)));
                     return true;
                 case "Crm_GetObjectTypeById":
                     // item id: its object type, 0 when no item has the id.
