@@ -276,6 +276,21 @@ namespace Domain.Tests
         }
 
         [Fact]
+        public void ASavedTrustBankTransferOpensAgain()
+        {
+            using (var server = new StandIn())
+            {
+                var billing = new BillingHelper(server.Client, null);
+                Guid transfer = new Guid(billing.SaveTrustBankTransfer(new TrustBankTransferSaveModel { Operation = "POT", AccountId = 1, TrustBankAccountId = 2, LiabilityAccountId = 4,
+                    Amount = 500m, TransferDate = new DateTime(2026, 12, 15), PaymentType = "Cash", ReferenceNumber = "T-9" }).ID);
+
+                TrustBankTransferViewModel opened = billing.GetTrustBankTransfer(transfer);
+
+                Assert.Equal($"{transfer} 500 POT T-9", $"{opened.TransferId} {opened.Amount:0} {opened.ExistingOperation} {opened.ReferenceNumber}");
+            }
+        }
+
+        [Fact]
         public void TheJobBoardListsThePublishedJobsOfALocation()
         {
             using (var server = new StandIn())
