@@ -712,6 +712,14 @@ namespace MesaServer
             return id;
         }
 
+        /// <summary>An item's values as lists show them (an invoice's and a vendor bill's with their totals, payments and balance), its name among them.</summary>
+        private Dictionary<int, string> ShownValues(ServerRecord r)
+        {
+            Dictionary<int, string> values = r.ObjectType == InvoiceFields.ObjectType ? InvoiceValues(r) : r.ObjectType == VendorBillType ? BillValues(r) : new Dictionary<int, string>(r.Values);
+            values[NameItem] = r.Name;
+            return values;
+        }
+
         /// <summary>The items asked for (by id, a page of a result set, or every item of the type) with the fields asked for.</summary>
         public ObjectListResult ObjectList(ObjectListRequest request)
         {
@@ -727,8 +735,7 @@ namespace MesaServer
                         DataType = f.CtsDataType.Replace("System.", string.Empty), LookupType = f.LookupType }).ToList(),
                 Objects = ids.Select(id => all.FirstOrDefault(r => r.Id == id)).Where(r => r != null).Select(r =>
                 {
-                    Dictionary<int, string> values = r.ObjectType == InvoiceFields.ObjectType ? InvoiceValues(r) : r.ObjectType == VendorBillType ? BillValues(r) : new Dictionary<int, string>(r.Values);
-                    values[NameItem] = r.Name;
+                    Dictionary<int, string> values = ShownValues(r);
                     return new BasicObject
                     {
                         ObjectId = r.Id, ObjectType = r.ObjectType, Name = r.Name, Inactive = r.Inactive,
@@ -965,9 +972,9 @@ namespace MesaServer
                     response.Add(GetVendorBillModel(request[0].ParseGuid(), Items<GridColumn>(request[1]).Concat(Items<GridColumn>(request[2]))));
                     return true;
                 case "Get_FieldValue":
-                    // item id, object type, item type: the item's value of the field (empty when no item of the type has the id).
+                    // item id, object type, item type: the item's value of the field as lists show it (empty when no item of the type has the id).
                     ServerRecord holder = Find(request[0].ParseGuid(), request[1].ParseInteger(-1));
-                    response.Add(holder == null ? string.Empty : Value(holder, request[2].ParseInteger(-1)));
+                    response.Add(holder == null ? string.Empty : Value(ShownValues(holder), request[2].ParseInteger(-1)));
                     return true;
                 case "Crm_GetObjectTypeById":
                     // item id: its object type, 0 when no item has the id.
