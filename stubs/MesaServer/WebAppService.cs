@@ -866,6 +866,10 @@ namespace MesaServer
                     foreach (CBKeyValuePair pair in Items<CBKeyValuePair>(request[1]))
                         _data.SetRegistryValue(null, request[0].ParseString(), pair.Key, pair.Value);
                     return true;
+                case "Crm_SetRegistryKeyValueByUser":
+                    // user id, key, subkey, value: the user's registry value.
+                    _data.SetRegistryValue(request[0].ParseString(), request[1].ParseString(), request[2].ParseString(), request[3].ParseString());
+                    return true;
                 case "Crm_SaveObject":
                     // object id, object type, parent id, parent type, field changes, check required, paused calculation ids.
                     response.Add(ObjectData(SaveObject(session, request[0].ParseGuid(), request[1].ParseInteger(-1), Items<CBKeyValuePair>(request[4]), request[2].ParseGuid(),
