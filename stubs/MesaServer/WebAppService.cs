@@ -8,7 +8,7 @@
 // entities (e-bill templates, payment logs, accounts), vendor bills (55) with their entries and the
 // vendor bill payments' distributions (57) allocated over their accounts, the accounting reports and
 // trust balances computed from the trust transactions (35), deposits (49), trust bank transfers (70),
-// payments (48), refunds (51), checks (61) and vendor bill payments (56) kept, searches by field values, an item's
+// payments (48), refunds (51), checks (61) and vendor bill payments (56) kept, the accounts and trust accounts, a field's value, a user's registry values, searches by field values, an item's
 // object type by its id, and a field set on each item of a result set (a deposit's payments, a transfer's transactions).
 // Seed settings, entities and account settings come from the <WebApp> section of the data file.
 using System;
