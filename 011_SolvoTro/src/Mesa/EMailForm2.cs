@@ -646,6 +646,7 @@ namespace Mesa
             {
                 case "toolSend": Send(); break;
                 case "toolAddresses": toolAddressBook_Click(sender, e); break;
+                case "toolInsertFile": mailHeader.Attach(); break;
                 case "toolUndo": EditUndo(); break;
                 case "toolRedo": EditRedo(); break;
                 case "toolCut": EditCut(); break;
