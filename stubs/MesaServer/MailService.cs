@@ -1,8 +1,8 @@
 // Stand-in for the product's server (stubs/MesaServer): mail merge and e-mail, kept in memory:
 // merge templates (details and HTML body), the stored queries the merge wizard runs (seeded from the
-// data file), merge runs over a result set that merge each template field <<fieldid>> with the items'
-// values (e-mail to the outbox, or one HTML document to download) and their status, and messages
-// sent from the client, each kept in the outbox and as an e-mail item.
+// data file, or saved by its query builder), merge runs over a result set that merge each template
+// field <<fieldid>> with the items' values (e-mail to the outbox, or one HTML document to download)
+// and their status, and messages sent from the client, each kept in the outbox and as an e-mail item.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -33,6 +33,8 @@ namespace MesaServer
         private readonly Dictionary<int, Merge> _merges = new Dictionary<int, Merge>();
         /// <summary>Stored queries: id, object type, name and find arguments (RecordService.Find).</summary>
         private readonly List<Tuple<int, int, string, string>> _queries = new List<Tuple<int, int, string, string>>();
+        /// <summary>The conditions of the queries saved by the query builder, by query id.</summary>
+        private readonly Dictionary<int, string[]> _queryConditions = new Dictionary<int, string[]>();
 
         /// <summary>Every message sent: the merged e-mails and those the client sent.</summary>
         public readonly List<Email> Outbox = new List<Email>();
@@ -119,6 +121,52 @@ namespace MesaServer
             table.Columns.Add("name", typeof(string));
             foreach (Tuple<int, int, string, string> q in _queries.Where(q => q.Item2 == objectType))
                 table.Rows.Add(q.Item1, q.Item3);
+            return ds;
+        }
+
+        /// <summary>
+        /// Saves a query builder's query (a new one under a new id; object type -1 deletes it): its
+        /// conditions, "treechain,objecttype,parentitem,itemtype,operator,value,value2,value3,and,(,)"
+        /// joined by ';', are kept for Read and turned into Find's arguments, each condition after the
+        /// first joined by its AND or OR (groups are not kept). Gives the query's id.
+        /// </summary>
+        public int SaveQuery(int queryId, int objectType, string name, string conditions)
+        {
+            lock (_sync)
+            {
+                _queries.RemoveAll(q => q.Item1 == queryId);
+                if (objectType == -1)
+                    return queryId;
+                if (queryId < 0)
+                    queryId = _queries.Select(q => q.Item1).DefaultIfEmpty(0).Max() + 1;
+                StringBuilder args = new StringBuilder(objectType.ToString());
+                string[] rows = (conditions ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < rows.Length; i++)
+                {
+                    string[] p = rows[i].Split(',');
+                    args.AppendFormat(";{0},{1}:{2},{3},{4},{5},{6}", p[0], p[1], p[3], p[4], p[5], p[6], p[7]);
+                    if (i > 0)
+                        args.Append(p[8] == "1" ? ";AND" : ";OR");
+                }
+                _queries.Add(Tuple.Create(queryId, objectType, name ?? string.Empty, args.ToString()));
+                _queryConditions[queryId] = rows;
+                return queryId;
+            }
+        }
+
+        /// <summary>The saved query's conditions as the query builder reads them (none for a query of the data file).</summary>
+        public DataSet ReadQuery(int queryId)
+        {
+            DataSet ds = new DataSet("Query");
+            DataTable table = ds.Tables.Add("conditions");
+            string[] columns = { "treechain", "fieldobjecttype", "fieldparentitem", "fielditemtype", "operator", "value", "value2", "value3", "logop", "openedgroups", "closedgroups" };
+            foreach (string column in columns)
+                table.Columns.Add(column, column == "operator" ? typeof(int) : typeof(string));
+            string[] rows;
+            lock (_sync)
+                _queryConditions.TryGetValue(queryId, out rows);
+            foreach (string row in rows ?? new string[0])
+                table.Rows.Add(row.Split(',').Select((v, i) => i == 4 ? (object)MesaUtilsBase.ParseInteger(v, 0) : v).ToArray());
             return ds;
         }
 
@@ -309,6 +357,19 @@ namespace MesaServer
                 case RequestMethodId.Get_DataViewQueryList:
                     response.InitRequestParams(1);
                     response.SetRequestParam(0, StoredQueries(request.GetRequestParamInt(0, -1)));
+                    return true;
+                case RequestMethodId.Set_DataViewQuerySave:
+                    response.InitRequestParams(1);
+                    response.SetRequestParam(0, SaveQuery(request.GetRequestParamInt(RequestParms_DataViewQuerySave.QueryID, -1),
+                        request.GetRequestParamInt(RequestParms_DataViewQuerySave.ObjectType, -1), request.GetRequestParamString(RequestParms_DataViewQuerySave.Description),
+                        request.GetRequestParamString(RequestParms_DataViewQuerySave.Arguments)));
+                    return true;
+                case RequestMethodId.Get_DataViewQueryRead:
+                    // the conditions, the status and classes the query builder keeps as they are
+                    response.InitRequestParams(3);
+                    response.SetRequestParam(0, ReadQuery(request.GetRequestParamInt(0, -1)));
+                    response.SetRequestParam(1, ActiveObjects.Active);
+                    response.SetRequestParam(2, string.Empty);
                     return true;
                 case RequestMethodId.Run_BatchStart:
                     if ((BatchJobType)request.GetRequestParam(0) != BatchJobType.MailMerge)
