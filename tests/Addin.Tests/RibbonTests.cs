@@ -13,7 +13,7 @@ namespace Addin.Tests
     /// <summary>
     /// The add-in's ribbons clicked through the host stand-in as Office clicks them, against the
     /// server stand-in: the compose ribbon's recipient picker (B3), the explorer ribbon's upload
-    /// linked to a chosen record, its removal and a contact made from the sender (B4), the billing entry after sending (B5), and
+    /// linked to a chosen record, its removal, a contact made from the sender and the exclude list shown after logging in from Properties (B4), the billing entry after sending (B5), and
     /// the labels of copies and of mails sent to the same addressees.
     /// </summary>
     public class RibbonTests : StandInTest
@@ -70,6 +70,19 @@ namespace Addin.Tests
         public void TheMatterTypedInTheBillingFormIsWhatItLooksUp()
         {
             Assert.Equal(new[] { "Ac", "Acme v. Globex" }, _outlook.TypeMatter("ada@acme.example", "Ac"));
+        }
+
+        [Fact]
+        public void LoggingInFromPropertiesShowsTheUsersSavedExcludeList()
+        {
+            _outlook.SaveExclude("spam@junk.example");
+            RibbonSession late = OutlookSession.Create<RibbonSession>();
+            late.Start(_serverName, "admin", "wrong");
+
+            string[] shown = late.LogInFromProperties("admin");
+            late.Stop();
+
+            Assert.Equal(new[] { "spam@junk.example" }, shown);
         }
 
         [Fact]
@@ -262,6 +275,33 @@ namespace Addin.Tests
         {
             typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(control, new object[] { Message.Create(control.Handle, message, (IntPtr)wParam, (IntPtr)((y << 16) | x)) });
+        }
+
+        /// <summary>The address is put on the exclude list, which is saved on the server.</summary>
+        public void SaveExclude(string address)
+        {
+            Exclude(address);
+            _addIn.CurrentConfiguration.SaveExcludeList();
+        }
+
+        /// <summary>Properties, Login, the password typed, Log In: the addresses its exclude list then shows.</summary>
+        public string[] LogInFromProperties(string password)
+        {
+            string[] shown = null;
+            Answer<PropertiesForm>(form =>
+            {
+                Answer<Mesa.LoginForm>(login =>
+                {
+                    login.UserPassword = password;
+                    Press(login, "Log In");
+                });
+                Press(form, "Login");
+                shown = All(form).OfType<ListView>().First(l => l.Parent.Text == "Excluded Email Addresses").Items
+                    .Cast<ListViewItem>().Select(i => i.SubItems[1].Text).ToArray();
+                Press(form, "Cancel");
+            });
+            Click("CBExplorerRibbon", "BtnProperties");
+            return shown;
         }
 
         /// <summary>

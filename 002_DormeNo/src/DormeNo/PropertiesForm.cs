@@ -40,7 +40,14 @@ namespace DormeNo
 
             Button login = new Button { Text = "Login", Location = new Point(12, 236) };
             Button logout = new Button { Text = "Logout", Location = new Point(93, 236) };
-            login.Click += (sender, e) => { if (Apply()) configuration.CrmHelp.PromptLogin(false); ShowState(); };
+            login.Click += (sender, e) =>
+            {
+                if (Apply()) configuration.CrmHelp.PromptLogin(false);
+                ShowState();
+                // The exclude list shown at Load was the logged-out one: show the user's own.
+                excludeList.NeedToLoadList = true;
+                excludeList.FillExcludeList();
+            };
             logout.Click += (sender, e) => { configuration.CrmHelp.Logout(); ShowState(); };
             this.Controls.Add(login);
             this.Controls.Add(logout);
