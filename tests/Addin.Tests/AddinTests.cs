@@ -44,6 +44,15 @@ namespace Addin.Tests
         }
 
         [Fact]
+        public void MailSentWhileWorkingOfflineIsQueuedAndFiledOnceOnline()
+        {
+            _outlook.Start(_serverName, "admin", "admin");
+
+            Assert.Equal("1", _outlook.SendOfflineThenOnline("Demo User <user@localhost>"));
+            _outlook.Stop();
+        }
+
+        [Fact]
         public void MailFromAnUnknownOrExcludedSenderIsNotFiled()
         {
             _outlook.Start(_serverName, "admin", "admin");

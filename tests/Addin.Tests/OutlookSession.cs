@@ -81,6 +81,22 @@ namespace Addin.Tests
             return WaitForLabels(mail);
         }
 
+        /// <summary>
+        /// A mail is sent while Work offline is ticked, then one after it is unticked; the first
+        /// mail's server id label once the add-in has dealt with it.
+        /// </summary>
+        public string SendOfflineThenOnline(string to)
+        {
+            _addIn.CurrentConfiguration.WorkOffline = true;
+            MailItem offline = (MailItem)_outlook.CreateItem(OlItemType.olMailItem);
+            offline.To = to;
+            offline.Subject = "Offline";
+            offline.Send();
+            _addIn.CurrentConfiguration.WorkOffline = false;
+            Send(to, "Online");
+            return WaitForLabels(offline)["Torlaro ServerID"];
+        }
+
         /// <summary>Outlook closes; tells whether the add-in is still logged in.</summary>
         public bool Stop()
         {

@@ -71,7 +71,7 @@ namespace DormeNo
         {
             MesaConfiguration configuration = CurrentConfiguration;
             bool online = configuration != null && configuration.CrmHelp != null && configuration.EnabledAddIn &&
-                !configuration.WorkOffline && configuration.CrmHelp.VerifyOnline();
+                configuration.CrmHelp.VerifyOnline();
             if (!online && showMessage)
                 ShowErrMsg("You are not logged in to Torlaro. Use the Torlaro Properties to log in.");
             return online;
