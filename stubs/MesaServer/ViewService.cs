@@ -34,9 +34,6 @@ namespace MesaServer
     public class ViewService
     {
         private static readonly ConditionalWeakTable<ServerData, ViewService> _services = new ConditionalWeakTable<ServerData, ViewService>();
-        /// <summary>The sort columns the client names (AuditLogSortCriteria) that differ from the log's column names.</summary>
-        private static readonly Dictionary<string, string> _auditSortColumns = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
-            { { "oldvaluetext", "oldvalue" }, { "newvaluetext", "newvalue" }, { "fieldlabel", "fieldname" } };
 
         private readonly ServerData _data;
         private readonly object _sync = new object();
@@ -97,9 +94,9 @@ namespace MesaServer
             table.Columns.Add("userid", typeof(Guid));
             table.Columns.Add("UserName", typeof(string));
             table.Columns.Add("name", typeof(string));
-            table.Columns.Add("fieldname", typeof(string));
-            table.Columns.Add("oldvalue", typeof(string));
-            table.Columns.Add("newvalue", typeof(string));
+            table.Columns.Add("fieldlabel", typeof(string));
+            table.Columns.Add("oldvaluetext", typeof(string));
+            table.Columns.Add("newvaluetext", typeof(string));
             table.Columns.Add("modificationdate", typeof(DateTime));
             table.Columns.Add("typename", typeof(string));
             return table;
@@ -305,8 +302,7 @@ namespace MesaServer
             DataView view = new DataView(log);
             view.Sort = string.Join(", ", (request.GetRequestParam<List<AuditLogSortCriteria>>(5) ?? new List<AuditLogSortCriteria>())
                 .Where(s => s.IsValidColumn(s.SortColumn))
-                .Select(s => string.Format("[{0}] {1}", _auditSortColumns.ContainsKey(s.SortColumn) ? _auditSortColumns[s.SortColumn] : s.SortColumn,
-                    s.SortDirection == SortDirection.Descending ? "DESC" : "ASC")).DefaultIfEmpty("modificationdate DESC"));
+                .Select(s => string.Format("[{0}] {1}", s.SortColumn, s.SortDirection == SortDirection.Descending ? "DESC" : "ASC")).DefaultIfEmpty("modificationdate DESC"));
             DataTable result = log.Clone();
             foreach (DataRowView row in view)
             {

@@ -122,8 +122,8 @@ namespace MesaApi.Tests
 
             int count;
             Guid changes = api.AuditLogFilterLog(Guid.Empty, me, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
-            DataRow change = api.AuditLogGetLogPage(changes, 1, 10).Rows.Cast<DataRow>().Single(r => (string)r["newvalue"] == "Partner");
-            Assert.Equal("Director", change["oldvalue"]);
+            DataRow change = api.AuditLogGetLogPage(changes, 1, 10).Rows.Cast<DataRow>().Single(r => (string)r["newvaluetext"] == "Partner");
+            Assert.Equal("Director", change["oldvaluetext"]);
             Guid deletions = api.AuditLogFilterDeleteLog(me, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
             Assert.Equal(1, count);
             Assert.Equal("Carl Dunn", api.AuditLogGetDeleteLogPage(deletions, 1, 10).Rows[0]["name"]);

@@ -147,7 +147,7 @@ namespace MesaApi.Tests
 
             Field(view, "[4],1035").Value = new PhoneNumber { FormattedPhoneNumber = "555-0123" };
             Assert.True(((RecordForm)view.ParentForm).Save());
-            Assert.Equal("555-0199", LoggedChange(ada.GuidId, "555-0123")["oldvalue"]);
+            Assert.Equal("555-0199", LoggedChange(ada.GuidId, "555-0123")["oldvaluetext"]);
 
             Field(view, "[4],1035").Value = null;
             Assert.True(((RecordForm)view.ParentForm).Save());
@@ -164,7 +164,7 @@ namespace MesaApi.Tests
             Field(view, "[4],1259").Value = "ada@baker.example";
             Assert.True(((RecordForm)view.ParentForm).Save());
             Assert.Equal("ada@baker.example", Field(Reopen(ada), "[4],1259").Value);
-            Assert.Equal("ada@acme.example", LoggedChange(ada.GuidId, "ada@baker.example")["oldvalue"]);
+            Assert.Equal("ada@acme.example", LoggedChange(ada.GuidId, "ada@baker.example")["oldvaluetext"]);
         }
 
         [Fact]
@@ -191,7 +191,7 @@ namespace MesaApi.Tests
 
             view = Reopen(item);
             Pump(() => "ada@baker.example".Equals(view.GetValue("[7],1259")));
-            Assert.Equal("ada.baker@home.example", LoggedChange(item.GuidId, "ada@baker.example")["oldvalue"]);
+            Assert.Equal("ada.baker@home.example", LoggedChange(item.GuidId, "ada@baker.example")["oldvaluetext"]);
         }
 
         [Fact]
@@ -306,7 +306,7 @@ namespace MesaApi.Tests
         {
             int count;
             Guid changes = _api.AuditLogFilterLog(id, Guid.Empty, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
-            return _api.AuditLogGetLogPage(changes, 1, 10).Rows.Cast<DataRow>().Single(r => (string)r["newvalue"] == newValue);
+            return _api.AuditLogGetLogPage(changes, 1, 10).Rows.Cast<DataRow>().Single(r => (string)r["newvaluetext"] == newValue);
         }
 
         private static ICBControl Field(WinViewBase view, string fieldId)

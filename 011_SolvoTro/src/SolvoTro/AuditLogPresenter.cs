@@ -54,9 +54,9 @@ namespace SolvoTro
             VirtualGridColumn[] columns = new VirtualGridColumn[]
                 { new VirtualGridColumn("UserName", "User", 0),
                     new VirtualGridColumn("name", "Name", 1),
-                    new VirtualGridColumn("fieldname", "Field", 2),
-                    new VirtualGridColumn("oldvalue", "Old Value", 3),
-                    new VirtualGridColumn("newvalue", "New Value", 4),
+                    new VirtualGridColumn("fieldlabel", "Field", 2),
+                    new VirtualGridColumn("oldvaluetext", "Old Value", 3),
+                    new VirtualGridColumn("newvaluetext", "New Value", 4),
                     new VirtualGridColumn("modificationdate", "Date", 5),
                     new VirtualGridColumn("typename", "Type")
                 };
