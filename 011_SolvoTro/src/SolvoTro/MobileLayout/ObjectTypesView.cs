@@ -126,11 +126,7 @@ namespace SolvoTro.MobileLayout
                 // example, index 3 becomes 2.
                 listView.Items.Insert(index - 1, item);
 
-                Field field = item.Tag as Field;
-                if (field != null)
-                {
-                    _presenter.UpdateField(field.SimpleFieldID, item.Checked, index - 1);
-                }
+                _presenter.UpdateField(item.Name, item.Checked, index - 1);
             }
             listView.Focus();
         }
@@ -147,11 +143,7 @@ namespace SolvoTro.MobileLayout
                 listView.Items.Remove(item);
                 listView.Items.Insert(index + 1, item);
 
-                Field field = item.Tag as Field;
-                if (field != null)
-                {
-                    _presenter.UpdateField(field.SimpleFieldID, item.Checked, index + 1);
-                }
+                _presenter.UpdateField(item.Name, item.Checked, index + 1);
             }
             listView.Focus();
         }
