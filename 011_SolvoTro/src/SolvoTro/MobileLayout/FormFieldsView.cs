@@ -240,6 +240,7 @@ namespace SolvoTro.MobileLayout
                 listView.Items.Insert(selIndex-1, item);
                 listView.Items[selIndex-1].EnsureVisible();
                 _presenter.UpdateField(item.Name, item.Checked, item.Index);
+                _presenter.UpdateField(listView.Items[selIndex].Name, listView.Items[selIndex].Checked, selIndex);
             }
             listView.Focus();
         }
@@ -256,6 +257,7 @@ namespace SolvoTro.MobileLayout
                 listView.Items.Insert(selIndex + 1, item);
                 listView.Items[selIndex + 1].EnsureVisible();
                 _presenter.UpdateField(item.Name, item.Checked, item.Index);
+                _presenter.UpdateField(listView.Items[selIndex].Name, listView.Items[selIndex].Checked, selIndex);
             }
             listView.Focus();
         }
