@@ -18,8 +18,8 @@ namespace MesaApi.Tests
     /// The administrator's tools against the server stand-in: a data view saved and reset the way
     /// DataViewForm does it, a formula written in FormulaEditorView for a field and recalculated
     /// with its progress, the audit and deleted-items logs read the way their presenters page
-    /// them, and the audit log's retention setting and purge the way AuditLogSettingsPresenter
-    /// sends them.
+    /// them, the audit log's retention setting and purge the way AuditLogSettingsPresenter
+    /// sends them, and a mobile form's field order changed in Mobile Layout Options.
     /// </summary>
     public class AdminToolsTests : StandInTest
     {
@@ -145,6 +145,28 @@ namespace MesaApi.Tests
             api.AuditLogClearLog(DateTime.MinValue);
             api.AuditLogFilterLog(Guid.Empty, Guid.Empty, -1, DateTime.MinValue, DateTime.MaxValue, new List<AuditLogSortCriteria>(), out count);
             Assert.Equal(0, count);
+        }
+
+        [Fact]
+        public void AMobileFormFieldMovedAboveAnotherIsSavedInItsNewPlace()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            CBFieldCollection fields = new CBFieldCollection { new CBFieldData { FieldID = "4:1078" }, new CBFieldData { FieldID = "4:1079" } };
+            Assert.Equal(string.Empty, api.MobileFormUpdate(Guid.Empty, ContactType, fields));
+            // Tools > Mobile Layout Options > Form Fields: the second shown field moved up, then OK.
+            using (SolvoTro.MobileLayout.OptionsView options = new SolvoTro.MobileLayout.OptionsView(api))
+            {
+                options.Show();
+                options.DisplayView(SolvoTro.MobileLayout.OptionsPresenter.VIEW_FORM);
+                Control view = options.Controls.Find("viewPanel", true).Single().Controls.Cast<Control>().Single(c => c.Visible);
+                ((ListView)view.Controls.Find("listView", true).Single()).Items[1].Selected = true;
+                ((Button)view.Controls.Find("buttonMoveUp", true).Single()).PerformClick();
+                ((Button)options.Controls.Find("btnOK", true).Single()).PerformClick();
+            }
+            CBFieldCollection read = new CBFieldCollection();
+            Assert.Equal(string.Empty, api.MobileFormRead(Guid.Empty, ContactType, ref read));
+            Assert.Equal(new[] { "4:1079", "4:1078" }, read.Select(f => f.FieldID));
         }
     }
 }
