@@ -216,6 +216,7 @@ namespace SolvoTro
             ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, _mesaApiUi, _toolbarsManager, OnMesaObjectAction);
             list.SearchSection = true;
             list.CreateTabularView(TabularViewType.ItemExplorer, objectType, this, _toolbarsManager);
+            list.Text = OutlookRequestManager.Instance.GetObjectTypeList(true, objectType)[0].Name;
             list.MdiParent = this;
             return list;
         }
