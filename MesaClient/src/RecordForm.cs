@@ -263,7 +263,13 @@ namespace SolvoTro
         {
             int added, removed, total;
             if (_view.ChangeLinkedObjects(relatedType, out added, out removed, out total))
-                _relatedTabs.FindAll(tab => tab.ObjectType == relatedType).ForEach(tab => tab.HardRefresh());
+                RefreshTabs(relatedType);
+        }
+
+        /// <summary>The related tabs of the type read their items again.</summary>
+        private void RefreshTabs(int objectType)
+        {
+            _relatedTabs.FindAll(tab => tab.ObjectType == objectType).ForEach(tab => tab.HardRefresh());
         }
 
         private void OnInactive(object sender, EventArgs e)
@@ -313,7 +319,7 @@ namespace SolvoTro
             else if (e.WorkType == MesaWorkType.Added && e.Data is NameGuidType && ((NameGuidType)e.Data).GuidId == Guid.Empty)
             {
                 ((MainForm)_mainForm).AddNew((NameGuidType)e.Data, _item);
-                _relatedTabs.FindAll(tab => tab.ObjectType == ((NameGuidType)e.Data).Type).ForEach(tab => tab.HardRefresh());
+                RefreshTabs(((NameGuidType)e.Data).Type);
             }
         }
     }
