@@ -133,12 +133,12 @@ namespace MesaServer
             return values.TryGetValue(itemType, out value) ? value : string.Empty;
         }
 
-        private static string Value(ServerRecord record, int itemType)
+        internal static string Value(ServerRecord record, int itemType)
         {
             return itemType == NameItem ? record.Name : Value(record.Values, itemType);
         }
 
-        private static decimal Decimal(ServerRecord record, int itemType)
+        internal static decimal Decimal(ServerRecord record, int itemType)
         {
             return MesaUtilsBase.ParseDecimal(Value(record, itemType));
         }
@@ -148,13 +148,13 @@ namespace MesaServer
             return value.ToString(CultureInfo.InvariantCulture);
         }
 
-        private ServerRecord Find(Guid id, int objectType)
+        internal ServerRecord Find(Guid id, int objectType)
         {
             return id == Guid.Empty ? null : Records.Records(objectType).FirstOrDefault(r => r.Id == id);
         }
 
         /// <summary>An item of any type, or null.</summary>
-        private ServerRecord Find(Guid id)
+        internal ServerRecord Find(Guid id)
         {
             return id == Guid.Empty ? null : _data.ObjectTypes.Select(t => Find(id, t.Id)).FirstOrDefault(r => r != null);
         }
@@ -212,7 +212,7 @@ namespace MesaServer
         #region Invoices and payments
 
         /// <summary>An invoice's entries: those put on it and its billable item's (Matter lookup) entries on no invoice yet.</summary>
-        private List<ServerRecord> InvoiceEntries(ServerRecord invoice)
+        internal List<ServerRecord> InvoiceEntries(ServerRecord invoice)
         {
             Guid billableId = MesaUtilsBase.ParseGuid(Value(invoice, InvoiceFields.Case));
             return Records.Records(ProductLineItemFields.ObjectType)
@@ -222,7 +222,7 @@ namespace MesaServer
                 .OrderBy(e => MesaUtilsBase.ParseDate(Value(e, ProductLineItemFields.EntryDate))).ThenBy(e => e.Created).ToList();
         }
 
-        private List<ServerRecord> Distributions(Func<ServerRecord, bool> where)
+        internal List<ServerRecord> Distributions(Func<ServerRecord, bool> where)
         {
             return Records.Records(PaymentDistributionFields.ObjectType).Where(where).ToList();
         }
@@ -251,7 +251,7 @@ namespace MesaServer
                 .Select(c => new BasicField { FieldId = c.FieldId, ItemType = c.ItemType, DataValue = Value(values, c.ItemType), DisplayValue = Display(Value(values, c.ItemType)) }).ToList();
         }
 
-        private LineItemModel LineItem(ServerRecord entry, Guid invoiceId, IEnumerable<GridColumn> additionalFields)
+        internal LineItemModel LineItem(ServerRecord entry, Guid invoiceId, IEnumerable<GridColumn> additionalFields)
         {
             LineItemModel line = new LineItemModel
             {
@@ -824,7 +824,7 @@ namespace MesaServer
 
         #endregion
 
-        private static IEnumerable<T> Items<T>(object list)
+        internal static IEnumerable<T> Items<T>(object list)
         {
             return ((object[])list ?? new object[0]).OfType<T>();
         }
