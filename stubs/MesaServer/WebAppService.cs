@@ -251,7 +251,7 @@ namespace MesaServer
                 .Select(c => new BasicField { FieldId = c.FieldId, ItemType = c.ItemType, DataValue = Value(values, c.ItemType), DisplayValue = Display(Value(values, c.ItemType)) }).ToList();
         }
 
-        private LineItemModel LineItem(ServerRecord entry, Guid invoiceId, IEnumerable<GridColumn> additionalFields)
+        internal LineItemModel LineItem(ServerRecord entry, Guid invoiceId, IEnumerable<GridColumn> additionalFields)
         {
             LineItemModel line = new LineItemModel
             {
@@ -712,10 +712,12 @@ namespace MesaServer
             return id;
         }
 
-        /// <summary>An item's values as lists show them (an invoice's and a vendor bill's with their totals, payments and balance), its name among them.</summary>
+        /// <summary>An item's values as lists show them (an invoice's and a vendor bill's with their totals, payments and balance, a trust transaction's with the fields the server fills), its name among them.</summary>
         private Dictionary<int, string> ShownValues(ServerRecord r)
         {
             Dictionary<int, string> values = r.ObjectType == InvoiceFields.ObjectType ? InvoiceValues(r) : r.ObjectType == VendorBillType ? BillValues(r) : new Dictionary<int, string>(r.Values);
+            if (r.ObjectType == TransactionFields.ObjectType)
+                AccountService.AddTrustTransactionFields(values);
             values[NameItem] = r.Name;
             return values;
         }
@@ -912,8 +914,8 @@ namespace MesaServer
                             BankAccountName = a.AccountName, IsDefault = a.AccountId == StoredAccountSetting(DefaultAccountSettings.TrustAccountId), Balance = Net(ledger, a.AccountId) }).ToArray());
                     return true;
                 case "Plaid_GetTransactionIdForObject":
-                    // item id: the stand-in keeps no bank feed, so no bank transaction is matched to an item.
-                    response.Add(string.Empty);
+                    // item id: the bank transaction an accepted match (AccountService) names for the item, else empty.
+                    response.Add(AccountService.For(_data).PlaidTransactionId(request[0].ParseGuid()));
                     return true;
                 case "Get_GetTrustTransactionAccounts":
                     // trust transaction id: the bank and liability accounts it moves (its check is drawn on the bank account).

@@ -266,8 +266,10 @@ namespace Domain.Tests
                     TransferDate = new DateTime(2026, 12, 15), PaymentType = "Check", ReferenceNumber = "1001" });
                 Assert.Equal(700m, refill());
                 // A trust deposit on the trust account, as a card payment saves it.
-                Guid receipt = new Guid(billing.SaveTransaction(new AccountTransaction { TransactionType = "Trust Deposit", PostedDate = new DateTime(2026, 12, 20), CreditAmount = 100m, TrustAccountId = 2 }, "").ID);
+                Guid receipt = new Guid(billing.SaveTransaction(new AccountTransaction { TransactionType = "Trust Deposit", PostedDate = new DateTime(2026, 12, 20), CreditAmount = 100m, TrustAccountId = 2,
+                    MatterId = StandIn.Matter }, "").ID);
                 Assert.Equal(600m, refill());
+                Assert.Equal(StandIn.Matter, billing.GetTrustTransaction(receipt).MatterId);
                 // A transfer that carries the trust deposit moves its bank side: the deposit no longer adds to the trust account.
                 billing.SaveTrustBankTransfer(new TrustBankTransferSaveModel { Operation = "POT", AccountId = 1, TrustBankAccountId = 2, LiabilityAccountId = 4, Amount = 100m,
                     TransferDate = new DateTime(2026, 12, 22), PaymentType = "Cash", TransactionIds = new List<Guid> { receipt } });

@@ -476,7 +476,7 @@ namespace Domain.GalreTec
                 if (transaction.TrustCheckGuid != Guid.Empty)
                 {
                     transField.Clear();
-                    transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(57, 5761), Value = transaction.TrustCheckGuid.ToString() });
+                    transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3509), Value = transaction.TrustCheckGuid.ToString() });
                     returnResult = _requestManager.SaveObject(transaction.TransactionId, 35, transField.ToArray());
                 }
             }
