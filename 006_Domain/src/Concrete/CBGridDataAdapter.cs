@@ -272,10 +272,10 @@ namespace Domain.Concrete
             response.PageSize = request.PageSize;
             response.PageIndex = request.PageIndex;
 
-            int startIndex = request.PageSize * request.PageIndex;
+            int startIndex = request.PageSize * request.PageIndex + 1;
 
             // A non-negative StartIndex overrides PageSize times PageIndex; e.g. 50 and 3 give
-            // 150.
+            // 151 (the server counts rows from 1).
             if (request.StartIndex >= 0)
             {
                 startIndex = request.StartIndex;

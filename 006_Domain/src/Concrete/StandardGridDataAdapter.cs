@@ -283,10 +283,10 @@ namespace Domain.Concrete
             response.PageSize = request.PageSize;
             response.PageIndex = request.PageIndex;
 
-            int startIndex = request.PageSize * request.PageIndex;
+            int startIndex = request.PageSize * request.PageIndex + 1;
 
             // A non-negative StartIndex overrides the page arithmetic; e.g. PageSize 50, PageIndex
-            // 3 gives 150 unless StartIndex is 0 or more.
+            // 3 gives 151 (rows count from 1) unless StartIndex is 0 or more.
             if (request.StartIndex >= 0)
             {
                 startIndex = request.StartIndex;
