@@ -720,7 +720,7 @@ namespace MesaServer
             return values;
         }
 
-        /// <summary>The items asked for (by id, a page of a result set, or every item of the type) with the fields asked for.</summary>
+        /// <summary>The items asked for (by id, of any type when none is given; a page of a result set, or every item of the type) with the fields asked for.</summary>
         public ObjectListResult ObjectList(ObjectListRequest request)
         {
             List<ServerRecord> all = Records.Records(request.ObjectType);
@@ -733,7 +733,7 @@ namespace MesaServer
                 FieldInformation = !request.IncludeFieldInformation ? null : _data.Fields.Where(f => f.ObjectType == request.ObjectType && items.Contains(f.ItemType))
                     .Select(f => new FieldInformation { ObjectType = f.ObjectType, ItemType = f.ItemType, Label = f.Name, Required = f.Required, CtsDataType = f.CtsDataType,
                         DataType = f.CtsDataType.Replace("System.", string.Empty), LookupType = f.LookupType }).ToList(),
-                Objects = ids.Select(id => all.FirstOrDefault(r => r.Id == id)).Where(r => r != null).Select(r =>
+                Objects = ids.Select(id => request.ObjectType > 0 ? all.FirstOrDefault(r => r.Id == id) : Find(id)).Where(r => r != null).Select(r =>
                 {
                     Dictionary<int, string> values = ShownValues(r);
                     return new BasicObject
