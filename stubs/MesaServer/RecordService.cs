@@ -654,7 +654,7 @@ namespace MesaServer
                     {
                         lock (_sync)
                             foreach (CBKeyValuePair pair in ((System.Collections.IEnumerable)request[2]).OfType<CBKeyValuePair>())
-                                updated.Values[MesaUtilsBase.ParseInteger(pair.Key.Substring(pair.Key.LastIndexOf(',') + 1), -1)] = pair.Value ?? string.Empty;
+                                updated.Values[MesaUtilsBase.ParseInteger(pair.Key.Substring(pair.Key.LastIndexOfAny(new[] { ',', ':' }) + 1), -1)] = pair.Value ?? string.Empty;
                         return updated.Modified = DateTime.UtcNow;
                     });
                     break;

@@ -180,6 +180,8 @@ namespace MesaServer
                 return recordReply;
             if (AttachmentService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
+            if (IntegrationService.For(_data).TryHandle(session, request, out recordReply))
+                return recordReply;
 
             return Error(CBResponse.ErrorCodeNotSupported,
                 string.Format("The server does not support the request method {0} with {1} parameter(s).", request.RequestMethod, request.Count));
