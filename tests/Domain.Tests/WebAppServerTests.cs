@@ -356,5 +356,40 @@ namespace Domain.Tests
                 Assert.Equal(new[] { "Administrator 150", "Demo User 50" }, report.staffSummaryLines.Select(l => $"{l.timeKeeper} {l.amount:0}"));
             }
         }
+
+        [Fact]
+        public void AGridsSecondPageStartsAfterTheFirstPagesLastRow()
+        {
+            using (var server = new StandIn())
+            {
+                var cb = new CBGridDataAdapter(server.Client);
+                CBGridDataResponse first = cb.ExecuteDataRequest(new CBGridDataRequest { ObjectType = 4, BasicData = true, PageSize = 2 });
+                CBGridDataResponse second = cb.ExecuteDataRequest(new CBGridDataRequest { ObjectType = 4, BasicData = true, PageSize = 2, PageIndex = 1, ResultsId = first.ResultsId, Total = first.Total });
+                var standard = new StandardGridDataAdapter(server.Client);
+                StandardGridDataResponse standardSecond = standard.ExecuteDataRequest(new StandardGridDataRequest { ObjectType = 4, BasicData = true, PageSize = 2, PageIndex = 1 });
+
+                Assert.Equal(new[] { "Ada Baker", "Carl Dunn", "Eve Fisher" }, first.BasicData.Concat(second.BasicData).Select(o => o.Name).OrderBy(n => n));
+                Assert.Equal(second.BasicData.Select(o => o.Name), standardSecond.BasicData.Select(o => o.Name));
+            }
+        }
+
+        [Fact]
+        public void ACapturedPersonKeepsASecondEmailAddressAndAMobilePhone()
+        {
+            using (var server = new StandIn())
+            {
+                var captured = new AddToPrivaNo { DataType = CB_datacom_dataType.CONTACT, MainObjectType = CB_datacom_dataType.CONTACT, CreateMainObject = true, ContactName = "Nora Quinn",
+                    EmailString = "nora@quinn.example|nq@home.example", PhoneString = "617-555-0123|617-555-0199 (Mobile)", CallRecord = new CallRecord() };
+
+                new IntegrationHelper(server.Client).AddToTorlaro(ref captured);
+
+                Func<int, int, IEnumerable<string>> kept = (type, item) => server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = type, StartIndex = 1, PageSize = 10,
+                    ResultsId = server.Client.FilterItemList(type, captured.MainObjectId).ResultsId, Fields = new List<int> { item } }).Objects.Select(o => o.GetDataValue(item));
+                BasicObject nora = server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = 4, ObjectIds = new List<Guid> { captured.MainObjectId }, Fields = new List<int> { 1259, 1035 } }).Objects[0];
+                Assert.Equal(new[] { "nora@quinn.example", "6175550123" }, new[] { nora.GetDataValue(1259), nora.GetDataValue(1035) });
+                Assert.Equal(new[] { "nq@home.example" }, kept(7, 1259));
+                Assert.Equal(new[] { "6175550199" }, kept(58, 1036));
+            }
+        }
     }
 }
