@@ -807,7 +807,10 @@ namespace MesaServer
                 return searchType == SearchType.StartsWith ? value.StartsWith(wanted, StringComparison.CurrentCultureIgnoreCase)
                     : value.Length > 0 && string.Equals(value, wanted, StringComparison.CurrentCultureIgnoreCase);
             });
-            List<Guid> ids = Records.Records(objectType).Where(r => holds(r) ||
+            // A record's own phone fields (lookup type 58) stand for its phone rows: their clean number is the row's.
+            int[] phoneFields = searchedType == PhoneFields.ObjectType ? _data.Fields.Where(f => f.ObjectType == objectType && f.LookupType == searchedType).Select(f => f.ItemType).ToArray() : new int[0];
+            List<Guid> ids = Records.Records(objectType).Where(r => holds(r) || phoneFields.Any(p => fields.Any(f => Value(r, p).Length > 0
+                    && MesaUtilsBase.CleanPhoneNumber(Value(r, p)) == MesaUtilsBase.CleanPhoneNumber(f.Value ?? string.Empty))) ||
                 r.Related.Concat(r.Values.Values.Select(v => MesaUtilsBase.ParseGuid(v))).Any(id => holds(Find(id, searchedType)))).Select(r => r.Id).ToList();
             return new ListFilterResults(NewResultSet(ids), ids.Count);
         }

@@ -387,10 +387,11 @@ namespace Domain.Tests
 
                 Func<int, int, IEnumerable<string>> kept = (type, item) => server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = type, StartIndex = 1, PageSize = 10,
                     ResultsId = server.Client.FilterItemList(type, captured.MainObjectId).ResultsId, Fields = new List<int> { item } }).Objects.Select(o => o.GetDataValue(item));
-                BasicObject nora = server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = 4, ObjectIds = new List<Guid> { captured.MainObjectId }, Fields = new List<int> { 1259, 1035 } }).Objects[0];
-                Assert.Equal(new[] { "nora@quinn.example", "6175550123" }, new[] { nora.GetDataValue(1259), nora.GetDataValue(1035) });
+                BasicObject nora = server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = 4, ObjectIds = new List<Guid> { captured.MainObjectId }, Fields = new List<int> { 1259, 1035, 1037 } }).Objects[0];
+                Assert.Equal(new[] { "nora@quinn.example", "6175550123", "6175550199" }, new[] { nora.GetDataValue(1259), nora.GetDataValue(1035), nora.GetDataValue(1037) });
                 Assert.Equal(new[] { "nq@home.example" }, kept(7, 1259));
-                Assert.Equal(new[] { "6175550199" }, kept(58, 1036));
+                // The helper's phone search finds her by the mobile number.
+                Assert.Equal(1, server.Client.GetObjectsByFieldsAndValues(58, new CBKeyValuePairCollection { { "1036", "6175550199" } }, SearchType.Exact, 4).RowCount);
             }
         }
     }
