@@ -172,6 +172,8 @@ namespace MesaServer
                 return recordReply;
             if (WebAppService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
+            if (PaymentService.For(_data).TryHandle(session, request, out recordReply))
+                return recordReply;
             if (AddinService.For(_data).TryHandle(session, request, out recordReply))
                 return recordReply;
             if (MailService.For(_data).TryHandle(session, request, out recordReply))

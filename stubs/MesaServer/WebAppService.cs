@@ -3,7 +3,7 @@
 // settings by class (a class's JSON from the data file, then its [SettingData] properties from the
 // "ServerSettings" registry values), items saved field by field, time and expense entries (object type
 // 32, linked to their billable item), invoices (30) with their totals built from their entries,
-// payments (48) and their distributions (33) with fee/expense/tax allocations, fee receipts, item
+// payments (48) and credits (47) and their distributions (33, 50) with fee/expense/tax allocations, fee receipts, item
 // lists (invoices with their totals and balance), stored queries and merged result sets, saved
 // entities (e-bill templates, payment logs, accounts), vendor bills (55) with their entries and the
 // vendor bill payments' distributions (57) allocated over their accounts, the accounting reports and
@@ -133,12 +133,12 @@ namespace MesaServer
             return values.TryGetValue(itemType, out value) ? value : string.Empty;
         }
 
-        private static string Value(ServerRecord record, int itemType)
+        internal static string Value(ServerRecord record, int itemType)
         {
             return itemType == NameItem ? record.Name : Value(record.Values, itemType);
         }
 
-        private static decimal Decimal(ServerRecord record, int itemType)
+        internal static decimal Decimal(ServerRecord record, int itemType)
         {
             return MesaUtilsBase.ParseDecimal(Value(record, itemType));
         }
@@ -148,13 +148,13 @@ namespace MesaServer
             return value.ToString(CultureInfo.InvariantCulture);
         }
 
-        private ServerRecord Find(Guid id, int objectType)
+        internal ServerRecord Find(Guid id, int objectType)
         {
             return id == Guid.Empty ? null : Records.Records(objectType).FirstOrDefault(r => r.Id == id);
         }
 
         /// <summary>An item of any type, or null.</summary>
-        private ServerRecord Find(Guid id)
+        internal ServerRecord Find(Guid id)
         {
             return id == Guid.Empty ? null : _data.ObjectTypes.Select(t => Find(id, t.Id)).FirstOrDefault(r => r != null);
         }
@@ -185,7 +185,7 @@ namespace MesaServer
             }
         }
 
-        private static CBObjectData ObjectData(ServerRecord record)
+        internal static CBObjectData ObjectData(ServerRecord record)
         {
             return new CBObjectData { ID = record.Id.ToString(), Name = record.Name, ObjectType = record.ObjectType };
         }
@@ -222,9 +222,26 @@ namespace MesaServer
                 .OrderBy(e => MesaUtilsBase.ParseDate(Value(e, ProductLineItemFields.EntryDate))).ThenBy(e => e.Created).ToList();
         }
 
-        private List<ServerRecord> Distributions(Func<ServerRecord, bool> where)
+        /// <summary>The distributions of payments (33) and of credits (50): a credit applied to an invoice counts as a payment's distribution does.</summary>
+        internal List<ServerRecord> Distributions(Func<ServerRecord, bool> where)
         {
-            return Records.Records(PaymentDistributionFields.ObjectType).Where(where).ToList();
+            return Records.Records(PaymentDistributionFields.ObjectType).Concat(Records.Records(CreditDistributionFields.ObjectType)).Where(where).ToList();
+        }
+
+        /// <summary>A credit distribution's item for each payment distribution item (PaymentDistributionFields, and the linked client).</summary>
+        private static readonly Dictionary<int, int> CreditDistributionItems = new Dictionary<int, int>
+        {
+            [PaymentDistributionFields.Amount] = CreditDistributionFields.Amount, [PaymentDistributionFields.DistributionDate] = CreditDistributionFields.DistributionDate,
+            [PaymentDistributionFields.Invoice] = CreditDistributionFields.Invoice, [PaymentDistributionFields.Payment] = CreditDistributionFields.Credit,
+            [PaymentDistributionFields.FeeTotal] = CreditDistributionFields.FeeTotal, [PaymentDistributionFields.ExpenseTotal] = CreditDistributionFields.ExpenseTotal,
+            [PaymentDistributionFields.TaxTotal] = CreditDistributionFields.TaxTotal,
+            [(int)CBBillingPaymentDistributionField.BillingPaymentDistribution_LinkedClient] = (int)CBBillingCreditMemoDistributionField.BillingCreditMemoDistribution_LinkedClient
+        };
+
+        /// <summary>The item of a payment's or a credit's distribution that a payment distribution item names.</summary>
+        internal static int Item(ServerRecord distribution, int paymentItem)
+        {
+            return distribution.ObjectType == CreditDistributionFields.ObjectType ? CreditDistributionItems[paymentItem] : paymentItem;
         }
 
         /// <summary>The item type a column names, by itself or in its field id ("objecttype:itemtype").</summary>
@@ -302,8 +319,8 @@ namespace MesaServer
             model._TaxableTotal = model.LineItems.Where(l => l.IsTaxable).Sum(l => l.Total);
             model._TimeTotalAmount = model.LineItems.Where(l => l.Class == ProductFields.ClassTime).Sum(l => l.Total);
             model._ExpenseTotalAmount = model.LineItems.Where(l => l.Class == ProductFields.ClassExpense).Sum(l => l.Total);
-            model.Balance = model.InvoiceTotal - Distributions(d => MesaUtilsBase.ParseGuid(Value(d, PaymentDistributionFields.Invoice)) == invoiceId)
-                .Sum(d => Decimal(d, PaymentDistributionFields.Amount));
+            model.Balance = model.InvoiceTotal - Distributions(d => MesaUtilsBase.ParseGuid(Value(d, Item(d, PaymentDistributionFields.Invoice))) == invoiceId)
+                .Sum(d => Decimal(d, Item(d, PaymentDistributionFields.Amount)));
             return model;
         }
 
@@ -324,14 +341,16 @@ namespace MesaServer
             };
         }
 
-        /// <summary>An invoice's stored values with its totals, payments and balance as they stand.</summary>
+        /// <summary>An invoice's stored values with its totals, payments, credits and balance as they stand.</summary>
         private Dictionary<int, string> InvoiceValues(ServerRecord invoice)
         {
             InvoiceModel model = GetInvoiceModel(invoice.Id, new GridColumn[0], new GridColumn[0]);
+            decimal credits = Distributions(d => d.ObjectType == CreditDistributionFields.ObjectType && MesaUtilsBase.ParseGuid(Value(d, CreditDistributionFields.Invoice)) == invoice.Id)
+                .Sum(d => Decimal(d, CreditDistributionFields.Amount));
             return new Dictionary<int, string>(invoice.Values)
             {
-                [InvoiceFields.Subtotal] = Text(model.SubTotal), [InvoiceFields.Tax] = Text(model.Tax),
-                [InvoiceFields.InvoiceTotal] = Text(model.InvoiceTotal), [InvoiceFields.Payments] = Text(model.InvoiceTotal - model.Balance),
+                [InvoiceFields.Subtotal] = Text(model.SubTotal), [InvoiceFields.Tax] = Text(model.Tax), [InvoiceFields.Credits] = Text(credits),
+                [InvoiceFields.InvoiceTotal] = Text(model.InvoiceTotal), [InvoiceFields.Payments] = Text(model.InvoiceTotal - model.Balance - credits),
                 [InvoiceFields.Balance] = Text(model.Balance)
             };
         }
@@ -343,7 +362,7 @@ namespace MesaServer
             {
                 ServerRecord held = null;
                 decimal balance = GetInvoiceModel(g.Key, new GridColumn[0], new GridColumn[0]).Balance;
-                decimal free = g.Sum(d => (held = Find(d.Id, PaymentDistributionFields.ObjectType)) == null ? 0 : Decimal(held, PaymentDistributionFields.Amount));
+                decimal free = g.Sum(d => (held = Find(d.Id, d.IsCredit ? CreditDistributionFields.ObjectType : PaymentDistributionFields.ObjectType)) == null ? 0 : Decimal(held, Item(held, PaymentDistributionFields.Amount)));
                 return g.Sum(d => d.Amount) <= balance + free;
             });
         }
@@ -356,32 +375,32 @@ namespace MesaServer
                 foreach (PaymentCreditDistribution distribution in distributions.Where(d => d.Id != Guid.Empty))
                 {
                     ServerRecord saved = Records.Record(distribution.Id);
-                    InvoiceModel invoice = GetInvoiceModel(MesaUtilsBase.ParseGuid(Value(saved, PaymentDistributionFields.Invoice)), new GridColumn[0], new GridColumn[0]);
-                    List<ServerRecord> others = Distributions(d => d.Id != saved.Id && MesaUtilsBase.ParseGuid(Value(d, PaymentDistributionFields.Invoice)) == invoice.InvoiceId);
+                    InvoiceModel invoice = GetInvoiceModel(MesaUtilsBase.ParseGuid(Value(saved, Item(saved, PaymentDistributionFields.Invoice))), new GridColumn[0], new GridColumn[0]);
+                    List<ServerRecord> others = Distributions(d => d.Id != saved.Id && MesaUtilsBase.ParseGuid(Value(d, Item(d, PaymentDistributionFields.Invoice))) == invoice.InvoiceId);
                     decimal left = distribution.Amount;
                     foreach (var part in new[] { new { Item = PaymentDistributionFields.FeeTotal, Total = invoice.TimeTotalAmount },
                         new { Item = PaymentDistributionFields.ExpenseTotal, Total = invoice.SubTotal - invoice.TimeTotalAmount },
                         new { Item = PaymentDistributionFields.TaxTotal, Total = invoice.Tax } })
                     {
-                        decimal amount = Math.Max(0, Math.Min(left, part.Total - others.Sum(d => Decimal(d, part.Item))));
-                        saved.Values[part.Item] = Text(amount);
+                        decimal amount = Math.Max(0, Math.Min(left, part.Total - others.Sum(d => Decimal(d, Item(d, part.Item)))));
+                        saved.Values[Item(saved, part.Item)] = Text(amount);
                         left -= amount;
                     }
                 }
             }
         }
 
-        /// <summary>Each payment's applied amount is what its distributions hold; the rest is its balance.</summary>
+        /// <summary>Each payment's or credit's applied amount is what its distributions hold; the rest is its balance.</summary>
         public void EnsurePaymentsInBalance(IEnumerable<Guid> paymentIds)
         {
             lock (_sync)
             {
-                foreach (ServerRecord payment in paymentIds.Select(id => Find(id, PaymentFields.ObjectType)).Where(p => p != null))
+                foreach (ServerRecord payment in paymentIds.Select(id => Find(id, PaymentFields.ObjectType) ?? Find(id, CreditFields.ObjectType)).Where(p => p != null))
                 {
-                    decimal applied = Distributions(d => MesaUtilsBase.ParseGuid(Value(d, PaymentDistributionFields.Payment)) == payment.Id)
-                        .Sum(d => Decimal(d, PaymentDistributionFields.Amount));
+                    decimal applied = Distributions(d => MesaUtilsBase.ParseGuid(Value(d, Item(d, PaymentDistributionFields.Payment))) == payment.Id)
+                        .Sum(d => Decimal(d, Item(d, PaymentDistributionFields.Amount)));
                     payment.Values[PaymentFields.AppliedAmount] = Text(applied);
-                    payment.Values[PaymentFields.Balance] = Text(Decimal(payment, PaymentFields.Amount) - applied);
+                    payment.Values[PaymentFields.Balance] = Text(Decimal(payment, payment.ObjectType == CreditFields.ObjectType ? CreditFields.Amount : PaymentFields.Amount) - applied);
                 }
             }
         }

@@ -38,6 +38,24 @@ namespace Domain.Tests
             Assert.Null(((PaymentProcessorLogItem)server.SentRequest("Set_SaveEntity")[0]).OperatingAmount);
         }
 
+        [Fact]
+        public void ACreditAppliedToAnInvoiceLowersItsBalance()
+        {
+            using (var server = new StandIn())
+            {
+                server.SaveTime("Review contract", 2m, 200m);
+                string error = string.Empty;
+                Guid creditId = new BillingHelper(server.Client, null).SavePaymentCredit(new PaymentCredit { IsCredit = true, PaymentCreditType = "Courtesy", Amount = 60m, DateReceived = new DateTime(2026, 12, 21),
+                    Distributions = new List<PaymentCreditDistribution> { new PaymentCreditDistribution { IsCredit = true, InvoiceId = StandIn.Invoice, Amount = 60m } } }, ref error);
+
+                Assert.Equal(string.Empty, error);
+                Assert.Equal(340m, server.InvoiceBalance());
+                PaymentCredit credit = server.Client.GetPayment(creditId);
+                Assert.True(credit.IsCredit);
+                Assert.Equal(60m, Assert.Single(credit.Distributions).Amount);
+            }
+        }
+
         /// <summary>The server knows one posted invoice with the given balance, no billable or trust account.</summary>
         private static ServerReplies ServerWithBill(string balance)
         {
