@@ -1,6 +1,6 @@
 // Stand-in for the product's server (stubs/MesaServer): the requests the desktop client's screens
 // send when they open, kept in memory: chart pages (read/create/update/delete and their charts),
-// the list views of an object type and their columns, user permissions, data views, server settings
+// the list views of an object type and their columns (saved and deleted), user permissions, data views, server settings
 // the audit log (filtered, sorted, paged and purged) and the log of deleted items. Seed chart pages and audit log entries come from the data file.
 using System;
 using System.Collections.Generic;
@@ -122,6 +122,14 @@ namespace MesaServer
                         return true;
                     case RequestMethodId.Set_TabularViewUpdate:
                         SetReply(response, UpdateTabularView(session, request));
+                        return true;
+                    case RequestMethodId.Set_TabularViewDelete:
+                        // view id: only its owner or an administrator may delete it.
+                        ServerTabularView deletedView = _views.FirstOrDefault(v => v.Id == request.GetRequestParamInt(0, -1));
+                        if (deletedView == null || (deletedView.OwnerId != session.User.Id && !session.User.IsAdmin))
+                            response = new CBResponse((int)ErrorCodes.GENERIC_CONTROL_ERROR, "You do not have rights to delete the specified view");
+                        else
+                            _views.Remove(deletedView);
                         return true;
                     case RequestMethodId.Get_VerifyUserPermission:
                         // The stand-in keeps no permission sets: an administrator holds every permission, other users none.

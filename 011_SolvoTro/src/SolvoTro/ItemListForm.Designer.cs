@@ -180,6 +180,7 @@ namespace SolvoTro
 			this.tsbSaveAs.Name = "tsbSaveAs";
 			this.tsbSaveAs.Size = new System.Drawing.Size(23, 22);
 			this.tsbSaveAs.Text = "Save As";
+			this.tsbSaveAs.Click += new System.EventHandler(this.OnToolSaveAs);
 			// 
 			// tsbDelete
 			// 
@@ -189,6 +190,7 @@ namespace SolvoTro
 			this.tsbDelete.Name = "tsbDelete";
 			this.tsbDelete.Size = new System.Drawing.Size(23, 22);
 			this.tsbDelete.Text = "Delete";
+			this.tsbDelete.Click += new System.EventHandler(this.OnToolDelete);
 			// 
 			// tsbRefresh
 			// 
@@ -271,6 +273,7 @@ namespace SolvoTro
 			this.tsbStoredQuery.Name = "tsbStoredQuery";
 			this.tsbStoredQuery.Size = new System.Drawing.Size(23, 22);
 			this.tsbStoredQuery.Text = "Stored Query";
+			this.tsbStoredQuery.Click += new System.EventHandler(this.OnToolStoredQuery);
 			// 
 			// tsbActivityFilter
 			// 

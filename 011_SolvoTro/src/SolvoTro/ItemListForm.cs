@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Data;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
@@ -399,6 +400,8 @@ namespace SolvoTro
 				this._tabularView.CopyColumnDetail(columnDetail);
 				this._tabularView.ViewType = this._viewType;
 				this._tabularView.TabularViewID = tabularViewInfo.ID;
+				// A view on a stored query lists that query's items.
+				this._tabularView.StoredQueryID = tabularViewInfo.StoredQueryID;
 				this._tabularView.ViewSize = this._viewSize;
 				this._tabularView.ZoomEnabled = true;
 				this._tabularView.ProcessItem += new TabularVirtualTree.ProcessItemEventHandler(this.OnProcessItem);
@@ -841,6 +844,105 @@ namespace SolvoTro
 				this.SetFormTitle();
 				this.FirePropertiesChanged();
 			}
+		}
+
+		/// <summary>
+		/// Deletes the stored view once the user confirms, tells the owner (Deleted) and closes the
+		/// list.
+		/// </summary>
+		private void OnToolDelete(object sender, EventArgs e)
+		{
+			if (MessageBox.Show(this, string.Format("Delete the view '{0}'?", this.Text), "Delete",
+				MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+			{
+				return;
+			}
+			string error = _mesaApiUi.TabularViewDelete(_tabularView.TabularViewID);
+			if (!string.IsNullOrEmpty(error))
+			{
+				MesaUtils.ShowErrMsg(error);
+				return;
+			}
+			this.FireDeleted();
+			this.Close();
+		}
+
+		/// <summary>
+		/// Saves a copy of the stored view, with the columns the list shows, under the name given
+		/// in NewViewForm and opens it in a list of its own.
+		/// </summary>
+		private void OnToolSaveAs(object sender, EventArgs e)
+		{
+			TabularViewInfo copy = this.ReadStoredView();
+			if (copy == null)
+			{
+				return;
+			}
+			// An id of -1 makes NewViewForm store a new view with the copy's settings.
+			copy.ID = -1;
+			using (NewViewForm newViewForm = new NewViewForm(_mesaApiUi, copy))
+			{
+				newViewForm.Text = "Save As";
+				if (newViewForm.ShowDialog(this) != DialogResult.OK)
+				{
+					return;
+				}
+			}
+			_mesaApiUi.TabularViewUpdateDetail(copy.ID, (int)_viewSize, this.TabularVirtualTree.BuildDetailString());
+			ItemListForm list = new ItemListForm(_mesaApiUi, _objectType, _viewSize, copy, null, _mainForm, _toolbarsManager, _actionEventHandler, _initialPosition);
+			list.MdiParent = this.MdiParent;
+			list.Show();
+		}
+
+		/// <summary>
+		/// Opens the query builder on the view's stored query. The query saved there becomes the
+		/// view's (kept on the server) and the list shows its items.
+		/// </summary>
+		private void OnToolStoredQuery(object sender, EventArgs e)
+		{
+			TabularViewInfo view = this.ReadStoredView();
+			if (view == null)
+			{
+				return;
+			}
+			QueryObject query = new QueryObject(_mesaApiUi, _objectType);
+			query.StoredQueryID = view.StoredQueryID;
+			DataSet queries = new DataSet();
+			_mesaApiUi.DataViewQueryList(_objectType, true, ref queries);
+			foreach (DataRow row in (queries.Tables.Count == 0 ? new DataRow[0] : queries.Tables[0].Select("id = " + view.StoredQueryID)))
+			{
+				query.Description = new StoredQueryInfo(row).Name;
+			}
+			using (QueryBuilder builder = new QueryBuilder(_mesaApiUi, query))
+			{
+				if (builder.ShowDialog(this) != DialogResult.OK || builder.QueryID < 0)
+				{
+					return;
+				}
+				view.StoredQueryID = builder.QueryID;
+			}
+			int id = view.ID;
+			string error = _mesaApiUi.TabularViewUpdate(ref id, view.ViewType, view.ObjectType, view.Name, view.Description, view.StoredQueryID, view.ShowFromLinked,
+				view.Public, view.Protected, view.Default, view.IsReadOnly, view.SortBy, view.SortOrder, view.FilterOptions, -1, string.Empty);
+			if (!string.IsNullOrEmpty(error))
+			{
+				MesaUtils.ShowErrMsg(error);
+				return;
+			}
+			_tabularView.StoredQueryID = view.StoredQueryID;
+			_tabularView.HardRefresh();
+		}
+
+		/// <summary>
+		/// The list's stored view as the server keeps it now (Properties may have renamed it); null
+		/// when the server no longer has it.
+		/// </summary>
+		private TabularViewInfo ReadStoredView()
+		{
+			DataSet views = new DataSet();
+			_mesaApiUi.TabularViewGet(_objectType, _viewType, true, false, ref views);
+			DataRow[] rows = (views.Tables.Count == 0 ? new DataRow[0] : views.Tables[0].Select("id = " + _tabularView.TabularViewID));
+			return (rows.Length == 1 ? new TabularViewInfo(rows[0]) : null);
 		}
 
 		private void FirePropertiesChanged()
