@@ -50,14 +50,7 @@ namespace MesaApi.Tests
 
                 ToolStripItem delete = MenuItem(tree, "mnuDelete");
                 // The user answers Yes to the question.
-                answer.Tick += delegate
-                {
-                    Form question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Delete");
-                    if (question == null)
-                        return;
-                    answer.Stop();
-                    question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", string.Empty) == "Yes").PerformClick();
-                };
+                AnswerYes(answer, "Delete");
                 answer.Start();
                 Loaded(list, delete.PerformClick);
 
@@ -276,6 +269,19 @@ namespace MesaApi.Tests
             Loaded(list, () => list.DoSearch(4, conditions, action));
             TabularVirtualTree tree = list.TabularVirtualTree;
             return Enumerable.Range(0, tree.RowCount).Select(i => (string)((DataRow)tree.Recordset[i])["name"]).ToArray();
+        }
+
+        /// <summary>Answers Yes, on a tick of the timer, to the question of that title once it shows.</summary>
+        internal static void AnswerYes(Timer answer, string title)
+        {
+            answer.Tick += delegate
+            {
+                Form question = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == title);
+                if (question == null)
+                    return;
+                answer.Stop();
+                question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", string.Empty) == "Yes").PerformClick();
+            };
         }
     }
 }

@@ -11,7 +11,8 @@ namespace MesaApi.Tests
     /// <summary>
     /// A3: the Properties button of a custom list view edits the view's name, description and
     /// public flag on the server stand-in and keeps the view's other settings; the main window's
-    /// Lists menu opens a stored view again; a moved column keeps the view's name.
+    /// Lists menu opens a stored view again; a moved column keeps the view's name; Delete takes a
+    /// stored view out of the Lists menu.
     /// </summary>
     public class ListViewPropertiesTests : StandInTest
     {
@@ -29,8 +30,7 @@ namespace MesaApi.Tests
                 ItemListForm list = new ItemListForm(api, 4, Mesa.MesaApi.TabularViewSize.Large, Views(api).Single(), new System.Collections.Generic.Dictionary<string, TabularViewColumnDetail>(),
                     main, null, null, ItemListForm.Position.Docked) { MdiParent = main };
                 list.Show();
-                ToolStripItem properties = list.Controls.Find("toolStrip", true).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Name == "tsbProperties");
-                RecordFormTests.Pump(() => properties.Available && properties.Owner.Enabled);
+                ToolStripItem properties = ToolButton(list, "tsbProperties");
 
                 // The dialog is modal: a timer of its message loop fills it in and presses OK.
                 Timer timer = new Timer { Interval = 100, Enabled = true };
@@ -80,14 +80,54 @@ namespace MesaApi.Tests
             {
                 main.Show();
                 api.FireObjectTypeAdded(4);
-                ToolStripMenuItem lists = main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Lists");
-                lists.ShowDropDown();
-                lists.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "View 1079 (Contacts)").PerformClick();
+                ListsMenu(main).Single(i => i.Text == "View 1079 (Contacts)").PerformClick();
                 ItemListForm list = main.MdiChildren.OfType<ItemListForm>().Single();
                 RecordFormTests.Pump(() => list.TabularVirtualTree.Columns.Count > 0);
                 Assert.Equal(new[] { "View 1079", "4,0,1079", "Last Name" }, new[] { list.Text, list.TabularVirtualTree.SortBy }.Concat(list.TabularVirtualTree.Columns.Cast<Infralution.Controls.VirtualTree.Column>().Select(c => c.Caption)));
             }
             api.Logout();
+        }
+
+        [Fact]
+        public void DeleteTakesAStoredViewOutOfTheListsMenu()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            int id = -1;
+            api.TabularViewUpdate(ref id, (int)TabularViewType.CustomView, 4, "Old view", string.Empty, -1, false, false, false, false, false, string.Empty, string.Empty, string.Empty, -1, string.Empty);
+            using (MainForm main = new MainForm(api))
+            {
+                main.Show();
+                api.FireObjectTypeAdded(4);
+                ListsMenu(main).Single(i => i.Text == "Old view (Contacts)").PerformClick();
+                ToolStripItem delete = ToolButton(main.MdiChildren.OfType<ItemListForm>().Single(), "tsbDelete");
+                // The user answers Yes to the question.
+                Timer answer = new Timer { Interval = 100, Enabled = true };
+                ListSearchTests.AnswerYes(answer, "Delete");
+                delete.PerformClick();
+                answer.Dispose();
+
+                Assert.Empty(main.MdiChildren.OfType<ItemListForm>());
+                Assert.DoesNotContain(ListsMenu(main), i => i.Text == "Old view (Contacts)");
+            }
+            api.Logout();
+        }
+
+        /// <summary>The items of the main window's Lists menu, as it shows them when it opens.</summary>
+        private static ToolStripItem[] ListsMenu(MainForm main)
+        {
+            ToolStripMenuItem lists = main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "&Lists");
+            lists.ShowDropDown();
+            lists.HideDropDown();
+            return lists.DropDownItems.Cast<ToolStripItem>().ToArray();
+        }
+
+        /// <summary>The list's toolbar button of that name, once the list has loaded and shows it.</summary>
+        private static ToolStripItem ToolButton(ItemListForm list, string name)
+        {
+            ToolStripItem button = list.Controls.Find("toolStrip", true).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Name == name);
+            RecordFormTests.Pump(() => button.Available && button.Owner.Enabled);
+            return button;
         }
 
         private static TabularViewInfo[] Views(MesaApiUi api)
