@@ -251,6 +251,7 @@ namespace SolvoTro
                 try
                 {
                     TorlaroNote.CreateNew(_mesaApiUi, _item.Type, _item.GuidId, form.Results);
+                    RefreshTabs((int)MesaUtilities.ObjectType.Note);
                 }
                 catch (Exception ex)
                 {
