@@ -31,6 +31,7 @@ namespace SolvoTro
         private readonly ListBox lstObjectTypes = new ListBox();
         private readonly ToolStripMenuItem mnuLists = new ToolStripMenuItem("&Lists");
         private readonly ToolStripMenuItem mnuCharts = new ToolStripMenuItem("&Charts");
+        private readonly ToolStripMenuItem mnuShowInactive = new ToolStripMenuItem("Show &Inactive Items") { CheckOnClick = true };
         private string _userName = string.Empty;
         private string _userPassword;
         private string _server = string.Empty;
@@ -80,9 +81,13 @@ namespace SolvoTro
             mnuTools.DropDownItems.Add("Add &Object Type...", null, OnAddObjectType);
             mnuTools.DropDownItems.Add("&Copy Map...", null, delegate { using (CopyMapView form = new CopyMapView(_mesaApiUi)) form.ShowDialog(this); });
 
+            ToolStripMenuItem mnuView = new ToolStripMenuItem("&View");
+            mnuView.DropDownItems.Add(mnuShowInactive);
+            mnuShowInactive.Click += OnShowInactive;
+
             ToolStripMenuItem mnuWindow = new ToolStripMenuItem("&Window");
             menuStrip.MdiWindowListItem = mnuWindow;
-            menuStrip.Items.AddRange(new ToolStripItem[] { mnuFile, mnuItem, mnuLists, mnuCharts, mnuTools, mnuWindow });
+            menuStrip.Items.AddRange(new ToolStripItem[] { mnuFile, mnuItem, mnuView, mnuLists, mnuCharts, mnuTools, mnuWindow });
             MainMenuStrip = menuStrip;
 
             statusStrip.Items.Add(lblSession);
@@ -171,6 +176,7 @@ namespace SolvoTro
         private void LoadObjectTypes()
         {
             lblSession.Text = String.Format("{0} on {1}", _userName, _server);
+            mnuShowInactive.Checked = _mesaApiUi.ShowInactiveObjects;
             lstObjectTypes.Items.Clear();
             mnuLists.DropDownItems.Clear();
             foreach (SchemaObject type in OutlookRequestManager.Instance.GetObjectTypeList(true))
@@ -329,6 +335,18 @@ namespace SolvoTro
         {
             foreach (Form child in MdiChildren)
                 if (child is ItemListForm && ((ItemListForm)child).ObjectType == objectType)
+                    ((ItemListForm)child).TabularView.HardRefresh();
+        }
+
+        /// <summary>
+        /// View > Show Inactive Items: lists and searches ask for inactive items too (the API tells
+        /// the server); the open lists read their items again.
+        /// </summary>
+        private void OnShowInactive(object sender, EventArgs e)
+        {
+            _mesaApiUi.ShowInactiveObjects = mnuShowInactive.Checked;
+            foreach (Form child in MdiChildren)
+                if (child is ItemListForm)
                     ((ItemListForm)child).TabularView.HardRefresh();
         }
 

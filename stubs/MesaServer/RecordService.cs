@@ -46,6 +46,8 @@ namespace MesaServer
     public class RecordService
     {
         private const int NameItem = 1026;
+        /// <summary>The user's setting of the show-inactive switch (Set_ShowInactiveObjects), as the client reads it at login.</summary>
+        private const string ShowInactiveSetting = "ShowInactiveObjects";
         private static readonly object NoValue = new object();
         private static readonly ConditionalWeakTable<ServerData, RecordService> _services = new ConditionalWeakTable<ServerData, RecordService>();
 
@@ -329,15 +331,16 @@ namespace MesaServer
         /// <summary>
         /// args: "objecttype;condition;condition;AND|OR..." in postfix order, each condition
         /// "chain,fieldid,operator,value1,value2,value3" (FindObjectWorker.BuildArgumentList).
+        /// Inactive items are found only withInactive (a user's search: as the user's show-inactive switch says).
         /// </summary>
-        public Guid Find(string args, out int count)
+        public Guid Find(string args, out int count, bool withInactive = true)
         {
             string[] tokens = (args ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             int objectType = tokens.Length > 0 ? MesaUtilsBase.ParseInteger(tokens[0], -1) : -1;
             List<Guid> found = new List<Guid>();
             lock (_sync)
             {
-                foreach (ServerRecord record in _records.Values.Where(r => r.ObjectType == objectType))
+                foreach (ServerRecord record in _records.Values.Where(r => r.ObjectType == objectType && (withInactive || !r.Inactive)))
                 {
                     Stack<bool> stack = new Stack<bool>();
                     foreach (string token in tokens.Skip(1))
@@ -608,7 +611,9 @@ namespace MesaServer
             {
                 case "Get_RunStoredQueryForOutlook":
                     int count;
-                    Guid resultSet = Find(request[0].ParseString(), out count);
+                    string showInactive;
+                    Guid resultSet = Find(request[0].ParseString(), out count,
+                        session.User.Settings.TryGetValue(ShowInactiveSetting, out showInactive) && showInactive.ParseBoolean(false));
                     response = JsonReply(resultSet.ToString(), count);
                     return true;
                 case "Crm_ReportingSortResults":
@@ -885,6 +890,11 @@ namespace MesaServer
                     ServerRecord target = Get(request.GetRequestParamGuid(2));
                     lock (_sync)
                         target.Values[request.GetRequestParamInt(0, -1)] = MesaUtilsBase.ParseString(request.GetRequestParam(1));
+                    return true;
+                case RequestMethodId.Set_ShowInactiveObjects:
+                    // show inactive: the user's switch, kept as the user's setting, which the user's searches
+                    // follow and the login's user configuration hands back.
+                    session.User.Settings[ShowInactiveSetting] = request.GetRequestParamBool(0, false).ToString();
                     return true;
                 case RequestMethodId.Set_MesaObjectSetName:
                     ServerRecord renamed = Get(request.GetRequestParamGuid(0));

@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using GartaTec;
 using Mesa;
 using MesaUtilities;
 using PrivaNo;
+using SolvoTro;
 using Xunit;
 
 // The client's request manager and settings are process-wide singletons: one server at a time.
@@ -55,6 +58,46 @@ namespace MesaApi.Tests
             Assert.Equal("Zed Young", opened.Name);
             Assert.Equal("Young", opened.GetValue(1079));
             Assert.Equal("Engineer", opened.GetValue(1046));
+            api.Logout();
+        }
+
+        /// <summary>
+        /// A contact set inactive leaves the list, shows in it again once the main window's View > Show
+        /// Inactive Items is ticked, and its record form's Inactive sets it active again.
+        /// </summary>
+        [Fact]
+        public void InactiveContactIsListedWithShowInactiveAndSetActiveAgain()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            using (MainForm main = new MainForm(api))
+            using (ItemListForm list = new ItemListForm(TabularViewType.ItemExplorer, Mesa.MesaApi.TabularViewSize.Large, api, null, null))
+            {
+                bool loaded = false;
+                Action<Action> load = start => { loaded = false; start(); RecordFormTests.Pump(() => loaded); };
+                Func<string[]> names = () => Enumerable.Range(0, list.TabularVirtualTree.RowCount)
+                    .Select(i => (string)((DataRow)list.TabularVirtualTree.Recordset[i])["name"]).ToArray();
+                main.Show();
+                list.CreateTabularView(TabularViewType.ItemExplorer, ContactType, main, null);
+                list.MdiParent = main;
+                list.TabularView.LoadCompleted += delegate { loaded = true; };
+                load(list.Show);
+                Guid eve = MesaUtilsBase.ParseGuid(Enumerable.Range(0, list.TabularVirtualTree.RowCount).Select(i => (DataRow)list.TabularVirtualTree.Recordset[i])
+                    .Single(r => (string)r["name"] == "Eve Fisher")["objectid"]);
+                Assert.Equal(string.Empty, api.MesaObjectSetInactive(eve, true));
+                load(list.TabularView.HardRefresh);
+                Assert.DoesNotContain("Eve Fisher", names());
+
+                load(main.MainMenuStrip.Items.OfType<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>())
+                    .Single(i => i.Text == "Show &Inactive Items").PerformClick);
+                Assert.True(api.ShowInactiveObjects);
+                Assert.Contains("Eve Fisher", names());
+
+                main.OpenItem(api.MesaObjectGetNameType(eve));
+                main.MdiChildren.OfType<RecordForm>().Single().Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>()
+                    .Single(b => b.Text == "Inactive").PerformClick();
+                Assert.False(api.MesaObjectGetNameType(eve).Inactive);
+            }
             api.Logout();
         }
     }
