@@ -227,7 +227,7 @@ namespace SolvoTro
                                    this.Font,
                                    fullNameRect,                                   
                                    Color.Black,
-                                   TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordEllipsis );
+                                   TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordEllipsis | TextFormatFlags.NoPrefix );
 
             // Draw an icon for the node
             // 
