@@ -1,6 +1,7 @@
 // Stand-in for the product's server (stubs/MesaServer): formulas, kept in memory. Saving a formula
 // (or asking for it to be processed) computes it over every record of its type, storing the result
-// in the formula's field, and leaves the progress of that run to be polled by its handle.
+// in the formula's field, and leaves the progress of that run to be polled by its handle; saving a
+// record computes its type's formulas on it.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -96,9 +97,7 @@ namespace MesaServer
             int done = 0;
             foreach (ServerRecord record in items)
             {
-                string expression = Regex.Replace(formula.Formula ?? string.Empty, @"\[A(\d+)\]",
-                    m => ArgumentValue(records, record, formula, int.Parse(m.Groups[1].Value)).ToString(CultureInfo.InvariantCulture));
-                double value = new Evaluator(expression).Evaluate();
+                double value = Compute(records, record, formula);
                 if (formula.ItemType > 0)
                     record.Values[formula.ItemType] = value.ToString(CultureInfo.InvariantCulture);
                 done++;
@@ -108,6 +107,24 @@ namespace MesaServer
             Guid handle = Guid.NewGuid();
             _runs[handle] = messages;
             return handle;
+        }
+
+        /// <summary>Computes the formulas of the saved record's type into its fields, as the server does on each save.</summary>
+        public void Recompute(ServerRecord record)
+        {
+            List<FormulaModel> formulas;
+            lock (_sync)
+                formulas = _formulas.Where(f => f.ObjectType == record.ObjectType && f.ItemType > 0).ToList();
+            foreach (FormulaModel formula in formulas)
+                record.Values[formula.ItemType] = Compute(RecordService.For(_data), record, formula).ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The formula's value for the record, each [An] argument replaced by its value.</summary>
+        private static double Compute(RecordService records, ServerRecord record, FormulaModel formula)
+        {
+            string expression = Regex.Replace(formula.Formula ?? string.Empty, @"\[A(\d+)\]",
+                m => ArgumentValue(records, record, formula, int.Parse(m.Groups[1].Value)).ToString(CultureInfo.InvariantCulture));
+            return new Evaluator(expression).Evaluate();
         }
 
         /// <summary>

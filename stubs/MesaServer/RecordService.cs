@@ -319,6 +319,7 @@ namespace MesaServer
                 }
                 record.Modified = DateTime.UtcNow;
             }
+            FormulaService.For(_data).Recompute(record);
             return newName;
         }
 

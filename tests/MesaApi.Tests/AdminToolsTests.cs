@@ -17,7 +17,7 @@ namespace MesaApi.Tests
     /// <summary>
     /// The administrator's tools against the server stand-in: a data view saved and reset the way
     /// DataViewForm does it, a formula written in FormulaEditorView for a field and recalculated
-    /// with its progress, the audit and deleted-items logs read the way their presenters page
+    /// with its progress (and on an item's save), the audit and deleted-items logs read the way their presenters page
     /// them, the audit log's retention setting and purge the way AuditLogSettingsPresenter
     /// sends them, and a mobile form's field order changed in Mobile Layout Options.
     /// </summary>
@@ -69,7 +69,7 @@ namespace MesaApi.Tests
         }
 
         [Fact]
-        public void AFormulaWrittenInTheEditorIsComputedIntoItsField()
+        public void AFormulaWrittenInTheEditorIsComputedIntoItsFieldAndOnEachSave()
         {
             MesaApiUi api = new MesaApiUi();
             Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
@@ -106,6 +106,11 @@ namespace MesaApi.Tests
             model.Initialize(api);
             model.GetDataWait(LegalServices);
             Assert.Equal(300m, Convert.ToDecimal(model.GetValue(PriceItem)));
+
+            // The item's Product Type saved in its form: the server computes the formula on it again.
+            Assert.True(model.Save(new Dictionary<string, object> { { "[31],3106", 5 } }));
+            model.GetDataWait(LegalServices);
+            Assert.Equal(1500m, Convert.ToDecimal(model.GetValue(PriceItem)));
         }
 
         [Fact]
