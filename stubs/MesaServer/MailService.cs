@@ -2,7 +2,8 @@
 // merge templates (details and HTML body), the stored queries the merge wizard runs (seeded from the
 // data file, or saved by its query builder), merge runs over a result set that merge each template
 // field <<fieldid>> with the items' values (e-mail to the outbox, or one HTML document to download)
-// and their status, and messages sent from the client, each kept in the outbox and as an e-mail item.
+// and their status, and messages sent from the client (with their attachments' files), each kept in
+// the outbox and as an e-mail item.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -35,6 +36,9 @@ namespace MesaServer
         private readonly List<Tuple<int, int, string, string>> _queries = new List<Tuple<int, int, string, string>>();
         /// <summary>The conditions of the queries saved by the query builder, by query id.</summary>
         private readonly Dictionary<int, string[]> _queryConditions = new Dictionary<int, string[]>();
+
+        /// <summary>The files attached to the messages sent, by "e-mail id.index.file name" (EmailAttachmentInfo.GetCbFileName).</summary>
+        private readonly Dictionary<string, byte[]> _attachmentFiles = new Dictionary<string, byte[]>();
 
         /// <summary>Every message sent: the merged e-mails and those the client sent.</summary>
         public readonly List<Email> Outbox = new List<Email>();
@@ -154,20 +158,45 @@ namespace MesaServer
             }
         }
 
-        /// <summary>The saved query's conditions as the query builder reads them (none for a query of the data file).</summary>
-        public DataSet ReadQuery(int queryId)
+        /// <summary>
+        /// The saved query's conditions as the query builder reads them (none for a query of the data file),
+        /// each with its field's name as the query type's data view shows it (displayas).
+        /// </summary>
+        public DataSet ReadQuery(ServerSession session, int queryId)
         {
             DataSet ds = new DataSet("Query");
             DataTable table = ds.Tables.Add("conditions");
-            string[] columns = { "treechain", "fieldobjecttype", "fieldparentitem", "fielditemtype", "operator", "value", "value2", "value3", "logop", "openedgroups", "closedgroups" };
+            string[] columns = { "treechain", "fieldobjecttype", "fieldparentitem", "fielditemtype", "operator", "value", "value2", "value3", "logop", "openedgroups", "closedgroups", "displayas" };
             foreach (string column in columns)
                 table.Columns.Add(column, column == "operator" ? typeof(int) : typeof(string));
             string[] rows;
+            Tuple<int, int, string, string> query;
             lock (_sync)
+            {
                 _queryConditions.TryGetValue(queryId, out rows);
-            foreach (string row in rows ?? new string[0])
-                table.Rows.Add(row.Split(',').Select((v, i) => i == 4 ? (object)MesaUtilsBase.ParseInteger(v, 0) : v).ToArray());
+                query = _queries.FirstOrDefault(q => q.Item1 == queryId);
+            }
+            DataTable view = query == null ? null : DataView(session, query.Item2);
+            foreach (string row in view == null ? new string[0] : rows ?? new string[0])
+            {
+                string[] p = row.Split(',');
+                DataRow shown = view.Select().FirstOrDefault(r => MesaUtilsBase.ParseString(r["fieldobjecttype"]) == p[1] && MesaUtilsBase.ParseString(r["fieldparentitem"]) == p[2]
+                    && MesaUtilsBase.ParseString(r["fielditemtype"]) == p[3] && MesaUtilsBase.ParseString(r["treechain"]) == p[0]);
+                ServerField field = _data.Fields.FirstOrDefault(f => f.ObjectType.ToString() == p[1] && f.ItemType.ToString() == p[3]);
+                table.Rows.Add(p.Select((v, i) => i == 4 ? (object)MesaUtilsBase.ParseInteger(v, 0) : v)
+                    .Concat(new object[] { shown != null ? shown["displayas"] : field != null ? field.Name : string.Empty }).ToArray());
+            }
             return ds;
+        }
+
+        /// <summary>The type's data view (its saved one, else every field of the type), as the client reads it.</summary>
+        private DataTable DataView(ServerSession session, int objectType)
+        {
+            CBAPIRequest request = new CBAPIRequest(session.SessionId, new RequestMethod { MethodName = "Get_DataView", RequestType = Domain.RequestType.Get });
+            request.Add(objectType);
+            CBAPIResponse response;
+            ViewService.For(_data).TryHandle(session, request, out response);
+            return ((string)response[0]).XmlToDataSet().Tables[0];
         }
 
         public Guid RunStoredQuery(int queryId, out int count)
@@ -294,6 +323,20 @@ namespace MesaServer
             return email.Id;
         }
 
+        /// <summary>
+        /// The content of a file attached to a message sent: its bytes, the file at the path the client
+        /// gives (the stand-in runs on the client's machine), or a kept attachment of an e-mail (a forward).
+        /// </summary>
+        private byte[] AttachmentFile(EmailAttachment attachment)
+        {
+            byte[] file;
+            EmailAttachmentInfo kept = attachment.FileData as EmailAttachmentInfo;
+            if (kept != null)
+                lock (_sync)
+                    return _attachmentFiles.TryGetValue(kept.GetCbFileName(), out file) ? file : new byte[0];
+            return attachment.FileData as byte[] ?? System.IO.File.ReadAllBytes(MesaUtilsBase.ParseString(attachment.FileData));
+        }
+
         #endregion
 
         #region Requests
@@ -367,7 +410,7 @@ namespace MesaServer
                 case RequestMethodId.Get_DataViewQueryRead:
                     // the conditions, the status and classes the query builder keeps as they are
                     response.InitRequestParams(3);
-                    response.SetRequestParam(0, ReadQuery(request.GetRequestParamInt(0, -1)));
+                    response.SetRequestParam(0, ReadQuery(session, request.GetRequestParamInt(0, -1)));
                     response.SetRequestParam(1, ActiveObjects.Active);
                     response.SetRequestParam(2, string.Empty);
                     return true;
@@ -403,7 +446,16 @@ namespace MesaServer
                         Sender = new EmailRecipient(string.IsNullOrEmpty(address) ? session.User.Email : address,
                             string.IsNullOrEmpty(address) ? session.User.DisplayName : request.GetRequestParamString(2))
                     };
-                    Send(message, (request.GetRequestParam(4) as RecipientCollection) ?? new RecipientCollection(), session.User.Id, request.GetRequestParam(7) as List<Guid>);
+                    AttachmentCollection attachments = (request.GetRequestParam(5) as AttachmentCollection) ?? new AttachmentCollection();
+                    List<byte[]> files = attachments.Select(AttachmentFile).ToList();
+                    Guid sentId = Send(message, (request.GetRequestParam(4) as RecipientCollection) ?? new RecipientCollection(), session.User.Id, request.GetRequestParam(7) as List<Guid>);
+                    for (int i = 0; i < attachments.Count; i++)
+                    {
+                        EmailAttachmentInfo attached = new EmailAttachmentInfo { FileName = attachments[i].FileName, FileSize = files[i].Length, Index = i + 1, EmailId = sentId, CID = attachments[i].CID };
+                        message.Attachments.Add(attached);
+                        lock (_sync)
+                            _attachmentFiles[attached.GetCbFileName()] = files[i];
+                    }
                     return true;
                 case RequestMethodId.Get_EmailDownload:
                     Guid emailId = request.GetRequestParamGuid(0);
