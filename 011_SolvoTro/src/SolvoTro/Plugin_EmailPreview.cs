@@ -941,6 +941,10 @@ namespace SolvoTro
                 //  Add the recipients from the validated email
                 message.Recipients.AddRange(_emailInformation.Recipients);
 
+                //  The e-mail's attachments, each sent on as the server keeps it (a forward carries them)
+                foreach (EmailAttachmentInfo attachInfo in _emailInformation.Attachments)
+                    message.Attachments.Add(attachInfo.FileName, attachInfo);
+
                 //  Input the sender info of the email relating to this email
                 message.SenderAddress = _emailInformation.Sender.Address;
                 message.SenderName = _emailInformation.Sender.Name;
