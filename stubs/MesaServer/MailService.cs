@@ -2,8 +2,8 @@
 // merge templates (details and HTML body), the stored queries the merge wizard runs (seeded from the
 // data file, or saved by its query builder), merge runs over a result set that merge each template
 // field <<fieldid>> with the items' values (e-mail to the outbox, or one HTML document to download)
-// and their status, and messages sent from the client (with their attachments' files), each kept in
-// the outbox and as an e-mail item.
+// and their status, and messages sent from the client (with their attachments' files, read back in
+// chunks), each kept in the outbox and as an e-mail item.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -293,7 +293,12 @@ namespace MesaServer
 
         public MesaFile MergeFile(int mergeId, long offset)
         {
-            byte[] file = GetMerge(mergeId).File;
+            return Chunk(GetMerge(mergeId).File, offset);
+        }
+
+        /// <summary>Up to 64 KB of the file from the offset on, with the file's size and the next byte to read.</summary>
+        private static MesaFile Chunk(byte[] file, long offset)
+        {
             byte[] chunk = file.Skip((int)Math.Min(offset, file.Length)).Take(64 * 1024).ToArray();
             return new MesaFile { FileContents_Bytes = chunk, BytesRead = chunk.Length, FileSize = file.Length, NextByte = offset + chunk.Length };
         }
@@ -337,11 +342,17 @@ namespace MesaServer
             return attachment.FileData as byte[] ?? System.IO.File.ReadAllBytes(MesaUtilsBase.ParseString(attachment.FileData));
         }
 
+        /// <summary>A chunk of the kept file of a sent e-mail's attachment (by its e-mail id, index and file name) from the offset on.</summary>
+        public MesaFile AttachmentDownload(EmailAttachmentInfo attachment, long offset)
+        {
+            return Chunk(ServerData.Existing(_sync, _attachmentFiles, attachment.GetCbFileName(), "The attachment has no file."), offset);
+        }
+
         #endregion
 
         #region Requests
 
-        /// <summary>The JSON requests of mail merge; false for any other method.</summary>
+        /// <summary>The JSON requests of mail merge and e-mail; false for any other method.</summary>
         public bool TryHandle(ServerSession session, CBAPIRequest request, out CBAPIResponse response)
         {
             response = new CBAPIResponse { ErrorText = string.Empty };
@@ -361,6 +372,10 @@ namespace MesaServer
                 case "Set_MergeTemplateData":
                     // template id, MesaFile, append
                     SetTemplateData(request[0].ParseInteger(-1), ((MesaFile)request[1]).FileContents_Bytes, request[2].ParseBoolean(false));
+                    return true;
+                case "Get_EmailAttachmentDownload":
+                    // the attachment (its e-mail id, index and file name), the next byte to read
+                    response.Add(AttachmentDownload((EmailAttachmentInfo)request[0], Convert.ToInt64(request[1])));
                     return true;
                 case "Get_RunStoredQueryById":
                     int count;

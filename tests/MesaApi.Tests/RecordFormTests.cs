@@ -20,7 +20,7 @@ namespace MesaApi.Tests
     /// and hierarchy of a looked-up item (A5), items opened in their type's own view (a case, an
     /// opportunity, a forecast with its opportunities grid), a completed activity's History item (A13),
     /// a contact's related activities in its Activities tab, one removed from there, one added there
-    /// and shown from linked in its company's tab (A4/A13).
+    /// and shown from linked in its company's tab (A4/A13), a sent e-mail's attachment saved from its preview (A12).
     /// </summary>
     public class RecordFormTests : StandInTest
     {
@@ -212,6 +212,31 @@ namespace MesaApi.Tests
                 Assert.Equal(acme, root.ObjectID);
                 Assert.True(root.HasChildren);
             }
+        }
+
+        [Fact]
+        public void SentAttachmentIsSavedFromTheEmailPreview()
+        {
+            // A12: a file of 100000 bytes (two chunks) sent with an e-mail, written from the preview's attachment list.
+            string file = Path.GetTempFileName(), saved = Path.GetTempFileName();
+            File.WriteAllBytes(file, Enumerable.Range(0, 100000).Select(i => (byte)i).ToArray());
+            Guid ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
+            EMailMessage message = new EMailMessage(_api) { Subject = "Report", Body = "Attached" };
+            message.Recipients.Add(new EmailRecipient("ada@acme.example", "Ada Baker", RecipientType.To));
+            message.Attachments.Add("report.bin", file);
+            message.ObjectsToRelate.Add(ada);
+            Assert.Equal(string.Empty, message.Send());
+            DataSet related = null;
+            int count = -1;
+            Assert.Equal(string.Empty, _api.GetAllRelatedObjects(ada, 16, false, ref related, ref count));
+            Guid id = (Guid)related.Tables["objects"].Rows[0]["objectid"];
+
+            _main.OpenItem(_api.MesaObjectGetNameType(id));
+            WinViewBase view = Open(id);
+            ListView attachments = Descendants(view).OfType<ListView>().Single(l => l.Name == "lvAttachmentList");
+            typeof(Plugin_EmailPreview).GetMethod("DownloadAttachment", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(view, new object[] { attachments.Items[0].Tag, saved });
+            Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(saved));
         }
 
         [Fact]

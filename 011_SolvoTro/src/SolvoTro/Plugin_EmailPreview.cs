@@ -892,6 +892,36 @@ namespace SolvoTro
             EmailAttachmentInfo attachCopy = new EmailAttachmentInfo(attachInfo);
             attachCopy.TempFilePath = filePath;
             attachCopy.EmailId = Controller.ObjectId;
+
+            //  Read the attachment from the server in chunks into the file
+            FileStream stream = null;
+            try
+            {
+                MesaFile chunk;
+                long nextByte = 0;
+                do
+                {
+                    chunk = MesaApiUi.EmailAttachmentDownload(attachCopy, nextByte);
+                    if (chunk == null)
+                    {
+                        break;
+                    }
+                    if (stream == null)
+                    {
+                        stream = File.Create(filePath);
+                    }
+                    stream.Write(chunk.FileContents_Bytes, 0, chunk.FileContents_Bytes.Length);
+                    nextByte = chunk.NextByte;
+                }
+                while (chunk.FileContents_Bytes.Length > 0 && nextByte < chunk.FileSize);
+            }
+            finally
+            {
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+            }
         }
 
         #endregion 
