@@ -56,7 +56,7 @@ namespace SolvoTro
             CancelButton = btnCancel;
         }
 
-        /// <summary>Builds the field rows and starts a new item (linked to relatedTo if given).</summary>
+        /// <summary>Builds the field rows over a placeholder; the item is made on Save, so Cancel leaves none.</summary>
         public void Initialize(MesaApiUi mesaApiUi)
         {
             _mesaApiUi = mesaApiUi;
@@ -78,12 +78,7 @@ namespace SolvoTro
                 tableLayout.AddRow("Name", 120, MesaSchema.Instance.BuildFieldId(_objectType, (int)ObjectField.Name), tabIndex++);
             tableLayout.RecalcLayout();
             tableLayout.Initialize(mesaApiUi);
-            // New and NewAndLink write the new item into the model's blank object.
             tableLayout.Controller.NewPlaceholder(_objectType);
-            if (_relatedTo != null && _relatedTo.GuidId != Guid.Empty)
-                tableLayout.NewAndLink(_relatedTo.GuidId, _relatedTo.Type);
-            else
-                tableLayout.New();
         }
 
         private static string FieldLabelText(string fieldId)
@@ -120,9 +115,19 @@ namespace SolvoTro
         {
             _fieldsToSave = tableLayout.FieldsToSave();
             tableLayout.Closing = true;
-            if (!tableLayout.Controller.Save())
+            try
             {
+                // New and NewAndLink make the item from the placeholder with the form's values.
+                if (_relatedTo != null && _relatedTo.GuidId != Guid.Empty)
+                    tableLayout.NewAndLink(_relatedTo.GuidId, _relatedTo.Type);
+                else
+                    tableLayout.New();
+            }
+            catch (SecurityException ex)
+            {
+                // A type the user may not create (e.g. Billing Entries): the API's refusal is shown.
                 tableLayout.Closing = false;
+                MesaUtils.ShowErrMsg(ex.Message);
                 return;
             }
             _createdItem = tableLayout.LoadedItem;
