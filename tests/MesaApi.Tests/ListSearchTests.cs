@@ -41,6 +41,27 @@ namespace MesaApi.Tests
         }
 
         [Fact]
+        public void ASearchWithAnEmptyRowListsEveryItem()
+        {
+            OnList((list, answer) =>
+            {
+                int rows = list.RowCount;
+                // The user leaves the search dialog's row empty and presses OK.
+                answer.Tick += delegate
+                {
+                    QueryBuilder builder = Application.OpenForms.OfType<QueryBuilder>().FirstOrDefault();
+                    if (builder == null)
+                        return;
+                    answer.Stop();
+                    builder.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                };
+                answer.Start();
+                Loaded(list, ToolStripButton(list, "tsbSearch").PerformClick);
+                Assert.Equal(rows, list.RowCount);
+            });
+        }
+
+        [Fact]
         public void ARowDeletedThroughItsMenuIsGoneAndInTheDeletedItemsLog()
         {
             OnList((list, answer) =>

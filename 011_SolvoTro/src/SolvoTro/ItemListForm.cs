@@ -1158,7 +1158,16 @@ namespace SolvoTro
 				{
 					if (builder.ShowDialog(this) == DialogResult.OK)
 					{
-						this.DoSearch(this._objectType, builder.Conditions, action);
+						List<Condition> conditions = builder.Conditions;
+						// DoSearch runs conditions (DoRefresh calls it only with some); with none a new
+						// search lists every item, as the list does before any search.
+						if (conditions.Count > 0)
+							this.DoSearch(this._objectType, conditions, action);
+						else if (action == ResultActions.Replace)
+						{
+							this._conditions.Clear();
+							this.LoadFromResultsID(Guid.Empty, false);
+						}
 					}
 				}
 			}
