@@ -41,6 +41,27 @@ namespace MesaApi.Tests
         }
 
         [Fact]
+        public void ASearchWithAnEmptyRowListsEveryItem()
+        {
+            OnList((list, answer) =>
+            {
+                int rows = list.RowCount;
+                // The user leaves the search dialog's row empty and presses OK.
+                answer.Tick += delegate
+                {
+                    QueryBuilder builder = Application.OpenForms.OfType<QueryBuilder>().FirstOrDefault();
+                    if (builder == null)
+                        return;
+                    answer.Stop();
+                    builder.Controls.OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                };
+                answer.Start();
+                Loaded(list, ToolStripButton(list, "tsbSearch").PerformClick);
+                Assert.Equal(rows, list.RowCount);
+            });
+        }
+
+        [Fact]
         public void ARowDeletedThroughItsMenuIsGoneAndInTheDeletedItemsLog()
         {
             OnList((list, answer) =>
@@ -87,6 +108,28 @@ namespace MesaApi.Tests
                 Assert.Equal(rows + 1, list.RowCount);
                 string[] names = Enumerable.Range(0, list.RowCount).Select(i => (string)((DataRow)list.TabularVirtualTree.Recordset[i])["name"]).ToArray();
                 Assert.Equal(names.OrderByDescending(n => n, StringComparer.CurrentCultureIgnoreCase), names);
+            });
+        }
+
+        [Fact]
+        public void ACancelledNewLeavesNoItem()
+        {
+            OnList((list, answer) =>
+            {
+                int rows = list.RowCount;
+                // The user cancels the list's New.
+                answer.Tick += delegate
+                {
+                    QuickNew quickNew = Application.OpenForms.OfType<QuickNew>().FirstOrDefault();
+                    if (quickNew == null)
+                        return;
+                    answer.Stop();
+                    ((Button)quickNew.CancelButton).PerformClick();
+                };
+                answer.Start();
+                MenuItem(list.TabularVirtualTree, "mnuNew").PerformClick();
+                Loaded(list, list.TabularView.HardRefresh);
+                Assert.Equal(rows, list.RowCount);
             });
         }
 
