@@ -692,16 +692,7 @@ namespace SolvoTro
         {
             using (QuickNew form = new QuickNew(objectType, objectToLinkTo))
             {
-                try
-                {
-                    form.Initialize(_mesaApiUi);
-                }
-                catch (SecurityException ex)
-                {
-                    // A type the server lets no one create here (e.g. Billing Entries): the API's refusal is shown.
-                    MesaUtils.ShowErrMsg(ex.Message);
-                    return null;
-                }
+                form.Initialize(_mesaApiUi);
                 if (form.ShowDialog(this) == DialogResult.OK)
                     return form.CreatedItem;
             }

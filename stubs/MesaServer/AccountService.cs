@@ -21,7 +21,6 @@ namespace MesaServer
 {
     public class AccountService
     {
-        private const int NameItem = 1026;
         /// <summary>The vendor bill type and its vendor, as WebAppService keeps them.</summary>
         private const int VendorBillType = 55, BillVendor = 5655;
         private static readonly ConditionalWeakTable<ServerData, AccountService> _services = new ConditionalWeakTable<ServerData, AccountService>();
@@ -47,8 +46,7 @@ namespace MesaServer
 
         private static string Value(ServerRecord record, int itemType)
         {
-            string value;
-            return itemType == NameItem ? record.Name : record.Values.TryGetValue(itemType, out value) ? value : string.Empty;
+            return WebAppService.Value(record, itemType);
         }
 
         private static Guid Id(ServerRecord record, int itemType)
@@ -59,7 +57,7 @@ namespace MesaServer
         /// <summary>An item of any type, or null.</summary>
         private ServerRecord Find(Guid id)
         {
-            return id == Guid.Empty ? null : _data.ObjectTypes.SelectMany(t => Records.Records(t.Id)).FirstOrDefault(r => r.Id == id);
+            return Billing.Find(id);
         }
 
         #region Trust transactions

@@ -42,15 +42,10 @@ namespace MesaServer
         /// <summary>A new, empty item of the type with the id given, named after and related to the item it belongs to.</summary>
         public void CreatePlaceholder(ServerSession session, int objectType, Guid id, Guid relatedToId)
         {
-            ServerRecord owner = relatedToId == Guid.Empty ? null : Owner(relatedToId);
+            ServerRecord owner = WebAppService.For(_data).Find(relatedToId);
             Records.InsertUpdate(objectType, owner == null ? string.Empty : owner.Name, session.User.Id, id, 0);
             if (owner != null)
                 Records.Relate(id, owner.Id, true);
-        }
-
-        private ServerRecord Owner(Guid id)
-        {
-            return _data.ObjectTypes.SelectMany(t => Records.Records(t.Id)).FirstOrDefault(r => r.Id == id);
         }
 
         /// <summary>A new result set of the items of a result set that are in the partition, in their order.</summary>
