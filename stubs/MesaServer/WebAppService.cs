@@ -99,6 +99,17 @@ namespace MesaServer
             }
         }
 
+        /// <summary>Removes the entity of the class (its assembly-qualified name) with the id, if kept.</summary>
+        public void DeleteEntity(string assemblyQualifiedName, int id)
+        {
+            lock (_sync)
+            {
+                Dictionary<int, IEntityObject> byId;
+                if (_entities.TryGetValue(assemblyQualifiedName.Split(',')[0].Trim(), out byId))
+                    byId.Remove(id);
+            }
+        }
+
         /// <summary>Adds or replaces an entity; a new one (id 0) gets the next id of its class.</summary>
         public IEntityObject SaveEntity(IEntityObject entity)
         {
@@ -909,6 +920,10 @@ namespace MesaServer
                     return true;
                 case "Set_SaveEntity":
                     response.Add(SaveEntity((IEntityObject)request[0]));
+                    return true;
+                case "Set_DeleteEntityById":
+                    // entity class's assembly-qualified name, id.
+                    DeleteEntity(request[0].ParseString(), request[1].ParseInteger(0));
                     return true;
                 case "Get_GetInvoiceModelDetails":
                     // invoice id, entry fields, more entry fields, group payments, invoice fields.
