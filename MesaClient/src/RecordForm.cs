@@ -283,6 +283,7 @@ namespace SolvoTro
                 return;
             }
             _view.Controller.Inactive = btnInactive.Checked;
+            ((MainForm)_mainForm).RefreshLists(_item.Type);
         }
 
         private void OnChanges(object sender, EventArgs e)
