@@ -16,6 +16,7 @@ using MesaUtilities.InvoiceModels;
 using MesaUtilities.VendorModels;
 using Newtonsoft.Json;
 using Accounting = Torlaro.FileSystem.Data.CBConstants;
+using static MesaServer.WebAppService;
 
 namespace MesaServer
 {
@@ -43,16 +44,6 @@ namespace MesaServer
         private RecordService Records { get { return RecordService.For(_data); } }
 
         private WebAppService Billing { get { return WebAppService.For(_data); } }
-
-        private static string Value(ServerRecord record, int itemType)
-        {
-            return WebAppService.Value(record, itemType);
-        }
-
-        private static Guid Id(ServerRecord record, int itemType)
-        {
-            return MesaUtilsBase.ParseGuid(Value(record, itemType));
-        }
 
         /// <summary>An item of any type, or null.</summary>
         private ServerRecord Find(Guid id)
@@ -217,11 +208,6 @@ namespace MesaServer
         }
 
         #endregion
-
-        private static IEnumerable<T> Items<T>(object list)
-        {
-            return ((object[])list ?? new object[0]).OfType<T>();
-        }
 
         public bool TryHandle(ServerSession session, CBAPIRequest request, out CBAPIResponse response)
         {

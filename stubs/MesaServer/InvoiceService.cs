@@ -41,11 +41,6 @@ namespace MesaServer
 
         private WebAppService Billing { get { return WebAppService.For(_data); } }
 
-        private static Guid Lookup(ServerRecord record, int itemType)
-        {
-            return MesaUtilsBase.ParseGuid(WebAppService.Value(record, itemType));
-        }
-
         private static DateTime Date(ServerRecord record, int itemType)
         {
             return MesaUtilsBase.ParseDate(WebAppService.Value(record, itemType));
@@ -79,7 +74,7 @@ namespace MesaServer
             DateTime from = Date(startDate, DateTime.MinValue), to = Date(endDate, DateTime.MaxValue);
             Guid userId = user.ParseGuid(), matterId = matter.ParseGuid();
             return entries.Where(e => Date(e, ProductLineItemFields.EntryDate) >= from && Date(e, ProductLineItemFields.EntryDate) <= to)
-                .Where(e => userId == Guid.Empty || Lookup(e, ProductLineItemFields.User) == userId)
+                .Where(e => userId == Guid.Empty || WebAppService.Id(e, ProductLineItemFields.User) == userId)
                 .Where(e => matterId == Guid.Empty || e.Related.Contains(matterId))
                 .OrderBy(e => Date(e, ProductLineItemFields.EntryDate)).ThenBy(e => e.Created).ToList();
         }
@@ -112,7 +107,7 @@ namespace MesaServer
         private List<ServerRecord> Unbilled(Guid invoiceId, Guid matterId)
         {
             if (matterId == Guid.Empty && invoiceId != Guid.Empty)
-                matterId = Lookup(Invoice(invoiceId), InvoiceFields.Case);
+                matterId = WebAppService.Id(Invoice(invoiceId), InvoiceFields.Case);
             return Records.Records(ProductLineItemFields.ObjectType).Where(e => WebAppService.Value(e, ProductLineItemFields.Invoice) == string.Empty)
                 .Where(e => matterId != Guid.Empty ? e.Related.Contains(matterId) : Billable(e) != null).ToList();
         }
@@ -130,7 +125,7 @@ namespace MesaServer
         public TimeExpenseAdditionalInfo TimeExpenseInfo(Guid userId, Guid objectId, Guid productId)
         {
             ServerRecord product = Billing.Find(productId, ProductFields.ObjectType), item = Billing.Find(objectId);
-            ServerRecord client = item == null ? null : item.ObjectType == MatterFields.ObjectType ? Billing.Find(Lookup(item, MatterFields.Client)) : item;
+            ServerRecord client = item == null ? null : item.ObjectType == MatterFields.ObjectType ? Billing.Find(WebAppService.Id(item, MatterFields.Client)) : item;
             bool priced = product != null && WebAppService.Value(product, ProductFields.Price) != string.Empty;
             return new TimeExpenseAdditionalInfo
             {
@@ -157,7 +152,7 @@ namespace MesaServer
         {
             InvoiceModel model = Billing.GetInvoiceModel(invoice.Id, new GridColumn[0], new GridColumn[0]);
             ServerRecord matter = Billing.Find(model.Case, MatterFields.ObjectType);
-            ServerRecord client = matter == null ? null : Billing.Find(Lookup(matter, MatterFields.Client));
+            ServerRecord client = matter == null ? null : Billing.Find(WebAppService.Id(matter, MatterFields.Client));
             DateTime issued = Date(invoice, InvoiceFields.IssueDate);
             return new MesaUtilities.Invoice
             {
@@ -173,7 +168,7 @@ namespace MesaServer
         /// <summary>A matter's invoices by issue date: with a balance or without (null: both), only posted ones when prebills are left out.</summary>
         public List<MesaUtilities.Invoice> InvoicesByMatter(Guid matterId, bool? hasBalance, bool noPrebills)
         {
-            return Records.Records(InvoiceFields.ObjectType).Where(i => Lookup(i, InvoiceFields.Case) == matterId).Select(Summary)
+            return Records.Records(InvoiceFields.ObjectType).Where(i => WebAppService.Id(i, InvoiceFields.Case) == matterId).Select(Summary)
                 .Where(i => hasBalance == null || (i.Balance != 0) == hasBalance.Value).Where(i => !noPrebills || i.IsPosted)
                 .OrderBy(i => i.IssueDate).ToList();
         }
@@ -188,20 +183,20 @@ namespace MesaServer
         /// <summary>The item a payment is for (the PaymentSettings billable field).</summary>
         private Guid PaymentBillable(ServerRecord payment)
         {
-            return Lookup(payment, ((PaymentSettings)Billing.GetSettings(typeof(PaymentSettings).AssemblyQualifiedName)).BillableObjectFieldId);
+            return WebAppService.Id(payment, ((PaymentSettings)Billing.GetSettings(typeof(PaymentSettings).AssemblyQualifiedName)).BillableObjectFieldId);
         }
 
         /// <summary>What a payment's distributions do not hold.</summary>
         private decimal Unapplied(ServerRecord payment)
         {
-            return WebAppService.Decimal(payment, PaymentFields.Amount) - Billing.Distributions(d => Lookup(d, PaymentDistributionFields.Payment) == payment.Id)
+            return WebAppService.Decimal(payment, PaymentFields.Amount) - Billing.Distributions(d => WebAppService.Id(d, PaymentDistributionFields.Payment) == payment.Id)
                 .Sum(d => WebAppService.Decimal(d, PaymentDistributionFields.Amount));
         }
 
         /// <summary>The balances of a billable item's invoices less what its payments leave unapplied.</summary>
         public decimal BillableArBalance(Guid billableId)
         {
-            return Records.Records(InvoiceFields.ObjectType).Where(i => Lookup(i, InvoiceFields.Case) == billableId)
+            return Records.Records(InvoiceFields.ObjectType).Where(i => WebAppService.Id(i, InvoiceFields.Case) == billableId)
                 .Sum(i => Billing.GetInvoiceModel(i.Id, new GridColumn[0], new GridColumn[0]).Balance)
                 - Records.Records(PaymentFields.ObjectType).Where(p => PaymentBillable(p) == billableId).Sum(Unapplied);
         }
@@ -212,7 +207,7 @@ namespace MesaServer
         /// </summary>
         public InvoiceModel PossiblePrebillPayoff(Guid invoiceId, string issueDate, decimal balance)
         {
-            Guid matterId = Lookup(Invoice(invoiceId), InvoiceFields.Case);
+            Guid matterId = WebAppService.Id(Invoice(invoiceId), InvoiceFields.Case);
             DateTime issued = Date(issueDate, DateTime.MaxValue);
             InvoiceModel payoff = new InvoiceModel { InvoiceId = invoiceId, Case = matterId };
             foreach (ServerRecord payment in Records.Records(PaymentFields.ObjectType).Where(p => matterId != Guid.Empty && PaymentBillable(p) == matterId && Date(p, PaymentFields.DateReceived) <= issued)
@@ -241,24 +236,24 @@ namespace MesaServer
             Func<Guid, Guid> client = matterId =>
             {
                 ServerRecord matter = Billing.Find(matterId, MatterFields.ObjectType);
-                return matter == null ? Guid.Empty : Lookup(matter, MatterFields.Client);
+                return matter == null ? Guid.Empty : WebAppService.Id(matter, MatterFields.Client);
             };
             List<ARReportPartialRow> rows = new List<ARReportPartialRow>();
             foreach (ServerRecord item in Records.ResultSet(resultSetId).Select(id => Billing.Find(id)).Where(r => r != null))
             {
                 if (item.ObjectType == InvoiceFields.ObjectType && Date(item, InvoiceFields.IssueDate) <= end)
                 {
-                    Guid matterId = Lookup(item, InvoiceFields.Case);
-                    decimal paid = Billing.Distributions(d => Lookup(d, PaymentDistributionFields.Invoice) == item.Id)
-                        .Where(d => Billing.Find(Lookup(d, PaymentDistributionFields.Payment)) == null || Date(Billing.Find(Lookup(d, PaymentDistributionFields.Payment)), PaymentFields.DateReceived) <= end).Sum(d => WebAppService.Decimal(d, PaymentDistributionFields.Amount));
+                    Guid matterId = WebAppService.Id(item, InvoiceFields.Case);
+                    decimal paid = Billing.Distributions(d => WebAppService.Id(d, PaymentDistributionFields.Invoice) == item.Id)
+                        .Where(d => Billing.Find(WebAppService.Id(d, PaymentDistributionFields.Payment)) == null || Date(Billing.Find(WebAppService.Id(d, PaymentDistributionFields.Payment)), PaymentFields.DateReceived) <= end).Sum(d => WebAppService.Decimal(d, PaymentDistributionFields.Amount));
                     rows.Add(new ARReportPartialRow { InvoicePaymentId = item.Id, InvoicePaymentType = InvoiceFields.ObjectType, Name = item.Name, RelatedDate = Date(item, InvoiceFields.IssueDate),
                         Balance = Billing.GetInvoiceModel(item.Id, new GridColumn[0], new GridColumn[0]).InvoiceTotal - paid,
-                        UniqueId = !byClient ? matterId : byContact ? Lookup(item, InvoiceFields.BillToContact) : client(matterId) });
+                        UniqueId = !byClient ? matterId : byContact ? WebAppService.Id(item, InvoiceFields.BillToContact) : client(matterId) });
                 }
                 else if (item.ObjectType == PaymentFields.ObjectType && Date(item, PaymentFields.DateReceived) <= end)
                 {
                     Guid matterId = PaymentBillable(item);
-                    Guid payer = Lookup(item, byContact ? PaymentFields.Contact : PaymentFields.Company);
+                    Guid payer = WebAppService.Id(item, byContact ? PaymentFields.Contact : PaymentFields.Company);
                     rows.Add(new ARReportPartialRow { InvoicePaymentId = item.Id, InvoicePaymentType = PaymentFields.ObjectType, IsPayment = true, Name = item.Name,
                         RelatedDate = Date(item, PaymentFields.DateReceived), Balance = Unapplied(item), UniqueId = !byClient ? matterId : payer != Guid.Empty ? payer : client(matterId) });
                 }
@@ -304,7 +299,7 @@ namespace MesaServer
         /// <summary>A billing code is in use once an entry names it.</summary>
         public bool BillingCodeInUse(Guid productId)
         {
-            return Records.Records(ProductLineItemFields.ObjectType).Any(e => Lookup(e, ProductLineItemFields.Product) == productId);
+            return Records.Records(ProductLineItemFields.ObjectType).Any(e => WebAppService.Id(e, ProductLineItemFields.Product) == productId);
         }
 
         /// <summary>Each entity added as a new one; checking for existing ones, one equal to a kept one (but for its id) is that one.</summary>
@@ -360,7 +355,7 @@ namespace MesaServer
                     List<ServerRecord> history = HistoryEntries((BillHistoryEntryFilter)request[0]);
                     int first = Math.Max(1, request[3].ParseInteger(1)), rows = request[4].ParseInteger(0);
                     IEnumerable<GridColumn> historyFields = WebAppService.Items<GridColumn>(request[1]).Concat(WebAppService.Items<GridColumn>(request[2])).ToList();
-                    LineItemModel[] lines = history.Skip(first - 1).Take(rows > 0 ? rows : int.MaxValue).Select(e => LineItem(e, Lookup(e, ProductLineItemFields.Invoice), historyFields)).ToArray();
+                    LineItemModel[] lines = history.Skip(first - 1).Take(rows > 0 ? rows : int.MaxValue).Select(e => LineItem(e, WebAppService.Id(e, ProductLineItemFields.Invoice), historyFields)).ToArray();
                     response.Add((object)lines);
                     response.Add(history.Count);
                     response.Add(first + lines.Length);

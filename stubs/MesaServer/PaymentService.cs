@@ -48,11 +48,6 @@ namespace MesaServer
 
         private PaymentSettings Settings { get { return (PaymentSettings)Billing.GetSettings(typeof(PaymentSettings).AssemblyQualifiedName); } }
 
-        private static Guid Id(ServerRecord record, int itemType)
-        {
-            return MesaUtilsBase.ParseGuid(Value(record, itemType));
-        }
-
         private string Name(Guid id)
         {
             ServerRecord record = Billing.Find(id);

@@ -149,6 +149,12 @@ namespace MesaServer
             return itemType == NameItem ? record.Name : Value(record.Values, itemType);
         }
 
+        /// <summary>The id an item's field holds (a lookup's item), or Guid.Empty.</summary>
+        internal static Guid Id(ServerRecord record, int itemType)
+        {
+            return MesaUtilsBase.ParseGuid(Value(record, itemType));
+        }
+
         internal static decimal Decimal(ServerRecord record, int itemType)
         {
             return MesaUtilsBase.ParseDecimal(Value(record, itemType));
