@@ -179,7 +179,7 @@ namespace MesaServer
         /// <summary>
         /// Creates or updates an item from field changes keyed "objecttype:itemtype" (other keys are
         /// instructions, not fields) and relates it to its parent; an item saved with a Full Name (a contact's) is named by it,
-        /// a new item without a name takes the default one.
+        /// a new item without a name takes the default one. A contact's Full Name without name parts is split into them, as its form does.
         /// </summary>
         public ServerRecord SaveObject(ServerSession session, Guid id, int objectType, IEnumerable<CBKeyValuePair> changes, Guid parentId, string defaultName)
         {
@@ -189,7 +189,15 @@ namespace MesaServer
                 Dictionary<int, string> values = existing == null ? new Dictionary<int, string>() : new Dictionary<int, string>(existing.Values);
                 foreach (CBKeyValuePair change in changes.Where(c => c != null && c.Key != null && c.Key.Contains(':')))
                     values[MesaUtilsBase.ParseInteger(change.Key.Substring(change.Key.LastIndexOf(':') + 1), -1)] = change.Value ?? string.Empty;
-                string name;
+                string name, first, middle, last;
+                if (objectType == ContactFields.ObjectType && values.TryGetValue(ContactFields.FullName, out name)
+                    && new[] { ContactFields.FirstName, ContactFields.MiddleName, ContactFields.LastName }.All(i => !values.ContainsKey(i) || values[i].Length == 0))
+                {
+                    MesaUtilsBase.ParseName(name, out first, out middle, out last);
+                    values[ContactFields.FirstName] = first;
+                    values[ContactFields.MiddleName] = middle.Trim();
+                    values[ContactFields.LastName] = last;
+                }
                 if (!values.TryGetValue(NameItem, out name) && !(values.TryGetValue(ContactFields.FullName, out name) && name.Length > 0))
                     name = existing != null ? existing.Name : defaultName;
                 values.Remove(NameItem);
@@ -815,11 +823,11 @@ namespace MesaServer
             }
         }
 
-        /// <summary>A group holds when any (Any) or all (otherwise) of its conditions and child groups hold.</summary>
+        /// <summary>A group holds when any (Any, or None: one field's alternative values) or all (otherwise) of its conditions and child groups hold.</summary>
         private bool Matches(ServerRecord record, SearchGroup group)
         {
             IEnumerable<bool> parts = group.Conditions.Select(c => Matches(record, c)).Concat(group.ChildGroups.Select(g => Matches(record, g)));
-            return group.LogicalOperator == LogicalOperator.Any ? parts.Any(p => p) : parts.All(p => p);
+            return group.LogicalOperator == LogicalOperator.Any || group.LogicalOperator == LogicalOperator.None ? parts.Any(p => p) : parts.All(p => p);
         }
 
         public Guid RunStoredQuery(StoredQuery query, out int count)

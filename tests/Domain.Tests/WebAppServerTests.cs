@@ -394,5 +394,21 @@ namespace Domain.Tests
                 Assert.Equal(1, server.Client.GetObjectsByFieldsAndValues(58, new CBKeyValuePairCollection { { "1036", "6175550199" } }, SearchType.Exact, 4).RowCount);
             }
         }
+
+        [Fact]
+        public void ASecondCaptureByNameAndMobileNumberMatchesTheFirstContact()
+        {
+            using (var server = new StandIn())
+            {
+                var first = new AddToPrivaNo { DataType = CB_datacom_dataType.CONTACT, MainObjectType = CB_datacom_dataType.CONTACT, CreateMainObject = true, ContactName = "Saoirse Kavanagh",
+                    Email = "saoirse@kavanagh.example", PhoneString = "087-555-0142 (Mobile)", CallRecord = new CallRecord() };
+                new IntegrationHelper(server.Client).AddToTorlaro(ref first);
+                var second = new AddToPrivaNo { DataType = CB_datacom_dataType.CONTACT, ContactName = "Saoirse Kavanagh", PhoneString = "087-555-0142 (Mobile)", CallRecord = new CallRecord() };
+
+                new IntegrationHelper(server.Client).AddToTorlaro(ref second);
+
+                Assert.Equal(first.MainObjectId, Assert.Single(second.MatchedContacts).ObjectId);
+            }
+        }
     }
 }
