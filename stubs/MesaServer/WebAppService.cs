@@ -359,7 +359,7 @@ namespace MesaServer
         }
 
         /// <summary>An invoice's stored values with its totals, payments, credits and balance as they stand.</summary>
-        private Dictionary<int, string> InvoiceValues(ServerRecord invoice)
+        internal Dictionary<int, string> InvoiceValues(ServerRecord invoice)
         {
             InvoiceModel model = GetInvoiceModel(invoice.Id, new GridColumn[0], new GridColumn[0]);
             decimal credits = Distributions(d => d.ObjectType == CreditDistributionFields.ObjectType && MesaUtilsBase.ParseGuid(Value(d, CreditDistributionFields.Invoice)) == invoice.Id)
@@ -523,7 +523,8 @@ namespace MesaServer
 
         /// <summary>
         /// Allocates a saved distribution over its bill's lines by account and billing code, as far as the bill's
-        /// other distributions leave them open (PaymentUtilities.AutoAllocateAmountForVendorBill).
+        /// other distributions leave them open (PaymentUtilities.AutoAllocateAmountForVendorBill), kept in cents as money
+        /// is (what rounding leaves goes to the first allocation).
         /// </summary>
         public VendorBillPaymentDistribution SaveBillAllocations(VendorBillPaymentDistribution distribution)
         {
@@ -533,7 +534,12 @@ namespace MesaServer
                 List<VendorBillEntryAggregate> open = BillLines(distribution.VendorBillId, new GridColumn[0]).GroupBy(l => new { Account = l.AccountId ?? 0, l.ProductId })
                     .Select(g => new VendorBillEntryAggregate { AccountId = g.Key.Account, BillingCodeId = g.Key.ProductId, SourceId = distribution.VendorBillId,
                         Balance = g.Sum(l => l.Total) - others.Where(a => a.AccountId == g.Key.Account && a.BillingCodeId == g.Key.ProductId).Sum(a => a.Amount) }).ToList();
-                _billAllocations[distribution.Id] = PaymentUtilities.AutoAllocateAmountForVendorBill(distribution.Amount, open);
+                List<VendorBillPaymentAllocation> allocations = PaymentUtilities.AutoAllocateAmountForVendorBill(distribution.Amount, open);
+                decimal allocated = Math.Round(allocations.Sum(a => a.Amount), 2, MidpointRounding.AwayFromZero);
+                allocations.ForEach(a => a.Amount = Math.Round(a.Amount, 2, MidpointRounding.AwayFromZero));
+                if (allocations.Count > 0)
+                    allocations[0].Amount += allocated - allocations.Sum(a => a.Amount);
+                _billAllocations[distribution.Id] = allocations;
                 return distribution;
             }
         }
@@ -600,8 +606,9 @@ namespace MesaServer
         /// trust bank transfer carries it: the transfer moves that money) from its liability account. A payment comes into its
         /// account (-1 when none was set: Undeposited Funds, which a deposit moves on) from fees (the FeesAccountId setting),
         /// a refund goes back; a check that pays no other transaction (vendor bill payment, refund, trust transfer or
-        /// transaction) leaves its account for its lines' accounts; a vendor bill payment leaves its account for the accounts
-        /// its distributions are allocated to, the rest for the VendorPrepaidAccountId setting.
+        /// transaction) leaves its account for its lines' accounts (a line's amount, which voiding the check zeroes, else
+        /// quantity times price); a vendor bill payment leaves its account for the accounts its distributions are allocated
+        /// to, the rest for the VendorPrepaidAccountId setting.
         /// </summary>
         private List<Entry> Entries()
         {
@@ -632,7 +639,8 @@ namespace MesaServer
                 Accounting.CheckField.TrustBankTransferId, Accounting.CheckField.TrustTransactionId }.All(f => MesaUtilsBase.ParseGuid(Value(c, f)) == Guid.Empty))
                 .SelectMany(c => PaidOut(c, "Check", Accounting.CheckField.CheckDate, Accounting.CheckField.CheckNumber, Accounting.CheckField.AccountId, Accounting.CheckField.Amount,
                     Records.Records(ProductLineItemFields.ObjectType).Where(e => MesaUtilsBase.ParseGuid(Value(e, ProductLineItemFields.Check)) == c.Id)
-                        .Select(e => LineItem(e, Guid.Empty, new GridColumn[0])).Select(l => new KeyValuePair<int, decimal>(l.AccountId ?? 0, l.Total)), 0)))
+                        .Select(e => new KeyValuePair<int, decimal>(Account(e, ProductLineItemFields.Account), Value(e, ProductLineItemFields.Total) != string.Empty
+                            ? Decimal(e, ProductLineItemFields.Total) : LineItem(e, Guid.Empty, new GridColumn[0]).Total)), 0)))
             .Concat(Records.Records(Accounting.ObjectType.VendorBillPayment).SelectMany(p => PaidOut(p, "Bill Payment", Accounting.VendorBillPaymentField.DateReceived,
                 Accounting.VendorBillPaymentField.ReferenceNumber, Accounting.VendorBillPaymentField.AccountId, Accounting.VendorBillPaymentField.Amount,
                 BillDistributions(d => MesaUtilsBase.ParseGuid(Value(d, Accounting.VendorBillPaymentDistributionField.VendorBillPaymentId)) == p.Id)
@@ -748,10 +756,11 @@ namespace MesaServer
             return id;
         }
 
-        /// <summary>An item's values as lists show them (an invoice's and a vendor bill's with their totals, payments and balance, a trust transaction's with the fields the server fills), its name among them.</summary>
+        /// <summary>An item's values as lists show them (an invoice's, a consolidated bill's and a vendor bill's with their totals, payments and balance, a trust transaction's with the fields the server fills), its name among them.</summary>
         private Dictionary<int, string> ShownValues(ServerRecord r)
         {
-            Dictionary<int, string> values = r.ObjectType == InvoiceFields.ObjectType ? InvoiceValues(r) : r.ObjectType == VendorBillType ? BillValues(r) : new Dictionary<int, string>(r.Values);
+            Dictionary<int, string> values = r.ObjectType == InvoiceFields.ObjectType ? InvoiceValues(r) : r.ObjectType == ConsolidatedBillFields.ObjectType
+                ? InvoiceService.For(_data).ConsolidatedBillValues(r) : r.ObjectType == VendorBillType ? BillValues(r) : new Dictionary<int, string>(r.Values);
             if (r.ObjectType == TransactionFields.ObjectType)
                 AccountService.AddTrustTransactionFields(values);
             values[NameItem] = r.Name;

@@ -67,5 +67,21 @@ namespace Domain.Tests
             Assert.Equal("Twenty and 00/100", helper.OutputCurrencySentence("20"));
             Assert.Equal("One hundred twenty and 00/100", helper.OutputCurrencySentence("120"));
         }
+
+        [Fact]
+        public void AVoidedCheckLeavesTheTrialBalance()
+        {
+            using (var server = new StandIn())
+            {
+                // A check of 100 on the operating account (1) with its line on Office Expenses (6).
+                var billing = new BillingHelper(server.Client, null);
+                Guid check = billing.SaveCheck(Guid.Empty, new DateTime(2026, 12, 12).ToShortDateString(), 1, 100m, notes: "Toner", checknumber: "2042");
+                billing.SaveLineItem(null, new LineItemModel { Class = 2, Date = new DateTime(2026, 12, 12), Description = "Toner", ActualQuantity = 1m, ActualPrice = 100m, AccountId = 6 }, checkGuid: check);
+
+                billing.VoidCheckRecord(check, null, server.Client.GetCheckObject(check).LineItems);
+
+                Assert.Empty(server.Client.GetAccountingTrialBalanceReport(new DateTime(2026, 12, 31).ToShortDateString(), false).LineItems);
+            }
+        }
     }
 }
