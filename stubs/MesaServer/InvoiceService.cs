@@ -180,12 +180,12 @@ namespace MesaServer
             return Records.Records(InvoiceFields.ObjectType).Where(i => bills.Any(i.Related.Contains)).Select(Summary).OrderBy(i => i.IssueDate).ToList();
         }
 
-        /// <summary>A consolidated bill's stored values with its total, payments, credits and balance: those of its invoices as they stand, added up.</summary>
+        /// <summary>A consolidated bill's stored values with its payments, credits and balance: those of its invoices as they stand, added up.</summary>
         internal Dictionary<int, string> ConsolidatedBillValues(ServerRecord bill)
         {
             List<Dictionary<int, string>> invoices = Records.Records(InvoiceFields.ObjectType).Where(i => i.Related.Contains(bill.Id)).Select(Billing.InvoiceValues).ToList();
             Func<int, string> sum = item => invoices.Sum(v => MesaUtilsBase.ParseDecimal(v[item])).ToString(System.Globalization.CultureInfo.InvariantCulture);
-            return new Dictionary<int, string>(bill.Values) { [ConsolidatedBillFields.BillTotal] = sum(InvoiceFields.InvoiceTotal), [ConsolidatedBillFields.Payments] = sum(InvoiceFields.Payments),
+            return new Dictionary<int, string>(bill.Values) { [ConsolidatedBillFields.Payments] = sum(InvoiceFields.Payments),
                 [ConsolidatedBillFields.Credits] = sum(InvoiceFields.Credits), [ConsolidatedBillFields.Balance] = sum(InvoiceFields.Balance) };
         }
 
