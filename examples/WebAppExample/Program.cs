@@ -12,7 +12,7 @@ namespace WebAppExample
 {
     /// <summary>
     /// Plays the web app against the server stand-in (stubs/MesaServer): logs in with the library's REST
-    /// client, saves a time entry and a taxable expense on a matter, then writes the matter's invoice as
+    /// client, saves a time entry and a taxable expense on a matter and bills them on its invoice, then writes the invoice as
     /// a LEDES 1998B e-bill (the firm's template on the server) and its entries grid as an Excel export.
     /// </summary>
     internal static class Program
@@ -42,6 +42,8 @@ namespace WebAppExample
                     SelectedProduct = new ProductModel { Name = "Filing fee" }, Description = "Court filing fee", Quantity = 1m, ActualQuantity = 1m, Rate = 75m, Taxable = true } })
             {
                 CBObjectData saved = billing.SaveTimeExpenseToDb(entry);
+                // Billed on the matter's invoice, as the invoice page attaches an unbilled entry.
+                billing.SaveExistingEntries(null, new[] { new LineItemModel { ID = saved.ID } }, null, InvoiceId, false, Guid.Empty);
                 Console.WriteLine($"Saved entry {saved.Name} ({saved.ID})");
             }
 

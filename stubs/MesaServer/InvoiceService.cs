@@ -186,11 +186,12 @@ namespace MesaServer
             return WebAppService.Id(payment, ((PaymentSettings)Billing.GetSettings(typeof(PaymentSettings).AssemblyQualifiedName)).BillableObjectFieldId);
         }
 
-        /// <summary>What a payment's distributions do not hold.</summary>
+        /// <summary>What a payment's distributions do not hold, less what refunds give back of its unapplied parts (a part's amount less its distributions and its balance, as PaymentService counts them).</summary>
         private decimal Unapplied(ServerRecord payment)
         {
             return WebAppService.Decimal(payment, PaymentFields.Amount) - Billing.Distributions(d => WebAppService.Id(d, PaymentDistributionFields.Payment) == payment.Id)
-                .Sum(d => WebAppService.Decimal(d, PaymentDistributionFields.Amount));
+                .Sum(d => WebAppService.Decimal(d, PaymentDistributionFields.Amount))
+                - PaymentService.For(_data).GetUnallocated(payment.Id, Guid.Empty, Guid.Empty).Sum(u => u.Amount - u.Distributions.Sum(d => d.Amount) - u.Balance);
         }
 
         /// <summary>The balances of a billable item's invoices less what its payments leave unapplied.</summary>
@@ -244,8 +245,9 @@ namespace MesaServer
                 if (item.ObjectType == InvoiceFields.ObjectType && Date(item, InvoiceFields.IssueDate) <= end)
                 {
                     Guid matterId = WebAppService.Id(item, InvoiceFields.Case);
-                    decimal paid = Billing.Distributions(d => WebAppService.Id(d, PaymentDistributionFields.Invoice) == item.Id)
-                        .Where(d => Billing.Find(WebAppService.Id(d, PaymentDistributionFields.Payment)) == null || Date(Billing.Find(WebAppService.Id(d, PaymentDistributionFields.Payment)), PaymentFields.DateReceived) <= end).Sum(d => WebAppService.Decimal(d, PaymentDistributionFields.Amount));
+                    Func<ServerRecord, DateTime> received = p => p == null ? DateTime.MinValue : Date(p, p.ObjectType == CreditFields.ObjectType ? CreditFields.DateIssued : PaymentFields.DateReceived);
+                    decimal paid = Billing.Distributions(d => WebAppService.Id(d, WebAppService.Item(d, PaymentDistributionFields.Invoice)) == item.Id)
+                        .Where(d => received(Billing.Find(WebAppService.Id(d, WebAppService.Item(d, PaymentDistributionFields.Payment)))) <= end).Sum(d => WebAppService.Decimal(d, WebAppService.Item(d, PaymentDistributionFields.Amount)));
                     rows.Add(new ARReportPartialRow { InvoicePaymentId = item.Id, InvoicePaymentType = InvoiceFields.ObjectType, Name = item.Name, RelatedDate = Date(item, InvoiceFields.IssueDate),
                         Balance = Billing.GetInvoiceModel(item.Id, new GridColumn[0], new GridColumn[0]).InvoiceTotal - paid,
                         UniqueId = !byClient ? matterId : byContact ? WebAppService.Id(item, InvoiceFields.BillToContact) : client(matterId) });

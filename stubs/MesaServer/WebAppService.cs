@@ -228,13 +228,11 @@ namespace MesaServer
 
         #region Invoices and payments
 
-        /// <summary>An invoice's entries: those put on it and its billable item's (Matter lookup) entries on no invoice yet.</summary>
+        /// <summary>An invoice's entries: those put on it (billed on it by their Invoice field).</summary>
         internal List<ServerRecord> InvoiceEntries(ServerRecord invoice)
         {
-            Guid billableId = MesaUtilsBase.ParseGuid(Value(invoice, InvoiceFields.Case));
             return Records.Records(ProductLineItemFields.ObjectType)
-                .Where(e => MesaUtilsBase.ParseGuid(Value(e, ProductLineItemFields.Invoice)) == invoice.Id ||
-                    (Value(e, ProductLineItemFields.Invoice) == string.Empty && billableId != Guid.Empty && e.Related.Contains(billableId)))
+                .Where(e => MesaUtilsBase.ParseGuid(Value(e, ProductLineItemFields.Invoice)) == invoice.Id)
                 .Where(e => !MesaUtilsBase.ParseBoolean(Value(e, ProductLineItemFields.NonBillable), false))
                 .OrderBy(e => MesaUtilsBase.ParseDate(Value(e, ProductLineItemFields.EntryDate))).ThenBy(e => e.Created).ToList();
         }

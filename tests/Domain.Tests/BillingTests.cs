@@ -37,16 +37,17 @@ namespace Domain.Tests
         {
             using (var server = new StandIn())
             {
-                server.SaveTime("Draft motion", 2m, 250m);
+                server.SaveTime("Draft motion", 2m, 250m, billed: false);
                 var billing = new BillingHelper(server.Client, null);
                 billing.SaveLineItem(StandIn.Invoice, new LineItemModel { Class = 1, Date = new DateTime(2026, 12, 11), User = server.UserId, LinkedObjectId = StandIn.Matter,
                     ProductId = new Guid("3c0a1b2d-0000-4000-8000-000000003101"), Description = "Research", Quantity = 1m, Price = 300m, RateType = BillingRateTypes.MatterTimekeeper });
 
                 List<LineItemModel> lines = billing.GetInvoiceLineItems(StandIn.Invoice, null, null, null, null, 0, 0, out int total);
-                Assert.Equal(2, total);
-                Assert.Equal(new[] { "Draft motion", "Research" }, lines.Select(l => l.Description));
-                Assert.Equal(new[] { 500m, 300m }, lines.Select(l => l.Total));
-                Assert.Equal(BillingRateTypes.MatterTimekeeper, lines[1].RateType);
+                // The invoice lists only the entry billed on it.
+                Assert.Equal(1, total);
+                Assert.Equal("Research", Assert.Single(lines).Description);
+                Assert.Equal(300m, lines[0].Total);
+                Assert.Equal(BillingRateTypes.MatterTimekeeper, lines[0].RateType);
                 // Only the entry put on no invoice is unbilled.
                 LineItemModel unbilled = Assert.Single(billing.GetUnbilledLineItems(null, null, null, null, StandIn.Matter, 0, 0, out total));
                 Assert.Equal("Draft motion", unbilled.Description);

@@ -70,5 +70,30 @@ namespace Domain.Tests
             server.Answer("Get_GetServerSettings", new StripeSettings());
             return server;
         }
+
+        [Fact]
+        public void TheArReportShowsAnInvoiceLessItsCreditAndAPaymentLessItsRefund()
+        {
+            using (var server = new StandIn())
+            {
+                server.SaveTime("Review contract", 2m, 200m);
+                var billing = new BillingHelper(server.Client, null);
+                string error = string.Empty;
+                billing.SavePaymentCredit(new PaymentCredit { IsCredit = true, PaymentCreditType = "Courtesy", Amount = 60m, DateReceived = new DateTime(2026, 12, 21),
+                    Distributions = new List<PaymentCreditDistribution> { new PaymentCreditDistribution { IsCredit = true, InvoiceId = StandIn.Invoice, Amount = 60m } } }, ref error);
+                Guid paymentId = billing.SavePaymentCredit(new PaymentCredit { PaymentCreditType = "Check", Amount = 200m, DateReceived = new DateTime(2026, 12, 21), BillableObjectId = StandIn.Matter,
+                    PaymentsUnallocated = new List<PaymentUnallocated> { new PaymentUnallocated { Amount = 200m, ObjectType = "Matter", ObjectId = StandIn.Matter } } }, ref error);
+                Refund refund = server.Client.GetNewRefund(StandIn.Matter);
+                refund.RefundAmount = 30m;
+                refund.RefundType = "Cash";
+                refund.Distributions = new List<RefundDistribution> { new RefundDistribution { UnallocatedId = server.Client.GetPaymentsUnallocated(paymentId)[0].Id.Value, Amount = 30m } };
+                billing.SaveRefund(refund);
+
+                Assert.Equal(string.Empty, error);
+                Func<int, decimal> balance = type => Assert.Single(server.Client.GetARReportData(server.Client.FilterItemList(type).ResultsId.ToString(), 1, 0, -1, "Matter", "2026-12-31").Rows).Balance;
+                Assert.Equal(340m, balance(InvoiceFields.ObjectType));
+                Assert.Equal(170m, balance(PaymentFields.ObjectType));
+            }
+        }
     }
 }

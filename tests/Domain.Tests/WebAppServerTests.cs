@@ -39,11 +39,14 @@ namespace Domain.Tests
             Client.Login("admin", "admin", "Tests", false, out UserId);
         }
 
-        /// <summary>A time entry of the user on the matter, through the web app's billing helper.</summary>
-        public void SaveTime(string description, decimal hours, decimal rate)
+        /// <summary>A time entry of the user on the matter, through the web app's billing helper, then put on the matter's invoice (unless left unbilled).</summary>
+        public void SaveTime(string description, decimal hours, decimal rate, bool billed = true)
         {
-            new BillingHelper(Client, null).SaveTimeExpenseToDb(new TimeExpense { TimeExpenseType = ProductFields.ClassTime, EntryDate = "2026-12-04", User = UserId,
+            var billing = new BillingHelper(Client, null);
+            CBObjectData entry = billing.SaveTimeExpenseToDb(new TimeExpense { TimeExpenseType = ProductFields.ClassTime, EntryDate = "2026-12-04", User = UserId,
                 LinkedObject = Matter, SelectedProduct = new ProductModel { Name = "Legal services" }, Description = description, Quantity = hours, Rate = rate });
+            if (billed)
+                billing.SaveExistingEntries(null, new[] { new LineItemModel { ID = entry.ID } }, null, Invoice, false, Guid.Empty);
         }
 
         public decimal InvoiceBalance()
@@ -345,7 +348,7 @@ namespace Domain.Tests
             {
                 server.SaveTime("Draft motion", 3m, 100m);
                 server.Client.SaveTimeExpense(Guid.Empty, new CBKeyValuePairCollection { { "32:2", "1" }, { "32:1211", "Research" }, { "32:3252", "2026-12-05" },
-                    { "32:3253", "6c1f2a52-0b1e-4d7a-9a41-3f1a8e6d0002" }, { "32:3201", "1" }, { "32:3202", "100" } }, StandIn.Matter, false, BillingRateTypes.None, Guid.Empty, null);
+                    { "32:3253", "6c1f2a52-0b1e-4d7a-9a41-3f1a8e6d0002" }, { "32:3201", "1" }, { "32:3202", "100" }, { "32:3230", StandIn.Invoice.ToString() } }, StandIn.Matter, false, BillingRateTypes.None, Guid.Empty, null);
                 string error = string.Empty;
                 new BillingHelper(server.Client, null).SavePaymentCredit(new PaymentCredit { PaymentCreditType = "Check", Amount = 200m, DateReceived = new DateTime(2026, 12, 20),
                     Distributions = new List<PaymentCreditDistribution> { new PaymentCreditDistribution { InvoiceId = StandIn.Invoice, Amount = 200m } } }, ref error);
