@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Microsoft.Office.Interop.Outlook;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -66,6 +69,43 @@ namespace Addin.Tests
             Assert.Equal("(excluded)", excluded["Torlaro Location"]);
             Assert.Equal("0", excluded["Torlaro ServerID"]);
             _outlook.Stop();
+        }
+
+        [Fact]
+        public void NewContactSavesTheNameTypedInItsDialogWithThePresetAddress()
+        {
+            NewContactSession outlook = OutlookSession.Create<NewContactSession>();
+            outlook.Start(_serverName, "admin", "admin");
+
+            Assert.Equal("Carter, Zoe", outlook.NewContactTyping("zoe@newclient.example", "Zoe", "Carter"));
+            outlook.Stop();
+        }
+    }
+
+    public class NewContactSession : RibbonSession
+    {
+        /// <summary>
+        /// A mail from an unknown sender arrives and is selected, New Contact: the first and last
+        /// name typed in its dialog as keys, saved; where the sender's next mail is filed.
+        /// </summary>
+        public string NewContactTyping(string from, string first, string last)
+        {
+            Deliver(from, "Hello");
+            MAPIFolder inbox = _outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox);
+            _outlook.ActiveExplorer().AddToSelection(inbox.Items[inbox.Items.Count]);
+            Answer<SolvoTro.QuickNew>(form =>
+            {
+                foreach (string[] typed in new[] { new[] { "[4],1078", first }, new[] { "[4],1079", last } })
+                {
+                    TextBox box = All(All(form).OfType<Mesa.CBFieldControl>().First(c => c.FieldId == typed[0])).OfType<TextBox>().First(t => t.Visible);
+                    box.Focus();
+                    foreach (char key in typed[1])
+                        Send(box, 0x102, key, 0, 0);
+                }
+                Press(form, "Save");
+            });
+            Click("CBExplorerRibbon", "BtnNewContact");
+            return Deliver(from, "Again")["Torlaro Location"];
         }
     }
 }

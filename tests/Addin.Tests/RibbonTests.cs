@@ -112,12 +112,12 @@ namespace Addin.Tests
     /// </summary>
     public class RibbonSession : OutlookSession
     {
-        private void Click(string ribbon, string control)
+        protected void Click(string ribbon, string control)
         {
             _addIn.Ribbons.First(r => r.Name == ribbon).FindControl(control).PerformClick();
         }
 
-        private static void Answer<T>(Action<T> answer) where T : Form
+        protected static void Answer<T>(Action<T> answer) where T : Form
         {
             Timer timer = new Timer { Interval = 200 };
             timer.Tick += delegate
@@ -132,12 +132,12 @@ namespace Addin.Tests
             timer.Start();
         }
 
-        private static IEnumerable<Control> All(Control parent)
+        protected static IEnumerable<Control> All(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
-        private static void Press(Form form, string text)
+        protected static void Press(Form form, string text)
         {
             All(form).OfType<Button>().First(b => b.Text == text).PerformClick();
         }
@@ -271,7 +271,7 @@ namespace Addin.Tests
         }
 
         /// <summary>A mouse or key message (WM_LBUTTONDOWN, WM_LBUTTONUP, WM_CHAR) reaching the control as the user's.</summary>
-        private static void Send(Control control, int message, int wParam, int x, int y)
+        protected static void Send(Control control, int message, int wParam, int x, int y)
         {
             typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                 .Invoke(control, new object[] { Message.Create(control.Handle, message, (IntPtr)wParam, (IntPtr)((y << 16) | x)) });

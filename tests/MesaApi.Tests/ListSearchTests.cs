@@ -326,5 +326,31 @@ namespace MesaApi.Tests
                 question.Controls.OfType<Button>().Single(b => b.Text.Replace("&", string.Empty) == "Yes").PerformClick();
             };
         }
+
+        [Fact]
+        public void SaveWithNothingEnteredInTheListsNewMakesNoItem()
+        {
+            OnList((list, answer) =>
+            {
+                int rows = list.RowCount;
+                bool stayed = false;
+                // The user presses Save in the list's New with no field entered, then Cancel.
+                answer.Tick += delegate
+                {
+                    QuickNew quickNew = Application.OpenForms.OfType<QuickNew>().FirstOrDefault();
+                    if (quickNew == null)
+                        return;
+                    answer.Stop();
+                    ((Button)quickNew.AcceptButton).PerformClick();
+                    stayed = quickNew.Visible && quickNew.DialogResult == DialogResult.None;
+                    ((Button)quickNew.CancelButton).PerformClick();
+                };
+                answer.Start();
+                MenuItem(list.TabularVirtualTree, "mnuNew").PerformClick();
+                Loaded(list, list.TabularView.HardRefresh);
+                Assert.True(stayed);
+                Assert.Equal(rows, list.RowCount);
+            });
+        }
     }
 }

@@ -24,6 +24,7 @@ namespace SolvoTro
         private MesaApiUi _mesaApiUi;
         private Dictionary<string, object> _fieldsToSave = new Dictionary<string, object>();
         private NameGuidType _createdItem;
+        private bool _preset;
 
         public QuickNew(int objectType, NameGuidType relatedTo) : this(objectType, relatedTo, false)
         {
@@ -64,6 +65,8 @@ namespace SolvoTro
             Text = "New " + (schemaObject != null ? schemaObject.Name : string.Empty);
             tableLayout.DesignedForObjectType = _objectType;
             tableLayout.QuickNew = this;
+            // The placeholder gives no edit right; the fields stay editable when presets reload them.
+            tableLayout.ForceEditRights = true;
             int tabIndex = 0;
             DataSet fields = mesaApiUi.QuickViewGetFields(_objectType, QuickFormType.QuickNew);
             if (fields != null && fields.Tables.Count > 0)
@@ -90,6 +93,7 @@ namespace SolvoTro
         /// <summary>Presets a field of the new item.</summary>
         public void SetValue(int itemType, object value)
         {
+            _preset = true;
             tableLayout.Controller.SetValue(itemType, value, true);
             // That reloads only the controls of the type's own fields; a phone or e-mail field's control
             // is bound to its row's type (58, 7), so the controls are reloaded all.
@@ -114,6 +118,13 @@ namespace SolvoTro
         private void OnSave(object sender, EventArgs e)
         {
             _fieldsToSave = tableLayout.FieldsToSave();
+            // As a form's Save without changes did, nothing is made (the dialog stays) when no field
+            // was entered; a preset value counts as entered.
+            bool entered = _preset;
+            foreach (object value in _fieldsToSave.Values)
+                entered |= !MesaUtilsBase.ValueIsEmpty(value);
+            if (!entered)
+                return;
             tableLayout.Closing = true;
             try
             {
