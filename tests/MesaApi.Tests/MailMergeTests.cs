@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using CBMailMerge;
 using FindObject;
 using GartaTec;
@@ -136,6 +137,40 @@ namespace MesaApi.Tests
             public void UpdateResults(ResultsList results) { }
             public void SetErrorText(string error) { Error = error; Finished.Set(); }
             public void OpenFileAndCloseWizard(string fileName) { FileName = fileName; Finished.Set(); }
+        }
+
+        [Fact]
+        public void A11_StoredQueryReopenedKeepsBothConditionsThroughF2AndSave()
+        {
+            QueryObject query = new QueryObject(_api, 4) { Description = "Ada and Carl" };
+            using (QueryBuilder builder = new QueryBuilder(_api, query))
+            {
+                builder.Show();
+                DataGridView grid = builder.Controls.OfType<DataGridView>().Single();
+                foreach (string[] row in new[] { new[] { "Last Name", "Fisher" }, new[] { "First Name", "Eve" } })
+                    grid.Rows.Add("And", string.Empty, ((DataGridViewComboBoxColumn)grid.Columns[2]).Items.Cast<Field>().Single(f => f.Label == row[0]),
+                        DataTypeString.Singleton.Operators.Single(o => o.Op == (int)DataTypeString.OpIDs.DoesNotEqual), new QueryBuilderValue { Text = row[1] }, string.Empty);
+                builder.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+            }
+            // Reopened, each row's field is the Field column's own, so F2 on it keeps it.
+            using (QueryBuilder builder = new QueryBuilder(_api, query))
+            {
+                builder.Show();
+                DataGridView grid = builder.Controls.OfType<DataGridView>().Single();
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.Contains(((DataGridViewComboBoxColumn)grid.Columns[2]).Items.Cast<object>(), f => f == grid[2, i].Value);
+                    grid.CurrentCell = grid[2, i];
+                    grid.BeginEdit(true);
+                    grid.EndEdit();
+                }
+                builder.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+            }
+            List<Condition> conditions;
+            ActiveObjects status;
+            string classes;
+            Assert.Equal(string.Empty, _api.DataViewQueryRead(query.StoredQueryID, new FindObject.FindObject(4, _api).Fields, out conditions, out status, out classes));
+            Assert.Equal(new[] { "Last Name", "First Name" }, conditions.Select(c => c.Field.Label));
         }
     }
 }

@@ -499,7 +499,7 @@ namespace FindObject
 						// A field from the supplied list is reused only when object type, parent
 						// item, item type and tree chain all match; otherwise a new field is built
 						// from the row.
-						if (curField.ObjectType == typeForObjectType && curField.ParentItem == curParentItem && curField.ItemType == curItemType && curField.Chain == curTreeChain)
+						if (curField.ObjectType == typeForObjectType && curField.ParentItem == curParentItem && curField.ItemType == curItemType && curField.TreeChain == curTreeChain)
 						{
 							field = curField;
 							break;

@@ -85,13 +85,25 @@ namespace Mesa
             dgvConditions.SetBounds(10, search ? 10 : 40, 620, search ? 305 : 275);
             dgvConditions.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             dgvConditions.Tag = mesaApiUi;
+            // Mono's combo box cell makes the form's binding context on its first edit, and the grid's
+            // rebind then ends that edit: the context is made here.
+            BindingContext = new BindingContext();
             dgvConditions.DataError += delegate(object s, DataGridViewDataErrorEventArgs e) { e.ThrowException = false; };
-            // Mono's combo box cell keeps the chosen field's label: the field itself is put back.
-            dgvConditions.CellValueChanged += delegate(object s, DataGridViewCellEventArgs e)
+            // Mono's combo box cell keeps the chosen field's label: the field itself is put back (for a
+            // field chosen in the new row Mono reports no change, so also when the cell is left).
+            DataGridViewCellEventHandler putFieldBack = delegate(object s, DataGridViewCellEventArgs e)
             {
                 string label = e.RowIndex < 0 || e.ColumnIndex != (int)Columns.Field ? null : dgvConditions[e.ColumnIndex, e.RowIndex].Value as string;
                 if (label != null)
                     dgvConditions[e.ColumnIndex, e.RowIndex].Value = _find.Fields.Find(f => f.Label == label);
+            };
+            dgvConditions.CellValueChanged += putFieldBack;
+            dgvConditions.CellLeave += putFieldBack;
+            // Mono's combo box cell looks its label up among the fields and selects none: the cell's field is selected.
+            dgvConditions.EditingControlShowing += delegate(object s, DataGridViewEditingControlShowingEventArgs e)
+            {
+                if (dgvConditions.CurrentCell.ColumnIndex == (int)Columns.Field)
+                    ((ComboBox)e.Control).SelectedItem = dgvConditions.CurrentCell.Value;
             };
 
             Button btnSave = new Button { Text = search ? "OK" : "Save" };
