@@ -180,6 +180,7 @@ namespace MesaServer
             foreach (string row in view == null ? new string[0] : rows ?? new string[0])
             {
                 string[] p = row.Split(',');
+                p[0] = FindObject.Condition.DecodeSpecialChars(p[0]);
                 DataRow shown = view.Select().FirstOrDefault(r => MesaUtilsBase.ParseString(r["fieldobjecttype"]) == p[1] && MesaUtilsBase.ParseString(r["fieldparentitem"]) == p[2]
                     && MesaUtilsBase.ParseString(r["fielditemtype"]) == p[3] && MesaUtilsBase.ParseString(r["treechain"]) == p[0]);
                 ServerField field = _data.Fields.FirstOrDefault(f => f.ObjectType.ToString() == p[1] && f.ItemType.ToString() == p[3]);
