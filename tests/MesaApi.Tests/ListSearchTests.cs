@@ -112,28 +112,6 @@ namespace MesaApi.Tests
         }
 
         [Fact]
-        public void ACancelledNewLeavesNoItem()
-        {
-            OnList((list, answer) =>
-            {
-                int rows = list.RowCount;
-                // The user cancels the list's New.
-                answer.Tick += delegate
-                {
-                    QuickNew quickNew = Application.OpenForms.OfType<QuickNew>().FirstOrDefault();
-                    if (quickNew == null)
-                        return;
-                    answer.Stop();
-                    ((Button)quickNew.CancelButton).PerformClick();
-                };
-                answer.Start();
-                MenuItem(list.TabularVirtualTree, "mnuNew").PerformClick();
-                Loaded(list, list.TabularView.HardRefresh);
-                Assert.Equal(rows, list.RowCount);
-            });
-        }
-
-        [Fact]
         public void AChangeSavedInARecordFormShowsInTheOpenList()
         {
             OnList((list, answer) =>
@@ -328,7 +306,7 @@ namespace MesaApi.Tests
         }
 
         [Fact]
-        public void SaveWithNothingEnteredInTheListsNewMakesNoItem()
+        public void SaveWithNothingEnteredThenCancelInTheListsNewMakesNoItem()
         {
             OnList((list, answer) =>
             {
