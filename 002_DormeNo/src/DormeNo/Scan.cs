@@ -118,7 +118,6 @@ namespace DormeNo
 						pbTotal.Value = 0;
 						pbTotal.Minimum = 0;
 						pbTotal.Maximum = mapiFolder.Items.Count;
-						scanCountTotal = scanCountTotal + scanCountInFolder;
 						scanCountInFolder = 0;
 
 						try
@@ -147,7 +146,7 @@ namespace DormeNo
 
 									pbTotal.Value++;
 
-									if (scanCountTotal == 0) scanCountTotal++;
+									scanCountTotal++;
 									scanCountInFolder++;
 									ScanStatusForm.SetStatus("Processing mail item " + scanCountInFolder +
 										" of " + mapiFolder.Items.Count + ".",
