@@ -120,7 +120,7 @@ namespace MesaServer
         }
 
         /// <summary>The formula's value for the record, each [An] argument replaced by its value.</summary>
-        private static double Compute(RecordService records, ServerRecord record, FormulaModel formula)
+        private double Compute(RecordService records, ServerRecord record, FormulaModel formula)
         {
             string expression = Regex.Replace(formula.Formula ?? string.Empty, @"\[A(\d+)\]",
                 m => ArgumentValue(records, record, formula, int.Parse(m.Groups[1].Value)).ToString(CultureInfo.InvariantCulture));
@@ -129,9 +129,10 @@ namespace MesaServer
 
         /// <summary>
         /// The value of argument n for the record: its own field, or the aggregate of the field over
-        /// the related items of the chain's type (a rollup). Blank or non-numeric values count as 0.
+        /// the related items of the chain's type (a rollup), only those its stored query selects when
+        /// it has one. Blank or non-numeric values count as 0.
         /// </summary>
-        private static double ArgumentValue(RecordService records, ServerRecord record, FormulaModel formula, int ordinal)
+        private double ArgumentValue(RecordService records, ServerRecord record, FormulaModel formula, int ordinal)
         {
             FormulaArgumentModel argument = (formula.Arguments ?? new List<FormulaArgumentModel>()).FirstOrDefault(a => a.Ordinal == ordinal);
             if (argument == null || argument.FieldChain == null || argument.FieldChain.Count == 0)
@@ -139,8 +140,16 @@ namespace MesaServer
             FormulaFieldChainModel field = argument.FieldChain.OrderBy(c => c.Position).Last();
             if (argument.Aggregate < 0)
                 return Number(record, field.ItemType);
-            List<double> values = record.Related.Select(records.Record).Where(r => r != null && r.ObjectType == field.ObjectType)
-                .Select(r => Number(r, field.ItemType)).ToList();
+            IEnumerable<ServerRecord> related = record.Related.Select(records.Record).Where(r => r != null && r.ObjectType == field.ObjectType);
+            if (argument.StoredQueryId >= 0)
+            {
+                int count;
+                Guid selected = MailService.For(_data).RunStoredQuery(argument.StoredQueryId, out count);
+                List<Guid> ids = records.ResultSet(selected);
+                records.ClearResultSet(selected);
+                related = related.Where(r => ids.Contains(r.Id));
+            }
+            List<double> values = related.Select(r => Number(r, field.ItemType)).ToList();
             switch ((FormulaAggregate)argument.Aggregate)
             {
                 case FormulaAggregate.Count: return values.Count;

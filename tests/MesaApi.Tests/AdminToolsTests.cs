@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using FindObject;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinListView;
 using Mesa;
 using MesaUtilities;
@@ -172,6 +174,56 @@ namespace MesaApi.Tests
             CBFieldCollection read = new CBFieldCollection();
             Assert.Equal(string.Empty, api.MobileFormRead(Guid.Empty, ContactType, ref read));
             Assert.Equal(new[] { "4:1079", "4:1078" }, read.Select(f => f.FieldID));
+        }
+
+        [Fact]
+        public void ARollupLimitedToAStoredQueryAggregatesOnlyTheItemsItSelects()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            Guid lead = new Guid("3c0a1b2d-0000-4000-8000-000000004301");
+            // The lead's opportunities: two open (1000 + 1400) and one won (900).
+            foreach (string[] opportunity in new[] { new[] { "1000", "Open" }, new[] { "1400", "Open" }, new[] { "900", "Won" } })
+            {
+                Guid id = Guid.Empty;
+                Assert.Equal(string.Empty, api.MesaObjectInsertUpdateThenRelate(6, "Globex " + opportunity[0], ref id, 43, lead, 0));
+                api.SetFieldValues(id.ToString(), 6, 0, 1349, opportunity[0]);
+                api.SetFieldValues(id.ToString(), 6, 0, 1245, opportunity[1]);
+            }
+            using (QueryBuilder builder = new QueryBuilder(api, new QueryObject(api, 6) { Description = "Open opportunities" }))
+            {
+                builder.Show();
+                DataGridView grid = builder.Controls.OfType<DataGridView>().Single();
+                grid.Rows.Add("And", string.Empty, ((DataGridViewComboBoxColumn)grid.Columns[2]).Items.Cast<Field>().Single(f => f.Label == "Status"),
+                    DataTypeString.Singleton.Operators.Single(o => o.Op == (int)DataTypeString.OpIDs.Equals), new QueryBuilderValue { Text = "Open" }, string.Empty);
+                builder.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+            }
+            // The lead's Potential Value as the Sum of its opportunities' Amount, limited to the stored query,
+            // put into the formula the way the editor's Rollup... button does.
+            using (FormulaEditorView editor = new FormulaEditorView(new FormulaEditorPresenter(api, 43, 1349)))
+            {
+                editor.Show();
+                FormulaRollupPresenter rollup = new FormulaRollupPresenter(43, 1349, api);
+                using (FormulaRollupView view = new FormulaRollupView(rollup))
+                {
+                    view.Show();
+                    UltraComboEditor types = (UltraComboEditor)view.Controls.Find("cbxObjectType", true).Single();
+                    types.SelectedItem = types.Items.Cast<ValueListItem>().Single(i => ((LinkedTypeInfo)i.DataValue).ObjectType == 6);
+                    ((RadioButton)view.Controls.Find("radioSum", true).Single()).Checked = true;
+                    UltraComboEditor fields = (UltraComboEditor)view.Controls.Find("cbFields", true).Single();
+                    fields.SelectedItem = fields.Items.Cast<ValueListItem>().Single(i => ((Field)i.DataValue).Label == "Amount");
+                    ComboBox queries = (ComboBox)view.Controls.Find("cboxStoredQuery", true).Single();
+                    queries.SelectedItem = queries.Items.Cast<StoredQueryInfo>().Single(q => q.Name == "Open opportunities");
+                    ((Button)view.AcceptButton).PerformClick();
+                }
+                FormulaTextBox box = (FormulaTextBox)editor.Controls.Find("txtFormula", true).Single();
+                box.InsertField(rollup.Aggregate, rollup.AggregateFieldId, rollup.FieldName, rollup.StoredQueryId);
+                ((Button)editor.AcceptButton).PerformClick();
+            }
+            ItemsModel model = new ItemsModel();
+            model.Initialize(api);
+            model.GetDataWait(lead);
+            Assert.Equal(2400m, Convert.ToDecimal(model.GetValue(1349)));
         }
     }
 }
