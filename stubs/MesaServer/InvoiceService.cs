@@ -195,12 +195,15 @@ namespace MesaServer
             return WebAppService.Id(payment, ((PaymentSettings)Billing.GetSettings(typeof(PaymentSettings).AssemblyQualifiedName)).BillableObjectFieldId);
         }
 
-        /// <summary>What a payment's distributions do not hold, less what refunds give back of its unapplied parts (a part's amount less its distributions and its balance, as PaymentService counts them).</summary>
-        private decimal Unapplied(ServerRecord payment)
+        /// <summary>
+        /// What a payment's distributions do not hold, less what refunds give back of its unapplied parts (a part's amount less its
+        /// distributions and its balance, as PaymentService counts them); with an end date, only the distributions applied and the refunds dated by then.
+        /// </summary>
+        private decimal Unapplied(ServerRecord payment, DateTime? end = null)
         {
-            return WebAppService.Decimal(payment, PaymentFields.Amount) - Billing.Distributions(d => WebAppService.Id(d, PaymentDistributionFields.Payment) == payment.Id)
-                .Sum(d => WebAppService.Decimal(d, PaymentDistributionFields.Amount))
-                - PaymentService.For(_data).GetUnallocated(payment.Id, Guid.Empty, Guid.Empty).Sum(u => u.Amount - u.Distributions.Sum(d => d.Amount) - u.Balance);
+            return WebAppService.Decimal(payment, PaymentFields.Amount) - Billing.Distributions(d => WebAppService.Id(d, PaymentDistributionFields.Payment) == payment.Id
+                && (end == null || Date(d, PaymentDistributionFields.DistributionDate) <= end)).Sum(d => WebAppService.Decimal(d, PaymentDistributionFields.Amount))
+                - PaymentService.For(_data).GetUnallocated(payment.Id, Guid.Empty, Guid.Empty, end).Sum(u => u.Amount - u.Distributions.Sum(d => d.Amount) - u.Balance);
         }
 
         /// <summary>The balances of a billable item's invoices less what its payments leave unapplied.</summary>
@@ -208,7 +211,7 @@ namespace MesaServer
         {
             return Records.Records(InvoiceFields.ObjectType).Where(i => WebAppService.Id(i, InvoiceFields.Case) == billableId)
                 .Sum(i => Billing.GetInvoiceModel(i.Id, new GridColumn[0], new GridColumn[0]).Balance)
-                - Records.Records(PaymentFields.ObjectType).Where(p => PaymentBillable(p) == billableId).Sum(Unapplied);
+                - Records.Records(PaymentFields.ObjectType).Where(p => PaymentBillable(p) == billableId).Sum(p => Unapplied(p));
         }
 
         /// <summary>
@@ -266,7 +269,7 @@ namespace MesaServer
                     Guid matterId = PaymentBillable(item);
                     Guid payer = WebAppService.Id(item, byContact ? PaymentFields.Contact : PaymentFields.Company);
                     rows.Add(new ARReportPartialRow { InvoicePaymentId = item.Id, InvoicePaymentType = PaymentFields.ObjectType, IsPayment = true, Name = item.Name,
-                        RelatedDate = Date(item, PaymentFields.DateReceived), Balance = Unapplied(item), UniqueId = !byClient ? matterId : payer != Guid.Empty ? payer : client(matterId) });
+                        RelatedDate = Date(item, PaymentFields.DateReceived), Balance = Unapplied(item, end), UniqueId = !byClient ? matterId : payer != Guid.Empty ? payer : client(matterId) });
                 }
             }
             rows = rows.Where(r => r.Balance != 0).ToList();

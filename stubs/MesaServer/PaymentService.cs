@@ -146,7 +146,7 @@ namespace MesaServer
             lock (_sync)
             {
                 model.Distributions = Billing.Distributions(d => Id(d, Item(d, PaymentDistributionFields.Payment)) == id && !_distributedFrom.ContainsKey(d.Id)).Select(Distribution).ToList();
-                model.PaymentsUnallocated = _unallocated.Values.Where(u => u.PaymentId == id).OrderBy(u => u.Id).Select(Unallocated).ToList();
+                model.PaymentsUnallocated = _unallocated.Values.Where(u => u.PaymentId == id).OrderBy(u => u.Id).Select(u => Unallocated(u, null)).ToList();
             }
             model.TotalPrepaidAmount = model.PaymentsUnallocated.Sum(u => u.Amount);
             model.Invoices = OpenInvoices(model.BillableObjectId != Guid.Empty ? model.BillableObjectId : model.ClientId);
@@ -169,12 +169,13 @@ namespace MesaServer
 
         /// <summary>
         /// An unapplied part as it stands: the distributions made from it, and its balance (its amount less those
-        /// distributions and what refund distributions refund of it).
+        /// distributions and what refund distributions refund of it; with an end date, only by refunds dated by then).
         /// </summary>
-        private PaymentUnallocated Unallocated(PaymentUnallocated saved)
+        private PaymentUnallocated Unallocated(PaymentUnallocated saved, DateTime? end)
         {
             PaymentUnallocated part = JsonConvert.DeserializeObject<PaymentUnallocated>(JsonConvert.SerializeObject(saved));
-            List<ServerRecord> refunds = Records.Records(RefundDistributionType).Where(r => MesaUtilsBase.ParseInteger(Value(r, RefundDistributionFields.UnallocatedId), 0) == saved.Id).ToList();
+            List<ServerRecord> refunds = Records.Records(RefundDistributionType).Where(r => MesaUtilsBase.ParseInteger(Value(r, RefundDistributionFields.UnallocatedId), 0) == saved.Id
+                && !Records.Records(RefundFields.ObjectType).Any(f => end != null && f.Id == Id(r, RefundDistributionFields.Refund) && MesaUtilsBase.ParseDate(Value(f, RefundFields.RefundDate)) > end)).ToList();
             ServerRecord payment = Records.Records(PaymentFields.ObjectType).Concat(Records.Records(CreditFields.ObjectType)).FirstOrDefault(p => p.Id == saved.PaymentId);
             int made;
             part.Distributions = Billing.Distributions(d => _distributedFrom.TryGetValue(d.Id, out made) && made == saved.Id).Select(Distribution).ToList();
@@ -193,16 +194,16 @@ namespace MesaServer
 
         /// <summary>
         /// The unapplied parts of a payment or credit (or of those distributed to an invoice, when the id is an
-        /// invoice's), of a client and of a matter; a filter left empty holds for every part.
+        /// invoice's), of a client and of a matter; a filter left empty holds for every part. With an end date, each as it stood then.
         /// </summary>
-        public PaymentUnallocated[] GetUnallocated(Guid paymentId, Guid clientId, Guid matterId)
+        public PaymentUnallocated[] GetUnallocated(Guid paymentId, Guid clientId, Guid matterId, DateTime? end = null)
         {
             ServerRecord invoice = paymentId == Guid.Empty ? null : Billing.Find(paymentId, InvoiceFields.ObjectType);
             HashSet<Guid> payments = invoice == null ? new HashSet<Guid> { paymentId }
                 : new HashSet<Guid>(Billing.Distributions(d => Id(d, Item(d, PaymentDistributionFields.Invoice)) == invoice.Id).Select(d => Id(d, Item(d, PaymentDistributionFields.Payment))));
             lock (_sync)
                 return _unallocated.Values.Where(u => (paymentId == Guid.Empty || payments.Contains(u.PaymentId)) && (clientId == Guid.Empty || HeldFor(u, clientId))
-                    && (matterId == Guid.Empty || HeldFor(u, matterId))).OrderBy(u => u.Id).Select(Unallocated).ToArray();
+                    && (matterId == Guid.Empty || HeldFor(u, matterId))).OrderBy(u => u.Id).Select(u => Unallocated(u, end)).ToArray();
         }
 
         /// <summary>
