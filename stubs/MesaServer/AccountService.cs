@@ -130,7 +130,8 @@ namespace MesaServer
             bool voided = check != null && MesaUtilsBase.ParseBoolean(Value(check, Accounting.CheckField.Voided), false);
             if (check == null || check.ObjectType != Accounting.ObjectType.Check || (voided && !includeVoided))
                 return null;
-            ServerRecord payee = Find(Id(check, Accounting.CheckField.VendorId)) ?? Find(Id(check, Accounting.CheckField.ClientId));
+            ServerRecord payee;
+            string payeeName = PayeeName(check, out payee);
             ServerRecord linked = new[] { Accounting.CheckField.VendorBillPaymentId, Accounting.CheckField.RefundId, Accounting.CheckField.TrustBankTransferId,
                 Accounting.CheckField.TrustTransactionId }.Select(f => Find(Id(check, f))).FirstOrDefault(r => r != null);
             ServerRecord transaction = linked != null && linked.ObjectType == TransactionFields.ObjectType ? linked : null;
@@ -143,14 +144,20 @@ namespace MesaServer
                 Amount = MesaUtilsBase.ParseDecimal(Value(check, Accounting.CheckField.Amount)), AccountId = MesaUtilsBase.ParseInteger(Value(check, Accounting.CheckField.AccountId), 0),
                 Memo = Value(check, Accounting.CheckField.ObjectNotes), Address = Value(check, Accounting.CheckField.Address), Voided = voided,
                 ToBePrinted = MesaUtilsBase.ParseBoolean(Value(check, Accounting.CheckField.ToBePrinted), false),
-                Payee = new CBKeyValuePair(payee == null ? string.Empty : payee.Id.ToString(), Value(check, Accounting.CheckField.PayableTo) != string.Empty
-                    ? Value(check, Accounting.CheckField.PayableTo) : payee == null ? string.Empty : payee.Name),
+                Payee = new CBKeyValuePair(payee == null ? string.Empty : payee.Id.ToString(), payeeName),
                 PayeeObjectType = payee == null ? 0 : payee.ObjectType,
                 LinkedObjectId = linked == null ? (Guid?)null : linked.Id, LinkedObjectType = linked == null ? (int?)null : linked.ObjectType,
                 TrustTransactionId = transaction == null ? (Guid?)null : transaction.Id, TrustId = transaction == null ? null : Value(transaction, TransactionFields.TrustAccount),
                 MatterId = matter == null ? Guid.Empty : matter.Id, MatterName = matter == null ? null : matter.Name,
                 LineItems = lines, UsesLineItems = lines.Count > 0, PlaidTransactionId = PlaidTransactionId(checkId)
             };
+        }
+
+        /// <summary>The name a check is payable to, else its payee's: the vendor, else the client (given back; null for none).</summary>
+        public string PayeeName(ServerRecord check, out ServerRecord payee)
+        {
+            payee = Find(Id(check, Accounting.CheckField.VendorId)) ?? Find(Id(check, Accounting.CheckField.ClientId));
+            return Value(check, Accounting.CheckField.PayableTo) != string.Empty ? Value(check, Accounting.CheckField.PayableTo) : payee == null ? string.Empty : payee.Name;
         }
 
         /// <summary>The item a lookup field of the object names (empty when it names none).</summary>

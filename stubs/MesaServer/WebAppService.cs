@@ -77,9 +77,19 @@ namespace MesaServer
             string json;
             lock (_sync)
                 _settings.TryGetValue(type.FullName, out json);
-            object settings = json == null ? Activator.CreateInstance(type) : JsonConvert.DeserializeObject(json, type);
-            foreach (PropertyInfo property in type.GetProperties().Where(p => p.CanWrite))
+            return FillSettings(json == null ? Activator.CreateInstance(type) : JsonConvert.DeserializeObject(json, type));
+        }
+
+        /// <summary>
+        /// Sets each [SettingData] property from its server setting, and so those of each property whose class is a settings
+        /// class ([SettingsDataObject]; made when unset): a nested class's settings are saved under their own names.
+        /// </summary>
+        private object FillSettings(object settings)
+        {
+            foreach (PropertyInfo property in settings.GetType().GetProperties().Where(p => p.CanWrite))
             {
+                if (property.PropertyType.GetCustomAttribute<SettingsDataObjectAttribute>() != null)
+                    property.SetValue(settings, FillSettings(property.GetValue(settings) ?? Activator.CreateInstance(property.PropertyType)));
                 SettingDataAttribute setting = property.GetCustomAttribute<SettingDataAttribute>();
                 string value = setting == null ? null : _data.GetRegistryValue(string.Empty, "ServerSettings", setting.SettingName);
                 Type target = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
@@ -566,7 +576,7 @@ namespace MesaServer
         private class Entry
         {
             public DateTime Date;
-            public string Type, RefNumber, Memo;
+            public string Type, RefNumber, Memo, Payee;
             public int Debit, Credit;
             public decimal Amount;
         }
@@ -583,13 +593,13 @@ namespace MesaServer
 
         /// <summary>
         /// What a record pays out of its account (none: nothing): an entry to each account a part of it goes to,
-        /// the rest to the account given (0: it only leaves the account); dated, numbered and noted from the record.
+        /// the rest to the account given (0: it only leaves the account); dated, numbered and noted from the record, with the payee given.
         /// </summary>
-        private static IEnumerable<Entry> PaidOut(ServerRecord record, string type, int date, int refNumber, int account, int amount, IEnumerable<KeyValuePair<int, decimal>> parts, int rest)
+        private static IEnumerable<Entry> PaidOut(ServerRecord record, string type, int date, int refNumber, int account, int amount, IEnumerable<KeyValuePair<int, decimal>> parts, int rest, string payee = null)
         {
             Entry paid = new Entry { Type = type, Date = MesaUtilsBase.ParseDate(Value(record, date)), RefNumber = Value(record, refNumber),
-                Memo = Value(record, Accounting.BaseContactField.ObjectNotes), Credit = Account(record, account), Debit = rest, Amount = Decimal(record, amount) };
-            List<Entry> entries = parts.Select(p => new Entry { Type = type, Date = paid.Date, RefNumber = paid.RefNumber, Memo = paid.Memo, Credit = paid.Credit, Debit = p.Key, Amount = p.Value }).ToList();
+                Memo = Value(record, Accounting.BaseContactField.ObjectNotes), Credit = Account(record, account), Debit = rest, Amount = Decimal(record, amount), Payee = payee };
+            List<Entry> entries = parts.Select(p => new Entry { Type = type, Date = paid.Date, RefNumber = paid.RefNumber, Memo = paid.Memo, Credit = paid.Credit, Debit = p.Key, Amount = p.Value, Payee = payee }).ToList();
             paid.Amount -= entries.Sum(e => e.Amount);
             return paid.Credit <= 0 ? new Entry[0] : entries.Concat(new[] { paid }).Where(e => e.Amount != 0);
         }
@@ -646,7 +656,7 @@ namespace MesaServer
                 .SelectMany(c => PaidOut(c, "Check", Accounting.CheckField.CheckDate, Accounting.CheckField.CheckNumber, Accounting.CheckField.AccountId, Accounting.CheckField.Amount,
                     Records.Records(ProductLineItemFields.ObjectType).Where(e => MesaUtilsBase.ParseGuid(Value(e, ProductLineItemFields.Check)) == c.Id)
                         .Select(e => new KeyValuePair<int, decimal>(Account(e, ProductLineItemFields.Account), Value(e, ProductLineItemFields.Total) != string.Empty
-                            ? Decimal(e, ProductLineItemFields.Total) : LineItem(e, Guid.Empty, new GridColumn[0]).Total)), 0)))
+                            ? Decimal(e, ProductLineItemFields.Total) : LineItem(e, Guid.Empty, new GridColumn[0]).Total)), 0, AccountService.For(_data).PayeeName(c, out _))))
             .Concat(Records.Records(Accounting.ObjectType.VendorBillPayment).SelectMany(p => PaidOut(p, "Bill Payment", Accounting.VendorBillPaymentField.DateReceived,
                 Accounting.VendorBillPaymentField.ReferenceNumber, Accounting.VendorBillPaymentField.AccountId, Accounting.VendorBillPaymentField.Amount,
                 BillDistributions(d => MesaUtilsBase.ParseGuid(Value(d, Accounting.VendorBillPaymentDistributionField.VendorBillPaymentId)) == p.Id)
@@ -691,7 +701,7 @@ namespace MesaServer
             };
         }
 
-        /// <summary>Each account's balance before the start date, and one line an entry on it in the dates (the other account as its split).</summary>
+        /// <summary>Each account's balance before the start date, and one line an entry on it in the dates (the other account as its split; a check's with its payee).</summary>
         public GeneralLedgerReport GeneralLedger(string startDate, string endDate, bool showZeroBal, string filteredAccountIds)
         {
             DateTime start = ReportDate(startDate, DateTime.MinValue), end = ReportDate(endDate, DateTime.MaxValue);
@@ -706,7 +716,7 @@ namespace MesaServer
                     .Select(e => new { Entry = e, Amount = e.Debit == account.AccountId ? e.Amount : -e.Amount }).Select(e => new AccountReportWithSubAccountsLineItem
                     {
                         AccountId = account.AccountId, AccountName = account.AccountName, ParentAccountName = account.ParentAccountName, Amount = e.Amount, TotalAmount = e.Amount,
-                        AmountString = e.Amount.ToString("C"), TransactionType = e.Entry.Type, TransactionDate = e.Entry.Date.ToShortDateString(), Payee = string.Empty,
+                        AmountString = e.Amount.ToString("C"), TransactionType = e.Entry.Type, TransactionDate = e.Entry.Date.ToShortDateString(), Payee = e.Entry.Payee ?? string.Empty,
                         RefNumber = e.Entry.RefNumber, TransactionNotes = e.Entry.Memo, Account = name(e.Entry.Debit == account.AccountId ? e.Entry.Credit : e.Entry.Debit)
                     }).ToList();
                 if (lines.Count == 0 && opening == 0 && !showZeroBal)
