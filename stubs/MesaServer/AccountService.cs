@@ -153,7 +153,7 @@ namespace MesaServer
             };
         }
 
-        /// <summary>The name a check is payable to, else its payee's: the vendor, else the client (given back; null for none).</summary>
+        /// <summary>The name a check is payable to, else its payee's: the vendor, else the client (given back; empty for none).</summary>
         public string PayeeName(ServerRecord check, out ServerRecord payee)
         {
             payee = Find(Id(check, Accounting.CheckField.VendorId)) ?? Find(Id(check, Accounting.CheckField.ClientId));
