@@ -195,7 +195,7 @@ namespace Mesa
                     error = "The attachment could not be read.";
                     return;
                 }
-                Process.Start(path);
+                MesaUtils.OpenExistingFile(path);
             }
             catch (Exception ex)
             {

@@ -464,9 +464,12 @@ namespace MesaUtilities
 			
 			try
 			{
+				// On Unix Mono's shell execute does not hand a document to the desktop's opener
+				bool unix = Environment.OSVersion.Platform == PlatformID.Unix;
 				Process process = new Process();
-				process.StartInfo.UseShellExecute = true;
-				process.StartInfo.FileName = filePath;
+				process.StartInfo.UseShellExecute = !unix;
+				process.StartInfo.FileName = unix ? "xdg-open" : filePath;
+				process.StartInfo.Arguments = unix ? "\"" + filePath + "\"" : string.Empty;
 				process.Start();
 			}
 			catch (Exception ex)

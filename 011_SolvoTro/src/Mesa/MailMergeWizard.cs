@@ -209,7 +209,7 @@ namespace Mesa
             {
                 string htmlFile = System.IO.Path.ChangeExtension(fileName, ".html");
                 System.IO.File.Move(fileName, htmlFile);
-                System.Diagnostics.Process.Start(htmlFile);
+                MesaUtils.OpenExistingFile(htmlFile);
             }
             catch (Exception ex)
             {

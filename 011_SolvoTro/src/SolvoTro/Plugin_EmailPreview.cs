@@ -822,7 +822,14 @@ namespace SolvoTro
 
                 if (File.Exists(filePath))
                 {
-                    MesaUtils.OpenExistingFile(filePath);
+                    try
+                    {
+                        MesaUtils.OpenExistingFile(filePath);
+                    }
+                    catch (Exception ex)
+                    {
+                        CustomExceptionHandler.HandleException(ex);
+                    }
                 }
             }
         }
