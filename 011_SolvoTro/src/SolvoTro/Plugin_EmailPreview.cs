@@ -822,14 +822,7 @@ namespace SolvoTro
 
                 if (File.Exists(filePath))
                 {
-                    try
-                    {
-                        MesaUtils.OpenExistingFile(filePath);
-                    }
-                    catch (Exception ex)
-                    {
-                        CustomExceptionHandler.HandleException(ex);
-                    }
+                    MesaUtils.OpenExistingFile(filePath);
                 }
             }
         }
