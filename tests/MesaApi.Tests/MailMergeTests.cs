@@ -164,6 +164,11 @@ namespace MesaApi.Tests
                     grid.BeginEdit(true);
                     grid.EndEdit();
                 }
+                // A reopened row's value, which already holds text, is typed over in its editor.
+                grid.CurrentCell = grid[4, 0];
+                Assert.True(grid.BeginEdit(true));
+                grid.EditingControl.Text = "Dunn";
+                grid.EndEdit();
                 builder.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
             }
             List<Condition> conditions;
@@ -171,6 +176,7 @@ namespace MesaApi.Tests
             string classes;
             Assert.Equal(string.Empty, _api.DataViewQueryRead(query.StoredQueryID, new FindObject.FindObject(4, _api).Fields, out conditions, out status, out classes));
             Assert.Equal(new[] { "Last Name", "First Name" }, conditions.Select(c => c.Field.Label));
+            Assert.Equal(new[] { "Dunn", "Eve" }, conditions.Select(c => c.Value));
         }
     }
 }

@@ -24,6 +24,8 @@ namespace Mesa
 
             // The grid creates this control from EditType, so it is a ValueEditingControl here.
             ValueEditingControl ctl = this.DataGridView.EditingControl as ValueEditingControl;
+            // Mono hands the control its grid only after this call, and loading the value reads it.
+            ctl.EditingControlDataGridView = this.DataGridView;
             DataGridViewColumn col = this.OwningColumn;
 
             // Loading is skipped when the cell sits in any other column type.
