@@ -79,6 +79,15 @@ namespace OutlookExample
             return 0;
         }
 
+        /// <summary>The next line of input; while it is awaited, the add-in's windows are drawn and its threads' calls answered, as in Outlook's message loop.</summary>
+        private static string NextLine()
+        {
+            System.Threading.Tasks.Task<string> read = System.Threading.Tasks.Task.Run(() => Console.ReadLine());
+            while (!read.Wait(50))
+                System.Windows.Forms.Application.DoEvents();
+            return read.Result;
+        }
+
         /// <summary>
         /// The user at work in Outlook, one command a line:
         ///   select received|sent|LAST          the main window selects that mail ("last": the last one dropped)
@@ -95,7 +104,7 @@ namespace OutlookExample
             MailItem last = received;
             Console.WriteLine("Ribbons loaded: {0}", string.Join(", ", addIn.Ribbons.Select(r => r.Name)));
             string line;
-            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            while ((line = NextLine()) != null && line.Trim() != "quit")
             {
                 string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0)
