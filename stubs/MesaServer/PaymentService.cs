@@ -175,7 +175,8 @@ namespace MesaServer
         {
             PaymentUnallocated part = JsonConvert.DeserializeObject<PaymentUnallocated>(JsonConvert.SerializeObject(saved));
             List<ServerRecord> refunds = Records.Records(RefundDistributionType).Where(r => MesaUtilsBase.ParseInteger(Value(r, RefundDistributionFields.UnallocatedId), 0) == saved.Id
-                && !Records.Records(RefundFields.ObjectType).Any(f => end != null && f.Id == Id(r, RefundDistributionFields.Refund) && MesaUtilsBase.ParseDate(Value(f, RefundFields.RefundDate)) > end)).ToList();
+                && (end == null || !(Billing.Find(Id(r, RefundDistributionFields.Refund), RefundFields.ObjectType) is ServerRecord refund
+                    && MesaUtilsBase.ParseDate(Value(refund, RefundFields.RefundDate)) > end))).ToList();
             ServerRecord payment = Records.Records(PaymentFields.ObjectType).Concat(Records.Records(CreditFields.ObjectType)).FirstOrDefault(p => p.Id == saved.PaymentId);
             int made;
             part.Distributions = Billing.Distributions(d => _distributedFrom.TryGetValue(d.Id, out made) && made == saved.Id).Select(Distribution).ToList();
