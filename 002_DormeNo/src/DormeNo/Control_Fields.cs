@@ -119,7 +119,7 @@ namespace DormeNo
                     case CBfieldTypes.TEXT:
                         c = new TextBox { Text = item.Value, Size = new System.Drawing.Size(200, 21) }; break;
                     case CBfieldTypes.NUMBER:
-                        c = new NumericUpDown { Text = item.Value, DecimalPlaces = 2, Increment = 1 }; break;
+                        c = new NumericUpDown { Minimum = decimal.MinValue, Maximum = decimal.MaxValue, Text = item.Value, DecimalPlaces = 2, Increment = 1 }; break;
                     case CBfieldTypes.DATE:
                         c = new NullableDateTimePicker { Format = DateTimePickerFormat.Short, Value = item.Value.ParseDate() }; break;
                     case CBfieldTypes.CHECKBOX:
@@ -131,6 +131,8 @@ namespace DormeNo
                         dropdown.DisplayMember = "DisplayText";
                         dropdown.ValueMember = "Value";
                         dropdown.Text = item.Value;
+                        DropDownValue selectedValue = item.DropDownValues.OfType<DropDownValue>().FirstOrDefault(v => v.Value == item.Value);
+                        if (selectedValue != null) dropdown.SelectedItem = selectedValue;
                         c = dropdown;
                         break;
                     case CBfieldTypes.MEMO:
