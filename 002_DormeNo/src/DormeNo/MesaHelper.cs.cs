@@ -128,10 +128,11 @@ namespace DormeNo
                 _worker.Server = this.currentConfiguration.ConnectionAvailableServer;
                _worker.Login();
 
-                // A failed login leaves _logginError empty. Settings are only saved, and the
+                // A failed login sets _logginError. Settings are only saved, and the
                 // uploader only created, once the worker reports a live session.
                 if(!this.LoggedIn())
                 {
+                    _logginError = "Unable to log in to the Torlaro server.  Check the user name, password and server, then try again.";
                     return;
                 }
 
@@ -1724,8 +1725,9 @@ namespace DormeNo
                 }
             }
             var selectedEmails = new List<cbMailItem>(outlookApplication.Application.ActiveExplorer().Selection.Count);
-            foreach (MailItem mailItem in outlookApplication.Application.ActiveExplorer().Selection)
+            foreach (object selectedItem in outlookApplication.Application.ActiveExplorer().Selection)
             {
+                MailItem mailItem = selectedItem as MailItem;
                 if (mailItem != null)
                 {
                     MAPIFolder folder = outlookApplication.Application.ActiveExplorer().CurrentFolder;
