@@ -556,9 +556,16 @@ namespace DormeNo
                         for (int cnter = 0; cnter < messageIDs.Length; cnter++)
                         {
                             // The inbox store ID is passed with every entry ID, so items from
-                            // other stores may fail to resolve. A non-mail item fails the cast and
-                            // ends the whole loop in the catch.
-                            item = (Outlook.MailItem)outlookApp.Application.Session.GetItemFromID(messageIDs[cnter].ToString(), folderName);
+                            // other stores may fail to resolve. Those and non-mail items are
+                            // skipped.
+                            try
+                            {
+                                item = outlookApp.Application.Session.GetItemFromID(messageIDs[cnter].ToString(), folderName) as Outlook.MailItem;
+                            }
+                            catch (Exception)
+                            {
+                                item = null;
+                            }
                             if (item != null)
                             {
                                 currentConfiguration.CrmHelp.QueueMessageForUpload(item, EMailDirection.Incoming, Guid.Empty);
