@@ -122,9 +122,9 @@ namespace DormeNo
         }
 
         /// <summary>
-        /// When access is denied, the file attributes are reset and the save retried once per
+        /// When access is denied, the file attributes are reset and the save retried once after a
         /// successful reset; if the reset fails the original exception is rethrown. A reset that
-        /// succeeds but leaves access denied recurses again.
+        /// succeeds but leaves access denied lets the retry's exception propagate.
         /// </summary>
         public void Save()
         {
@@ -137,7 +137,7 @@ namespace DormeNo
             {
                 if (MesaUtilsBase.SetNormalFileAccess(fPath))
                 {
-                    Save();
+                    MesaUtilsBase.SerializeToFile(fPath, this);
                 }
                 else
                 {
