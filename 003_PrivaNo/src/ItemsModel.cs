@@ -1391,6 +1391,8 @@ namespace PrivaNo
                 for (int i = 0; i < dtValues.Rows.Count; i++)
                 {
                     dr = dtValues.Rows[i];
+                    if (dr.RowState == DataRowState.Deleted)
+                        continue;
                     itemType = MesaUtilsBase.ParseInteger(dr["type"], 0);
                     if (itemType > 0)
                     {
@@ -1407,6 +1409,8 @@ namespace PrivaNo
                     for (int i = 0; i < dtBulkFields.Rows.Count; i++)
                     {
                         dr2 = dtBulkFields.Rows[i];
+                        if (dr2.RowState == DataRowState.Deleted)
+                            continue;
                         dr = dtValues.Rows.Add(new object[] { });
                         itemType = MesaUtilsBase.ParseInteger(dr2["type"], 0);
                         dr["type"] = itemType;
@@ -1426,6 +1430,8 @@ namespace PrivaNo
                     for (int i = 0; i < dtLookups.Rows.Count; i++)
                     {
                         dr2 = dtLookups.Rows[i];
+                        if (dr2.RowState == DataRowState.Deleted)
+                            continue;
                         dr = dtValues.Rows.Add(new object[] { });
                         itemType = MesaUtilsBase.ParseInteger(dr2["itemtype"], 0);
                         // Lookups are shown as "name [guid]", for example "Main Office [<guid>]",
