@@ -60,7 +60,7 @@ namespace PrivaNo
 		public override object GetValue(int objectType, int parentItemType, int itemType, out DataRow dataRow)
 		{
 			object newValue = base.GetValue(objectType, parentItemType, itemType, out dataRow);
-			if (objectType == (int)ObjectTypes.EntityPhone && itemType == (int)ItemTypes.EntityPhone_Phone)
+			if (objectType == (int)ObjectTypes.EntityPhone && itemType == (int)ItemTypes.EntityPhone_Phone && dataRow != null)
 			{
 				newValue = new PhoneNumber(dataRow, MesaSchema.Instance);
 			}
