@@ -330,6 +330,11 @@ namespace PrivaNo
 			}
 			else
 			{
+				if (_idToLoad != Guid.Empty)
+				{
+					this.GetDataNoWait(_idToLoad);
+					return;
+				}
 				// AcceptChanges marks the loaded rows as unchanged, so later edits count as the
 				// only changes.
 				_objectData = e.Result as DataSet;
