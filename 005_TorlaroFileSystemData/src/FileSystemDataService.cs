@@ -396,7 +396,7 @@ namespace Torlaro.FileSystem.Data
                                                                            fileSystemItem.GetFileName());
             }
 
-            fileSystemItem.ParentItemId = parentCollection.ItemId;
+            fileSystemItem.ParentItemId = parentCollection?.ItemId;
             fileSystemItem.VirtualPath = targetVirtualPath;
             var pathGuid = GetFileSystemGuid(targetVirtualPath);
 
@@ -406,7 +406,11 @@ namespace Torlaro.FileSystem.Data
             }
 
             //If this is a valid parent object, assume it.  Otherwise get the closest parent in the tree
-            if (parentCollection.ValidAsParentObject())
+            if (parentCollection == null)
+            {
+                fileSystemItem.ParentObjectId = null;
+            }
+            else if (parentCollection.ValidAsParentObject())
             {
                 fileSystemItem.ParentObjectId = parentCollection.ObjectId;
             }
@@ -850,7 +854,7 @@ namespace Torlaro.FileSystem.Data
             string currentName = item.Name;
             string currentPath = item.VirtualPath;
 
-            int index = currentPath.IndexOf(currentName);
+            int index = currentPath.LastIndexOf(currentName);
 
             string newPath = currentPath.Remove(index);
             newPath += newName;
@@ -1371,7 +1375,7 @@ namespace Torlaro.FileSystem.Data
                         }
                         return DeleteCollection(childItem);
                     }
-                );
+                ).ToList();
 
             var result = recursiveResults.All(r => r.ActionSuccess()) ? DeleteSingleItem(collectionToDelete) : FileSystemActionResult.FailedDependency(collectionToDelete.VirtualPath);
             result.ChildFileSystemActionResults = recursiveResults.ToList();
@@ -1566,28 +1570,43 @@ namespace Torlaro.FileSystem.Data
 
         private void ProcessDeleteQueueNoWait()
         {
-            if (_deleteStartTime == null) //Skip initial call if already processing.
+            lock (_deleteLock)
             {
-                _deleteStartTime = DateTime.UtcNow;
-                Task.Run(() => ProcessDeleteQueue()).ContinueWith((task) =>
-                                                 {
-                                                     if (task.Exception != null)
+                if (_deleteStartTime == null) //Skip initial call if already processing.
+                {
+                    var startTime = DateTime.UtcNow;
+                    _deleteStartTime = startTime;
+                    Task.Run(() => ProcessDeleteQueue()).ContinueWith((task) =>
                                                      {
-                                                         TryLogError(_deleteContext, task.Exception.Message, "FileSystemDataService.ProcessDeleteQueueNoWait");
-                                                     }
-                                                     _deleteStartTime = null;
-                                                 }, TaskContinuationOptions.None);
+                                                         if (task.Exception != null)
+                                                         {
+                                                             TryLogError(_deleteContext, task.Exception.Message, "FileSystemDataService.ProcessDeleteQueueNoWait");
+                                                         }
+                                                         lock (_deleteLock)
+                                                         {
+                                                             if (_deleteStartTime == startTime)
+                                                             {
+                                                                 _deleteStartTime = null;
+                                                             }
+                                                         }
+                                                     }, TaskContinuationOptions.None);
+                }
             }
         }
 
         private void ProcessDeleteQueue()
         {
+            IFileSystemDbContext deleteContext;
+            lock (_deleteLock)
+            {
+                deleteContext = _deleteContext;
+            }
             while (_deleteQueue.Count > 0)
             {
                 string objectIdList = GetPageOfObjectsToDelete();
                 if (!string.IsNullOrEmpty(objectIdList))
                 {
-                    _deleteContext.RemoveMultiple(objectIdList);
+                    deleteContext.RemoveMultiple(objectIdList);
                 }
             }
         }
@@ -1692,7 +1711,7 @@ namespace Torlaro.FileSystem.Data
 
             if (item.LockExpirationDate == null || item.LockExpirationDate > DateTime.UtcNow)
             {
-                if (!_userService.CurrentSession.IsAdmin.HasValue || !_userService.CurrentSession.IsAdmin.Value)
+                if (_userService == null || !_userService.CurrentSession.IsAdmin.HasValue || !_userService.CurrentSession.IsAdmin.Value)
                 {
                     if (item.LockedById != _currentUserId)
                     {
