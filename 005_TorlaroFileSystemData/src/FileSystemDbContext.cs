@@ -222,7 +222,7 @@ namespace Torlaro.FileSystem.Data
 
         public System.Collections.Generic.IEnumerable<FileSystemItem> GetMoveRestrictedItems(string virtualPath)
         {
-            var virtualPathParam = new System.Data.SqlClient.SqlParameter { ParameterName = "@virtualPath", SqlDbType = System.Data.SqlDbType.VarChar, Direction = System.Data.ParameterDirection.Input, Value = (object)virtualPath ?? System.DBNull.Value, Size = -1 };
+            var virtualPathParam = new System.Data.SqlClient.SqlParameter { ParameterName = "@virtualPath", SqlDbType = System.Data.SqlDbType.NVarChar, Direction = System.Data.ParameterDirection.Input, Value = (object)virtualPath ?? System.DBNull.Value, Size = -1 };
 
             return Database.SqlQuery<FileSystemItem>("EXEC [dbo].[cb_FileSystem_GetMoveRestrictedItems] @virtualPath", virtualPathParam);
         }
