@@ -58,10 +58,10 @@ public class FileSystemUserService : IFileSystemUserService
     /// <param name="userId"></param>
     public UserSession GetUserSession(Guid sessionId, Guid userId)
     {
-        // The session is stored before the SessionId check, so CurrentSession can hold a session
-        // whose SessionId is null while the method returns null.
+        // Only a session with a SessionId is stored; otherwise CurrentSession is cleared and the
+        // method returns null.
         var session = _dbContext.GetLoggedInUser(sessionId, userId).FirstOrDefault();
-        CurrentSession = session;
+        CurrentSession = session?.SessionId != null ? session : null;
         if (session?.SessionId != null)
         {
             return session;
