@@ -263,7 +263,7 @@ namespace Torlaro.FileSystem.Data
 
 			string baseFileName = string.Format("{0}", fileName);
 
-			System.Text.RegularExpressions.MatchCollection ordinalMatches = System.Text.RegularExpressions.Regex.Matches(fileName, @"(\(\d+\))");
+			System.Text.RegularExpressions.MatchCollection ordinalMatches = System.Text.RegularExpressions.Regex.Matches(fileName, @"(\(\d+\))$");
 			if (ordinalMatches.Count > 0)
 			{
 				string ordinalMatch = ordinalMatches[ordinalMatches.Count - 1]
