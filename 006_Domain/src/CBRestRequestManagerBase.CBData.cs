@@ -3,6 +3,7 @@ using MesaUtilities.InvoiceModels;
 using MesaUtilities.VendorModels;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Domain
@@ -300,9 +301,9 @@ namespace Domain
             request.Add(clickedInvoiceId);
             // Dates travel as month/day/year text, and a missing date is sent as an empty string
             // rather than null. For example, 5 March 2024 goes out as "03/05/2024". ToString uses
-            // the current culture, so the separator can differ from "/" under some cultures.
-            request.Add(startDate.HasValue ? startDate.Value.ToString("MM/dd/yyyy") : "");
-            request.Add(endDate.HasValue ? endDate.Value.ToString("MM/dd/yyyy") : "");
+            // the invariant culture, so the separator is always "/".
+            request.Add(startDate.HasValue ? startDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "");
+            request.Add(endDate.HasValue ? endDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "");
             request.Add(filterUser);
             request.Add(filterMatter);
             request.Add(additionalFields);
@@ -326,8 +327,8 @@ namespace Domain
             request.Add(invoiceId);
             // Uses the same date encoding as GetInvoiceLineItems: "MM/dd/yyyy" text, or an empty
             // string when no date is given.
-            request.Add(startDate.HasValue ? startDate.Value.ToString("MM/dd/yyyy") : "");
-            request.Add(endDate.HasValue ? endDate.Value.ToString("MM/dd/yyyy") : "");
+            request.Add(startDate.HasValue ? startDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "");
+            request.Add(endDate.HasValue ? endDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "");
             request.Add(filterUser);
             request.Add(filterMatter);
             request.Add(additionalFields);
@@ -892,9 +893,8 @@ namespace Domain
             var response = Request(request);
 
             HandleResponse(response);
-            // Calls ToList on the array without a null check, so an empty slot 0 throws here; the
-            // other list methods fall back to an empty list instead.
-            return response.GetArray<PaymentCreditDistribution>(0).ToList();
+            // An empty slot 0 falls back to an empty list, as in the other list methods.
+            return (response.GetArray<PaymentCreditDistribution>(0) ?? new PaymentCreditDistribution[0]).ToList();
         }
         #endregion PaymentEntryModal
         #endregion Payments

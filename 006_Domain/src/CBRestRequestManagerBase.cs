@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using MesaUtilities;
 using MesaUtilities.InvoiceModels;
@@ -402,11 +403,10 @@ namespace Domain
         {
             CBAPIRequest request = GetRequest(new RequestMethod() { RequestType = RequestType.Get, MethodName = "Get_GetVendorBillLineItems" });
             request.Add(clickedInvoiceId);
-            // Dates are formatted with a fixed "MM/dd/yyyy" pattern, so month 7, day 5 of year
-            // 2020 becomes "07/05/2020". Custom format separators still follow the current
-            // culture, and a missing date is sent as "".
-            request.Add(startDate.HasValue ? startDate.Value.ToString("MM/dd/yyyy") : "");
-            request.Add(endDate.HasValue ? endDate.Value.ToString("MM/dd/yyyy") : "");
+            // Dates are formatted with a fixed "MM/dd/yyyy" pattern in the invariant culture, so
+            // month 7, day 5 of year 2020 becomes "07/05/2020", and a missing date is sent as "".
+            request.Add(startDate.HasValue ? startDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "");
+            request.Add(endDate.HasValue ? endDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "");
             request.Add(filterVendor);
             request.Add(filterMatter);
             request.Add(additionalFields);
@@ -425,8 +425,8 @@ namespace Domain
             request.Add(invoiceId);
             // Same fixed "MM/dd/yyyy" formatting and empty-string fallback as
             // GetVendorBillLineItems. The invoice id here may be null.
-            request.Add(startDate.HasValue ? startDate.Value.ToString("MM/dd/yyyy") : "");
-            request.Add(endDate.HasValue ? endDate.Value.ToString("MM/dd/yyyy") : "");
+            request.Add(startDate.HasValue ? startDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "");
+            request.Add(endDate.HasValue ? endDate.Value.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : "");
             request.Add(filterVendor);
             request.Add(filterMatter);
             request.Add(additionalFields);
