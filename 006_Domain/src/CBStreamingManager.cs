@@ -18,7 +18,7 @@ namespace Domain
         {
             // FileMode.Open throws if sourcePath does not exist; the stream stays open until the
             // upload call returns.
-            using (FileStream fs = new FileStream(sourcePath, FileMode.Open))
+            using (FileStream fs = new FileStream(sourcePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 // The proxy is disposed before the file stream, since the using blocks unwind
                 // inner first.
