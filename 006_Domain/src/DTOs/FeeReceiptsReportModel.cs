@@ -69,14 +69,12 @@ namespace Domain.DTOs
 
             var data = _requestManager.GetFeeReceiptReportData(filter);
             reportSections.AddRange(data);
-            var aNoneSection = new FeeReceiptGroupSection();
             var hasNoneGroup = false;
-            // Only the first section whose originators include "None" is kept as aNoneSection.
+            // The first section whose originators include "None" sets hasNoneGroup.
             foreach (var rs in reportSections)
             {
                 if (rs.originatorGroup.originatorsNames.Contains("None"))
                 {
-                    aNoneSection = rs;
                     hasNoneGroup = true;
                     break;
                 }
@@ -85,11 +83,11 @@ namespace Domain.DTOs
             if (hasNoneGroup)
             {
 
-                // All sections naming "None" are removed, but only the first is re-added at the
-                // end, so any further "None" sections drop out of the report.
+                // All sections naming "None" are removed and re-added at the end, in their order.
+                var noneSections = reportSections.Where(c => c.originatorGroup.originatorsNames.Contains("None")).ToList();
                 reportSections.RemoveAll(c => c.originatorGroup.originatorsNames.Contains("None"));
                 // move it to the bottom
-                reportSections.Add(aNoneSection);
+                reportSections.AddRange(noneSections);
             }
 
         }
@@ -140,8 +138,8 @@ namespace Domain.DTOs
             g.FirstVisibleColumnIsInGroupFooter = true;
             re.Report.ReportGroupData.Add(g);
 
-            // Used as the divisor for each section's share; when every total is zero the decimal
-            // division throws.
+            // Used as the divisor for each section's share; when every total is zero each share
+            // shows as zero.
             var allTotal = reportSections.Sum(a => a.total);
 
             foreach (var s in reportSections)
@@ -168,7 +166,7 @@ namespace Domain.DTOs
 
                 var totalRow = new ReportDataRow();
                 // Example: a section total of 250 out of 1000 prints "25.00%".
-                var percent = (s.total / allTotal).ToString("0.00%");
+                var percent = (allTotal == 0M ? 0M : s.total / allTotal).ToString("0.00%");
                 totalRow.DataCells.Add(new ReportDataCell(1, "Total", "Total"));
                 totalRow.DataCells.Add(new ReportDataCell(2, s.total.ToString("C2"), s.total));
                 totalRow.DataCells.Add(new ReportDataCell(4, percent, percent));
