@@ -513,6 +513,8 @@ namespace Domain
                     else
                         return new FileExplorerResponse { StatusCode = actionResult.StatusCode, ErrorMessage = actionResult.StatusDescription };
                 }
+                else
+                    return new FileExplorerResponse { StatusCode = actionResult.StatusCode, ErrorMessage = actionResult.StatusDescription };
 
             }
 
