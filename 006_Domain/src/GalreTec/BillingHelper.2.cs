@@ -137,14 +137,14 @@ namespace Domain.GalreTec
         {
             FilterResult result = _requestManager.FilterItemList(linkedObjectType, objectId);
 
-            // With StartIndex 1 and PageSize 1, only one object from the filter results is
-            // requested.
+            // Page size is the full filter row count starting at index 1, so every linked object
+            // comes back in one page.
             var objListRequest = new ObjectListRequest
             {
                 ResultsId = result.ResultsId,
                 ObjectType = linkedObjectType,
                 StartIndex = 1,
-                PageSize = 1
+                PageSize = result.RowCount
             };
 
             ObjectListResult data = _requestManager.ObjectListRequest(objListRequest);
