@@ -493,7 +493,7 @@ namespace Domain.GalreTec
                     // A reconciled, deposited, reversed, past-closing, negative, or posted-trust
                     // record keeps its stored financial values. Only notes and reference number
                     // are written back, and every other field in fieldsAndValues is dropped here.
-                    if (pcObject.IsReconciled || pcObject.IsDeposited || (pcObject.TrustBankTransferId == null || pcObject.TrustBankTransferId != Guid.Empty) || (pcObject.ReversalId != Guid.Empty) || (pcObject.IsPastClosingDate) || (pcObject.Amount < 0) ||
+                    if (pcObject.IsReconciled || pcObject.IsDeposited || (pcObject.TrustBankTransferId != null && pcObject.TrustBankTransferId != Guid.Empty) || (pcObject.ReversalId != Guid.Empty) || (pcObject.IsPastClosingDate) || (pcObject.Amount < 0) ||
                         (pcObject.TotalPrepaidAmount < 0) || (pcObject.IsTrustAccount && pcObject.TransactionPosted))
                     {
                         var filteredFields = new CBKeyValuePairCollection()
