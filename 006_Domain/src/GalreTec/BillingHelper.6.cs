@@ -181,7 +181,7 @@ namespace Domain.GalreTec
                 distribution.IsManuallyAllocated = true;
                 distribution.UpdateAllocations = true;
             }
-            foreach (var paymentUnallocated in payment.PaymentsUnallocated)
+            foreach (var paymentUnallocated in updatedPayment.PaymentsUnallocated)
             {
                 foreach (var distribution in paymentUnallocated.Distributions)
                 {
@@ -463,7 +463,7 @@ namespace Domain.GalreTec
             });
 
             CBObjectData transferResult = _requestManager.SaveObject(objectInfo, templateValues);
-            Guid transferId = MesaUtils.ParseGuid(transferResult.ID);
+            Guid transferId = transferResult != null ? MesaUtils.ParseGuid(transferResult.ID) : model.TransferId;
             if (transferResult != null)
             {
                 objectInfo.ObjectId = transferResult.ID;
