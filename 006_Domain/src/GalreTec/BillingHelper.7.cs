@@ -147,7 +147,7 @@ namespace Domain.GalreTec
             }
             fieldPairs.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.Vendor, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.VendorId),
+                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.VendorId),
                 Value = pcObject.VendorId.ToString(),
             });
 
@@ -527,9 +527,8 @@ namespace Domain.GalreTec
             fPairs.Add(new CBKeyValuePair(MesaUtilsBase.GetFieldId(ObjectType.Check, Torlaro.FileSystem.Data.CBConstants.CheckField.ObjectNotes), "*** VOIDED *** " + pObj.Memo));
             _requestManager.SaveObject(checkId, ObjectType.Check, fPairs.ToArray());
 
-            // transactionId.Value is read here, so a null transactionId throws when the check has
-            // a linked object.
-            if (pObj.LinkedObjectId != null && pObj.LinkedObjectId != Guid.Empty && pObj.LinkedObjectId != transactionId.Value)
+            // The linked object is deleted unless it is the voided transaction itself.
+            if (pObj.LinkedObjectId != null && pObj.LinkedObjectId != Guid.Empty && pObj.LinkedObjectId != transactionId)
             {
                 _requestManager.DeleteObject(pObj.LinkedObjectId.Value);
             }
