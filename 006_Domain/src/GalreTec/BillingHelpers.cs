@@ -76,7 +76,7 @@ namespace Domain.GalreTec
                     item.TimekeeperRowGuid = row.TimekeeperRowGuid;
                     // A row whose UniqueId is not in the view-by response keeps no Name,
                     // UniqueType or additional fields but is still added.
-                    BasicObject ob = response.Objects.Where(x => x.ObjectId == row.UniqueId).FirstOrDefault();
+                    BasicObject ob = (response != null && response.Objects != null) ? response.Objects.Where(x => x.ObjectId == row.UniqueId).FirstOrDefault() : null;
                     if (ob != null)
                     {
                         item.AdditionalFields = ParseAdditionalFields(ob, gridSettings.Columns);
@@ -270,7 +270,7 @@ namespace Domain.GalreTec
                     string displayfieldId = Settings.MainSettings.InvoiceSettings.CaseAlternateDisplayFieldId;
                     // The alternate display field is only requested when it is reached through the
                     // matter lookup.
-                    if (displayfieldId.EndsWith(matterLookupId))
+                    if (!string.IsNullOrEmpty(displayfieldId) && displayfieldId.EndsWith(matterLookupId))
                     {
                         results.Add(displayfieldId.Remove(displayfieldId.Length - matterLookupId.Length - 1, matterLookupId.Length + 1));
                     }
