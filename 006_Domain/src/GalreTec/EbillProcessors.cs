@@ -109,6 +109,14 @@ namespace Domain.GalreTec
         public static EBillResult GenerateEBill(ICBRequestManager requestManager, int eBillSettingsId, System.Guid invoiceId, bool skipValidation = false)
         {
             EbillProcessor processor = GetProcessor(requestManager, eBillSettingsId);
+            if (processor == null)
+            {
+                return new EBillResult
+                {
+                    GeneralErrorMessage = "No eBill processor was found for the specified settings",
+                    IsValid = false
+                };
+            }
             return processor.GenerateEBill(invoiceId, skipValidation);
         }
 
@@ -116,8 +124,8 @@ namespace Domain.GalreTec
         {
             var ebillSetting = requestManager.GetEntityById<EBillSetting>(eBillSettingsId);
             // Null comes back for a missing setting or a format with no processor, so
-            // GenerateEBill's static overload then throws a NullReferenceException on the returned
-            // processor.
+            // GenerateEBill's static overload then returns an invalid result instead of using the
+            // returned processor.
             if (ebillSetting == null) return null;
 
             EbillProcessor newProcessor;
