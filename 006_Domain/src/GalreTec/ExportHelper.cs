@@ -160,7 +160,9 @@ namespace Domain.GalreTec
             // gridData must have an entry at every index of listSettings.
             IWorkbook workbook = application.Workbooks.Create(listSettings.Select(l=>l.GridName).ToArray());
 
-            PrepareDownloadDetails(out contentType, out fileExt);
+            // All tabs go into one workbook, so the download is always an Excel file.
+            contentType = ExcelContentType;
+            fileExt = ExcelFileExt;
 
             // Fonts are always created here, but cell styles are still skipped when _getCSV is
             // set.
@@ -1390,6 +1392,7 @@ namespace Domain.GalreTec
                 // Added Border
                 IRange headerColumn = worksheet.Range[currRow, 1, currRow, totalColsForAmounts];
                 ApplyTopBorder(ref headerColumn);
+                currRow++;
             }
 
             if (!MesaUtilsBase.CollectionIsNullOrEmpty(lineItems.ChildLines))
@@ -2620,6 +2623,7 @@ namespace Domain.GalreTec
                 // Lines with fewer children come first, so leaf transactions print before lines
                 // that lead into deeper accounts.
                 childItems1 = lineItems.Where(a => a.AccountId == acctInfo.AccountId).OrderBy(c=>c.ChildLines.Count).ToList();
+                childItems2.Clear();
                 sumAmtCol = childItems1.Select(x => x.Amount).Sum().ToString("C");
 
                 AddRowToSheet(ref worksheet, ref currRow, new List<string> { acctInfo.AccountName }, boldFont);
@@ -2645,10 +2649,9 @@ namespace Domain.GalreTec
 
                     if (lineItem.TransactionDate != DateTime.MinValue.ToShortDateString())
                     {
-                        // This row has no Ref Number, so Memo and Split move one column left
-                        // compared with GLReport_AddLineItems. Amount and Balance still land in
-                        // columns 6 and 7 from lineValues.Count.
-                        List<string> lineValues = new List<string>() { lineItem.TransactionType, lineItem.TransactionDate, lineItem.Payee, lineItem.TransactionNotes, lineItem.Account };
+                        // The columns match GLReport_AddLineItems. Amount and Balance land in
+                        // columns 7 and 8 from lineValues.Count.
+                        List<string> lineValues = new List<string>() { lineItem.TransactionType, lineItem.TransactionDate, lineItem.Payee, lineItem.RefNumber, lineItem.TransactionNotes, lineItem.Account };
 
                         AddRowToSheet(ref worksheet, ref currRow, lineValues);
                         IndentCell(ref worksheet, addToSheetIndex, currRow, 2);
@@ -2675,8 +2678,8 @@ namespace Domain.GalreTec
                 AddAmountCellToRow(ref amountCell3, subTotal, subTotal.ToString("C"), boldFont);
                 currRow++;
 
-                // childItems2 is declared outside the account loop, so children gathered for
-                // earlier accounts in this call are still present when later accounts run.
+                // childItems2 is cleared at the start of each account, so it holds only this
+                // account's children.
                 if (childItems2 != null && childItems2.Count() > 0)
                 {
                     hierarchyLevel++;
@@ -3553,7 +3556,7 @@ namespace Domain.GalreTec
                 }
             }
 
-            // The CSV path uses the default encoding here, not the ASCII encoding that
+            // The CSV path uses the default encoding here, not the explicit encoding that
             // ConcludeWorkbook uses, and it skips autofit and fixed widths.
             if (_getCSV)
             {
@@ -4115,9 +4118,9 @@ namespace Domain.GalreTec
         {
             if (_getCSV)
             {
-                // CSV files are written as ASCII, so characters outside ASCII do not survive. Only
-                // the single worksheet is saved.
-                worksheet.SaveAs(memoryStream, ",", Encoding.ASCII);
+                // CSV files are written as UTF-8 without a byte order mark, so characters outside
+                // ASCII are kept. Only the single worksheet is saved.
+                worksheet.SaveAs(memoryStream, ",", new UTF8Encoding(false));
             }
             else
             {
