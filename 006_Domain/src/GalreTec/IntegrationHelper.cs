@@ -405,11 +405,13 @@ namespace Domain.GalreTec {
                 // the parent and is stored as CurrentEmployer. This may create the employer.
                 if (!info.Experiences.CollectionIsNullOrEmpty()) {
                     var result = FindAndAddObject((int)EntityType.Employer, info.Experiences[0].Company, out lookup, out show);
+                    if (show) {
                     contactInfo.ParentId = result.Rows[0].id;
                     contactInfo.ParentType = (int)EntityType.Employer;
 
                     //Last Employer
                     AddField((int)EntityType.Contacts, (int)ContactFields.CurrentEmployer, contactInfo.ParentId, ref fieldList);
+                    }
 				}
 
 
@@ -425,7 +427,7 @@ namespace Domain.GalreTec {
 						List<Guid> linkedIds = new List<Guid>();
 						foreach (var skill in info.Skills) {
 							var result = FindAndAddObject(autoParseTagType, skill.Name, out lookup, out show);
-							linkedIds.Add(result.Rows[0].id.ParseGuid());
+							if (show) linkedIds.Add(result.Rows[0].id.ParseGuid());
 						}
 
 						try {
@@ -439,7 +441,7 @@ namespace Domain.GalreTec {
 						// Locality is resolved against Industries objects, and a new one is
 						// created when no exact name match exists.
 						var result = FindAndAddObject((int)EntityType.Industries, info.Locality, out lookup, out show);
-						linkedIds.Add(result.Rows[0].id.ParseGuid());
+						if (show) linkedIds.Add(result.Rows[0].id.ParseGuid());
 
 						try {
 							_requestManager.LinkObjects(data.ID.ParseGuid(), true, linkedIds.ToArray());
@@ -451,7 +453,7 @@ namespace Domain.GalreTec {
 					if (info.Experiences != null && info.Experiences.Length > 0) {
 						foreach (var item in info.Experiences) {
 							var result = FindAndAddObject((int)EntityType.Employer, item.Company, out lookup, out show);
-							AddNewEmploymentHistory(result.Rows[0].id.ParseGuid(), data.ID.ParseGuid(), item);
+							if (show) AddNewEmploymentHistory(result.Rows[0].id.ParseGuid(), data.ID.ParseGuid(), item);
 						}
 					}
 
@@ -568,11 +570,13 @@ namespace Domain.GalreTec {
 
                 if (!info.Experiences.CollectionIsNullOrEmpty()) {
                     var result = FindAndAddObject((int)EntityType.Employer, info.Experiences[0].Company, out lookup, out show);
+                    if (show) {
                     contactInfo.ParentId = result.Rows[0].id;
                     contactInfo.ParentType = (int)EntityType.Employer;
 
                     //Last Employer
                     AddField((int)EntityType.Contacts, (int)ContactFields.CurrentEmployer, contactInfo.ParentId, ref fieldList);
+                    }
 				}
 
 
@@ -584,7 +588,7 @@ namespace Domain.GalreTec {
 						List<Guid> linkedIds = new List<Guid>();
 						foreach (var skill in info.Skills) {
 							var result = FindAndAddObject(autoParseTagType, skill.Name, out lookup, out show);
-							linkedIds.Add(result.Rows[0].id.ParseGuid());
+							if (show) linkedIds.Add(result.Rows[0].id.ParseGuid());
 						}
 
 						try {
@@ -596,7 +600,7 @@ namespace Domain.GalreTec {
 						List<Guid> linkedIds = new List<Guid>();
 
 						var result = FindAndAddObject((int)EntityType.Industries, info.Locality, out lookup, out show);
-						linkedIds.Add(result.Rows[0].id.ParseGuid());
+						if (show) linkedIds.Add(result.Rows[0].id.ParseGuid());
 
 						try {
 							_requestManager.LinkObjects(data.ID.ParseGuid(), true, linkedIds.ToArray());
@@ -634,6 +638,7 @@ namespace Domain.GalreTec {
 					// Resolving the employer may create a new Employer object when no exact name
 					// match exists.
 					var result = FindAndAddObject((int)EntityType.Employer, experience.Company, out lookup, out show);
+					if (!show) continue;
 					Guid employerId = result.Rows[0].id.ParseGuid();
 					foundHistory = history.FirstOrDefault(a => a.EmployerId == employerId && (checkTitleSetting && a.Title == experience.Title || !checkTitleSetting));
 
@@ -788,10 +793,12 @@ namespace Domain.GalreTec {
 				// may be created on the spot.
 				if (!info.Experiences.CollectionIsNullOrEmpty()) {
 					var result = FindAndAddObject((int)EntityType.Employer, info.Experiences[0].Company, out lookup, out show);
+					if (show) {
 					objInfo.ParentId = result.Rows[0].id;
 					objInfo.ParentType = (int)EntityType.Employer;
 					//Candidate - CurrentEmployer
 					AddField(_candidateFields.ObjectType, _candidateFields.CurrentEmployer, objInfo.ParentId, ref fieldList);
+					}
 				}
 
 				string firstName = "";
@@ -886,7 +893,7 @@ namespace Domain.GalreTec {
 						List<Guid> linkedIds = new List<Guid>();
 						foreach (var skill in info.Skills) {
 							var result = FindAndAddObject(_candidateFields.AutoParseTagType, skill.Name, out lookup, out show);
-							linkedIds.Add(result.Rows[0].id.ParseGuid());
+							if (show) linkedIds.Add(result.Rows[0].id.ParseGuid());
 						}
 
 						try {
@@ -898,7 +905,7 @@ namespace Domain.GalreTec {
 						List<Guid> linkedIds = new List<Guid>();
 
 						var result = FindAndAddObject((int)EntityType.Industries, info.Locality, out lookup, out show);
-						linkedIds.Add(result.Rows[0].id.ParseGuid());
+						if (show) linkedIds.Add(result.Rows[0].id.ParseGuid());
 
 						try {
 							_requestManager.LinkObjects(data.ID.ParseGuid(), true, linkedIds.ToArray());
@@ -908,7 +915,7 @@ namespace Domain.GalreTec {
 					if (info.Experiences != null && info.Experiences.Length > 0) {
 						foreach (var item in info.Experiences) {
 							var result = FindAndAddObject((int)EntityType.Employer, item.Company, out lookup, out show);
-							AddNewEmploymentHistory(result.Rows[0].id.ParseGuid(), data.ID.ParseGuid(), item);
+							if (show) AddNewEmploymentHistory(result.Rows[0].id.ParseGuid(), data.ID.ParseGuid(), item);
 						}
 					}
 
@@ -939,10 +946,12 @@ namespace Domain.GalreTec {
 				bool show = false;
 				if (!info.Experiences.CollectionIsNullOrEmpty()) {
 					var result = FindAndAddObject((int)EntityType.Employer, info.Experiences[0].Company, out lookup, out show);
+					if (show) {
 					objInfo.ParentId = result.Rows[0].id;
 					objInfo.ParentType = (int)EntityType.Employer;
 					//Candidate - CurrentEmployer
 					AddField(_candidateFields.ObjectType, _candidateFields.CurrentEmployer, objInfo.ParentId, ref fieldList);
+					}
 				}
 
 				//Candidate - Title
@@ -1012,7 +1021,7 @@ namespace Domain.GalreTec {
 						List<Guid> linkedIds = new List<Guid>();
 						foreach (var skill in info.Skills) {
 							var result = FindAndAddObject(_candidateFields.AutoParseTagType, skill.Name, out lookup, out show);
-							linkedIds.Add(result.Rows[0].id.ParseGuid());
+							if (show) linkedIds.Add(result.Rows[0].id.ParseGuid());
 						}
 
 						try {
@@ -1024,7 +1033,7 @@ namespace Domain.GalreTec {
 						List<Guid> linkedIds = new List<Guid>();
 
 						var result = FindAndAddObject((int)EntityType.Industries, info.Locality, out lookup, out show);
-						linkedIds.Add(result.Rows[0].id.ParseGuid());
+						if (show) linkedIds.Add(result.Rows[0].id.ParseGuid());
 
 						try {
 							_requestManager.LinkObjects(data.ID.ParseGuid(), true, linkedIds.ToArray());
@@ -1661,8 +1670,9 @@ namespace Domain.GalreTec {
 		/// <summary>
 		/// Looks up an object by name and returns the entries whose first description value equals
 		/// the name, ignoring case. When nothing matches exactly it creates a new object with that
-		/// name, so similar suggestions never count as a match. A null name throws on Trim. Callers
-		/// read Rows[0].
+		/// name, so similar suggestions never count as a match. A null name throws on Trim. Without
+		/// the right to create it, success is false and Rows holds no row; callers read Rows[0]
+		/// only on success.
 		/// </summary>
 		private ItemListPage FindAndAddObject(int objectType, string objectName, out string message, out bool success) {
 			ListItem[] objects = null;
