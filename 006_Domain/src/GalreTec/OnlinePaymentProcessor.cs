@@ -408,7 +408,8 @@ namespace Domain.GalreTec
             // This is never negative. It is zero on the pay-only path.
             ret.TrustChargeAmount = payment.AmountInDollars - ret.OperatingChargeAmount;
 
-            // The retainer total goes to operating, and the rest of the charge (Trust) or of the
+            // The retainer total, capped at the charge (Trust) or the trust portion
+            // (TrustWithOperatingFlag), goes to operating, and the rest of the charge (Trust) or of the
             // trust portion (TrustWithOperatingFlag) goes to trust, floored at zero. Example:
             // Trust type, total 450, retainer total 100 gives 100 to operating and 350 to trust.
             // Any other account type leaves both at zero.
@@ -416,12 +417,12 @@ namespace Domain.GalreTec
             {
                 if (ret.Settings.AccountType == PaymentProcessorAccountType.Trust)
                 {
-                    ret.AmountToOperating = ret.TotalRetainerReplenishmentRequired;
+                    ret.AmountToOperating = Math.Min(ret.TotalRetainerReplenishmentRequired, ret.TotalChargeAmount);
                     ret.AmountToDepositToTrust = ret.TotalChargeAmount - ret.AmountToOperating < 0 ? 0 : ret.TotalChargeAmount - ret.AmountToOperating;
                 }
                 else if (ret.Settings.AccountType == PaymentProcessorAccountType.Both)
                 {
-                    ret.AmountToOperating = ret.TotalRetainerReplenishmentRequired;
+                    ret.AmountToOperating = Math.Min(ret.TotalRetainerReplenishmentRequired, ret.TrustChargeAmount);
                     ret.AmountToDepositToTrust = ret.TrustChargeAmount - ret.AmountToOperating < 0 ? 0 : ret.TrustChargeAmount - ret.AmountToOperating;
                 }
             }
@@ -650,10 +651,10 @@ namespace Domain.GalreTec
                     // 300, retainer total 100, trust total 50 charge 400 on the operating account
                     // and 50 on the trust account. The trust charge is skipped when the default
                     // trust account is a retainer.
-                    LawPayCharge paymentCharge = await SendToLawPay(secretKey, payment.Token, account2, details.OperatingChargeAmount + details.TotalRetainerReplenishmentRequired);
+                    LawPayCharge paymentCharge = await SendToLawPay(secretKey, payment.Token, account2, details.OperatingChargeAmount + details.AmountToOperating);
                     try
                     {
-                        LawPayCharge trustCharge = (details.TrustAccount == null || !details.TrustAccount.IsRetainer) ? await SendToLawPay(secretKey, payment.Token2, account3, details.TotalTrustReplenishmentRequired) : null;
+                        LawPayCharge trustCharge = (details.TrustAccount == null || !details.TrustAccount.IsRetainer) ? await SendToLawPay(secretKey, payment.Token2, account3, details.AmountToDepositToTrust) : null;
                         // Building the receipt sits inside the try, so a failure there also voids
                         // the operating charge.
                         return GetLawPayReceipt(details, paymentCharge, trustCharge);
@@ -853,7 +854,9 @@ namespace Domain.GalreTec
 
             if (details.hasMultipleAccounts)
             {
-                var amountToDepositToTrust = details.AmountToDepositToTrust;
+                // The two-account LawPay path makes no trust charge when the default trust
+                // account is a retainer, so nothing is deposited to trust then.
+                var amountToDepositToTrust = (details.Settings.ActiveProcessor == PaymentProcessor.LawPay && details.Settings.AccountType == PaymentProcessorAccountType.Both && details.TrustAccount != null && details.TrustAccount.IsRetainer) ? 0 : details.AmountToDepositToTrust;
                 foreach (var account in details.TrustAccountsForReplenishment)
                 {
                     var type = TrustTransactionTypes.TrustDeposit.GetEnumDescription();
