@@ -286,7 +286,8 @@ namespace Domain.GalreTec
                 candidateFields.CurrentCleanResume,
                 candidateFields.CurrentEmployer,
                 candidateFields.Title,
-                candidateFields.CurrentCleanResume,
+                candidateFields.Email,
+                candidateFields.EmailMessage,
                 candidateFields.Phone
                 },
                 PropertyFields = new List<ObjectField>() { ObjectField.Address }
