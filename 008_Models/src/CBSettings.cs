@@ -127,6 +127,7 @@ namespace Models
 			}
 			catch (Exception)
 			{
+				cbInfo = null;
 			}
 
 			return cbInfo;
