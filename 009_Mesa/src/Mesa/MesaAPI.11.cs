@@ -338,6 +338,9 @@ namespace Mesa
 
         private static bool _closeRequested = false;
 
+        private static bool _stopPending = false;
+        private static readonly object _stopLock = new object();
+
         /// <summary>
         /// Runs the splash on its own thread with its own message loop, so the caller keeps working
         /// while it is shown.
@@ -349,6 +352,9 @@ namespace Mesa
                 return;
 
             // The interval is in milliseconds, so 10000 is ten seconds.
+            lock (_stopLock)
+                _stopPending = false;
+
             timer = new System.Timers.Timer();
             timer.Interval = 10000;
             timer.Elapsed += timer_Elapsed;
@@ -386,8 +392,23 @@ namespace Mesa
             }
 
             form_Splash = new Form_Splash();
+            form_Splash.Load += form_Splash_Load;
             // Application.Run blocks this thread until the form closes.
             System.Windows.Forms.Application.Run(form_Splash);
+        }
+
+        /// <summary>
+        /// Closes the form once it has loaded if a stop arrived before its handle existed.
+        /// </summary>
+        private static void form_Splash_Load(object sender, EventArgs e)
+        {
+            lock (_stopLock)
+            {
+                if (!_stopPending)
+                    return;
+                form_Splash = null;
+            }
+            ((Form_Splash)sender).Close();
         }
 
         /// <summary>
@@ -417,6 +438,14 @@ namespace Mesa
 
             try
             {
+                lock (_stopLock)
+                {
+                    if (form_Splash == null || !form_Splash.IsHandleCreated)
+                    {
+                        _stopPending = true;
+                        return;
+                    }
+                }
                 if (form_Splash != null && !form_Splash.IsDisposed)
                 {
                     // The form may only be closed from the thread that created it, so Invoke runs
