@@ -416,10 +416,9 @@ namespace Mesa
             string value;
             registry.GetRegistryKeyValue(pageid.ToString(), out value);
 
-            // Trim is called on the value before the null check, so a registry read that leaves
-            // value null throws here instead of returning an empty queue. A key saved from an
-            // empty or null list stores an empty string and comes back as an empty queue.
-            if (string.IsNullOrEmpty(value.Trim()))
+            // A registry read that leaves value null returns an empty queue here. A key saved
+            // from an empty or null list stores an empty string and comes back as an empty queue.
+            if (value == null || string.IsNullOrEmpty(value.Trim()))
             {
                 return splitters;
             }
