@@ -99,9 +99,9 @@ namespace Mesa
 					bytesToRead = (int)Math.Min((long)chunkSize, bytesLeft);
 
 					file = MailMergeDownloadImage(imagePtr, nextByteToRead, bytesToRead);
-					// A failed later chunk ends the loop quietly. The returned file may then be
-					// shorter than the image on the server.
-					if (file == null || file.BytesRead <= 0) break;
+					// A failed later chunk throws, so the caller never gets a path to a file that
+					// is shorter than the image on the server.
+					if (file == null || file.BytesRead <= 0) throw new Exception("Unable to read the template image from the server");
 
 					stream.Position = nextByteToRead;
 
@@ -231,9 +231,8 @@ namespace Mesa
 					if (bytesToUpload < 32768) buffer = new byte[bytesToUpload];
 
 					bytesRead = stream.Read(buffer, 0, buffer.Length);
-					// The full buffer is sent together with the offset where it starts. Errors
-					// from each chunk are handled inside the call, so a failed chunk does not stop
-					// the loop.
+					// The full buffer is sent together with the offset where it starts. A failed
+					// chunk throws, which stops the loop.
 					MailMergeUploadImage(imagePointer, buffer, nextByteToRead);
 
 					nextByteToRead += bytesRead;
@@ -292,6 +291,7 @@ namespace Mesa
 			catch (Exception ex)
 			{
 				CustomExceptionHandler.HandleException(ex, true);
+				throw;
 			}
 		}
 
