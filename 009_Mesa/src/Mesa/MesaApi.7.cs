@@ -131,6 +131,15 @@ namespace Mesa
                     {
                             mouResults = cbRet.GetRequestParam(0) as MesaObjectUpdateResults;
                     }
+                    else
+                    {
+                        mouResults = null;
+                    }
+
+                    if (mouResults == null)
+                    {
+                        errMsg = "ERROR:  Unable to save the object.";
+                    }
 
                     if (!string.IsNullOrEmpty(errMsg))
                     {
@@ -191,7 +200,7 @@ namespace Mesa
             string password = string.Empty;
             string dataTableGroupName = "All";
 
-            if (Mesa.Config.ClientConfig.Instance.ConnectAutomatically || string.IsNullOrEmpty(Mesa.Config.ClientConfig.Instance.LastServerConnected))
+            if (!Mesa.Config.ClientConfig.Instance.ConnectAutomatically || string.IsNullOrEmpty(Mesa.Config.ClientConfig.Instance.LastServerConnected))
                 return;
 
             serverName = Mesa.Config.ClientConfig.Instance.LastServerConnected;
