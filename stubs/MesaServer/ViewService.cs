@@ -476,7 +476,7 @@ namespace MesaServer
                     continue;
                 ServerField f = _data.Fields.FirstOrDefault(x => x.ObjectType == fieldType && x.ItemType == item);
                 table.Rows.Add(objectType, fieldType, parent, item, MesaUtilsBase.ParseInteger(p[0], fieldType), f == null ? 0 : f.LookupType,
-                    f == null ? 0 : f.CtrlType, chain, true, p[5], f == null ? null : DataType(f));
+                    f == null ? 0 : f.CtrlType, chain, true, p[5].Replace("%2C", ","), f == null ? null : DataType(f));
             }
             _dataViews[objectType] = table;
         }

@@ -81,7 +81,6 @@ namespace FindObject
 
 			_chain = BuildSearchChain();
 			SetLabel();
-			SetDataType(dataType);
 
 			SchemaItem schemaItem = new SchemaItem();
 			if(schemaItem != null)
@@ -89,6 +88,7 @@ namespace FindObject
 				_itemCtrlType = schemaItem.CtrlType;
 				_lookupType = schemaItem.LookupType;
 			}
+			SetDataType(dataType);
 
 			// Combine the parents item type
 			UpdateFieldId();
@@ -610,7 +610,7 @@ namespace FindObject
 					_fieldparentitem, 
 					_fielditemtype,
 					_treeChain.Replace(",", "%2C"), 
-					_displayAs,
+					(_displayAs ?? string.Empty).Replace(",", "%2C"),
 					EditorState == EditingState.Delete ? 0 : 1);
 		}
 		#endregion
