@@ -76,11 +76,11 @@ namespace GartaTec
 			}
 			else if (IsRowCachedInPage(1, rowIndex))
 			{
-				// For page 1 the same case returns false, which makes RetrieveElement fetch that
-				// page again.
+				// For page 1 the same case also reports true with a null row, so the page is not
+				// fetched again.
 				if (rowIndex % _rowsPerPage >= _cachedPages[1].table.Rows.Count)
 				{
-					return false;
+					return true;
 				}
 				else
 				{
