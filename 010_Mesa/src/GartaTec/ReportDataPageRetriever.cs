@@ -180,7 +180,10 @@ namespace GartaTec
 		/// </summary>
 		public void SetRequestedFields(List<ReportField> requestedFields)
 		{
-			_requestedFields.Clear();
+			if (!ReferenceEquals(_requestedFields, requestedFields))
+			{
+				_requestedFields.Clear();
+			}
 			_requestedFields = requestedFields;
 			CreateItemList();
 		}
