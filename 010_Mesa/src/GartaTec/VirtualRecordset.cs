@@ -316,8 +316,8 @@ namespace GartaTec
 			dataRow = null;
 			if (_pageCache == null)
 				return;
-			// Reads the current position, not the position argument, and does not move the cursor.
-			_pageCache.RetrieveElement(_position, out dataRow);
+			// Reads the row at the position argument and does not move the cursor.
+			_pageCache.RetrieveElement(position, out dataRow);
 		}
 
 		public Type DataPageCacheType
