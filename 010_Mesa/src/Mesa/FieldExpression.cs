@@ -205,7 +205,7 @@ namespace Mesa
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return StringComparer.CurrentCultureIgnoreCase.GetHashCode( Field ?? string.Empty ) ^ IsStaticString.GetHashCode();
 		}
 
 		public bool Equals( FieldExpression field )
@@ -310,6 +310,9 @@ namespace Mesa
 			ParentTable = expressionToCopy.ParentTable;
 			GroupByValue = expressionToCopy.GroupByValue;
 			IsUtcDate = expressionToCopy.IsUtcDate;
+			Description = expressionToCopy.Description;
+			_dataType = expressionToCopy._dataType;
+			_canSort = expressionToCopy._canSort;
 
 			if( expressionToCopy._childFields == null )
 				_childFields = new List<FieldExpression>();
