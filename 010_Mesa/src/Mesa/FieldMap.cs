@@ -182,6 +182,7 @@ namespace Mesa
 				SourceField.CopyFrom( mapToCopyFrom.SourceField );
 				ParentFieldType = mapToCopyFrom.ParentFieldType;
 				ParentFieldName = mapToCopyFrom.ParentFieldName;
+				SubType = mapToCopyFrom.SubType;
 				ChildFields.CopyRange( mapToCopyFrom.ChildFields );
 			}
 		}
