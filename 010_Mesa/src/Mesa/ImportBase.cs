@@ -234,6 +234,8 @@ namespace Mesa
 			{
 				CopyFromBase( copyObject );
 				_tableName = copyObject._tableName;
+				_parentFieldName = copyObject._parentFieldName;
+				DefaultName = copyObject.DefaultName;
 				// The group-by expression is shared by reference. Editing it through the copy also
 				// changes the original.
 				_groupByField = copyObject._groupByField;
@@ -325,8 +327,8 @@ namespace Mesa
 		{
 			FieldMap foundField = null;
 			
-			// For a map from another object, this returns the first map belonging to any other
-			// object of the same object type. Otherwise the map is looked up with the list's
+			// For a map from another object, this returns the first map of the same field type belonging
+			// to any other object of the same object type. Otherwise the map is looked up with the list's
 			// IndexOf.
 			if( mapToFind != null && mapToFind.ObjectNumber != objectNumber )
 			{
@@ -336,7 +338,7 @@ namespace Mesa
 				{
 					fieldMap = fieldMaps[i];
 					
-					if( fieldMap.ObjectNumber != objectNumber && fieldMap.ObjectType == mapToFind.ObjectType )
+					if( fieldMap.ObjectNumber != objectNumber && fieldMap.ObjectType == mapToFind.ObjectType && fieldMap.FieldType == mapToFind.FieldType )
 					{
 						foundField = fieldMap;
 						break;
