@@ -86,11 +86,11 @@ namespace Mesa
             if ((validationBits & 1) != 0)
             {
                 int val = MesaUtilsBase.ParseInteger(itemValue, -1);
-                if (val < 0) itemValue = 0;
+                if (val < 0) itemValue = (itemValue is Double) ? (Object)0.0 : 0;
                 if (val > 100)
                 {
 
-                    itemValue = 100;
+                    itemValue = (itemValue is Double) ? (Object)100.0 : 100;
                 }
             }
             // Bit 2 stores a percentage as a fraction, e.g. 25.0 -> 0.25; any value that is not a
