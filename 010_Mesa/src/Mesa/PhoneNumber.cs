@@ -163,7 +163,9 @@ namespace Mesa
 
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      if (PhoneNumber.IsEmpty(this))
+        return 0;
+      return this._formattedPhoneNumber.GetHashCode();
     }
 
     /// <summary>
