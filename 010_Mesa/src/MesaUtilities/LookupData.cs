@@ -405,8 +405,8 @@ namespace MesaUtilities
 
 		public bool PopulateWithSingleObject(Guid mesaObjId, int mesaObjType, string objName, int subType)
 		{
-			this.positionIndex = 0;
 			Clear();
+			this.positionIndex = 0;
 			Add(mesaObjId, mesaObjType, objName, subType);
 			// The single added row becomes the item to show.
 			showIndex = 0;
@@ -415,8 +415,8 @@ namespace MesaUtilities
 
 		public bool PopulateWithSingleObject(NameGuidType nameType)
 		{
-			this.positionIndex = 0;
 			Clear();
+			this.positionIndex = 0;
 			Add(nameType);
 			showIndex = 0;
 			return ValidObjectTable();
@@ -610,6 +610,7 @@ namespace MesaUtilities
 						if (checkId != mesaObjId)
 						{
 							DSObjects.Tables["objects"].Rows.RemoveAt(cnt);
+							ChangeId();
 							// Removing a row shifts the rest up, so the scan starts over. The
 							// loop's increment brings it back to row 0.
 							cnt = -1; // reset to zero
