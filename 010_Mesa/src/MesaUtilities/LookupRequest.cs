@@ -504,9 +504,12 @@ namespace MesaUtilities
 			this.lookupType = from.LookupType;
 			this.displayLookup = from.DisplayLookup;
 			this.findText = from.FindText;
-			// Clone is shallow, so the sub-type ArrayLists are shared with the source request.
-			// Adding a subtype to one request changes the other.
+			// The sub-type ArrayLists are cloned as well, so each request keeps its own lists.
+			// Adding a subtype to one request does not change the other.
 			this.hshTblSearchObjects = (Hashtable)from.hshTblSearchObjects.Clone();
+			foreach (object key in from.hshTblSearchObjects.Keys)
+				if (from.hshTblSearchObjects[key] is ArrayList)
+					this.hshTblSearchObjects[key] = ((ArrayList)from.hshTblSearchObjects[key]).Clone();
 			this.CopyFrom(from.LookupDataRet);
 		}
 
