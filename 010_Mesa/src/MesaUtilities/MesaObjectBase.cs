@@ -514,12 +514,12 @@ namespace MesaUtilities
                 // DataSet.Clone copies structure only, so the item tables start empty and
                 // VerifyPropertiesTable adds a blank properties row.
                 DSMesaObject = mesaObjSrc.DSMesaObject.Clone();
+                VerifyPropertiesTable();
                 this.objectId = mesaObjSrc.ObjectId;
                 this.Name = mesaObjSrc.Name;
                 this.objectType = mesaObjSrc.ObjectType;
                 this.SubType = mesaObjSrc.SubType;
                 this.Inactive = mesaObjSrc.Inactive;
-                VerifyPropertiesTable();
                 SetClassMembersFromDataSet();
                 // Side effect on the source: its old-value snapshot is reset, its pending dates
                 // cleared and its security table dropped.
@@ -924,9 +924,15 @@ namespace MesaUtilities
                     // Delete removes a row added since the last AcceptChanges outright. Any other
                     // row stays marked Deleted, so GetChanges carries the deletion.
                     if (bulkTable && ValidItemBulkTable)
+                    {
                         dr.Delete();
+                        removed = true;
+                    }
                     else if (ValidItemTable)
+                    {
                         dr.Delete();
+                        removed = true;
+                    }
                 }
                 catch
                 {
