@@ -1609,7 +1609,7 @@ namespace MesaUtilities
                     // Web images keep their address and only the scan position moves on.
                     // tempImgPath may still hold the previous tag's value if neither substring
                     // branch assigned it.
-                    if (tempImgPath.ToLower().IndexOf("http:") >= 0)
+                    if (tempImgPath.ToLower().IndexOf("http:") >= 0 || tempImgPath.ToLower().IndexOf("https:") >= 0)
                     {
                         findImgTagStart = lowerHtmlBody.IndexOf("<img", findImgTagEnd);
                         continue;
@@ -1779,9 +1779,8 @@ namespace MesaUtilities
 
         public static void CopyProperties(object sourceObject, ref object destinationObject)
         {
-            // Public without Instance or Static returns no properties, so the copy loop never
-            // runs.
-            BindingFlags propertyFlags = BindingFlags.Public | BindingFlags.CreateInstance;
+            // Only public instance properties of the source are copied.
+            BindingFlags propertyFlags = BindingFlags.Public | BindingFlags.Instance;
             PropertyInfo[] srcProps = sourceObject.GetType().GetProperties(propertyFlags);
             Type destinationType = destinationObject.GetType();
             
@@ -1927,7 +1926,7 @@ namespace MesaUtilities
                                             // When a table with the marker's name already exists,
                                             // the marked table's rows are merged into it and the
                                             // marked table is queued for removal.
-                                            dsWithTables.Merge(markerNextTable);
+                                            dsWithTables.Tables[currentTableName].Merge(markerNextTable);
                                             tablesDeleted.Add(markerNextTable.TableName);
                                         }
                                         
