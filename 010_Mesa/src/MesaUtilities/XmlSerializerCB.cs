@@ -92,7 +92,13 @@ namespace MesaUtilities
       object deSerializedObject = null;
 
       if (!string.IsNullOrEmpty(xml))
-        DeSerialize(xml, deSerializedObject);
+      {
+        XmlTextReader reader = new XmlTextReader(new StringReader(xml));
+        reader.DtdProcessing = DtdProcessing.Prohibit;
+        reader.MoveToContent();
+
+        deSerializedObject = DeSerialize(reader);
+      }
 
       return deSerializedObject;
     }
@@ -100,9 +106,18 @@ namespace MesaUtilities
     public static object DeSerialize(XmlReader reader)
     {
       object deSerializedObject = null;
+      if (reader != null && reader.NodeType == XmlNodeType.Element)
+        deSerializedObject = CreateInstance(reader);
       DeSerialize(reader, deSerializedObject);
 
       return deSerializedObject;
+    }
+
+    private static object CreateInstance(XmlReader reader)
+    {
+      AssemblyName assemblyName = AssemblyName.GetAssemblyName(reader.GetAttribute("assembly"));
+      Type objectType = Assembly.Load(assemblyName).GetType(reader.GetAttribute("type"));
+      return Activator.CreateInstance(objectType);
     }
 
     public static void DeSerialize(string xml, string xpath, object deSerializedObject)
@@ -136,15 +151,8 @@ namespace MesaUtilities
 
         if (deSerializedObject == null)
         {
-          string sObjectType = reader.GetAttribute("type");
-          string sAssembly = reader.GetAttribute("assembly");
-
-          AssemblyName assemblyName = AssemblyName.GetAssemblyName(sAssembly);
-
-          Assembly assembly = Assembly.Load(assemblyName);
-          deSerializedObjectType = assembly.GetType(sObjectType);
-
-          deSerializedObject = Activator.CreateInstance(deSerializedObjectType);
+          deSerializedObject = CreateInstance(reader);
+          deSerializedObjectType = deSerializedObject.GetType();
         }
         else
         {
@@ -206,6 +214,13 @@ namespace MesaUtilities
                 if (childProperty != null)
                   DeSerialize(reader, childProperty, deSerializedObject);
               }
+            }
+          }
+          else if (!reader.IsEmptyElement)
+          {
+            int depth = reader.Depth;
+            while (reader.Read() && (reader.NodeType != XmlNodeType.EndElement || reader.Depth > depth))
+            {
             }
           }
         }
