@@ -257,6 +257,12 @@ namespace Mesa
                     _endDate = MesaUtilities.MesaUtilsBase.ParseDate(row["enddate"]);
                 }
 
+                // AllDayEvent
+                if (row.Table.Columns.Contains("alldayevent"))
+                {
+                    _allDayEvent = MesaUtilities.MesaUtilsBase.ParseBoolean(row["alldayevent"], false);
+                }
+
                 // if an all day event then adjust dates to UTC
                 if (_allDayEvent)
                 {
