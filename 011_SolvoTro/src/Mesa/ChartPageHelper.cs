@@ -84,7 +84,7 @@ namespace Mesa
                 for (int i = 0; i < actions.Count; i++)
                 {
                     ChartAction action = actions[i];
-                    ToolStripMenuItem menuItem = new ToolStripMenuItem("Chart Action");
+                    ToolStripMenuItem menuItem = new ToolStripMenuItem(action.ActionType.ToString());
                     menuItem.Tag = action.ActionType;
                     // Never puts a separator first, so a group start at the top of the menu gets
                     // none.
