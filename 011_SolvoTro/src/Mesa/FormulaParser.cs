@@ -113,8 +113,8 @@ namespace Mesa
             var token = GetFirstToken();
             while (token != null)
             {
-                // A ")" reduces back to its matching "(". An operator may first reduce
-                // tighter-binding work. Numbers and symbols go onto the argument stack.
+                // A ")" reduces back to its matching "(". An operator may first reduce stacked
+                // work that binds at least as tightly. Numbers and symbols go onto the argument stack.
                 if (IsRightParenthesis(token))
                 {
                     message = ReduceExpression();
@@ -342,14 +342,16 @@ namespace Mesa
         #region Expression Operations
 
         /// <summary>
-        /// Stacked work is reduced only when the top operator binds strictly tighter. An operator
-        /// of equal precedence stays on the stack.
+        /// Stacked work is reduced one operator at a time while the top operator binds at least as
+        /// tightly, so operators of equal precedence are applied left to right.
         /// </summary>
         private void PushOperator(Token op)
         {
-            if (TopOperatorHasHigherPrecedenceThan(op))
+            while (_argumentsStack.Count > 1 && TopOperatorHasHigherPrecedenceThan(op))
             {
-                ReduceExpression();
+                Token argument;
+                BinaryOperation(out argument);
+                _argumentsStack.Push(argument);
             }
 
             _operatorStack.Push(op);
@@ -362,7 +364,7 @@ namespace Mesa
             if (_operatorStack.Count > 0)
             {
                 Token topOperator = _operatorStack.Peek();
-                if (topOperator != null && topOperator.Precedence > op.Precedence)
+                if (topOperator != null && topOperator.Precedence >= op.Precedence)
                 {
                     higher = true;
                 }
@@ -379,6 +381,11 @@ namespace Mesa
         private string BinaryOperation(out Token token)
         {
             string message = string.Empty;
+            if (_argumentsStack.Count < 2 || _operatorStack.Count == 0)
+            {
+                token = null;
+                return "Missing operand or operator";
+            }
             Token arg2 = _argumentsStack.Pop();
             Token arg1 = _argumentsStack.Pop();
             Token op = _operatorStack.Pop();
@@ -422,12 +429,22 @@ namespace Mesa
             do
             {
                 Token argument;
+                if (_operatorStack.Count == 0)
+                {
+                    message = "Missing opening parenthesis";
+                    break;
+                }
                 Token op = _operatorStack.Peek();
 
                 // For "( 5 )" the top operator is the "(" itself, so the lone argument is the
                 // result.
                 if (IsLeftParenthesis(op))
                 {
+                    if (_argumentsStack.Count == 0)
+                    {
+                        message = "Missing operand";
+                        break;
+                    }
                     argument = _argumentsStack.Pop();
                 }
                 else
@@ -482,6 +499,15 @@ namespace Mesa
         {
             string message = string.Empty;
 
+            foreach (Token stacked in _operatorStack)
+            {
+                if (IsLeftParenthesis(stacked))
+                {
+                    message = "Unclosed left parenthesis";
+                    return message;
+                }
+            }
+
             while (_argumentsStack.Count > 1)
             {
                 Token token;
@@ -492,13 +518,12 @@ namespace Mesa
                     break;
                 }
 
-                if (_argumentsStack.Count > 0 && IsLeftParenthesis(_argumentsStack.Peek()))
-                {
-                    message = "Unclosed left parenthesis";
-                    break;
-                }
-
                 _argumentsStack.Push(token);
+            }
+
+            if (message.Length == 0 && _operatorStack.Count > 0)
+            {
+                message = "Missing operand or operator";
             }
 
             return message;
