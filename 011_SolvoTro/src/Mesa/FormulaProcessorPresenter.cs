@@ -217,7 +217,10 @@ namespace Mesa
         {
             // Clearing the handle first turns any tick still in flight into a no-op.
             _conversationHandle = Guid.Empty;
-            _timer.Stop();
+            if (_timer != null)
+            {
+                _timer.Stop();
+            }
             _checkingStatus = false;
             View.EnableControls(true);
             View.ProcessingComplete(success);
