@@ -109,6 +109,7 @@ namespace Mesa
             closeTimer.AutoReset = false;
             closeTimer.Interval = CLOSEDELAY;
             closeTimer.Elapsed += closeTimer_Elapsed;
+            closeTimer.SynchronizingObject = this;
             closeTimer.Start();
         }
 
