@@ -327,7 +327,7 @@ namespace Mesa
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _guid.GetHashCode();
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Mesa
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return ObjectType.GetHashCode();
 		}
 		
 		public override bool Equals(object obj)
