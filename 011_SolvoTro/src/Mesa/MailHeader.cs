@@ -96,7 +96,7 @@ namespace Mesa
                 txtFrom.Text = value; 
                 // The From row's visibility is driven by whether the assigned text is empty, so
                 // setting this also resizes the control.
-                FromVisible = String.IsNullOrEmpty(txtFrom.Text);
+                FromVisible = !String.IsNullOrEmpty(txtFrom.Text);
             }
         }
 
