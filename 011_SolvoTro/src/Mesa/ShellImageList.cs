@@ -113,6 +113,10 @@ namespace Mesa
             // The shell returns an icon handle that the caller must free, so it is destroyed once
             // the image has been added to the list.
             SHGetFileInfo(fileName, 0, ref info, (uint) Marshal.SizeOf(info), SHGFI_ICON | SHGFI_SMALLICON);
+            if (info.hIcon == IntPtr.Zero)
+            {
+                return -1;
+            }
             Icon icon = Icon.FromHandle(info.hIcon);
             smallImageList.Images.Add(icon);
             DestroyIcon(info.hIcon);
