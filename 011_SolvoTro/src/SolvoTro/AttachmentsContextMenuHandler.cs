@@ -68,10 +68,10 @@ namespace SolvoTro
             mnu.Items.Clear();
 
             AddMenuItem(mnu, AttachmentsContextMenuBuilder.MNU_ADD);
-            // With no selection the whole menu is hidden, so even Add Attachment is not shown.
+            // With no selection only Add Attachment is shown.
             if (_tabularView.SelectedRowsCount == 0)
             {
-                mnu.Visible = false;
+                mnu.Visible = true;
             }
             else
             {

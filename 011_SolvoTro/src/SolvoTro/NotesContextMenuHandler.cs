@@ -57,7 +57,7 @@ namespace SolvoTro
             mnu.Items.Clear();
 
             AddMenuItem(mnu, NotesContextMenuBuilder.MNU_ADD);
-            // With no selection only Add Note is shown; unlike attachments the menu stays visible.
+            // With no selection only Add Note is shown.
             if (_tabularView.SelectedRowsCount == 0) return;
             AddMenuSeparator(mnu);
             AddMenuItem(mnu, NotesContextMenuBuilder.MNU_DELETE);
