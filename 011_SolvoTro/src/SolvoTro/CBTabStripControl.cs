@@ -698,7 +698,7 @@ namespace SolvoTro
 
 				Rectangle tabRect = tab.RectBounds;
 				if (Orientation == System.Windows.Forms.Orientation.Horizontal)
-					tabRect.Offset(position, 0);
+					tabRect.Offset(Math.Max(0, position - _xTabOverlap * i), 0);
 				else
 					tabRect.Offset(0, position);
 
