@@ -396,6 +396,11 @@ namespace SolvoTro
                 cell.Control = ctrl;
                 Rows.Add(row);
             }
+            else
+            {
+                Controls.Remove(label);
+                label.Dispose();
+            }
         }
         #endregion
         #region .: Layout :.
