@@ -127,7 +127,7 @@ namespace SolvoTro
 
             UpdateToolbarOptions();
 
-            if (treeView.RowCount == 0 && _promptWhenNotFound)
+            if (treeView != null && treeView.RowCount == 0 && _promptWhenNotFound)
             {
                 // This is reset before the message box so the prompt appears once per workbench. A
                 // reload after a new match criteria that again finds nothing stays quiet.
@@ -278,6 +278,13 @@ namespace SolvoTro
 
         private void OnDuplicateCheckingCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                _tabularViewBase.ShowLoadingIndicator(false);
+                MessageBox.Show(this, e.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+
             // The settings object is synced even when no search ran, so DuplicateSettings always
             // reports the result set the grid shows.
             DuplicateChecking settings = GetDuplicateSettings();
