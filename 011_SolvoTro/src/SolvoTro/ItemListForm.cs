@@ -1024,6 +1024,12 @@ namespace SolvoTro
 			{
 				try
 				{
+					if (e.Error != null)
+					{
+						CustomExceptionHandler.HandleException(e.Error);
+						this.EnableToolbarOptions(true);
+						return;
+					}
 					this.LoadFromResultsID(this._resultsetID, false);
 				}
 				catch (Exception err)
@@ -1033,7 +1039,7 @@ namespace SolvoTro
 				finally
 				{
 					// The loading indicator is hidden even when loading the results fails, and
-					// LoadCompleted is still raised afterwards.
+					// LoadCompleted is still raised afterwards unless the search itself failed.
 					this._tabularView.ShowLoadingIndicator(false);
 				}
                 this.Update();
