@@ -412,6 +412,7 @@ namespace SolvoTro
     /// </summary>
     private void FlyHierarchy()
     {
+      if (this._view == null) return;
       HierarchyView view = new HierarchyView();
       view.Initialize(_mesaApiUi, _lookupType, ValueId, _view.Controller.ObjectId, _itemType);
       view.StartPosition = FormStartPosition.Manual;
