@@ -274,7 +274,7 @@ namespace SolvoTro.MobileLayout
                 grid.ObjectType = field.ObjectType;
                 grid.ParentItem = field.ItemType;  
 
-                if (fields[i].ItemType == (int)ctrlType.Grid)
+                if (fields[i].CtrlType == (int)ctrlType.Grid)
                 {
                     gridFields.Add(grid);
                 }
@@ -421,7 +421,14 @@ namespace SolvoTro.MobileLayout
 
                     if (treeChain == string.Empty && childField.CtrlType == (int)ctrlType.SimpleGridFind && (childField.LookupType == (int)dbObjectLookupType.dbOLTContact || childField.LookupType == (int)dbObjectLookupType.dbOLTCompany))
                     {
-                        AppendSingleLineAddressFields(childField.LookupType, string.Format("[{0}],{1}", childField.ObjectType, childField.ItemType), list);
+                        Dictionary<string, FindObject.Field> linkedFields = AppendSingleLineAddressFields(childField.LookupType, string.Format("[{0}],{1}", childField.ObjectType, childField.ItemType), list);
+                        foreach (KeyValuePair<string, FindObject.Field> entry in linkedFields)
+                        {
+                            if (!childList.ContainsKey(entry.Key))
+                            {
+                                childList.Add(entry.Key, entry.Value);
+                            }
+                        }
                     }
                 }
             }
