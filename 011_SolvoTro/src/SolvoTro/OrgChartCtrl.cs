@@ -156,7 +156,7 @@ namespace SolvoTro
             // Redraw the org chart
             //
             
-            if (m_DataSource != null)
+            if (m_DataSource != null && m_DataSource.Count > 0 && m_DataSource[0] is HierarchyNode)
             {
                 // The root gets the whole control width as its horizontal domain, starting at x =
                 // 0. The node list was emptied above, so only nodes drawn in this pass can be hit
@@ -233,7 +233,7 @@ namespace SolvoTro
             // 
             if( node.Error > 0 )
                 graphics.DrawIcon( m_circularRefIcon, node.ClientRect.Left + 4, node.ClientRect.Y + (node.ClientRect.Height-m_circularRefIcon.Height) / 2 );
-            else
+            else if( m_image != null )
                 graphics.DrawImage( m_image, node.ClientRect.Left + 4, node.ClientRect.Y + (node.ClientRect.Height-m_image.Height) / 2 );                
         
             // Determine if we need to expand this node
@@ -341,7 +341,8 @@ namespace SolvoTro
                 m_managedBackBuffer.Dispose();
 
             m_graphicManager.MaximumBuffer = new Size(Width+1,Height+1);
-            m_managedBackBuffer = m_graphicManager.Allocate( this.CreateGraphics(), this.ClientRectangle );
+            using( Graphics g = this.CreateGraphics() )
+                m_managedBackBuffer = m_graphicManager.Allocate( g, this.ClientRectangle );
 
             // Repaint at once into the new buffer.
             this.Refresh();
