@@ -383,7 +383,7 @@ namespace SolvoTro
             // 
             this.dtStartTimeScheduled.BackColor = System.Drawing.SystemColors.Window;
             this.dtStartTimeScheduled.Enabled = false;
-            this.dtStartTimeScheduled.Location = new System.Drawing.Point(406, 91);
+            this.dtStartTimeScheduled.Location = new System.Drawing.Point(406, 64);
             this.dtStartTimeScheduled.Name = "dtStartTimeScheduled";
             this.dtStartTimeScheduled.Size = new System.Drawing.Size(181, 21);
             this.dtStartTimeScheduled.TabIndex = 19;
@@ -392,7 +392,7 @@ namespace SolvoTro
             // 
             this.dtStopTimeScheduled.BackColor = System.Drawing.SystemColors.Window;
             this.dtStopTimeScheduled.Enabled = false;
-            this.dtStopTimeScheduled.Location = new System.Drawing.Point(406, 64);
+            this.dtStopTimeScheduled.Location = new System.Drawing.Point(406, 91);
             this.dtStopTimeScheduled.Name = "dtStopTimeScheduled";
             this.dtStopTimeScheduled.Size = new System.Drawing.Size(181, 21);
             this.dtStopTimeScheduled.TabIndex = 17;
