@@ -964,7 +964,7 @@ namespace SolvoTro
                 EMailForm2 frmEmailNote = new EMailForm2(MesaApiUi);
                 EMailMessage message = new EMailMessage(MesaApiUi);
 
-                message.Body = string.IsNullOrEmpty(browser.DocumentText) ? rtbEMailBody.Text : browser.DocumentText;
+                message.Body = (_emailInformation.BodyHtml?.Length > 0 && !string.IsNullOrEmpty(browser.DocumentText)) ? browser.DocumentText : rtbEMailBody.Text;
                 message.Date = MesaUtils.ParseDate(txtEMailDate.Text);
                 message.OriginalEmailId = Controller.ObjectId;
 
