@@ -135,7 +135,7 @@ namespace Mesa
                 //	Check for WM_NCHITTEST message
                 case WindowsHeader.WM_NCHITTEST:
                     //	Grab the screen point from the message
-                    point = (int)m.LParam;
+                    point = unchecked((int)m.LParam.ToInt64());
                     //	Extract the low-order word from the point
                     x = WindowsHeader.LOWORD(point);
                     // Extract the high-order word from the point

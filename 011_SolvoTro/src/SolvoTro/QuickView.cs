@@ -92,7 +92,7 @@ namespace SolvoTro {
         protected override void WndProc(ref Message m) {
             switch (m.Msg) {
                 case 0x84: // WM_NCHITTEST
-                    Point pos = new Point(WindowsHeader.LOWORD((int)m.LParam), WindowsHeader.HIWORD((int)m.LParam));
+                    Point pos = new Point(WindowsHeader.LOWORD(m.LParam), WindowsHeader.HIWORD(m.LParam));
                     Point p = this.PointToClient(pos);
                     if (BottomRightGripBounds.Contains(p)) {
                         m.Result = (IntPtr)0x11;    // bottom right
