@@ -201,9 +201,8 @@ namespace SolvoTro
             {
                 if ((rowIndex % RowsPerPage) >= _cachedPages[1].table.Rows.Count)
                 {
-                    // For page 1, an offset past the last row returns false, which sends the
-                    // caller to fetch the page again.
-                    return false;
+                    // For page 1, an offset past the last row also answers true with a null row.
+                    return true;
                 }
                 else
                 {
