@@ -21,7 +21,7 @@ namespace SolvoTro
 		protected int _count;
 		private bool _loadOnBackgnd;
 		private IVirtualGridView _view;
-		private bool _retrievalDone;
+		private volatile bool _retrievalDone;
 
 		private BackgroundWorker _backgroundWorker;
 		private bool _loading;
@@ -68,8 +68,13 @@ namespace SolvoTro
 			else
 			{
 				_retrievalDone = false;
+				// The last worker stays busy until its completion reaches this thread, so a page
+				// asked for before then goes to a fresh worker.
+				if (_backgroundWorker.IsBusy)
+					InitializeBackgroundWorker();
 				_backgroundWorker.RunWorkerAsync();
-				// The page is returned only after the completed handler sets _retrievalDone.
+				// The page is returned only after the worker sets _retrievalDone; the completed
+				// handler would run on this waiting thread.
 				while (!_retrievalDone)
 				{
 					if (_view != null)
@@ -117,7 +122,14 @@ namespace SolvoTro
 		// executes on a separate thread
 		private void BackgroundWorkerDoWork( object sender, DoWorkEventArgs e)
 		{
-			PerformPageRetrieval() ;
+			try
+			{
+				PerformPageRetrieval() ;
+			}
+			finally
+			{
+				_retrievalDone = true;
+			}
 		}
 		// private methods.
 		private bool PerformPageRetrieval()
