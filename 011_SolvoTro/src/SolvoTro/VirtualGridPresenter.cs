@@ -295,6 +295,11 @@ namespace SolvoTro
     {
         try
         {
+            if (e.Error != null)
+            {
+                CustomExceptionHandler.HandleException(e.Error);
+                return;
+            }
             // RunWorkerCompleted comes back on the thread that started the worker, so the view is
             // updated here, not in PerformLoad.
             if (_recordset != null && _recordset.Count >= 0)
