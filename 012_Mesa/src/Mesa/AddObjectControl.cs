@@ -458,7 +458,7 @@ namespace Mesa
             Stream stream = asm.GetManifestResourceStream(path);
             if (stream != null)
             {
-                this.picIcon.Image = Image.FromStream(stream);
+                this.picIcon.Image = Image.FromStream(new MemoryStream(new BinaryReader(stream).ReadBytes((int)stream.Length)));
                 stream.Close();
                 stream.Dispose();
             }
