@@ -111,9 +111,10 @@ namespace Mesa
                 //the object was already added, so just return OK
                 this.DialogResult = DialogResult.OK;
             }
-            // The dialog closes even when the save failed, but only a successful save sets
-            // DialogResult to OK.
-            this.Close();
+            // The dialog closes only when DialogResult is OK, so a failed save leaves the input
+            // in place for a retry.
+            if (this.DialogResult == DialogResult.OK)
+                this.Close();
         }
 
         private void btnCancel_Click(object sender, System.EventArgs e)
