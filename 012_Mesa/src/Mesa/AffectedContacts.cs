@@ -110,11 +110,11 @@ namespace Mesa
         {
             string response = AffectContacts();
 
-            // An empty response means success and closes with OK. Any text is shown to the user,
+            // An empty response closes the dialog, with OK unless it was already cancelled. Any text is shown to the user,
             // and the dialog stays open so they can retry.
             if (response.Length == 0)
             {
-                DialogResult = DialogResult.OK;
+                if (DialogResult != DialogResult.Cancel) DialogResult = DialogResult.OK;
                 Close();
             }
             else
