@@ -427,6 +427,7 @@ namespace Mesa
             this.timeControl.Clear();
             this.calendarCombo.Value = null;
             this.txtEditor.Clear();
+            this.memoControl.Value = String.Empty;
             this.yesNoBox.Clear();
             // Re-baseline after clearing, so a cleared control reports Modified as false.
             originalValue = this.Value;
