@@ -410,9 +410,9 @@ namespace Mesa
 			if (this.NameSingularChanged != null) 
 			{
 				EventArgs e = new EventArgs();
-				// Off the UI thread the handlers are started through the delegate's BeginInvoke,
-				// so they run asynchronously and the caller does not wait for them.
-				if (this.InvokeRequired)	this.NameSingularChanged.BeginInvoke(this, e, null, null);
+				// Off the UI thread the handlers are posted to the UI thread through the control's
+				// BeginInvoke, so the caller does not wait for them.
+				if (this.InvokeRequired)	this.BeginInvoke(this.NameSingularChanged, this, e);
 				else						this.NameSingularChanged(this, e);
 			}
 		}
@@ -421,7 +421,7 @@ namespace Mesa
 			if (this.NamePluralChanged != null) 
 			{
 				EventArgs e = new EventArgs();
-				if (this.InvokeRequired)	this.NamePluralChanged.BeginInvoke(this, e, null, null);
+				if (this.InvokeRequired)	this.BeginInvoke(this.NamePluralChanged, this, e);
 				else						this.NamePluralChanged(this, e);
 			}
 		}
@@ -437,7 +437,7 @@ namespace Mesa
 			if (this.ImageChanged != null)
 			{
 				EventArgs e = new EventArgs();
-				if (this.InvokeRequired) this.ImageChanged.BeginInvoke(this, e, null, null);
+				if (this.InvokeRequired) this.BeginInvoke(this.ImageChanged, this, e);
 				else this.ImageChanged(this, e);
 			}
 		}

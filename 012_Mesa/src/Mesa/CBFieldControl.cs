@@ -815,7 +815,7 @@ namespace Mesa
                 // Subscribers get this control as sender, not the child editor that changed.
                 if (this.ValueChanged != null)
                 {
-                    if (this.InvokeRequired) this.ValueChanged.BeginInvoke(this, e, null, null);
+                    if (this.InvokeRequired) this.BeginInvoke(this.ValueChanged, this, e);
                     else this.ValueChanged(this, e);
 
                 }

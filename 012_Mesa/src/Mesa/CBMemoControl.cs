@@ -176,7 +176,7 @@ namespace Mesa
             if ((sourceControl != null) && (sourceControl.Visible) && (ValueChanged != null))
             {
                 if (this.InvokeRequired)
-                    ValueChanged.BeginInvoke(this, e, null, null);
+                    this.BeginInvoke(ValueChanged, this, e);
                 else
                     ValueChanged(this, e);
             }

@@ -329,7 +329,7 @@ namespace Mesa
                 && ValueChanged != null)
             {
                 if (InvokeRequired)
-                    ValueChanged.BeginInvoke(this, e, null, null);
+                    BeginInvoke(ValueChanged, this, e);
                 else
                     ValueChanged(this, e);
             }

@@ -826,10 +826,10 @@ namespace Mesa
             {
                 EventArgs e = new EventArgs();
 
-                // Off the UI thread, the handlers are started asynchronously through the delegate;
+                // Off the UI thread, the handlers are posted to the UI thread through the control;
                 // on the UI thread, they run before this method returns.
                 if (InvokeRequired)
-                    ChangeMade.BeginInvoke(this, e, null, null);
+                    BeginInvoke(ChangeMade, this, e);
                 else
                     ChangeMade(this, e);
             }
