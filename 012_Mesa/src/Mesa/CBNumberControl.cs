@@ -210,6 +210,7 @@ namespace Mesa
             IFormatProvider provider = null;
 
             string format = string.Empty;
+            curEditor.DataFilter = null;
             switch (_format)
             {
                 case NumericFormat.Currency:
@@ -226,7 +227,8 @@ namespace Mesa
                     break;
                 case NumericFormat.Percent: //percentage value
                     format = GetCustomInputString(true);
-                    curEditor.DataFilter = new PercentageDataFilter();
+                    if (_percentDouble)
+                        curEditor.DataFilter = new PercentageDataFilter();
                     break;
                 case NumericFormat.Number: //CR #39210
                     format = GetCustomInputString(false);
@@ -299,7 +301,7 @@ namespace Mesa
             if (ValueChanged != null)
             {
                 if (this.InvokeRequired)
-                    ValueChanged.BeginInvoke(this, e, null, null);
+                    this.BeginInvoke(ValueChanged, this, e);
                 else
                     ValueChanged(this, e);
             }
