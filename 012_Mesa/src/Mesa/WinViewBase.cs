@@ -1398,11 +1398,11 @@ namespace Mesa
 		{
 			if( MesaPluginWork != null )
 			{
-				// Off the UI thread, the event is raised asynchronously through the delegate's
+				// Off the UI thread, the event is posted to the UI thread through the control's
 				// BeginInvoke, so the caller does not wait for the host. On the UI thread, it runs
 				// synchronously.
 				if ( this.InvokeRequired )
-					MesaPluginWork.BeginInvoke(this, mesaArgs, null, null);
+					this.BeginInvoke(MesaPluginWork, this, mesaArgs);
 				else
 					MesaPluginWork.Invoke(this, mesaArgs);
 			}
@@ -1468,7 +1468,7 @@ namespace Mesa
 					{
 						// the message body isn't included since the message body
 						// should have already been copied to the clipboard.
-						string mailto = string.Format( "mailto:{0}?subject={1}", emailAddress, Uri.EscapeDataString( f.EmailSubject ?? string.Empty ) );
+						string mailto = string.Format( "mailto:{0}?subject={1}", f.EmailAddress, Uri.EscapeDataString( f.EmailSubject ?? string.Empty ) );
 						string error = MesaUtils.ShellExecProcess( mailto, string.Empty );
 						if( error.Length > 0 )
 							ShowErrMsg( error );
