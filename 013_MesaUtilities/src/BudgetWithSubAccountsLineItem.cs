@@ -59,7 +59,7 @@ namespace MesaUtilities
         public bool IsUncategorized { get; set; }
         /// <summary>
         /// Walks ChildLines level by level, at most 21 levels counting the first, and returns the
-        /// totals from the last level processed, not a sum across levels.
+        /// totals for this row combined with the children of every level walked.
         /// </summary>
         public List<GLBudgetParentChildTotals> TotalParentChildAmount
         {
@@ -70,6 +70,12 @@ namespace MesaUtilities
                 List<BudgetWithSubAccountsLineItem> currentLevelChildren = null;
                 List<GLBudgetParentChildTotals> totals = null;
                 decimal currentChildAmount = 0;
+
+                List<BudgetWithSubAccountsLineItem> allLevelChildren = new List<BudgetWithSubAccountsLineItem>();
+                if (this.ChildLines != null)
+                {
+                    allLevelChildren.AddRange(this.ChildLines);
+                }
 
                 GetChildAmount(this.ChildLines, out currentLevelChildren, out currentChildAmount,out totals);
                 
@@ -82,9 +88,12 @@ namespace MesaUtilities
                     // A copy is passed because GetChildAmount replaces currentLevelChildren
                     // through its out parameter.
                     List<BudgetWithSubAccountsLineItem> TempCurrentLevelChildAccount = new List<BudgetWithSubAccountsLineItem>(currentLevelChildren);
+                    allLevelChildren.AddRange(TempCurrentLevelChildAccount);
                     GetChildAmount(TempCurrentLevelChildAccount, out currentLevelChildren, out currentChildAmount, out totals);
                     totalParentChildAmount += currentChildAmount;
                 }
+
+                GetChildAmount(allLevelChildren, out currentLevelChildren, out currentChildAmount, out totals);
 
                 return totals;
 
