@@ -53,10 +53,10 @@ namespace MesaUtilities
             OriginatorPercentage = origPercentage;
             // Partners give the whole non-originator share to the billing partner, so the firm
             // gets nothing: with 25, partner 75 and firm 0.
-            Partners = new TimekeeperSplitModel(origPercentage, 100 - origPercentage, 0, billableId, null, "", true);
+            Partners = new TimekeeperSplitModel(origPercentage, 0, 100 - origPercentage, billableId, null, "", true);
             // Associates give the non-originator share to the timekeeper, so billing partner and
             // firm get nothing: with 25, timekeeper 75 and firm 0.
-            Associates = new TimekeeperSplitModel(origPercentage, 0, 100 - origPercentage, billableId, null, "", true);
+            Associates = new TimekeeperSplitModel(origPercentage, 100 - origPercentage, 0, billableId, null, "", true);
             ExceptionTimekeepers = new List<TimekeeperSplitModel>();
             Originators = new List<BillingOriginatorListModel>();
             OtherVersions = new List<BillingSplitVersionModel>();
