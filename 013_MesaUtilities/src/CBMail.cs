@@ -279,11 +279,14 @@ namespace MesaUtilities
         /// </summary>
         public void Send()
         {
-            // The client returned here is connected and authenticated. It is never disconnected or
-            // disposed in Send.
-            SmtpClient smtpClient = GetSmtpClient();
-            MimeMessage msg = GetMailMessage();
-            Send(smtpClient, msg);
+            // The client returned here is connected, and authenticated where the server offers it.
+            // It is disconnected and disposed once Send finishes.
+            using (SmtpClient smtpClient = GetSmtpClient())
+            {
+                MimeMessage msg = GetMailMessage();
+                Send(smtpClient, msg);
+                smtpClient.Disconnect(true, new CancellationToken());
+            }
         }
 
         public void Send(MailKit.Net.Smtp.SmtpClient client, MimeKit.MimeMessage message)
@@ -304,9 +307,9 @@ namespace MesaUtilities
                 smtpclient.Connect(Host, Port, SecureSocketOptions.None, new CancellationToken());
             }
 
-            // Authentication is always attempted on a new connection, including with empty
+            // Authentication is attempted whenever the server offers it, including with empty
             // UserName and Password.
-            if(!smtpclient.IsAuthenticated)
+            if(!smtpclient.IsAuthenticated && smtpclient.Capabilities.HasFlag(SmtpCapabilities.Authentication))
             {
                 smtpclient.Authenticate(UserName, Password, new CancellationToken());
             }
@@ -390,7 +393,7 @@ namespace MesaUtilities
                     {
                         attach = new MimePart()
                         {
-                            Content = new MimeContent(File.OpenRead(hold_Filename), ContentEncoding.Default)
+                            Content = new MimeContent(new MemoryStream(File.ReadAllBytes(hold_Filename)), ContentEncoding.Default)
                         };
                         attach.ContentDisposition = new ContentDisposition(ContentDisposition.Attachment);
                         attach.ContentTransferEncoding = ContentEncoding.Base64;
@@ -400,7 +403,8 @@ namespace MesaUtilities
                     {
                         attach = new MimePart()
                         {
-                            Content = new MimeContent(stream, ContentEncoding.Base64),
+                            Content = new MimeContent(stream, ContentEncoding.Default),
+                            ContentTransferEncoding = ContentEncoding.Base64,
                             FileName = attachment.FileName
                         };
                     }
@@ -431,12 +435,12 @@ namespace MesaUtilities
             msg.Subject = Subject;
             // This mirrors the detection in Body. It covers a body that was never assigned through
             // the setter.
-            if (isBodyHtmlSpecified)
+            if (isBodyHtmlSpecified && isBodyHtml)
             {
                 // This email has had it's isHTML field specified, go with what the value the user has submitted.
                 builder.HtmlBody = this.Body;
             }
-            else if (Body.ToUpper().Contains("<HTML"))
+            else if (!isBodyHtmlSpecified && Body.ToUpper().Contains("<HTML"))
             {
                 // This email does not have its isHTML value specified but it appears the message has embedded HTML
                 builder.HtmlBody = this.Body;
