@@ -88,9 +88,8 @@ namespace MesaUtilities
 
         public override int GetHashCode()
         {
-            // This hash code is per reference while Equals compares only Address, so hash-based
-            // collections will not treat equal addresses as one.
-            return base.GetHashCode();
+            // The hash code is taken from Address alone, ignoring case, to agree with Equals.
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(_address ?? string.Empty);
         }
 
         public override bool Equals(object obj)
