@@ -140,9 +140,9 @@ namespace MesaUtilities
 				// the tag are left as they are.
 				text = text.Replace("<br />", ",");
 
-				// Empty tokens from doubled or trailing separators are skipped below. A display
-				// name that itself holds a comma is split into two tokens here.
-				string[] tokens = text.Split(new char[] { ',' });
+				// Empty tokens from doubled or trailing separators are skipped below. A comma
+				// inside a quoted display name does not split the address.
+				string[] tokens = Regex.Split(text, @",(?=(?:[^""]*""[^""]*"")*[^""]*$)");
 
 				foreach (string address in tokens)
 				{
@@ -153,12 +153,12 @@ namespace MesaUtilities
 							// An address that fails to parse is dropped without notice, so the
 							// result can be shorter than the token count or empty. Null text gives
 							// an empty collection.
-							MailboxAddress mailbox = CBMail.GetAddress(address);
+							MailboxAddress mailbox = MailboxAddress.Parse(address);
 							recipients.Add(new EmailRecipient() { Address = mailbox.Address, Name = mailbox.Name, Type = type });
 						}
 						catch (FormatException formatException)
 						{
-							//Mailbox Address constructor throws error if address is invalid.
+							//MailboxAddress.Parse throws error if address is invalid.
 							//no need to log incorrect from constructed email address
 						}
 					}
