@@ -971,8 +971,8 @@ namespace MesaUtilities.InvoiceModels
                     }
                     LineItemGroups.Add(group);
 
-                    // check for time and expense groups in level 2
-                    if (groupLevel2Column != null && groupLevel2Column.DataField == "Class")
+                    // check for time and expense groups in level 1
+                    if (groupLevel1Column.DataField == "Class")
                     {
                         if (newGroups.Key == "Expense")
                         {
@@ -1679,11 +1679,11 @@ namespace MesaUtilities.InvoiceModels
 			if (LineItems != null)
 			{
 				// SubTotal excludes non-billable items and the flat rate summary placeholder, but
-				// TaxableTotal below keeps any item marked taxable, including a non-billable one
-				// or the placeholder. Its Total therefore counts toward tax even when it is left
-				// out of the subtotal.
+				// TaxableTotal below leaves out only non-billable items and keeps the placeholder
+				// when it is marked taxable. Its Total therefore counts toward tax even when it is
+				// left out of the subtotal.
 				_SubTotal = LineItems.Where(a => ((!a.IsNonBillable) && (!a.IsFlatRateSummary))).Sum(a => a.Total);
-				_TaxableTotal = LineItems.Where(a => a.IsTaxable).Sum(a => a.Total);
+				_TaxableTotal = LineItems.Where(a => a.IsTaxable && !a.IsNonBillable).Sum(a => a.Total);
 				_TimeTotalAmount = LineItems.Where(a => ((a.Class == 1) && (!a.IsFlatRateSummary))).Sum(a => a.Total);
 				_ExpenseTotalAmount = LineItems.Where(a => ((a.Class == 2) && (!a.IsFlatRateSummary))).Sum(a => a.Total);
 			}
