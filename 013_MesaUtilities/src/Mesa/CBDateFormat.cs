@@ -95,10 +95,10 @@ namespace Mesa
             return MesaUtilsBase.GetEnumDescription(this._value);
         }
 
-        //Return the same Hashcode as base, since CBDateFormat is being used as the key for a dictionary.
+        //Return a Hashcode based on the format value, since CBDateFormat is being used as the key for a dictionary.
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _value.GetHashCode();
         }
 
         public override bool Equals(object obj)
