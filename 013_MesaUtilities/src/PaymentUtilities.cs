@@ -193,10 +193,10 @@ namespace MesaUtilities
             // matching the AllocationCategory names used in the format.
             if (isCredit)
             {
-                return string.Format("{0},{1},{2}", (int)AllocationCategory.Tax, (int)AllocationCategory.Fee, (int)AllocationCategory.Expense);
+                return string.Format("{0},{1},{2}", (int)AllocationCategory.Interest, (int)AllocationCategory.Fee, (int)AllocationCategory.Expense);
             }
             else
-                return string.Format("{0},{1},{2}", (int)AllocationCategory.Tax, (int)AllocationCategory.Expense, (int)AllocationCategory.Fee);
+                return string.Format("{0},{1},{2}", (int)AllocationCategory.Interest, (int)AllocationCategory.Expense, (int)AllocationCategory.Fee);
         }
 
         /// <summary>
