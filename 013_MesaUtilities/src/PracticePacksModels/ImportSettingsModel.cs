@@ -747,10 +747,9 @@ namespace MesaUtilities.PracticePacksModels
 
             foreach (ImportObjectModel object1 in objects)
             {
-                // FileSystemParentLookup is compared by item type alone, without checking the
-                // object type. A parent lookup on any object whose value equals oldItemType is
-                // changed.
-                if (object1.FileSystemParentLookup == oldItemType)
+                // FileSystemParentLookup is a field on the object itself, so it only changes when
+                // the object is objectType and its value equals oldItemType.
+                if (object1.ObjectType == objectType && object1.FileSystemParentLookup == oldItemType)
                 {
                     object1.FileSystemParentLookup = newItemType;
                 }
@@ -863,9 +862,9 @@ namespace MesaUtilities.PracticePacksModels
                 }
                 foreach (SearchChainItem chainItem in condition.Field.Chain)
                 {
-                    // Chain items are matched on LookupFieldType alone, with no object type check.
-                    // Any chain step using the same item type number is remapped.
-                    if (chainItem.LookupFieldType == oldItemType)
+                    // A chain step's lookup field belongs to the step's object type, so both are
+                    // matched.
+                    if (chainItem.ObjectType == objectType && chainItem.LookupFieldType == oldItemType)
                     {
                         chainItem.LookupFieldType = newItemType;
                     }
@@ -1060,11 +1059,11 @@ namespace MesaUtilities.PracticePacksModels
 
         private void updateItemTypeInCommandEmailMembers(WorkflowDefinition workflow, WorkflowMember member, int objectType, int oldItemType, int newItemType)
         {
-            // An email member's EmailField can sit on the linked type, the object-ID type or the
-            // workflow's type. It is remapped if any of these equals objectType. A member with
-            // several matching types still only changes once, because the comparison is against
-            // oldItemType.
-            if (member.LinkedType == objectType || member.ObjectIdType == objectType || workflow.ObjectType == objectType)
+            // An email member's EmailField sits on the linked type if set, else on the object-ID
+            // type if an object is set, else on the workflow's type. It is remapped only when that
+            // type equals objectType.
+            int emailFieldType = member.LinkedType != EmptyItemId ? member.LinkedType : (member.ObjectId != Guid.Empty ? member.ObjectIdType : workflow.ObjectType);
+            if (emailFieldType == objectType)
             {
                 if (member.EmailField == oldItemType)
                 {
