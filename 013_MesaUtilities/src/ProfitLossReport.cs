@@ -239,9 +239,9 @@ namespace MesaUtilities
             get
             {
                 // GrossProfit is 0 whenever there is no COGS, so the calculation falls back to
-                // income minus expenses. It also falls back when income exactly equals COGS, which
-                // gives the same result.
-                if (GrossProfit != 0)
+                // income minus expenses. The check is on COGS itself, so income equal to COGS
+                // still uses GrossProfit.
+                if (TotalCOGS != 0)
                     return GrossProfit - TotalExpenses;
                 else
                     return TotalIncome - TotalExpenses;
@@ -253,7 +253,7 @@ namespace MesaUtilities
             get
             {
                 // Uses the same fallback as NetOperatingIncome, applied to the comparison period.
-                if (GrossComparisonProfit != 0)
+                if (TotalComparisonCOGS != 0)
                     return GrossComparisonProfit - TotalComparisonExpenses;
                 else
                     return TotalComparisonIncome - TotalComparisonExpenses;
@@ -289,8 +289,7 @@ namespace MesaUtilities
             get
             {
                 // Reports 0 rather than the total income when there is no COGS, so the gross
-                // profit line stays empty for businesses without cost of goods. NetOperatingIncome
-                // depends on this 0.
+                // profit line stays empty for businesses without cost of goods.
                 if (TotalCOGS != 0)
                     return TotalIncome - TotalCOGS;
                 else
