@@ -107,6 +107,11 @@ namespace MesaUtilities
             this._ctrlType = bulkType;
             this._ctsDataType = ctsDataType;
             this._isProtected = isProtected;
+            this._tableName = tablename;
+            this._columnName = columnname;
+            this._sqlDataType = sqldatatype;
+            this._columnLength = collength;
+            this._columnPrecision = colprecision;
             this._isRequired = required;
             this._trackChanges = trackChanges;
             this._controlName = controlName;
@@ -324,6 +329,7 @@ namespace MesaUtilities
                 _sqlDataType = this._sqlDataType,
                 _subType = this._subType,
                 _tableName = this._tableName,
+                _primaryColumn = this._primaryColumn,
                 _validations = this._validations,
                 _controlName = this._controlName,
                 _propertyName = this._propertyName,
