@@ -173,10 +173,9 @@ namespace MesaUtilities
             }
             else
             {
-                // The property is looked up on LineItemModel but read from this object, so it only
-                // works when that property can be read from this type; an unknown name leaves the
-                // value as an empty string.
-                System.Reflection.PropertyInfo fieldProp = typeof(LineItemModel).GetProperty(fieldName);
+                // The property is looked up on this object's own type and read from it; an unknown
+                // name leaves the value as an empty string.
+                System.Reflection.PropertyInfo fieldProp = GetType().GetProperty(fieldName);
                 if (fieldProp != null)
                 {
                     val = fieldProp.GetValue(this);
