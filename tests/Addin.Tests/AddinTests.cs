@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Outlook;
 using Xunit;
@@ -80,6 +81,16 @@ namespace Addin.Tests
             Assert.Equal("Carter, Zoe", outlook.NewContactTyping("zoe@newclient.example", "Zoe", "Carter"));
             outlook.Stop();
         }
+
+        [Fact]
+        public void ReceivedMailIsFiledWhenItsBatchHoldsAnItemOutlookCannotOpen()
+        {
+            BatchSession outlook = OutlookSession.Create<BatchSession>();
+            outlook.Start(_serverName, "admin", "admin");
+
+            Assert.Equal("1", outlook.DeliverAfterUnknownEntry("user@localhost", "Question")["Torlaro ServerID"]);
+            outlook.Stop();
+        }
     }
 
     public class NewContactSession : RibbonSession
@@ -106,6 +117,26 @@ namespace Addin.Tests
             });
             Click("CBExplorerRibbon", "BtnNewContact");
             return Deliver(from, "Again")["Torlaro Location"];
+        }
+    }
+
+    public class BatchSession : OutlookSession
+    {
+        /// <summary>
+        /// A mail arrives in the Inbox and Outlook announces it in one NewMailEx batch after an
+        /// entry that no folder holds (an item of another store); the mail's labels once the add-in
+        /// has dealt with it.
+        /// </summary>
+        public Dictionary<string, string> DeliverAfterUnknownEntry(string from, string subject)
+        {
+            MailItem mail = (MailItem)_outlook.CreateItem(OlItemType.olMailItem);
+            mail.SenderEmailAddress = from;
+            mail.To = "admin@localhost";
+            mail.Subject = subject;
+            _outlook.DeliverToFolder(mail, _outlook.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
+            var newMailEx = (ApplicationEvents_11_NewMailExEventHandler)_outlook.GetType().GetField("NewMailEx", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(_outlook);
+            newMailEx("00000000000000000000000000000000," + mail.EntryID);
+            return WaitForLabels(mail);
         }
     }
 }

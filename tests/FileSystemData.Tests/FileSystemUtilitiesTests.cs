@@ -31,5 +31,11 @@ namespace FileSystemData.Tests
             Assert.Equal("Report.pdf", item.Name);
             Assert.Equal(12, item.ContentLength);
         }
+
+        [Fact]
+        public void NumberInParenthesesInsideTheNameIsNotTakenForTheOrdinal()
+        {
+            Assert.Equal("/Matters/Minutes (2019) draft (2).doc", FileSystemUtilities.IncrementOrdinalFilePath("/Matters/Minutes (2019) draft.doc"));
+        }
     }
 }

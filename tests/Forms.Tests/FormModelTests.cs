@@ -65,6 +65,16 @@ namespace Forms.Tests
             Assert.Equal(typeof(PhoneNumber), model.GetDataType(PhoneFields.ObjectType, PhoneFields.FormattedNumber));
         }
 
+        [Fact]
+        public void PhoneTableModel_PendingPhone_ReadsBackBeforeLoad()
+        {
+            PhoneTableModel model = new PhoneTableModel();
+            PhoneNumber phone = new PhoneNumber { FormattedPhoneNumber = "(555) 010-0100", CleanPhoneNumber = "5550100100", MaskId = 1 };
+            model.SetValue(MesaSchema.Instance.BuildFieldId(PhoneFields.ObjectType, PhoneFields.FormattedNumber), phone);
+
+            Assert.Same(phone, model.GetValue(PhoneFields.FormattedNumber));
+        }
+
         private static object[] Pair(object fieldData)
         {
             FieldData fd = (FieldData)fieldData;
