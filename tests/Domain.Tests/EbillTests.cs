@@ -136,6 +136,16 @@ namespace Domain.Tests
             Assert.Equal("Invoice12_3.txt", EbillProcessor.GenerateEBill(server, SettingId, InvoiceId).FileName);
         }
 
+        [Fact]
+        public void AMissingEBillSettingGivesAnInvalidResult()
+        {
+            EBillResult result = EbillProcessor.GenerateEBill(new ServerReplies(), SettingId, InvoiceId);
+
+            Assert.False(result.IsValid);
+            Assert.Null(result.FileData);
+            Assert.Equal("No eBill processor was found for the specified settings", result.GeneralErrorMessage);
+        }
+
         /// <summary>An invoice of a fee, a taxable expense and a hidden entry, as the server keeps it.</summary>
         internal static InvoiceModel Invoice()
         {

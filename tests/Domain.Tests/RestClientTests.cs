@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -46,6 +47,26 @@ namespace Domain.Tests
                 Assert.Equal(new object[] { "jdoe", MesaUtilsBase.EncryptSHA1("secret"), "WebApp", "Torlaro for Web - Firefox", "1.0" },
                     received.RequestParameters.parms.Take(5));
             }
+        }
+
+        [Fact]
+        public void LineItemDatesGoOutAsMonthDayYearWithSlashesUnderAnyCulture()
+        {
+            var server = new ServerReplies();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                server.GetInvoiceLineItems(Guid.NewGuid(), new DateTime(2024, 3, 5), new DateTime(2024, 3, 31), null, null, null, null, 0, 25);
+                server.GetVendorBillLineItems(Guid.NewGuid(), new DateTime(2024, 3, 5), null, null, null, null, null, 0, 25);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+
+            Assert.Equal(new object[] { "03/05/2024", "03/31/2024" }, server.SentRequest("Get_GetInvoiceLineItems").RequestParameters.parms.Skip(1).Take(2));
+            Assert.Equal(new object[] { "03/05/2024", "" }, server.SentRequest("Get_GetVendorBillLineItems").RequestParameters.parms.Skip(1).Take(2));
         }
 
         internal static int FreePort()

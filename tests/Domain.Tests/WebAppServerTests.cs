@@ -413,5 +413,35 @@ namespace Domain.Tests
                 Assert.Equal(first.MainObjectId, Assert.Single(second.MatchedContacts).ObjectId);
             }
         }
+
+        [Fact]
+        public void FeeReceiptsKeepEverySectionWithoutAnOriginatorLastEvenWithNoFeesPaid()
+        {
+            var server = new ServerReplies();
+            Func<string[], FeeReceiptGroupSection> section = names => new FeeReceiptGroupSection { originatorGroup = new OriginatorGroup(Guid.NewGuid(), new HashSet<string>(names)),
+                allocationLines = new List<FeeReceiptPaymentAllocationLine> { new FeeReceiptPaymentAllocationLine(names.Last(), 0m, Guid.Empty) } };
+            server.Answer("Get_FeeReceiptReportData", (object)new object[] { section(new[] { "None" }), section(new[] { "Demo User" }), section(new[] { "None", "Administrator" }) });
+
+            var report = new FeeReceiptsReportModel(server, new RevenueAndCommissionsReportFilter());
+            report.TranslateToReport(server, "{}");
+
+            Assert.Equal(new[] { "Demo User", "None", "None Administrator" }, report.reportSections.Select(s => string.Join(" ", s.originatorGroup.originatorsNames)));
+        }
+
+        [Fact]
+        public void ACapturedPersonIsSavedWhenHerLocalityMayNotBeCreated()
+        {
+            using (var server = new StandIn())
+            {
+                // The stand-in's schema has no industries type, so its localities may not be created.
+                var captured = new AddToPrivaNo { DataType = CB_datacom_dataType.CONTACT, MainObjectType = CB_datacom_dataType.CONTACT, CreateMainObject = true, ContactName = "Nora Quinn",
+                    Locality = "Boston", CallRecord = new CallRecord() };
+
+                new IntegrationHelper(server.Client).AddToTorlaro(ref captured);
+
+                Assert.NotEqual(Guid.Empty, captured.MainObjectId);
+                Assert.Equal("Nora Quinn", server.Client.ObjectListRequest(new ObjectListRequest { ObjectType = 4, ObjectIds = new List<Guid> { captured.MainObjectId } }).Objects[0].Name);
+            }
+        }
     }
 }
