@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Domain.GalreTec;
+using MesaUtilities;
 using MesaUtilities.InvoiceModels;
 using Xunit;
 
@@ -83,6 +84,35 @@ namespace Domain.Tests
 
                 Assert.Empty(server.Client.GetAccountingTrialBalanceReport(new DateTime(2026, 12, 31).ToShortDateString(), false).LineItems);
             }
+        }
+
+        [Fact]
+        public void EveryEntryLinkedToAMatterIsReturned()
+        {
+            using (var server = new StandIn())
+            {
+                server.SaveTime("Draft motion", 1m, 200m, billed: false);
+                server.SaveTime("Review contract", 2m, 200m, billed: false);
+
+                List<BasicObject> entries = new BillingHelper(server.Client, null).GetLinkedObjectsForObjectType(StandIn.Matter, ProductLineItemFields.ObjectType);
+
+                Assert.Equal(new[] { "Draft motion", "Review contract" }, entries.Select(e => e.Name).OrderBy(n => n));
+            }
+        }
+
+        [Fact]
+        public void ANonBillableEntryMarkedTaxableIsNotTaxed()
+        {
+            var invoice = new InvoiceModel { TaxRate = 0.1m };
+            invoice.LineItems = new List<LineItemModel>
+            {
+                new LineItemModel { Class = 1, Quantity = 2m, Price = 100m, IsTaxable = true },
+                new LineItemModel { Class = 2, Quantity = 1m, Price = 50m, IsTaxable = true, IsNonBillable = true },
+            };
+
+            Assert.Equal(200m, invoice.SubTotal);
+            Assert.Equal(20m, invoice.Tax);
+            Assert.Equal(220m, invoice.InvoiceTotal);
         }
     }
 }
