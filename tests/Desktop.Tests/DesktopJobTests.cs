@@ -213,5 +213,77 @@ namespace Desktop.Tests
         {
             return new ReportField(new Field { ObjectType = objectType, ItemType = itemType, DisplayAs = name });
         }
+
+        // A7: the audit and deleted-items logs page through the virtual grid cache. A second page
+        // shorter than the count (entries purged since the count) answers its missing rows as
+        // empty instead of fetching the same page again and again.
+        [Fact]
+        public void A7_VirtualGridPageCache_ShortPageIsNotFetchedAgain()
+        {
+            var retriever = new ShortPageRetriever(count: 8, rowsOnPage: new[] { 4, 1 });
+            var cache = new VirtualGridPageCache(retriever, 4);
+
+            DataRow row;
+            Assert.True(cache.RetrieveElement(4, out row));
+            Assert.Equal(4, row["n"]);
+            Assert.True(cache.RetrieveElement(6, out row));
+            Assert.Null(row);
+            Assert.Equal(new[] { 0, 4 }, retriever.LowerBoundaries);
+        }
+
+        // A7: pages read one after another on the UI thread once the first two are in load on
+        // the background worker and come back, although the UI thread waits and pumps no messages.
+        [Fact]
+        public void A7_VirtualGridPageRetriever_BackgroundPagesReturnToWaitingUiThread()
+        {
+            Type type = typeof(VirtualGridPageCache).Assembly.GetType("SolvoTro.VirtualGridPageRetriever");
+            var retriever = (IVirtualGridPageRetriever)Activator.CreateInstance(type,
+                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+                null, new object[] { null, null, Guid.NewGuid(), 1200 }, null);
+            retriever.LoadOnBackgnd = true;
+
+            bool returned = false;
+            var ui = new System.Threading.Thread(() =>
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                retriever.SupplyPageOfData(1000, 500);
+                retriever.SupplyPageOfData(1500, 500);
+                returned = true;
+            }) { IsBackground = true };
+            ui.SetApartmentState(System.Threading.ApartmentState.STA);
+            ui.Start();
+
+            Assert.True(ui.Join(TimeSpan.FromSeconds(20)));
+            Assert.True(returned);
+        }
+
+        private class ShortPageRetriever : IVirtualGridPageRetriever
+        {
+            private readonly int _count;
+            private readonly int[] _rowsOnPage;
+            public List<int> LowerBoundaries = new List<int>();
+
+            public ShortPageRetriever(int count, int[] rowsOnPage) { _count = count; _rowsOnPage = rowsOnPage; }
+
+            public int Count { get { return _count; } }
+            public Guid ResultsID { get { return Guid.Empty; } }
+            public bool LoadOnBackgnd { get; set; }
+            public bool IsClosePending { get { return false; } }
+            public void Close() { }
+
+            public DataTable SupplyPageOfData(int lowerPageBoundary, int rowsPerPage)
+            {
+                LowerBoundaries.Add(lowerPageBoundary);
+                // The same page asked again and again is refused after a few times, so a fetch
+                // loop ends in the cache's handler rather than overflowing the stack.
+                if (LowerBoundaries.Count > 5)
+                    throw new InvalidOperationException("page " + lowerPageBoundary + " fetched again");
+                var table = new DataTable();
+                table.Columns.Add("n", typeof(int));
+                for (int i = 0; i < _rowsOnPage[lowerPageBoundary / rowsPerPage]; i++)
+                    table.Rows.Add(lowerPageBoundary + i);
+                return table;
+            }
+        }
     }
 }

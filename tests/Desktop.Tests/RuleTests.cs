@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Windows.Forms;
 using CBMailMerge;
 using ICSharpCode.SharpZipLib.Zip;
 using Mesa;
@@ -96,6 +97,22 @@ namespace Desktop.Tests
             Assert.False(target.Validate());
             target.TargetChanged(Target.HTMLDoc);
             Assert.True(target.Validate());
+        }
+
+        [Fact]
+        public void MailHeader_ShowsTheFromRowOnlyWithASender()
+        {
+            using (var form = new Form())
+            {
+                var header = new MailHeader();
+                form.Controls.Add(header);
+                form.Show();
+
+                header.SenderAddress = "sales@example.com";
+                Assert.True(header.FromVisible);
+                header.SenderAddress = string.Empty;
+                Assert.False(header.FromVisible);
+            }
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Mesa;
 using MesaUtilities;
 using Xunit;
@@ -85,6 +86,17 @@ namespace MesaApi.Tests
             CBFieldCollection read = new CBFieldCollection();
             Assert.Equal(string.Empty, _api.MobileFormRead(Guid.Empty, 4, ref read));
             Assert.Equal(new[] { "[4],1078", "[4],1079" }, read.Select(f => f.FieldID));
+        }
+
+        [Fact]
+        public void ChartMenuEntriesNameTheirActions()
+        {
+            ChartPageHelper page = new ChartPageHelper(_api, null, null, true, false);
+            ChartView chart = new ChartView();
+            page.AddChart(chart);
+
+            Assert.Equal(new[] { "Print", "ShowValueLabels", "HideGroup", "ShowHiddenGroups" },
+                chart.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Select(i => i.Text));
         }
     }
 }
