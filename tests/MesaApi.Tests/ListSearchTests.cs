@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using FindObject;
+using GartaTec;
 using Mesa;
 using MesaUtilities;
 using SolvoTro;
@@ -329,6 +330,26 @@ namespace MesaApi.Tests
                 Assert.True(stayed);
                 Assert.Equal(rows, list.RowCount);
             });
+        }
+
+        /// <summary>
+        /// A list's recordset reads the row at the position asked for, not the row under its cursor.
+        /// </summary>
+        [Fact]
+        public void RetrieveElementReadsTheRowAtTheGivenPosition()
+        {
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
+            VirtualRecordset list = new VirtualRecordset(_api, 4, new List<ReportField>(), -1, null, Guid.Empty, Guid.Empty, Guid.Empty,
+                string.Empty, string.Empty, Guid.Empty, Guid.Empty, DateTime.MinValue, DateTime.MaxValue, ActiveObjects.Active, string.Empty, string.Empty);
+            list.Initialize();
+            DataRow row;
+            list.RetrieveElement(2, out row);
+            string third = (string)((DataRow)list[2])["name"];
+            string first = (string)((DataRow)list[0])["name"];
+            list.Close();
+            Assert.NotEqual(first, third);
+            Assert.Equal(third, (string)row["name"]);
+            _api.Logout();
         }
     }
 }

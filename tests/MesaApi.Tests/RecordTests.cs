@@ -100,5 +100,20 @@ namespace MesaApi.Tests
             }
             api.Logout();
         }
+
+        /// <summary>
+        /// A percentage field (validation bits 1 and 2) keeps a value above 100 as 100 percent, stored
+        /// as the fraction 1.0, and one below 0 as 0.
+        /// </summary>
+        [Fact]
+        public void PercentageOutOfRangeIsSavedClampedAsAFraction()
+        {
+            object above = 150.0;
+            MesaItemValidation.ValidateValueWithBitsForSaving(3, ref above);
+            Assert.Equal(1.0, above);
+            object below = -5.0;
+            MesaItemValidation.ValidateValueWithBitsForSaving(3, ref below);
+            Assert.Equal(0.0, below);
+        }
     }
 }
