@@ -126,4 +126,72 @@ namespace MesaUtilities.Tests
             Assert.Null(SecurityProcessor.GetSecurityByAccessLevel(AccessLevel.Private));
         }
     }
+
+    public class MailTests
+    {
+        [Fact]
+        public void AStreamAttachmentIsEncodedAndAPlainBodyStaysPlain()
+        {
+            byte[] data = new byte[256];
+            for (int i = 0; i < data.Length; i++)
+                data[i] = (byte)i;
+            var mail = new CBMail { Sender = CBMail.GetAddress("ann@example.com"), Subject = "Contract", Body = "Please sign." };
+            mail.Recipients.Add(new EmailRecipient("bob@example.com", RecipientType.To));
+            mail.Attachments.Add(new EmailAttachment("contract.bin", new MemoryStream(data)));
+            var written = new MemoryStream();
+            mail.GetMailMessage().WriteTo(written);
+            written.Position = 0;
+            MimeKit.MimeMessage sent = MimeKit.MimeMessage.Load(written);
+            Assert.Null(sent.HtmlBody);
+            Assert.Equal("Please sign.", sent.TextBody.Trim());
+            var attached = new MemoryStream();
+            ((MimeKit.MimePart)Assert.Single(sent.Attachments)).Content.DecodeTo(attached);
+            Assert.Equal(data, attached.ToArray());
+        }
+
+        [Fact]
+        public void ARecipientWhoseQuotedNameHoldsACommaIsKept()
+        {
+            RecipientCollection recipients = EmailRecipient.ExtractEmailRecipients("\"Baker, Ada\" <ada@example.com>; bob@example.com", RecipientType.Cc);
+            Assert.Equal(new[] { "ada@example.com", "bob@example.com" }, recipients.ConvertAll(r => r.Address));
+            Assert.Equal("Baker, Ada", recipients[0].Name);
+        }
+    }
+
+    public class ReportTotalsTests
+    {
+        [Fact]
+        public void OperatingIncomeTakesOffCostOfGoodsEqualToIncome()
+        {
+            var report = new ProfitLossReport();
+            report.Sections.Add(Section(ProfitLossSectionNames.Income, 1000m, 800m));
+            report.Sections.Add(Section(ProfitLossSectionNames.COGS, 1000m, 800m));
+            report.Sections.Add(Section(ProfitLossSectionNames.Expenses, 300m, 200m));
+            Assert.Equal(-300m, report.NetOperatingIncome);
+            Assert.Equal(-200m, report.NetOperatingComparisonIncome);
+        }
+
+        [Fact]
+        public void BudgetTotalsAddEveryLevelOfSubAccounts()
+        {
+            BudgetWithSubAccountsLineItem parent = Budget(1, "100"), child = Budget(2, "10"), grandChild = Budget(3, "1");
+            parent.ChildLines.Add(child);
+            child.ChildLines.Add(grandChild);
+            Assert.Equal(111m, parent.TotalParentChildAmount[0].ActualTotal);
+        }
+
+        private static ProfitLossSection Section(ProfitLossSectionNames name, decimal amount, decimal comparison)
+        {
+            var section = new ProfitLossSection { SectionName = name };
+            section.LineItems.Add(new AccountReportWithSubAccountsLineItem { TotalAmount = amount, TotalComparisonAmount = comparison });
+            return section;
+        }
+
+        private static BudgetWithSubAccountsLineItem Budget(int accountId, string actual)
+        {
+            var line = new BudgetWithSubAccountsLineItem { AccountId = accountId, GLActualVsBudgetAccountTotals = new List<GLActualVsBudgetTotals>() };
+            line.GLActualVsBudgetValues.Add(new GLActualVsBudgetValues { AccountId = accountId, BudgetInterval = Interval.Monthly, MonthlyActual = actual });
+            return line;
+        }
+    }
 }
