@@ -1,8 +1,8 @@
 namespace Domain
 {
     /// <summary>
-    /// Names of the web API methods that CBRestRequestManagerBase.11.cs calls; each name is the
-    /// method's wire name.
+    /// Names of the web API methods that CBRestRequestManagerBase.ApprovalAndPrebill.cs calls;
+    /// each name is the method's wire name.
     /// </summary>
     public static class RequestID
     {

@@ -16,7 +16,7 @@ namespace Mesa
 {
     public partial class MesaApi: IDataDictionaryModel, IChartModel, IChartPagesModel, IFormulaProcessorModel
     {
-// Duplicate of the members built from MesaApi.6.cs / MesaAPI.cs (the fuller copies).
+// Duplicate of the members built from MesaApi.Connection.cs / MesaAPI.cs (the fuller copies).
 #if DUPLICATE
         #region *** Property Declaration ***
 
@@ -745,7 +745,7 @@ namespace Mesa
 
         #region ********** Server Settings ************
 
-#if DUPLICATE // built from MesaApi.6.cs
+#if DUPLICATE // built from MesaApi.Connection.cs
         private int _pagingSize = -1;
 #endif
         public int GetPagingSize()
@@ -755,7 +755,7 @@ namespace Mesa
             return _pagingSize;
         }
 
-#if DUPLICATE // built from MesaAPI.11.cs
+#if DUPLICATE // built from MesaApi.DataViewQueries.cs
         private static CBRestRequestManager _requestManager;
 #endif
         public string GetServerSetting(string settingKey)
