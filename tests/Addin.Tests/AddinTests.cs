@@ -12,7 +12,7 @@ namespace Addin.Tests
 {
     /// <summary>
     /// The Outlook add-in joined to its host stand-in, against the server stand-in started on a
-    /// free loopback port: start-up with login and shut-down (B1), filing mail (B2) and the rules
+    /// free loopback port: start-up with login and shut-down, filing mail and the rules
     /// that decide which mail is filed. Each test keeps its settings in a folder of its own.
     /// </summary>
     public class AddinTests : StandInTest

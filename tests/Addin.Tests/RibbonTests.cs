@@ -12,8 +12,8 @@ namespace Addin.Tests
 {
     /// <summary>
     /// The add-in's ribbons clicked through the host stand-in as Office clicks them, against the
-    /// server stand-in: the compose ribbon's recipient picker (B3), the explorer ribbon's upload
-    /// linked to a chosen record, its removal, a contact made from the sender and the exclude list shown after logging in from Properties (B4), the billing entry after sending (B5), and
+    /// server stand-in: the compose ribbon's recipient picker, the explorer ribbon's upload
+    /// linked to a chosen record, its removal, a contact made from the sender and the exclude list shown after logging in from Properties, the billing entry after sending, and
     /// the labels of copies and of mails sent to the same addressees.
     /// </summary>
     public class RibbonTests : StandInTest

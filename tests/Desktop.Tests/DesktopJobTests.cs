@@ -16,7 +16,7 @@ namespace Desktop.Tests
     // One test a desktop job of JOBS.md part A that runs without a server.
     public class DesktopJobTests
     {
-        // A10: the editor turns the view's <<field>> placeholders into [An] arguments with their
+        // The editor turns the view's <<field>> placeholders into [An] arguments with their
         // field chains, and checks the arithmetic with the placeholders taken as 1.
         [Fact]
         public void A10_FormulaEditor_BuildsArgumentsAndValidates()
@@ -43,7 +43,7 @@ namespace Desktop.Tests
             Assert.Equal(string.Empty, presenter.ValidateExpression(view.Formula));
         }
 
-        // A18: an older wizard settings file converts into the saved-settings form: negative
+        // An older wizard settings file converts into the saved-settings form: negative
         // numbers renumbered, unmapped mappings dropped, a file's folder mappings moved onto a new
         // folder object linked to it, and a link with one open end making the other top level.
         [Fact]
@@ -85,7 +85,7 @@ namespace Desktop.Tests
             return new FieldMap { ObjectType = objectType, SourceField = new FieldExpression { Field = column } };
         }
 
-        // A7: the audit log filter is stored as comma separated args and read back the same.
+        // The audit log filter is stored as comma separated args and read back the same.
         [Fact]
         public void A7_AuditLogFilter_ArgsRoundTrip()
         {
@@ -106,7 +106,7 @@ namespace Desktop.Tests
             Assert.True(loaded.StartDate > DateTime.Now.AddDays(-1) && loaded.EndDate > DateTime.Now.AddDays(60));
         }
 
-        // A11: the mail merge wizard drives the buttons from the target page and the merge state.
+        // The mail merge wizard drives the buttons from the target page and the merge state.
         [Fact]
         public void A11_MailMergeWizard_TargetAndMergeButtons()
         {
@@ -133,7 +133,7 @@ namespace Desktop.Tests
             Assert.True(view.Closed);
         }
 
-        // A14: a chart page gives each chart its action menu and reloads the charts' data.
+        // A chart page gives each chart its action menu and reloads the charts' data.
         [Fact]
         public void A14_ChartPage_MenuAndReload()
         {
@@ -162,7 +162,7 @@ namespace Desktop.Tests
             Assert.False(chart.IsDead);
         }
 
-        // A3: the virtual recordset pages rows in from the data access layer as the grid reads.
+        // The virtual recordset pages rows in from the data access layer as the grid reads.
         [Fact]
         public void A3_VirtualRecordset_PagesRowsOnDemand()
         {
@@ -183,7 +183,7 @@ namespace Desktop.Tests
             Assert.Equal("3,-1,1026;3,-1,0;", access.ItemList);
         }
 
-        // A3: choose columns lists the saved columns first, checked, in their saved order.
+        // Choose columns lists the saved columns first, checked, in their saved order.
         [Fact]
         public void A3_ChooseColumns_SavedColumnsFirst()
         {

@@ -12,11 +12,11 @@ using Xunit;
 
 namespace Desktop.Tests
 {
-    // A11 through the product's own forms, shown under xvfb, with an API that is not logged in
+    // The mail merge wizard through the product's own forms, shown under xvfb, with an API that is not logged in
     // (nothing here needs the server).
     public class ViewTests
     {
-        // A11: the wizard for selected items opens on the templates page, goes on to the target
+        // The wizard for selected items opens on the templates page, goes on to the target
         // page once a template is picked, validates the sender, then on to the summary and back.
         [Fact]
         public void A11_MailMergeWizard_MovesForwardAndBack()

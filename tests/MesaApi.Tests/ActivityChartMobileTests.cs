@@ -12,8 +12,8 @@ namespace MesaApi.Tests
 {
     /// <summary>
     /// Against the server stand-in: a task saved and completed the way the activity forms save it
-    /// and an appointment saved and read back (A13), the data of the home page's chart (A14), and
-    /// a type's mobile form saved and read back (A15).
+    /// and an appointment saved and read back, the data of the home page's chart, and
+    /// a type's mobile form saved and read back.
     /// </summary>
     public class ActivityChartMobileTests : StandInTest
     {

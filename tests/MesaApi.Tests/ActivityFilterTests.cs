@@ -11,7 +11,7 @@ using Xunit;
 namespace MesaApi.Tests
 {
     /// <summary>
-    /// Against the server stand-in: the Activities list's filter button (A13) opens the activity
+    /// Against the server stand-in: the Activities list's filter button opens the activity
     /// filter, and on OK the list shows only the activities that pass it; a date range is queried a
     /// day wider on each side and trimmed to the exact dates.
     /// </summary>

@@ -15,7 +15,7 @@ using Xunit;
 namespace MesaApi.Tests
 {
     /// <summary>
-    /// A3: a list's Search and Refine Current Search, with the conditions of the search dialog
+    /// A list's Search and Refine Current Search, with the conditions of the search dialog
     /// (the query builder in search mode), against the server stand-in.
     /// </summary>
     public class ListSearchTests : StandInTest
@@ -136,7 +136,7 @@ namespace MesaApi.Tests
         {
             OnList((list, answer) =>
             {
-                // A13: an active activity's menu offers Set Inactive, which sets it inactive.
+                // An active activity's menu offers Set Inactive, which sets it inactive.
                 Guid id = ActivityFilterTests.Save(_api, "Call Ada", MesaObjectPriority.Medium, DateTime.Today, false);
                 Loaded(list, list.TabularView.HardRefresh);
                 TabularVirtualTree tree = list.TabularVirtualTree;

@@ -9,7 +9,7 @@ using Xunit;
 namespace MesaApi.Tests
 {
     /// <summary>
-    /// A3: the Properties button of a custom list view edits the view's name, description and
+    /// The Properties button of a custom list view edits the view's name, description and
     /// public flag on the server stand-in and keeps the view's other settings; the main window's
     /// Lists menu opens a stored view again; a moved column keeps the view's name; Delete takes a
     /// stored view out of the Lists menu.

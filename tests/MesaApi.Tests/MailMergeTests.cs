@@ -16,8 +16,8 @@ using Xunit;
 namespace MesaApi.Tests
 {
     /// <summary>
-    /// A11: a template saved as the HTML editor saves it, merged by the mail merge wizard's
-    /// presenters with the contacts of a stored query into one HTML document. A12: a message sent
+    /// A template saved as the HTML editor saves it, merged by the mail merge wizard's
+    /// presenters with the contacts of a stored query into one HTML document. A message sent
     /// from the e-mail form's message, then found in the E-mails list and read back as the preview does.
     /// </summary>
     public class MailMergeTests : StandInTest

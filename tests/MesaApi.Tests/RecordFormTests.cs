@@ -16,11 +16,11 @@ namespace MesaApi.Tests
 {
     /// <summary>
     /// The desktop client's record jobs against the server stand-in: a row of a list opened in its
-    /// record form (A3), a record edited, saved, reopened and a field cleared (A4), the quick view
-    /// and hierarchy of a looked-up item (A5), items opened in their type's own view (a case, an
-    /// opportunity, a forecast with its opportunities grid), a completed activity's History item (A13),
+    /// record form, a record edited, saved, reopened and a field cleared, the quick view
+    /// and hierarchy of a looked-up item, items opened in their type's own view (a case, an
+    /// opportunity, a forecast with its opportunities grid), a completed activity's History item,
     /// a contact's related activities in its Activities tab, one removed from there, one added there
-    /// and shown from linked in its company's tab (A4/A13), a sent e-mail's attachment saved from its preview (A12).
+    /// and shown from linked in its company's tab, a sent e-mail's attachment saved from its preview.
     /// </summary>
     public class RecordFormTests : StandInTest
     {
@@ -217,7 +217,7 @@ namespace MesaApi.Tests
         [Fact]
         public void SentAttachmentIsSavedFromTheEmailPreview()
         {
-            // A12: a file of 100000 bytes (two chunks) sent with an e-mail, written from the preview's attachment list.
+            // A file of 100000 bytes (two chunks) sent with an e-mail, written from the preview's attachment list.
             string file = Path.GetTempFileName(), saved = Path.GetTempFileName();
             File.WriteAllBytes(file, Enumerable.Range(0, 100000).Select(i => (byte)i).ToArray());
             Guid ada = new Guid("3c0a1b2d-0000-4000-8000-000000000401");
@@ -255,7 +255,7 @@ namespace MesaApi.Tests
         [Fact]
         public void CompletionNotesShowInTheHistoryItemsForm()
         {
-            // A13: completing an activity makes a History item for Ada Baker with the completion notes.
+            // Completing an activity makes a History item for Ada Baker with the completion notes.
             Guid id = Guid.Empty;
             Assert.Equal(string.Empty, _api.MesaObjectCreateHistory("Call Ada", "Left a voicemail", new Guid("3c0a1b2d-0000-4000-8000-000000000401"), ref id));
             _main.OpenItem(_api.MesaObjectGetNameType(id));
