@@ -173,7 +173,7 @@ namespace ElneVik
                     for (int i = 0; i < curRow.Table.Columns.Count; i++)
                     {
                         columnName = curRow.Table.Columns[i].ColumnName;
-                        if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(columnName, out opportunityType, out fieldType, out reportingId)
+                        if (_requestManager.ParseReportingField(columnName, out opportunityType, out fieldType, out reportingId)
                             && AllowFieldEditing(opportunityType, fieldType))
                         {
                             reportingId = Mesa.MesaSchema.Instance.BuildFieldId(opportunityType, fieldType);
@@ -355,7 +355,7 @@ namespace ElneVik
                 for (int i = 0; i < _linkedOpportunities.Columns.Count; i++)
                 {
                     columnName = _linkedOpportunities.Columns[i].ColumnName;
-                    if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(columnName, out objectType, out fieldType, out searchtype))
+                    if (_requestManager.ParseReportingField(columnName, out objectType, out fieldType, out searchtype))
                     {
                         if (fieldType == (int)Mesa.OpportunityField.Probability)
                             probField = columnName;
@@ -446,17 +446,17 @@ namespace ElneVik
                 string objectDescription = string.Empty;
                 if (selectedOpportunities.Count == 1)
                 {
-                    objectDescription = ((CBRestRequestManagerBase)_requestManager).GetObjectTypeList(true, (int)Mesa.ObjectType.Opportunity)[0].SingularName;
+                    objectDescription = _requestManager.GetObjectTypeList(true, (int)Mesa.ObjectType.Opportunity)[0].SingularName;
                     // The singular or plural object name is chosen by count, e.g. 3 items read "3
                     // selected" followed by the plural name.
                     objectCount = string.Format("selected {0}", objectDescription.ToLower());
                 }
                 else
                 {
-                    objectDescription = ((CBRestRequestManagerBase)_requestManager).GetObjectTypeList(true, (int)Mesa.ObjectType.Opportunity)[0].Name;
+                    objectDescription = _requestManager.GetObjectTypeList(true, (int)Mesa.ObjectType.Opportunity)[0].Name;
                     objectCount = string.Format("{0:N0} selected {1}", selectedOpportunities.Count, objectDescription.ToLower());
                 }
-                objectDescription = ((CBRestRequestManagerBase)_requestManager).GetObjectTypeList(true, ObjectType)[0].SingularName;
+                objectDescription = _requestManager.GetObjectTypeList(true, ObjectType)[0].SingularName;
                 string message = string.Empty;
                 if (shiftKeyPressed)
                 {
@@ -508,7 +508,7 @@ namespace ElneVik
             int objectType = 0;
             int fieldType = 0;
             string searchtype = string.Empty;
-            if (((CBRestRequestManagerBase)_requestManager).ParseReportingField(fieldId, out objectType, out fieldType, out searchtype))
+            if (_requestManager.ParseReportingField(fieldId, out objectType, out fieldType, out searchtype))
             {
                 switch (fieldType)
                 {

@@ -792,7 +792,7 @@ namespace ElneVik
             {
                 // Zero means no formula error, and is also returned for fields that are not
                 // formula fields.
-                error = (int)_formulaFields[cbControl.ItemType].Error;
+                error = _formulaFields[cbControl.ItemType].Error;
             }
             return error;
         }

@@ -183,12 +183,12 @@ namespace Torlaro.FileSystem.Data
 
         public static bool IsHiddenFile(this FileSystemItem item)
         {
-            return ((int)item.FileAttributes & (int)FileAttributes.Hidden) == (int)FileAttributes.Hidden;
+            return (item.FileAttributes & (int)FileAttributes.Hidden) == (int)FileAttributes.Hidden;
         }
 
         public static bool IsArchiveFile(this FileSystemItem item)
         {
-            return ((int)item.FileAttributes & (int)FileAttributes.Archive) == (int)FileAttributes.Archive;
+            return (item.FileAttributes & (int)FileAttributes.Archive) == (int)FileAttributes.Archive;
         }
 
         public static MesaFile ToMesaFile(this FileSystemItem item, string diskPath = null)

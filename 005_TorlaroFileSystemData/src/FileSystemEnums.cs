@@ -24,7 +24,7 @@ namespace Torlaro.FileSystem.Data
     [System.Flags]
     public enum FileSystemFileAttributes
     {
-        Hidden = (int)System.IO.FileAttributes.Hidden
+        Hidden = System.IO.FileAttributes.Hidden
     }
 
     /// <summary>

@@ -44,7 +44,7 @@ namespace Domain
 
             public Message SerializeRequest(MessageVersion messageVersion, object[] parameters)
             {
-                Message message = Message.CreateMessage(messageVersion, (string)null, new JsonBodyWriter(_serializer, parameters[0]));
+                Message message = Message.CreateMessage(messageVersion, null, new JsonBodyWriter(_serializer, parameters[0]));
                 message.Headers.To = _to;
                 message.Properties[WebBodyFormatMessageProperty.Name] = new WebBodyFormatMessageProperty(WebContentFormat.Json);
                 HttpRequestMessageProperty http = new HttpRequestMessageProperty { Method = _method };

@@ -391,8 +391,8 @@ namespace Domain
             request.Add(resultId);
             request.Add(rowCount);
             request.Add(objectType);
-            request.Add((int)parentFieldType);
-            request.Add((int)itemType);
+            request.Add(parentFieldType);
+            request.Add(itemType);
             request.Add(selectedValue);
             request.Add(universalDateTime);
 
@@ -420,8 +420,8 @@ namespace Domain
             request.Add(resultId);
             request.Add(rowCount);
             request.Add(objectType);
-            request.Add((int)parentFieldType);
-            request.Add((int)itemType);
+            request.Add(parentFieldType);
+            request.Add(itemType);
             request.Add(selectedValue);
             request.Add(universalDateTime);
 
@@ -458,8 +458,8 @@ namespace Domain
             request.Add(resultId);
             // The server reads the three values by position: the field to change, the field to
             // copy it into, and then the new value.
-            request.Add((int)field1Type); //the field to change
-            request.Add((int)field2Type); //the field to copy the changed field into
+            request.Add(field1Type); //the field to change
+            request.Add(field2Type); //the field to copy the changed field into
             request.Add(newField1Value); //the new value for the field to change
                                              
             CBAPIResponse response = this.Request(request);

@@ -371,7 +371,7 @@ namespace MesaUtilities
                     var subtypeLineItems = subtype.ToList();
                     if (subtype.Key > 0)
                     {
-                        switch ((AccountSubtypes)MesaUtilsBase.ParseEnumerator(subtype.Key, default(AccountSubtypes)))
+                        switch (MesaUtilsBase.ParseEnumerator(subtype.Key, default(AccountSubtypes)))
                         {
                             case AccountSubtypes.Expense_COGS:
                                 var cogsSection = new ProfitLossSection(ProfitLossSectionNames.COGS, subtypeLineItems, null);

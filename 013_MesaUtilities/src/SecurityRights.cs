@@ -12,44 +12,44 @@ namespace MesaUtilities
         /// Each right and its denial take separate bits, so a value can hold both View and DenyView
         /// at once.
         /// </summary>
-        None = (int)0x0000,
+        None = 0x0000,
         /// <summary>
         /// The object can be viewed.
         /// </summary>
-        View = (int)0x0001,
+        View = 0x0001,
         /// <summary>
         /// The object cannot be viewed.
         /// </summary>
-        DenyView = (int)0x0002,
+        DenyView = 0x0002,
         /// <summary>
         /// The object can be related.
         /// </summary>
-        Relate = (int)0x0004,
+        Relate = 0x0004,
         /// <summary>
         /// The object cannot be related.
         /// </summary>
-        DenyRelate = (int)0x0008,
+        DenyRelate = 0x0008,
         /// <summary>
         /// The object can be edited.
         /// </summary>
-        Edit = (int)0x0010,
+        Edit = 0x0010,
         /// <summary>
         /// The object cannot be edited.
         /// </summary>
-        DenyEdit = (int)0x0020,
+        DenyEdit = 0x0020,
         /// <summary>
         /// The object can be deleted.
         /// </summary>
-        Delete = (int)0x0040,
+        Delete = 0x0040,
         /// <summary>
         /// The object cannot be deleted.
         /// </summary>
-        DenyDelete = (int)0x0080,
+        DenyDelete = 0x0080,
 
         /// <summary>
         /// 0x0055 is View | Relate | Edit | Delete (1 + 4 + 16 + 64), with no Deny bits set.
         /// </summary>
-        FullRights = (int)0x0055,
+        FullRights = 0x0055,
 
         /// <summary>
         /// The setting bits of a security check: Allow holds every allow bit, Deny every deny bit;
@@ -57,7 +57,7 @@ namespace MesaUtilities
         /// </summary>
         Allow = View | Relate | Edit | Delete,
         Deny = DenyView | DenyRelate | DenyEdit | DenyDelete,
-        AllowOverride = (int)0x0100,
-        Set = (int)0x0200
+        AllowOverride = 0x0100,
+        Set = 0x0200
     }
 }

@@ -8,7 +8,7 @@ namespace Mesa
 	/// </summary>
 	public enum ObjectType
 	{
-		User = (int)SchemaObjectType.User,
+		User = SchemaObjectType.User,
 		Activity = ActivityFields.ObjectType,
 		Contact = ContactFields.ObjectType,
 		Opportunity = OpportunityFields.ObjectType,
@@ -40,8 +40,8 @@ namespace Mesa
 	/// </summary>
 	public enum MesaField
 	{
-		ObjectId = (int)ObjectField.ObjectID,
-		Name = (int)ObjectField.Name
+		ObjectId = ObjectField.ObjectID,
+		Name = ObjectField.Name
 	}
 
 	/// <summary>

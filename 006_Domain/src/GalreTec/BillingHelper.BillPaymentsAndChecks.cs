@@ -157,7 +157,7 @@ namespace Domain.GalreTec
             {
                 fieldPairs.Add(new CBKeyValuePair()
                 {
-                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.AccountId),
+                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.AccountId),
                     Value = pcObject.AccountId.ToString(),
                 });
                 accountId = pcObject.AccountId;
@@ -167,31 +167,31 @@ namespace Domain.GalreTec
             string paymentDateToSave = pcObject.DateReceived == DateTime.MinValue ? string.Empty : pcObject.DateReceived.ToString();
             fieldPairs.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.DateReceived),
+                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.DateReceived),
                 Value = paymentDateToSave,
             });
 
             fieldPairs.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.Amount),
+                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.Amount),
                 Value = pcObject.Amount.ToString(),
             });
 
             fieldPairs.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.VendorBillPaymentType),
+                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.VendorBillPaymentType),
                 Value = string.IsNullOrEmpty(pcObject.VendorBillPaymentType) ? string.Empty : pcObject.VendorBillPaymentType.ToString(),
             });
 
             fieldPairs.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.ReferenceNumber),
+                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.ReferenceNumber),
                 Value = string.IsNullOrEmpty(pcObject.ReferenceNumber) ? string.Empty : pcObject.ReferenceNumber.ToString(),
             });
 
             fieldPairs.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.BaseContactField.ObjectNotes),
+                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, Torlaro.FileSystem.Data.CBConstants.BaseContactField.ObjectNotes),
                 Value = string.IsNullOrEmpty(pcObject.Notes) ? string.Empty : pcObject.Notes,
             });
 
@@ -204,7 +204,7 @@ namespace Domain.GalreTec
 
             fieldPairs.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.ToBePrinted),
+                Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.ToBePrinted),
                 Value = pcObject.ToBePrinted.ToString(),
             });
 
@@ -234,7 +234,7 @@ namespace Domain.GalreTec
                     // second save writes all fields again.
                     fieldPairs.Add(new CBKeyValuePair()
                     {
-                        Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.VendorBillPaymentCheckId),
+                        Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPayment, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentField.VendorBillPaymentCheckId),
                         Value = pcObject.CheckId.ToString(),
 
                     });
@@ -315,25 +315,25 @@ namespace Domain.GalreTec
 
                 fieldPairs.Add(new CBKeyValuePair()
                 {
-                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPaymentDistribution, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentDistributionField.VendorBillPaymentId),
+                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPaymentDistribution, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentDistributionField.VendorBillPaymentId),
                     Value = pcObject.Id.ToString(),
                 });
 
                 fieldPairs.Add(new CBKeyValuePair()
                 {
-                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPaymentDistribution, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentDistributionField.VendorBillId),
+                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPaymentDistribution, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentDistributionField.VendorBillId),
                     Value = outerDistribution.VendorBillId.ToString(),
                 });
 
                 fieldPairs.Add(new CBKeyValuePair()
                 {
-                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPaymentDistribution, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentDistributionField.Amount),
+                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPaymentDistribution, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentDistributionField.Amount),
                     Value = outerDistribution.Amount.ToString(),
                 });
 
                 fieldPairs.Add(new CBKeyValuePair()
                 {
-                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPaymentDistribution, (int)Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentDistributionField.PaymentDate),
+                    Key = MesaUtilsBase.GetFieldId(CBConstants.ObjectType.VendorBillPaymentDistribution, Torlaro.FileSystem.Data.CBConstants.VendorBillPaymentDistributionField.PaymentDate),
                     Value = paymentDateToSave,
                 });
 

@@ -143,7 +143,7 @@ namespace Domain.GalreTec
                 {
                     Key =
                         GetFieldId(cbInfo.ObjectType,
-                            (int) billableFieldId),
+                            billableFieldId),
                     Value = pcObject.BillableObjectId.ToString()
                 });
 

@@ -55,7 +55,7 @@ namespace Domain.GalreTec
             string prodType = MesaUtilsBase.GetEnumDescription(ProductTypes.Time);
 
             // A product type of 2 is stored as Expense. Any other value is stored as Service.
-            if (((int) productModel.ProductType) == 2)
+            if (productModel.ProductType == 2)
                 prodType = MesaUtilsBase.GetEnumDescription(ProductTypes.Expense);
 
             bool billingCodeInUse = false;

@@ -20,27 +20,27 @@ namespace Domain.GalreTec
             request.ObjectType = (int)CollectionType.Transactions;
             request.Fields = new List<int>()
                 {
-                    (int) TransactionFields.PostedDate,
-                    (int) TransactionFields.CreditAmount,
-                    (int) TransactionFields.DebitAmount,
-                    (int) TransactionFields.MethodType,
-                    (int) TransactionFields.TransactionType,
-                    (int) TransactionFields.TransactionDescription,
-                    (int) TransactionFields.PayTo,
-                    (int) TransactionFields.Matter,
-                    (int) TransactionFields.Invoice,
-                    (int) TransactionFields.Contact,
-                    (int) TransactionFields.PaymentID,
-                    (int) TransactionFields.RelatedTransaction,
-                    (int) TransactionFields.RelatedTransactionID,
-                    (int) TransactionFields.Voided,
-                    (int) TransactionFields.TrustAccount,
-                    (int) TransactionFields.PostedInvoice,
-                    (int) TransactionFields.TrustCheckGUID,
-                    (int) TransactionFields.DepositId,
-                    (int) TransactionFields.BankAccount,
-                    (int) TransactionFields.LiabilityAccount,
-                    (int) TransactionFields.InvoiceUnitId
+                    TransactionFields.PostedDate,
+                    TransactionFields.CreditAmount,
+                    TransactionFields.DebitAmount,
+                    TransactionFields.MethodType,
+                    TransactionFields.TransactionType,
+                    TransactionFields.TransactionDescription,
+                    TransactionFields.PayTo,
+                    TransactionFields.Matter,
+                    TransactionFields.Invoice,
+                    TransactionFields.Contact,
+                    TransactionFields.PaymentID,
+                    TransactionFields.RelatedTransaction,
+                    TransactionFields.RelatedTransactionID,
+                    TransactionFields.Voided,
+                    TransactionFields.TrustAccount,
+                    TransactionFields.PostedInvoice,
+                    TransactionFields.TrustCheckGUID,
+                    TransactionFields.DepositId,
+                    TransactionFields.BankAccount,
+                    TransactionFields.LiabilityAccount,
+                    TransactionFields.InvoiceUnitId
                 };
 
             ObjectListResult response = _requestManager.ObjectListRequest(request);
@@ -50,42 +50,42 @@ namespace Domain.GalreTec
                 BasicObject transactionObject = response.Objects[0];
 
                 transaction.TransactionId = transactionObject.ObjectId;
-                transaction.PostedDate = MesaUtilsBase.ParseDate(transactionObject.GetDataValue((int)TransactionFields.PostedDate));
-                transaction.CreditAmount = MesaUtilsBase.ParseDecimal(transactionObject.GetDataValue((int)TransactionFields.CreditAmount), decimal.Zero);
-                transaction.DebitAmount = MesaUtilsBase.ParseDecimal(transactionObject.GetDataValue((int)TransactionFields.DebitAmount), decimal.Zero);
-                transaction.MethodType = MesaUtilsBase.ParseString(transactionObject.GetDataValue((int)TransactionFields.MethodType));
-                transaction.TransactionType = MesaUtilsBase.ParseString(transactionObject.GetDataValue((int)TransactionFields.TransactionType));
-                transaction.Description = MesaUtilsBase.ParseString(transactionObject.GetDataValue((int)TransactionFields.TransactionDescription));
-                transaction.PayTo = MesaUtilsBase.ParseString(transactionObject.GetDataValue((int)TransactionFields.PayTo));
+                transaction.PostedDate = MesaUtilsBase.ParseDate(transactionObject.GetDataValue(TransactionFields.PostedDate));
+                transaction.CreditAmount = MesaUtilsBase.ParseDecimal(transactionObject.GetDataValue(TransactionFields.CreditAmount), decimal.Zero);
+                transaction.DebitAmount = MesaUtilsBase.ParseDecimal(transactionObject.GetDataValue(TransactionFields.DebitAmount), decimal.Zero);
+                transaction.MethodType = MesaUtilsBase.ParseString(transactionObject.GetDataValue(TransactionFields.MethodType));
+                transaction.TransactionType = MesaUtilsBase.ParseString(transactionObject.GetDataValue(TransactionFields.TransactionType));
+                transaction.Description = MesaUtilsBase.ParseString(transactionObject.GetDataValue(TransactionFields.TransactionDescription));
+                transaction.PayTo = MesaUtilsBase.ParseString(transactionObject.GetDataValue(TransactionFields.PayTo));
                 // The same parseError flag is shared by every ParseGuid call here and is never
                 // read afterwards, so a bad Guid in one field does not stop the others or fail the
                 // load.
-                transaction.MatterId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue((int)TransactionFields.Matter), ref parseError);
-                transaction.MatterName = MesaUtilsBase.ParseString(transactionObject.GetDisplayValue((int)TransactionFields.Matter));
-                transaction.InvoiceId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue((int)TransactionFields.Invoice), ref parseError);
-                transaction.InvoiceName = MesaUtilsBase.ParseString(transactionObject.GetDisplayValue((int)TransactionFields.Invoice));
-                transaction.ContactId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue((int)TransactionFields.Contact), ref parseError);
-                transaction.ContactName = MesaUtilsBase.ParseString(transactionObject.GetDisplayValue((int)TransactionFields.Contact));
-                transaction.TrustCheckGuid = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue((int)TransactionFields.TrustCheckGUID), ref parseError);
-                transaction.PaymentId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue((int)TransactionFields.PaymentID), ref parseError);
-                transaction.RelatedTransactionId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue((int)TransactionFields.RelatedTransactionID), ref parseError);
+                transaction.MatterId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue(TransactionFields.Matter), ref parseError);
+                transaction.MatterName = MesaUtilsBase.ParseString(transactionObject.GetDisplayValue(TransactionFields.Matter));
+                transaction.InvoiceId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue(TransactionFields.Invoice), ref parseError);
+                transaction.InvoiceName = MesaUtilsBase.ParseString(transactionObject.GetDisplayValue(TransactionFields.Invoice));
+                transaction.ContactId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue(TransactionFields.Contact), ref parseError);
+                transaction.ContactName = MesaUtilsBase.ParseString(transactionObject.GetDisplayValue(TransactionFields.Contact));
+                transaction.TrustCheckGuid = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue(TransactionFields.TrustCheckGUID), ref parseError);
+                transaction.PaymentId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue(TransactionFields.PaymentID), ref parseError);
+                transaction.RelatedTransactionId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue(TransactionFields.RelatedTransactionID), ref parseError);
                 // Name and Id both come from RelatedTransactionID; the RelatedTransaction field is
                 // requested but not read here.
-                transaction.RelatedTransactionName = MesaUtilsBase.ParseString(transactionObject.GetDisplayValue((int)TransactionFields.RelatedTransactionID));
+                transaction.RelatedTransactionName = MesaUtilsBase.ParseString(transactionObject.GetDisplayValue(TransactionFields.RelatedTransactionID));
                 // Voided is parsed from the display value with false as fallback, so an unreadable
                 // value counts as not voided.
-                transaction.Voided = MesaUtilsBase.ParseBoolean(transactionObject.GetDisplayValue((int)TransactionFields.Voided), false);
+                transaction.Voided = MesaUtilsBase.ParseBoolean(transactionObject.GetDisplayValue(TransactionFields.Voided), false);
                 // TrustAccount is read from the display value, not the data value, and -1 is the
                 // "no account" marker the check below relies on.
-                transaction.TrustAccountId = MesaUtilsBase.ParseInteger(transactionObject.GetDisplayValue((int)TransactionFields.TrustAccount), -1);
-                transaction.PostedInvoice = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue((int)TransactionFields.PostedInvoice), ref parseError);
+                transaction.TrustAccountId = MesaUtilsBase.ParseInteger(transactionObject.GetDisplayValue(TransactionFields.TrustAccount), -1);
+                transaction.PostedInvoice = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue(TransactionFields.PostedInvoice), ref parseError);
                 // DepositId uses the overload without the error flag, unlike the Guid fields
                 // above.
-                transaction.DepositId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue((int)TransactionFields.DepositId));
+                transaction.DepositId = MesaUtilsBase.ParseGuid(transactionObject.GetDataValue(TransactionFields.DepositId));
                 int tmpId = 0;
                 // Zero means no bank account, so the name lookup, a second request, is only made
                 // for a nonzero id.
-                tmpId = MesaUtilsBase.ParseInteger(transactionObject.GetDataValue((int)TransactionFields.BankAccount), 0);
+                tmpId = MesaUtilsBase.ParseInteger(transactionObject.GetDataValue(TransactionFields.BankAccount), 0);
                 if (tmpId != 0)
                 {
                     transaction.BankAccountId = tmpId;
@@ -93,7 +93,7 @@ namespace Domain.GalreTec
                 }
                 // Same pattern for the liability account; tmpId is reused, and each branch sets
                 // its own fields only when nonzero.
-                tmpId = MesaUtilsBase.ParseInteger(transactionObject.GetDataValue((int)TransactionFields.LiabilityAccount), 0);
+                tmpId = MesaUtilsBase.ParseInteger(transactionObject.GetDataValue(TransactionFields.LiabilityAccount), 0);
                 if (tmpId != 0)
                 {
                     transaction.LiabilityAccountId = tmpId;
@@ -201,20 +201,20 @@ namespace Domain.GalreTec
             request.PageSize = filterResult.RowCount;
             // Fields needed for DataFilters:
             request.Fields = new List<int>() {
-                (int)LineItemFields.TextField,
-                (int)LineItemFields.BillingAmount,
-                (int)LineItemFields.FlatBillingAmount,
-                (int)LineItemFields.Price,
-                (int)LineItemFields.AssignedProduct,
-                (int)LineItemFields.Quantity,
-                (int)LineItemFields.AssignedTransaction,
-                (int)LineItemFields.Date,
-                (int)LineItemFields.User,
-                (int)LineItemFields.NonBillable,
-                (int)LineItemFields.StartTime,
-                (int)LineItemFields.EndTime,
-                (int)LineItemFields.HideFromInvoice,
-                (int)LineItemFields.ActualQuantity,
+                LineItemFields.TextField,
+                LineItemFields.BillingAmount,
+                LineItemFields.FlatBillingAmount,
+                LineItemFields.Price,
+                LineItemFields.AssignedProduct,
+                LineItemFields.Quantity,
+                LineItemFields.AssignedTransaction,
+                LineItemFields.Date,
+                LineItemFields.User,
+                LineItemFields.NonBillable,
+                LineItemFields.StartTime,
+                LineItemFields.EndTime,
+                LineItemFields.HideFromInvoice,
+                LineItemFields.ActualQuantity,
                 _settings.MainSettings.TimeSheetSettings.BillingEntryBillableObjectItemType
             };
             request.PropertyFields = new List<ObjectField>{
@@ -285,24 +285,24 @@ namespace Domain.GalreTec
             // asked for or it reads as empty.
             li.LinkedObjectId = MesaUtilsBase.ParseGuid(lineItemData.GetDataValue(EntryBillableLookup));
             li.LinkedObjectName = lineItemData.GetDisplayValue(EntryBillableLookup);
-            li.Description = lineItemData.GetDisplayValue((int)LineItemFields.TextField);
+            li.Description = lineItemData.GetDisplayValue(LineItemFields.TextField);
             // IsTaxable is parsed from the BillingAmount display value and IsFlatRate from
             // FlatBillingAmount, with false when they do not parse.
-            li.IsTaxable = MesaUtilsBase.ParseBoolean(lineItemData.GetDisplayValue((int)LineItemFields.BillingAmount), false);
-            li.IsFlatRate = MesaUtilsBase.ParseBoolean(lineItemData.GetDisplayValue((int)LineItemFields.FlatBillingAmount), false);
-            li.Price = MesaUtilsBase.ParseDecimal(lineItemData.GetDisplayValue((int)LineItemFields.Price), decimal.Zero);
-            li.Quantity = MesaUtilsBase.ParseDecimal(lineItemData.GetDisplayValue((int)LineItemFields.Quantity), decimal.Zero);
-            li.InvoiceId = MesaUtilsBase.ParseGuid(lineItemData.GetDataValue((int)LineItemFields.AssignedTransaction));
-            li.User = MesaUtilsBase.ParseGuid(lineItemData.GetDataValue((int)LineItemFields.User));
-            li.Username = lineItemData.GetDisplayValue((int)LineItemFields.User);
-            li.Date = MesaUtilsBase.ParseDate(lineItemData.GetDataValue((int)LineItemFields.Date));
-            li.IsNonBillable = MesaUtilsBase.ParseBoolean(lineItemData.GetDataValue((int)LineItemFields.NonBillable), false);
-            li.StartTime = MesaUtilsBase.ParseDate(lineItemData.GetDataValue((int)LineItemFields.StartTime));
-            li.EndTime = MesaUtilsBase.ParseDate(lineItemData.GetDataValue((int)LineItemFields.EndTime));
-            li.HideFromInvoice = MesaUtilsBase.ParseBoolean(lineItemData.GetDataValue((int)LineItemFields.HideFromInvoice), false);
-            li.ActualQuantity = MesaUtilsBase.ParseDecimal(lineItemData.GetDataValue((int)LineItemFields.ActualQuantity), decimal.Zero);
+            li.IsTaxable = MesaUtilsBase.ParseBoolean(lineItemData.GetDisplayValue(LineItemFields.BillingAmount), false);
+            li.IsFlatRate = MesaUtilsBase.ParseBoolean(lineItemData.GetDisplayValue(LineItemFields.FlatBillingAmount), false);
+            li.Price = MesaUtilsBase.ParseDecimal(lineItemData.GetDisplayValue(LineItemFields.Price), decimal.Zero);
+            li.Quantity = MesaUtilsBase.ParseDecimal(lineItemData.GetDisplayValue(LineItemFields.Quantity), decimal.Zero);
+            li.InvoiceId = MesaUtilsBase.ParseGuid(lineItemData.GetDataValue(LineItemFields.AssignedTransaction));
+            li.User = MesaUtilsBase.ParseGuid(lineItemData.GetDataValue(LineItemFields.User));
+            li.Username = lineItemData.GetDisplayValue(LineItemFields.User);
+            li.Date = MesaUtilsBase.ParseDate(lineItemData.GetDataValue(LineItemFields.Date));
+            li.IsNonBillable = MesaUtilsBase.ParseBoolean(lineItemData.GetDataValue(LineItemFields.NonBillable), false);
+            li.StartTime = MesaUtilsBase.ParseDate(lineItemData.GetDataValue(LineItemFields.StartTime));
+            li.EndTime = MesaUtilsBase.ParseDate(lineItemData.GetDataValue(LineItemFields.EndTime));
+            li.HideFromInvoice = MesaUtilsBase.ParseBoolean(lineItemData.GetDataValue(LineItemFields.HideFromInvoice), false);
+            li.ActualQuantity = MesaUtilsBase.ParseDecimal(lineItemData.GetDataValue(LineItemFields.ActualQuantity), decimal.Zero);
 
-            BasicField c = lineItemData.GetField((int)LineItemFields.AssignedProduct);
+            BasicField c = lineItemData.GetField(LineItemFields.AssignedProduct);
             if (c != null)
             {
                 li.ProductId = MesaUtilsBase.ParseGuid(c.DataValue);
@@ -369,12 +369,12 @@ namespace Domain.GalreTec
                 // A missing product object yields null, and an unparseable ProductType yields -1.
                 return new ProductModel()
                 {
-                    ProductType = MesaUtilsBase.ParseInteger(productData.GetDataValue((int)ProductFields.ProductType), -1),
-                    Description = productData.GetDisplayValue((int)ProductFields.Description),
-                    IsTaxable = MesaUtilsBase.ParseBoolean(productData.GetDisplayValue((int)ProductFields.Taxable), false),
+                    ProductType = MesaUtilsBase.ParseInteger(productData.GetDataValue(ProductFields.ProductType), -1),
+                    Description = productData.GetDisplayValue(ProductFields.Description),
+                    IsTaxable = MesaUtilsBase.ParseBoolean(productData.GetDisplayValue(ProductFields.Taxable), false),
                     Name = productData.Name,
                     ObjectId = productData.ObjectId,
-                    Price = MesaUtilsBase.ParseDecimal(productData.GetDisplayValue((int)ProductFields.BillingRate), decimal.Zero),
+                    Price = MesaUtilsBase.ParseDecimal(productData.GetDisplayValue(ProductFields.BillingRate), decimal.Zero),
                 };
             }
             return null;

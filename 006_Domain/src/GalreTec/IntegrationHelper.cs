@@ -243,10 +243,10 @@ namespace Domain.GalreTec {
 				}
 
 				//Company - Account_Name - (1026)
-				AddField((int)EntityType.Companies, (int)CompanyFields.AccountName, info.CompanyName, ref fieldList);
+				AddField((int)EntityType.Companies, CompanyFields.AccountName, info.CompanyName, ref fieldList);
 
 				//Company - Account_URL - (1094)
-				AddField((int)EntityType.Companies, (int)CompanyFields.AccountUrl, info.Url, ref fieldList);
+				AddField((int)EntityType.Companies, CompanyFields.AccountUrl, info.Url, ref fieldList);
 
 				// These field ids come from server settings. An id of 0 or less leaves the field
 				// unset rather than failing.
@@ -317,17 +317,17 @@ namespace Domain.GalreTec {
 					contactInfo.ParentType = (int)EntityType.Companies;
                     
 					//Contact – Company_ID - (1025)
-					AddField((int)EntityType.Contacts, (int)ContactFields.CompanyId, contactInfo.ParentId, ref fieldList);
+					AddField((int)EntityType.Contacts, ContactFields.CompanyId, contactInfo.ParentId, ref fieldList);
 				}
 
 				//Contact - ContactName - (1500)
-				AddField((int)EntityType.Contacts, (int)ContactFields.FullName, info.ContactName, ref fieldList);
+				AddField((int)EntityType.Contacts, ContactFields.FullName, info.ContactName, ref fieldList);
 
 				//Contact - Job_Title - (1046)
-				AddField((int)EntityType.Contacts, (int)ContactFields.Title, info.ContactTitle, ref fieldList);
+				AddField((int)EntityType.Contacts, ContactFields.Title, info.ContactTitle, ref fieldList);
 
 				//Contact - Description - (3636)
-				AddField((int)EntityType.Contacts, (int)ContactFields.Description, info.Summary, ref fieldList);
+				AddField((int)EntityType.Contacts, ContactFields.Description, info.Summary, ref fieldList);
 
 				AddField((int)EntityType.Contacts, _phoneSettings.ContactUrlField, info.Url, ref fieldList);
 				AddField((int)EntityType.Contacts, _phoneSettings.ContactIndustryField, info.Industry, ref fieldList);
@@ -410,7 +410,7 @@ namespace Domain.GalreTec {
                     contactInfo.ParentType = (int)EntityType.Employer;
 
                     //Last Employer
-                    AddField((int)EntityType.Contacts, (int)ContactFields.CurrentEmployer, contactInfo.ParentId, ref fieldList);
+                    AddField((int)EntityType.Contacts, ContactFields.CurrentEmployer, contactInfo.ParentId, ref fieldList);
                     }
 				}
 
@@ -492,20 +492,20 @@ namespace Domain.GalreTec {
 					contactInfo.ParentType = (int)EntityType.Companies;
                     
 					//Contact – Company_ID - (1025)
-					AddField((int)EntityType.Contacts, (int)ContactFields.CompanyId, contactInfo.ParentId, ref fieldList);
+					AddField((int)EntityType.Contacts, ContactFields.CompanyId, contactInfo.ParentId, ref fieldList);
 				}
 
 				//Contact - Job_Title - (1046)
-				AddField((int)EntityType.Contacts, (int)ContactFields.Title, info.ContactTitle, ref fieldList);
+				AddField((int)EntityType.Contacts, ContactFields.Title, info.ContactTitle, ref fieldList);
 
 				AddField((int)EntityType.Contacts, _phoneSettings.ContactLinkedInProfile, info.ProfileUrl, ref fieldList);
 				AddField((int)EntityType.Contacts, _phoneSettings.ContactLinkedInPicture, info.Picture, ref fieldList);
 
 				//Contact - ContactName - (1500)
-				AddUpdateField((int)EntityType.Contacts, (int)ContactFields.FullName, info.ContactName, ref fieldList, fieldValues);
+				AddUpdateField((int)EntityType.Contacts, ContactFields.FullName, info.ContactName, ref fieldList, fieldValues);
 
 				//Contact - Description - (3636)
-				AddUpdateField((int)EntityType.Contacts, (int)ContactFields.Description, info.Summary, ref fieldList, fieldValues);
+				AddUpdateField((int)EntityType.Contacts, ContactFields.Description, info.Summary, ref fieldList, fieldValues);
 
 				AddUpdateField((int)EntityType.Contacts, _phoneSettings.ContactUrlField, info.Url, ref fieldList, fieldValues);
 				AddUpdateField((int)EntityType.Contacts, _phoneSettings.ContactIndustryField, info.Industry, ref fieldList, fieldValues);
@@ -575,7 +575,7 @@ namespace Domain.GalreTec {
                     contactInfo.ParentType = (int)EntityType.Employer;
 
                     //Last Employer
-                    AddField((int)EntityType.Contacts, (int)ContactFields.CurrentEmployer, contactInfo.ParentId, ref fieldList);
+                    AddField((int)EntityType.Contacts, ContactFields.CurrentEmployer, contactInfo.ParentId, ref fieldList);
                     }
 				}
 
@@ -630,7 +630,7 @@ namespace Domain.GalreTec {
 				// well as the employer.
 				bool checkTitleSetting = true;
 
-				string descriptionFieldId = MesaUtilsBase.GetFieldId((int)EntityType.EmploymentHistory, (int)EmploymentHistoryFields.Description);
+				string descriptionFieldId = MesaUtilsBase.GetFieldId((int)EntityType.EmploymentHistory, EmploymentHistoryFields.Description);
 
 				string lookup;
 				bool show;
@@ -678,8 +678,8 @@ namespace Domain.GalreTec {
 					_phoneSettings.ContactLinkedInProfile,
 					_phoneSettings.ContactLinkedInPicture,
 					_phoneSettings.ContactAddressField,
-					(int)ContactFields.CompanyId,
-					(int)ContactFields.Description,
+					ContactFields.CompanyId,
+					ContactFields.Description,
 					_phoneSettings.ContactPhoneHomeField,
 					_phoneSettings.ContactPhoneMobileField,
 					_phoneSettings.ContactPhoneFaxField,
@@ -749,7 +749,7 @@ namespace Domain.GalreTec {
 				ResultsId = historyFilter.ResultsId, 
 				PageSize = historyFilter.RowCount, 
 				StartIndex = 1, 
-				Fields = new List<int> { (int)EmploymentHistoryFields.CompanyId, (int)EmploymentHistoryFields.Title, (int)EmploymentHistoryFields.Description }, 
+				Fields = new List<int> { EmploymentHistoryFields.CompanyId, EmploymentHistoryFields.Title, EmploymentHistoryFields.Description }, 
 				PropertyFields = new List<ObjectField> { ObjectField.Name } 
 			};
 			var historyResponse = _requestManager.ObjectListRequest(historyRequest);
@@ -757,9 +757,9 @@ namespace Domain.GalreTec {
 				foreach (BasicObject item in historyResponse.Objects) {
 					history.Add(new EmploymentHistory {
 						HistoryId = item.ObjectId.ToString(),
-						Title = item.GetDisplayValue((int)EmploymentHistoryFields.Title),
-						EmployerId = MesaUtilsBase.ParseGuid(item.GetDataValue((int)EmploymentHistoryFields.CompanyId)),
-						Description = item.GetDisplayValue((int)EmploymentHistoryFields.Description)
+						Title = item.GetDisplayValue(EmploymentHistoryFields.Title),
+						EmployerId = MesaUtilsBase.ParseGuid(item.GetDataValue(EmploymentHistoryFields.CompanyId)),
+						Description = item.GetDisplayValue(EmploymentHistoryFields.Description)
 					});
 				}
 			}
@@ -820,7 +820,7 @@ namespace Domain.GalreTec {
 				}
 
 				//Candidate - Item - (1026)
-				AddField(_candidateFields.ObjectType, (int)ContactFields.Item, info.ContactName, ref fieldList);
+				AddField(_candidateFields.ObjectType, ContactFields.Item, info.ContactName, ref fieldList);
 				AddField(_candidateFields.ObjectType, _candidateFields.FullName, info.ContactName, ref fieldList);
 
 				//Candidate - Title
@@ -975,7 +975,7 @@ namespace Domain.GalreTec {
 				}
 
 				//Candidate - Item - (1026)
-				AddUpdateField(_candidateFields.ObjectType, (int)ContactFields.Item, info.ContactName, ref fieldList, fieldValues);
+				AddUpdateField(_candidateFields.ObjectType, ContactFields.Item, info.ContactName, ref fieldList, fieldValues);
 				//Candidate - FullName
 				AddUpdateField(_candidateFields.ObjectType, _candidateFields.FullName, info.ContactName, ref fieldList, fieldValues);
 
@@ -1059,8 +1059,8 @@ namespace Domain.GalreTec {
 					Guid guid = Guid.NewGuid();
 					_requestManager.EntityCreatePlaceholder((int)EntityType.Phones, guid, relatedToId);
 					CBKeyValuePairCollection fields = new CBKeyValuePairCollection();
-					fields.Add(new CBKeyValuePair($"{(int)EntityType.Phones}:{(int)PhoneFields.Phone}", MesaUtilsBase.CleanPhoneNumber(item)));
-					fields.Add(new CBKeyValuePair($"{(int)EntityType.Phones}:{(int)PhoneFields.FormattedPhone}", item));
+					fields.Add(new CBKeyValuePair($"{(int)EntityType.Phones}:{PhoneFields.Phone}", MesaUtilsBase.CleanPhoneNumber(item)));
+					fields.Add(new CBKeyValuePair($"{(int)EntityType.Phones}:{PhoneFields.FormattedPhone}", item));
 					_requestManager.UpdateEntity(guid, (int)EntityType.Phones, fields);
 				}
 			}
@@ -1075,7 +1075,7 @@ namespace Domain.GalreTec {
 					Guid guid = Guid.NewGuid();
 					_requestManager.EntityCreatePlaceholder((int)EntityType.Emails, guid, relatedToId);
 					CBKeyValuePairCollection fields = new CBKeyValuePairCollection();
-					fields.Add(new CBKeyValuePair($"{(int)EntityType.Emails}:{(int)EmailFields.Email}", item));
+					fields.Add(new CBKeyValuePair($"{(int)EntityType.Emails}:{EmailFields.Email}", item));
 					_requestManager.UpdateEntity(guid, (int)EntityType.Emails, fields);
 				}
 			}
@@ -1257,19 +1257,19 @@ namespace Domain.GalreTec {
 				return;
 			}
 
-			AddField((int)EntityType.Addresses, (int)AddressFields.Address1, objectType, addressField, info.Address, ref fieldList);
-			AddField((int)EntityType.Addresses, (int)AddressFields.City, objectType, addressField, info.City, ref fieldList);
-			AddField((int)EntityType.Addresses, (int)AddressFields.State, objectType, addressField, info.State, ref fieldList);
-			AddField((int)EntityType.Addresses, (int)AddressFields.ZipCode, objectType, addressField, info.Zip, ref fieldList);
-			AddField((int)EntityType.Addresses, (int)AddressFields.Country, objectType, addressField, info.Country, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.Address1, objectType, addressField, info.Address, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.City, objectType, addressField, info.City, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.State, objectType, addressField, info.State, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.ZipCode, objectType, addressField, info.Zip, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.Country, objectType, addressField, info.Country, ref fieldList);
 		}
 
 		private void AddAddressFields(int objectType, int addressField, AddToPrivaNo info, ref CBKeyValuePairCollection fieldList) {
-			AddField((int)EntityType.Addresses, (int)AddressFields.Address1, objectType, addressField, info.Address, ref fieldList);
-			AddField((int)EntityType.Addresses, (int)AddressFields.City, objectType, addressField, info.City, ref fieldList);
-			AddField((int)EntityType.Addresses, (int)AddressFields.State, objectType, addressField, info.State, ref fieldList);
-			AddField((int)EntityType.Addresses, (int)AddressFields.ZipCode, objectType, addressField, info.Zip, ref fieldList);
-			AddField((int)EntityType.Addresses, (int)AddressFields.Country, objectType, addressField, info.Country, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.Address1, objectType, addressField, info.Address, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.City, objectType, addressField, info.City, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.State, objectType, addressField, info.State, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.ZipCode, objectType, addressField, info.Zip, ref fieldList);
+			AddField((int)EntityType.Addresses, AddressFields.Country, objectType, addressField, info.Country, ref fieldList);
 		}
 
 		/// <summary>
@@ -1303,10 +1303,10 @@ namespace Domain.GalreTec {
 					// form. Otherwise the raw Phone text is used as is.
 					if (!string.IsNullOrEmpty(info.PhoneString)) {
 						foreach (var item in info.Phones) {
-							fields.Add(((int)PhoneFields.Phone).ToString(), item.Clean);
+							fields.Add(PhoneFields.Phone.ToString(), item.Clean);
 						}
 					} else {
-						fields.Add(((int)PhoneFields.Phone).ToString(), info.Phone);
+						fields.Add(PhoneFields.Phone.ToString(), info.Phone);
 					}
 
 					if (!fields.CollectionIsNullOrEmpty()) {
@@ -1322,7 +1322,7 @@ namespace Domain.GalreTec {
 						if (!string.IsNullOrEmpty(info.ExperiencesString) && info.Experiences.Length > 0) {
 							value = info.Experiences[0].Company;
 						}
-						List<string> searchFields = new List<string> { $"{(int)EntityType.Companies}:{(int)CompanyFields.AccountName}" };
+						List<string> searchFields = new List<string> { $"{(int)EntityType.Companies}:{CompanyFields.AccountName}" };
 						companyResults = _requestManager.GetObjectsByFieldValue((int)EntityType.Companies, searchFields.ToArray(), value); // Account Name - 1026
 					}
 
@@ -1334,10 +1334,10 @@ namespace Domain.GalreTec {
 						if (info.Address.IndexOf('|') > -1) {
 							var splitValues = info.Address.Split(new char[]{'|'}, StringSplitOptions.RemoveEmptyEntries);
 							foreach (string item in splitValues) {
-								fields.Add(((int)AddressFields.Address1).ToString(), item);
+								fields.Add(AddressFields.Address1.ToString(), item);
 							}
 						} else {
-							fields.Add(((int)AddressFields.Address1).ToString(), info.Address);
+							fields.Add(AddressFields.Address1.ToString(), info.Address);
 						}
 						if (!fields.CollectionIsNullOrEmpty()) {
 							companyResults = _requestManager.GetObjectsByFieldsAndValues(searchType, fields, SearchType.Exact, itemType); // Address1 - 1027
@@ -1361,10 +1361,10 @@ namespace Domain.GalreTec {
 						fields = new CBKeyValuePairCollection();
 						if (!string.IsNullOrEmpty(info.EmailString)) {
 							foreach (var item in info.Emails) {
-								fields.Add(((int)EmailFields.Email).ToString(), item);
+								fields.Add(EmailFields.Email.ToString(), item);
 							}
 						} else {
-							fields.Add(((int)EmailFields.Email).ToString(), info.Email);
+							fields.Add(EmailFields.Email.ToString(), info.Email);
 						}
 
 						if (!fields.CollectionIsNullOrEmpty()) {
@@ -1381,7 +1381,7 @@ namespace Domain.GalreTec {
 								string firstName, lastName, middleName;
 								MesaUtilsBase.ParseName(info.ContactName, out lastName, out middleName, out firstName);
 								string value = string.IsNullOrEmpty(firstName) ? lastName : firstName;
-								List<string> searchFields = new List<string> { $"{(int)EntityType.Contacts}:{(int)ContactFields.LastName}" };
+								List<string> searchFields = new List<string> { $"{(int)EntityType.Contacts}:{ContactFields.LastName}" };
 								nameResults = _requestManager.GetObjectsByFieldValue((int)EntityType.Contacts, searchFields.ToArray(), value); // LastName - 1079
 							}
 							if (!string.IsNullOrEmpty(info.Phone) || !string.IsNullOrEmpty(info.PhoneString)) {
@@ -1389,10 +1389,10 @@ namespace Domain.GalreTec {
 								fields = new CBKeyValuePairCollection();
 								if (!string.IsNullOrEmpty(info.PhoneString)) {
 									foreach (var item in info.Phones) {
-										fields.Add(((int)PhoneFields.Phone).ToString(), item.Clean);
+										fields.Add(PhoneFields.Phone.ToString(), item.Clean);
 									}
 								} else {
-									fields.Add(((int)PhoneFields.Phone).ToString(), info.Phone);
+									fields.Add(PhoneFields.Phone.ToString(), info.Phone);
 								}
 
 								if (!fields.CollectionIsNullOrEmpty()) {
@@ -1415,7 +1415,7 @@ namespace Domain.GalreTec {
 						&& string.IsNullOrEmpty(info.PhoneString) && string.IsNullOrEmpty(info.Email)
 						&& string.IsNullOrEmpty(info.EmailString)
 						&& !string.IsNullOrEmpty(info.ContactName)) {
-						List<string> searchFields = new List<string> { $"{(int)EntityType.Contacts}:{(int)ContactFields.FullName}" };
+						List<string> searchFields = new List<string> { $"{(int)EntityType.Contacts}:{ContactFields.FullName}" };
 						contactResults = _requestManager.GetObjectsByFieldValue((int)EntityType.Contacts, searchFields.ToArray(), info.ContactName); // FullName - 1500
 					}
 				}
@@ -1430,10 +1430,10 @@ namespace Domain.GalreTec {
 						fields = new CBKeyValuePairCollection();
 						if (!string.IsNullOrEmpty(info.EmailString)) {
 							foreach (var item in info.Emails) {
-								fields.Add(((int)EmailFields.Email).ToString(), item);
+								fields.Add(EmailFields.Email.ToString(), item);
 							}
 						} else {
-							fields.Add(((int)EmailFields.Email).ToString(), info.Email);
+							fields.Add(EmailFields.Email.ToString(), info.Email);
 						}
 
 						if (!fields.CollectionIsNullOrEmpty()) {
@@ -1457,10 +1457,10 @@ namespace Domain.GalreTec {
 									fields = new CBKeyValuePairCollection();
 									if (!string.IsNullOrEmpty(info.PhoneString)) {
 										foreach (var item in info.Phones) {
-											fields.Add(((int)PhoneFields.Phone).ToString(), item.Clean);
+											fields.Add(PhoneFields.Phone.ToString(), item.Clean);
 										}
 									} else {
-										fields.Add(((int)PhoneFields.Phone).ToString(), info.Phone);
+										fields.Add(PhoneFields.Phone.ToString(), info.Phone);
 									}
 
 									if (!fields.CollectionIsNullOrEmpty()) {
@@ -1478,7 +1478,7 @@ namespace Domain.GalreTec {
 							&& string.IsNullOrEmpty(info.PhoneString) && string.IsNullOrEmpty(info.Email)
 							&& string.IsNullOrEmpty(info.EmailString)
 							&& !string.IsNullOrEmpty(info.ContactName)) {
-							List<string> searchFields = new List<string> { $"{_candidateFields.ObjectType}:{(int)ContactFields.Item}" };
+							List<string> searchFields = new List<string> { $"{_candidateFields.ObjectType}:{ContactFields.Item}" };
 							candidateResults = _requestManager.GetObjectsByFieldValue(_candidateFields.ObjectType, searchFields.ToArray(), info.ContactName); // Item - 1026
 						}
 					}
@@ -1489,7 +1489,7 @@ namespace Domain.GalreTec {
 					if (!string.IsNullOrEmpty(info.ExperiencesString) && info.Experiences.Length > 0) {
 						value = info.Experiences[0].Company;
 					}
-					List<string> searchFields = new List<string> { $"{(int)EntityType.Companies}:{(int)CompanyFields.AccountName}" };
+					List<string> searchFields = new List<string> { $"{(int)EntityType.Companies}:{CompanyFields.AccountName}" };
 					companyResults = _requestManager.GetObjectsByFieldValue((int)EntityType.Companies, searchFields.ToArray(), value); // Account Name - 1026
 				}
 			}
@@ -1523,7 +1523,7 @@ namespace Domain.GalreTec {
 			// The default lookup field is written into the shared settings object, so it also
 			// applies to later calls on this instance.
 			if (_phoneSettings.ContactCompanyLookup <= 0) {
-				_phoneSettings.ContactCompanyLookup = (int)ContactFields.CompanyId;
+				_phoneSettings.ContactCompanyLookup = ContactFields.CompanyId;
 			}
 
 			List<EachMatchedItem> res = new List<EachMatchedItem>();
@@ -1533,7 +1533,7 @@ namespace Domain.GalreTec {
 			// each object's fields. The first one found becomes the displayed phone.
 			linkedFields = new List<int>() { (int)EntityType.Emails, (int)EntityType.Phones };
 			if (resultType == CB_datacom_dataType.CONTACT) {
-				itemFields = new List<int> { (int)ContactFields.FullName, _phoneSettings.ContactCompanyLookup };
+				itemFields = new List<int> { ContactFields.FullName, _phoneSettings.ContactCompanyLookup };
 			}
 
 			ObjectListRequest request = new ObjectListRequest() {
@@ -1568,7 +1568,7 @@ namespace Domain.GalreTec {
 					item.CleanPhone = phoneField != null ? MesaUtilsBase.CleanPhoneNumber(phoneField.DisplayValue) : "";
 					item.CompanyName = obj.GetDisplayValue(_phoneSettings.ContactCompanyLookup);
 					// The returned value is discarded, and the contact name comes from obj.Name.
-					obj.GetDataValue((int)ContactFields.FullName);
+					obj.GetDataValue(ContactFields.FullName);
 				}
 
 				FilterResult callStepResults = _requestManager.FilterItemList((int)EntityType.CallRecord, obj.ObjectId);
@@ -1746,7 +1746,7 @@ namespace Domain.GalreTec {
 		/// </summary>
 		private CBObjectData AddNewObject(int objectType, string objectName) {
 			CBKeyValuePairCollection fields = new CBKeyValuePairCollection();
-			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, (int)ContactFields.Item), Value = objectName });
+			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, ContactFields.Item), Value = objectName });
 			return _requestManager.SaveObject(Guid.Empty, objectType, fields.ToArray());
 		}
 
@@ -1759,12 +1759,12 @@ namespace Domain.GalreTec {
 			int objectType = (int)EntityType.EmploymentHistory;
 
 			CBKeyValuePairCollection fields = new CBKeyValuePairCollection();
-			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, (int)EmploymentHistoryFields.Item), Value = experience.Company });
-			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, (int)EmploymentHistoryFields.CompanyId), Value = employer.ToString() });
-			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, (int)EmploymentHistoryFields.Title), Value = experience.Title });
-			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, (int)EmploymentHistoryFields.StartDate), Value = experience.From.ToShortDateString() });
-			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, (int)EmploymentHistoryFields.EndDate), Value = experience.To.ToShortDateString() });
-			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, (int)EmploymentHistoryFields.Description), Value = experience.Description });
+			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, EmploymentHistoryFields.Item), Value = experience.Company });
+			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, EmploymentHistoryFields.CompanyId), Value = employer.ToString() });
+			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, EmploymentHistoryFields.Title), Value = experience.Title });
+			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, EmploymentHistoryFields.StartDate), Value = experience.From.ToShortDateString() });
+			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, EmploymentHistoryFields.EndDate), Value = experience.To.ToShortDateString() });
+			fields.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(objectType, EmploymentHistoryFields.Description), Value = experience.Description });
 
 			CBObjectData data = _requestManager.SaveObject(Guid.Empty, objectType, fields.ToArray());
 			if(data != null) {

@@ -60,7 +60,7 @@ namespace Mesa
 			int chunkSize = 32768;
 			// The first chunk is capped at 32768 bytes. For example, a 70000 byte image is read as
 			// 32768, 32768 and then 4464 bytes.
-			int bytesToRead = (int)Math.Min((long)chunkSize, bytesLeft);
+			int bytesToRead = (int)Math.Min(chunkSize, bytesLeft);
 
 			MesaFile file = MailMergeDownloadImage(imagePtr, nextByteToRead, bytesToRead);
 			// An empty or failed first chunk throws, so the caller never gets a path to an empty
@@ -96,7 +96,7 @@ namespace Mesa
 
 				while (bytesLeft > 0)
 				{
-					bytesToRead = (int)Math.Min((long)chunkSize, bytesLeft);
+					bytesToRead = (int)Math.Min(chunkSize, bytesLeft);
 
 					file = MailMergeDownloadImage(imagePtr, nextByteToRead, bytesToRead);
 					// A failed later chunk throws, so the caller never gets a path to a file that

@@ -76,7 +76,7 @@ namespace Mesa
         {
             // The rights check returns before any request is built, so nothing is sent without
             // RunReports permission.
-            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
+            if (!HasSecurityRights(UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -147,7 +147,7 @@ namespace Mesa
             // bResult is set before the rights check, so it is false on every early return or
             // failure.
             bResult = false;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
+            if (!HasSecurityRights(UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -455,7 +455,7 @@ namespace Mesa
         public string ReportingSaveDesignerConfig(string xml)
         {
             // The designer configuration calls are gated by RunReports, like report saving.
-            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
+            if (!HasSecurityRights(UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -490,7 +490,7 @@ namespace Mesa
         {
             // xml is empty on a rights failure, an exception, or an unsuccessful request.
             xml = string.Empty;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
+            if (!HasSecurityRights(UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -531,7 +531,7 @@ namespace Mesa
         /// <returns>user presentable error, empty string for no error</returns>		
         public string ReportingUpdateReportInfo(int reportId, string name, string section, string description, bool bPublic, bool bProtected)
         {
-            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
+            if (!HasSecurityRights(UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -703,7 +703,7 @@ namespace Mesa
         {
             // reportName stays empty on a rights failure or an unsuccessful request.
             reportName = string.Empty;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
+            if (!HasSecurityRights(UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -749,7 +749,7 @@ namespace Mesa
         {
             // result is false and subreportid is unchanged on any early return or exception.
             result = false;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
+            if (!HasSecurityRights(UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;
@@ -797,7 +797,7 @@ namespace Mesa
         {
             // result starts at 0 and is only replaced when the request succeeds.
             result = 0;
-            if (!HasSecurityRights((UserPermissions)UserPermissions.ReportingPrinting))
+            if (!HasSecurityRights(UserPermissions.ReportingPrinting))
             {
                 string strMissingRightsMsg = "You do not have rights to run reports";
                 return strMissingRightsMsg;

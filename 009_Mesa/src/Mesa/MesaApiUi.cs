@@ -108,7 +108,7 @@ namespace Mesa
                 {
                     continue;
                 }
-                if ((int)showModes != 0 && (type.ShowMode & (int)showModes) == 0)
+                if (showModes != 0 && (type.ShowMode & (int)showModes) == 0)
                 {
                     continue;
                 }

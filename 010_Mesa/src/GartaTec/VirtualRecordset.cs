@@ -338,9 +338,9 @@ namespace GartaTec
 			{
 				return;
 			}
-			AddField("City", objecttype,itemtype, (int)AddressFields.City);
-			AddField("State", objecttype,itemtype, (int)AddressFields.State);
-			AddField("Zipcode", objecttype,itemtype, (int)AddressFields.Zip);
+			AddField("City", objecttype,itemtype, AddressFields.City);
+			AddField("State", objecttype,itemtype, AddressFields.State);
+			AddField("Zipcode", objecttype,itemtype, AddressFields.Zip);
 		}
 
 		private void AddAddressFields(int objecttype, int itemtype
@@ -354,9 +354,9 @@ namespace GartaTec
 			// Example: objecttype 5, itemtype 7, itemtype2 9 gives "[5],7,9".
 			string treechain = string.Format("[{0}],{1},{2}",objecttype,itemtype,itemtype2);
 
-			AddField("Company City", objecttype2,itemtype2, (int)AddressFields.City, treechain);
-			AddField("Company State", objecttype2,itemtype2, (int)AddressFields.State, treechain);
-			AddField("Company Zipcode", objecttype2,itemtype2, (int)AddressFields.Zip, treechain);
+			AddField("Company City", objecttype2,itemtype2, AddressFields.City, treechain);
+			AddField("Company State", objecttype2,itemtype2, AddressFields.State, treechain);
+			AddField("Company Zipcode", objecttype2,itemtype2, AddressFields.Zip, treechain);
 		}
 
 		/// <summary>
@@ -433,17 +433,17 @@ namespace GartaTec
 
 		private string GetCityColumnName(string columName)
 		{
-			return GetAddressColumnName(columName, (int)AddressFields.City);
+			return GetAddressColumnName(columName, AddressFields.City);
 		}
 
 		private string GetStateColumnName(string columName)
 		{
-			return GetAddressColumnName(columName, (int)AddressFields.State);
+			return GetAddressColumnName(columName, AddressFields.State);
 		}
 
 		private string GetZipcodeColumnName(string columName)
 		{
-			return GetAddressColumnName(columName, (int)AddressFields.Zip);
+			return GetAddressColumnName(columName, AddressFields.Zip);
 		}
 
 		/// <summary>
@@ -719,7 +719,7 @@ namespace GartaTec
 
 			try
 			{
-				rep=new ReportField(fieldname, typeof(String), objecttype, parentitem, itemtype, (GetFieldValueEventHandler)null);
+				rep=new ReportField(fieldname, typeof(String), objecttype, parentitem, itemtype, null);
 				rep.TreeChain = treeChain;	
 
 				// Fields matching an existing column name return null instead of being added
@@ -752,7 +752,7 @@ namespace GartaTec
 
 			try
 			{
-				rep=new ReportField(fieldname, fieldType, -1,-1,-1, (GetFieldValueEventHandler)null);
+				rep=new ReportField(fieldname, fieldType, -1,-1,-1, null);
 				this._requestedFields.Add(rep);
 			}
 			catch(Exception exc)

@@ -11,8 +11,8 @@ namespace Mesa
   /// </summary>
   public class MRUFormPosition
   {
-    private Form _form = (Form) null;
-    private string _keyName = (string) null;
+    private Form _form = null;
+    private string _keyName = null;
     private bool _bIgnoreSize = false;
     private bool _bIgnoreLocation = false;
 
@@ -63,7 +63,7 @@ namespace Mesa
         if (this._form.WindowState == FormWindowState.Maximized && this._form.MaximizeBox && this._form.ControlBox)
           flag = true;
       }
-      string str = string.Format("{0},{1},{2},{3},{4}", (object) x, (object) y, (object) width, (object) height, (object) flag);
+      string str = string.Format("{0},{1},{2},{3},{4}", x, y, width, height, flag);
       torlaroUserRegistry.SetRegistryKeyValue(this._keyName, str);
     }
 
@@ -89,7 +89,7 @@ namespace Mesa
       if (this._form.WindowState != FormWindowState.Normal)
         this._form.WindowState = FormWindowState.Normal;
       if (strArray.Length > 4)
-        flag = MesaUtilsBase.ParseBoolean((object) strArray[4], false);
+        flag = MesaUtilsBase.ParseBoolean(strArray[4], false);
       if (!this._bIgnoreLocation)
       {
         Point location = new Point(Convert.ToInt32(strArray[0]), Convert.ToInt32(strArray[1]));

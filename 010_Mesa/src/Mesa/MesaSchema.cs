@@ -49,18 +49,18 @@ namespace Mesa
     {
       if (itemType == 2)
       {
-        oldValue = (object) MesaUtilsBase.ParseInteger(oldValue, 0);
-        newValue = (object) MesaUtilsBase.ParseInteger(newValue, 0);
+        oldValue = MesaUtilsBase.ParseInteger(oldValue, 0);
+        newValue = MesaUtilsBase.ParseInteger(newValue, 0);
       }
       if (dataType == typeof (bool))
       {
-        oldValue = (object) MesaUtilsBase.ParseBoolean(oldValue, false);
-        newValue = (object) MesaUtilsBase.ParseBoolean(newValue, false);
+        oldValue = MesaUtilsBase.ParseBoolean(oldValue, false);
+        newValue = MesaUtilsBase.ParseBoolean(newValue, false);
       }
       if (oldValue is NameGuidType)
-        oldValue = (object) ((NameGuidType) oldValue).GuidId;
+        oldValue = ((NameGuidType) oldValue).GuidId;
       if (newValue is NameGuidType)
-        newValue = (object) ((NameGuidType) newValue).GuidId;
+        newValue = ((NameGuidType) newValue).GuidId;
       if (MesaUtilsBase.ValueIsEmpty(oldValue))
         return !MesaUtilsBase.ValueIsEmpty(newValue);
       if (MesaUtilsBase.ValueIsEmpty(newValue))
@@ -239,8 +239,8 @@ namespace Mesa
     public string BuildFieldId(int objectType, int parentItem, int itemType)
     {
       if (parentItem == -1)
-        return string.Format("[{0}],{1}", (object) objectType, (object) itemType);
-      return string.Format("[{0}],{1},{2}", (object) objectType, (object) parentItem, (object) itemType);
+        return string.Format("[{0}],{1}", objectType, itemType);
+      return string.Format("[{0}],{1},{2}", objectType, parentItem, itemType);
     }
 
     /// <summary>
@@ -253,20 +253,20 @@ namespace Mesa
       StringBuilder stringBuilder = new StringBuilder();
       if (parentObjectType == objectType)
       {
-        stringBuilder.AppendFormat("[{0}],{1}", (object) objectType, (object) itemType);
+        stringBuilder.AppendFormat("[{0}],{1}", objectType, itemType);
       }
       else
       {
-        string key = string.Format("{0},{1},{2}", (object) parentObjectType, (object) objectType, (object) subType);
-        SchemaItem schemaItem = (SchemaItem) null;
+        string key = string.Format("{0},{1},{2}", parentObjectType, objectType, subType);
+        SchemaItem schemaItem = null;
         if (this.mapLookupItems.ContainsKey(key))
           schemaItem = this.mapLookupItems[key];
         if (schemaItem == null)
           return string.Empty;
         if (objectType == 53)
-          stringBuilder.AppendFormat("[{0}],{1},{2}", (object) parentObjectType, (object) schemaItem.ItemType, (object) itemType);
+          stringBuilder.AppendFormat("[{0}],{1},{2}", parentObjectType, schemaItem.ItemType, itemType);
         if (objectType == 58 || objectType == 7)
-          stringBuilder.AppendFormat("[{0}],{1}", (object) parentObjectType, (object) schemaItem.ItemType);
+          stringBuilder.AppendFormat("[{0}],{1}", parentObjectType, schemaItem.ItemType);
       }
       return stringBuilder.ToString();
     }
@@ -292,7 +292,7 @@ namespace Mesa
     /// </summary>
     public static string GetCustomFieldColumn(int itemType)
     {
-      return "c_" + (object) itemType;
+      return "c_" + itemType;
     }
 
     public static SqlDbType GetSqlType(string ctsDataType, int bulkType)

@@ -103,11 +103,11 @@ namespace Mesa
       if (row == null)
         return;
       if (row.Table.Columns.Contains("phonevalue"))
-        this._formattedPhoneNumber = MesaUtilsBase.ParseString((object) row["phonevalue"]);
+        this._formattedPhoneNumber = MesaUtilsBase.ParseString(row["phonevalue"]);
       if (row.Table.Columns.Contains("phonenumber"))
-        this._cleanPhoneNumber = MesaUtilsBase.ParseString((object) row["phonenumber"]);
+        this._cleanPhoneNumber = MesaUtilsBase.ParseString(row["phonenumber"]);
       if (row.Table.Columns.Contains("extension"))
-        this._extension = MesaUtilsBase.ParseString((object) row["extension"]);
+        this._extension = MesaUtilsBase.ParseString(row["extension"]);
       if (schema == null)
         return;
       if (row.Table.Columns.Contains("maskid"))
@@ -131,27 +131,27 @@ namespace Mesa
       {
         if (row.Table.Columns.Contains("phonevalue"))
         {
-          if (!object.Equals(row["phonevalue"], (object) this._formattedPhoneNumber))
-            row["phonevalue"] = (object) this._formattedPhoneNumber;
+          if (!object.Equals(row["phonevalue"], this._formattedPhoneNumber))
+            row["phonevalue"] = this._formattedPhoneNumber;
           if (!string.IsNullOrEmpty(this._formattedPhoneNumber))
             flag = true;
         }
         if (row.Table.Columns.Contains("phonenumber"))
         {
-          if (!object.Equals(row["phonenumber"], (object) this._cleanPhoneNumber))
-            row["phonenumber"] = (object) this._cleanPhoneNumber;
+          if (!object.Equals(row["phonenumber"], this._cleanPhoneNumber))
+            row["phonenumber"] = this._cleanPhoneNumber;
           if (!string.IsNullOrEmpty(this._cleanPhoneNumber))
             flag = true;
         }
         if (row.Table.Columns.Contains("extension"))
         {
-          if (!object.Equals(row["extension"], (object) this._extension))
-            row["extension"] = (object) this._extension;
+          if (!object.Equals(row["extension"], this._extension))
+            row["extension"] = this._extension;
           if (!string.IsNullOrEmpty(this._extension))
             flag = true;
         }
-        if (row.Table.Columns.Contains("maskid") && !object.Equals(row["maskid"], (object) this._maskId) && !object.Equals(row["maskid"], (object) this._maskId))
-          row["maskid"] = (object) this._maskId;
+        if (row.Table.Columns.Contains("maskid") && !object.Equals(row["maskid"], this._maskId) && !object.Equals(row["maskid"], this._maskId))
+          row["maskid"] = this._maskId;
       }
       return flag;
     }
@@ -201,7 +201,7 @@ namespace Mesa
     {
       if (this._countryCode.Length == 0)
         return this._formattedPhoneNumber;
-      return string.Format("[{0}]   {1}", (object) this._countryCode, (object) this._formattedPhoneNumber);
+      return string.Format("[{0}]   {1}", this._countryCode, this._formattedPhoneNumber);
     }
 
     /// <summary>

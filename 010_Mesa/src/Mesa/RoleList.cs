@@ -57,10 +57,10 @@ namespace Mesa
         switch (num1)
         {
           case 1:
-            role = (Role) new User(row);
+            role = new User(row);
             break;
           case 2:
-            role = (Role) new Group(row);
+            role = new Group(row);
             break;
           default:
             role = new Role(row);
@@ -91,7 +91,7 @@ namespace Mesa
               return role;
           }
         }
-        return (Role) null;
+        return null;
       }
     }
 
@@ -101,7 +101,7 @@ namespace Mesa
       {
         if (roleNameType != null)
           return this[roleNameType.GuidId];
-        return (Role) null;
+        return null;
       }
     }
 
@@ -119,7 +119,7 @@ namespace Mesa
             return role;
         }
       }
-      return (Role) null;
+      return null;
     }
 
     public LookupData ToLookupData()
@@ -153,7 +153,7 @@ namespace Mesa
           {
             if (stringBuilder.Length > 0)
               stringBuilder.Append(";");
-            stringBuilder.Append((object) role.RoleId);
+            stringBuilder.Append(role.RoleId);
           }
           ++this.stringIndex;
           if (stringBuilder.Length >= 7500)

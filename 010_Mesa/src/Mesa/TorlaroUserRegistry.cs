@@ -9,8 +9,8 @@ namespace Mesa
   /// </summary>
   public class TorlaroUserRegistry
   {
-    private RegistryKey _baseRegistryKey = (RegistryKey) null;
-    private string _key = (string) null;
+    private RegistryKey _baseRegistryKey = null;
+    private string _key = null;
 
     /// <summary>
     /// Creates the base key if it is absent.
@@ -24,7 +24,7 @@ namespace Mesa
 
     private bool OpenKey(string keyName)
     {
-      RegistryKey registryKey = (RegistryKey) null;
+      RegistryKey registryKey = null;
       try
       {
         registryKey = this._baseRegistryKey.OpenSubKey(keyName);
@@ -42,7 +42,7 @@ namespace Mesa
           registryKey.Close();
           registryKey.Dispose();
         }
-        registryKey = (RegistryKey) null;
+        registryKey = null;
       }
       return true;
     }
@@ -53,13 +53,13 @@ namespace Mesa
     /// </summary>
     public bool SetRegistryKeyValue(string keyName, string name, string value)
     {
-      RegistryKey registryKey = (RegistryKey) null;
+      RegistryKey registryKey = null;
       try
       {
         registryKey = this._baseRegistryKey.OpenSubKey(this._key + "\\" + keyName, true);
         if (registryKey == null)
           registryKey = Registry.CurrentUser.CreateSubKey(this._key + "\\" + keyName);
-        registryKey.SetValue(name, (object) value);
+        registryKey.SetValue(name, value);
       }
       catch (Exception ex)
       {
@@ -72,7 +72,7 @@ namespace Mesa
           registryKey.Close();
           registryKey.Dispose();
         }
-        registryKey = (RegistryKey) null;
+        registryKey = null;
       }
       return true;
     }
@@ -107,7 +107,7 @@ namespace Mesa
       {
         if (registryKey != null)
         {
-          value = (string) registryKey.GetValue(name, (object) string.Empty);
+          value = (string) registryKey.GetValue(name, string.Empty);
           return true;
         }
       }

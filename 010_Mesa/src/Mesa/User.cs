@@ -183,7 +183,7 @@ namespace Mesa
         else if (userType == UserNameType.Contact)
         {
           if (this.contactId == Guid.Empty)
-            return (NameGuidType) null;
+            return null;
           nameGuidType.GuidId = this.contactId;
           nameGuidType.Type = 4;
         }

@@ -65,7 +65,7 @@ namespace Mesa
             return this.GetByContactId(roleNameType.GuidId);
           return this[roleNameType.GuidId];
         }
-        return (User) null;
+        return null;
       }
     }
 
@@ -85,7 +85,7 @@ namespace Mesa
               return user;
           }
         }
-        return (User) null;
+        return null;
       }
     }
 
@@ -100,7 +100,7 @@ namespace Mesa
             return user;
         }
       }
-      return (User) null;
+      return null;
     }
 
     /// <summary>

@@ -123,7 +123,7 @@ namespace MesaUtilities
       
 			// The stream is named by its full manifest resource name in the assembly that holds
 			// thisType.
-			if((Type)null != thisType)
+			if(null != thisType)
 			{
 				System.IO.Stream fileStream = thisType.Module.Assembly.GetManifestResourceStream(fileName);
         
@@ -522,7 +522,7 @@ namespace MesaUtilities
 		{
 			bool reval = true;
 
-			if(itemValue != null && (Type)null != conversionType && itemValue.GetType() != conversionType)
+			if(itemValue != null && null != conversionType && itemValue.GetType() != conversionType)
 			{
 				try
 				{
@@ -550,7 +550,7 @@ namespace MesaUtilities
 		{
 			bool reval = true;
 
-			if(itemValue != null && (Type)null != conversionType && itemValue.GetType() != conversionType)
+			if(itemValue != null && null != conversionType && itemValue.GetType() != conversionType)
 			{
 				try
 				{

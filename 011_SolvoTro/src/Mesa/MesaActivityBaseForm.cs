@@ -117,7 +117,7 @@ namespace Mesa
                 ToolBase toolBase = null;
                 if (GetToolBase("mnuSendTo", ref toolBase))
                     {
-                    toolBase.SharedProps.Enabled = ((MesaApi)mesaApiUi).MailConfigured;
+                    toolBase.SharedProps.Enabled = mesaApiUi.MailConfigured;
                     }          
                 }
             }
@@ -196,7 +196,7 @@ namespace Mesa
                         CloseAs(ActivityDialogResult.NoUpdate, DialogResult.Cancel);
                         return;
                     case "ultraBtnDelete":
-                        string error = ((MesaApi)mesaApiUi).MesaObjectDelete(CurrentActivity.ObjectId);
+                        string error = mesaApiUi.MesaObjectDelete(CurrentActivity.ObjectId);
                         if (error.Length > 0)
                             {
                             MesaUtils.ShowFormatedErrMsg("Unable to delete the activity.", error);
@@ -248,7 +248,7 @@ namespace Mesa
         /// </summary>
         private bool SaveActivity()
             {
-            MesaApi api = (MesaApi)mesaApiUi;
+            MesaApi api = mesaApiUi;
             UpdateActivity();
             string error = CurrentActivity.SaveActivityChangesToObject();
             bool isNew = CurrentActivity.ObjectId == Guid.Empty;
@@ -324,7 +324,7 @@ namespace Mesa
             {
             MesaActivity activity = null;
 
-            if ((mesaApiUi == null) || (!((MesaApi)mesaApiUi).LoggedIn))
+            if ((mesaApiUi == null) || (!mesaApiUi.LoggedIn))
                 {
                 MesaUtils.ShowErrMsg("User not logged in.");
                 }
@@ -338,7 +338,7 @@ namespace Mesa
                     // The wait cursor is restored right after the fetch, before any error message
                     // is shown.
                     Cursor.Current = Cursors.WaitCursor;
-                    string errMsg = ((MesaApi)mesaApiUi).MesaObjectGet(mesaObjId, ref mesaObj);
+                    string errMsg = mesaApiUi.MesaObjectGet(mesaObjId, ref mesaObj);
                     Cursor.Current = Cursors.Default;
                     // Treat a reported error or a missing object as a failure, so neither a
                     // partial object nor a silent null is populated.
@@ -396,7 +396,7 @@ namespace Mesa
 
                 // Each item's data value is the SchemaItemValue itself, but ShowActivity and
                 // UpdateActivity match and store the status by its display text.
-                List<SchemaItemValue> statuses = ((MesaApi)mesaApiUi).GetDropDownValues(ActivityFields.ObjectType, GenericFields.Status);
+                List<SchemaItemValue> statuses = mesaApiUi.GetDropDownValues(ActivityFields.ObjectType, GenericFields.Status);
                 if (statuses != null && statuses.Count > 0)
                     {
                     SchemaItemValue status = null;
@@ -606,17 +606,17 @@ namespace Mesa
                 object calendarEnd = null;
                 NameGuidType nameGuidType = CurrentActivity.mesaObj.GetNameGuidType();
                 contactSchedulerCtrl.InitControl(nameGuidType, mesaApiUi);
-                contactSchedulerCtrl.SetInitialScheduledBy(((MesaApi)mesaApiUi).MyInformation.UserId);
+                contactSchedulerCtrl.SetInitialScheduledBy(mesaApiUi.MyInformation.UserId);
                 string strAutoSchedule = string.Empty;
-                ((MesaApi)mesaApiUi).GetUserSetting("AutoScheduleFor", ref strAutoSchedule);
+                mesaApiUi.GetUserSetting("AutoScheduleFor", ref strAutoSchedule);
                 // Scheduling for the current user is on by default. It is turned off only when the
                 // saved setting parses as false.
                 if (MesaUtilsBase.ParseBoolean(strAutoSchedule, true))
                     {
-                    contactSchedulerCtrl.SetInitialScheduledFor(((MesaApi)mesaApiUi).MyInformation.UserId);
+                    contactSchedulerCtrl.SetInitialScheduledFor(mesaApiUi.MyInformation.UserId);
                     }
 
-                string task_status = MesaUtilsBase.ParseString(((MesaApi)mesaApiUi).GetDefaultValue(ActivityFields.ObjectType, GenericFields.Status));
+                string task_status = MesaUtilsBase.ParseString(mesaApiUi.GetDefaultValue(ActivityFields.ObjectType, GenericFields.Status));
                 // If no default status is configured, use "In Progress", which is the same value
                 // InitStatusList prefers.
                 if (string.IsNullOrEmpty(task_status))
@@ -679,7 +679,7 @@ namespace Mesa
             string taskTypeAsString = taskType.ToString();
             string rollSubSetting = "RollSubType_" + taskTypeAsString;
             string rt = string.Empty;
-            ((MesaApi)mesaApiUi).RegistryGetKeyValue("Calendar", rollSubSetting, ref rt);
+            mesaApiUi.RegistryGetKeyValue("Calendar", rollSubSetting, ref rt);
             if (rt == "True")
                 {
                 rollOver = true;
@@ -787,12 +787,12 @@ namespace Mesa
             if (CurrentActivity.ReminderDateTime != DateTime.MinValue)
                 {
                 string prVal = string.Empty;
-                ((MesaApi)mesaApiUi).RegistryGetKeyValue("Calendar", "PopupReminder", ref prVal);
+                mesaApiUi.RegistryGetKeyValue("Calendar", "PopupReminder", ref prVal);
                 CurrentActivity.PopupEnabled = MesaUtilsBase.ParseBoolean(prVal, false);
                 int val = 0;
                 // prVal still holds the popup value here. If the EmailOptions lookup fails, val
                 // stays 0 and email is disabled.
-                if (((MesaApi)mesaApiUi).RegistryGetKeyValue("Calendar", "EmailOptions", ref prVal))
+                if (mesaApiUi.RegistryGetKeyValue("Calendar", "EmailOptions", ref prVal))
                     {
                     val = MesaUtilsBase.ParseInteger(prVal, 0);
                     }
@@ -811,11 +811,11 @@ namespace Mesa
             string prVal = string.Empty;
             if (isAppointment)
                 {
-                ((MesaApi)mesaApiUi).RegistryGetKeyValue("Calendar", "AppointmentReminder", ref prVal);
+                mesaApiUi.RegistryGetKeyValue("Calendar", "AppointmentReminder", ref prVal);
                 }
             else
                 {
-                ((MesaApi)mesaApiUi).RegistryGetKeyValue("Calendar", "TaskReminder", ref prVal);
+                mesaApiUi.RegistryGetKeyValue("Calendar", "TaskReminder", ref prVal);
                 }
             TimeSpan reminderSpan = MesaUtilsBase.ParseTimeSpan(prVal);
             // Use the built-in default when the saved setting is missing or unreadable: 15 minutes
@@ -1002,7 +1002,7 @@ namespace Mesa
             bool enabled = false;
             if (ValidActivity)
                 {
-                enabled = ((MesaApi)mesaApiUi).AllowedToEditSecurity(CurrentActivity.OwnerId);
+                enabled = mesaApiUi.AllowedToEditSecurity(CurrentActivity.OwnerId);
                 }
             ToolBase toolBase;
             toolBase = null;
@@ -1148,7 +1148,7 @@ namespace Mesa
                     {
                     if (fullData && CurrentActivity.AccessLevel == AccessLevel.Custom && securityTable == null)
                         {
-                        securityData = ((MesaApi)mesaApiUi).GetFullObjectWithSecurity(CurrentActivity.mesaObj.ObjectId);
+                        securityData = mesaApiUi.GetFullObjectWithSecurity(CurrentActivity.mesaObj.ObjectId);
                         if (securityData != null && securityData.Tables.Count >= 4)
                             {
                             securityTable = securityData.Tables[3];
@@ -1159,7 +1159,7 @@ namespace Mesa
                     {
                     if (CurrentActivity.AccessLevel == AccessLevel.Invalid)
                         {
-                        securityData = ((MesaApi)mesaApiUi).GetDefaultSecurityByType(ActivityFields.ObjectType);
+                        securityData = mesaApiUi.GetDefaultSecurityByType(ActivityFields.ObjectType);
                         // At least two tables are needed, because the second one supplies the
                         // access table, and the first table must have a row to read access and
                         // owner from.
@@ -1172,7 +1172,7 @@ namespace Mesa
                         else
                             {
                             CurrentActivity.AccessLevel = AccessLevel.Public;
-                            CurrentActivity.OwnerId = ((MesaApi)mesaApiUi).MyInformation.UserId;
+                            CurrentActivity.OwnerId = mesaApiUi.MyInformation.UserId;
                             CurrentActivity.SecurityTable = null;
                             }
                         securityTable = CurrentActivity.SecurityTable;

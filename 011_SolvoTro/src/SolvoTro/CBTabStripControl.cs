@@ -765,7 +765,7 @@ namespace SolvoTro
 
 			for (int i = 0; i < _tabsCollection.Count; i++)
 			{
-				CBTab tab = (CBTab)_tabsCollection[i];
+				CBTab tab = _tabsCollection[i];
 				tab.MouseDidMove(point);
 			} //for
 		} // OnMouseMove

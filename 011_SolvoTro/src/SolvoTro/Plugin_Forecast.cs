@@ -20,7 +20,7 @@ namespace SolvoTro
 		private int _splitterPostion = 0;
 		private System.Windows.Forms.Label lblLoading;
 		private System.Windows.Forms.PictureBox picLoading;
-		private object iconIndex = (object)0;
+		private object iconIndex = 0;
 		private System.Windows.Forms.Panel panelBottom;
 		private System.Windows.Forms.Panel panelToolbar;
 		private Infragistics.Win.UIElement clickedElement = null;

@@ -45,7 +45,7 @@ namespace SolvoTro
         {
             // Clicks are ignored until an API is attached, the user is logged in and a record is
             // loaded. The cast assumes the API is a MesaApi.
-            if (MesaApiUi != null && ((Mesa.MesaApi)MesaApiUi).LoggedIn && Controller.ObjectLoaded)
+            if (MesaApiUi != null && MesaApiUi.LoggedIn && Controller.ObjectLoaded)
             {
                 var maskForm = new MaskEditForm();
                 maskForm.SetApi(this.MesaApiUi);

@@ -524,7 +524,7 @@ namespace SolvoTro
 
             UpdateSelectedColumns();
             SaveColumnsWidth();
-            ((Mesa.MesaApi)_mesaApiUi).TabularViewUpdateDetail(_tabularViewInfo.ID, (int)_viewSize, BuildDetailString());
+            _mesaApiUi.TabularViewUpdateDetail(_tabularViewInfo.ID, (int)_viewSize, BuildDetailString());
 
         }
 
@@ -542,13 +542,13 @@ namespace SolvoTro
             // A field reached through a parent item takes its type from the parent's lookup table.
             if (detail.FieldParentItem > 0)
             {
-                SchemaItem parentItem = ((CBRestRequestManagerBase)_requestManager).ItemGet(detail.FieldObjectType, detail.FieldParentItem);
+                SchemaItem parentItem = _requestManager.ItemGet(detail.FieldObjectType, detail.FieldParentItem);
                 if (parentItem != null)
                     lookupTable = parentItem.LookupType;
             }
 
 
-            bool isFieldDate = ((Mesa.MesaApi)_mesaApiUi).Schema.ItemCtsTypeGet(lookupTable, detail.ItemType) == typeof(DateTime);
+            bool isFieldDate = _mesaApiUi.Schema.ItemCtsTypeGet(lookupTable, detail.ItemType) == typeof(DateTime);
 
             labelFormat.Visible = isFieldDate;
             cbxDateTimeFormat.Visible = isFieldDate;
@@ -556,7 +556,7 @@ namespace SolvoTro
 
             if (isFieldDate)
             {
-                bool isDateWithTime = ((CBRestRequestManagerBase)_requestManager).IsDateWithTime(lookupTable, detail.ItemType);
+                bool isDateWithTime = _requestManager.IsDateWithTime(lookupTable, detail.ItemType);
                 cbxDateTimeFormat.Visible = isDateWithTime;
                 cbxDateFormat.Visible = !cbxDateTimeFormat.Visible;
 
@@ -571,7 +571,7 @@ namespace SolvoTro
                 // Columns with no stored format show the default for their field type.
                 if (dateFormat == null || dateFormat.Value == CBDateFormatValue.Default)
                 {
-                    dateFormat = ((CBRestRequestManagerBase)_requestManager).GetDefaultDateFormat(lookupTable, detail.ItemType);
+                    dateFormat = _requestManager.GetDefaultDateFormat(lookupTable, detail.ItemType);
                 }
 
                 // Changing the selection raises the combo's change event, which writes this format

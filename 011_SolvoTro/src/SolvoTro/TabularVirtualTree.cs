@@ -463,7 +463,7 @@ namespace SolvoTro
 			if (_recordset != null && _recordset.ResultsetID == _resultsetID)
 				_recordset = null;
 			CloseRecordset();
-			VirtualRecordset recordset = new VirtualRecordset((IRetrieverDataAccess)MesaApiUi, _objectType, RequestedFields(), StoredQueryID, _findFields,
+			VirtualRecordset recordset = new VirtualRecordset(MesaApiUi, _objectType, RequestedFields(), StoredQueryID, _findFields,
 				Guid.Empty, _resultsetID, _relatedTo, ExcludeObjects, ShowFromLinked ? "1" : string.Empty, Criteria, Guid.Empty,
 				DateTime.MinValue, DateTime.MaxValue, MesaApiUi.ShowInactiveObjects || _resultsetGiven && _resultsetID == InactiveResultsetID ? ActiveObjects.Both : ActiveObjects.Active,
 				SortBy, SortOrder);

@@ -173,7 +173,7 @@ namespace CBMailMerge
             {
                 for (int i = 0; i < objectList.Count; i++)
                 {
-                    schemaObject = (SchemaObject) objectList[i];
+                    schemaObject = objectList[i];
                     objectInfo = GetObjectInfo(schemaObject);
                     _objectTypes.Add(objectInfo);
                 }

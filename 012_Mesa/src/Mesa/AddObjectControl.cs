@@ -240,7 +240,7 @@ namespace Mesa
 			//iterate through each availalbe ShowMode and check if the argument showMode includes the mode
 			for (int i = 0; i < showModeList.Count; i++)
 			{
-			    sm = (ShowModes)showModeList[i];
+			    sm = showModeList[i];
 			    modeName = GetShowModeName(sm, objectType);
 			    // A mode with an empty display name gets no list entry for this object type.
 			    if (!String.IsNullOrEmpty(modeName))
@@ -257,7 +257,7 @@ namespace Mesa
 			//iterate through each availalbe HideMode and check if the argument hideMode includes the mode
 			for (int i = 0; i < hideModeList.Count; i++)
 			{
-				hm = (HideModes)hideModeList[i];
+				hm = hideModeList[i];
 				modeName = GetShowModeName(hm, objectType);
 				if (!String.IsNullOrEmpty(modeName))
 				{

@@ -43,9 +43,9 @@ namespace Mesa
     /// </summary>
     public enum CBItemType
     {
-        GuidItem = (int)ObjectField.ObjectID,
-        NameItem = (int)ObjectField.Name,
-        ClassItem = (int)ObjectField.Class
+        GuidItem = ObjectField.ObjectID,
+        NameItem = ObjectField.Name,
+        ClassItem = ObjectField.Class
     }
 
     /// <summary>

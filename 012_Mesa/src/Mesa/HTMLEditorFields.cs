@@ -179,7 +179,7 @@ namespace Mesa
       cbFields.BeginUpdate();
       cbFields.Items.Clear();
 
-      FindObject.FindObject fo = new FindObject.FindObject(_objectType, (MesaApi)_mesaApiUi);
+      FindObject.FindObject fo = new FindObject.FindObject(_objectType, _mesaApiUi);
       foreach (FindObject.Field field in fo.Fields)
       {
         if (IsFieldAllowed(field) == false)
