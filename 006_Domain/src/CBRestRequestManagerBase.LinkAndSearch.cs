@@ -568,7 +568,7 @@ namespace Domain
             this.HandleResponse(response);
             // The value is read from the request parameters carried on the response, not from the
             // response values used by the other calls.
-            return ((object[])(response.RequestParameters.parms))[0];
+            return response.RequestParameters.parms[0];
         }
 
         public ListItem[] GetRecentList()

@@ -729,10 +729,8 @@ namespace Domain
             requestParameters.Add(uigroup);
             CBAPIResponse responseObject = Request(requestParameters);
             HandleResponse(responseObject);
-            // GetArray already returns CBSettingsGroup[], so the cast with as passes the value
-            // through unchanged.
             var results = responseObject.GetArray<CBSettingsGroup>(0);
-            return results as CBSettingsGroup[];
+            return results;
         }
 
         public Setting[] GetSystemSettingsWithDetails(List<MesaSysSettingsKeys> settingKeys)
