@@ -28,7 +28,7 @@ namespace Domain.GalreTec
             CBKeyValuePairCollection kvpc = new CBKeyValuePairCollection();
             bool isNew = true;
             bool isAccounting = _requestManager.GetAccountingEnabled();
-            CBObjectInfo productInfo = new CBObjectInfo { ObjectType = 31 };
+            CBObjectInfo productInfo = new CBObjectInfo { ObjectType = ProductFields.ObjectType };
 
             if (productModel.ObjectId != Guid.Empty)
             {
@@ -41,21 +41,21 @@ namespace Domain.GalreTec
             {
                 if (productModel.IncomeAccount != null)
                 {
-                    kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3104), Value = productModel.IncomeAccount.Key });
+                    kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, ProductFields.IncomeAcctId), Value = productModel.IncomeAccount.Key });
                 }
                 if (productModel.ExpenseAccount != null)
                 {
-                    kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3105), Value = productModel.ExpenseAccount.Key });
+                    kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, ProductFields.ExpenseAcctId), Value = productModel.ExpenseAccount.Key });
                 }
             }
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 1026), Value = productModel.Name });
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 1211), Value = productModel.Description });
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3102), Value = productModel.Price.ToString() });
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3103), Value = productModel.IsTaxable.ToString() });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, GenericFields.Name), Value = productModel.Name });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, ProductFields.Description), Value = productModel.Description });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, ProductFields.Price), Value = productModel.Price.ToString() });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, ProductFields.IsTaxable), Value = productModel.IsTaxable.ToString() });
             string prodType = MesaUtilsBase.GetEnumDescription(ProductTypes.Time);
 
-            // A product type of 2 is stored as Expense. Any other value is stored as Service.
-            if (productModel.ProductType == 2)
+            // An Expense product type is stored as Expense. Any other value is stored as Time.
+            if (productModel.ProductType == (int)ProductTypes.Expense)
                 prodType = MesaUtilsBase.GetEnumDescription(ProductTypes.Expense);
 
             bool billingCodeInUse = false;
@@ -65,9 +65,9 @@ namespace Domain.GalreTec
             {
                 billingCodeInUse = _requestManager.GetBillingCodeInUse(productModel.ObjectId);
                 if (billingCodeInUse)
-                    prodType = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(productModel.ObjectId, 31, 3106));
+                    prodType = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(productModel.ObjectId, ProductFields.ObjectType, ProductFields.ProductType));
             }
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3106), Value = prodType });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, ProductFields.ProductType), Value = prodType });
             if (productModel.ExpenseType != null)
             {
                 string expType = MesaUtilsBase.GetEnumDescription(ProductExpenseTypes.SoftCost);
@@ -75,14 +75,14 @@ namespace Domain.GalreTec
                 if (productModel.ExpenseType == 2)
                     expType = MesaUtilsBase.GetEnumDescription(ProductExpenseTypes.HardCost);
                 if (!isNew & billingCodeInUse)
-                    expType = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(productModel.ObjectId, 31, 3107));
-                kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3107), Value = expType });
+                    expType = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(productModel.ObjectId, ProductFields.ObjectType, ProductFields.ExpenseType));
+                kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, ProductFields.ExpenseType), Value = expType });
             }
             if (productModel.Category != null)
             {
-                kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 2), Value = productModel.Category.Value.ToString() });
+                kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, (int)ObjectField.Class), Value = productModel.Category.Value.ToString() });
             }
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(31, 3108), Value = productModel.LEDESCode });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductFields.ObjectType, ProductFields.LEDESCode), Value = productModel.LEDESCode });
 
             return _requestManager.SaveObject(productInfo, kvpc);
         }
