@@ -1157,16 +1157,16 @@ namespace Domain
 
             string fieldId;
             // The name field is written only for a record created under another parent type. When
-            // an existing type 17 record is updated, its stored name is left as it is.
-            if (parentType != 17)
+            // an existing attachment record is updated, its stored name is left as it is.
+            if (parentType != AttachmentFields.ObjectType)
             {
-                fieldId = MesaUtilsBase.GetFieldId(17, 1026);
+                fieldId = MesaUtilsBase.GetFieldId(AttachmentFields.ObjectType, GenericFields.Name);
                 fields.Add(fieldId, name);
             }
 
-            fieldId = MesaUtilsBase.GetFieldId(17, 1235);
+            fieldId = MesaUtilsBase.GetFieldId(AttachmentFields.ObjectType, AttachmentFields.FilePath);
             fields.Add(fieldId, filePath);
-            fieldId = MesaUtilsBase.GetFieldId(17, 1414);
+            fieldId = MesaUtilsBase.GetFieldId(AttachmentFields.ObjectType, AttachmentFields.FileSize);
             // The size is sent as text in the invariant-free default long format, for example 2048
             // becomes "2048".
             fields.Add(fieldId, fileSize.ToString());

@@ -78,7 +78,7 @@ namespace Domain.GalreTec
                         // earlier object; transData is dereferenced before the null check below,
                         // so a null result here throws.
                         if (pu.Amount < decimal.Zero)
-                            _requestManager.SaveObject(delAcctTransId, 35, new CBKeyValuePair(MesaUtilsBase.GetFieldId(35, 4901), transData.ID));
+                            _requestManager.SaveObject(delAcctTransId, TransactionFields.ObjectType, new CBKeyValuePair(MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Reversal), transData.ID));
 
                         if (transData != null && !string.IsNullOrEmpty(transData.ID))
                         {

@@ -40,15 +40,15 @@ namespace Domain.GalreTec
             // null, so a null invoiceId or checkGuid is sent as an empty value.
             var returnResult = new CBKeyValuePairCollection
             {                
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 2), Value = lineItem.Class.ToString() },
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3252), Value = lineItem.Date.ToShortDateString() },
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 1211), Value = lineItem.Description },
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3230), Value = invoiceId.ToString() },
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3261), Value = checkGuid.ToString() },
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3203), Value = lineItem.IsTaxable.ToString() },
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3231), Value = lineItem.ProductId.ToString() },                
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3255), Value = lineItem.IsNonBillable.ToString() },
-                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3256), Value = lineItem.HideFromInvoice.ToString() },                
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, (int)ObjectField.Class), Value = lineItem.Class.ToString() },
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.EntryDate), Value = lineItem.Date.ToShortDateString() },
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Description), Value = lineItem.Description },
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Invoice), Value = invoiceId.ToString() },
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Check), Value = checkGuid.ToString() },
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.IsTaxable), Value = lineItem.IsTaxable.ToString() },
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Product), Value = lineItem.ProductId.ToString() },                
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.NonBillable), Value = lineItem.IsNonBillable.ToString() },
+                new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.HideFromInvoice), Value = lineItem.HideFromInvoice.ToString() },                
                 new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(billableObjectType, billableObjectTypeField), Value = lineItem.LinkedObjectId.ToString() }
             };
 
@@ -60,19 +60,19 @@ namespace Domain.GalreTec
             if (vendorBillId == null) //account payment lines and vendor bills don't have users.
             {
                 
-                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3253), Value = lineItem.User.ToString() });
+                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.User), Value = lineItem.User.ToString() });
             }
             else if (vendorBillId.Value != Guid.Empty) //is a vendor bill.
             {
-                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3275), Value = vendorBillId.Value.ToString() });
-                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3276), Value = lineItem.VendorId.ToString() });
+                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.VendorBill), Value = vendorBillId.Value.ToString() });
+                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Vendor), Value = lineItem.VendorId.ToString() });
             }
 
             // A vendor bill id of Guid.Empty is non-null, so it still triggers the account field.
             // When AccountId is null, an empty string is sent for it.
             if (vendorBillId != null || checkGuid != null) //account payment lines and vendor bills need this set.
             {
-                returnResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3280), Value = lineItem.AccountId == null ? string.Empty : lineItem.AccountId.Value.ToString() });
+                returnResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Account), Value = lineItem.AccountId == null ? string.Empty : lineItem.AccountId.Value.ToString() });
             }            
 
             // When both the entry id parses to an empty Guid and invoiceId has a value, the else
@@ -87,30 +87,30 @@ namespace Domain.GalreTec
                 {
                     // The "#.#####" format keeps at most five decimals and drops trailing zeros,
                     // so 2.50000 becomes "2.5", and a quantity of 0 becomes an empty string.
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3267), Value = lineItem.ActualQuantity.ToString("#.#####") });
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3269), Value = lineItem.ActualQuantity.ToString() });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.RawQuantity), Value = lineItem.ActualQuantity.ToString("#.#####") });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ActualQuantity), Value = lineItem.ActualQuantity.ToString() });
                     // "F8" always writes eight decimals, so a price of 12.5 becomes "12.50000000".
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3270), Value = lineItem.ActualPrice.ToString("F8") });
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3201), Value = lineItem.ActualQuantity.ToString() });
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3202), Value = lineItem.ActualPrice.ToString("F8") });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ActualPrice), Value = lineItem.ActualPrice.ToString("F8") });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Quantity), Value = lineItem.ActualQuantity.ToString() });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Price), Value = lineItem.ActualPrice.ToString("F8") });
                 }
                 else
                 {
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3267), Value = lineItem.Quantity.ToString("#.#####") });
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3269), Value = lineItem.Quantity.ToString() });
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3270), Value = lineItem.Price.ToString("F8") });
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3201), Value = lineItem.Quantity.ToString() });
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3295), Value = lineItem.CreditQuantity.ToString() });
-                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3202), Value = lineItem.Price.ToString("F8") });                    
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.RawQuantity), Value = lineItem.Quantity.ToString("#.#####") });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ActualQuantity), Value = lineItem.Quantity.ToString() });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ActualPrice), Value = lineItem.Price.ToString("F8") });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Quantity), Value = lineItem.Quantity.ToString() });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.CreditQuantity), Value = lineItem.CreditQuantity.ToString() });
+                    tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Price), Value = lineItem.Price.ToString("F8") });                    
                 }
             }
             else
             {
-                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3269), Value = lineItem.ActualQuantity.ToString() });
-                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3270), Value = lineItem.ActualPrice.ToString("F8") });
-                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3201), Value = lineItem.Quantity.ToString() });
-                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3295), Value = lineItem.CreditQuantity.ToString() });
-                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(32, 3202), Value = lineItem.Price.ToString("F8") });
+                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ActualQuantity), Value = lineItem.ActualQuantity.ToString() });
+                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ActualPrice), Value = lineItem.ActualPrice.ToString("F8") });
+                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Quantity), Value = lineItem.Quantity.ToString() });
+                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.CreditQuantity), Value = lineItem.CreditQuantity.ToString() });
+                tempResult.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Price), Value = lineItem.Price.ToString("F8") });
             }
 
             return tempResult;
@@ -378,81 +378,81 @@ namespace Domain.GalreTec
             // formatted as currency for the current culture.
             transField.Add(new CBKeyValuePair
             {
-                Key = MesaUtilsBase.GetFieldId(35, 1026),
+                Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, GenericFields.Name),
                 Value = $"{transaction.TransactionType} - " +
                         $"{(transaction.CreditAmount != 0 ? transaction.CreditAmount.ToString("C") : transaction.DebitAmount.ToString("C"))}"
             });
 
             //Mesa doesn't allow CBKeyValuePairs with nulls or empty values.
-            transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3506), Value = transaction.TransactionType });
+            transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Type), Value = transaction.TransactionType });
             if (transaction.MatterId != Guid.Empty)
             {
                 transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3520), Value = transaction.MatterId.ToString() });
             }
             if (transaction.InvoiceId != Guid.Empty)
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3530), Value = transaction.InvoiceId.ToString() });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Invoice), Value = transaction.InvoiceId.ToString() });
             }
-            transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3501), Value = transaction.PostedDate.ToShortDateString() });
+            transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.TransactionDate), Value = transaction.PostedDate.ToShortDateString() });
             // Zero amounts are not sent, so a transaction with both amounts at zero carries no
             // amount field.
             if (transaction.CreditAmount != 0)
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3502), Value = transaction.CreditAmount.ToString("F6") });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.CreditAmount), Value = transaction.CreditAmount.ToString("F6") });
             }
             if (transaction.DebitAmount != 0)
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3503), Value = transaction.DebitAmount.ToString("F6") });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.DebitAmount), Value = transaction.DebitAmount.ToString("F6") });
             }
             // Only the empty string is skipped here; a null MethodType is still added.
             if (transaction.MethodType != "")
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3504), Value = transaction.MethodType });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.MethodType), Value = transaction.MethodType });
             }
             if (transaction.ContactId != Guid.Empty)
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3534), Value = transaction.ContactId.ToString() });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Contact), Value = transaction.ContactId.ToString() });
             }
             //Payment is the original applied transaction, related is the unapplied.
             if (transaction.PaymentId != Guid.Empty)
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3548), Value = transaction.PaymentId.ToString() });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Payment), Value = transaction.PaymentId.ToString() });
             }
             if (transaction.RelatedTransactionId != null)
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3540), Value = transaction.RelatedTransactionId.ToString() });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.RelatedTransaction), Value = transaction.RelatedTransactionId.ToString() });
             }
             if (transaction.TrustCheckGuid != null && transaction.TrustCheckGuid.Value != Guid.Empty)
             {
                 //we can optionally set a trust check guid if this is for mass entry and there is no printing
                 //needed.  First added for payment for mass entry.
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3509), Value = transaction.TrustCheckGuid.ToString() });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Check), Value = transaction.TrustCheckGuid.ToString() });
             }
             // Notes and PayTo are always added, even when they are empty.
-            transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3507), Value = notes });
-            transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3508), Value = transaction.PayTo });
+            transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Notes), Value = notes });
+            transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.PayTo), Value = transaction.PayTo });
             if (transaction.TrustAccountId != 0)
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3549), Value = transaction.TrustAccountId.ToString() });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.TrustAccount), Value = transaction.TrustAccountId.ToString() });
             }
             
             if(transaction.IsRetainerTrustAccount)
             {
-                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3505), Value = "RetainerAccount" });
+                transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.AccountType), Value = "RetainerAccount" });
             }
             // A bank or liability account id that is null or 0 is omitted.
             if (transaction.BankAccountId != null)
             {
                 if (transaction.BankAccountId.Value != 0)
                 {
-                    transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3521), Value = transaction.BankAccountId.ToString() });
+                    transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.BankAccount), Value = transaction.BankAccountId.ToString() });
                 }
             }
             if (transaction.LiabilityAccountId != null)
             {
                 if (transaction.LiabilityAccountId.Value != 0)
                 {
-                    transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3522), Value = transaction.LiabilityAccountId.ToString() });
+                    transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.LiabilityAccount), Value = transaction.LiabilityAccountId.ToString() });
                 }
             }
 
@@ -476,7 +476,7 @@ namespace Domain.GalreTec
                 if (transaction.TrustCheckGuid != Guid.Empty)
                 {
                     transField.Clear();
-                    transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(35, 3509), Value = transaction.TrustCheckGuid.ToString() });
+                    transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Check), Value = transaction.TrustCheckGuid.ToString() });
                     returnResult = _requestManager.SaveObject(transaction.TransactionId, 35, transField.ToArray());
                 }
             }

@@ -174,18 +174,18 @@ namespace Domain.GalreTec
                 }
             }
             // DateTime.MinValue means no date, and an empty value is stored.
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(51, 5102), Value = (refund.RefundDate == DateTime.MinValue ? string.Empty : refund.RefundDate.ToString()) });
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(51, 5101), Value = (refund.RefundAmount).ToString() });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundFields.ObjectType, RefundFields.RefundDate), Value = (refund.RefundDate == DateTime.MinValue ? string.Empty : refund.RefundDate.ToString()) });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundFields.ObjectType, RefundFields.Amount), Value = (refund.RefundAmount).ToString() });
             // -999 is treated as "no account". Only a real account id is stored on the refund and
             // used for the transaction match.
             if (refund.AccountId != -999)
             {
-                kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(51, 5107), Value = refund.AccountId.ToString() });
+                kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundFields.ObjectType, RefundFields.Account), Value = refund.AccountId.ToString() });
                 prepaidAccountId = refund.AccountId;
             }
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(51, 5105), Value = (string.IsNullOrEmpty(refund.RefundType) ? string.Empty : refund.RefundType.ToString()) });
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(51, 5106), Value = (string.IsNullOrEmpty(refund.ReferenceNumber) ? string.Empty : refund.ReferenceNumber.ToString()) });
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(51, 1211), Value = (string.IsNullOrEmpty(refund.Notes) ? string.Empty : refund.Notes) });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundFields.ObjectType, RefundFields.Type), Value = (string.IsNullOrEmpty(refund.RefundType) ? string.Empty : refund.RefundType.ToString()) });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundFields.ObjectType, RefundFields.ReferenceNumber), Value = (string.IsNullOrEmpty(refund.ReferenceNumber) ? string.Empty : refund.ReferenceNumber.ToString()) });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundFields.ObjectType, RefundFields.Notes), Value = (string.IsNullOrEmpty(refund.Notes) ? string.Empty : refund.Notes) });
             
             // Only check refunds can be flagged for printing. Any other type always clears the
             // flag.
@@ -193,7 +193,7 @@ namespace Domain.GalreTec
             {
                 refund.ToBePrinted = false;
             }
-            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(51, 6112), Value = refund.ToBePrinted.ToString() });
+            kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundFields.ObjectType, RefundFields.ToBePrinted), Value = refund.ToBePrinted.ToString() });
             
             if (isNew)
             {
@@ -221,9 +221,9 @@ namespace Domain.GalreTec
                         distroInfo.ObjectId = distro.Id.ToString();
                     }
 
-                    distroKvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(52, 5251), Value = refund.RefundId.ToString() });
-                    distroKvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(52, 5252), Value = distro.UnallocatedId.ToString() });
-                    distroKvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(52, 5204), Value = distro.Amount.ToString() });
+                    distroKvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundDistributionFields.ObjectType, RefundDistributionFields.Refund), Value = refund.RefundId.ToString() });
+                    distroKvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundDistributionFields.ObjectType, RefundDistributionFields.UnallocatedId), Value = distro.UnallocatedId.ToString() });
+                    distroKvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundDistributionFields.ObjectType, RefundDistributionFields.Amount), Value = distro.Amount.ToString() });
                     var distroResult = _requestManager.SaveObject(distroInfo, distroKvpc);
 
                     // The saved id is written back so later saves update this distribution and do
@@ -275,7 +275,7 @@ namespace Domain.GalreTec
                 // after it existed.
                 if (refund.CheckId != Guid.Empty)
                 {
-                    kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(51, 5108), Value = refund.CheckId.ToString() });
+                    kvpc.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(RefundFields.ObjectType, RefundFields.Check), Value = refund.CheckId.ToString() });
                 }
 
                 MesaUtilities.CBObjectData refundData =

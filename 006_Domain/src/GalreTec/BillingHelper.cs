@@ -86,12 +86,12 @@ namespace Domain.GalreTec
             CBKeyValuePairCollection fields = new CBKeyValuePairCollection();
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 2),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, (int)ObjectField.Class),
                 Value = timeExpenseEntry.TimeExpenseType.ToString()
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3252),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.EntryDate),
                 Value = timeExpenseEntry.EntryDate
             });
             // Exactly one of user and vendor carries a value. The other is sent as an empty string
@@ -100,17 +100,17 @@ namespace Domain.GalreTec
             string vendor = timeExpenseEntry.IsVendorExpense ? timeExpenseEntry.VendorId.ToString() : string.Empty;
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3253),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.User),
                 Value = user
             }); fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3276),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Vendor),
                 Value = vendor
             });
 
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3231),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Product),
                 Value = timeExpenseEntry.SelectedProduct.ObjectId.ToString()
             });
             // An empty string, not an empty Guid, is sent when there is no secondary product,
@@ -122,27 +122,27 @@ namespace Domain.GalreTec
             }
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3268),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.SecondaryProduct),
                 Value = secondId
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3204),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ProductName),
                 Value = timeExpenseEntry.SelectedProduct.Name
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 1211),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Description),
                 Value = timeExpenseEntry.Description
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3255),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.NonBillable),
                 Value = timeExpenseEntry.NonBillable.ToString()
             });
             fields.Add(new CBKeyValuePair
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3256),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.HideFromInvoice),
                 Value = timeExpenseEntry.HideFromInvoice.ToString()
             });
             // The receipt field is cleared when there is no document or its id is empty.
@@ -153,7 +153,7 @@ namespace Domain.GalreTec
             }
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3217),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Document),
                 Value = receiptID
             });
             // A user with the CanManageBilling permission has HideRates cleared on the shared
@@ -169,28 +169,28 @@ namespace Domain.GalreTec
             {
                 fields.Add(new CBKeyValuePair()
                 {
-                    Key = MesaUtilsBase.GetFieldId(32, 3202),
+                    Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Price),
                     Value = timeExpenseEntry.Rate.ToString("F8")
                 });
                 fields.Add(new CBKeyValuePair()
                 {
-                    Key = MesaUtilsBase.GetFieldId(32, 3270),
+                    Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ActualPrice),
                     Value = timeExpenseEntry.ActualRate.ToString("F8")
                 });
             }
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3257),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.IsFlatRate),
                 Value = timeExpenseEntry.IsFlatRate.ToString()
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3201),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Quantity),
                 Value = timeExpenseEntry.Quantity.ToString()
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3295),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.CreditQuantity),
                 Value = timeExpenseEntry.CreditQuantity.ToString()
             });
 
@@ -202,25 +202,25 @@ namespace Domain.GalreTec
             {
                 fields.Add(new CBKeyValuePair()
                 {
-                    Key = MesaUtilsBase.GetFieldId(32, 3267),
+                    Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.RawQuantity),
                     Value = timeExpenseEntry.ActualQuantity.ToString("#.#####")
                 });
             }
             // This second actual-quantity field is always sent, in the default decimal format.
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3269),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.ActualQuantity),
                 Value = timeExpenseEntry.ActualQuantity.ToString()
             });
 
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3258),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Notes),
                 Value = timeExpenseEntry.Notes
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3203),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.IsTaxable),
                 Value = timeExpenseEntry.Taxable.ToString()
             });
             // A zero credit card account id is sent as an empty string, not "0".
@@ -232,18 +232,18 @@ namespace Domain.GalreTec
 
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3281),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.CreditCardAccount),
                 Value = creditCardAccountId
             });
 
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3275),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.VendorBill),
                 Value = vendorBillId
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3282),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Payee),
                 Value = timeExpenseEntry.Payee
             });
 
@@ -299,22 +299,22 @@ namespace Domain.GalreTec
                 fields = new CBKeyValuePairCollection();
                 fields.Add(new CBKeyValuePair
                 {
-                    Key = MesaUtilsBase.GetFieldId(30, 3067),
+                    Key = MesaUtilsBase.GetFieldId(InvoiceFields.ObjectType, InvoiceFields.ConvertedToFlatRate),
                     Value = "true"
                 });
                 fields.Add(new CBKeyValuePair
                 {
-                    Key = MesaUtilsBase.GetFieldId(30, 3078),
+                    Key = MesaUtilsBase.GetFieldId(InvoiceFields.ObjectType, InvoiceFields.UseFlatRateSummary),
                     Value = summaryChecked.ToString()
                 });
                 fields.Add(new CBKeyValuePair
                 {
-                    Key = MesaUtilsBase.GetFieldId(30, 3075),
+                    Key = MesaUtilsBase.GetFieldId(InvoiceFields.ObjectType, InvoiceFields.PostFlatRateFeeTotal),
                     Value = flatFee.ToString()
                 });
                 fields.Add(new CBKeyValuePair
                 {
-                    Key = MesaUtilsBase.GetFieldId(30, 3077),
+                    Key = MesaUtilsBase.GetFieldId(InvoiceFields.ObjectType, InvoiceFields.PostFlatRateSummary),
                     Value = notes
                 });
 
@@ -350,22 +350,22 @@ namespace Domain.GalreTec
                 fields = new CBKeyValuePairCollection();
                 fields.Add(new CBKeyValuePair
                 {
-                    Key = MesaUtilsBase.GetFieldId(30, 3067),
+                    Key = MesaUtilsBase.GetFieldId(InvoiceFields.ObjectType, InvoiceFields.ConvertedToFlatRate),
                     Value = "false"
                 });
                 fields.Add(new CBKeyValuePair
                 {
-                    Key = MesaUtilsBase.GetFieldId(30, 3078),
+                    Key = MesaUtilsBase.GetFieldId(InvoiceFields.ObjectType, InvoiceFields.UseFlatRateSummary),
                     Value = string.Empty
                 });
                 fields.Add(new CBKeyValuePair
                 {
-                    Key = MesaUtilsBase.GetFieldId(30, 3075),
+                    Key = MesaUtilsBase.GetFieldId(InvoiceFields.ObjectType, InvoiceFields.PostFlatRateFeeTotal),
                     Value = string.Empty
                 });
                 fields.Add(new CBKeyValuePair
                 {
-                    Key = MesaUtilsBase.GetFieldId(30, 3077),
+                    Key = MesaUtilsBase.GetFieldId(InvoiceFields.ObjectType, InvoiceFields.PostFlatRateSummary),
                     Value = string.Empty
                 });
 
@@ -574,18 +574,18 @@ namespace Domain.GalreTec
             
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3230),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Invoice),
                 Value = invoiceId.ToString()
             });
 
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3275),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.VendorBill),
                 Value = vendorBillId.ToString()
             });
             fields.Add(new CBKeyValuePair()
             {
-                Key = MesaUtilsBase.GetFieldId(32, 3261),
+                Key = MesaUtilsBase.GetFieldId(ProductLineItemFields.ObjectType, ProductLineItemFields.Check),
                 Value = checkGuid.ToString()
             });
             
