@@ -182,11 +182,7 @@ namespace Domain
             return response[0] as PluginInfo;
         }
 
-        /// <summary>
-        /// The method name here is spelled ReadForumlas, but the remote method it calls is
-        /// Get_ReadFormulas.
-        /// </summary>
-        public List<FormulaModel> ReadForumlas(int objectType, int itemType)
+        public List<FormulaModel> ReadFormulas(int objectType, int itemType)
         {
             var request = GetRequest(new RequestMethod { MethodName = "Get_ReadFormulas" });
 

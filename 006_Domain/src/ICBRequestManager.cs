@@ -2119,7 +2119,7 @@ namespace Domain
 
         PluginInfo GetPluginInfoById(int objectType);
 
-        List<FormulaModel> ReadForumlas(int objectType, int itemType);
+        List<FormulaModel> ReadFormulas(int objectType, int itemType);
 
         #endregion
 

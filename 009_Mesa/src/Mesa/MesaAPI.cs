@@ -807,7 +807,7 @@ namespace Mesa
         /// <returns></returns>
         public List<FormulaModel> ReadFormulas(int objectType, int itemType)
         {
-            return _requestManager.ReadForumlas(objectType, itemType);
+            return _requestManager.ReadFormulas(objectType, itemType);
         }
 
         public Guid RecalculateImportFormulasNoWait(Guid importId, bool reportProgress)
