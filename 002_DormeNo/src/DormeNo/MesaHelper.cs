@@ -1755,7 +1755,7 @@ namespace DormeNo
         {
             Guid prodId = MesaUtilsBase.ParseGuid(productID);
 
-            string displayValue = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(prodId, 31, 3102));
+            string displayValue = MesaUtilsBase.ParseString(_requestManager.GetFieldValue(prodId, ProductFields.ObjectType, ProductFields.Price));
 
             return MesaUtilsBase.ParseDecimal(displayValue, decimal.Zero);
 

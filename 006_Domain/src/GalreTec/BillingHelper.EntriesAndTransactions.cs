@@ -458,7 +458,7 @@ namespace Domain.GalreTec
 
             // Saving with the incoming TransactionId returns the stored id. For a new transaction,
             // that id is needed for the check and the bank-feed match below.
-            var returnResult = _requestManager.SaveObject(transaction.TransactionId, 35, transField.ToArray());
+            var returnResult = _requestManager.SaveObject(transaction.TransactionId, TransactionFields.ObjectType, transField.ToArray());
 
             transaction.TransactionId = MesaUtilsBase.ParseGuid(returnResult.ID);
 
@@ -477,7 +477,7 @@ namespace Domain.GalreTec
                 {
                     transField.Clear();
                     transField.Add(new CBKeyValuePair { Key = MesaUtilsBase.GetFieldId(TransactionFields.ObjectType, TransactionFields.Check), Value = transaction.TrustCheckGuid.ToString() });
-                    returnResult = _requestManager.SaveObject(transaction.TransactionId, 35, transField.ToArray());
+                    returnResult = _requestManager.SaveObject(transaction.TransactionId, TransactionFields.ObjectType, transField.ToArray());
                 }
             }
 

@@ -101,7 +101,7 @@ namespace Domain.GalreTec
             var prepaidAccountId = -999;
             var toUpdate = new List<PaymentUnallocated>();
 
-            CBObjectInfo refundInfo = new CBObjectInfo { ObjectType = 51 };
+            CBObjectInfo refundInfo = new CBObjectInfo { ObjectType = RefundFields.ObjectType };
 
             if (refund.RefundId != Guid.Empty)
             {
@@ -212,7 +212,7 @@ namespace Domain.GalreTec
                 foreach (RefundDistribution distro in refund.Distributions)
                 {
                     var distroKvpc = new CBKeyValuePairCollection();
-                    var distroInfo = new CBObjectInfo { ObjectType = 52 };
+                    var distroInfo = new CBObjectInfo { ObjectType = RefundDistributionFields.ObjectType };
 
                     // On a new refund every distribution is saved as a new object, even if it
                     // already has an id.

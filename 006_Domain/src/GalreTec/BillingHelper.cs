@@ -391,15 +391,15 @@ namespace Domain.GalreTec
         /// </summary>
         public void CheckFlatRateConversion(Guid invoiceID, out bool converted, out bool hasPayments)
         {
-            var convertedObj = _requestManager.GetFieldValue(invoiceID, 30, 3067);
+            var convertedObj = _requestManager.GetFieldValue(invoiceID, InvoiceFields.ObjectType, InvoiceFields.ConvertedToFlatRate);
             converted = MesaUtilsBase.ParseBoolean(convertedObj);
             hasPayments = CheckInvoiceHasPaymentOrCredits(invoiceID);
         }
 
         public bool CheckInvoiceHasPaymentOrCredits(Guid invoiceID)
         {
-            var receivedPayment = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceID, 30, 3052));
-            var credits = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceID, 30, 3064));
+            var receivedPayment = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceID, InvoiceFields.ObjectType, InvoiceFields.Payments));
+            var credits = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceID, InvoiceFields.ObjectType, InvoiceFields.Credits));
             // Payments and credits are summed before the test, so a negative credit can cancel a
             // positive payment; e.g. 50 paid and -50 credit reports no payments.
             if ((receivedPayment + credits) > 0)
@@ -411,7 +411,7 @@ namespace Domain.GalreTec
 
         public bool CheckInvoiceHasPayments(Guid invoiceID)
         {
-            var receivedPayment = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceID, 30, 3052));
+            var receivedPayment = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceID, InvoiceFields.ObjectType, InvoiceFields.Payments));
             if (receivedPayment > 0)
             {
                 return true; 
@@ -433,9 +433,9 @@ namespace Domain.GalreTec
 
         public void CheckFeeTotal(Guid invoiceID, out bool converted, out bool feeTotal)
         {
-            var convertedObj = _requestManager.GetFieldValue(invoiceID, 30, 3067);
+            var convertedObj = _requestManager.GetFieldValue(invoiceID, InvoiceFields.ObjectType, InvoiceFields.ConvertedToFlatRate);
             converted = MesaUtilsBase.ParseBoolean(convertedObj);
-            var fixedPrice = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceID, 30, 3069));
+            var fixedPrice = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceID, InvoiceFields.ObjectType, InvoiceFields.FeeTotal));
             // Only a positive fixed price counts as a fee total; zero or negative does not.
             if (fixedPrice > 0)
             {
@@ -449,18 +449,18 @@ namespace Domain.GalreTec
         
         public bool CheckInvoicePosted(Guid invoiceId)
         {
-            return MesaUtilsBase.ParseBoolean(_requestManager.GetFieldValue(invoiceId, 30, 3009));
+            return MesaUtilsBase.ParseBoolean(_requestManager.GetFieldValue(invoiceId, InvoiceFields.ObjectType, InvoiceFields.IsPosted));
         }
 
         public bool CheckConsolidatedBillPosted(Guid billId)
         {
-            return MesaUtilsBase.ParseBoolean(_requestManager.GetFieldValue(billId, 69, 6907));
+            return MesaUtilsBase.ParseBoolean(_requestManager.GetFieldValue(billId, ConsolidatedBillFields.ObjectType, ConsolidatedBillFields.IsPosted));
         }
 
         public bool CheckConsolidatedBillHasPaymentOrCredits(Guid billId)
         {
-            var amountPaid = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(billId, 69, 6903));
-            var credits = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(billId, 69, 6904));
+            var amountPaid = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(billId, ConsolidatedBillFields.ObjectType, ConsolidatedBillFields.Payments));
+            var credits = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(billId, ConsolidatedBillFields.ObjectType, ConsolidatedBillFields.Credits));
             if ((amountPaid + credits) > 0)
             {
                 return true;
@@ -473,7 +473,7 @@ namespace Domain.GalreTec
             bool hasBalance = false;
             // A value that does not parse defaults to -1, which counts as having a balance; a
             // negative balance also counts.
-            var balanceDue = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(billId, 69, 6905), -1);
+            var balanceDue = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(billId, ConsolidatedBillFields.ObjectType, ConsolidatedBillFields.Balance), -1);
             if (balanceDue != 0)
             {
                 hasBalance = true;
@@ -486,7 +486,7 @@ namespace Domain.GalreTec
             bool hasBalance = false;
             // Same rule as for consolidated bills: a value that cannot be read is treated as an
             // outstanding balance.
-            var balanceDue = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceId, 30, 3053), -1);
+            var balanceDue = MesaUtilsBase.ParseDecimal(_requestManager.GetFieldValue(invoiceId, InvoiceFields.ObjectType, InvoiceFields.Balance), -1);
             if (balanceDue != 0)
             {
                 hasBalance = true;
