@@ -351,10 +351,10 @@ namespace Mesa
             if (System.Windows.Forms.Application.ExecutablePath.ToLower().Trim().EndsWith("outlook.exe"))
                 return;
 
-            // The interval is in milliseconds, so 10000 is ten seconds.
             lock (_stopLock)
                 _stopPending = false;
 
+            // The interval is in milliseconds, so 10000 is ten seconds.
             timer = new System.Timers.Timer();
             timer.Interval = 10000;
             timer.Elapsed += timer_Elapsed;

@@ -92,13 +92,7 @@ namespace MesaUtilities
       object deSerializedObject = null;
 
       if (!string.IsNullOrEmpty(xml))
-      {
-        XmlTextReader reader = new XmlTextReader(new StringReader(xml));
-        reader.DtdProcessing = DtdProcessing.Prohibit;
-        reader.MoveToContent();
-
-        deSerializedObject = DeSerialize(reader);
-      }
+        deSerializedObject = DeSerialize(CreateReader(xml));
 
       return deSerializedObject;
     }
@@ -134,13 +128,15 @@ namespace MesaUtilities
     public static void DeSerialize(string xml, object deSerializedObject)
     {
       if (!string.IsNullOrEmpty(xml))
-      {
-        XmlTextReader reader = new XmlTextReader(new StringReader(xml));
-        reader.DtdProcessing = DtdProcessing.Prohibit;
-        reader.MoveToContent();
+        DeSerialize(CreateReader(xml), deSerializedObject);
+    }
 
-        DeSerialize(reader, deSerializedObject);
-      }
+    private static XmlTextReader CreateReader(string xml)
+    {
+      XmlTextReader reader = new XmlTextReader(new StringReader(xml));
+      reader.DtdProcessing = DtdProcessing.Prohibit;
+      reader.MoveToContent();
+      return reader;
     }
 
     public static void DeSerialize(XmlReader reader, object deSerializedObject)

@@ -73,8 +73,8 @@ namespace SolvoTro
 				if (_backgroundWorker.IsBusy)
 					InitializeBackgroundWorker();
 				_backgroundWorker.RunWorkerAsync();
-				// The page is returned only after the worker sets _retrievalDone; the completed
-				// handler would run on this waiting thread.
+				// The page is returned only after the worker sets _retrievalDone. A completion
+				// handler would run on this waiting thread, and a late one would end a later wait.
 				while (!_retrievalDone)
 				{
 					if (_view != null)
@@ -113,11 +113,6 @@ namespace SolvoTro
 		{
 			_backgroundWorker = new BackgroundWorker();
 			_backgroundWorker.DoWork += new DoWorkEventHandler(BackgroundWorkerDoWork);
-			_backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(_backgroundWorker_RunWorkerCompleted);
-		}
-		private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
-		{
-			_retrievalDone = true;
 		}
 		// executes on a separate thread
 		private void BackgroundWorkerDoWork( object sender, DoWorkEventArgs e)
