@@ -236,18 +236,26 @@ namespace Mesa.Config
 					instance = server.InstanceName.Trim();
 
 				if (server.Port != 80 && !string.IsNullOrEmpty(instance))
-					builder = "http://{0}:{2}/{1}/";
+					builder = "{3}://{0}:{2}/{1}/";
 				else if (server.Port != 80)
-					builder = "http://{0}:{2}/";
+					builder = "{3}://{0}:{2}/";
 				else if (!string.IsNullOrEmpty(instance))
-					builder = "http://{0}/{1}/";
+					builder = "{3}://{0}/{1}/";
 				else
-					builder = "http://{0}/";
+					builder = "{3}://{0}/";
 
-				result = string.Format(builder, machine, instance, server.Port);
+				result = string.Format(builder, machine, instance, server.Port, UsesSsl(server) ? "https" : "http");
 			}
 
 			return result;
+		}
+
+		/// <summary>
+		/// True for a server the user gave as an https:// address (its friendly name keeps the scheme).
+		/// </summary>
+		public static bool UsesSsl(CbServerInfo server)
+		{
+			return server != null && server.FriendlyName != null && server.FriendlyName.StartsWith("https://");
 		}
 
 		/// <summary>
@@ -270,17 +278,14 @@ namespace Mesa.Config
 			if (password == null)
 				password = "";
 
-			if (url.StartsWith("https://"))
-			{
-				//user typed ssl, convert it to plain http
-				url = "http://" + url.Substring("https://".Length);
-			}
-			else if (!url.StartsWith("http://"))
+			if (!url.StartsWith("https://") && !url.StartsWith("http://"))
 			{
 				url = "http://" + url;
 			}
 
-			string friendlyName = url.Substring("http://".Length);
+			// A secure address keeps its scheme in the friendly name, so it stays https
+			// (see UsesSsl) and is never taken for the plain address of the same server.
+			string friendlyName = url.StartsWith("http://") ? url.Substring("http://".Length) : url;
 
 			Uri uri = new Uri(url);
 

@@ -12,8 +12,9 @@ namespace MesaConfig.Tests
         public void ServerUrlIsBuiltFromWhatTheUserTyped()
         {
             CbServerInfo server = ClientConfig.CreateServerInfo("https://127.0.0.1:8085/Torlaro", "admin");
-            Assert.Equal("http://127.0.0.1:8085/Torlaro/", ClientConfig.GetServerUrl(server));
+            Assert.Equal("https://127.0.0.1:8085/Torlaro/", ClientConfig.GetServerUrl(server));
             Assert.Equal("http://crm/Torlaro/", ClientConfig.GetServerUrl(ClientConfig.CreateServerInfo("crm")));
+            Assert.Equal("http://crm:8085/Torlaro/", ClientConfig.GetServerUrl(ClientConfig.CreateServerInfo("http://crm:8085")));
         }
 
         [Fact]

@@ -41,8 +41,9 @@ namespace Mesa
         }
 
         /// <summary>
-        /// The machine (and port, when one is set) of the named server from the client settings;
-        /// a name that is not in the settings is taken as the machine itself.
+        /// The machine (and port, when one is set) of the named server from the client settings,
+        /// after "https://" for a secure server; a name that is not in the settings is taken as the
+        /// machine itself.
         /// </summary>
         public string GetMachineName(string serverName)
         {
@@ -53,11 +54,12 @@ namespace Mesa
             }
 
             string machine = server.MachineName.Trim();
-            if (server.Port != 80)
+            bool secure = ClientConfig.UsesSsl(server);
+            if (server.Port != (secure ? 443 : 80))
             {
                 machine = string.Format("{0}:{1}", machine, server.Port);
             }
-            return machine;
+            return secure ? "https://" + machine : machine;
         }
 
         /// <summary>
