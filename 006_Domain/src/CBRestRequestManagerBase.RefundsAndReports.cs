@@ -402,10 +402,11 @@ namespace Domain
 
         public bool CopyReport(int reportId, string reportname, ref string errMessage, ref int newReportId)
         {
-            // Only reportId is sent in this request. The new id is read from slot 2 and falls back
-            // to 0, and the message comes from slot 1.
+            // The report id and the copy's name are sent. The new id is read from slot 2 and falls
+            // back to 0, and the message comes from slot 1.
             CBAPIRequest requestParameters = GetRequest(new RequestMethod { MethodName = "Set_CopyReport", RequestType = RequestType.Set  });
             requestParameters.Add(reportId);
+            requestParameters.Add(reportname);
             CBAPIResponse responseObject = Request(requestParameters);
             HandleResponse(responseObject);
             errMessage = responseObject.Get(1).ParseString();

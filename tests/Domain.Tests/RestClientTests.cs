@@ -77,5 +77,16 @@ namespace Domain.Tests
             probe.Stop();
             return port;
         }
+
+        [Fact]
+        public void ACopiedReportIsSentWithTheNameGivenForTheCopy()
+        {
+            var server = new ServerReplies();
+            string message = null;
+            int newReportId = 0;
+            server.CopyReport(7, "Aged receivables (copy)", ref message, ref newReportId);
+
+            Assert.Equal(new object[] { 7, "Aged receivables (copy)" }, server.SentRequest("Set_CopyReport").RequestParameters.parms);
+        }
     }
 }
