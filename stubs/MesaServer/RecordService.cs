@@ -830,6 +830,17 @@ namespace MesaServer
                     response.InitRequestParams(1);
                     response.SetRequestParam(0, uploadId);
                     return true;
+                case RequestMethodId.Get_FindOperation:
+                    // operation (1 scroll hint, 2 count, 3 clone), row (from 0), object type, result set, ...:
+                    // no data set; the count, the clone's id and the name of the item at the row.
+                    int findOperation = request.GetRequestParamInt(0, -1);
+                    if (findOperation < 1 || findOperation > 3)
+                        throw new InvalidOperationException("Invalid find operation.");
+                    List<Guid> findResults = ResultSet(request.GetRequestParamGuid(3));
+                    ServerRecord hinted = findOperation == 1 ? Find(findResults.ElementAtOrDefault(request.GetRequestParamInt(1, -1))) : null;
+                    ViewService.SetReply(response, null, findResults.Count, findOperation == 3 ? NewResultSet(findResults) : Guid.Empty, null,
+                        hinted == null ? string.Empty : hinted.Name);
+                    return true;
                 case RequestMethodId.Set_MesaObjectRelateManyToMany:
                     // source ids, ids to relate to them (comma separated), relate or unrelate: each pair.
                     foreach (Guid source in Ids(request.GetRequestParam(0).ParseString()))

@@ -351,5 +351,20 @@ namespace MesaApi.Tests
             Assert.Equal(third, (string)row["name"]);
             _api.Logout();
         }
+
+        [Fact]
+        public void ASearchsResultsAreCountedClonedAndHintedByTheirRows()
+        {
+            Assert.Equal(string.Empty, LoginTests.Login(_api, "admin", "admin", _serverName));
+            Guid results = Guid.Empty;
+            int count = 0;
+            Assert.Equal(string.Empty, _api.Find("4", string.Empty, 250, ref results, ref count));
+            Guid clone = _api.FindResultsClone(results);
+            Assert.Equal(3, _api.FindResultsGetCount(results));
+            Assert.NotEqual(Guid.Empty, clone);
+            Assert.Equal(3, _api.FindResultsGetCount(clone));
+            Assert.Equal("Carl Dunn", _api.LookupGetScrollHint(4, results, 1));
+            _api.Logout();
+        }
     }
 }

@@ -487,11 +487,36 @@ namespace Mesa
             string message = string.Empty;
             try
             {
-                // Every % is removed from the hint before it is sent. This means the trailing %
-                // that LookupGetAutoCompleteSugestions appends does not reach the server. Only
-                // argint1 and argvarchar1 are forwarded; the other arguments and the out values
-                // are left as passed in.
-                dsResults = _requestManager.Get_AutoCompleteOutlook(argint1, argvarchar1.Replace("%", ""));
+                if (operation == (int)FindObject.FindObject.Operation.GetAutoCompleteSugestions)
+                {
+                    // Every % is removed from the hint before it is sent. This means the trailing %
+                    // that LookupGetAutoCompleteSugestions appends does not reach the server. Only
+                    // argint1 and argvarchar1 are forwarded; the out values are left as passed in.
+                    dsResults = _requestManager.Get_AutoCompleteOutlook(argint1, argvarchar1.Replace("%", ""));
+                    return message;
+                }
+                // The other operations go to the server's find operation; its reply has the layout of
+                // the data view operation's reply.
+                CBRequest request = null;
+                CBResponse response = null;
+                this.BuildRequest(ref request, RequestResponseParameters.RequestType.Get, RequestResponseParameters.RequestMethodId.Get_FindOperation, (int)RequestResponseParameters.RequestParms_FindOperation.Count);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.Operation, operation);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.ArgInt1, argint1);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.ArgInt2, argint2);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.ArgGuid1, argguid1);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.ArgGuid2, argguid2);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.ArgDateTime1, argdate1);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.ArgDateTime2, argdate2);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.ArgVarChar1, argvarchar1);
+                request.SetRequestParam(RequestResponseParameters.RequestParms_FindOperation.ArgVarChar2, argvarchar2);
+                if (this.Request(request, 5, out response))
+                {
+                    dsResults = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.DataSet) as DataSet;
+                    outint = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutInt).ParseInteger(-1);
+                    outguid = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutGuid).ParseGuid();
+                    outdatetime = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutDate).ParseDate();
+                    outvarchar = response.GetRequestParam((int)RequestResponseParameters.ResponseParms_Run_DataViewOperation.OutVarchar).ParseString();
+                }
             }
             catch (Exception ex)
             {
