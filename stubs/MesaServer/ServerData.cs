@@ -427,12 +427,13 @@ namespace MesaServer
             table.Columns.Add("ctrltype", typeof(int));
             table.Columns.Add("lookuptype", typeof(int));
             table.Columns.Add("required", typeof(bool));
-            // The label under its own name, and the control type again as the bulk type.
+            // The label under its own name, and the control type again as the bulk type; the data
+            // type by its short name ("DateTime"), as the client reads it (MesaUtilsBase.GetType).
             table.Columns.Add("label", typeof(string));
             table.Columns.Add("bulktype", typeof(int));
             table.Columns.Add("validations", typeof(int));
             foreach (ServerField f in Fields.Where(f => f.ObjectType == objectType))
-                table.Rows.Add(f.ObjectType, f.ItemType, f.Name, f.CtsDataType, f.CtrlType, f.LookupType, f.Required, f.Name, f.CtrlType, 0);
+                table.Rows.Add(f.ObjectType, f.ItemType, f.Name, f.CtsDataType.Replace("System.", string.Empty), f.CtrlType, f.LookupType, f.Required, f.Name, f.CtrlType, 0);
             DataSet ds = new DataSet("FieldInformation");
             ds.Tables.Add(table);
             return ds;

@@ -72,5 +72,23 @@ namespace MesaApi.Tests
             Assert.Equal("Director", opened.GetValue(4000));
             api.Logout();
         }
+
+        [Fact]
+        public void DateFieldCopiesToDateAndTextFieldsOnly()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            MapView view = new MapView();
+            CopyMapPresenter presenter = new CopyMapPresenter(view);
+            presenter.Initialize(api);
+            presenter.SetObjectTypes(2, 2);
+            FieldMapItem startDate = view.FieldMap.Single(m => m.Source.Label == "Start Date");
+            Assert.Equal(new[] { "", "End Date", "Location", "Start Date", "Status", "Subject" },
+                presenter.GetTargetFields(startDate.Source).Select(f => f.Label ?? "").OrderBy(l => l));
+            // Text still takes numbers.
+            FieldMapItem subject = view.FieldMap.Single(m => m.Source.Label == "Subject");
+            Assert.Contains(presenter.GetTargetFields(subject.Source), f => f.Label == "Percent Complete");
+            api.Logout();
+        }
     }
 }

@@ -335,9 +335,9 @@ namespace ElneVik
             }
             // widen the target lists so that compatible field types
             // can also be mapped to each other
+            CopyFields(FieldType.Date, FieldType.Text);
             CopyFields(FieldType.Text, FieldType.Numeric);
             CopyFields(FieldType.Text, FieldType.EmailAddress);
-            CopyFields(FieldType.Date, FieldType.Text);
 
             // insert an empty entry in each field type group
             foreach (KeyValuePair<FieldType, BindingList<CBFieldInfo>> de in _fields)
