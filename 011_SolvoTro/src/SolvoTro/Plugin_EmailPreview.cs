@@ -562,7 +562,15 @@ namespace SolvoTro
                         // ************************************   Extract embedded images
                         AdjustHTMLImageInfo(ref html);
 
-                        browser.DocumentText = html;
+                        //  The sender wrote this HTML: what could run in the browser (scripts, event
+                        //  attributes, script links, CSS expressions) is taken out before it is shown;
+                        //  the mail's styles, classes, fonts and mail links stay.
+                        Ganss.Xss.HtmlSanitizer sanitizer = new Ganss.Xss.HtmlSanitizer();
+                        sanitizer.AllowedTags.Add("style");
+                        sanitizer.AllowedAttributes.Add("class");
+                        sanitizer.AllowedAttributes.Add("face");
+                        sanitizer.AllowedSchemes.Add("mailto");
+                        browser.DocumentText = sanitizer.SanitizeDocument(html);
                     }
                 }
                 else
