@@ -22,7 +22,7 @@ namespace ElneVik
             if (string.IsNullOrEmpty(fullName) && forceDefault)
             {
                 // An empty full name is rebuilt from the current Name before parsing, so opening a
-                // contact with no full name still fills the parts.
+                // contact with no full name and no name parts still fills the parts.
                 fullName = MesaUtilities.MesaUtilsBase.ParseName(this.Name, false);
             }
             if (!string.IsNullOrEmpty(fullName) || !forceDefault)
@@ -131,9 +131,10 @@ namespace ElneVik
         public override void AfterOpenItem()
         {
             string fullname = GetValueString((int)Mesa.ContactField.FullName);
-            // Only an empty full name is derived on open; an existing one is left as the user
-            // saved it.
-            if (String.IsNullOrEmpty(fullname))
+            // Only a contact with neither a full name nor any name part is derived on open, from
+            // its Name; saved name parts and an existing full name are left as the user saved them.
+            if (String.IsNullOrEmpty(fullname) && String.IsNullOrEmpty(GetValueString((int)Mesa.ContactField.FirstName)
+                + GetValueString((int)Mesa.ContactField.MiddleName) + GetValueString((int)Mesa.ContactField.LastName)))
             {
                 ParseName(fullname);
             }

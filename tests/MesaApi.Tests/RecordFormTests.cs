@@ -378,5 +378,18 @@ namespace MesaApi.Tests
             }
             Assert.True(done());
         }
+
+        [Fact]
+        public void ContactWithNamePartsAndNoFullNameKeepsThemWhenOpened()
+        {
+            // Eve's middle name is saved elsewhere (her Name and Full Name stay as they were).
+            NameGuidType eve = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000000403"));
+            PrivaNo.ItemsModel model = new PrivaNo.ItemsModel();
+            model.Initialize(_api);
+            model.GetDataWait(eve.GuidId);
+            Assert.True(model.Save(new Dictionary<string, object> { { "[4],1499", "Q" } }));
+            _main.OpenItem(eve);
+            Assert.Equal("Q", Open(eve.GuidId).GetValue("[4],1499"));
+        }
     }
 }
