@@ -138,16 +138,16 @@ namespace ElneVik
                         // Each opportunity is loaded before saving so only the changed fields are
                         // written onto its current data.
                         _opportunityModel.GetDataWait(opportunityId);
-                        if (_opportunityModel.Save(oppValues))
+                        if (!_opportunityModel.Save(oppValues))
                         {
-                            success = true;
+                            success = false;
                         }
                     }
                 }
             }
-            // Grid changes are accepted even when some saves failed, so failed edits are not
-            // retried on the next save.
-            if (_forecastView != null)
+            // Grid changes are accepted only when every save succeeded, so failed edits stay
+            // pending and are saved again on the next save.
+            if (_forecastView != null && success)
                 _forecastView.AcceptOpportunityChanges();
             return success;
         }

@@ -391,5 +391,21 @@ namespace MesaApi.Tests
             _main.OpenItem(eve);
             Assert.Equal("Q", Open(eve.GuidId).GetValue("[4],1499"));
         }
+
+        [Fact]
+        public void ForecastSaveReportsAnOpportunityInItsGridThatCouldNotBeSaved()
+        {
+            NameGuidType forecast = _api.MesaObjectGetNameType(new Guid("3c0a1b2d-0000-4000-8000-000000004401"));
+            Guid opportunity = new Guid("3c0a1b2d-0000-4000-8000-000000000601");
+            Assert.Equal(string.Empty, _api.MesaObjectRelate(forecast.GuidId, opportunity, true));
+            _main.OpenItem(forecast);
+            WinViewBase view = Open(forecast.GuidId);
+            DataGridView grid = Descendants(view).OfType<Infragistics.Win.UltraWinGrid.UltraGrid>().Single();
+            Pump(() => grid.RowCount == 1);
+            // Deleted meanwhile (by another user), the opportunity's amount edited in the grid cannot be saved.
+            Assert.Equal(string.Empty, _api.MesaObjectDelete(opportunity));
+            grid["f_6_1349", 0].Value = 30000d;
+            Assert.False(((RecordForm)view.ParentForm).Save());
+        }
     }
 }
