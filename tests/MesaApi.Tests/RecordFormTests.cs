@@ -349,7 +349,6 @@ namespace MesaApi.Tests
             }
         }
 
-        /// <summary>Runs the window messages (the form loads its item in the background) until done, at most 20 s.</summary>
         /// <summary>Runs open; once a form of type T shows, answer fills and closes it.</summary>
         internal static void Answer<T>(Action open, Action<T> answer) where T : Form
         {
@@ -368,6 +367,7 @@ namespace MesaApi.Tests
             }
         }
 
+        /// <summary>Runs the window messages (the form loads its item in the background) until done, at most 20 s.</summary>
         internal static void Pump(Func<bool> done)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
