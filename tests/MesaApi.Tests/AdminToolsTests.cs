@@ -4,11 +4,13 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using FindObject;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinListView;
+using Infralution.Controls.VirtualTree;
 using Mesa;
 using MesaUtilities;
 using PrivaNo;
@@ -224,6 +226,33 @@ namespace MesaApi.Tests
             model.Initialize(api);
             model.GetDataWait(lead);
             Assert.Equal(2400m, Convert.ToDecimal(model.GetValue(1349)));
+        }
+
+        [Fact]
+        public void AFieldCheckedBeforeSelectAllIsSavedWithTheOthers()
+        {
+            MesaApiUi api = new MesaApiUi();
+            Assert.Equal(string.Empty, LoginTests.Login(api, "admin", "admin", _serverName));
+            Field webSite;
+            // Tools > Data Views on contacts: the Company node's fields are not in the view yet.
+            using (SolvoTro.DataViewForm form = new SolvoTro.DataViewForm(api))
+            {
+                form.Show();
+                TreeView tree = (TreeView)form.Controls.Find("tvwTree", true).Single();
+                tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Company");
+                // The user ticks Web Site's box, then Select or deselect all, then Apply.
+                VirtualTree grid = (VirtualTree)form.Controls.Find("_vrtFields", true).Single();
+                List<Field> rows = (List<Field>)grid.DataSource;
+                webSite = rows.Single(f => f.Label == "Web Site");
+                int height = (int)typeof(VirtualTree).GetProperty("RowHeight", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid);
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
+                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, 30, grid.HeaderHeight + height * rows.IndexOf(webSite) + height / 2, 0) });
+                Assert.True(webSite.Selected);
+                ((CheckBox)form.Controls.Find("cbxSelectDeselectAll", true).Single()).Checked = true;
+                ((Button)form.Controls.Find("btnApply", true).Single()).PerformClick();
+            }
+            bool isDefault;
+            Assert.Contains(DataView(api, out isDefault), f => f.FullFieldId == webSite.FullFieldId);
         }
     }
 }

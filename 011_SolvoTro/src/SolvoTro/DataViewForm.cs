@@ -478,10 +478,11 @@ namespace SolvoTro
 
         /// <summary>
         /// This is the preview change state machine. If the field is selected and absent, it
-        /// becomes Added and is appended. If selected and present, it becomes None, or Modified
-        /// when DisplayAs differs from the original. If unselected, an Added entry is removed and
-        /// any other entry becomes Deleted. If unselected and absent, nothing changes. The match
-        /// uses Field.Equals through Contains and IndexOf.
+        /// becomes Added and is appended. If selected and present, an Added entry stays Added and
+        /// any other becomes None, or Modified when DisplayAs differs from the original. If
+        /// unselected, an Added entry is removed and any other entry becomes Deleted. If
+        /// unselected and absent, nothing changes. The match uses Field.Equals through Contains
+        /// and IndexOf.
         /// </summary>
         void UpdatePreviewFields(Field field)
         {
@@ -505,6 +506,11 @@ namespace SolvoTro
                 {
                     field.EditorState = Field.EditingState.Create;
                     _previewFields.Add(field);
+                }
+                else if (f.EditorState == Field.EditingState.Create)
+                {
+                    // An Added field stays Added until it is saved; only its display text is taken.
+                    f.DisplayAs = field.DisplayAs;
                 }
                 else
                 {
