@@ -157,5 +157,29 @@ namespace MesaApi.Tests
             Assert.Equal(string.Empty, api.MesaObjectSave(ref task.mesaObj));
             return id;
         }
+
+        [Fact]
+        public void SourceActivityFilterButtonEditsTheFilter()
+        {
+            using (Form host = new Form())
+            {
+                // The mail merge source for activities shows only the Activity Filter button.
+                SourceCtrl source = new SourceCtrl();
+                host.Controls.Add(source);
+                source.ObjectType = ActivityFields.ObjectType;
+                source.Initialize(_api);
+                host.Show();
+                int changed = 0;
+                source.SourceChanged += delegate { changed++; };
+                Button button = (Button)source.Controls.Find("btnActivityFilter", true).Single();
+                RecordFormTests.Answer<ActivityFilterForm>(button.PerformClick, form =>
+                {
+                    form.Controls.OfType<CheckBox>().Single(c => c.Text == "Show completed").Checked = true;
+                    ((Button)form.AcceptButton).PerformClick();
+                });
+                Assert.True(source.ActivityFilter.FindCompleted);
+                Assert.Equal(1, changed);
+            }
+        }
     }
 }

@@ -144,6 +144,19 @@ namespace SolvoTro {
             FireSourceChanged();
         }
 
+        private void btnActivityFilter_Click(object sender, EventArgs e) {
+            // Opens on the current filter, or on a new one. The filter is kept and SourceChanged
+            // fires only on OK.
+            ActivityFilter filter = _activityFilter ?? new ActivityFilter();
+            using (ActivityFilterForm form = new ActivityFilterForm(_mesaApiUi, filter)) {
+                if (form.ShowDialog(this) != DialogResult.OK) {
+                    return;
+                }
+            }
+            _activityFilter = filter;
+            FireSourceChanged();
+        }
+
         private void cboxStoredQuery_SelectedIndexChanged(object sender, EventArgs e) {
             FireSourceChanged();
         }
@@ -380,6 +393,7 @@ namespace SolvoTro {
             this.btnActivityFilter.TabIndex = 0;
             this.btnActivityFilter.Text = "Ac&tivity Filter...";
             this.btnActivityFilter.Visible = false;
+            this.btnActivityFilter.Click += new System.EventHandler(this.btnActivityFilter_Click);
             // 
             // SourceCtrl
             // 
