@@ -255,7 +255,7 @@ namespace Mesa.Config
 		/// </summary>
 		public static bool UsesSsl(CbServerInfo server)
 		{
-			return server != null && server.FriendlyName != null && server.FriendlyName.StartsWith("https://");
+			return server.FriendlyName != null && server.FriendlyName.StartsWith("https://");
 		}
 
 		/// <summary>
