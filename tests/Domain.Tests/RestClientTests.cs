@@ -88,5 +88,23 @@ namespace Domain.Tests
 
             Assert.Equal(new object[] { 7, "Aged receivables (copy)" }, server.SentRequest("Set_CopyReport").RequestParameters.parms);
         }
+
+        [Fact]
+        public void AFilteredGridUnderAParentShowsOnlyTheParentsItems()
+        {
+            using (var server = new StandIn())
+            {
+                // Ada Baker and Eve Fisher are on the matter; Ada and Carl Dunn work for Acme.
+                server.Client.MesaObjectRelate(StandIn.Matter, new Guid("3c0a1b2d-0000-4000-8000-000000000401"), true);
+                server.Client.MesaObjectRelate(StandIn.Matter, new Guid("3c0a1b2d-0000-4000-8000-000000000403"), true);
+                var request = new StandardGridDataRequest { ObjectType = 4, ParentId = StandIn.Matter, BasicData = true, PageSize = 10 };
+                request.GridState.Filters.Add(new StandardGridFilter { FieldId = "4:1025", Values = new[] { "3c0a1b2d-0000-4000-8000-000000000301" } });
+
+                StandardGridDataResponse response = new Domain.Concrete.StandardGridDataAdapter(server.Client).ExecuteDataRequest(request);
+
+                Assert.Equal(1, response.Total);
+                Assert.Equal(new[] { "Ada Baker" }, response.BasicData.Select(o => o.Name));
+            }
+        }
     }
 }
