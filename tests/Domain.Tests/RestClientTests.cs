@@ -100,10 +100,15 @@ namespace Domain.Tests
                 var request = new StandardGridDataRequest { ObjectType = 4, ParentId = StandIn.Matter, BasicData = true, PageSize = 10 };
                 request.GridState.Filters.Add(new StandardGridFilter { FieldId = "4:1025", Values = new[] { "3c0a1b2d-0000-4000-8000-000000000301" } });
 
+                var cbRequest = new CBGridDataRequest { ObjectType = 4, ParentId = StandIn.Matter, BasicData = true, PageSize = 10 };
+                cbRequest.GridState.Filters.Add(new CBGridFilter { FieldId = "4:1025", Values = new[] { "3c0a1b2d-0000-4000-8000-000000000301" } });
+
                 StandardGridDataResponse response = new Domain.Concrete.StandardGridDataAdapter(server.Client).ExecuteDataRequest(request);
+                CBGridDataResponse cbResponse = new Domain.Concrete.CBGridDataAdapter(server.Client).ExecuteDataRequest(cbRequest);
 
                 Assert.Equal(1, response.Total);
                 Assert.Equal(new[] { "Ada Baker" }, response.BasicData.Select(o => o.Name));
+                Assert.Equal(new[] { "Ada Baker" }, cbResponse.BasicData.Select(o => o.Name));
             }
         }
     }

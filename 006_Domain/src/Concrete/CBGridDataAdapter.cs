@@ -198,6 +198,14 @@ namespace Domain.Concrete
             if (gridState.Filters.Any())
             {
                 ApplyFilters(request.ObjectType, gridState.Filters, out resultsId, out rowCount);
+                // A grid under a parent keeps only the filtered items that are the parent's.
+                if (request.ParentId != Guid.Empty)
+                {
+                    ListFilterResults parentResults = _requestManager.GetObjectsByMergingResults(request.ObjectType,
+                        new List<Guid> { resultsId, _requestManager.FilterItemList(request.ObjectType, request.ParentId).ResultsId }, MergeType.AND);
+                    resultsId = parentResults.ResultsId.ParseGuid();
+                    rowCount = parentResults.RowCount;
+                }
             }
             else
             {
