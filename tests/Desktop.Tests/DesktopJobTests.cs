@@ -285,5 +285,19 @@ namespace Desktop.Tests
                 return table;
             }
         }
+
+        // A7: a second cache with another page size leaves the first one's rows where they were.
+        [Fact]
+        public void A7_VirtualGridPageCache_KeepsItsOwnPageSize()
+        {
+            var cache = new VirtualGridPageCache(new ShortPageRetriever(count: 12, rowsOnPage: new[] { 4, 4, 4 }), 4);
+            new VirtualGridPageCache(new ShortPageRetriever(count: 6, rowsOnPage: new[] { 3, 3 }), 3);
+
+            DataRow row;
+            Assert.True(cache.RetrieveElement(5, out row));
+            Assert.Equal(5, row["n"]);
+            Assert.True(cache.RetrieveElement(9, out row));
+            Assert.Equal(9, row["n"]);
+        }
     }
 }

@@ -24,11 +24,12 @@ namespace SolvoTro
             /// </summary>
             /// <paramref name="rowIndex">Index to row in grid.</paramref>
             /// <paramref name="table">Data table.</paramref>
-            public DataPage(DataTable table, int rowIndex)
+            /// <paramref name="rowsPerPage">Max number of rows per page.</paramref>
+            public DataPage(DataTable table, int rowIndex, int rowsPerPage)
             {
                 this.table = table;
-                lowestIndexValue = MapToLowerBoundary(rowIndex);
-                highestIndexValue = MapToUpperBoundary(rowIndex);
+                lowestIndexValue = MapToLowerBoundary(rowIndex, rowsPerPage);
+                highestIndexValue = MapToUpperBoundary(rowIndex, rowsPerPage);
             }
 
             /// <summary>
@@ -51,20 +52,20 @@ namespace SolvoTro
             /// Maps the data page to lower boundary.
             /// </summary>
             /// <paramref name="rowIndex">The row index.</paramref>
-            public static int MapToLowerBoundary(int rowIndex)
+            public static int MapToLowerBoundary(int rowIndex, int rowsPerPage)
             {
                 // Integer division rounds down to the start of the page. With 50 rows per page,
                 // row 137 maps to 100, and the upper boundary is 100 + 50 - 1 = 149.
-                return rowIndex / RowsPerPage * RowsPerPage;
+                return rowIndex / rowsPerPage * rowsPerPage;
             }
 
             /// <summary>
             /// Maps the data page to upper boundary.
             /// </summary>
             /// <paramref name="rowIndex">The row index.</paramref>
-            private static int MapToUpperBoundary(int rowIndex)
+            private static int MapToUpperBoundary(int rowIndex, int rowsPerPage)
             {
-                return MapToLowerBoundary(rowIndex) + RowsPerPage - 1;
+                return MapToLowerBoundary(rowIndex, rowsPerPage) + rowsPerPage - 1;
             } 
         }
         #endregion //data page structure
@@ -169,8 +170,8 @@ namespace SolvoTro
         private void LoadFirstTwoPages()
         {
             _cachedPages = new DataPage[2] { 
-                new DataPage(_pageRetriever.SupplyPageOfData( DataPage.MapToLowerBoundary(0), RowsPerPage), 0),
-                new DataPage(_pageRetriever.SupplyPageOfData( DataPage.MapToLowerBoundary(RowsPerPage), RowsPerPage), RowsPerPage),      
+                new DataPage(_pageRetriever.SupplyPageOfData( DataPage.MapToLowerBoundary(0, RowsPerPage), RowsPerPage), 0, RowsPerPage),
+                new DataPage(_pageRetriever.SupplyPageOfData( DataPage.MapToLowerBoundary(RowsPerPage, RowsPerPage), RowsPerPage), RowsPerPage, RowsPerPage),      
             };
         }
 
@@ -223,8 +224,8 @@ namespace SolvoTro
         /// <param name="dataRow">Return value. The row.</param>
         private bool RetrieveDataCacheItThenReturnElement(int rowIndex, ref DataRow dataRow)
         {
-            DataTable table = _pageRetriever.SupplyPageOfData(DataPage.MapToLowerBoundary(rowIndex), RowsPerPage);
-            _cachedPages[GetIndexToUnusedPage(rowIndex)] = new DataPage(table, rowIndex);
+            DataTable table = _pageRetriever.SupplyPageOfData(DataPage.MapToLowerBoundary(rowIndex, RowsPerPage), RowsPerPage);
+            _cachedPages[GetIndexToUnusedPage(rowIndex)] = new DataPage(table, rowIndex, RowsPerPage);
             // The new page covers rowIndex, so this nested call looks the row up in the refreshed
             // cache.
             bool result = RetrieveElement(rowIndex, out dataRow);
@@ -274,7 +275,7 @@ namespace SolvoTro
         #endregion //Private methods
 
         #region Private data members
-        static int RowsPerPage;
+        int RowsPerPage;
         DataPage[] _cachedPages;
         IVirtualGridPageRetriever _pageRetriever;
         #endregion //Private data members
