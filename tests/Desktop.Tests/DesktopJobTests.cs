@@ -299,5 +299,28 @@ namespace Desktop.Tests
             Assert.True(cache.RetrieveElement(9, out row));
             Assert.Equal(9, row["n"]);
         }
+
+        // A6: the data view's field grid asks for an address row's data on every paint; each
+        // answer shows the one icon made for address rows, not a new native icon.
+        [Fact]
+        public void A6_DataViewForm_AddressRowsShareOneIcon()
+        {
+            var table = new DataTable();
+            table.Columns.Add("ctrltype", typeof(int));
+            table.Rows.Add(SchemaItem.MESA_CTRL_TYPE_ADDRESS);
+            using (var form = new DataViewForm(new MesaApiUi()))
+            {
+                var grid = (Infralution.Controls.VirtualTree.VirtualTree)form.Controls.Find("_vrtFields", true).Single();
+                // The grid lists the form's fields of the selected tree node.
+                var fields = new List<Field> { new Field(table.Rows[0]) };
+                typeof(DataViewForm).GetField("_fields", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(form, fields);
+                grid.DataSource = fields;
+                var rowData = grid.GetType().GetMethod("GetRowDataFor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                Func<System.Drawing.Icon> icon = () => ((Infralution.Controls.VirtualTree.RowData)rowData.Invoke(grid, new object[] { grid.GetRow(1) })).Icon;
+                System.Drawing.Icon first = icon();
+                Assert.NotNull(first);
+                Assert.Same(first, icon());
+            }
+        }
     }
 }

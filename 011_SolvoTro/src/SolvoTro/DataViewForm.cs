@@ -73,6 +73,11 @@ namespace SolvoTro
         /// The last accepted object type item, restored when the save prompt is cancelled.
         /// </summary>
         private Infragistics.Win.ValueListItem _saveSelectedItem;
+        /// <summary>
+        /// The address rows' icon, made once on their first row data request, because each icon
+        /// made from GetHicon holds a native handle that nothing releases.
+        /// </summary>
+        private Icon _addressIcon;
 
         /// <summary>
         /// Mesa user interface api.
@@ -628,9 +633,12 @@ namespace SolvoTro
 
             if (field.CtrlType == SchemaItem.MESA_CTRL_TYPE_ADDRESS)
             {
-                Bitmap bitmap = _mesaApiUi.ImageManager.GetImage(53, ImageSize.Sixteen) as Bitmap;
-                Icon iconForFile = Icon.FromHandle(bitmap.GetHicon());
-                e.RowData.Icon = iconForFile;
+                if (_addressIcon == null)
+                {
+                    Bitmap bitmap = _mesaApiUi.ImageManager.GetImage(53, ImageSize.Sixteen) as Bitmap;
+                    _addressIcon = Icon.FromHandle(bitmap.GetHicon());
+                }
+                e.RowData.Icon = _addressIcon;
             }
         }
 
