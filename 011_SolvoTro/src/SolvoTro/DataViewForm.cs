@@ -167,7 +167,6 @@ namespace SolvoTro
 
                 //Draw an icon
                 Bitmap bitmap = _mesaApiUi.ImageManager.GetImage(nodeInfo.NodeObjectType, ImageSize.Sixteen) as Bitmap;
-                Icon iconForFile = Icon.FromHandle(bitmap.GetHicon());
 
                 using (Brush b = new SolidBrush(e.Node.BackColor))
                 {
@@ -175,7 +174,7 @@ namespace SolvoTro
                     e.Graphics.FillRectangle(Brushes.White, r);
                 }
                    
-                e.Graphics.DrawIcon(iconForFile, r);
+                e.Graphics.DrawImage(bitmap, r);
 
                 n = 16;
             }
