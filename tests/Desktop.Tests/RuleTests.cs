@@ -114,5 +114,25 @@ namespace Desktop.Tests
                 Assert.False(header.FromVisible);
             }
         }
+
+        [Fact]
+        public void FormulaTextBox_InsertsNothingInsideAToken()
+        {
+            using (var form = new Form())
+            {
+                var box = new FormulaTextBox();
+                form.Controls.Add(box);
+                form.Show();
+                box.InsertField("5:12", "a");
+
+                box.Select(0, 0);
+                box.SelectedText = "1";
+                box.Select(5, 0);
+                box.InsertField("5:13", "b");
+
+                Assert.Equal("1<<a>>", box.Text);
+                Assert.Single(box.Fields);
+            }
+        }
     }
 }

@@ -125,6 +125,7 @@ namespace Mesa
 
 		public void InsertField(string fieldId, string fieldName)
 		{
+			UpdateFieldsPosition();
 			if (IntersectsField())
 			{
 				System.Media.SystemSounds.Beep.Play();
@@ -132,7 +133,6 @@ namespace Mesa
 				return;
 			}
 
-			UpdateFieldsPosition();
 			int startAt = this.SelectionStart;
 			// The 4 covers the "<<" and ">>" around the name.
 			int endAt = this.SelectionStart + fieldName.Length + 4;
@@ -154,6 +154,7 @@ namespace Mesa
 
 		public void InsertField(int aggregate, string aggregateFieldId, string fieldName, int storedQueryId)
 		{
+			UpdateFieldsPosition();
 			if (IntersectsField())
 			{
 				System.Media.SystemSounds.Beep.Play();
@@ -161,7 +162,6 @@ namespace Mesa
 				return;
 			}
 
-			UpdateFieldsPosition();
 			int startAt = this.SelectionStart;
 			int endAt = this.SelectionStart + fieldName.Length + 4;
 			FormulaField field = new FormulaField()
