@@ -134,5 +134,21 @@ namespace Desktop.Tests
                 Assert.Single(box.Fields);
             }
         }
+
+        [Fact]
+        public void FormulaParser_RejectsWhatItCannotRead()
+        {
+            Type parserType = typeof(FormulaTextBox).Assembly.GetType("Mesa.FormulaParser");
+            Func<string, string> validate = formula =>
+            {
+                object parser = Activator.CreateInstance(parserType, new FormulaModel { Formula = formula });
+                object[] args = { 0.0 };
+                return (string)parserType.GetMethod("Validate").Invoke(parser, args);
+            };
+
+            Assert.Equal(string.Empty, validate("( {1} + 2 ) * 3"));
+            Assert.NotEqual(string.Empty, validate("2+3"));
+            Assert.NotEqual(string.Empty, validate("2 abc"));
+        }
     }
 }

@@ -178,9 +178,9 @@ namespace Mesa
         private string Tokenizer()
         {
             string message = string.Empty;
-            // Every number, symbol, operator and parenthesis must be separated by single spaces.
-            // "2+3" is one piece and parses as nothing. Pieces that match no rule, including the
-            // empty pieces left by doubled spaces, are dropped without a message.
+            // Every number, symbol, operator and parenthesis must be separated by spaces. A piece
+            // that matches no rule, such as "2+3" or "abc", is reported; the empty pieces left by
+            // doubled spaces are skipped.
             string[] tokens = _model.Formula.Split(' ');
 
             for (int i = 0; i < tokens.Length; i++)
@@ -239,6 +239,11 @@ namespace Mesa
                         Value = doubleValue,
                         Type = TokenType.NUMBER,
                     });
+                }
+                else if (token.Length > 0)
+                {
+                    message = string.Format("Unrecognized token '{0}'", token);
+                    break;
                 }
             }
 
