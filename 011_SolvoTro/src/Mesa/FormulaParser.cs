@@ -424,7 +424,7 @@ namespace Mesa
 
         /// <summary>
         /// Reduces until a "(" is removed from the operator stack or a stack runs out, then pushes
-        /// the result back as an argument.
+        /// the result back as an argument. Running out before a "(" is removed is reported.
         /// </summary>
         private string ReduceExpression()
         {
@@ -493,6 +493,11 @@ namespace Mesa
                 _argumentsStack.Push(argument);
 
             } while (!present && _argumentsStack.Count > 0 && _operatorStack.Count > 0);
+
+            if (message.Length == 0 && !present)
+            {
+                message = "Missing opening parenthesis";
+            }
 
             return message;
         }
