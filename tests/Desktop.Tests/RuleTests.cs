@@ -147,6 +147,8 @@ namespace Desktop.Tests
             };
 
             Assert.Equal(string.Empty, validate("( {1} + 2 ) * 3"));
+            Assert.Equal(string.Empty, validate("( 2 * ( 1 + 2 * 3 ) )"));
+            Assert.Equal(string.Empty, validate("( ( 1 + 2 * 3 ) )"));
             Assert.NotEqual(string.Empty, validate("2+3"));
             Assert.NotEqual(string.Empty, validate("2 abc"));
             Assert.NotEqual(string.Empty, validate("1 + 2 )"));

@@ -471,10 +471,12 @@ namespace Mesa
 
                 // Each ")" that follows directly is consumed here and must match another "(" on
                 // the operator stack. For "( ( 5 ) )", the inner ")" triggers the reduce and the
-                // outer one is consumed here.
+                // outer one is consumed here. While an operator is on top, as in
+                // "( 2 * ( 3 ) )", the ")" is left for its own reduce.
                 Token nextToken = PeekNextToken();
 
-                while (IsRightParenthesis(nextToken))
+                while (IsRightParenthesis(nextToken) &&
+                       (_operatorStack.Count == 0 || IsLeftParenthesis(_operatorStack.Peek())))
                 {
                     GetNextToken();
 
