@@ -130,6 +130,9 @@ namespace Desktop.Tests
                 box.Select(5, 0);
                 box.InsertField("5:13", "b");
 
+                box.Select(3, 0);
+                box.InsertOperator(new FormulaOperator { Symbol = "+" });
+
                 Assert.Equal("1<<a>>", box.Text);
                 Assert.Single(box.Fields);
             }

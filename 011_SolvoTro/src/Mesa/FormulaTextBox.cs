@@ -119,6 +119,14 @@ namespace Mesa
 
 		public void InsertOperator(FormulaOperator op)
 		{
+			UpdateFieldsPosition();
+			if (IntersectsField())
+			{
+				System.Media.SystemSounds.Beep.Play();
+				this.Select();
+				return;
+			}
+
 			SelectedText = string.Format("{0} ", op.Symbol);
 			Select();
 		}
