@@ -523,7 +523,7 @@ namespace MesaUtilities
 
 			if (numberOfBytes > 0)
 			{
-				using (FileStream destFs = new FileStream(filePath, FileMode.Create))
+				using (FileStream destFs = new FileStream(filePath, overWrite ? FileMode.Create : FileMode.Append))
 				{
 					while (numberOfBytes > 0)
 					{

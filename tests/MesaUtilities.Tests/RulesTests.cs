@@ -103,6 +103,18 @@ namespace MesaUtilities.Tests
             Assert.Equal("Contract", back.Subject);
             Assert.Equal("ann@example.com", back.Sender.Address);
         }
+
+        [Fact]
+        public void AStreamWrittenWithoutOverwriteIsAppended()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(path, "first ");
+            MesaUtilsBase.FileWrite(path, new MemoryStream(Encoding.ASCII.GetBytes("second")), false);
+            Assert.Equal("first second", File.ReadAllText(path));
+            MesaUtilsBase.FileWrite(path, new MemoryStream(Encoding.ASCII.GetBytes("third")));
+            Assert.Equal("third", File.ReadAllText(path));
+            File.Delete(path);
+        }
     }
 
     public class SecurityProcessorTests
