@@ -205,5 +205,13 @@ namespace MesaUtilities.Tests
             line.GLActualVsBudgetValues.Add(new GLActualVsBudgetValues { AccountId = accountId, BudgetInterval = Interval.Monthly, MonthlyActual = actual });
             return line;
         }
+
+        [Fact]
+        public void AnInvoiceProcessorWithoutSettingsAddsNoTrustRefill()
+        {
+            var processor = new MesaUtilities.InvoiceModels.InvoiceProcessor();
+            Assert.Equal(300m, processor.GetTotalBalanceWithTrust(800m, 500m));
+            Assert.Equal(0m, processor.GetInvoice().TotalBalanceWithTrust);
+        }
     }
 }

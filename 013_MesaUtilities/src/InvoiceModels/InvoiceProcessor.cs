@@ -18,10 +18,9 @@ namespace MesaUtilities.InvoiceModels
         #region Constructor
 
         /// <summary>
-        /// This constructor leaves Settings null, and GetTotalBalanceWithTrust reads Settings
-        /// without a null check.
+        /// This constructor uses default settings: no refill level, so no trust refill is added.
         /// </summary>
-        public InvoiceProcessor() : this(null)
+        public InvoiceProcessor() : this(new InvoiceSettings())
         {
             
         }
