@@ -33,8 +33,8 @@ namespace MesaUtilities
 
         /// <summary>
         /// Setting Body guesses the HTML flag only until IsBodyHtml has been set explicitly. The
-        /// guess goes through the IsBodyHtml setter, so once a body has been assigned the flag
-        /// counts as specified, and later bodies no longer re-detect it. Assigning null throws.
+        /// guess does not count as specified, so each later body is detected again. Assigning
+        /// null throws.
         /// </summary>
         public string Body
         {
@@ -54,10 +54,10 @@ namespace MesaUtilities
                     if(body.ToUpper().Contains("<HTML"))
                     {
                         //This email is formatted with HTML.
-                        IsBodyHtml = true;
+                        isBodyHtml = true;
                     }else
                     {
-                        IsBodyHtml = false;
+                        isBodyHtml = false;
                     }
                 }
             }

@@ -168,6 +168,22 @@ namespace MesaUtilities.Tests
             Assert.Equal(new[] { "ada@example.com", "bob@example.com" }, recipients.ConvertAll(r => r.Address));
             Assert.Equal("Baker, Ada", recipients[0].Name);
         }
+
+        [Fact]
+        public void AnHtmlTemplateMergedAfterAPlainBodyIsSentAsHtml()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".htm");
+            File.WriteAllText(path, "<html><body>Dear &lt;&lt;name&gt;&gt;</body></html>");
+            var mail = new CBMail { Sender = CBMail.GetAddress("ann@example.com"), Body = "Please sign." };
+            mail.SetMergeValue("name", "Bob");
+            mail.MailMerge(path);
+            Assert.True(mail.IsBodyHtml);
+            Assert.Contains("Dear Bob", mail.GetMailMessage().HtmlBody);
+            mail.IsBodyHtml = false;
+            mail.Body = "<html><body>Hi</body></html>";
+            Assert.False(mail.IsBodyHtml);
+            File.Delete(path);
+        }
     }
 
     public class ReportTotalsTests
