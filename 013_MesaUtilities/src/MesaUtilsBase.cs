@@ -2041,7 +2041,7 @@ namespace MesaUtilities
 
 		public static DateTime WeekFirstDay(DateTime sourceDate, DayOfWeek firstDayOfWeek)
 		{
-			int differenceOfFirstWeekDay = (int)sourceDate.DayOfWeek - (int)firstDayOfWeek;
+			int differenceOfFirstWeekDay = ((int)sourceDate.DayOfWeek - (int)firstDayOfWeek + 7) % 7;
 			DateTime weekStartDate = sourceDate.AddDays(-differenceOfFirstWeekDay);
 			weekStartDate = new DateTime(weekStartDate.Year, weekStartDate.Month, weekStartDate.Day, 0, 0, 0, 0);
 			return weekStartDate;

@@ -105,6 +105,14 @@ namespace MesaUtilities.Tests
         }
 
         [Fact]
+        public void AWeekStartsOnTheFirstDayOnOrBeforeTheDate()
+        {
+            // Sunday 16 June 2024, with weeks starting on Monday, is in the week of Monday 10 June.
+            Assert.Equal(new DateTime(2024, 6, 10), MesaUtilsBase.WeekFirstDay(new DateTime(2024, 6, 16, 9, 30, 0), DayOfWeek.Monday));
+            Assert.Equal(new DateTime(2024, 6, 10), MesaUtilsBase.WeekFirstDay(new DateTime(2024, 6, 12), DayOfWeek.Monday));
+        }
+
+        [Fact]
         public void AStreamWrittenWithoutOverwriteIsAppended()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt");
