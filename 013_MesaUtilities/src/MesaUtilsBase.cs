@@ -3051,12 +3051,12 @@ namespace MesaUtilities
 		{
 			return new List<string>
 			{
-				string.Format("{0}:{1}", 1, ObjectField.Status),
-				string.Format("{0}:{1}", 1, ObjectField.Class),
-				string.Format("{0}:{1}", 1, ObjectField.Created),
-				string.Format("{0}:{1}", 1, ObjectField.Modified),
-				string.Format("{0}:{1}", 1, ObjectField.Owner),
-				string.Format("{0}:{1}", 1, ObjectField.Creator),
+				string.Format("{0}:{1}", 1, (int)ObjectField.Status),
+				string.Format("{0}:{1}", 1, (int)ObjectField.Class),
+				string.Format("{0}:{1}", 1, (int)ObjectField.Created),
+				string.Format("{0}:{1}", 1, (int)ObjectField.Modified),
+				string.Format("{0}:{1}", 1, (int)ObjectField.Owner),
+				string.Format("{0}:{1}", 1, (int)ObjectField.Creator),
 				string.Format("{0}:{1}", 1, 1011),
 				string.Format("{0}:{1}", 1, 1026)
 			};

@@ -123,6 +123,14 @@ namespace MesaUtilities.Tests
             Assert.Equal("third", File.ReadAllText(path));
             File.Delete(path);
         }
+
+        [Fact]
+        public void UserFieldsToSkipAreNamedByFieldId()
+        {
+            List<string> skipped = MesaUtilsBase.GetUserFieldIdsToSkip();
+            Assert.Contains(MesaUtilsBase.GetFieldId(1, (int)ObjectField.Status), skipped);
+            Assert.Contains(MesaUtilsBase.GetFieldId(1, (int)ObjectField.Owner), skipped);
+        }
     }
 
     public class SecurityProcessorTests
