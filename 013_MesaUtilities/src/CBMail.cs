@@ -228,9 +228,9 @@ namespace MesaUtilities
         }
 
         /// <summary>
-        /// Only the first "&lt;&lt;" and the first "&gt;&gt;" are paired on each pass. Every
-        /// occurrence of that field is then replaced at once. The loop stops when no pair remains,
-        /// or when a "&gt;&gt;" comes before the first "&lt;&lt;". A null message throws.
+        /// Only the first "&lt;&lt;" and the first "&gt;&gt;" after it are paired on each pass.
+        /// Every occurrence of that field is then replaced at once. The loop stops when no pair
+        /// remains. A null message throws.
         /// </summary>
         public string GetMailMergeResults(string message)
         {
@@ -252,7 +252,7 @@ namespace MesaUtilities
                     start = message.IndexOf("<<");
                     if (start >= 0)
                     {
-                        end = message.IndexOf(">>");
+                        end = message.IndexOf(">>", start);
                         if ((end >= 0) && (start < message.Length) && ((end + 2) <= message.Length) && (end > start))
                         {
                             searchString = message.Substring(start, (end - start + 2));

@@ -200,6 +200,14 @@ namespace MesaUtilities.Tests
             Assert.False(mail.IsBodyHtml);
             File.Delete(path);
         }
+
+        [Fact]
+        public void MergeFieldsAfterAClosingMarkInTheTextAreMerged()
+        {
+            var mail = new CBMail();
+            mail.SetMergeValue("name", "Bob");
+            Assert.Equal("Next >> Dear Bob", mail.GetMailMergeResults("Next &gt;&gt; Dear <<name>>"));
+        }
     }
 
     public class ReportTotalsTests
