@@ -178,5 +178,28 @@ namespace MesaApi.Tests
             Assert.Equal(new[] { "Last Name", "First Name" }, conditions.Select(c => c.Field.Label));
             Assert.Equal(new[] { "Dunn", "Eve" }, conditions.Select(c => c.Value));
         }
+    
+
+        /// <summary>
+        /// The auto-naming text of the add-object control: its fields shown by their labels and
+        /// saved back as they were given.
+        /// </summary>
+        [Fact]
+        public void AutoNamingTextKeepsItsFieldsInTheirOrder()
+        {
+            using (Form form = new Form())
+            {
+                AddObjectControl control = new AddObjectControl { Dock = DockStyle.Fill };
+                form.Controls.Add(control);
+                control.ObjectType = 4;
+                control.Initialize(_api);
+                control.AutoNameText = "<<4,-1,1079>>, <<4,-1,1078>>";
+                control.AutoNameEnabled = true;
+                form.Show();
+                RichTextBox box = RecordFormTests.Descendants(control).OfType<RichTextBox>().Single();
+                Assert.Equal("<<Last Name>>, <<First Name>>", box.Text);
+                Assert.Equal("<<4,-1,1079>>, <<4,-1,1078>>", control.AutoNameText);
+            }
+        }
     }
 }

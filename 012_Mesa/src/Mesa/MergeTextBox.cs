@@ -21,6 +21,15 @@ namespace Mesa
         [DllImport("user32", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
         static extern int LockWindowUpdate(int hWnd);
 
+        /// <summary>
+        /// LockWindowUpdate where user32 has it (Windows); elsewhere the box repaints as it goes.
+        /// </summary>
+        static void LockUpdate(int hWnd)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                LockWindowUpdate(hWnd);
+        }
+
         int _objectType = -1;
         /// <summary>
         /// Entries are matched to "&lt;&lt;...&gt;&gt;" runs by order, so the list must stay sorted
@@ -353,7 +362,7 @@ namespace Mesa
             // remaining first covers the whole span; after the field lengths are subtracted, it
             // holds only the plain text inside that span.
             int remaining = endAt - startAt;
-            LockWindowUpdate(this.Handle.ToInt32());
+            LockUpdate(this.Handle.ToInt32());
             foreach (MergeField mf in toRemove)
             {
                 // Positions are refreshed after each removal because every removal moves the runs
@@ -368,7 +377,7 @@ namespace Mesa
             {
                 this.Text = this.Text.Remove(startAt, remaining);
             }
-            LockWindowUpdate(0);
+            LockUpdate(0);
             this.SelectionStart = startAt;
 
             return toRemove.Count > 0;
@@ -381,7 +390,7 @@ namespace Mesa
         void HighLightMergeFields()
         {
             int storeSelStart = this.SelectionStart;
-            LockWindowUpdate(this.Handle.ToInt32());
+            LockUpdate(this.Handle.ToInt32());
             this.SelectAll();
             base.SelectionBackColor = Color.White;
 
@@ -405,7 +414,7 @@ namespace Mesa
                 base.SelectionBackColor = Color.White;
             } while (m.Success);
             
-            LockWindowUpdate(0);
+            LockUpdate(0);
         }
 
         private void DisplayObjectTypeDlg()
