@@ -199,6 +199,14 @@ namespace MesaApi.Tests
                 RichTextBox box = RecordFormTests.Descendants(control).OfType<RichTextBox>().Single();
                 Assert.Equal("<<Last Name>>, <<First Name>>", box.Text);
                 Assert.Equal("<<4,-1,1079>>, <<4,-1,1078>>", control.AutoNameText);
+
+                // Given before its object type and API.
+                AddObjectControl early = new AddObjectControl();
+                form.Controls.Add(early);
+                early.AutoNameText = "<<4,-1,1079>>, <<4,-1,1078>>";
+                early.ObjectType = 4;
+                early.Initialize(_api);
+                Assert.Equal("<<4,-1,1079>>, <<4,-1,1078>>", early.AutoNameText);
             }
         }
     }

@@ -136,7 +136,7 @@ namespace Mesa
         {
             _mergeFields.Clear();
             // With no API or no object type the labels cannot be looked up, so the text is shown
-            // as stored and the field list stays empty.
+            // as stored and the field list stays empty until setting them loads it again.
             if (_mesaApiUi == null || _objectType == -1)
             {
                 this.Text = text;
@@ -204,16 +204,28 @@ namespace Mesa
             DisplayFields();
         }
 
+        /// <summary>
+        /// Text loaded before the object type and the API were both set is still in its stored
+        /// form with no field list; setting either loads it again, so its fields are kept.
+        /// </summary>
         public int ObjectType
         {
             get { return _objectType; }
-            set { _objectType = value; }
+            set
+            {
+                _objectType = value;
+                if (_mergeFields.Count == 0 && this.Text.Contains("<<")) FromArgs(this.Text);
+            }
         }
 
         public MesaApiUi MesaApiUi
         {
             get { return _mesaApiUi; }
-            set { _mesaApiUi = value; }
+            set
+            {
+                _mesaApiUi = value;
+                if (_mergeFields.Count == 0 && this.Text.Contains("<<")) FromArgs(this.Text);
+            }
         }
 
         /// <summary>
@@ -425,7 +437,7 @@ namespace Mesa
                 {
                     if (DialogResult.OK == objTypeDlg.ShowDialog(this))
                     {
-                        _objectType = objTypeDlg.ObjectType;
+                        ObjectType = objTypeDlg.ObjectType;
                     }
                 }
             }
