@@ -207,6 +207,18 @@ namespace MesaApi.Tests
                 early.ObjectType = 4;
                 early.Initialize(_api);
                 Assert.Equal("<<4,-1,1079>>, <<4,-1,1078>>", early.AutoNameText);
+
+                // A field picked with the caret at the start of another goes before it.
+                box.SelectionStart = 0;
+                box.ContextMenu.MenuItems[0].PerformClick();
+                Infragistics.Win.UltraWinListView.UltraListView list = Application.OpenForms.OfType<HTMLEditorFields>().Single()
+                    .Controls.OfType<Infragistics.Win.UltraWinListView.UltraListView>().Single();
+                list.SelectedItems.Clear();
+                list.SelectedItems.Add(list.Items.Single(i => ((Field)i.Value).Label == "Title"));
+                typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(list, new object[] { new KeyEventArgs(Keys.Return) });
+                Assert.Equal("<<Title>><<Last Name>>, <<First Name>>", box.Text);
+                Assert.Equal("<<4,-1,1046>><<4,-1,1079>>, <<4,-1,1078>>", control.AutoNameText);
             }
         }
     }

@@ -267,16 +267,17 @@ namespace Mesa
         }
 
         /// <summary>
-        /// Positions are refreshed before the new entry is sorted in, so its caret-based StartAt is
-        /// compared against current offsets. They are refreshed again after inserting its text
+        /// Positions are refreshed before the new entry is put in order, so its caret-based StartAt
+        /// is compared against current offsets; a run starting at the caret is moved on by the new
+        /// text, so the new entry goes before it. They are refreshed again after inserting its text
         /// moves the later runs.
         /// </summary>
         void InsertField(FindObject.Field field)
         {
             UpdateFieldPosition();
             MergeField mf = new MergeField(this.SelectionStart,field);
-            _mergeFields.Add(mf);
-            _mergeFields.Sort();
+            int index = _mergeFields.BinarySearch(mf);
+            _mergeFields.Insert(index < 0 ? ~index : index, mf);
             this.SelectedText = mf.Text;
             UpdateFieldPosition();
         }
@@ -486,8 +487,8 @@ namespace Mesa
         }
 
         /// <summary>
-        /// Orders entries by StartAt, which List.Sort uses. Any object that is not a MergeField
-        /// counts as equal.
+        /// Orders entries by StartAt, which InsertField's BinarySearch uses. Any object that is not
+        /// a MergeField counts as equal.
         /// </summary>
         public int CompareTo(object obj)
         {
