@@ -219,6 +219,14 @@ namespace MesaApi.Tests
                     .Invoke(list, new object[] { new KeyEventArgs(Keys.Return) });
                 Assert.Equal("<<Title>><<Last Name>>, <<First Name>>", box.Text);
                 Assert.Equal("<<4,-1,1046>><<4,-1,1079>>, <<4,-1,1078>>", control.AutoNameText);
+
+                // Backspace just after a field (its key down, character and key up) removes the whole field.
+                box.SelectionStart = "<<Title>><<Last Name>>".Length;
+                foreach (int message in new[] { 0x100, 0x102, 0x101 })
+                    typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(box, new object[] { Message.Create(box.Handle, message, (IntPtr)Keys.Back, IntPtr.Zero) });
+                Assert.Equal("<<Title>>, <<First Name>>", box.Text);
+                Assert.Equal("<<4,-1,1046>>, <<4,-1,1078>>", control.AutoNameText);
             }
         }
     }

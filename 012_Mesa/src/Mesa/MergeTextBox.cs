@@ -326,6 +326,19 @@ namespace Mesa
         }
 
         /// <summary>
+        /// Backspace and Delete that reach a field remove its whole run and its entry, not one of
+        /// its characters.
+        /// </summary>
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if ((e.KeyCode == Keys.Back || e.KeyCode == Keys.Delete) && FieldHasBeenDeleted(e.KeyCode == Keys.Back))
+            {
+                e.SuppressKeyPress = true;
+            }
+            base.OnKeyDown(e);
+        }
+
+        /// <summary>
         /// True when the selection overlaps any field run. Half-open ranges are used, so a caret
         /// exactly at a run's start or end does not count.
         /// </summary>
@@ -361,10 +374,10 @@ namespace Mesa
             for (int i = 0; i < _mergeFields.Count; i++)
             {
                 MergeField mf = _mergeFields[i];
-                // The range is widened by one character on the side the key deletes toward: to the
-                // left of the caret for Backspace, to the right for Delete. This catches a run
-                // sitting right next to the caret.
-                if (mf.StartAt - (backSpace ? 0 : 1) < selEnd && mf.EndAt + (backSpace ? 1 : 0) > selStart)
+                // With nothing selected the range is widened by one character on the side the key
+                // deletes toward: to the left of the caret for Backspace, to the right for Delete.
+                // This catches a run sitting right next to the caret.
+                if (mf.StartAt - (backSpace || selEnd > selStart ? 0 : 1) < selEnd && mf.EndAt + (backSpace && selEnd == selStart ? 1 : 0) > selStart)
                 {
                     startAt = Math.Min(startAt, mf.StartAt);
                     endAt = Math.Max(endAt, mf.EndAt);
