@@ -209,14 +209,18 @@ namespace MesaApi.Tests
                 Assert.Equal("<<4,-1,1079>>, <<4,-1,1078>>", early.AutoNameText);
 
                 // A field picked with the caret at the start of another goes before it.
-                box.SelectionStart = 0;
-                box.ContextMenu.MenuItems[0].PerformClick();
-                Infragistics.Win.UltraWinListView.UltraListView list = Application.OpenForms.OfType<HTMLEditorFields>().Single()
-                    .Controls.OfType<Infragistics.Win.UltraWinListView.UltraListView>().Single();
-                list.SelectedItems.Clear();
-                list.SelectedItems.Add(list.Items.Single(i => ((Field)i.Value).Label == "Title"));
-                typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(list, new object[] { new KeyEventArgs(Keys.Return) });
+                Action<int, string> pick = (caret, label) =>
+                {
+                    box.SelectionStart = caret;
+                    box.ContextMenu.MenuItems[0].PerformClick();
+                    Infragistics.Win.UltraWinListView.UltraListView list = Application.OpenForms.OfType<HTMLEditorFields>().Single()
+                        .Controls.OfType<Infragistics.Win.UltraWinListView.UltraListView>().Single();
+                    list.SelectedItems.Clear();
+                    list.SelectedItems.Add(list.Items.Single(i => ((Field)i.Value).Label == label));
+                    typeof(Control).GetMethod("OnKeyUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(list, new object[] { new KeyEventArgs(Keys.Return) });
+                };
+                pick(0, "Title");
                 Assert.Equal("<<Title>><<Last Name>>, <<First Name>>", box.Text);
                 Assert.Equal("<<4,-1,1046>><<4,-1,1079>>, <<4,-1,1078>>", control.AutoNameText);
 
@@ -225,6 +229,11 @@ namespace MesaApi.Tests
                 foreach (int message in new[] { 0x100, 0x102, 0x101 })
                     typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                         .Invoke(box, new object[] { Message.Create(box.Handle, message, (IntPtr)Keys.Back, IntPtr.Zero) });
+                Assert.Equal("<<Title>>, <<First Name>>", box.Text);
+                Assert.Equal("<<4,-1,1046>>, <<4,-1,1078>>", control.AutoNameText);
+
+                // With the caret inside a field no field is put there.
+                pick(3, "Last Name");
                 Assert.Equal("<<Title>>, <<First Name>>", box.Text);
                 Assert.Equal("<<4,-1,1046>>, <<4,-1,1078>>", control.AutoNameText);
             }

@@ -270,11 +270,17 @@ namespace Mesa
         /// Positions are refreshed before the new entry is put in order, so its caret-based StartAt
         /// is compared against current offsets; a run starting at the caret is moved on by the new
         /// text, so the new entry goes before it. They are refreshed again after inserting its text
-        /// moves the later runs.
+        /// moves the later runs. A caret inside a field, or a selection over one, would break its run,
+        /// so no field is inserted there, as typed keys are not.
         /// </summary>
         void InsertField(FindObject.Field field)
         {
             UpdateFieldPosition();
+            if (SelectionIntersectsFields())
+            {
+                System.Media.SystemSounds.Beep.Play();
+                return;
+            }
             MergeField mf = new MergeField(this.SelectionStart,field);
             int index = _mergeFields.BinarySearch(mf);
             _mergeFields.Insert(index < 0 ? ~index : index, mf);
