@@ -178,7 +178,6 @@ namespace MesaApi.Tests
             Assert.Equal(new[] { "Last Name", "First Name" }, conditions.Select(c => c.Field.Label));
             Assert.Equal(new[] { "Dunn", "Eve" }, conditions.Select(c => c.Value));
         }
-    
 
         /// <summary>
         /// The auto-naming text of the add-object control: its fields shown by their labels and
